@@ -1,0 +1,55 @@
+using System.Collections.Generic;
+using CydeTia.Gameplay.Abilities;
+using Microsoft.Xna.Framework;
+using CydeTia.Gameplay.Abilities.ProjectileAbilities.Normal;
+using CydeTia.Gameplay.Abilities.ProjectileAbilities.Spell;
+using CydeTia.Gameplay.Abilities.ArchetypeAbilities;
+using CydeTia.Gameplay.Abilities.MovementAbilities;
+using CydeTia.Graphics.ThreeDimensional.Models;
+
+namespace CydeTia.Gameplay.Abilities
+{
+    public static partial class AbilityManager
+    {
+        #region Initializations
+
+        /// <summary>
+        /// Builds both sage lookups from scratch, so calling it again replaces earlier contents.
+        /// Every archetype given an ability should also get a button entry, or a button lookup for
+        /// it will miss.
+        /// </summary>
+        private static void InitializeArchetypeSageAbilities()
+        {
+            ArchetypeSageAbilities = new Dictionary<Archetype, Ability>(ArchetypeEqualityComparer.Default);
+            ArchetypeSageButtons = new Dictionary<Archetype, int>(ArchetypeEqualityComparer.Default);
+
+            ArchetypeSageAbilities.Add(Archetype.RSVX, Rainbow_Volley);
+            ArchetypeSageAbilities.Add(Archetype.RSBX, Rainbow_Blossom);
+            ArchetypeSageAbilities.Add(Archetype.RSSX, Rainbow_Gun);
+            ArchetypeSageAbilities.Add(Archetype.RSCX, Rainbow_Charge);
+            ArchetypeSageAbilities.Add(Archetype.RSWX, Rainbow_Strike);
+            // RSAX shares Rainbow_Gun with RSSX; only the key must be unique, so one ability may
+            // back several archetypes.
+            ArchetypeSageAbilities.Add(Archetype.RSAX, Rainbow_Gun);
+
+            ArchetypeSageButtons.Add(Archetype.RSVX, 1);
+            ArchetypeSageButtons.Add(Archetype.RSBX, 1);
+            ArchetypeSageButtons.Add(Archetype.RSSX, 1);
+            // Only RSCX uses button 17; every other sage archetype uses 1.
+            ArchetypeSageButtons.Add(Archetype.RSCX, 17);
+            ArchetypeSageButtons.Add(Archetype.RSWX, 1);
+            ArchetypeSageButtons.Add(Archetype.RSAX, 1);
+        }
+
+        private static void InitializeAbilityDictionaries()
+        {
+            // Add throws on a duplicate key, so this runs once per program, assuming the
+            // dictionary starts empty.
+            AbilityAlignmentColors.Add(AbilityAlignment.Friendly, new Color(80, 255, 120, 255));
+            AbilityAlignmentColors.Add(AbilityAlignment.Hostile, new Color(255, 90, 45, 255));
+            AbilityAlignmentColors.Add(AbilityAlignment.Neutral, new Color(55, 180, 255, 255));
+        }
+        #endregion
+
+    }
+}

@@ -1,0 +1,1044 @@
+using System.Xml.Serialization;
+using System.Collections.Generic;
+
+using CydeTia.Graphics;
+using CydeTia.Graphics.ThreeDimensional;
+using CydeTia.Graphics.ThreeDimensional.Models;
+using CydeTia.Gameplay.Entities;
+using CydeTia.Gameplay.Camera;
+using CydeTia.Gameplay.HUD;
+using CydeTia.Gameplay.Particles;
+using CydeTia.Gameplay.Entities.Ships;
+using CydeTia.Network;
+using CydeTia.Util;
+using CydeTia.Util.Serialization;
+using CydeTia.Util.DataStructures;
+using CydeTia.Util.Math;
+using CydeTia.Audio;
+using CydeTia.Util.Settings;
+using CydeTia.Gameplay.Special;
+using CydeTia.Gameplay.Buffs.BaseTypes;
+using CydeTia.Gameplay.Buffs.ContinuousBuffs;
+using CydeTia.Gameplay.Buffs.DeployableBuffs.CorrosiveFilters;
+using CydeTia.Gameplay.Buffs.DeployableBuffs.MendingPayload;
+using CydeTia.Graphics.CollisionDetection.BaseHull;
+using CydeTia;
+using CydeTia.Gameplay.Entities.Ships.AIShips;
+using CydeTia.Gameplay.Tutorial.TutorialScripting;
+using CydeTia.Gameplay.Levels.LevelScripting;
+using CydeTia.Gameplay.Entities.Mobiles;
+using CydeTia.Gameplay.Entities.CosmeticEntities;
+using CydeTia.Gameplay.Entities.WorldObjects.StandardWObjects;
+using CydeTia.Gameplay.Projectiles.SpecialProjectiles;
+using CydeTia.Gameplay.Buffs.Sage.SageSurge;
+using CydeTia.Gameplay.Geometry.Effects;
+using CydeTia.Gameplay.CameraEffects;
+using CydeTia.Gameplay.EventSystem;
+using CydeTia.Gameplay.Buffs.DeployableBuffs.DarkMatters;
+using CydeTia.Gameplay.Entities.WorldObjects;
+using CydeTia.Gameplay.EventSystem.GeminiEvents;
+using CydeTia.Util.Lidgren;
+using CydeTia.Gameplay.Fields;
+using Lidgren.Network;
+
+using Microsoft.Xna.Framework;
+using Microsoft.Xna.Framework.Graphics;
+using Microsoft.Xna.Framework.Audio;
+using Microsoft.Xna.Framework.Content;
+using Microsoft.Xna.Framework.GamerServices;
+using Microsoft.Xna.Framework.Input;
+using Microsoft.Xna.Framework.Media;
+using CydeTia.Gameplay.Geometry;
+using CydeTia.Gameplay.Buffs.DeployableBuffs;
+using CydeTia.Gameplay.Levels;
+using CydeTia.Gameplay.Abilities.ProjectileAbilities;
+using CydeTia.Gameplay.Abilities.ProjectileAbilities.Normal;
+using CydeTia.Gameplay.Abilities.ProjectileAbilities.Homing;
+using CydeTia.Gameplay.Abilities.ProjectileAbilities.Mines;
+using CydeTia.Gameplay.Abilities.ProjectileAbilities.SpecialCases;
+using CydeTia.Gameplay.Abilities.ChargedAbilities;
+using CydeTia.Gameplay.Abilities.ConeAbilities;
+using CydeTia.Gameplay.Abilities.ArchetypeAbilities;
+using CydeTia.Gameplay.Abilities.LaserAbilities;
+using CydeTia.Gameplay.Abilities.DefensiveAbilities;
+using CydeTia.Gameplay.Abilities.FieldAbilities;
+using CydeTia.Gameplay.Abilities.MovementAbilities;
+using CydeTia.Gameplay.Abilities.StealthAbilities;
+using CydeTia.Gameplay.Abilities.WObjectAbilities;
+using CydeTia.Gameplay.Abilities.GeminiConsumeAbilities;
+using CydeTia.Gameplay.Abilities.DeployAbilities;
+using CydeTia.Gameplay.Abilities.MiscAbilities;
+using CydeTia.Gameplay.Abilities.SageAbilities;
+using CydeTia.Gameplay.Abilities.PassiveAbilities;
+using CydeTia.Gameplay.Abilities.PassiveAbilities.GenericPassives;
+using CydeTia.Gameplay.Abilities.RostrumAbilities;
+using CydeTia.Gameplay.Buffs.Rostrum;
+using CydeTia.Gameplay.Gathering;
+namespace CydeTia.Gameplay.Abilities
+{
+    public static partial class AbilityManager
+    {
+        /// <summary>
+        /// Warhead bonus damage as a fraction added on top of base damage. At 0.2 a 50-damage
+        /// rocket becomes 50 * 1.2 = 60. Only positive damage is scaled; see
+        /// Passive_EmpoweredWarheads.
+        /// </summary>
+        private const float EmpoweredWarheadsDamageRatio = 0.2f;//20% bonus damage
+        /// <summary>
+        /// Mine bonus damage as a fraction. At 0.25 a 40-damage mine becomes 40 * 1.25 = 50.
+        /// </summary>
+        private const float EmpoweredMineCoresDamageRatio = 0.25f;//25
+        /// <summary>
+        /// Fraction taken off a mine's energy cost by Passive_EmpoweredMineCores. At 0 the cost is
+        /// multiplied by 1 and stays as it was.
+        /// </summary>
+        private const float EmpoweredMineCoresEnergyRatio = 0f;
+        /// <summary>
+        /// Stack count for the Shroud passive, paired with the two Shroud limits below. These are
+        /// public constants, so other code can read them.
+        /// </summary>
+        public const int ShroudStacks = 5;
+        public const float ShroudMaxDamageIncrease = 1.75f;
+        public const float ShroudMaxSiphon = .30f;
+        /// <summary>
+        /// Stack count for the Fortification passive, paired with FortMaxDamageIncrease and
+        /// FortMaxMitigate.
+        /// </summary>
+        public const int FortificationStacks = 5;
+        public const float FortMaxDamageIncrease = 1.3f;
+        public const float FortMaxMitigate = .7f;
+        public const float CorrosiveStrikeMultiplier = .5f;
+        public const float ShieldScrambleAmount = .2f;
+        public const float ShieldScrambleSiphon = .02f;
+        /// <summary>
+        /// Upper bound of outgoing projectile damage that Passive_MendingPayloads turns into
+        /// healing. Shots with damage above this keep hurting as normal.
+        /// </summary>
+        public const float MendingPayloadHealAmount = 5;
+        /// <summary>
+        /// Flat damage added to every mine fired while Passive_AdditionModule applies. It is added,
+        /// not multiplied: a 20-damage mine becomes 50.
+        /// </summary>
+        private const float AdditionModuleDamage = 30;
+        /// <summary>
+        /// Flat amount added to a mine's EnergyCost by Passive_DivisionModule. It applies only when
+        /// the mine's damage is positive.
+        /// </summary>
+        private const float DivisionModuleSiphon = 25;
+        private const float SubtractionModuleHeal = 10;
+        /// <summary>
+        /// Amount subtracted from a mine's BeaconEffectRange by Passive_MultiplicationModule. It is
+        /// used together with the damage ratio below.
+        /// </summary>
+        private const float MultiplicationModuleRange = 250;
+        /// <summary>
+        /// Multiplier on mine damage for Passive_MultiplicationModule. At 0.5 a 40-damage mine
+        /// becomes 20.
+        /// </summary>
+        private const float MultiplicationModuleDamageRatio = 0.5f;
+        /// <summary>
+        /// Paired damage and mitigation multipliers. 1.15 raises the value by 15% and 0.85 lowers
+        /// it by 15%.
+        /// </summary>
+        public const float TTuningDamageMod = 1.15f;
+        public const float TTuningMitigateMod = .85f;
+        public const float SwiftSoulMultiplier = .75f;
+        public const float SwiftSoulDuration = 6;
+        public const float SalvationHealAmount = 275;
+        /// <summary>
+        /// Paired values: the buff is a 25% fraction and the nerf a 10% fraction.
+        /// </summary>
+        public const float GlassCannonBuff = .25f;
+        public const float GlassCannonNerf = .1f;
+        public const float ShieldAmpRadiusMult = 1f;
+        public const float ShieldAmpMitigate = .33f;
+        public const float TranscendenceHealPerSec = 10;
+        public const float EconomizerMod = .5f;
+        private const float SlipPlatingMultiplier = .7f;
+        private const float SteadfastThreadMultiplier = .75f;
+        private const float ReliableWeaponryMultiplier = .25f;
+        public const float FallbackShieldingMultiplier = .67f;
+        public const float SecurityShieldingHealPerSecond = 60;
+        public const float PersistenceMultiplier = .75f;
+        /// <summary>
+        /// At 1.333 a value of 3 becomes about 4.
+        /// </summary>
+        private const float EntanglementMultiplier = 1.333f;
+        private const float CorrosiveBeaconDuration = 2;
+        public const float HealogramsHealAmount = 30;
+    
+        #region Dictionaries
+        /// <summary>
+        /// These dictionaries are declared without initializers. They stay null until assigned, so
+        /// reading them before setup throws.
+        /// </summary>
+        public static Dictionary<AbilityType, string> AbilityTypePrefixes; 
+        public static Dictionary<Archetype, Ability> ArchetypeSageAbilities;
+        public static Dictionary<Archetype, int> ArchetypeSageButtons;
+        /// <summary>
+        /// ushort holds 0 to 65535.
+        /// </summary>
+        public static ushort CurrentEntityUID; 
+        #endregion
+
+        #region AbilityTemplates
+        #region ProjectileAbilities
+        /// <summary>
+        /// Every field in these regions is one static template instance. All code that reads the
+        /// field shares that same object, so a change to a field on a template is seen everywhere.
+        /// Static initializers in this file run in textual order. Passives whose delegates read the
+        /// constants above are unaffected by that order, because const values are fixed at compile
+        /// time.
+        /// </summary>
+        public static FireDumbMine P_DumbMine = new FireDumbMine();
+        public static FireStealthMine P_StealthMine = new FireStealthMine();
+        public static FireNX180 P_NX180 = new FireNX180();
+        public static FireSwarmers P_Swarmers = new FireSwarmers();
+        public static FireLongbow P_Longbow = new FireLongbow();
+        /// <summary>
+        /// Built the same way as P_Longbow. As a separate instance it can be configured apart from
+        /// the normal Longbow.
+        /// </summary>
+        public static FireLongbow P_InfiniteLongbow = new FireLongbow();
+        public static FireASPRocket P_ASPRocket = new FireASPRocket();
+        /// <summary>
+        /// Separate instance from P_ASPRocket with the same constructor.
+        /// </summary>
+        public static FireASPRocket P_InfiniteASPRocket = new FireASPRocket();
+        public static FireAnathemosRelic P_AnathemosRelic = new FireAnathemosRelic();
+        public static FireGhostRocket P_GhostRocket = new FireGhostRocket();
+        public static FireStealthBomb P_StealthBomb = new FireStealthBomb();
+        /// <summary>
+        /// Declared as the base ChargingAbility while holding a SuperSineShot. Code that reads this
+        /// field sees only ChargingAbility members unless it casts.
+        /// </summary>
+        public static ChargingAbility P_SuperSineShot = new SuperSineShot();
+        public static PlasmaTrail P_PlasmaTrail = new PlasmaTrail();
+        public static FireSentinelMine P_SentinelMine = new FireSentinelMine();
+        public static ChargingAbility P_Boomerang = new Boomerang();
+        public static FireRemoteMine P_RemoteMine = new FireRemoteMine();
+        public static FirePlasmaDisc P_PlasmaDisc = new FirePlasmaDisc();
+        public static FireWebRocket P_WebRocket = new FireWebRocket();
+        public static FireTriShot P_TriShot = new FireTriShot();
+        public static ChargingAbility P_Sparks = new SparkAbility();
+        public static FirePounceMine P_PounceMine = new FirePounceMine();
+        public static FireGeminiSeekerMissles P_GeminiSeekers = new FireGeminiSeekerMissles();
+        public static FireSmartRocket P_SmartRocket = new FireSmartRocket();
+        public static FireMissleSalvo P_MissleSalvo = new FireMissleSalvo();
+        public static FireBeamEmitter P_XBeamEmitter = new FireBeamEmitter();
+        /// <summary>
+        /// Same type as P_XBeamEmitter; the constructor argument separates this variant from it.
+        /// </summary>
+        public static FireBeamEmitter P_TriBeamShot = new FireBeamEmitter(-1);
+        /// <summary>
+        /// Another FireBeamEmitter variant, chosen by its own constructor argument.
+        /// </summary>
+        public static FireBeamEmitter P_EnergyBarrier = new FireBeamEmitter(-2);
+        public static FireHeatSeeker P_HeatSeeker = new FireHeatSeeker();
+        public static FireComet P_Comet = new FireComet();
+        public static PlasmaLauncher P_PlasmaLauncher = new PlasmaLauncher();
+        public static ChargingAbility P_ConvergingShot = new ConvergingPlasmaShot();
+        public static VaultFlail P_VaultFlail = new VaultFlail();
+        public static FirePlasmaWave P_PlasmaWave = new FirePlasmaWave();
+        public static GattlingLaserCannon P_GatlingLaserCannon = new GattlingLaserCannon();
+        /// <summary>
+        /// The object initializer sets HeavyGatlingCannon right after construction. This is the
+        /// only difference from P_GatlingLaserCannon shown here.
+        /// </summary>
+        public static GattlingLaserCannon P_HeavyGatlingLaserCannon = new GattlingLaserCannon() { HeavyGatlingCannon = true };
+        public static Shotgun P_Shotgun = new Shotgun();
+        /// <summary>
+        /// Heavy variant, flagged through the object initializer.
+        /// </summary>
+        public static Shotgun P_HeavyShotgun = new Shotgun() { HeavyShotgun = true };
+        public static FireBlackNeedle P_BlackNeedle = new FireBlackNeedle();
+        public static FireHeatCanister P_HeatCanister = new FireHeatCanister();
+        public static ChargingAbility P_SpiralShot = new SpiralShot();
+        public static FireBlossomShot P_BlossomShot = new FireBlossomShot();
+        public static GrenadeLauncher P_GrenadeLauncher = new GrenadeLauncher();
+        public static ChargingAbility P_PlasmaOrb = new PlasmaOrb();
+        public static FireClusterBomb P_ClusterBomb = new FireClusterBomb();
+        public static FireTeleorb P_Teleorb = new FireTeleorb();
+        public static FireIlliadMissle P_IlliadMissle = new FireIlliadMissle();
+        public static GeminiTrail P_GeminiTrail = new GeminiTrail();
+        public static FireStealthSentinels P_StealthSentinels = new FireStealthSentinels();
+        public static ChargingAbility P_DarkMatterOrb = new DarkMatterOrb();
+        public static FireDualCannon P_DualCannon = new FireDualCannon();
+        /// <summary>
+        /// MegaNode variant of the dual cannon, set through the initializer.
+        /// </summary>
+        public static FireDualCannon P_MN_DualCannon = new FireDualCannon() { MegaNode = true };
+        public static FireNanoCluster P_NanoCluster = new FireNanoCluster();
+        public static FirePhotonTorpedoes P_PhotonTorpedoes = new FirePhotonTorpedoes();
+        public static FirePhotonSalvo P_PhotonSalvo = new FirePhotonSalvo();
+        public static FireChemicalWarhead P_ChemicalWarhead = new FireChemicalWarhead();
+        public static ChargingAbility P_PulseCannon = new PulseCannon();
+        public static ChargingAbility P_NX180360 = new NX180360Charge();
+        public static ChargingAbility P_TimeBomb = new TimeBomb();
+        public static ChargedCasterCore P_ChargedCasterCore = new ChargedCasterCore();
+        public static SmartGatling P_SmartGatling = new SmartGatling();
+        public static ChargingAbility P_ScrapnelGun = new ScrapnelGun();
+        public static FireContraNova P_ContraNova = new FireContraNova();
+        #endregion
+
+        #region ConeAbilities
+        public static ArcCutter C_EnergyLash = new ArcCutter();
+        public static ChargingAbility C_ShieldBash = new BashCharge();
+        public static ResonantLash C_ResonantLash = new ResonantLash();
+        public static MiningLaser C_MiningLaser = new MiningLaser();
+        public static GeminiLash C_GeminiLash = new GeminiLash();
+        public static GrowthRay C_GrowthRay = new GrowthRay();
+        public static NewtonianWaveGenerator C_NewtonianWave = new NewtonianWaveGenerator();
+        public static HardGrapple C_CargoLoader = new HardGrapple();
+        public static TractorBeam C_TractorBeam = new TractorBeam();
+        public static ChargingAbility C_PhotonBat = new PhotonBatCharge();
+        #endregion
+
+        #region LaserAbilities
+
+        public static EnergyChain L_EnergyChain = new EnergyChain();
+        public static SteppingEnergy L_SteppingEnergy = new SteppingEnergy();
+        public static HeatLaser L_HeatLaser = new HeatLaser();
+        public static MoltenBeam L_MoltenBeam = new MoltenBeam();
+        public static GeminiLaser L_Gemini = new GeminiLaser();
+        public static MercurialBeam L_MercurialBeam = new MercurialBeam();
+        public static ChargingAbility L_BebopBeam = new BebopCharge();
+        public static SappingBeam L_SappingBeam = new SappingBeam();
+        public static OverchargeBeam L_OverchargeBeam = new OverchargeBeam();
+        public static FrictionBeam L_FrictionBeam = new FrictionBeam();
+        public static RedirectBeam L_RedirectBeam = new RedirectBeam();
+        public static RailGun L_RailGun = new RailGun();
+        public static SplitBeam L_SplitBeam = new SplitBeam();
+        public static DeathBlossom L_DeathBlossom = new DeathBlossom();
+        public static ChargingAbility L_AnchorCannon = new AnchorCharge();
+        public static GravectorBeam L_GravectorBeam = new GravectorBeam();
+        #endregion
+
+        #region Fields
+
+        public static SolarFlare F_SolarFlare = new SolarFlare();
+        public static GravityField F_GravityField = new GravityField();
+        public static RepulseField F_RepulseField = new RepulseField();
+        public static KirbyPortal F_KirbyPortal = new KirbyPortal();
+        public static EnergeticBurst F_EnergeticBurst = new EnergeticBurst();
+        public static ChargingAbility F_DistantIgnition = new DistantIgnition();
+        public static DampeningRing F_DampeningRing = new DampeningRing();
+        public static StaticDischarge F_StaticDischarge = new StaticDischarge();
+        /// <summary>
+        /// Built the same way as F_StaticDischarge but is its own instance.
+        /// </summary>
+        public static StaticDischarge F_MN_StaticDischarge = new StaticDischarge();
+        public static FragilityField F_FragilityField = new FragilityField();
+        public static CruiserStrike F_CruiserStrike = new CruiserStrike();
+        public static DetonateDecoys F_DetonateDecoys = new DetonateDecoys();
+        public static Combust F_Combust = new Combust();
+        public static MassGrapple F_MassGrapple = new MassGrapple();
+        public static StarDust F_StarDust = new StarDust();
+        public static WarpChaff F_WarpChaff = new WarpChaff();
+        public static ChargingAbility F_GammaHammer = new GammaHammer();
+        #endregion
+
+        #region MovementAbilities
+
+        /// <summary>
+        /// The 120 passed in is a float argument to Blink.
+        /// </summary>
+        public static Blink M_Blink = new Blink(120f);
+        public static PowerToEngines M_PowerToEngines = new PowerToEngines();
+        public static Pounce M_Pounce = new Pounce();
+        public static Displace M_Displace = new Displace();
+        public static EnergyHooks M_EnergyHooks = new EnergyHooks();
+        public static SpookSwoop M_SpookSwoop = new SpookSwoop();
+        public static RecallBeacon M_RecallBeacon = new RecallBeacon();
+        public static ChargingAbility M_CasterCharge = new CasterBeamCharge();
+        public static SwapWithDeployed M_SwapWithDeployed = new SwapWithDeployed();
+        public static GatherDeployed M_GatherDeployed = new GatherDeployed();
+        public static AllStop M_AllStop = new AllStop();
+        public static Holoport M_Holoport = new Holoport();
+        public static ZeroStop M_ZeroStop = new ZeroStop();
+        public static TheRocket M_TheRocket = new TheRocket();
+        public static RocketOnARope M_RocketOnARope = new RocketOnARope();
+        public static GhostJoust M_GhostJoust = new GhostJoust();
+        public static XStrike M_XStrike = new XStrike();
+        public static PlasmaThruster M_PlasmaThruster = new PlasmaThruster();
+        public static ChargingAbility M_FalconDive = new FalconDive();
+        #endregion
+
+        #region StealthAbilities
+        public static Vanish S_Vanish = new Vanish();
+        public static SwoopFeint S_SwoopFeint = new SwoopFeint();
+        public static StealthScanner S_Scanner = new StealthScanner();
+        public static ScannerBuoyCone S_MN_ScannerBuoyCone = new ScannerBuoyCone();
+        /// <summary>
+        /// The node type argument separates this cone from S_MN_ScannerBuoyCone.
+        /// </summary>
+        public static ScannerBuoyCone S_MN_BaseScannerCone = new ScannerBuoyCone(NodeType.BaseHub);
+        public static MirroredDecoy S_MirroredDecoy = new MirroredDecoy();
+
+        #endregion
+
+        #region GeminiConsumeAbilities
+        public static DampeningBeams G_DampeningBeams = new DampeningBeams();
+        public static DetonateBeacons G_DetonateBeacons = new DetonateBeacons();
+        public static SabotageShields G_SabotageShields = new SabotageShields();
+        public static Attract G_Attract = new Attract();
+        public static SabotageSystems G_SabotageSystems = new SabotageSystems();
+        public static SabotageWeapons G_SabotageWeapons = new SabotageWeapons();
+        public static SabotageHeatSink G_SabotageHeatSink = new SabotageHeatSink();
+        public static SiphonShields G_SiphonShields = new SiphonShields();
+        public static GeminiGrappleChain G_GrappleChain = new GeminiGrappleChain();
+        public static FractionalCannon G_FractionalCannon = new FractionalCannon();
+        #endregion
+
+        #region DeployAbilities
+        public static ForkedPath D_ForkedPath = new ForkedPath();
+        public static DeployTetherBuoy D_TetherBuoy = new DeployTetherBuoy();
+        public static ExplosiveDecoy D_ExplosiveDecoy = new ExplosiveDecoy();
+        public static DeployLaserSnapBuoy D_LaserSnapBuoy = new DeployLaserSnapBuoy();
+        public static DeployStealthFieldGenerator D_StealthFieldGenerator = new DeployStealthFieldGenerator();
+        public static DeployShieldGenerator D_ShieldGenerator = new DeployShieldGenerator();
+        public static DeployLongbowTurret D_LongbowTurret = new DeployLongbowTurret();
+        public static DeployMercurialBeamTurret D_MercurialBeamTurret = new DeployMercurialBeamTurret();
+        public static DeployTriShotTurret D_TriShotTurret = new DeployTriShotTurret();
+        public static DeployGatlingTurret D_GatlingTurret = new DeployGatlingTurret();
+        public static DeployBaseDrone D_MN_BaseDrone = new DeployBaseDrone();
+        public static DeployAspTurret D_ASPTurret = new DeployAspTurret();
+        public static DeployTemplate D_ScannerBuoy = new DeployScanner();
+        public static DeployHealBuoy D_HealBuoy = new DeployHealBuoy();
+        public static DeploySnareBuoy D_SnareBuoy = new DeploySnareBuoy();
+        public static DeployEchoTurrets D_EchoTurrets = new DeployEchoTurrets();
+        public static DeployTemplate D_DecoyProjector = new DeployDecoyProjector();
+        public static DeployTemplate D_Dronebee = new DeployDronebee();
+        #endregion
+
+        #region WorldObjectAbilities
+        public static TheDrill WO_Drill = new TheDrill();
+        #endregion
+
+        #region DefensiveAbilities
+        public static ShieldBoost Def_ShieldBoost = new ShieldBoost();
+        public static LaserDefenseSystem Def_LaserDefenseSystem = new LaserDefenseSystem();
+        public static AmpShields Def_AmpShields = new AmpShields();
+        public static RepelTethers Def_RepelTethers = new RepelTethers();
+        public static Repulse Def_Repulse = new Repulse();
+        public static BaseHubRepulse Def_BaseHubRepulse = new BaseHubRepulse();
+        public static RepulsorCone Def_RepulsorCone = new RepulsorCone();
+        public static RetaliationLaserSystem Def_RLS = new RetaliationLaserSystem();
+        public static ShieldTap Def_ShieldTap = new ShieldTap();
+        public static SolidifyShields Def_SolidifyShields = new SolidifyShields();
+        public static FractureTime Def_FractureTime = new FractureTime();
+        public static MaintenanceSystem Def_MaintenanceSystem = new MaintenanceSystem();
+        public static MaintenanceBeam Def_MaintenanceBeam = new MaintenanceBeam();
+        public static BaseHubResupply Def_BaseHubResupply = new BaseHubResupply();
+        public static FortifyStructures Def_FortifyStructures = new FortifyStructures();
+        public static HunkerDown Def_HunkerDown = new HunkerDown();
+        public static RechargeShields Def_RechargeShields = new RechargeShields();
+        #endregion
+
+        #region MiscAbilities
+        public static Reload Reload = new Reload();
+        public static DisperseHeat DisperseHeat = new DisperseHeat();
+        public static Restock Restock = new Restock();
+        public static ForcedVenting ForcedVent = new ForcedVenting();
+        #endregion
+
+        #region Archetype Abilities
+        #region ShieldTanks'n'Guns (STNG)
+        public static Manuever A_EvasiveManuever = new Manuever();
+        public static GrappleTether A_GrappleTether = new GrappleTether();
+        public static Joust A_Joust = new Joust();
+        public static FireMissleTurret A_MissleTurret = new FireMissleTurret();
+        #endregion
+
+        #region Toolbox (TOOL)
+        public static DirectionalRepulse A_DirectionalRepulse = new DirectionalRepulse();
+        public static DecoyRing A_DecoyRing = new DecoyRing();
+        public static DecoyFeint A_DecoyFeint = new DecoyFeint();
+        public static ProjectDecoy A_ProjectDecoy = new ProjectDecoy();
+        public static FireTriMine A_TriMine = new FireTriMine();
+        #endregion
+
+        #region Celestial Beings (CEL)
+        public static ShiftShields A_ShiftShields = new ShiftShields();
+        public static CasterPulse A_CasterPulse = new CasterPulse();
+        public static Telepotentiation A_Telepotentiaton = new Telepotentiation();
+        #endregion
+        
+        #region Flail
+        public static FlickFlail A_FlickFlail = new FlickFlail();
+        public static ElectricFlail A_ElectricFlail = new ElectricFlail();
+        #endregion
+
+        #region ThrusterSentinels (THST)
+        public static DirectionalBlink A_DirectionalBlink = new DirectionalBlink();
+        public static DirectionalThrusters A_DirectionalThrusters = new DirectionalThrusters();
+        public static MineLayer A_MineLayer = new MineLayer();
+        #endregion
+
+        #region Heavy Weapons (HWEP)
+        public static HeatShift A_HeatShift = new HeatShift();
+        public static DisruptorCone A_DisruptorCone = new DisruptorCone();
+        public static FireHeavySaw A_HeavySaw = new FireHeavySaw();
+        #endregion
+
+        #region Stealth Bomber (SBMB)
+        public static StealthBomberStrike A_StealthBomberStrike = new StealthBomberStrike();
+        public static TargetLock A_TargetLock = new TargetLock();
+        #endregion
+        #region Codebreaker
+        public static DirectionalFrictionBeam A_PIN = new DirectionalFrictionBeam();
+        #endregion
+        #region SageAbilities
+        public static TimeSwell Sage_TimeSwell = new TimeSwell();
+        public static SageSurge Sage_SageSurge = new SageSurge();
+        public static SageCircle Sage_SageCircle = new SageCircle();
+        public static MartyrField Sage_MartyrField = new MartyrField();
+        public static SageBreak Sage_Break = new SageBreak();
+        public static SageSight Sage_Sight = new SageSight();
+        public static SageWave Sage_Wave = new SageWave();
+        public static SageNova Sage_Nova = new SageNova();
+        public static ChargingAbility Sage_Translocate = new SageTranslocateCharge();
+
+        #endregion
+
+        #endregion
+
+        #region PassiveAbilities
+        public static Salvage Passive_Salvage = new Salvage();
+        public static DeadlyManuevers Passive_DeadlyManuevers = new DeadlyManuevers();
+        public static DeadlyBeacons Passive_DeadlyBeacons = new DeadlyBeacons();
+        public static TacticalWeaponsBoost Passive_TacticalWeaponsBoost = new TacticalWeaponsBoost();
+        public static FeignDeath Passive_FeignDeath = new FeignDeath();
+        public static MinorRepulsion Passive_MinorRepulsion = new MinorRepulsion();
+        public static AuxiliaryShielding Passive_AuxiliaryShielding = new AuxiliaryShielding();
+        public static ImplosiveDeath Passive_ImplosiveDeath = new ImplosiveDeath();
+        public static IgniteCore Passive_IgniteCore = new IgniteCore();
+        public static HeatWave Passive_HeatWave = new HeatWave();
+        public static EMP Passive_EMP = new EMP();
+        public static ArcingOverload Passive_ArcingOverload = new ArcingOverload();
+        public static ShedBeacons Passive_ShedBeacons = new ShedBeacons();
+        public static DumpPayload Passive_DumpPayload = new DumpPayload();
+        public static MigrateBeacons Passive_MigrateBeacons = new MigrateBeacons();
+        public static PiercingBeacons Passive_PiercingBeacons = new PiercingBeacons();
+        public static HarnessEnergy Passive_HarnessEnergy = new HarnessEnergy();
+        public static MagneticAttraction Passive_MagneticAttraction = new MagneticAttraction();
+        public static StationaryCloaking Passive_StationaryCloaking = new StationaryCloaking();
+        public static MinorDampeningField Passive_MinorDampeningField = new MinorDampeningField();
+        public static CriticalTimeLoop Passive_CriticalTimeLoop = new CriticalTimeLoop();
+        /// <summary>
+        /// The field name and the type name differ. The field name is kept as it stands.
+        /// </summary>
+        public static CaptureEnergy Passive_DEAD = new CaptureEnergy();
+        public static ReflectedDecoy Passive_ReflectedDecoy = new ReflectedDecoy();
+        public static ActiveLaserDefense Passive_ActiveLaserDefense = new ActiveLaserDefense();
+        public static ReplaySalvo Passive_ReplaySalvo = new ReplaySalvo();
+        public static ReactiveShielding Passive_ReactiveShielding = new ReactiveShielding();
+        public static ViolentImpulses Passive_ViolentImpulses = new ViolentImpulses();
+        public static DeceptiveWarheads Passive_DeceptiveWarheads = new DeceptiveWarheads();
+        public static HarvestMineCores Passive_HarvestMineCores = new HarvestMineCores();
+        public static PeriliumPhasing Passive_PeriliumPhasing = new PeriliumPhasing();
+        public static PredatorSystem Passive_PredatorSystem = new PredatorSystem();
+        public static OpportuneBlows Passive_OpportuneBlows = new OpportuneBlows();
+        public static KineticHarvest Passive_KineticHarvest = new KineticHarvest();
+        public static PersistentCloak Passive_PersistentCloak = new PersistentCloak();
+        /// <summary>
+        /// The field name and the type name differ. The field name is kept as it stands.
+        /// </summary>
+        public static SpiritLink Passive_SHARE = new SpiritLink();
+        public static AgileDeployment Passive_AgileDeployment = new AgileDeployment();
+        public static BattleHardenedDeployable Passive_BattleHardenedDeployables = new BattleHardenedDeployable();
+        public static DeployableAuxThrusters Passive_DeployableAuxThrusters = new DeployableAuxThrusters();
+        public static TopGun Passive_TopGun = new TopGun();
+        public static ProximityPlating Passive_ProximityPlating = new ProximityPlating();
+        public static RecycleBeacons Passive_RecycleBeacons = new RecycleBeacons();
+        public static ThermalConduction Passive_ThermalConduction = new ThermalConduction();
+        public static EmergencyPayload Passive_EmergencyPayload = new EmergencyPayload();
+        public static ResonantSaw Passive_ResonantSaw = new ResonantSaw();
+        public static Shroud Passive_Shroud = new Shroud();
+        public static Fortification Passive_Fortifications = new Fortification();
+        public static Continuity Passive_Continuity = new Continuity();
+        public static BouncePlating Passive_BouncePlating = new BouncePlating();
+        public static Battery Passive_Battery = new Battery();
+        public static SupportSystems Passive_SupportSystems = new SupportSystems();
+        public static Guardian Passive_Guardian = new Guardian();
+        public static HeatBleed Passive_HeatBleed = new HeatBleed();
+        public static Mothership Passive_Mothership = new Mothership();
+        public static StubbornThread Passive_StubbornThread = new StubbornThread();
+        public static PrismPlating Passive_PrismPlating = new PrismPlating();
+        public static ImpulseControl Passive_ImpulseControl = new ImpulseControl();
+        public static ArachnidWarheads Passive_ArachnidWarheads = new ArachnidWarheads();
+        /// <summary>
+        /// Conditional-based passives share one class per effect. The delegate passed in decides
+        /// when the effect applies, so two fields with the same condition are still separate
+        /// instances.
+        /// </summary>
+        public static ConditionalAmplifyDamage Passive_ImprovedPhotocell = new ConditionalAmplifyDamage(Conditional.OnRotating);
+        public static ConditionalAmplifyDamage Passive_AmplifyRig = new ConditionalAmplifyDamage(Conditional.OnMoving);
+        public static ConditionalAmplifyDamage Passive_LaserAmp = new ConditionalAmplifyDamage(Conditional.OnFireLaser);
+        public static ConditionalAmplifyDamage Passive_MeleeAmp = new ConditionalAmplifyDamage(Conditional.OnMelee);
+        public static ConditionalAmplifyDamage Passive_AEAmp = new ConditionalAmplifyDamage(Conditional.OnFireAE);
+        public static ConditionalAmplifyDamage Passive_DamageAmp = new ConditionalAmplifyDamage(delegate(Entity caster, Entity target)
+                                                                                                {
+                                                                                                    // Any IDamagable target qualifies, so this applies
+                                                                                                    // to all damage, whatever the source.
+                                                                                                    return target is IDamagable;
+                                                                                                });
+        public static ConditionalAmplifyDamage Passive_AdvancedDamageAmp = new ConditionalAmplifyDamage(delegate(Entity caster, Entity target)
+                                                                                                        {
+                                                                                                            // Same IDamagable condition as Passive_DamageAmp,
+                                                                                                            // but a separate instance, so the two can be tuned
+                                                                                                            // independently.
+                                                                                                            return target is IDamagable;
+                                                                                                        }); 
+        public static ConditionalAmplifyDamage Passive_AdvancedLaserAmp = new ConditionalAmplifyDamage(Conditional.OnFireLaser);
+        public static ConditionalAmplifyDamage Passive_AdvancedAEAmp = new ConditionalAmplifyDamage(Conditional.OnFireAE); 
+        public static ConditionalAmplifyDamage Passive_Ultimamp = new ConditionalAmplifyDamage(Conditional.OnFireProjectile);
+        public static ConditionalEfficiency Passive_EfficientManuevers = new ConditionalEfficiency(Conditional.OnRotating);
+        public static ConditionalEfficiency Passive_EfficientCannon = new ConditionalEfficiency(Conditional.OnMoving);
+        public static ConditionalEfficiency Passive_OptimizedRig = new ConditionalEfficiency(Conditional.OnFireLaser);
+        public static ConditionalEfficiency Passive_EfficientHostility = new ConditionalEfficiency(Conditional.OnFireProjectile);
+        /// <summary>
+        /// Plating instances are keyed by the Conditional passed in. Several fields share the same
+        /// condition here.
+        /// </summary>
+        public static ConditionalPlating Passive_AdvancedAntiMinePlating = new ConditionalPlating(Conditional.OnMineDamage);
+        public static ConditionalPlating Passive_AdvancedAvoidancePlating = new ConditionalPlating(Conditional.OnProjectileDamage);
+        public static ConditionalPlating Passive_MirroredPlating = new ConditionalPlating(Conditional.OnEnergyWeaponDamage);
+        public static ConditionalPlating Passive_AntiMinePlating = new ConditionalPlating(Conditional.OnMineDamage);
+        public static ConditionalPlating Passive_AvoidancePlating = new ConditionalPlating(Conditional.OnProjectileDamage);
+        public static ConditionalPlating Passive_AntiProjectilePlating = new ConditionalPlating(Conditional.OnProjectileDamage);
+        public static ConditionalPlating Passive_MeleePlating = new ConditionalPlating(Conditional.OnMineDamage);
+        public static ConditionalPlating Passive_AdvancedMeleePlating = new ConditionalPlating(Conditional.OnMineDamage);
+        /// <summary>
+        /// Each ModEffectStat is tied to one BaseHull.Stat through its constructor.
+        /// </summary>
+        public static ModEffectStat Passive_HeatDeflectPlating = new ModEffectStat(BaseHull.Stat.HeatGain);
+        public static ModEffectStat Passive_InsulatedPerlite = new ModEffectStat(BaseHull.Stat.HeatGain);
+        public static ModEffectStat Passive_InsulatedPlating = new ModEffectStat(BaseHull.Stat.HeatGain);
+        public static ModEffectStat Passive_ResistivePlating = new ModEffectStat(BaseHull.Stat.HeatGain);
+        public static ModEffectStat Passive_Ohmwrecker = new ModEffectStat(BaseHull.Stat.EnergyCost);
+        public static ModEffectStat Passive_GroundPlating = new ModEffectStat(BaseHull.Stat.CollisionSiphon);
+        public static ConditionalQuicken Passive_QuickenCannon = new ConditionalQuicken(Conditional.OnMoving);
+        public static ConditionalQuicken Passive_QuickenRig = new ConditionalQuicken(Conditional.OnRotating);
+        public static ConditionalQuicken Passive_RapidRockets = new ConditionalQuicken(Conditional.OnFireProjectile);
+        public static ConditionalQuicken Passive_RapidGyros = new ConditionalQuicken(Conditional.OnFireLaser);
+        public static ConditionalQuicken Passive_RapidImpulses = new ConditionalQuicken(Conditional.OnMelee);
+        public static ConditionalQuicken Passive_MinorQuicken = new ConditionalQuicken(Conditional.LowHUD);
+        public static ConditionalQuicken Passive_HostileQuicken = new ConditionalQuicken(Conditional.InCombat);
+        public static ConditionalQuicken Passive_MercurialMineCores = new ConditionalQuicken(Conditional.OnFireMine);
+        public static ConditionalQuicken Passive_Amplifier = new ConditionalQuicken(Conditional.OnBuff);
+        public static ConditionalQuicken Passive_AuxProjectors = new ConditionalQuicken(Conditional.OnApplySystemDebuff);
+        public static ConditionalLifeSiphon Passive_SiphonRig = new ConditionalLifeSiphon(Conditional.OnFireLaser);
+        public static ConditionalLifeSiphon Passive_SiphonWarheads = new ConditionalLifeSiphon(Conditional.OnFireProjectile);
+        public static ConditionalLifeSiphon Passive_SiphonMineCores = new ConditionalLifeSiphon(Conditional.OnFireMine);
+        public static ConditionalOnDamageDebuff Passive_GrapplingStrikes = new ConditionalOnDamageDebuff(Conditional.OnMelee);
+        public static ConditionalOnDamageDebuff Passive_DampeningStrikes = new ConditionalOnDamageDebuff(Conditional.OnFireLaser);
+        /// <summary>
+        /// Triggers on either projectile fire or melee. The combined condition is true when either
+        /// test passes.
+        /// </summary>
+        public static ConditionalOnDamageDebuff Passive_PiercingStrikes = new ConditionalOnDamageDebuff(delegate (Entity caster, Entity target) { return Conditional.OnFireProjectile(caster, target) || Conditional.OnMelee(caster, target); });
+        public static ConditionalOnDamageDebuff Passive_DampeningWarheads = new ConditionalOnDamageDebuff(Conditional.OnFireProjectile);
+        public static ConditionalOnDamageDebuff Passive_DampeningMineCores = new ConditionalOnDamageDebuff(Conditional.OnFireMine);
+        public static ConditionalOnDamageDebuff Passive_DisablingMineCores = new ConditionalOnDamageDebuff(Conditional.OnFireMine);
+        public static ConditionalOnDamageDebuff Passive_CorrosiveStrikes = new ConditionalOnDamageDebuff(Conditional.OnMelee);
+        public static ConditionalOnDamageDebuff Passive_ScrambleShields = new ConditionalOnDamageDebuff(Conditional.OnFireMine);
+        public static ConditionalOnDamageBuff Passive_MobileCannon = new ConditionalOnDamageBuff(Conditional.OnMoving);
+        public static ConditionalOnDamageBuff Passive_ZealShielding = new ConditionalOnDamageBuff(Conditional.InCombat);
+        public static ConditionalOnTakeDamageBuff Passive_EscapeThrusters = new ConditionalOnTakeDamageBuff(Conditional.LowHUD);
+        /// <summary>
+        /// The Stat argument decides which statistic the speed-based regeneration feeds.
+        /// </summary>
+        public static SpeedBasedStatRegen Passive_StellarWindFunnels = new SpeedBasedStatRegen(Stat.ProjectileDamage);
+        public static SpeedBasedStatRegen Passive_SteadfastShielding = new SpeedBasedStatRegen(Stat.ShieldRegen);
+        public static SpeedBasedStatRegen Passive_VentilationSystem = new SpeedBasedStatRegen(Stat.HeatDampening);
+        public static SpeedBasedStatRegen Passive_AgileShielding = new SpeedBasedStatRegen(Stat.ShieldRegen);
+        public static SpeedBasedStatRegen Passive_StellarShielding = new SpeedBasedStatRegen(Stat.ShieldRegen);
+        /// <summary>
+        /// The trailing comment and the 0.75 argument are both kept here as they stand.
+        /// </summary>
+        public static StatBasedPeriodicBuff Passive_HeatFlash = new StatBasedPeriodicBuff(Stat.HeatGain, .75f); //25% chance
+        public static StatShielding Passive_EnergyShield = new StatShielding(Stat.EnergyRegen);
+        public static StatShielding Passive_AbsorbantShield = new StatShielding(Stat.CollisionSiphon);
+        public static StatShielding Passive_ThermalShield = new StatShielding(Stat.HeatDampening);
+        public static StatShielding Passive_UnstableBarrier = new StatShielding(Stat.KillReward);
+        public static StatDamageBoost Passive_WeaponizedExhaust = new StatDamageBoost(Stat.ProjectileDamage);
+        public static StatDamageBoost Passive_Overkill = new StatDamageBoost(Stat.HeatDampening);
+        public static StatDamageBoost Passive_DICE = new StatDamageBoost(Stat.LaserDamage);
+        public static StatRegenReroute Passive_Overcharger = new StatRegenReroute(Stat.EnergyRegen);
+        public static StatRegenReroute Passive_ThermalCircuits = new StatRegenReroute(Stat.HeatDampening);
+        /// <summary>
+        /// The next six passives all use an IDamagable target test. They differ only in which Stat
+        /// they affect: HeatGain, EnergyCost or ShieldDamage.
+        /// </summary>
+        public static ConditionalDamageStat Passive_ThermalWarheads = new ConditionalDamageStat(delegate(Entity caster, Entity target)
+                                                                                                {
+                                                                                                    return target is IDamagable;
+                                                                                                }, Stat.HeatGain);
+        public static ConditionalDamageStat Passive_ThermalMineCores = new ConditionalDamageStat(delegate(Entity caster, Entity target)
+                                                                                                {
+                                                                                                    return target is IDamagable;
+                                                                                                }, Stat.HeatGain);
+        public static ConditionalDamageStat Passive_SappingWarheads = new ConditionalDamageStat(delegate(Entity caster, Entity target)
+                                                                                                {
+                                                                                                    return target is IDamagable;
+                                                                                                }, Stat.EnergyCost);
+        public static ConditionalDamageStat Passive_SappingMineCores = new ConditionalDamageStat(delegate(Entity caster, Entity target)
+                                                                                                    {
+                                                                                                        return target is IDamagable;
+                                                                                                    }, Stat.EnergyCost); 
+        public static ConditionalDamageStat Passive_ChargedWarheads = new ConditionalDamageStat(delegate(Entity caster, Entity target)
+                                                                                                 {
+                                                                                                     return target is IDamagable;
+                                                                                                 }, Stat.ShieldDamage); 
+        public static ConditionalDamageStat Passive_ChargedMineCores = new ConditionalDamageStat(delegate(Entity caster, Entity target)
+                                                                                                    {
+                                                                                                        return target is IDamagable;
+                                                                                                    }, Stat.ShieldDamage); 
+        public static ConditionalDamageStat Passive_FocusedBeams = new ConditionalDamageStat(Conditional.OnFireLaser, Stat.LaserDamage);
+
+        /// <summary>
+        /// Projectile enhancements pair a fire condition with a delegate. The delegate changes the
+        /// projectile directly, so the changes apply to the projectile being fired.
+        /// </summary>
+        public static ConditionalProjectileEnhancement Passive_EmpoweredWarheads = new ConditionalProjectileEnhancement(Conditional.OnFireProjectile,  delegate(Projectile projectile)
+                                                                                                                        {
+                                                                                                                            // Mines are excluded even though the trigger fires
+                                                                                                                            // on projectiles. The mine-only variants further
+                                                                                                                            // down handle them instead.
+                                                                                                                            if (!projectile.IsAbility(AbilityType.Mine))
+                                                                                                                            {
+                                                                                                                                    // The damage > 0 guard keeps zero-damage and healing
+                                                                                                                                    // projectiles from being scaled.
+                                                                                                                                    if (projectile.Damage > 0)
+                                                                                                                                        projectile.Damage = projectile.Damage * (1 + AbilityManager.EmpoweredWarheadsDamageRatio);
+                                                                                                                            }
+                                                                                                                        });
+        public static ConditionalProjectileEnhancement Passive_AdvancedThermalWarheads = new ConditionalProjectileEnhancement(Conditional.OnFireProjectile, delegate(Projectile projectile)
+                                                                                                                              {
+                                                                                                                                  if (!projectile.IsAbility(AbilityType.Mine))
+                                                                                                                                  {
+                                                                                                                                      if (projectile.Damage > 0)
+                                                                                                                                          projectile.Heat = Conditional.OnHeatFlashFire(1);
+                                                                                                                                  }
+                                                                                                                              });
+        public static ConditionalProjectileEnhancement Passive_EmpoweredMineCores = new ConditionalProjectileEnhancement(Conditional.OnFireMine, delegate(Projectile projectile)
+                                                                                                                                {
+                                                                                                                                    // The trigger is OnFireMine, but the delegate checks
+                                                                                                                                    // the mine type again. The enhancement therefore
+                                                                                                                                    // only changes projectiles that are actually mines.
+                                                                                                                                    if (projectile.IsAbility(AbilityType.Mine))
+                                                                                                                                    {
+                                                                                                                                        if (projectile.Damage > 0)
+                                                                                                                                            projectile.Damage = projectile.Damage * (1 + AbilityManager.EmpoweredMineCoresDamageRatio);
+
+                                                                                                                                        // This line sits outside the damage check. The
+                                                                                                                                        // energy cost is rescaled for every mine, including
+                                                                                                                                        // zero-damage ones.
+                                                                                                                                        projectile.EnergyCost = projectile.EnergyCost * (1 - AbilityManager.EmpoweredMineCoresEnergyRatio);
+                                                                                                                                    }
+                                                                                                                                });
+        /// <summary>
+        /// Mine counterpart of Passive_AdvancedThermalWarheads. It also replaces Heat rather than
+        /// adding to it.
+        /// </summary>
+        public static ConditionalProjectileEnhancement Passive_AdvancedThermalMineCores = new ConditionalProjectileEnhancement(Conditional.OnFireMine, delegate(Projectile projectile)
+                                                                                                                                      {
+                                                                                                                                          if (projectile.IsAbility(AbilityType.Mine))
+                                                                                                                                          {
+                                                                                                                                              if (projectile.Damage > 0)
+                                                                                                                                                  projectile.Heat = Conditional.OnHeatFlashFire(1f);
+                                                                                                                                          }
+                                                                                                                                      });
+        public static ConditionalProjectileEnhancement Passive_AdvancedSappingWarheads = new ConditionalProjectileEnhancement(Conditional.OnFireProjectile, delegate(Projectile projectile)
+                                                                                                                              {
+                                                                                                                                  if (!projectile.IsAbility(AbilityType.Mine))
+                                                                                                                                  {
+                                                                                                                                      if (projectile.Damage > 0)
+                                                                                                                                          projectile.EnergyCost = 1;
+                                                                                                                                  }
+                                                                                                                              });
+        public static ConditionalProjectileEnhancement Passive_AdvancedChargedWarheads = new ConditionalProjectileEnhancement(Conditional.OnFireProjectile, delegate(Projectile projectile)
+                                                                                                                              {
+                                                                                                                                  if (!projectile.IsAbility(AbilityType.Mine))
+                                                                                                                                  {
+                                                                                                                                      if (projectile.Damage > 0)
+                                                                                                                                          projectile.Charged = true;
+                                                                                                                                  }
+                                                                                                                              });
+        public static ConditionalProjectileEnhancement Passive_AdvancedSappingMineCores = new ConditionalProjectileEnhancement(Conditional.OnFireMine, delegate(Projectile projectile)
+                                                                                                                                      {
+                                                                                                                                          if (projectile.IsAbility(AbilityType.Mine))
+                                                                                                                                          {
+                                                                                                                                              if (projectile.Damage > 0)
+                                                                                                                                                  projectile.EnergyCost = 1;
+                                                                                                                                          }
+                                                                                                                                      });
+        public static ConditionalProjectileEnhancement Passive_AdvancedChargedMineCores = new ConditionalProjectileEnhancement(Conditional.OnFireMine, delegate(Projectile projectile)
+                                                                                                                                      {
+                                                                                                                                          if (projectile.IsAbility(AbilityType.Mine))
+                                                                                                                                          {
+                                                                                                                                              if (projectile.Damage > 0)
+                                                                                                                                                  projectile.Charged = true;
+                                                                                                                                          }
+                                                                                                                                      });
+        /// <summary>
+        /// Only non-mine projectiles are converted. For mines, Passive_SubtractionModule does the
+        /// flip with its own colour.
+        /// </summary>
+        public static ConditionalProjectileEnhancement Passive_MendingPayloads = new ConditionalProjectileEnhancement(Conditional.OnFireProjectile, delegate (Projectile projectile)
+        {
+            if (!projectile.IsAbility(AbilityType.Mine))
+            {
+                // Only small hits are converted into heals. A 4-damage shot becomes a 4-point
+                // heal. A 6-damage shot is left alone, because 6 is above MendingPayloadHealAmount
+                // (5). Zero and negative damage are skipped, so a shot that already heals is not
+                // flipped back.
+                if (projectile.Damage > 0 && projectile.Damage <= MendingPayloadHealAmount)
+                {
+                    // Healing is expressed as negative damage. The IsHealing flag and the beacon
+                    // colour below are set together with the sign, so all three stay consistent.
+                    projectile.Damage = projectile.Damage * -1;
+                    projectile.IsHealing = true;
+                    projectile.BeaconColor = Constants.MendingPayloadColor;
+                }
+            }
+        });
+        /// <summary>
+        /// The mine modules below have no mine-type check of their own. They rely entirely on the
+        /// OnFireMine condition.
+        /// </summary>
+        public static ConditionalProjectileEnhancement Passive_AdditionModule = new ConditionalProjectileEnhancement(Conditional.OnFireMine, delegate (Projectile projectile)
+         {
+             // Unconditional addition, so a zero-damage mine gains 30 damage. A -10 healing mine
+             // becomes +20.
+             projectile.Damage += AdditionModuleDamage;
+         });
+        public static ConditionalProjectileEnhancement Passive_DivisionModule = new ConditionalProjectileEnhancement(Conditional.OnFireMine, delegate (Projectile projectile)
+         {
+             // Mines with zero or negative damage get no extra energy cost.
+             if (projectile.Damage > 0)
+             {
+                 projectile.EnergyCost += DivisionModuleSiphon;
+             }
+         });
+
+        /// <summary>
+        /// When several mine modules are active, the result depends on which one runs first. Take a
+        /// 20-damage mine. Addition then Subtraction gives -(20 + 30) = -50. Subtraction then
+        /// Addition gives -20 + 30 = 10. Division adds its cost only while damage is still
+        /// positive.
+        /// </summary>
+        public static ConditionalProjectileEnhancement Passive_SubtractionModule = new ConditionalProjectileEnhancement(Conditional.OnFireMine, delegate (Projectile projectile)
+        {
+            // Unlike Passive_MendingPayloads, there is no damage check here. The sign flips on
+            // every mine this applies to. A 20-damage mine becomes -20. If the damage is already
+            // negative it becomes positive again.
+            projectile.Damage = projectile.Damage * -1;
+            projectile.IsHealing = true;
+            projectile.BeaconColor = Constants.MendingMineColor;
+        });
+        public static ConditionalProjectileEnhancement Passive_MultiplicationModule = new ConditionalProjectileEnhancement(Conditional.OnFireMine, delegate (Projectile projectile)
+        {
+            // No lower bound is applied here. A BeaconEffectRange below 250 ends up negative after
+            // the subtraction.
+            projectile.BeaconEffectRange -= MultiplicationModuleRange;
+            // Scales whatever damage the mine has at this point. A healing (negative) mine keeps
+            // its sign and is halved in size.
+            projectile.Damage = projectile.Damage * MultiplicationModuleDamageRatio;
+        });
+        public static ConditionalBeaconOnDamage Passive_GeminiMineCores = new ConditionalBeaconOnDamage(Conditional.OnFireMine);
+        public static ConditionalBeaconOnDamage Passive_GeminiWarheads = new ConditionalBeaconOnDamage(Conditional.OnFireProjectile);
+        public static ConditionalBeaconOnDamage Passive_GeminiStrikes = new ConditionalBeaconOnDamage(delegate(Entity caster, Entity target)
+        {
+            // Triggers on melee or laser fire. Projectiles and mines are covered by the two
+            // instances above.
+            return Conditional.OnMelee(caster, target) || Conditional.OnFireLaser(caster, target);
+        });
+        /// <summary>
+        /// Deployable passives wrap a buff instance that is created once here and held by the
+        /// template.
+        /// </summary>
+        public static DeployedEntityBuff Passive_QuickenDeployables = new DeployedEntityBuff(new Quicken(-1, true));
+        public static DeployedEntityBuff Passive_DeployableAvoidancePlating = new DeployedEntityBuff(new ProjectileAvoid(-1, true));
+        /// <summary>
+        /// Repulsion is built with Stat.NONE and a 0.5 factor.
+        /// </summary>
+        public static DeployedEntityBuff Passive_AnchorDeployables = new DeployedEntityBuff(new Repulsion(-1, Stat.NONE, .5f));
+        public static ConditionalOnDamage Passive_DisruptingWeaponry = new ConditionalOnDamage(Conditional.OnDealDamage);
+        public static ConditionalOnModifyDamage Passive_AmpBeacons = new ConditionalOnModifyDamage(delegate(Entity caster, Entity target)
+        {
+            // Damage is modified only against Beacon or Sentinel targets.
+            return target is Beacon || target is Sentinel;
+        });
+        public static ConditionalOnModifyDamage Passive_CollisionPlating = new ConditionalOnModifyDamage(Conditional.OnCollision);
+        public static ConditionalOnModifyDamage Passive_InertialPlating = new ConditionalOnModifyDamage(Conditional.OnCollisionInbound);
+        public static ConditionalOnModifyDamage Passive_CrashPlating = new ConditionalOnModifyDamage(Conditional.OnCrash);
+        public static ConditionalOnModifyDamage Passive_PhasedPerlite = new ConditionalOnModifyDamage(Conditional.OnMove);
+        public static ConditionalOnModifyDamage Passive_Solitaire = new ConditionalOnModifyDamage(delegate(Entity caster, Entity target){
+                                                                                        // True only while the caster has no AttackingTarget.
+                                                                                        // The target argument is ignored.
+                                                                                        return caster.AttackingTarget == null;});
+        public static ConditionalOnModifyDamage Passive_Firebrand = new ConditionalOnModifyDamage(delegate(Entity caster, Entity target)
+                                                                                                   {
+                                                                                                       // The chance scales with the caster's health. It is
+                                                                                                       // Health / (2 * HealthMax), so 50% at full health
+                                                                                                       // and 25% at half health. A new random number is
+                                                                                                       // drawn on every evaluation, so the result can
+                                                                                                       // differ between calls for the same hit.
+                                                                                                       bool add = target is IDamagable && RandomHelper.NextDouble() < (caster.Health / (caster.HealthMax * 2.0));
+                                                                                                       return add;
+                                                                                                   });
+        public static ConditionalOnModifyDamage Passive_Hawk = new ConditionalOnModifyDamage(delegate(Entity caster, Entity target)
+                                                                                                   {
+                                                                                                       // Applies only while the caster is moving slower
+                                                                                                       // than half of BaseHull.RegularMaxSpeed, and only
+                                                                                                       // against IDamagable targets.
+                                                                                                       bool add = target is IDamagable && caster.Velocity.Length() < BaseHull.RegularMaxSpeed / 2.0;
+                                                                                                       return add;
+                                                                                                   });
+        public static ConditionalOnModifyDamage Passive_ReinforcedPlating = new ConditionalOnModifyDamage(delegate(Entity caster, Entity target){
+                                                                                          // Applies at or below 20% of maximum health. With
+                                                                                          // HealthMax 500 the threshold is 100.
+                                                                                          return caster.Health <= caster.HealthMax * 0.2f;});
+        
+        public static ConditionalOnModifyDamage Passive_CloakAndDagger = new ConditionalOnModifyDamage(delegate(Entity caster, Entity target)
+                                                                                                        {
+                                                                                                            // Non-Character casters never qualify, so entities
+                                                                                                            // without a cloak state always get false.
+                                                                                                            Character asChar = caster as Character;
+                                                                                                            if (asChar == null)
+                                                                                                                return false;
+                                                                                                            return asChar.Cloaked;
+                                                                                                        }); 
+        public static ConditionOnKill Passive_RIPPER = new ConditionOnKill(0,1);
+        /// <summary>
+        /// These six share SageEventType.OnMove and differ only by instance. Their tuning constants
+        /// are SwiftSoulMultiplier, SalvationHealAmount and so on, declared at the top of the
+        /// class.
+        /// </summary>
+        public static ConditionalOnAbility Passive_AvoidanceGyros = new ConditionalOnAbility(SageEventType.OnMove);
+        public static ConditionalOnAbility Passive_MendingManeuvers = new ConditionalOnAbility(SageEventType.OnMove);
+        public static ConditionalOnAbility Passive_Chronodrive = new ConditionalOnAbility(SageEventType.OnMove);
+        public static ConditionalOnAbility Passive_TempralTuning = new ConditionalOnAbility(SageEventType.OnMove);
+        public static ConditionalOnAbility Passive_SwiftSoul = new ConditionalOnAbility(SageEventType.OnMove);
+        public static ConditionalOnAbility Passive_Salvation = new ConditionalOnAbility(SageEventType.OnMove);
+        /// <summary>
+        /// All of these trigger on spawn. Values such as GlassCannonBuff and EconomizerMod are
+        /// declared above.
+        /// </summary>
+        public static ConditionalBuffOnSpawn Passive_FlyingFortress = new ConditionalBuffOnSpawn(Conditional.OnSpawn);
+        public static ConditionalBuffOnSpawn Passive_GlassCannon = new ConditionalBuffOnSpawn(Conditional.OnSpawn);
+        public static ConditionalBuffOnSpawn Passive_ShieldAmplifier = new ConditionalBuffOnSpawn(Conditional.OnSpawn);
+        public static ConditionalBuffOnSpawn Passive_BlackSnake = new ConditionalBuffOnSpawn(Conditional.OnSpawn);
+        public static ConditionalBuffOnSpawn Passive_Transcendence = new ConditionalBuffOnSpawn(Conditional.OnSpawn);
+        public static ConditionalBuffOnSpawn Passive_Economizer = new ConditionalBuffOnSpawn(Conditional.OnSpawn);
+        /// <summary>
+        /// Each of these pairs OnStatChange with a second, more specific condition.
+        /// </summary>
+        public static ConditionalOnBuff Passive_SlipPlating = new ConditionalOnBuff(Conditional.OnStatChange,Conditional.OnEvadeBuffed);
+        public static ConditionalOnBuff Passive_SteadfastThread = new ConditionalOnBuff(Conditional.OnStatChange, Conditional.OnResistHijackBuffed);
+        public static ConditionalOnBuff Passive_ReliableWeaponry = new ConditionalOnBuff(Conditional.OnStatChange, Conditional.OnResistCooldownBuffedDebuff);
+        public static ConditionalOnBuff Passive_FallbackShielding = new ConditionalOnBuff(Conditional.OnStatChange, Conditional.OnIncomingReceiveShield);
+        public static ConditionalOnBuff Passive_SecurityShielding = new ConditionalOnBuff(Conditional.OnStatChange, Conditional.OnKill);
+        public static ConditionalOnBuff Passive_Persistence =  new ConditionalOnBuff(Conditional.OnStatChange, Conditional.OnResistValueChange);
+        public static ConditionalOnBuff Passive_Entanglement = new ConditionalOnBuff(Conditional.OnStatChange, Conditional.OnHaveRootBuffDebuffRemoved);
+        public static ConditionalOnModHeal Passive_SelflessSupport = new ConditionalOnModHeal(TargetConditional.OnRepair);
+        public static ConditionalOnModHeal Passive_MendingPerlite = new ConditionalOnModHeal(TargetConditional.OnRepair);
+        /// <summary>
+        /// The removal condition comes before OnStatChange here. In Passive_MendingDrive,
+        /// OnStatChange comes last.
+        /// </summary>
+        public static ConditionalOnBeaconRemove Passive_MendingBeacons = new ConditionalOnBeaconRemove(Conditional.OnRemoveHealBeacon, Conditional.OnStatChange);
+        public static ConditionalOnBeaconAdd Passive_CorrosiveBeacons = new ConditionalOnBeaconAdd(Conditional.OnPlaceHealBeacon);
+        public static ConditionalHoT Passive_MendingDrive = new ConditionalHoT(Constants.MendingPayloadColor, Conditional.OnRepair, Conditional.OnStatChange);
+        public static OnDecoyPassive Passive_Healograms = new OnDecoyPassive(Conditional.OnDecoy);
+        
+        #endregion
+
+        #region Rostrum Abilities
+        public static ChargingAbility R_PositiveParticle = new RostrumPositiveCharge();
+        public static ChargingAbility R_NegativeParticle = new RostrumNegativeCharge();
+        public static ChargingAbility R_NeutralParticle = new RostrumNeutralCharge();
+        public static RostrumGrowthBeam R_GrowthBeam = new RostrumGrowthBeam();
+        public static RostrumAntiMatterLaser R_AntiMatterLaser = new RostrumAntiMatterLaser();
+        public static RostrumTimeParticleDeathBurst R_TimeParticleDeathBurst = new RostrumTimeParticleDeathBurst();
+        public static RostrumDarkEnergyFlick R_DarkEnergyFlick = new RostrumDarkEnergyFlick();
+        public static RostrumDarkEnergyStop R_DarkEnergyStop = new RostrumDarkEnergyStop();
+        public static RostrumTFreezeBeam R_TFreezeBeam = new RostrumTFreezeBeam();
+        public static RostrumTFreezeNova R_TFreezeNova = new RostrumTFreezeNova();
+        public static ChargingAbility R_ParticleLauncher = new RostrumParticleLauncher();
+        public static RostrumParticleLaunchLine R_ParticleLaunchLine = new RostrumParticleLaunchLine();
+        public static RostrumParticleSplit R_ParticleSplit = new RostrumParticleSplit();
+        public static RostrumPixelCannon R_PixelCannon = new RostrumPixelCannon();
+        public static RostrumLightToggle R_LightsOn = new RostrumLightToggle();
+        public static RostrumParticleDisperse R_ParticleDisperse = new RostrumParticleDisperse();
+        #endregion
+
+        #region Race Abilities
+        /// <summary>
+        /// The speed power-up is built with PowerUpType.Spreader. The names are kept as they stand.
+        /// </summary>
+        public static RacePowerUp Race_SpeedPowerUp = new RacePowerUp(RacePowerUp.PowerUpType.Spreader);
+        public static RacePowerUp Race_WeaponsPowerUp = new RacePowerUp(RacePowerUp.PowerUpType.Weapons);
+        public static RacePowerUp Race_RepairPowerUp = new RacePowerUp(RacePowerUp.PowerUpType.Repair);
+        /// <summary>
+        /// Same power-up type as Race_RepairPowerUp, with an extra argument of 4.
+        /// </summary>
+        public static RacePowerUp GarageRepair = new RacePowerUp(RacePowerUp.PowerUpType.Repair, 4);
+        #endregion
+
+        public static TrenchExplosion Trench_Explosion = new TrenchExplosion();
+   
+                            
+        #region MegaNodeAbilities
+        public static DeathExplosion MN_BarrelDeath = new DeathExplosion();
+        public static DeathExplosion MN_RocketOnARopeDeath = new DeathExplosion();
+        /// <summary>
+        /// Uses the parameterless FireBeamEmitter constructor, like P_XBeamEmitter, but is a
+        /// separate instance.
+        /// </summary>
+        public static FireBeamEmitter MN_SLOD = new FireBeamEmitter();
+        public static DeployableAgroThrusters MN_SO_DeployAgroThrusters = new DeployableAgroThrusters();
+        public static DecoyProjector MN_DecoyProjector = new DecoyProjector();
+        
+        public static AttachAtmosphere MN_AttachAtmosphere = new AttachAtmosphere();
+        /// <summary>
+        /// Passes a Type, not an instance; AttachField receives typeof(BaseHull.TrailingSmoke).
+        /// </summary>
+        public static AttachField MN_AttachSmoke = new AttachField(typeof(BaseHull.TrailingSmoke));
+        
+        public static FirePoisonCoffin MN_PoisonCoffin = new FirePoisonCoffin();
+        public static FireCoffinNova MN_FireCoffinNova = new FireCoffinNova();
+        public static DeployTemplate MN_DeployAux1 = new DeployAux1();
+        public static DeployTemplate MN_DeployAux2 = new DeployAux2();
+        public static DeployTemplate MN_DeployAux3 = new DeployAux3();
+        public static DeployTemplate MN_DeployAux4 = new DeployAux4();
+        public static Fireworks MN_Fireworks = new Fireworks();
+        #endregion
+        #region Rainbow Oasis abilities
+
+        public static FireRainbowGun Rainbow_Gun = new FireRainbowGun();
+        public static FireRainbowVolley Rainbow_Volley = new FireRainbowVolley();
+        public static FireSageBlossom Rainbow_Blossom = new FireSageBlossom();
+        public static RainbowCharge Rainbow_Charge = new RainbowCharge();
+        public static RainbowStrike Rainbow_Strike = new RainbowStrike();
+
+        #endregion
+        #region BEVO Hub
+        public static ChargingAbility MN_BEVOCharge = new BEVOCharge();
+        public static StealthPulse MN_StealthPulse = new StealthPulse();
+        #endregion
+        #region Canyon Base
+        public static ChargingAbility MN_BebopNonPen = new BebopNonPen();
+        public static ChargingAbility MN_TowerLaser = new TowerLaser();    
+        #endregion
+        #region Missle Room Base
+        /// <summary>
+        /// Integer division, so the range passed in is exactly 875.
+        /// </summary>
+        public static FireMissleSalvo MN_MissleSalvoHalfRange = new FireMissleSalvo(1750 / 2);
+        #endregion
+        #endregion
+    }
+}

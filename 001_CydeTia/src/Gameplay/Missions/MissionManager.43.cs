@@ -1,0 +1,750 @@
+using System.Collections.Generic;
+using System.Linq;
+using CydeTia.Gameplay.Entities.Ships.AIShips;
+using CydeTia.Gameplay.Buffs;
+using CydeTia.Gameplay.Debuffs;
+using CydeTia.Gameplay.Entities;
+using CydeTia.Graphics.ThreeDimensional.Models;
+using CydeTia.Graphics.ThreeDimensional.Models.Satellites;
+using CydeTia.Gameplay.Entities.Ships;
+using CydeTia.Graphics.Cameras;
+using CydeTia.Gameplay.Factions;
+
+using CydeTia.Gameplay.EventSystem.Actions;
+using CydeTia.Gameplay.Items.Equip;
+using CydeTia.Gameplay.Items;
+using CydeTia.Graphics.ThreeDimensional.AbilityDisplays;
+using Microsoft.Xna.Framework;
+using CommunityExpress3.Communicator.Messaging;
+using CommunityExpress3.Communicator.Commands.ServerCommands;
+using Classifications;
+using Classifications.Messaging;
+using CommunityExpress3.Communicator;
+using CydeTia.Gameplay.EventSystem;
+using CommunityExpress3.Communicator.Commands;
+using CydeTia.GameStateManagement;
+using CydeTia.Gameplay.FlagSpinners;
+using Microsoft.Xna.Framework.Graphics;
+using CydeTia.Util;
+using CydeTia.Graphics;
+using CydeTia.Graphics.PostProcessing;
+using CommunityExpress3.Communicator.Commands.ClientCommands;
+using Microsoft.Xna.Framework.Input;
+using CydeTia.Gameplay.Missions.Branching;
+using CydeTia.Gameplay.Stations;
+using CydeTia.Gameplay.Missions.Completion;
+using CydeTia.Gameplay.Entities.Ships.TriBaseMechas;
+using CydeTia.Gameplay.Shops;
+using CydeTia.Gameplay.Entities.Ships.AIShips.Dreadnaughts;
+using CydeTia.Gameplay.WaypointSystem;
+using CydeTia.Gameplay.Missions.MissionObjectives;
+using CydeTia.Gameplay.Missions.MissionObjectives.ObjectiveEvents;
+
+using CydeTia.Gameplay.Missions.MissionObjectives.MissionObjectiveParts.CompletionParts;
+using CydeTia.Gameplay.Missions.MissionObjectives.MissionObjectiveParts.StartParts;
+using CydeTia.Gameplay.Missions.MissionObjectives.MissionObjectiveParts.StartParts.FlagSpinnerParts;
+using CydeTia.Gameplay.Missions.MissionObjectives.MissionObjectiveParts.StartParts.MoviePlayerParts;
+using CydeTia.Gameplay.Missions.MissionObjectives.MissionObjectiveParts.StartParts.MessagingParts;
+using CydeTia.Gameplay.Missions.MissionObjectives.MissionObjectiveParts.StartParts.SpawnEntityParts;
+using CydeTia.Gameplay.Missions.MissionObjectives.MissionObjectiveParts.StartParts.AIParts;
+using CydeTia.Gameplay.Missions.Cutscenes;
+using CydeTia.Gameplay.Abilities;
+using CydeTia.Gameplay.WaypointSystem.Behaviors;
+using CydeTia.Graphics.Menus;
+using CydeTia.Gameplay.Stats;
+using CydeTia.Gameplay.Abilities.DroneAbilities;
+using CydeTia.Gameplay.Abilities.ProjectileAbilities;
+using CydeTia.Gameplay.Abilities.ProjectileAbilities.LineAbilities;
+using CydeTia.Gameplay.Abilities.ProjectileAbilities.TracedAbilities;
+using CydeTia.Gameplay.Abilities.MineAbilities;
+using CydeTia.Gameplay.Obstacles;
+using CydeTia.Graphics.Verticies;
+using CydeTia.Gameplay.Missions.MissionObjectives.MissionObjectiveParts.StartParts.LightingEditors;
+using CydeTia.Gameplay.Missions.MissionObjectives.MissionObjectiveParts.StartParts.CameraParts;
+using CydeTia.Networking.NetMessages.AIAdditives;
+
+
+namespace CydeTia.Gameplay.Missions {
+	public static partial class MissionManager {
+
+		/// <summary>
+		/// Launches the entity along negative X at 125 units per second (50 * 2.5). Only X is set,
+		/// so Y and Z velocity become zero.
+		/// </summary>
+		private static void eau(CydeTia.Gameplay.Entities.Entity e) {
+			e.SetVelocity(new Vector3(-50 * 2.5f, 0, 0));
+		}
+
+		private static void eav() {
+			CameraManager.ActiveCamera.MoveTo((CydeTia.Gameplay.Entities.Entity)ClientManager.LocalShip);
+		}
+
+		/// <summary>
+		/// The faction is set before the obstacle is registered, so the entity is already on the
+		/// CIR side when the obstacle starts acting.
+		/// </summary>
+		private static void eaw(CydeTia.Gameplay.Entities.Entity e) {
+			e.Faction = FactionManager.CIR;
+
+			// The obstacle takes the entity's bounding radius and its maximum mass, not its
+			// current mass, so later mass changes are not reflected. Only the Runners faction
+			// appears in the faction array.
+			ClientManager.AddObstacle(new O_Billiard(e, e.BoundingSphere.Radius, e.Statistics.Mass.Max, ObstacleMaterialType.SpikeFlail), new Factions.FactionType[1] { 
+				Factions.FactionType.Runners
+			}, true, Obstacle.ObstructAll);
+		}
+
+		private static void eax(CydeTia.Gameplay.Entities.Entity e) {
+			e.Name = ("Thugemon Thug");
+		}
+
+		private static void eay(CydeTia.Gameplay.Entities.Entity e) {
+			e.Name = ("Rydlio");
+		}
+
+		private static void eaz(CydeTia.Gameplay.Entities.Entity e) {
+			e.PrepareEntityForRemoval(true, false, null);
+		}
+
+		private static void eba() {
+			CameraManager.CameraMoves.Clear();
+		}
+
+		private static void ebb(CydeTia.Gameplay.Entities.Entity e) {
+			e.RemoveAllDebuffs();
+		}
+
+		private static void ebc(CydeTia.Gameplay.Entities.Entity e) {
+			e.RemoveAllDebuffs();
+			e.RemoveAllBuffs();
+		}
+
+		private static void ebd(CydeTia.Gameplay.Entities.Entity e) {
+			e.FullRecover(false);
+		}
+
+		private static void ebe(CydeTia.Gameplay.Entities.Entity e) {
+			e.Statistics.Shield.Current = 0.0f;
+			// A cooldown of 100000000 keeps this passive from coming back for the rest of any
+			// normal mission. Shield is set to zero in the same step, so the entity starts with no
+			// shield and without this passive.
+			e.Abilities[AbilityManager.Passive_CriticalTimeLoop.ID].Cooldown = 100000000;
+		}
+
+		private static void ebf() {
+			CameraManager.ActiveCamera.MoveTo((CydeTia.Gameplay.Entities.Entity)ClientManager.LocalShip);
+		}
+
+		private static void ebg() {
+			HullManager.LoadAndInitTrailers();
+			HullManager.LoadFactoryPieces();
+		}
+
+		/// <summary>
+		/// The trailer attach runs first, then factory singles attach under the "factory" key at
+		/// scale 1.0. The matching loader, which loads trailers and factory pieces, has to run
+		/// before this so that HullManager.FactorySingles is filled.
+		/// </summary>
+		private static void ebh(CydeTia.Gameplay.EventSystem.Actions.ASpawnSuperEntity a, Dictionary<string, object> p) {
+			Level.TrailerAttachLogic(a, p);
+			Level.GenericAttach(a, HullManager.FactorySingles, "factory", 1.0f);
+		}
+
+		private static void ebi(CydeTia.Gameplay.Entities.Entity e) {
+			e.Name = ("Dronezig MK I");
+		}
+
+		private static void ebj(CydeTia.Gameplay.Entities.Entity e) {
+			e.RandomRotate();
+
+			e.ForceAbilityActivation(AbilityManager.S_MN_ScannerBuoyCone.ID, 1.0f, 0.0f, false);
+
+			e.Name = ("Scanner");
+
+		}
+
+		private static void ebk() {
+			GameScreenManager.ActiveGameplayScreen.MapScreen.MoveScreenToTop();
+		}
+
+
+		private static void ebl() {
+			GameScreenManager.ActiveGameplayScreen.MapScreen.MoveScreenToBottom();
+		}
+
+		/// <summary>
+		/// Returns true about one call in ten. NextDouble is in [0, 1), so values from 0 up to just
+		/// under 0.1 pass.
+		/// </summary>
+		private static bool ebm() {
+			return ClientManager.Rand.NextDouble() < .1f;
+		}
+
+		/// <summary>
+		/// The camera snaps to the local ship and entity lighting is multiplied by 0.1. If the
+		/// factor is applied to the current lighting rather than to a base value, running this
+		/// twice gives 0.01.
+		/// </summary>
+		private static void ebn() {
+			CameraManager.ActiveCamera.MoveTo((CydeTia.Gameplay.Entities.Entity)ClientManager.LocalShip);
+
+			SatelliteManager.MultiplyEntityLighting(.1f);
+		}
+
+		private static void ebo() {
+			HullManager.LoadAndInitTrailers();
+			HullManager.LoadFactoryPieces();
+		}
+
+		/// <summary>
+		/// This is the same attach order as the earlier factory handler: trailers first, then
+		/// factory singles at scale 1.0.
+		/// </summary>
+		private static void ebp(CydeTia.Gameplay.EventSystem.Actions.ASpawnSuperEntity a, Dictionary<string, object> p) {
+			Level.TrailerAttachLogic(a, p);
+			Level.GenericAttach(a, HullManager.FactorySingles, "factory", 1.0f);
+		}
+
+		private static void ebq(CydeTia.Gameplay.Entities.Entity e) {
+			e.Name = ("P.I.T.A Member");
+		}
+
+		private static void ebr(CydeTia.Gameplay.Entities.Entity e) {
+			e.Name = ("P.I.T.A Pete");
+			e.FullRecover(false);
+
+		}
+
+		private static void ebs(CydeTia.Gameplay.Entities.Entity e) {
+			e.LookAt(ETargets.CIRTriBase);
+		}
+
+		private static void ebt(CydeTia.Gameplay.Entities.Entity e) {
+			e.LookAt(ETargets.CIRTriBase);
+		}
+
+		private static void ebu(CydeTia.Gameplay.Entities.Entity e) {
+			e.Name = ("P.I.T.A Protestor");
+
+		}
+
+		private static void ebv(CydeTia.Gameplay.Entities.Entity e) {
+			e.FullRecover(false);
+		}
+
+		private static void ebw(CydeTia.Gameplay.Entities.Entity e) {
+			e.Faction = FactionManager.Runners;
+		}
+
+		private static void ebx(CydeTia.Gameplay.Entities.Entity e) {
+			e.Name = ("Dronezig MK III");
+		}
+
+		/// <summary>
+		/// The check is for Live equal to exactly 1. Any other value of Live, including values
+		/// above 1, counts as not live here.
+		/// </summary>
+		private static bool eby(Entity e) {
+			return e.Live == 1;
+		}
+
+		private static void ebz() {
+			CameraManager.ActiveCamera.MoveTo((CydeTia.Gameplay.Entities.Entity)ClientManager.LocalShip);
+			SatelliteManager.MultiplyEntityLighting(.2f);
+		}
+
+		/// <summary>
+		/// Looks up the factory piece stored under "dvorakMain" in the spawn parameters. The key
+		/// must match the one used when the piece was attached.
+		/// </summary>
+		private static AIShip eca(Dictionary<string, object> p) {
+
+			return Level.GetFactoryPiece(p, "dvorakMain");
+
+		}
+
+		private static void ecb(CydeTia.Gameplay.Entities.Entity e) {
+			e.Name = "Dronezig MK I";
+		}
+
+		private static void ecc(CydeTia.Gameplay.Entities.Entity e) {
+			e.Name = "Dronezig MK II";
+		}
+
+		private static void ecd(CydeTia.Gameplay.Entities.Entity e) {
+			e.Name = "Dronezig MK III";
+		}
+
+		private static void ece(CydeTia.Gameplay.Entities.Entity e) {
+			e.Name = "Dronezig MK IV";
+		}
+
+		private static void ecf(CydeTia.Gameplay.Entities.Entity e) {
+			e.Name = "Dronezig MK V";
+		}
+
+		/// <summary>
+		/// This is the only recovery in this file called with true; every other FullRecover call
+		/// here passes false.
+		/// </summary>
+		private static void ecg(CydeTia.Gameplay.Entities.Entity e) {
+			e.FullRecover(true);
+		}
+
+		private static void ech(CydeTia.Gameplay.Entities.Entity e) {
+			e.Name = "Dronezig Repair-bot";
+
+		}
+
+		private static void eci(CydeTia.Gameplay.Entities.Entity e) {
+			e.Name = "Dronezig Swarm-bot";
+		}
+
+		private static void ecj() {
+			CameraManager.ActiveCamera.MoveTo((CydeTia.Gameplay.Entities.Entity)ClientManager.LocalShip);
+			SatelliteManager.MultiplyEntityLighting(.25f);
+		}
+
+		private static void eck() {
+			GameScreenManager.ActiveGameplayScreen.MapScreen.MoveScreenToTop();
+		}
+
+		private static void ecl() {
+			GameScreenManager.ActiveGameplayScreen.MapScreen.MoveScreenToBottom();
+		}
+
+		private static void ecm(CydeTia.Gameplay.Entities.Entity e) {
+			e.Name = ("Warden Wilma");
+			e.LookDir(-Vector2.UnitX);
+		}
+
+		/// <summary>
+		/// Rejects every ability passed in. It is a predicate shape for an ability check, and the
+		/// rejection does not depend on the argument.
+		/// </summary>
+		private static bool ecn(Ability a) {
+			return false;
+		}
+
+		private static void eco() {
+			CameraManager.ActiveCamera.MoveTo((CydeTia.Gameplay.Entities.Entity)ClientManager.LocalShip);
+			SatelliteManager.MultiplyEntityLighting(.5f);
+		}
+
+		private static void ecp() {
+			CameraManager.ActiveCamera.MoveTo((CydeTia.Gameplay.Entities.Entity)ClientManager.LocalShip);
+		}
+
+		private static void ecq(CydeTia.Gameplay.Entities.Entity e) {
+			e.Spawn(true, false, false);
+		}
+
+		private static void ecr(CydeTia.Gameplay.Entities.Entity e) {
+			e.LookDir(-Vector2.UnitY);
+			e.FullRecover(false);
+		}
+
+		private static void ecs(CydeTia.Gameplay.Entities.Entity e) {
+			e.RemoveAllDebuffs();
+			// The count 99999 is meant to remove every stack of the buff. Debuffs are cleared
+			// first; only target jamming and anchor mass are taken off the buff side, so other
+			// buffs stay.
+			e.RemoveBuffsByID(BuffManager.State_TargetJamming.ID, 99999, 0);
+			e.RemoveBuffsByID(BuffManager.S_AnchorMass.ID, 99999, 0);
+		}
+
+		private static void ect() {
+
+			// Every ability is allowed again. This undoes any earlier mission restriction, such as
+			// the heat seeker only check further down.
+			CurrentMission.ValidAbilityCheck = delegate(Ability a) {
+				return true;
+			};
+		}
+
+		/// <summary>
+		/// Gives the track length in units of 500. For example, a length of 3500 gives 7.0, and the
+		/// same length in the 700-unit version below gives 5.0. The cast to float happens before
+		/// the division, so the fraction is kept.
+		/// </summary>
+		private static float ecu() {
+			return (float)ACreateRaceTrack.TrackLength / 500f;
+		}
+
+		private static float ecv() {
+			return (float)ACreateRaceTrack.TrackLength / 700f;
+		}
+
+		private static void ecw() {
+			CameraManager.ActiveCamera.MoveTo((CydeTia.Gameplay.Entities.Entity)ClientManager.LocalShip);
+
+			// The distance is set after MoveTo, so the 100 is the value in place once this
+			// returns.
+			CameraManager.ActiveCamera.Distance = 100f;
+			SatelliteManager.MultiplyEntityLighting(.25f);
+		}
+
+		private static void ecx() {
+			// Fades to black with 0.75 as the first argument and 0 as the second. The meaning of
+			// the two booleans is not visible here.
+			PostProcessManager.FadeToBlack(.75f, 0, false, true);
+		}
+
+		private static void ecy(CydeTia.Gameplay.Entities.Entity e) {
+			e.PrepareEntityForRemoval(true, false, null);
+		}
+
+		private static void ecz(CydeTia.Gameplay.Entities.Entity e) {
+			e.Spawn(true, false, false);
+
+		}
+
+		private static void eda(CydeTia.Gameplay.Entities.Entity e) {
+			e.FullRecover(false);
+		}
+
+		private static void edb(CydeTia.Gameplay.Entities.Entity e) {
+			e.Name = ("Plasma Thrower");
+
+		}
+
+		private static void edc(CydeTia.Gameplay.Entities.Entity e) {
+			e.Name = ("Trapese Twin");
+		}
+
+		private static void edd(CydeTia.Gameplay.Entities.Entity e) {
+			e.Name = ("Turret Tamer");
+
+		}
+
+		private static void ede(CydeTia.Gameplay.Entities.Entity e) {
+			e.Name = ("Clown");
+		}
+
+		private static void edf(CydeTia.Gameplay.Entities.Entity e) {
+			e.Name = ("Bearded Lady");
+
+		}
+
+		private static void edg(CydeTia.Gameplay.Entities.Entity e) {
+			e.LookDir(-Vector2.UnitX);
+			e.FullRecover(false);
+		}
+
+		/// <summary>
+		/// Entity states are stopped last, after the heal and the turn to face +X.
+		/// </summary>
+		private static void edh(CydeTia.Gameplay.Entities.Entity e) {
+			e.FullRecover(false);
+			e.LookDir(Vector2.UnitX);
+			e.StopAllEntityStates();
+		}
+
+		private static void edi() {
+			CameraManager.ActiveCamera.MoveTo((CydeTia.Gameplay.Entities.Entity)ClientManager.LocalShip);
+			SatelliteManager.MultiplyEntityLighting(.30f);
+		}
+
+		private static void edj(CydeTia.Gameplay.Entities.Entity e) {
+			e.Name = ("Retiree");
+		}
+
+		private static void edk(CydeTia.Gameplay.Entities.Entity e) {
+			e.Name = ("Retired Runner");
+		}
+
+		/// <summary>
+		/// Auto-equip is limited by the Rank2E check for the rest of the current mission.
+		/// </summary>
+		private static void edl() {
+			CurrentMission.ValidAutoEquipCheck = Rank2E;
+		}
+
+		private static void edm(CydeTia.Gameplay.Entities.Entity e) {
+			e.Name = "Retired Gladiator";
+		}
+
+		private static void edn(CydeTia.Gameplay.Entities.Entity e) {
+			e.Name = "Retired Bounty Hunter";
+		}
+
+		private static void edo(CydeTia.Gameplay.Entities.Entity e) {
+			e.Name = "Retired Prospector";
+		}
+
+		private static void edq() {
+			CameraManager.ActiveCamera.MoveTo((CydeTia.Gameplay.Entities.Entity)ClientManager.LocalShip);
+
+			SatelliteManager.MultiplyEntityLighting(.1f);
+		}
+
+		private static void edr() {
+			// Of the six flags, only the first is true. The variant further down sets only the
+			// second flag instead.
+			HullManager.LoadAndInitAsteroidPieces(true, false, false, false, false, false);
+		}
+
+		private static void eds(CydeTia.Gameplay.Entities.Entity e) {
+			e.LookDir(-Vector2.UnitX);
+		}
+
+		private static void edt(CydeTia.Gameplay.Entities.Entity e) {
+			e.Name = "Ghoul";
+		}
+
+		private static void edu(CydeTia.Gameplay.Entities.Entity e) {
+			e.Name = "Prospector";
+			e.FullRecover(false);
+		}
+
+		private static void edv(CydeTia.Gameplay.Entities.Entity e) {
+			e.RemoveDebuffsByID(BuffManager.State_CinLock.ID, 99999, 0);
+		}
+
+		private static void edw(CydeTia.Gameplay.Entities.Entity e) {
+			e.RemoveDebuffsByID(BuffManager.State_Disarm.ID, 99999, 0);
+		}
+
+		private static void edx(CydeTia.Gameplay.Entities.Entity e) {
+			e.RemoveBuffsByID(BuffManager.E_Invulnerability.ID, 99999, 0);
+		}
+
+		private static void edy(CydeTia.Gameplay.Entities.Entity e) {
+			e.Name = "Ghoul";
+		}
+
+		private static void edz(CydeTia.Gameplay.Entities.Entity e) {
+			e.RemoveAllDebuffs();
+			e.RemoveBuffsByID(BuffManager.E_Invulnerability.ID, 99999, 0);
+		}
+
+		private static void eea() {
+			CameraManager.ActiveCamera.MoveTo((CydeTia.Gameplay.Entities.Entity)ClientManager.LocalShip);
+			SatelliteManager.MultiplyEntityLighting(.125f);
+		}
+
+		private static void eeb() {
+			HullManager.LoadAndInitAsteroidPieces(true, false, false, false, false, false);
+		}
+
+		/// <summary>
+		/// The entity faces -X and drifts that way at 5 units per second, the same direction as its
+		/// facing.
+		/// </summary>
+		private static void eec(CydeTia.Gameplay.Entities.Entity e) {
+			e.Name = "Unidentified Ship";
+			e.LookDir(-Vector2.UnitX);
+			e.SetVelocity(new Vector3(-5, 0, 0));
+		}
+
+		private static void eed(CydeTia.Gameplay.Entities.Entity e) {
+			e.RemoveAllDebuffs();
+		}
+
+		private static void eee(CydeTia.Gameplay.Entities.Entity e) {
+			e.Name = "Zombie";
+		}
+
+		private static void eef(CydeTia.Gameplay.Entities.Entity e) {
+			e.Name = "Zombie";
+
+		}
+
+		private static void eeg(CydeTia.Gameplay.Entities.Entity e) {
+			e.Name = "Grabber";
+		}
+
+		private static void eeh(CydeTia.Gameplay.Entities.Entity e) {
+			e.Name = "Shielder";
+		}
+
+		private static void eei() {
+			CameraManager.ActiveCamera.MoveTo((CydeTia.Gameplay.Entities.Entity)ClientManager.LocalShip);
+			SatelliteManager.MultiplyEntityLighting(.2f);
+		}
+
+		private static void eej() {
+			HullManager.LoadAndInitAsteroidPieces(true, false, false, false, false, false);
+			// Coffins load after the asteroid pieces, so coffin spawns later in the mission can
+			// find their hull data.
+			HullManager.LoadCoffins();
+		}
+
+		private static void eek(CydeTia.Gameplay.Entities.Entity e) {
+			e.Spawn(true, false, false);
+		}
+
+		private static void eel(CydeTia.Gameplay.Entities.Entity e) {
+			e.Name = ("The Caretaker");
+			e.LookDir(-Vector2.UnitX);
+			e.FullRecover(false);
+		}
+
+		private static void eem(CydeTia.Gameplay.Entities.Entity e) {
+			e.PrepareEntityForRemoval(true, false, null);
+		}
+
+		private static void een(CydeTia.Gameplay.Entities.Entity e) {
+			e.RemoveAllDebuffs();
+		}
+
+		private static void eeo(CydeTia.Gameplay.Entities.Entity e) {
+			e.Name = "Zombie";
+		}
+
+		private static void eep(CydeTia.Gameplay.Entities.Entity e) {
+			e.Name = ("Grabber");
+		}
+
+		private static void eeq(CydeTia.Gameplay.Entities.Entity e) {
+			e.Name = ("Shielder");
+		}
+
+		private static void eer(CydeTia.Gameplay.Entities.Entity e) {
+			e.Kill(false);
+		}
+
+		/// <summary>
+		/// The key name is read at call time, so the hint shows the player's current binding for
+		/// "Ability Slot - A". It must match the input map name used by InputManager.
+		/// </summary>
+		private static string ees() {
+			return "Relax, the warheads have been disabled. Use [" + InputManager.GetMap("Ability Slot - A") + "] to fire them.";
+		}
+
+		private static void eet() {
+
+
+
+			// From here on, only the heat seeker ability passes the mission ability check. This
+			// goes with the hint text built on either side, which points the player at that
+			// ability.
+			CurrentMission.ValidAbilityCheck = delegate(Ability a) {
+				return (a.ID == AbilityManager.P_HeatSeeker.ID);
+			};
+		}
+
+		private static string eeu() {
+			// This uses the same "Ability Slot - A" lookup as the warhead hint, so both hints
+			// follow the same binding.
+			return "Use heat seeking rockets to find coffin with a sage in it. (Bound to [" + InputManager.GetMap("Ability Slot - A") + "])";
+		}
+
+		private static void eev(CydeTia.Gameplay.Entities.Entity e) {
+			e.RemoveAllDebuffs();
+		}
+
+		private static void eew(CydeTia.Gameplay.Entities.Entity e) {
+			e.RemoveBuffsByID(BuffManager.S_MINHEAT.ID, 99999, 0);
+
+		}
+
+		/// <summary>
+		/// Requires the entity to own a P_HeatSeeker ability of type FireHeatSeeker. If the ability
+		/// is missing, the lookup fails; if it is another type, the as-cast yields null and the
+		/// assignment fails. The zero damage makes the projectiles harmless, as the "warheads have
+		/// been disabled" hint says.
+		/// </summary>
+		private static void eex(CydeTia.Gameplay.Entities.Entity e) {
+			(e.Abilities[AbilityManager.P_HeatSeeker.ID] as FireHeatSeeker).ProjectileDamage = 0.0f;
+		}
+
+		private static void eez() {
+			CameraManager.ActiveCamera.MoveTo((CydeTia.Gameplay.Entities.Entity)ClientManager.LocalShip);
+			SatelliteManager.MultiplyEntityLighting(.35f);
+		}
+
+		private static void efa() {
+			HullManager.LoadAndInitAsteroidPieces(true, false, false, false, false, false);
+		}
+
+		private static void efb(CydeTia.Gameplay.Entities.Entity e) {
+			e.FullRecover(false);
+		}
+
+		private static void efc(CydeTia.Gameplay.Entities.Entity e) {
+			e.Name = "Feral Mohmil";
+		}
+
+		/// <summary>
+		/// Gives the kill count as a float, for use wherever a numeric value is read.
+		/// </summary>
+		private static float efd(CydeTia.Gameplay.Entities.Entity e) {
+			return (float)e.KillCount;
+		}
+
+		private static void efe() {
+			CameraManager.ActiveCamera.MoveTo((CydeTia.Gameplay.Entities.Entity)ClientManager.LocalShip);
+			SatelliteManager.MultiplyEntityLighting(.225f);
+		}
+
+		/// <summary>
+		/// Only the second flag is set, with the local variable naming that position. The first
+		/// flag stays false, unlike the other asteroid loads in this file.
+		/// </summary>
+		private static void eff() {
+			bool setDefault = true;
+
+			HullManager.LoadAndInitAsteroidPieces(false, setDefault, false, false, false, false);
+		}
+
+		private static void efg(CydeTia.Gameplay.Entities.Entity e) {
+			e.LookDir(-Vector2.UnitX);
+		}
+
+		private static void efh(CydeTia.Gameplay.Entities.Entity e) {
+			e.Name = "Nyrceff";
+		}
+
+		private static void efi(CydeTia.Gameplay.Entities.Entity e) {
+			e.RemoveAllDebuffs();
+		}
+
+		private static void efj(CydeTia.Gameplay.Entities.Entity e) {
+			e.FullRecover(false);
+		}
+
+		private static bool efk(Entity e) {
+			return e.Live == 1;
+		}
+
+		private static void efl(CydeTia.Gameplay.Entities.Entity e) {
+			e.Name = ("Feral Mohmil");
+
+		}
+
+		private static void efm(CydeTia.Gameplay.Entities.Entity e) {
+			e.Faction = FactionManager.Runners;
+		}
+
+		private static void efn(CydeTia.Gameplay.Entities.Entity e) {
+			// Sets piloting to 0.5.
+			e.SetPiloting(.5f);
+		}
+
+		private static void efo() {
+			// Removes the path named "follow". The name must match the one used when the path was
+			// added.
+			ClientManager.RemovePath("follow");
+		}
+
+		private static void efp(CydeTia.Gameplay.Entities.Entity e) {
+			e.Name = ("Nyrceff");
+		}
+
+		private static void efq(CydeTia.Gameplay.Entities.Entity e) {
+			// Turns on dynamic hostility for the renamed entity.
+			e.Name = ("CIR Navy");
+			e.DynamicHostility = true;
+		}
+
+		private static void efr() {
+			CameraManager.ActiveCamera.MoveTo((CydeTia.Gameplay.Entities.Entity)ClientManager.LocalShip);
+			SatelliteManager.MultiplyEntityLighting(.333f);
+		}
+
+		private static void efs() {
+			HullManager.LoadAndInitAsteroidPieces(true, false, false, false, false, false);
+		}
+	}
+}

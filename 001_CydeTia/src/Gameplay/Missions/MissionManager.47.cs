@@ -1,0 +1,774 @@
+using Microsoft.Xna.Framework;
+
+using CydeTia.Audio;
+using CydeTia.Gameplay.AI;
+using CydeTia.Gameplay.Abilities;
+using CydeTia.Gameplay.Buffs;
+using CydeTia.Gameplay.EventSystem;
+using CydeTia.Gameplay.EventSystem.EpisodeEvents;
+using CydeTia.Gameplay.EventSystem.ControlEvents;
+using CydeTia.Gameplay.Entities;
+using CydeTia.Gameplay.Factions;
+using CydeTia.Gameplay.Items;
+using CydeTia.Gameplay.Items.Equip;
+using CydeTia.Gameplay.Missions.ScriptBuilder;
+using CydeTia.Graphics;
+using CydeTia.Graphics.Cameras;
+using CydeTia.Graphics.PostProcessing;
+using CydeTia.Graphics.ThreeDimensional;
+using CydeTia.Graphics.ThreeDimensional.Models;
+using CydeTia.Graphics.ThreeDimensional.Models.AttachedModels;
+using CydeTia.Graphics.ThreeDimensional.Models.Satellites;
+using CydeTia.Graphics.ThreeDimensional.ParticleSystem;
+using CydeTia.Graphics.ThreeDimensional.ParticleSystem.Emitters;
+using CydeTia.Graphics.ThreeDimensional.ParticleSystem.Particles;
+using CydeTia.Graphics.ThreeDimensional.Sprite3D;
+using CydeTia.Graphics.TwoDimensional.SpriteSheets;
+using CydeTia.GameStateManagement.Screens.UIScreens.HudScreens;
+using CydeTia.Gameplay.Managers;
+using CydeTia.Util.DataStructures;
+using CydeTia.Util.SmartParams;
+
+namespace CydeTia.Gameplay.Missions
+{
+    public static partial class MissionManager
+    {
+        #region Mission Event Methods
+
+        #region CAMPAIGN
+
+        #region Anchor Arrival
+
+        private static void _eArI(Entity e)
+        {
+            bool showFlash = false;
+            // Unlike the other anchor jumps in this file, this one plays without the screen flash.
+            ClientManager.PlayAnchorJump(e, -Vector2.UnitY, 25000f, showFlash);
+        }
+
+        private static void _eArII(Entity e)
+        {
+            e.PrepareEntityForRemoval(true, false, null);
+        }
+
+        private static void _eArIII(Entity e)
+        {
+            e.SimulationState.Position.Z = 1250f;
+            // Places the ship 250 units to the right of the rightmost runner target. This
+            // dereferences the result of GetFirstValidTarget(false) without a check, so it expects
+            // at least one valid runner target to exist when the event fires.
+            e.SimulationState.Position.X = ETargets.RunnersRightMost.GetFirstValidTarget(false).Position2D.X + 250f;
+            // Position fields are written directly on the simulation state, so ResolveTeleport has
+            // to follow to commit the jump. It runs before the anchor jump effect so the effect
+            // plays at the new spot.
+            e.ResolveTeleport();
+            ClientManager.PlayAnchorJump(e, -Vector2.UnitY, 25000f, true);
+        }
+
+        #endregion
+
+        #region H_Training
+
+        private static void _eHI()
+        {
+            CameraManager.ActiveCamera.MoveTo(ClientManager.LocalShip);
+            // MultiplyEntityLighting scales the current lighting rather than setting it. Running
+            // this handler twice would darken the scene to 1/16.
+            SatelliteManager.MultiplyEntityLighting(1f / 4f);
+        }
+
+        private static void _eHII()
+        {
+            HullManager.LoadAndInitAsteroidPieces(true, false, false, false, false, false);
+        }
+
+        private static void _eHIII(Entity e)
+        {
+            e.SetRank(0);
+            e.LookDir(-Vector2.UnitY);
+            ClientManager.PlayAnchorJump(e, -Vector2.UnitY, 20000, true);
+            // The anchor jump effect plays first, from wherever the ship currently is. Only then
+            // is the ship moved to (0, 0, -500) and the move committed with ResolveTeleport.
+            e.SimulationState.Position = new Vector3(0, 0, -500);
+            e.ResolveTeleport();
+        }
+
+        private static void _eHIV(Entity e)
+        {
+            e.LookDir(-Vector2.UnitY);
+            ClientManager.PlayAnchorJump(e, -Vector2.UnitY, 20000, true);
+            // Mirrors the previous handler but places the ship at Z = +500, so the two ships
+            // arrive 1000 units apart on Z.
+            e.SimulationState.Position = new Vector3(0, 0, 500);
+            e.ResolveTeleport();
+        }
+
+        private static void _eHVI(Entity e)
+        {
+            e.ForceAbilityActivation(AbilityManager.Sage_TimeSwell.ID, 1.0f, 0, false);
+        }
+
+        private static void _eHVII(Entity e)
+        {
+            e.ForceAbilityActivation(AbilityManager.L_AnchorCannon.ID, 1.0f, 0, false);
+        }
+
+        private static void _eHVIII(Entity e)
+        {
+            e.Kill(false);
+        }
+
+        #endregion
+        #region NIN
+
+        private static void _eNI(Entity e)
+        {
+            // The burst is spawned before removal because it is anchored to e and uses e's
+            // position.
+            ParticleCreator.Burst(e, Vector3.Zero, BurstDataManager.SB_AsteroidDeath, 1.765f, Color.White, 32f, 1e8f, 0, 20f, true);
+            e.PrepareEntityForRemoval(true, false, null);
+        }
+
+        private static void _eNII()
+        {
+            HullManager.LoadAndInitAsteroidPieces(true, false, false, false, false, false);
+        }
+
+        private static void _eNIII()
+        {
+            CameraManager.ActiveCamera.MoveTo(ClientManager.LocalShip);
+            SatelliteManager.MultiplyEntityLighting(1f / 8f);
+        }
+
+        #endregion
+        #region VAL
+
+        private static void _eVII(Entity e)
+        {
+            e.RemoveAllDebuffs();
+        }
+
+        private static void _eVIII(Entity e)
+        {
+            e.Name = "Talon";
+            e.FullRecover(false);
+            e.SetRank(3);
+        }
+
+        private static void _eVIIII(Entity e)
+        {
+            e.Name = "CIR Navy";
+            e.SetRank(2);
+        }
+
+        private static float _vVIIII(Entity e)
+        {
+            return e.KillCount;
+        }
+
+        #endregion
+        #region AND
+
+        private static void _eAI()
+        {
+            SatelliteManager.MultiplyEntityLighting(1f / 8f);
+        }
+
+        private static void _eAII()
+        {
+            HullManager.LoadAndInitAsteroidPieces(true, false, false, false, false, false);
+        }
+
+        private static void _eDaV(Entity e)
+        {
+            e.LookDir(-Vector2.UnitX);
+        }
+
+        private static void _eAIII(Entity e)
+        {
+            e.SetRank(1);
+            e.Name = "Mercenary";
+        }
+
+        private static void _eAIV(Entity e)
+        {
+            e.Name = "CIR Navy";
+            e.SetRank(2);
+        }
+
+        private static void _eAV(Entity e)
+        {
+            e.Name = "Talon";
+            e.FullRecover(false);
+            e.SetRank(3);
+        }
+
+        private static void _eAVI(Entity e)
+        {
+            CameraManager.ActiveCamera.MoveTo(e);
+        }
+
+        private static void _eAVII(Entity e)
+        {
+            // The count of 99999 is used to remove every stack of the buff.
+            e.RemoveBuffsByID(BuffManager.E_FortifyWithLine.ID, 99999, 0);
+        }
+
+        #endregion
+        #region SLG
+
+        private static void _eSLI(Entity e)
+        {
+            PostProcessManager.PlayLargeExplosionFlash(e, 1f, true, true);
+        }
+
+        private static void _eSLII()
+        {
+            CameraManager.ActiveCamera.MoveTo(ClientManager.LocalShip);
+            SatelliteManager.MultiplyEntityLighting(1f / 8f);
+        }
+
+        private static void _eSLIV(Entity e)
+        {
+            e.LookDir(-Vector2.UnitX);
+            e.Name = "Stygil";
+            e.FullRecover(false);
+        }
+
+        private static void _eSLV(Entity e)
+        {
+            e.RemoveAllDebuffs();
+        }
+
+        private static void _eSLVI(Entity e)
+        {
+            e.Name = "CIR Navy Straggler";
+        }
+
+        /// <summary>
+        /// Slows game time for the mission fade-in. A delta of -0.5 on the multiplier takes time to
+        /// about half speed, and the spline ramps back over MissionFadeInTime. This has the same
+        /// parameters as _eDI.
+        /// </summary>
+        private static void _eSVII()
+        {
+            ClientManager.GameTimeMultiplier.AddDelta(
+            new PD_Spline(0f, -0.5f, 0.1f,
+            MissionManager.MissionFadeInTime, 1f, null, null, true));
+        }
+
+        private static void _eSVIII()
+        {
+            CameraManager.ActiveCamera.MoveTo(ClientManager.LocalShip);
+        }
+
+        private static void _eSLIX()
+        {
+            PostProcessManager.PlayVisionLoss(1f, 1f, true, false);
+            PostProcessManager.PlayLargeExplosionFlash(null, 1f, true, false);
+        }
+
+        private static void _eSVIIII()
+        {
+            PostProcessManager.PlayVisionLoss(1f, 1f, true, false);
+            PostProcessManager.PlayLargeExplosionFlash(null, 1f, true, false);
+        }
+
+        private static void _eSVIIIII()
+        {
+            PostProcessManager.PlayLargeExplosionFlash(null, 1f, true, false);
+        }
+
+        private static void _eSVIIIIII(Entity e)
+        {
+            e.Spawn(true, false, false);
+        }
+
+        private static void _eSLX(Entity e)
+        {
+            // The radial blur is attached to e. Its spline starts at 1, eases to 0.125 and ends at
+            // 0 over 4.5 seconds.
+            PostProcessManager.RadialBlur.SetActiveRadialBlurData(e,
+            new PD_Spline(1f, 0.125f, 0f, 4.5f, 20f, null, null, true));
+        }
+
+        private static bool _vSVIIIII(Equipment e)
+        {
+            // Equipment qualifies only if it passes the Rank2E check and has no ability that
+            // redirects damage. Equipment with no ability passes the second test.
+            return Rank2E.Invoke(e) && (e.Ability == null || !e.Ability.RedirectsDamage);
+        }
+
+        private static void _eSVIIIIIII(Entity e)
+        {
+            e.SetRank(0);
+        }
+
+        /// <summary>
+        /// A slower and milder slow-motion than the fade-in. The multiplier dips by 0.25 and the
+        /// spline recovers over 18 seconds.
+        /// </summary>
+        private static void _eSLXI()
+        {
+            ClientManager.GameTimeMultiplier.AddDelta(
+            new PD_Spline(0f, -0.25f, 1f, 18f, 1f, null, null, true));
+        }
+
+        private static void _eSLXII()
+        {
+            PostProcessManager.FadeToBlack(2f, 0.5f, false, true);
+        }
+
+        private static void _eSLXIII()
+        {
+            PostProcessManager.PlayVisionLoss(1f, 1f, true, false);
+            PostProcessManager.PlayLargeExplosionFlash(null, 1f, true, false);
+        }
+
+        private static void _eSLXIV(Entity e)
+        {
+            e.PrepareEntityForRemoval(true, false, null);
+        }
+
+        private static void _eSLXV()
+        {
+            PostProcessManager.FadeToBlack(2f, 3f, false, true);
+        }
+
+        /// <summary>
+        /// Control cues are stopped before the completion logic so that no looping audio carries
+        /// into the next mission. ContinueToNextMission comes last because it leaves this mission.
+        /// </summary>
+        private static void _eDaVII()
+        {
+            AudioManager.StopAllControlCues();
+            DoCampaignMissionCompleteLogic();
+            ContinueToNextMission();
+        }
+
+        /// <summary>
+        /// True while e carries at least one RostrumLightsOn buff. _vSLXVII holds the same test.
+        /// </summary>
+        private static bool _vSLXVI(Entity e)
+        {
+            return e.GetNumberOfBuffsByID(BuffManager.RostrumLightsOn.ID, 0) > 0;
+        }
+
+        private static bool _vSLXVII(Entity e)
+        {
+            return e.GetNumberOfBuffsByID(BuffManager.RostrumLightsOn.ID, 0) > 0;
+        }
+
+        #endregion
+
+        #region Solipso
+
+        private static void _eDI()
+        {
+            ClientManager.GameTimeMultiplier.AddDelta(
+            new PD_Spline(0f, -0.5f, 0.1f,
+            MissionManager.MissionFadeInTime, 1f, null, null, true));
+        }
+
+        private static void _eDII()
+        {
+            CameraManager.ActiveCamera.MoveTo(ClientManager.LocalShip);
+            SatelliteManager.MultiplyEntityLighting(1f / 8f);
+        }
+
+        private static void _eDIV(Entity e)
+        {
+            e.Name = "Solipso";
+            e.LookAt(ETargets.Host);
+            e.SetRank(0);
+        }
+
+        private static void _eDV()
+        {
+            PostProcessManager.PlayLargeExplosionFlash(ClientManager.LocalShip, 1f, true, false);
+            HudMainScreen.Show();
+            HudMainScreen.SetObjective("Kill Solipso.");
+        }
+
+        private static void _eDVI()
+        {
+            PostProcessManager.PlayVisionLoss(1f, 1f, true, false);
+        }
+
+        private static void _eDVII()
+        {
+            PostProcessManager.PlayFeint(ClientManager.LocalShip, 1f, true, false);
+        }
+
+        private static void _eDVIII(Entity e)
+        {
+            // The returned value is handed straight to the post-process, which ties the screen
+            // effect to this particular puppet application.
+            var l = BuffManager.DoValkarosPuppet(e, new Vector2(-1e8f, 0f));
+            PostProcessManager.PlayValkarosPuppet(l);
+        }
+
+        private static void _eDIX(Entity e)
+        {
+            e.ForceAbilityActivation(AbilityManager.Rainbow_Gun.ID, 1f, 0f, false);
+            // Half-strength flash centred on e, played together with the forced Rainbow_Gun
+            // firing.
+            PostProcessManager.PlayLargeExplosionFlash(e, 0.5f, true, true);
+        }
+
+        private static void _eDX(Entity e)
+        {
+            e.Kill(false);
+        }
+
+        private static void _eDXI()
+        {
+            PostProcessManager.PlayLargeExplosionFlash(ClientManager.LocalShip, 1f, true, false);
+            HudMainScreen.Hide();
+        }
+
+        private static void _eDXII(Entity e)
+        {
+            // The count of 99999 is used to remove every stack of the puppet buff.
+            e.RemoveBuffsByID(BuffManager.V_ValkarosPuppet.ID, 99999, 0);
+        }
+
+        #endregion
+
+        #region Valkaros
+
+        private static void _eVIIIIIII()
+        {
+            CameraManager.ActiveCamera.MoveTo(ClientManager.LocalShip);
+            SatelliteManager.MultiplyEntityLighting(1f / 4f);
+        }
+
+        private static void _eVIIIIIIII()
+        {
+            HullManager.LoadAndInitAsteroidPieces(true, false, false, false, false, false);
+        }
+
+        private static void _eVIIIIIIIII(Entity e)
+        {
+            e.Name = "CIR Navy";
+        }
+
+        private static void _eVIIIIIIIIII(Entity e)
+        {
+            e.SetVelocity(new Vector3(5, 0, 0));
+        }
+
+        private static void _eVIIIIIIIIIII(Entity e)
+        {
+            e.RemoveAllDebuffs();
+        }
+
+        private static float _vVIIIIIIIIIII(Entity e)
+        {
+            // Objective counter: kills and destroyed structures both count toward the total.
+            return e.KillCount + e.StructuresDestroyed;
+        }
+
+        #endregion
+
+        #region Bekkah
+
+        private static void _eBkI()
+        {
+            CameraManager.ActiveCamera.MoveTo(ClientManager.LocalShip);
+            SatelliteManager.MultiplyEntityLighting(0.1f);
+        }
+
+        private static void _eBkII(Entity e)
+        {
+            e.Name = "CIR Ambusher";
+            e.SetRank(3);
+        }
+
+        #endregion
+
+        #region VAL Abilities
+
+        private static bool _vVI(Abilities.Ability a)
+        {
+            return true;
+        }
+
+        private static bool _vVII(Abilities.Ability a)
+        {
+            return true;
+        }
+
+        #endregion
+
+        #endregion
+
+        #region DEALS ARE DEALS
+
+        private static bool _vChoice()
+        {
+            // True when the recorded DealIsADeal choice matches the "PawPaw" and "Spare" values.
+            return Pilot.CheckChoice(DealIsADeal, "PawPaw", "Spare");
+        }
+
+        private static void _eChKingSlagga(Entity e)
+        {
+            e.Name = "King Slagga";
+        }
+
+        private static void _eChSlaggaGuards(Entity e)
+        {
+            e.Name = "Royal Guard";
+        }
+
+        private static float _vChSlagga(Entity e)
+        {
+            return e.KillCount + e.StructuresDestroyed;
+        }
+
+        #endregion
+
+        #region CAMPAIGN CONTINUED
+
+        #region So
+
+        private static void _eSII()
+        {
+            CameraManager.ActiveCamera.MoveTo(ClientManager.LocalShip);
+            SatelliteManager.MultiplyEntityLighting(0.075f);
+        }
+
+        private static void _eSIII()
+        {
+            HullManager.LoadAndInitAsteroidPieces(true, false, false, false, false, false);
+        }
+
+        private static void _eSIV(Entity e)
+        {
+            e.Name = "Valarian";
+            e.FullRecover(false);
+        }
+
+        private static void _eSV(Entity e)
+        {
+            e.RemoveAllDebuffs();
+        }
+
+        private static void _eSVI(Entity e)
+        {
+            // Strips invulnerability and target jamming so the ship can be targeted and damaged.
+            e.RemoveBuffsByID(BuffManager.E_Invulnerability.ID, 99999, 0);
+            e.RemoveBuffsByID(BuffManager.State_TargetJamming.ID, 99999, 0);
+        }
+
+        private static void _eSVII(Entity e)
+        {
+            // These two states are removed as debuffs, via RemoveDebuffsByID, not as buffs.
+            e.RemoveDebuffsByID(BuffManager.State_CinLock.ID, 99999, 0);
+            e.RemoveDebuffsByID(BuffManager.F_FullStop.ID, 99999, 0);
+        }
+
+        private static void _eSVIII(Entity e)
+        {
+            // Here the return value of DoValkarosPuppet is ignored, so no screen effect plays,
+            // unlike in _eDVIII. FullRecover follows the puppet application.
+            BuffManager.DoValkarosPuppet(e, new Vector2(-1e8f, 0f));
+            e.FullRecover(false);
+        }
+        private static void _eSIX()
+        {
+            CameraManager.ActiveCamera.MoveTo(ClientManager.LocalShip);
+        }
+        private static void _eSIS()
+        {
+            HullManager.LoadAndInitTrailers();
+            HullManager.LoadAndInitTrashPieces();
+        }
+        private static void _eSII8(Entity e)
+        {
+            e.Name = "CIR Navy";
+        }
+        private static void _eSII9()
+        {
+            SatelliteManager.MultiplyEntityLighting(0.075f);
+        }
+        private static void _eSII7(Entity e)
+        {
+            BuffManager.DoValkarosPuppet(e, new Vector2(-1e8f, 0f));
+            e.Name = "Valarian";
+            e.FullRecover(false);
+        }
+        private static float _vSII7(Entity e)
+        {
+            return e.KillCount + e.StructuresDestroyed;
+        }
+
+        #endregion
+
+        #region Junk
+
+        private static void _eJI()
+        {
+            CameraManager.ActiveCamera.MoveTo(ClientManager.LocalShip);
+
+            // Sets the lighting absolutely rather than multiplying it. It uses a fixed direction
+            // and copies the active star's entity light color.
+            SatelliteManager.SetEntityLighting(
+            new Vector3(-0.25f, -0.75f, 0.25f),
+            new Color(SatelliteManager.ActiveStar.EntityLightColor));
+        }
+
+        private static void _eJII(Entity e)
+        {
+            // Replaces the emissive maps with a 1x1 black texture, which makes the hull's glow
+            // dark.
+            e.GetHull().Model.SetAllEmissiveMaps(TextureManager.Black1x1);
+        }
+
+        private static void _eJIII(Entity e)
+        {
+            e.GetHull().Model.SetAllEmissiveMaps(TextureManager.Black1x1);
+        }
+
+        private static void _eJIV()
+        {
+            // Only models attached to EntityAttachNodes are affected. Zeroing their EmissiveTint
+            // darkens their glow, matching the hull darkening above.
+            ClientManager.EffectAttachedModels(
+            new InstanceBool<AttachedModel>(m =>
+            {
+                return m.Target is Graphics.ThreeDimensional.Models.Hulls.EntityAttachNode; //Models only on Nodes
+            }),
+            new InstanceMethod<AttachedModel>(m =>
+            {
+                m.EmissiveTint = Vector4.Zero;
+            }));
+        }
+
+        #endregion
+
+        #region Talon
+
+        private static void _eTV(Entity e)
+        {
+            e.Name = "Snare Trap";
+        }
+
+        private static bool _vTVI(Abilities.Ability a)
+        {
+            // Passive abilities are excluded from this filter.
+            return !a.IsPassiveAbility;
+        }
+
+        #endregion
+
+        #region Olympus
+
+        private static void _eOI(Entity e)
+        {
+            e.Name = "Extinguisher";
+            e.Spawn(true, false, false);
+        }
+
+        private static void _eOII(Entity e)
+        {
+            e.FullRecover(false);
+        }
+
+        private static void _eOIII(Entity e)
+        {
+            e.Kill(false);
+        }
+
+        #endregion
+
+        #region Last Bastion
+
+        #region Winter Fortifications
+
+        private static void _eLBI()
+        {
+            CameraManager.ActiveCamera.MoveTo(ClientManager.LocalShip);
+            // The camera scroll is set before lighting. _eSII4 uses the same sequence with wider
+            // values of 1 and 0.4.
+            ClientManager.Scroll_SetCamera(0.75f, 0.333f);
+            SatelliteManager.MultiplyEntityLighting(0.075f);
+        }
+
+        private static void _eLBII()
+        {
+            HullManager.LoadAndInitAsteroidPieces(true, false, false, false, false, false);
+        }
+
+        private static bool _vLBVII(Equipment e)
+        {
+            // Equipment qualifies only if it passes the Rank3E check and has no stealth ability.
+            // Equipment with no ability passes the second test.
+            return Rank3E.Invoke(e) && (e.Ability == null || !e.Ability.IsStealthAbility);
+        }
+
+        #endregion
+
+        #region Harbor Fortifications
+
+        private static void _eSII0(Entity e)
+        {
+            e.Name = "CIR Mercenary";
+            e.LookAt(ETargets.Host);
+            e.SetRank(1);
+        }
+
+        private static void _eSII1(Entity e)
+        {
+            e.Name = "CIR Navy";
+            e.LookAt(ETargets.Host);
+            e.SetRank(1);
+        }
+
+        private static void _eSII2(Entity e)
+        {
+            e.SetRank(0);
+        }
+
+        private static bool _vSII2(Entity e)
+        {
+            // True once the local ship is more than 2500 units ahead of e along X. LocalShip is
+            // dereferenced without a check.
+            return ClientManager.LocalShip.Position2D.X - e.Position2D.X > 2500f;
+        }
+
+        private static void _eSII3(Entity e)
+        {
+            e.PrepareEntityForRemoval(true, false, null);
+        }
+
+        private static void _eSII4()
+        {
+            CameraManager.ActiveCamera.MoveTo(ClientManager.LocalShip);
+            ClientManager.Scroll_SetCamera(1f, 0.4f);
+            SatelliteManager.MultiplyEntityLighting(0.333f);
+        }
+
+        #endregion
+
+        private static void _eSVIII_2(Entity e)
+        {
+            // A yellow additive "sageCircle" sprite attached to e, with a float.MaxValue lifetime.
+            // It stays until it is removed elsewhere or e goes away.
+            ClientManager.AddAnimatedSprite("sageCircle", AnimationType.Emissive, BlendType.Additive, Color.Yellow, 255, ref TDManager.AlphaRotationZero, 0.2f, ref TDManager.AlphaRotationZero, 0.2f, float.MaxValue, 1f, 1f, 0f, 0f, 0f, 0f, 0f, e, 0);
+        }
+
+        private static void _eSVIII_3(Entity e)
+        {
+            // The faction is switched before piloting is set to 0.5.
+            e.Faction = FactionManager.CIR;
+            e.SetPiloting(0.5f);
+        }
+
+        #endregion
+
+        #endregion
+
+        #endregion
+    }
+}
