@@ -6,7 +6,7 @@ using System.Linq;
 namespace CydeTia.Gameplay.Managers
 {
     /// <summary>
-    /// All file names are joined onto Path with a backslash, so Path should not end in one.
+    /// All file names are joined onto Path with the directory separator, so Path should not end in one.
     /// </summary>
     public class SmartContainer //Custom file management class to make creating binary data containers easy and reuseable
     {
@@ -28,7 +28,7 @@ namespace CydeTia.Gameplay.Managers
         
         public virtual bool FileExists(string filename)
         {
-            return System.IO.File.Exists(this.Path + "\\" + filename);
+            return System.IO.File.Exists(this.Path + System.IO.Path.DirectorySeparatorChar + filename);
         }
 
         /// <summary>
@@ -41,7 +41,7 @@ namespace CydeTia.Gameplay.Managers
                 return false;
             
                 CurrentFile = file;
-                FStream = System.IO.File.Open(this.Path + "\\" + file, fileMode, fileAccess, fileShare);
+                FStream = System.IO.File.Open(this.Path + System.IO.Path.DirectorySeparatorChar + file, fileMode, fileAccess, fileShare);
                 Reader = new BinaryReader(FStream);
             return true;
         }
@@ -51,7 +51,7 @@ namespace CydeTia.Gameplay.Managers
         public virtual void OpenFileWrite(string file, FileAccess fileAccess = FileAccess.Write, FileShare fileShare = FileShare.Write)
         {
             CurrentFile = file;
-            FStream = System.IO.File.Open(this.Path + "\\" + file,
+            FStream = System.IO.File.Open(this.Path + System.IO.Path.DirectorySeparatorChar + file,
                 FileExists(file) ? FileMode.Truncate : FileMode.Create,
                 fileAccess, fileShare);
             Writer = new BinaryWriter(FStream);
@@ -60,7 +60,7 @@ namespace CydeTia.Gameplay.Managers
         public virtual void DeleteFile(string file)
         {
             if (FileExists(file))
-                System.IO.File.Delete(this.Path + "\\" + file);
+                System.IO.File.Delete(this.Path + System.IO.Path.DirectorySeparatorChar + file);
         }
 
         /// <summary>
@@ -119,7 +119,7 @@ namespace CydeTia.Gameplay.Managers
             for (int i = 0; i < files.Length; i++)
             {
                 System.IO.Stream s = new FileStream(files[i], FileMode.Open);
-                d.Add(files[i].Split('\\').Last(), s);
+                d.Add(files[i].Split(System.IO.Path.DirectorySeparatorChar).Last(), s);
             }
 
             return d;
@@ -173,7 +173,7 @@ namespace CydeTia.Gameplay.Managers
 
         public virtual string GetFullPath(string filename)
         {
-            return this.Path + "\\" + filename;
+            return this.Path + System.IO.Path.DirectorySeparatorChar + filename;
         }
 
     }
