@@ -19,6 +19,7 @@ using CydeTia.Util.DataStructures;
 using CydeTia.Gameplay.Items;
 using CydeTia.Util;
 using GWorkshopEnumerationType = CommunityExpressNS.UserGeneratedContent.EWorkshopEnumerationType; // name is too long to type out again
+using UserGeneratedContent = CommunityExpressNS.UserGeneratedContent;
 
 namespace CydeTia.GameStateManagement {
     public static partial class GameScreenManager {

@@ -39,7 +39,6 @@ using CydeTia.XNA;
 using CydeTia.XNA.Input.Actions;
 using CydeTia.XNA.Input.Devices;
 using CydeTia.XNA.Input.KeyHooks;
-using CommunityExpressNS = CommunityExpress;
 
 using RingRunner.Input;
 using RingRunner.NetManager;

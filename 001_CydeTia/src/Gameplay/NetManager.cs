@@ -47,7 +47,6 @@ using CydeTia.Audio;
 using CydeTia.GameStateManagement.Screens.UIScreens.TitleScreens;
 using CydeTia.Gameplay.Weapons.WeaponStats;
 using CommunityExpressNS;
-using CommunityExpressNS.SteamCommunity;
 using CydeTia.Gameplay.Missions.Conditions.Event;
 using CydeTia.Networking.Helpers;
 using CydeTia.GameStateManagement;
@@ -57,8 +56,6 @@ using CydeTia.Gameplay.Projectiles.WarpZones;
 using CydeTia.Gameplay.Cameras;
 using CydeTia.Graphics.PostProcessing;
 using Microsoft.Xna.Framework.Audio;
-using CommunityExpressNS.SteamMatchmaking;
-using CommunityExpressNS.Friends;
 using CydeTia.Util.SmartParams;
 using CydeTia.Networking.PendingPackets;
 

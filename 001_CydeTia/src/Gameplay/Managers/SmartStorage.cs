@@ -20,8 +20,8 @@ namespace CydeTia.Gameplay.Managers
            
             // Saves go under the user's documents folder, in
             // SavedGames\RingRunner\<name>\AllPlayers.
-            Path = System.Environment.GetFolderPath(System.Environment.SpecialFolder.Personal);
-            Path += "\\SavedGames\\RingRunner\\" + name + "\\AllPlayers";
+            Path = System.Environment.GetFolderPath(System.Environment.SpecialFolder.Personal, System.Environment.SpecialFolderOption.Create);
+            Path = System.IO.Path.Combine(Path, "SavedGames", "RingRunner", name, "AllPlayers");
             Container = new SmartContainer(Path);
             // CreateDirectory does nothing if the folder already exists, so this is fine on later
             // runs.

@@ -37,6 +37,7 @@ using EnumeratePublishedFileResultArgs = CommunityExpressNS.UserGeneratedContent
 using EnumeratePublishedFileResultHandler = CommunityExpressNS.UserGeneratedContent.EnumeratePublishedFileResultHandler;
 using PublishedFileDownloadedHandler = CommunityExpressNS.UserGeneratedContent.PublishedFileDownloadedHandler;
 using LeaderboardRetrievedHandler = CommunityExpressNS.Leaderboards.LeaderboardRetrievedHandler;
+using UserGeneratedContent = CommunityExpressNS.UserGeneratedContent.UserGeneratedContent;
 namespace CydeTia.Gameplay.Managers
 {
    public static class StorageManager
@@ -71,7 +72,7 @@ namespace CydeTia.Gameplay.Managers
          DevContentDirectory += @"\Ring Runner Game\Content";
 
          LoadActiveProfile();
-         LocalWorkshop = new SmartStorage(Environment.GetFolderPath(Environment.SpecialFolder.Personal) + @"\SavedGames\RingRunner\" + WorkshopDir, true);
+         LocalWorkshop = new SmartStorage(Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.Personal, Environment.SpecialFolderOption.Create), "SavedGames", "RingRunner", WorkshopDir), true);
          ClientManager.SteamEnabled = CommunityExpress.Instance.Initialize();
          if (ClientManager.SteamEnabled)
          {
@@ -763,7 +764,7 @@ namespace CydeTia.Gameplay.Managers
       public static void LoadActiveProfile()
       {
          ActiveProfile = new SaveProfile(SaveDir, false);
-         ProfileStorage = new SmartStorage(Environment.GetFolderPath(Environment.SpecialFolder.Personal) + @"\SavedGames\RingRunner\", true);
+         ProfileStorage = new SmartStorage(Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.Personal, Environment.SpecialFolderOption.Create), "SavedGames", "RingRunner"), true);
          // If the current-profile file is missing or unreadable, the default local profile set
          // above stays active.
          if (ProfileStorage.Container.OpenFileRead(CurrentProfileName, FileMode.Open, FileAccess.Read, FileShare.Read))
@@ -806,7 +807,7 @@ namespace CydeTia.Gameplay.Managers
             // The last path segment is the profile name. Backup folders and the workshop folder
             // share this directory and are excluded, matching the names InvalidNewProfile
             // reserves.
-            string profile = folder.Split('\\').Last();
+            string profile = folder.Split(Path.DirectorySeparatorChar).Last();
             if (!profile.EndsWith(BackUpDir, StringComparison.OrdinalIgnoreCase)
                && string.Compare(profile, WorkshopDir, StringComparison.OrdinalIgnoreCase) != 0)
             {

@@ -571,8 +571,8 @@ namespace CydeTia.Graphics.ThreeDimensional.Models.Hulls
 			return true;
 		}
 
-		public void PublishToSteam( VoidDelegate onSucces, VoidDelegate onFailure, string description, 
-			ERemoteStoragePublishedFileVisibility visibility )
+		public void PublishToSteam( VoidDelegate onSucces = null, VoidDelegate onFailure = null, string description = "", 
+			ERemoteStoragePublishedFileVisibility visibility = ERemoteStoragePublishedFileVisibility.Public )
 		{
 			var hull = HullManager.Hulls[ ID ];
 
