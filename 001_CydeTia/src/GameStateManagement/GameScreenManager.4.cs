@@ -187,7 +187,7 @@ namespace CydeTia.GameStateManagement
                 frame.DisplayRectangle.TopLeft,
                 frame.DisplayRectangle.Size,
                 "Back")
-                .SetTransitionEdges(EdgeType.Up_Down);
+                .SetTransitionEdges(EdgeType.Top);
             // Only the gameplay binding table is cleared on exit; the UI table keeps its labels
             // until the next call replaces it.
             controlsPop.OnExitLogic =

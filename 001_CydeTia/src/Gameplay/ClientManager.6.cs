@@ -518,7 +518,7 @@ namespace CydeTia.Gameplay
                 // count3 - 1 makes the last streak reach the full length 8; lengths are 3, about
                 // 4.67, about 6.33 and 8.
                 float length = MathHelper.Lerp(3f, 8f, i / (count3 - 1));
-                AddAnimatedSprite("lensStreakDiag", AnimationType.Linear, BlendType.Additive, DrawUtil.GetRandomColor(0f, 360f, 0.3f, 0.4f, 1f, 1f), 110, ref TDManager.ScaleAlphaRotationZero, 0.2f, ref TDManager.ScaleAlphaRotationZero, 0.2f, float.MaxValue, length, length, 0, 0, 0, MathHelper.TwoPi * Rand.NextFloat(), MathUtil.LerpExtrema(-1 / 4f, 1 / 4f, Rand.NextFloat(), 9) / length, e, 0);
+                AddAnimatedSprite("lensStreakDiag", AnimationType.Loop, BlendType.Additive, DrawUtil.GetRandomColor(0f, 360f, 0.3f, 0.4f, 1f, 1f), 110, ref TDManager.ScaleAlphaRotationZero, 0.2f, ref TDManager.ScaleAlphaRotationZero, 0.2f, float.MaxValue, length, length, 0, 0, 0, MathHelper.TwoPi * Rand.NextFloat(), MathUtil.LerpExtrema(-1 / 4f, 1 / 4f, Rand.NextFloat(), 9) / length, e, 0);
             }
 
             PostProcessManager.PlayLargeExplosionFlash(e, 1);
@@ -576,12 +576,12 @@ namespace CydeTia.Gameplay
                 // = 5 of 10 gives about 0.71 of time.
                 float dur = (float)Math.Pow(i / intervals, 0.50) * time;
 
-                AddAnimatedSprite("sageCircle", AnimationType.Linear, BlendType.Alpha, Color.Black, 255, ref TDManager.ScaleAlphaRotationZero, dur, ref TDManager.AlphaRotationZero, 0, time, y, y, 0, 0, x, 0, 0, flashDir, 0);
-                AddAnimatedSprite("sageCircle", AnimationType.Linear, BlendType.Alpha, Color.Black, 255, ref TDManager.ScaleAlphaRotationZero, dur, ref TDManager.AlphaRotationZero, 0, time, y, y, 0, 0, -x, 0, 0, flashDir, 0);
+                AddAnimatedSprite("sageCircle", AnimationType.Loop, BlendType.Alpha, Color.Black, 255, ref TDManager.ScaleAlphaRotationZero, dur, ref TDManager.AlphaRotationZero, 0, time, y, y, 0, 0, x, 0, 0, flashDir, 0);
+                AddAnimatedSprite("sageCircle", AnimationType.Loop, BlendType.Alpha, Color.Black, 255, ref TDManager.ScaleAlphaRotationZero, dur, ref TDManager.AlphaRotationZero, 0, time, y, y, 0, 0, -x, 0, 0, flashDir, 0);
                 ang += inc;
             }
 
-            AddAnimatedSprite("sageCircle", AnimationType.Linear, BlendType.Additive, DrawUtil.BrightCIRBlue, 255, ref TDManager.ScaleAlphaRotationZero, time, ref TDManager.AlphaRotationZero, 0, time, 1, 1, 0, 0, 0, 0, 0, flashDir, 0);
+            AddAnimatedSprite("sageCircle", AnimationType.Loop, BlendType.Additive, DrawUtil.BrightCIRBlue, 255, ref TDManager.ScaleAlphaRotationZero, time, ref TDManager.AlphaRotationZero, 0, time, 1, 1, 0, 0, 0, 0, 0, flashDir, 0);
         }
 
         #endregion

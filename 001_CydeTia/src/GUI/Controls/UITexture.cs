@@ -50,7 +50,7 @@ namespace CydeTia.GUI.Controls {
 
             // This replaces the Alpha value passed to the base constructor: backgrounds blend by
             // alpha, and other images blend additively.
-            Blend = IsBackground ? BlendType.Alpha : BlendType.Add;
+            Blend = IsBackground ? BlendType.Alpha : BlendType.Additive;
             // Texture must not be null here, because the slope calculation reads its size.
             InitUIRectDataBasedOnTexture();
 

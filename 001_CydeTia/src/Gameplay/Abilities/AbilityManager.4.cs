@@ -297,7 +297,7 @@ namespace CydeTia.Gameplay.Abilities
         {
             if( !ClientManager.LocalShip.EntityIsEnemySmart( e ) )
             {
-                ClientManager.AddAnimatedSprite( "thornLines", AnimationType.Linear, BlendType.Additive, e.Faction.Tint, 255, ref TDManager.ScaleAlphaRotationZero, 0.25f, ref TDManager.ScaleAlphaRotationZero, 0.25f, 
+                ClientManager.AddAnimatedSprite( "thornLines", AnimationType.Loop, BlendType.Additive, e.Faction.Tint, 255, ref TDManager.ScaleAlphaRotationZero, 0.25f, ref TDManager.ScaleAlphaRotationZero, 0.25f, 
                     float.MaxValue, MathUtil.SqrtTwo, MathUtil.SqrtTwo, 0, 0, 0, 0, 0, e, 0 );
                 AudioManager.PlaySmartSound3D( SBType.Ability, "decoyBuoyRelease", e, 1 );
             }

@@ -247,10 +247,10 @@ namespace CydeTia.Gameplay.Abilities
                 AudioManager.PlaySmartSound3D(SBType.Ability, "salvation", o, 1);
 
                 // Particles
-                ClientManager.AddAnimatedSprite("whirl", AnimationType.Center, BlendType.Additive, DrawUtil.TargetReticleGreen, 200, ref TDManager.AlphaRotationZero, 0.15f, ref TDManager.ScaleAlphaRotationZero, 0.75f, 0f, 2f, 2f, 0f, 0f, 0f, 0f, 0.175f, o, 0);
+                ClientManager.AddAnimatedSprite("whirl", AnimationType.Loop, BlendType.Additive, DrawUtil.TargetReticleGreen, 200, ref TDManager.AlphaRotationZero, 0.15f, ref TDManager.ScaleAlphaRotationZero, 0.75f, 0f, 2f, 2f, 0f, 0f, 0f, 0f, 0.175f, o, 0);
                 // Identical to the previous sprite except for the sign of the last rotation value,
                 // so the two whirls spin in opposite directions.
-                ClientManager.AddAnimatedSprite("whirl", AnimationType.Center, BlendType.Additive, DrawUtil.TargetReticleGreen, 200, ref TDManager.AlphaRotationZero, 0.15f, ref TDManager.ScaleAlphaRotationZero, 0.75f, 0f, 2f, 2f, 0f, 0f, 0f, 0f, -0.175f, o, 0);
+                ClientManager.AddAnimatedSprite("whirl", AnimationType.Loop, BlendType.Additive, DrawUtil.TargetReticleGreen, 200, ref TDManager.AlphaRotationZero, 0.15f, ref TDManager.ScaleAlphaRotationZero, 0.75f, 0f, 2f, 2f, 0f, 0f, 0f, 0f, -0.175f, o, 0);
                 // The cylinder length is scaled to 300 times the bounding radius.
                 ClientManager.AddAttachedModel(o, SimpleModelManager.AimCylinder, DrawUtil.TargetReticleGreen, BlendType.Additive, 1f,
                         o.BoundingSphere.Radius * 300f, 0f, 1f, 1f, 0f, 1f, 0f, 0f, 0f, 0f, 0f, 0f, 0f, false, 0.35f);
@@ -465,7 +465,7 @@ namespace CydeTia.Gameplay.Abilities
         #region Reinforce Declarations
         private static void ReinforceRepairEffect(Entity entity)
         {
-            ClientManager.AddAnimatedSprite("repair", AnimationType.Center, BlendType.Alpha, new Color(255, 195, 90), 255, ref TDManager.ScaleAlphaRotationZero, 
+            ClientManager.AddAnimatedSprite("repair", AnimationType.Loop, BlendType.Alpha, new Color(255, 195, 90), 255, ref TDManager.ScaleAlphaRotationZero, 
                 1f, ref TDManager.ScaleAlphaRotationZero, 2.5f, 0f, PowerUpRepair.AScale, PowerUpRepair.AScale, 0f, -1f, 0f, 0f, 0f, entity, 0);
         }
         #endregion

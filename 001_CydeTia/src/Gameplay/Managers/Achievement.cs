@@ -178,7 +178,7 @@ namespace CydeTia.Gameplay.Managers
                         new GridDefinition(PartitionType.Column, 0.8f),
                         new GridDefinition(PartitionType.Column, 0.1f)});
                 {
-                    gridInside2.AddUIControl(0, 1, new UIShadowedLabel(BlendType.Standard, UIThemes.StandardLargeFont, anAchievement.Name + (anAchievement.IsCompleted ? " [" + anAchievement.CompletionDate.ToShortDateString() + "]" : ""), false, null));
+                    gridInside2.AddUIControl(0, 1, new UIShadowedLabel(BlendType.Alpha, UIThemes.StandardLargeFont, anAchievement.Name + (anAchievement.IsCompleted ? " [" + anAchievement.CompletionDate.ToShortDateString() + "]" : ""), false, null));
                     UILabel labelDescription = new UILabel(anAchievement.Description, null);
                     UIGrid gridInsideInside = new UIGrid(null,
                         new GridDefinition[]{

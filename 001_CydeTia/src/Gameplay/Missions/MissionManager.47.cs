@@ -755,7 +755,7 @@ namespace CydeTia.Gameplay.Missions
         {
             // A yellow additive "sageCircle" sprite attached to e, with a float.MaxValue lifetime.
             // It stays until it is removed elsewhere or e goes away.
-            ClientManager.AddAnimatedSprite("sageCircle", AnimationType.Emissive, BlendType.Additive, Color.Yellow, 255, ref TDManager.AlphaRotationZero, 0.2f, ref TDManager.AlphaRotationZero, 0.2f, float.MaxValue, 1f, 1f, 0f, 0f, 0f, 0f, 0f, e, 0);
+            ClientManager.AddAnimatedSprite("sageCircle", AnimationType.Loop, BlendType.Additive, Color.Yellow, 255, ref TDManager.AlphaRotationZero, 0.2f, ref TDManager.AlphaRotationZero, 0.2f, float.MaxValue, 1f, 1f, 0f, 0f, 0f, 0f, 0f, e, 0);
         }
 
         private static void _eSVIII_3(Entity e)

@@ -73,10 +73,10 @@ namespace CydeTia.Gameplay.Missions
 		{
 			// Both aura sprites last for Single.MaxValue and follow e. They stay with the entity
 			// for as long as it exists.
-			ClientManager.AddAnimatedSprite("radialGrad", AnimationType.OneShotAlpha, BlendType.Alpha,
+			ClientManager.AddAnimatedSprite("radialGrad", AnimationType.Stop, BlendType.Alpha,
 				Color.Black, 255, ref TDManager.AlphaRotationZero, 0.2f, ref TDManager.AlphaRotationZero, 0.2f,
 				Single.MaxValue, 2, 2, 0, 0, 0, 0, 0, e, 0);
-			ClientManager.AddAnimatedSprite("sageCircle", AnimationType.OneShotAlpha, BlendType.Additive,
+			ClientManager.AddAnimatedSprite("sageCircle", AnimationType.Stop, BlendType.Additive,
 				Color.Red, 255, ref TDManager.AlphaRotationZero, 0.2f, ref TDManager.AlphaRotationZero, 0.2f,
 				Single.MaxValue, 1, 1, 0, 0, 0, 0, 0, e, 0);
 		}
@@ -158,13 +158,13 @@ namespace CydeTia.Gameplay.Missions
 
 			// The two "attract" sprites differ only in scale (1 versus 2) and in the sign of their
 			// last numeric argument (0.01 versus -0.01). Keep them as a mirrored pair.
-			ClientManager.AddAnimatedSprite("attract", AnimationType.OneShotAlpha, BlendType.Alpha,
+			ClientManager.AddAnimatedSprite("attract", AnimationType.Stop, BlendType.Alpha,
 				Color.Black, 255, ref TDManager.ScaleAlphaRotationZero, 0.2f, ref TDManager.ScaleAlphaRotationZero, 0.2f,
 				Single.MaxValue, 1, 1, 0, 0, 0, 0, 0.01f, e, 0);
-			ClientManager.AddAnimatedSprite("attract", AnimationType.OneShotAlpha, BlendType.Alpha,
+			ClientManager.AddAnimatedSprite("attract", AnimationType.Stop, BlendType.Alpha,
 				Color.Black, 255, ref TDManager.ScaleAlphaRotationZero, 0.2f, ref TDManager.ScaleAlphaRotationZero, 0.2f,
 				Single.MaxValue, 2, 2, 0, 0, 0, 0, -0.01f, e, 0);
-			ClientManager.AddAnimatedSprite("radialGrad", AnimationType.OneShotAlpha, BlendType.Alpha,
+			ClientManager.AddAnimatedSprite("radialGrad", AnimationType.Stop, BlendType.Alpha,
 				Color.Black, 255, ref TDManager.ScaleAlphaRotationZero, 0.2f, ref TDManager.ScaleAlphaRotationZero, 0.2f,
 				Single.MaxValue, 2, 2, 0, 0, 0, 0, 0, e, 0);
 		}

@@ -705,11 +705,11 @@ namespace CydeTia.Gameplay.Rostrum
 
 				ClientManager.ActiveFields.AddLast(BreakOutPaddleField);
 
-				ClientManager.AddAnimatedSprite("sageCircle", AnimationType.Linear, BlendType.Additive, BreakOutPaddleTint, 255, ref TDManager.ScaleAlphaRotationZero, .25f, ref TDManager.ScaleAlphaRotationZero, .25f, float.MaxValue, 1f, 1f, 0, 0, 0, 0, 0, BreakOutPaddleField, 0);
-				ClientManager.AddAnimatedSprite("attract", AnimationType.Angular, BlendType.Additive, BreakOutPaddleTint, 255, ref TDManager.ScaleAlphaRotationZero, .25f, ref TDManager.ScaleAlphaRotationZero, .25f, float.MaxValue, 1f, 1f, 0, 0, 0, 0, -.025f, BreakOutPaddleField, 0);
-				ClientManager.AddAnimatedSprite("attract", AnimationType.Angular, BlendType.Additive, BreakOutPaddleTint, 255, ref TDManager.ScaleAlphaRotationZero, .25f, ref TDManager.ScaleAlphaRotationZero, .25f, float.MaxValue, 1f, 1f, 0, 0, 0, 0, .016666f, BreakOutPaddleField, 6);
-				ClientManager.AddAnimatedSprite("lensStreakDiag", AnimationType.Linear, BlendType.Additive, BreakOutPaddleTint, 255, ref TDManager.ScaleAlphaRotationZero, .25f, ref TDManager.ScaleAlphaRotationZero, .25f, float.MaxValue, 2, 2, 0, 0, 0, 0, .05f, BreakOutPaddleField, 0);
-				ClientManager.AddAnimatedSprite("lensStreakDiag", AnimationType.Linear, BlendType.Additive, BreakOutPaddleTint, 255, ref TDManager.ScaleAlphaRotationZero, .25f, ref TDManager.ScaleAlphaRotationZero, .25f, float.MaxValue, 2, 2, 0, 0, 0, 0, -.05f, BreakOutPaddleField, 0);
+				ClientManager.AddAnimatedSprite("sageCircle", AnimationType.Loop, BlendType.Additive, BreakOutPaddleTint, 255, ref TDManager.ScaleAlphaRotationZero, .25f, ref TDManager.ScaleAlphaRotationZero, .25f, float.MaxValue, 1f, 1f, 0, 0, 0, 0, 0, BreakOutPaddleField, 0);
+				ClientManager.AddAnimatedSprite("attract", AnimationType.Loop, BlendType.Additive, BreakOutPaddleTint, 255, ref TDManager.ScaleAlphaRotationZero, .25f, ref TDManager.ScaleAlphaRotationZero, .25f, float.MaxValue, 1f, 1f, 0, 0, 0, 0, -.025f, BreakOutPaddleField, 0);
+				ClientManager.AddAnimatedSprite("attract", AnimationType.Loop, BlendType.Additive, BreakOutPaddleTint, 255, ref TDManager.ScaleAlphaRotationZero, .25f, ref TDManager.ScaleAlphaRotationZero, .25f, float.MaxValue, 1f, 1f, 0, 0, 0, 0, .016666f, BreakOutPaddleField, 6);
+				ClientManager.AddAnimatedSprite("lensStreakDiag", AnimationType.Loop, BlendType.Additive, BreakOutPaddleTint, 255, ref TDManager.ScaleAlphaRotationZero, .25f, ref TDManager.ScaleAlphaRotationZero, .25f, float.MaxValue, 2, 2, 0, 0, 0, 0, .05f, BreakOutPaddleField, 0);
+				ClientManager.AddAnimatedSprite("lensStreakDiag", AnimationType.Loop, BlendType.Additive, BreakOutPaddleTint, 255, ref TDManager.ScaleAlphaRotationZero, .25f, ref TDManager.ScaleAlphaRotationZero, .25f, float.MaxValue, 2, 2, 0, 0, 0, 0, -.05f, BreakOutPaddleField, 0);
 			}
 
 			// Re-read here so that e is set for spawned entities that are not the local ship.
@@ -1049,7 +1049,7 @@ namespace CydeTia.Gameplay.Rostrum
 				// Three units of invulnerability stop repeated hits while the contact continues.
 				BuffManager.E_Invulnerability.Apply(entity.UID, entity.UID, 3, 0, 0);
 
-				ClientManager.AddAnimatedSprite("lensStreakDiag", AnimationType.Linear, BlendType.Additive, new Color(160, 255, 180), 255, ref TDManager.AlphaRotationZero, .2f, ref TDManager.AlphaRotationZero, .5f, 3, 8, 8, 0, 0, 0, 0, .1f, entity, (byte)0);
+				ClientManager.AddAnimatedSprite("lensStreakDiag", AnimationType.Loop, BlendType.Additive, new Color(160, 255, 180), 255, ref TDManager.AlphaRotationZero, .2f, ref TDManager.AlphaRotationZero, .5f, 3, 8, 8, 0, 0, 0, 0, .1f, entity, (byte)0);
 			}
 		}
 

@@ -156,7 +156,7 @@ namespace CydeTia.Gameplay.Abilities.ArchetypeAbilities
             // Runs twice.
             for (int i = 1 << 1; i > 0; i--)
             {
-                ClientManager.AddAnimatedSprite("lensStreakDiag", AnimationType.Looped, BlendType.Additive, 
+                ClientManager.AddAnimatedSprite("lensStreakDiag", AnimationType.Loop, BlendType.Additive, 
                     new Color(DrawUtil.HSVToRGB(new Vector3(ClientManager.Rand.NextFloat() * 360f, 0.375f, 1f))), 127, ref TDManager.ScaleAlphaRotationZero,
                     0.2f, ref TDManager.ScaleAlphaRotationZero, 0.2f, Duration, 3f, 3f, 0f, 0f, 0f, ClientManager.Rand.NextFloat() * MathHelper.TwoPi,
                     MathUtil.LerpExtrema(-0.125f, 0.125f, ClientManager.Rand.NextFloat(), 9f), parent, 0);
@@ -215,14 +215,14 @@ namespace CydeTia.Gameplay.Abilities.ArchetypeAbilities
                 durationLeft, Radius, 1, parent, null, EmitterManager.C_AfterImage, TempEmitterDataManager.AfterImage, 
                 Color.White, "", new FieldEffect[] { new AbilityFieldEffect(this, 1, 0f, 1, 0, 0, 0) });
             ClientManager.ActiveFields.AddLast(field);
-            ClientManager.AddAnimatedSprite("sageCircle", AnimationType.Looped, BlendType.Additive, 
+            ClientManager.AddAnimatedSprite("sageCircle", AnimationType.Loop, BlendType.Additive, 
                 new Color(DrawUtil.HSVToRGB(new Vector3(ClientManager.Rand.NextFloat() * 360f, 0.375f, 1f))), 255, ref TDManager.AlphaRotationZero,
                 0.2f, ref TDManager.AlphaRotationZero, 0.2f, durationLeft, 1f, 1f, 0f, 0f, 0f, 0f, 0f, field, 0);
 
             //rings
             for (int i = 9, j = 0; j < i; j++)
             {
-                ClientManager.AddAnimatedSprite("sageCircle", AnimationType.Looped, BlendType.Additive, 
+                ClientManager.AddAnimatedSprite("sageCircle", AnimationType.Loop, BlendType.Additive, 
                     new Color(DrawUtil.HSVToRGB(new Vector3(ClientManager.Rand.NextFloat() * 360f, 0.375f, 1f))), 255, ref TDManager.ScaleAlphaRotationZero, (float)(j + 1) / i,
                     ref TDManager.AlphaRotationZero, 0.2f, durationLeft, 1f, 1f, 0f, 0f, 0f, 0f, 0f, field, 0);
             }

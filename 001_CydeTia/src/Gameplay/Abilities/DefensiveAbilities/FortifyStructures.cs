@@ -99,7 +99,7 @@ namespace CydeTia.Gameplay.Abilities.DefensiveAbilities
             // on every client.
             float adjustedDuration = Duration - EstimatedLatency;
             BuffManager.E_FortifyStructures.Apply(OwnerUID, entityUID, adjustedDuration);
-            ClientManager.AddAnimatedSprite("radialGrad", AnimationType.SingleLoop, BlendType.Additive, BuffManager.E_FortifyStructures.Tint, 255,
+            ClientManager.AddAnimatedSprite("radialGrad", AnimationType.Stop, BlendType.Additive, BuffManager.E_FortifyStructures.Tint, 255,
                 ref TDManager.AlphaRotationZero, 0.2f, ref TDManager.AlphaRotationZero, 0.2f, adjustedDuration,
                 MathUtil.SqrtTwo, MathUtil.SqrtTwo, 0f, 0f, 0f, 0f, 0f, ClientManager.EByID[entityUID], 0);
             LineBatch.AddDoubleAttachedLine(ClientManager.EByID[OwnerUID], ClientManager.EByID[entityUID],

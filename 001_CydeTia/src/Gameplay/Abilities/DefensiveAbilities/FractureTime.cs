@@ -118,11 +118,11 @@ namespace CydeTia.Gameplay.Abilities.DefensiveAbilities
             ClientManager.AddAnimatedSprite("attract", AnimationType.None, BlendType.Additive, owner.Faction.BrightTint, 255, ref TDManager.ScaleAlphaRotationZero, 0.25f, ref TDManager.ScaleZeroQuickRotate, durationLeft, 0,
                 2, 2, 0, 0, 0, 0, -.05f, Field, 0);
 
-            ClientManager.AddAnimatedSprite("glitter", AnimationType.ThreeBySThreeMotion, BlendType.Additive, owner.Faction.BrightTint, 255, ref TDManager.ScaleAlphaRotationZero, 0.25f, ref TDManager.ScaleZeroQuickRotate,
+            ClientManager.AddAnimatedSprite("glitter", AnimationType.Loop, BlendType.Additive, owner.Faction.BrightTint, 255, ref TDManager.ScaleAlphaRotationZero, 0.25f, ref TDManager.ScaleZeroQuickRotate,
                 durationLeft, 0, 1.5f, 1.5f, 0, 0, 0, (float)(ClientManager.Rand.NextDouble() * MathHelper.TwoPi), -.06f, Field, 0);
 
 
-            ClientManager.AddAnimatedSprite("ringAnim", AnimationType.ThreeBySThreeMotion, BlendType.Distortion, owner.Faction.BrightTint, 200, ref TDManager.ScaleAlphaRotationZero, 0.25f, ref TDManager.ScaleZeroQuickRotate, durationLeft, 0,
+            ClientManager.AddAnimatedSprite("ringAnim", AnimationType.Loop, BlendType.Distortion, owner.Faction.BrightTint, 200, ref TDManager.ScaleAlphaRotationZero, 0.25f, ref TDManager.ScaleZeroQuickRotate, durationLeft, 0,
                 3, 3, 0, 0, 0, 0, 0, Field, 0);            
 
 

@@ -144,17 +144,17 @@ namespace CydeTia.Gameplay.Abilities.DefensiveAbilities
             BuffManager.State_Disable.Apply(OwnerUID, OwnerUID, duration, 0, 0);
             BuffManager.State_ShieldDown.Apply(OwnerUID, OwnerUID, duration, 0, 0);
             ClientManager.AddAnimatedSprite("ringAnim",
-                AnimationType.PlayToEnd, BlendType.Additive, DrawUtil.TargetReticleGreen, 255,
+                AnimationType.Stop, BlendType.Additive, DrawUtil.TargetReticleGreen, 255,
                 ref TDManager.AlphaRotationZero, 0.5f, ref TDManager.ScaleAlphaRotationZero, 0.25f,
                 duration, 1.5f, 1.5f, 0, 0, 0, 0, 0,
                 user);
             ClientManager.AddAnimatedSprite("attract",
-                AnimationType.PlayToEnd, BlendType.Additive, DrawUtil.TargetReticleGreen, 255,
+                AnimationType.Stop, BlendType.Additive, DrawUtil.TargetReticleGreen, 255,
                 ref TDManager.AlphaRotationZero, 0.5f, ref TDManager.ScaleAlphaRotationZero, 0.25f,
                 duration, 2, 2, 0, 0, 0, 0, 0.025f,
                 user);
             ClientManager.AddAnimatedSprite("attract",
-                AnimationType.PlayToEnd, BlendType.Additive, DrawUtil.TargetReticleGreen, 255,
+                AnimationType.Stop, BlendType.Additive, DrawUtil.TargetReticleGreen, 255,
                 ref TDManager.AlphaRotationZero, 0.5f, ref TDManager.ScaleAlphaRotationZero, 0.25f,
                 duration, 2, 2, 0, 0, 0, 0, -0.025f,
                 user);

@@ -78,7 +78,7 @@ namespace CydeTia.Gameplay.Abilities.FieldAbilities
         {
             Entity owner = ClientManager.EByID[OwnerUID];
             node.Radius = Radius;
-            ClientManager.AddAnimatedSprite("sageCircle", AnimationType.SingleLoop, BlendType.Additive,
+            ClientManager.AddAnimatedSprite("sageCircle", AnimationType.Stop, BlendType.Additive,
                 owner.Faction.BrightTint, 255, ref TDManager.AlphaRotationZero,
                 0.2f, ref TDManager.AlphaRotationZero, 0f, float.MaxValue,
                 1f, 1f, 0f, 0f, 0f, 0f, 0.075f, node, 0);

@@ -239,11 +239,11 @@ namespace CydeTia.Gameplay.Abilities.FieldAbilities
                                                          new AbilityFieldEffect(this, 1, 0, 1, 0, 0, 0)
                                                      });
 
-            ClientManager.AddAnimatedSprite("sageCircle", AnimationType.Static, BlendType.Additive, buffBlendColor, 255, ref TDManager.AlphaRotationZero, 0.25f, ref TDManager.AlphaRotationZero, 1, duration, 1, 1, 0, 0, 0, 0, 0,
+            ClientManager.AddAnimatedSprite("sageCircle", AnimationType.None, BlendType.Additive, buffBlendColor, 255, ref TDManager.AlphaRotationZero, 0.25f, ref TDManager.AlphaRotationZero, 1, duration, 1, 1, 0, 0, 0, 0, 0,
                                             Portal);
-            ClientManager.AddAnimatedSprite("attract", AnimationType.Static, BlendType.Additive, buffBlendColor, 255, ref TDManager.AlphaRotationZero, 0.25f, ref TDManager.AlphaRotationZero, 1, duration, 2.25f, 2.25f, 0, 0, 0, 0, 0.0333f,
+            ClientManager.AddAnimatedSprite("attract", AnimationType.None, BlendType.Additive, buffBlendColor, 255, ref TDManager.AlphaRotationZero, 0.25f, ref TDManager.AlphaRotationZero, 1, duration, 2.25f, 2.25f, 0, 0, 0, 0, 0.0333f,
                                             Portal);
-            ClientManager.AddAnimatedSprite("lensStreakDiag", AnimationType.Static, BlendType.Additive, buffBlendColor, 255, ref TDManager.AlphaRotationZero, 0.25f, ref TDManager.AlphaRotationZero, 1, duration, 6, 6, 0, 0, 0, 0, 0.0666f,
+            ClientManager.AddAnimatedSprite("lensStreakDiag", AnimationType.None, BlendType.Additive, buffBlendColor, 255, ref TDManager.AlphaRotationZero, 0.25f, ref TDManager.AlphaRotationZero, 1, duration, 6, 6, 0, 0, 0, 0, 0.0666f,
                                             Portal);
             // Emitter size grows with the square root of mass: mass 20 gives sqrt(4) = 2.
             Portal.Emitter.Emitter.ScaleEmitter((float)Math.Sqrt(PortalMass * 0.2f));
@@ -306,7 +306,7 @@ namespace CydeTia.Gameplay.Abilities.FieldAbilities
             if (Portal != null)
             {
                 float distance = target.GetHull().DefaultScale * GlobalCooldownMedium;
-                ClientManager.AddAnimatedSprite("atmosphere", AnimationType.Static, BlendType.Additive, owner.Faction.BrightTint, 255, ref TDManager.Identity, 0, ref TDManager.ScaleRotationZero, GlobalCooldownLong, 0, 1, 1, 0, 0, 0, 0, 0,
+                ClientManager.AddAnimatedSprite("atmosphere", AnimationType.None, BlendType.Additive, owner.Faction.BrightTint, 255, ref TDManager.Identity, 0, ref TDManager.ScaleRotationZero, GlobalCooldownLong, 0, 1, 1, 0, 0, 0, 0, 0,
                                             Portal);
                 float lifetime = 1.0f / LineDataManager.Electrical.FadeTime;
                 LineBatch.AddAttachedLine(Portal, owner, distance * 0.666f, 0, owner.Faction.BrightTint, LineDataManager.Electrical, 1, 1, lifetime, true, 0);
@@ -360,9 +360,9 @@ namespace CydeTia.Gameplay.Abilities.FieldAbilities
             // last exactly as long as the buffs.
             float newDuration = BuffManager.MostRecentBuffPackage.GetDurationLeft();
             AbsorbEmitter = ParticleCreator.AddAttachedTempEmitter(EmitterManager.C_Overheat, newDuration, TempEmitterDataManager.SageSurge, owner.Faction.BrightTint, owner, owner.BoundingSphere.Radius, GlobalCooldownMedium);
-            ClientManager.AddAnimatedSprite("sageCircle", AnimationType.Static, BlendType.Alpha, owner.Faction.BrightTint, 255, ref TDManager.AlphaRotationZero, newDuration, ref TDManager.ScaleAlphaRotationZero, LaunchOutOfControlDuration, 0, 2, 2, 0, 0, 0, 0, 0,
+            ClientManager.AddAnimatedSprite("sageCircle", AnimationType.None, BlendType.Alpha, owner.Faction.BrightTint, 255, ref TDManager.AlphaRotationZero, newDuration, ref TDManager.ScaleAlphaRotationZero, LaunchOutOfControlDuration, 0, 2, 2, 0, 0, 0, 0, 0,
                                             owner);
-            ClientManager.AddAnimatedSprite("sageCircle", AnimationType.Static, BlendType.Alpha, owner.Faction.BrightTint, 255, ref TDManager.ScaleAlphaRotationZero, newDuration, ref TDManager.ScaleAlphaRotationZero, LaunchOutOfControlDuration, 0, 2, 2, 0, 0, 0, 0, 0,
+            ClientManager.AddAnimatedSprite("sageCircle", AnimationType.None, BlendType.Alpha, owner.Faction.BrightTint, 255, ref TDManager.ScaleAlphaRotationZero, newDuration, ref TDManager.ScaleAlphaRotationZero, LaunchOutOfControlDuration, 0, 2, 2, 0, 0, 0, 0, 0,
                                             owner);
             AbsorbSound = AudioManager.PlaySmartSound3D(SBType.Loop, "charge", AbsorbBuffs[0]);
         }

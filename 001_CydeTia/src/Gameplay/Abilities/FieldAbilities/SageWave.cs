@@ -148,11 +148,11 @@ namespace CydeTia.Gameplay.Abilities.FieldAbilities
             baseEmitter.Emitter.BlendType = endEmitter.Emitter.BlendType = BlendType.Distortion;
             baseEmitter.Emitter.ColorMultiplier.A = endEmitter.Emitter.ColorMultiplier.A = 127;
 
-            ClientManager.AddAnimatedSprite("atmosphere", AnimationType.Normal,
+            ClientManager.AddAnimatedSprite("atmosphere", AnimationType.Loop,
                 BlendType.Additive, col, 255, ref TDManager.ScaleAlphaRotationZero,
                 200.0f * 0.001f, ref TDManager.ScaleAlphaRotationZero, 200.0f * 0.001f,
                 Duration, Width * GlobalCooldownMedium, Width, 0.0f, 0.0f, 0.0f, 0.0f, 0.0f, BaseNode, 0);
-            ClientManager.AddAnimatedSprite("atmosphere", AnimationType.Normal,
+            ClientManager.AddAnimatedSprite("atmosphere", AnimationType.Loop,
                 BlendType.Additive, col, 255, ref TDManager.ScaleAlphaRotationZero,
                 200.0f * 0.001f, ref TDManager.ScaleAlphaRotationZero, 200.0f * 0.001f,
                 Duration, Width * GlobalCooldownMedium, Width, 0.0f, 0.0f, 0.0f, 0.0f, 0.0f, EndNode, 0);

@@ -137,9 +137,9 @@ namespace CydeTia.Gameplay.Abilities.FieldAbilities
 
 			// Five rings with scales spread evenly from 0.5 to 1.0: 0.5, 0.625, 0.75, 0.875, 1.0.
 			for (int i = 0, count = 5; i < count; i++ )
-				ClientManager.AddAnimatedSprite("sageCircle", AnimationType.Stationary, BlendType.Additive, color, 255, ref TDManager.Identity, 0,
+				ClientManager.AddAnimatedSprite("sageCircle", AnimationType.None, BlendType.Additive, color, 255, ref TDManager.Identity, 0,
 					ref TDManager.ScaleAlphaRotationZero, MathHelper.Lerp(.5f, 1f, (float)i / (count - 1)), 0, 1f, 1f, 0, 0, 0, 0, 0, node);
-			ClientManager.AddAnimatedSprite("sageCircle", AnimationType.Stationary, BlendType.Additive, color, 255, ref TDManager.Identity, 0,
+			ClientManager.AddAnimatedSprite("sageCircle", AnimationType.None, BlendType.Additive, color, 255, ref TDManager.Identity, 0,
 				ref TDManager.AlphaRotationZero, 1f, 0, 1f, 1f, 0, 0, 0, 0, 0, node);
 
 			int numLines = 7;
@@ -149,7 +149,7 @@ namespace CydeTia.Gameplay.Abilities.FieldAbilities
 			for (int i = 0; i < numLines; i++)
 			{
 				float size = MathHelper.Lerp(minSize, maxSize, (float)ClientManager.Rand.NextDouble());
-				ClientManager.AddAnimatedSprite("lensStreakDiag", AnimationType.Stationary, BlendType.Additive, color, 255, ref TDManager.Identity, 0,
+				ClientManager.AddAnimatedSprite("lensStreakDiag", AnimationType.None, BlendType.Additive, color, 255, ref TDManager.Identity, 0,
 					ref TDManager.ScaleAlphaRotationZero, 1.5f, 0, size, size, 0, 0, 0, (float)ClientManager.Rand.NextDouble() * MathHelper.TwoPi, 
 					MathHelper.Lerp(-minAngleOffs, minAngleOffs, (float)ClientManager.Rand.NextDouble()), node);
 			}

@@ -72,19 +72,19 @@ namespace CydeTia.Gameplay.Abilities.GeminiConsumeAbilities
                 // The sprites below hang off this node, so they sit at the blast point and scale
                 // to its radius.
                 ianode = ClientManager.AddIANode(position, Vector2.Zero, Vector2.Zero, radius, 1f);
-                ClientManager.AddAnimatedSprite("sageCircle", AnimationType.Looping,
+                ClientManager.AddAnimatedSprite("sageCircle", AnimationType.Loop,
                     BlendType.Additive, c, 255, ref TDManager.Identity, 0f,
                     ref TDManager.AlphaZeroQuickRotate, 1f, 0f, 1, 1f, 0f, 0f, 0f, 0f, 0f,
                     ianode, 0);
-                ClientManager.AddAnimatedSprite("lensStreakDiag", AnimationType.Looping,
+                ClientManager.AddAnimatedSprite("lensStreakDiag", AnimationType.Loop,
                     BlendType.Additive, c, 255, ref TDManager.Identity, 0f,
                     ref TDManager.AlphaZeroQuickRotate, 1f, 0f, 1, 1f, 0f, 0f, 0f, 0f, 0f,
                     ianode, 0);
-                ClientManager.AddAnimatedSprite("lensStreakDiag", AnimationType.Looping,
+                ClientManager.AddAnimatedSprite("lensStreakDiag", AnimationType.Loop,
                     BlendType.Additive, c, 255, ref TDManager.Identity, 0f,
                     ref TDManager.AlphaZeroNegQuickRotate, 1f, 0f, 1, 1f, 0f, 0f, 0f, 0f, 0f,
                     ianode, 0);
-                ClientManager.AddAnimatedSprite("reloadReticleInside", AnimationType.Looping,
+                ClientManager.AddAnimatedSprite("reloadReticleInside", AnimationType.Loop,
                     BlendType.Additive, c, 255, ref TDManager.Identity, 0f,
                     ref TDManager.AlphaZeroQuickRotate, 1f, 0f, .25f, .25f, 0f, 0f, 0f, 0f, 0f,
                     ianode, 0);

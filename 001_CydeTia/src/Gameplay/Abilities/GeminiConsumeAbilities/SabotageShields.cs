@@ -60,7 +60,7 @@ namespace CydeTia.Gameplay.Abilities.GeminiConsumeAbilities
                 float alpha = BeginScale;
                 for (int i = 0; i < NumLocks; i++)
                 {
-                    ClientManager.AddAnimatedSprite("crossHair", AnimationType.Once, BlendType.Alpha, new Color(255, 127, 70), 127,
+                    ClientManager.AddAnimatedSprite("crossHair", AnimationType.Stop, BlendType.Alpha, new Color(255, 127, 70), 127,
                         ref TDManager.AlphaRotationZero, 0.1f, ref TDManager.ScaleRotationZero, alpha, 0.0f, 2.5f, 2.5f, 0.0f, 0.0f, 0.0f, 0.0f, 0.125f, entity as IAnimated);
                     // Each later sprite starts 0.36 lower, so the locks appear one after another
                     // instead of all at once.

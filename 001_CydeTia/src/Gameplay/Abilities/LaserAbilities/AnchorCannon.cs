@@ -215,13 +215,13 @@ namespace CydeTia.Gameplay.Abilities.LaserAbilities
             e2.Emitter.BlendType = BlendType.Distortion;
             e2.Emitter.ColorMultiplier.A = 127;
 
-            ClientManager.AddAnimatedSprite("atmosphere", AnimationType.Still, BlendType.Additive, c, 255,
+            ClientManager.AddAnimatedSprite("atmosphere", AnimationType.None, BlendType.Additive, c, 255,
                 ref TDManager.ScaleAlphaRotationZero, 0.2f,
                 ref TDManager.ScaleAlphaRotationZero, 0.2f,
                 duration,
                 width * 0.15f, width * 0.15f, 0, 0, 0, 0, 0, baseNode);
 
-            ClientManager.AddAnimatedSprite("atmosphere", AnimationType.Still, BlendType.Additive, c, 255,
+            ClientManager.AddAnimatedSprite("atmosphere", AnimationType.None, BlendType.Additive, c, 255,
                 ref TDManager.ScaleAlphaRotationZero, 0.2f,
                 ref TDManager.ScaleAlphaRotationZero, 0.2f,
                 duration,

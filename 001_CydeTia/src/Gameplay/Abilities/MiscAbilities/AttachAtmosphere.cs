@@ -250,7 +250,7 @@ namespace CydeTia.Gameplay.Abilities.MiscAbilities
 
                             // Each sprite gets 1/13 of the tint alpha so the overlapping stack
                             // adds up to about the full tint.
-                            Sprites[a].Add(ClientManager.AddAnimatedSprite("atmosphere", AnimationType.PBOMedium, BlendType.Alpha, AtmosphereTint, (byte)(AtmosphereTint.A / NumSprites),
+                            Sprites[a].Add(ClientManager.AddAnimatedSprite("atmosphere", AnimationType.Loop, BlendType.Alpha, AtmosphereTint, (byte)(AtmosphereTint.A / NumSprites),
                                                                            ref TDManager.AlphaRotationZero, 0f,
                                                                            ref TDManager.AlphaRotationZero, 0f,
                                                                            float.MaxValue, distance, distance, 0f, 0f, sinTheta * distance, 0f, 0f, AttachNodes[a]));

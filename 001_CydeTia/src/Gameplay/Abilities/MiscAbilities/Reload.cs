@@ -81,7 +81,7 @@ namespace CydeTia.Gameplay.Abilities.MiscAbilities {
             Buff = BuffManager.V_Reload.Apply(OwnerUID, OwnerUID, owner.Statistics.ReloadTime.Max - EstimatedLatency);
 
             // The reticle sprite is tied to the buff, so its lifetime follows the reload.
-            InnerLock = ClientManager.AddAnimatedSprite("reloadReticleInside", AnimationType.Single, BlendType.Alpha, Color.White, 255, ref TDManager.ScaleAlphaRotationZero, AnimationTransitionTime, ref TDManager.AlphaRotationZero, AnimationTransitionTime, owner.Statistics.ReloadTime.Max, RelativeScale, RelativeScale, 0f, 0f, 1f, 0f, 0f, Buff);
+            InnerLock = ClientManager.AddAnimatedSprite("reloadReticleInside", AnimationType.Stop, BlendType.Alpha, Color.White, 255, ref TDManager.ScaleAlphaRotationZero, AnimationTransitionTime, ref TDManager.AlphaRotationZero, AnimationTransitionTime, owner.Statistics.ReloadTime.Max, RelativeScale, RelativeScale, 0f, 0f, 1f, 0f, 0f, Buff);
             OriginalScale = InnerLock.LiveTransition.Scale.X;
 
         }

@@ -125,13 +125,13 @@ namespace CydeTia.Gameplay.Abilities.MiscAbilities
             AudioManager.PlaySmartSound3D(Audio.SBType.Ability, "quickReload", owner, 1);
 
             //add particles
-            ClientManager.AddAnimatedSprite("whirl", AnimationType.PlayOnceAndDie, BlendType.Additive, new Color(100, 180, 255, 255), 200,
+            ClientManager.AddAnimatedSprite("whirl", AnimationType.Stop, BlendType.Additive, new Color(100, 180, 255, 255), 200,
                 ref TDManager.AlphaRotationZero, .15f, ref TDManager.ScaleAlphaRotationZero,
                 GlobalCooldownMedium, 0, 2, 2, 0, 0, 0, 0, .175f, owner);
 
             // A second whirl with the opposite offset so the effect appears on both sides of the
             // owner.
-            ClientManager.AddAnimatedSprite("whirl", AnimationType.PlayOnceAndDie, BlendType.Additive, new Color(100, 180, 255, 255), 200,
+            ClientManager.AddAnimatedSprite("whirl", AnimationType.Stop, BlendType.Additive, new Color(100, 180, 255, 255), 200,
                 ref TDManager.AlphaRotationZero, .15f, ref TDManager.ScaleAlphaRotationZero,
                 GlobalCooldownMedium, 0, 2, 2, 0, 0, 0, 0, -.175f, owner);
         }

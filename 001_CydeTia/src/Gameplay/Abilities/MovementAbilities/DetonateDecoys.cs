@@ -118,7 +118,7 @@ namespace CydeTia.Gameplay.Abilities.MovementAbilities
             for (int i = 0; i < ActivationPositions.Count; i++)
             {
                 ParticleCreator.Burst(this.ActivationPositions[i], Vector2.Zero, BurstDataManager.E_DistortImplodeRing, Color.White, this.Radius, 1.0f, 1, this.GlobalCooldownMedium);
-                ClientManager.AddAnimatedSprite("sageCircle", AnimationType.SpriteSheet, BlendType.Additive, factionColor, 255, ref TDManager.Identity, 0, ref TDManager.ScaleAlphaRotationZero, 1.0f, 0f, 1, 1, 0f, 0f, 0f, 0f, 0f, ClientManager.AddIANode(ActivationPositions[i], Vector2.Zero, Vector2.Zero, this.Radius, 0), 0);
+                ClientManager.AddAnimatedSprite("sageCircle", AnimationType.Loop, BlendType.Additive, factionColor, 255, ref TDManager.Identity, 0, ref TDManager.ScaleAlphaRotationZero, 1.0f, 0f, 1, 1, 0f, 0f, 0f, 0f, 0f, ClientManager.AddIANode(ActivationPositions[i], Vector2.Zero, Vector2.Zero, this.Radius, 0), 0);
                 AudioManager.PlaySound3D(Audio.SBType.Shot, "haunt", ActivationPositions[i], 1.0f);
             }
             // Clearing here means each activation packet or local activation produces effects only

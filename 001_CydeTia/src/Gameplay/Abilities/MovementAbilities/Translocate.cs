@@ -83,7 +83,7 @@ namespace CydeTia.Gameplay.Abilities.MovementAbilities
             Entity sender = ClientManager.EByID[OwnerUID];
 
             LineBatch.AddAttachedLine(node, sender, 5.0f, float.MaxValue, sender.Faction.BrightTint, LineDataManager.Dash, 0.0f, 1.0f, 1.0f, true, 0.0f);
-            ClientManager.AddAnimatedSprite("crossStroke", AnimationType.OneCycleLastFrameIsNull, BlendType.Alpha, sender.Faction.BrightTint, 0xff, ref TDManager.ScaleAlphaRotationZero, 0.1f, ref TDManager.ScaleAlphaRotationZero, 0.1f, float.MaxValue, 16.0f, 16.0f, 0.0f, 0.0f, 0.0f, 0.0f, 0.05f, node, 0);
+            ClientManager.AddAnimatedSprite("crossStroke", AnimationType.Stop, BlendType.Alpha, sender.Faction.BrightTint, 0xff, ref TDManager.ScaleAlphaRotationZero, 0.1f, ref TDManager.ScaleAlphaRotationZero, 0.1f, float.MaxValue, 16.0f, 16.0f, 0.0f, 0.0f, 0.0f, 0.0f, 0.05f, node, 0);
         }
 
         public override void UpdateChargeIndicator(IANode node, float chargeRatio)

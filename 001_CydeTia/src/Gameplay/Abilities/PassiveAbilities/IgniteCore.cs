@@ -103,7 +103,7 @@ namespace CydeTia.Gameplay.Abilities.PassiveAbilities {
             int count = 9;
             for (int j = 0; j < count; j++) {
                ClientManager.AddAnimatedSprite(
-                  "sageCircle", AnimationType.BlendingOneShotEnd, BlendType.Additive, tint, (byte)200, ref TDManager.AlphaRotationZero,
+                  "sageCircle", AnimationType.Stop, BlendType.Additive, tint, (byte)200, ref TDManager.AlphaRotationZero,
                   0.1f, ref TDManager.ScaleAlphaRotationZero, (indicator.Lifetime - 0.1f) * (float)Math.Pow((float)(j + 1) / count, 1.0) * 2f,
                   0f, 1f, 1f, 0f, 0f, 0f, 0f, 0f, indicator);
             }

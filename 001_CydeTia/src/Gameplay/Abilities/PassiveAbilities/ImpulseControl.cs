@@ -76,7 +76,7 @@ namespace CydeTia.Gameplay.Abilities.PassiveAbilities
                 // Scales damage in place through the ref parameter. For example, 40 damage with
                 // Amplifier 1.5 becomes 60.
                 damage *= Amplifier;
-                ClientManager.AddAnimatedSprite("attract", AnimationType.Circular_Once, BlendType.Additive, Tint, 255, ref TDManager.AlphaRotationZero, 0.25f, ref TDManager.ScaleAlphaRotationZero, GlobalCooldownLong, 0, 3, 3, 0, 0, 0, MathHelper.TwoPi * ExtensionsUtil.NextFloat(ClientManager.Rand), 0.1f, ClientManager.EByID[OwnerUID], (byte)ClientManager.Rand.Next(0xff));
+                ClientManager.AddAnimatedSprite("attract", AnimationType.Stop, BlendType.Additive, Tint, 255, ref TDManager.AlphaRotationZero, 0.25f, ref TDManager.ScaleAlphaRotationZero, GlobalCooldownLong, 0, 3, 3, 0, 0, 0, MathHelper.TwoPi * ExtensionsUtil.NextFloat(ClientManager.Rand), 0.1f, ClientManager.EByID[OwnerUID], (byte)ClientManager.Rand.Next(0xff));
             }
             return damage;
         }
@@ -90,7 +90,7 @@ namespace CydeTia.Gameplay.Abilities.PassiveAbilities
                 // Scales both vector components. For example, (10, -4) with Mitigation 0.5 becomes
                 // (5, -2).
                 impulse *= Mitigation;
-                ClientManager.AddAnimatedSprite("sageCircle", AnimationType.Spinning_Repeat, BlendType.Additive, Tint, 255, ref TDManager.AlphaRotationZero, 0.25f, ref TDManager.AlphaRotationZero, 0.25f, 1, 1, 1, 0, 0, 0, 0, 0, ClientManager.EByID[OwnerUID], 0);
+                ClientManager.AddAnimatedSprite("sageCircle", AnimationType.Loop, BlendType.Additive, Tint, 255, ref TDManager.AlphaRotationZero, 0.25f, ref TDManager.AlphaRotationZero, 0.25f, 1, 1, 1, 0, 0, 0, 0, 0, ClientManager.EByID[OwnerUID], 0);
             }
             return impulse;
         }

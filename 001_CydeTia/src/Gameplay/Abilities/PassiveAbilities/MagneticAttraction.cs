@@ -78,7 +78,7 @@ namespace CydeTia.Gameplay.Abilities.PassiveAbilities
                 new SGravityFieldEffect(Mass, 1f, 0, target)
             }));
             
-            ClientManager.AddAnimatedSprite("attract", AnimationType.SpriteSheet, BlendType.Additive, new Color(120, 200, 225), 180,
+            ClientManager.AddAnimatedSprite("attract", AnimationType.Loop, BlendType.Additive, new Color(120, 200, 225), 180,
                         ref TDManager.AlphaRotationZero, 0.25f, ref TDManager.AlphaRotationZero, 0.25f, float.MaxValue, 3.5f, 3.5f, 0, 0, 0, 0, 0.02f, ClientManager.EByID[OwnerUID]);
         }
 

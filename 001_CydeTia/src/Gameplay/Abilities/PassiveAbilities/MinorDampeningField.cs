@@ -88,7 +88,7 @@ namespace CydeTia.Gameplay.Abilities.PassiveAbilities
             ClientManager.ActiveFields.AddLast(field);
 
             ClientManager.AddAnimatedSprite(
-                "friction", AnimationType.ImageSequence, BlendType.Distortion,
+                "friction", AnimationType.Loop, BlendType.Distortion,
                 new Color(255, 255, 255), 50, ref TDManager.AlphaRotationZero, 0.25f, ref TDManager.AlphaRotationZero, 0.25f,
                 float.MaxValue, 1.0f, 1.0f, 0, 0, 0, 0, 0.025f,
                 field, 0);

@@ -88,7 +88,7 @@ namespace CydeTia.Gameplay.Abilities.PassiveAbilities
                     ));
             // The sprite also follows the owner with a float.MaxValue duration, so it lasts as
             // long as the field does.
-            ClientManager.AddAnimatedSprite("attract", AnimationType.Single, BlendType.Additive, new Color(255, 160, 80), 180, ref TDManager.AlphaRotationZero, 0.25f, ref TDManager.AlphaRotationZero, 0.25f, float.MaxValue, 3.5f, 3.5f, 0, 0, 0, 0, 0, ClientManager.EByID[OwnerUID], 0);
+            ClientManager.AddAnimatedSprite("attract", AnimationType.Stop, BlendType.Additive, new Color(255, 160, 80), 180, ref TDManager.AlphaRotationZero, 0.25f, ref TDManager.AlphaRotationZero, 0.25f, float.MaxValue, 3.5f, 3.5f, 0, 0, 0, 0, 0, ClientManager.EByID[OwnerUID], 0);
         }
 
         /// <summary>

@@ -89,13 +89,13 @@ namespace CydeTia.Gameplay.Abilities.PassiveAbilities
 
                 // polaZ
                 ClientManager.AddAnimatedSprite("thornLines",
-                    AnimationType.Ability, BlendType.Additive,
+                    AnimationType.Loop, BlendType.Additive,
                     new Microsoft.Xna.Framework.Color(100, 255, 130, 115),
                     (byte)115, ref TDManager.AlphaRotationZero, .25f, ref TDManager.AlphaRotationZero,
                     .25f, float.MaxValue, MathUtil.SqrtTwo, MathUtil.SqrtTwo, 0f, 0f, 0f, 0f, halfDist, owner, 0);
                 // negZ
                 ClientManager.AddAnimatedSprite("thornLines",
-                    AnimationType.Ability, BlendType.Additive,
+                    AnimationType.Loop, BlendType.Additive,
                     new Microsoft.Xna.Framework.Color(100, 255, 130, 115),
                     (byte)115, ref TDManager.AlphaRotationZero, .25f, ref TDManager.AlphaRotationZero,
                     .25f, float.MaxValue, MathUtil.SqrtTwo, MathUtil.SqrtTwo, 0f, 0f, 0f, 0f, -halfDist, owner, 0);

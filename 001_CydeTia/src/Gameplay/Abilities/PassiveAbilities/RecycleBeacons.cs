@@ -63,7 +63,7 @@ namespace CydeTia.Gameplay.Abilities.PassiveAbilities
         {
             ClientManager.EByID[OwnerUID].AttachGeminiBeaconTo(entityUID);
 
-            ClientManager.AddAnimatedSprite("whirl", AnimationType.SpriteSheet, BlendType.Additive, DrawUtil.TargetReticleGreen, 100,
+            ClientManager.AddAnimatedSprite("whirl", AnimationType.Loop, BlendType.Additive, DrawUtil.TargetReticleGreen, 100,
                                                     ref TDManager.AlphaRotationZero, 0, ref TDManager.ScaleAlphaRotationZero, 1.5f, 1.0f / 30, MathUtil.SqrtTwo, MathUtil.SqrtTwo,
                                                     0, 0, 0, 0, 0.16666f, ClientManager.EByID[entityUID]);
         }

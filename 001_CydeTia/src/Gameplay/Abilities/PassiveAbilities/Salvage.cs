@@ -67,9 +67,9 @@ namespace CydeTia.Gameplay.Abilities.PassiveAbilities
             // The refill scales with rank. For example, a ratio of 0.1 and a rank 3 kill give 0.3.
             owner.PayloadAdjust(ReloadRatioPerRank * this.RankOfLastKill);
 
-            ClientManager.AddAnimatedSprite("whirl", AnimationType.Looping, BlendType.Additive, new Color(100, 180, 255, 255), 200, ref TDManager.AlphaRotationZero, 0.15f, ref TDManager.ScaleAlphaRotationZero, GlobalCooldownMedium, 0, 2.0f, 2.0f, 0, 0, 0, 0, 0.175f, owner);
-            ClientManager.AddAnimatedSprite("whirl", AnimationType.Looping, BlendType.Additive, new Color(100, 180, 255, 255), 200, ref TDManager.AlphaRotationZero, 0.15f, ref TDManager.ScaleAlphaRotationZero, GlobalCooldownMedium, 0, 2.0f, 2.0f, 0, 0, 0, 0, -0.175f, owner);
-            ClientManager.AddAnimatedSprite("sageCircle", AnimationType.Looping, BlendType.Additive, new Color(100, 180, 255, 255), 200, ref TDManager.AlphaRotationZero, 0.15f, ref TDManager.ScaleAlphaRotationZero, GlobalCooldownMedium, 0, 2.0f, 2.0f, 0, 0, 0, 0, -0.175f, owner);
+            ClientManager.AddAnimatedSprite("whirl", AnimationType.Loop, BlendType.Additive, new Color(100, 180, 255, 255), 200, ref TDManager.AlphaRotationZero, 0.15f, ref TDManager.ScaleAlphaRotationZero, GlobalCooldownMedium, 0, 2.0f, 2.0f, 0, 0, 0, 0, 0.175f, owner);
+            ClientManager.AddAnimatedSprite("whirl", AnimationType.Loop, BlendType.Additive, new Color(100, 180, 255, 255), 200, ref TDManager.AlphaRotationZero, 0.15f, ref TDManager.ScaleAlphaRotationZero, GlobalCooldownMedium, 0, 2.0f, 2.0f, 0, 0, 0, 0, -0.175f, owner);
+            ClientManager.AddAnimatedSprite("sageCircle", AnimationType.Loop, BlendType.Additive, new Color(100, 180, 255, 255), 200, ref TDManager.AlphaRotationZero, 0.15f, ref TDManager.ScaleAlphaRotationZero, GlobalCooldownMedium, 0, 2.0f, 2.0f, 0, 0, 0, 0, -0.175f, owner);
 
             // Estimated latency is subtracted so the haste ends at about the same time for every
             // player.

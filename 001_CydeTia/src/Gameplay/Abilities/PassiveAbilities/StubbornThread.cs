@@ -72,7 +72,7 @@ namespace CydeTia.Gameplay.Abilities.PassiveAbilities
             float size = 200f * owner.BoundingSphere.Radius;
             ClientManager.AddAttachedModel(owner, SimpleModelManager.AimCylinder, DrawUtil.FortifyTint, BlendType.Additive,
                                           trueDuration, size, size, 1f, 1f, 0f, 1f, 0f, 0f, 0f, 0f, 0f, 0f, 0f, false, 0.35f);
-            ClientManager.AddAnimatedSprite("lensStreakDiag", AnimationType.Repeating, BlendType.Additive, DrawUtil.FortifyTint,
+            ClientManager.AddAnimatedSprite("lensStreakDiag", AnimationType.Loop, BlendType.Additive, DrawUtil.FortifyTint,
                 (byte)255, ref TDManager.AlphaRotationZero, 0.1f, ref TDManager.AlphaRotationZero, 0.2f, trueDuration, 6f, 6f, 0f, 0f, 0f, 0f, 0.075f, owner, 0);
 
             ParticleCreator.AddAttachedTempEmitter(EmitterManager.C_SageSparkle, trueDuration, TempEmitterDataManager.SageSurgeDoubleScale, DrawUtil.FortifyTint,

@@ -85,7 +85,7 @@ namespace CydeTia.Gameplay.Abilities.SageAbilities
             BuffManager.S_DamageRecievedAmplify10.Apply(OwnerUID, entityUID, globalDuration, 0, 0);
             ParticleCreator.AddAttachedTempEmitter(EmitterManager.C_SageSparkle, globalDuration, TempEmitterDataManager.SageSurgeDoubleScale, reciever.Faction.BrightTint, reciever, reciever.BoundingSphere.Radius, 1);
 
-            ClientManager.AddAnimatedSprite("lensStreakDiag", AnimationType.NoLoopStayAtLast, BlendType.Additive, reciever.Faction.BrightTint, 255, ref TDManager.AlphaRotationZero, 0.2f, ref TDManager.AlphaRotationZero, 0.2f, globalDuration, 4, 4, 0, 0, 0, 0, .05f, reciever, 0);
+            ClientManager.AddAnimatedSprite("lensStreakDiag", AnimationType.Stop, BlendType.Additive, reciever.Faction.BrightTint, 255, ref TDManager.AlphaRotationZero, 0.2f, ref TDManager.AlphaRotationZero, 0.2f, globalDuration, 4, 4, 0, 0, 0, 0, .05f, reciever, 0);
 
             // The loop sound is tied to the buff, so it stops when the buff expires.
             if (reciever.IsManned())

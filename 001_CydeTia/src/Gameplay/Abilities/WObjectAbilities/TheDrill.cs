@@ -90,7 +90,7 @@ namespace CydeTia.Gameplay.Abilities.WObjectAbilities
                 wobject.AttachedModel.MimicTargetFaceDirection = true;
             // The drill object is doomed for the same time the field lasts.
             BuffManager.Doom.Apply(targetUID, targetUID, fieldDuration, 0, 0);
-            ClientManager.AddAnimatedSprite("attract", AnimationType.LeftAndBack, BlendType.Additive, new Color(120, 200, 225), 180, ref TDManager.AlphaRotationZero, 0.25f, ref TDManager.AlphaRotationZero, 0.25f, float.MaxValue, 3.5f, 3.5f, 0, 0, 0, 0, 0.02f, target);
+            ClientManager.AddAnimatedSprite("attract", AnimationType.Pendulum, BlendType.Additive, new Color(120, 200, 225), 180, ref TDManager.AlphaRotationZero, 0.25f, ref TDManager.AlphaRotationZero, 0.25f, float.MaxValue, 3.5f, 3.5f, 0, 0, 0, 0, 0.02f, target);
             ClientManager.ActiveFields.AddLast(gravityField);
         }
 

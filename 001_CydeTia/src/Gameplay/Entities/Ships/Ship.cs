@@ -167,7 +167,7 @@ namespace CydeTia.Gameplay.Entities.Ships
             HeatIndicatorEmitter.EndVelocityRatio = 0f;
             HeatIndicatorEmitter.FadeInPower = EngineRatioEaseSpeed;
 
-            EnergyIndicatorSprite = ClientManager.AddAnimatedSprite("overload", AnimationType.LoopingLinear, BlendType.Additive, new Color(235, 245, 255), 255, ref TDManager.ScaleAlphaRotationZero, 1.0f, ref TDManager.ScaleAlphaRotationZero, 1.0f, float.MaxValue, 0f, 0f, 0f, 0f, MathUtil.OneOverRootTwo, 0f, 0.0145f, this as IAnimated, (byte)ClientManager.Rand.Next(255));
+            EnergyIndicatorSprite = ClientManager.AddAnimatedSprite("overload", AnimationType.Loop, BlendType.Additive, new Color(235, 245, 255), 255, ref TDManager.ScaleAlphaRotationZero, 1.0f, ref TDManager.ScaleAlphaRotationZero, 1.0f, float.MaxValue, 0f, 0f, 0f, 0f, MathUtil.OneOverRootTwo, 0f, 0.0145f, this as IAnimated, (byte)ClientManager.Rand.Next(255));
             EnergyIndicatorSprite.DeactivateOnTargetDeath = 0;
             EnergyIndicatorSprite.Tint.A = 0;
         }
@@ -537,8 +537,8 @@ namespace CydeTia.Gameplay.Entities.Ships
 
         protected void DoEmitterInputUpdate(bool updatePoolMedia = true)
         {                            
-            Hull.SetStreamWidths(VStreamNode.AngularBlue, AngularVelocityRatio);
-            Hull.SetStreamWidths(VStreamNode.AngularRed, -AngularVelocityRatio);
+            Hull.SetStreamWidths(VStreamNode.RightTurn, AngularVelocityRatio);
+            Hull.SetStreamWidths(VStreamNode.LeftTurn, -AngularVelocityRatio);
                         
             if (UID == ClientManager.LocalShip.UID)
             {

@@ -88,9 +88,9 @@ namespace CydeTia.Gameplay.EventSystem.Actions
                         // The end sprite is scaled by Width / radius, so a Width of 20 on a unit
                         // of radius 10 draws at scale 2; a radius of zero would give an infinite
                         // scale.
-                        ClientManager.AddAnimatedSprite(SpriteAnim, AnimationType.OneShot, Blend, Tint, Tint.A,
+                        ClientManager.AddAnimatedSprite(SpriteAnim, AnimationType.Stop, Blend, Tint, Tint.A,
                                 ref TDManager.AlphaRotationZero, 0.25f, ref TDManager.AlphaRotationZero, 0.25f, Duration, Width / a.GetRadius(), Width / a.GetRadius(), 0f, 0f, 0f, 0f, 0f, a);
-                        ClientManager.AddAnimatedSprite(SpriteAnim, AnimationType.OneShot, Blend, Tint, Tint.A,
+                        ClientManager.AddAnimatedSprite(SpriteAnim, AnimationType.Stop, Blend, Tint, Tint.A,
                                 ref TDManager.AlphaRotationZero, 0.25f, ref TDManager.AlphaRotationZero, 0.25f, Duration, Width / b.GetRadius(), Width / b.GetRadius(), 0f, 0f, 0f, 0f, 0f, b);
                     }
                 }
@@ -140,9 +140,9 @@ namespace CydeTia.Gameplay.EventSystem.Actions
                                 if (SoundCue != null)
                                     Audio.AudioManager.PlaySoundOnRay(SoundBank, SoundCue, nodes[i].GetPosition2D(), nodes[a].GetPosition2D());
 
-                                ClientManager.AddAnimatedSprite(SpriteAnim, AnimationType.OneShot, Blend, Tint, Tint.A,
+                                ClientManager.AddAnimatedSprite(SpriteAnim, AnimationType.Stop, Blend, Tint, Tint.A,
                                         ref TDManager.AlphaRotationZero, 0.25f, ref TDManager.AlphaRotationZero, 0.25f, Duration, 1f, 1f, 0f, 0f, 0f, 0f, 0f, nodes[i]);
-                                ClientManager.AddAnimatedSprite(SpriteAnim, AnimationType.OneShot, Blend, Tint, Tint.A,
+                                ClientManager.AddAnimatedSprite(SpriteAnim, AnimationType.Stop, Blend, Tint, Tint.A,
                                         ref TDManager.AlphaRotationZero, 0.25f, ref TDManager.AlphaRotationZero, 0.25f, Duration, 1f, 1f, 0f, 0f, 0f, 0f, 0f, nodes[a]);
                             }
                         }
@@ -171,9 +171,9 @@ namespace CydeTia.Gameplay.EventSystem.Actions
                     if (SoundCue != null)
                         Audio.AudioManager.PlaySoundOnRay(SoundBank, SoundCue, a.GetPosition2D(), b.GetPosition2D());
 
-                    ClientManager.AddAnimatedSprite(SpriteAnim, AnimationType.OneShot, Blend, Tint, Tint.A,
+                    ClientManager.AddAnimatedSprite(SpriteAnim, AnimationType.Stop, Blend, Tint, Tint.A,
                             ref TDManager.AlphaRotationZero, 0.25f, ref TDManager.AlphaRotationZero, 0.25f, Duration, 1f, 1f, 0f, 0f, 0f, 0f, 0f, a);
-                    ClientManager.AddAnimatedSprite(SpriteAnim, AnimationType.OneShot, Blend, Tint, Tint.A,
+                    ClientManager.AddAnimatedSprite(SpriteAnim, AnimationType.Stop, Blend, Tint, Tint.A,
                             ref TDManager.AlphaRotationZero, 0.25f, ref TDManager.AlphaRotationZero, 0.25f, Duration, 1f, 1f, 0f, 0f, 0f, 0f, 0f, b);
                 }
             }

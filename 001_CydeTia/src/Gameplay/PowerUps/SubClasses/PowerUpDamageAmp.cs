@@ -42,7 +42,7 @@ namespace CydeTia.Gameplay.PowerUps.SubClasses
 			// float.MaxValue duration keeps the buff until something else removes it.
 			BuffManager.POW_DamageAmp.Apply(entity.UID, entity.UID, float.MaxValue);
 			AudioManager.PlaySmartSound3D(SBType.UI, "enginePowerUp", entity);
-			ClientManager.AddAnimatedSprite("damage", AnimationType.Once, BlendType.Alpha, new Color(255, 0, 0), 255,
+			ClientManager.AddAnimatedSprite("damage", AnimationType.Stop, BlendType.Alpha, new Color(255, 0, 0), 255,
 				ref TDManager.ScaleAlphaRotationZero, 1, ref TDManager.ScaleAlphaRotationZero, AnimSpriteTransOut, 0,
 				AScale, AScale, 0, -1, 0, 0, 0, entity);
         }

@@ -64,7 +64,7 @@ namespace CydeTia.Gameplay.PowerUps.SubClasses
 
             // The sprite is attached to the entity, so it follows the entity rather than staying
             // where it was spawned.
-            ClientManager.AddAnimatedSprite("haste", AnimationType.Linear, BlendType.Alpha, new Color(130, 130, 255), 255, ref TDManager.ScaleAlphaRotationZero, 1f, ref TDManager.ScaleAlphaRotationZero, AnimSpriteTransOut, 0f, AScale, AScale, 0f, -1, 0, 0, 0, entity);
+            ClientManager.AddAnimatedSprite("haste", AnimationType.Loop, BlendType.Alpha, new Color(130, 130, 255), 255, ref TDManager.ScaleAlphaRotationZero, 1f, ref TDManager.ScaleAlphaRotationZero, AnimSpriteTransOut, 0f, AScale, AScale, 0f, -1, 0, 0, 0, entity);
         }
 
         /// <summary>

@@ -40,7 +40,7 @@ namespace CydeTia.Gameplay.PowerUps.SubClasses
             BuffManager.POW_Mitigate.Apply((ushort)entity.UID, (ushort)entity.UID, float.MaxValue, 0f, 0f);
             AudioManager.PlaySmartSound3D(SBType.UI, "shieldPowerUp",  entity, 1.0f);
             ClientManager.AddAnimatedSprite("mitigation",
-                                        AnimationType.Oscillating,
+                                        AnimationType.Pendulum,
                                         BlendType.Alpha,
                                         new Color((byte)0, (byte)255, (byte)0),
                                         (byte)255,

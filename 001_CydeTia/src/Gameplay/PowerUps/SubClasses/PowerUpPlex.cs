@@ -93,7 +93,7 @@ namespace CydeTia.Gameplay.PowerUps.SubClasses
             // granted regardless.
             if (e.Live == 1 && e.IsTargetable > 0 && e.InStealth < 1)
             {
-                ClientManager.AddAnimatedSprite("plex", AnimationType.Stretch, BlendType.Alpha, RankToTint[Rank], 255, ref TDManager.ScaleAlphaRotationZero, 1, ref TDManager.ScaleAlphaRotationZero, AnimSpriteTransOut, 0, AScale, AScale, 0, -1, 0, 0, 0, e, 0); //When looted
+                ClientManager.AddAnimatedSprite("plex", AnimationType.Loop, BlendType.Alpha, RankToTint[Rank], 255, ref TDManager.ScaleAlphaRotationZero, 1, ref TDManager.ScaleAlphaRotationZero, AnimSpriteTransOut, 0, AScale, AScale, 0, -1, 0, 0, 0, e, 0); //When looted
             }
             if (e.UID == ClientManager.LocalShip.UID)
             {

@@ -48,7 +48,7 @@ namespace CydeTia.Gameplay.PowerUps.SubClasses
 
             // A one-shot orange "repair" animation follows the entity, drawn at AScale times its
             // default size.
-            ClientManager.AddAnimatedSprite("repair", Graphics.TwoDimensional.SpriteSheets.AnimationType.OneShotSingle,
+            ClientManager.AddAnimatedSprite("repair", Graphics.TwoDimensional.SpriteSheets.AnimationType.Stop,
                 BlendType.Alpha, new Color(255, 195, 90), 255, ref TDManager.ScaleAlphaRotationZero, 1.0f, ref TDManager.ScaleAlphaRotationZero,
                 AnimSpriteTransOut, 0, AScale, AScale, 0, -1, 0, 0, 0, entity);
         }

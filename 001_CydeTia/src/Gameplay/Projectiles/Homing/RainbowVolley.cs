@@ -54,7 +54,7 @@ namespace CydeTia.Gameplay.Projectiles.Homing
             CanBeKilled = false;
 
             //Visual effect
-            ClientManager.AddAnimatedSprite("lensStreakDiag", AnimationType.Pulse, BlendType.Additive,
+            ClientManager.AddAnimatedSprite("lensStreakDiag", AnimationType.Pendulum, BlendType.Additive,
                 TintColor, 255, ref TDManager.ScaleAlphaRotationZero, 0.2f, ref TDManager.ScaleAlphaRotationZero, 
                 0.2f, Lifetime, 5.0f, 5.0f, 0f, 0f, 0f, ClientManager.Rand.NextFloat() * MathHelper.TwoPi, 
                 MathUtil.LerpExtrema(-0.125f, 0.125f, ClientManager.Rand.NextFloat(), 12f), this, 0);

@@ -67,11 +67,11 @@ namespace CydeTia.Gameplay.Projectiles.Homing
                 AudioManager.PlaySmartSound3D(SBType.Loop, "sageNova", this, 1f); 
 
             //VFX particle stream
-            ClientManager.AddAnimatedSprite("lensStreakDiag", AnimationType.Pulse, BlendType.Additive,
+            ClientManager.AddAnimatedSprite("lensStreakDiag", AnimationType.Pendulum, BlendType.Additive,
                 TintColor, 255, ref TDManager.ScaleAlphaRotationZero, 0.2f, ref TDManager.ScaleAlphaRotationZero, 
                 0.2f, Lifetime, 3.0f, 3.0f, 0f, 0f, 0f, 0f, 0.3f, this, 0);
 
-            ClientManager.AddAnimatedSprite("lensStreakDiag", AnimationType.Pulse, BlendType.Additive,
+            ClientManager.AddAnimatedSprite("lensStreakDiag", AnimationType.Pendulum, BlendType.Additive,
                 TintColor, 255, ref TDManager.ScaleAlphaRotationZero, 0.2f, ref TDManager.ScaleAlphaRotationZero,
                 0.2f, Lifetime, 4.0f, 4.0f, 0f, 0f, 0f, 0f, -0.175f, this, 0);
 

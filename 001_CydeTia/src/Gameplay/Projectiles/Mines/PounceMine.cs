@@ -125,7 +125,7 @@ namespace CydeTia.Gameplay.Projectiles.Mines
 
         private void AddLighting(string lightAnimName)
         {
-            Light = ClientManager.AddAnimatedSprite(lightAnimName, AnimationType.NoAnimation, BlendType.Additive, ClientManager.EByID[OwnerUID].Faction.Tint,
+            Light = ClientManager.AddAnimatedSprite(lightAnimName, AnimationType.None, BlendType.Additive, ClientManager.EByID[OwnerUID].Faction.Tint,
                 (byte)byte.MaxValue, ref TDManager.ScaleAlphaRotationZero, 0, ref TDManager.ScaleAlphaRotationZero, 0, Lifetime, 1, 1, 0, 0, 0, 0, 0, this, 0);
 
             // The detection radius is the distance the mine covers at SpeedCap over
@@ -278,7 +278,7 @@ namespace CydeTia.Gameplay.Projectiles.Mines
             if (snare != null)
             {
                 //Friction media
-                ClientManager.AddAnimatedSprite("friction", AnimationType.NoAnimation, BlendType.Additive, DrawUtil.FrictionTint,
+                ClientManager.AddAnimatedSprite("friction", AnimationType.None, BlendType.Additive, DrawUtil.FrictionTint,
                     (byte)byte.MaxValue, ref TDManager.AlphaRotationZero, StealthAlphaMultiplier, ref TDManager.AlphaRotationZero, StealthAlphaMultiplier, snare.Duration, 1.5f, 1.5f, 0, 0,
                     0, 0, 0.075f, snare, 0);
             }

@@ -48,7 +48,7 @@ namespace CydeTia.Gameplay.Projectiles.Mines {
         private void AddLighting(string lightAnimName) {
 			// The light takes the owner's faction tint and the mine's Lifetime, and is attached to
 			// this mine. OwnerUID must already be in EByID when this runs.
-			Light = ClientManager.AddAnimatedSprite(lightAnimName, AnimationType.Static, BlendType.Additive, ClientManager.EByID[OwnerUID].Faction.Tint, byte.MaxValue, ref TDManager.ScaleAlphaRotationZero, 0, ref TDManager.ScaleAlphaRotationZero, 0, Lifetime, 1, 1, 0, 0, 0, 0, 0, this, 0);
+			Light = ClientManager.AddAnimatedSprite(lightAnimName, AnimationType.None, BlendType.Additive, ClientManager.EByID[OwnerUID].Faction.Tint, byte.MaxValue, ref TDManager.ScaleAlphaRotationZero, 0, ref TDManager.ScaleAlphaRotationZero, 0, Lifetime, 1, 1, 0, 0, 0, 0, 0, this, 0);
         }
 
         public override int Update(float timeSmooth, bool isPredictionUpdate = false) {
@@ -73,12 +73,12 @@ namespace CydeTia.Gameplay.Projectiles.Mines {
             ParticleCreator.Burst(Position, Vector2.Zero, BurstDataManager.E_SparkImplode, c, ImpactRadius * .09f, 1, 1, 0.5f);
             // One node at the blast point anchors all flash sprites, sized to the impact radius.
             IANode headNode = ClientManager.AddIANode(Position, Vector2.Zero, Vector2.Zero, ImpactRadius);
-            ClientManager.AddAnimatedSprite("sageCircle", AnimationType.Static, BlendType.Additive, c, byte.MaxValue, ref TDManager.Identity, 0, ref TDManager.AlphaZeroQuickRotate, 1, 0, 1, 1, 0, 0, 0, 0, 0, headNode);
-            ClientManager.AddAnimatedSprite("lensStreakDiag", AnimationType.Static, BlendType.Additive, c, byte.MaxValue, ref TDManager.Identity, 0, ref TDManager.AlphaZeroQuickRotate, 1, 0, 1, 1, 0, 0, 0, 0, 0, headNode);
-            ClientManager.AddAnimatedSprite("lensStreakDiag", AnimationType.Static, BlendType.Additive, c, byte.MaxValue, ref TDManager.Identity, 0, ref TDManager.AlphaZeroNegQuickRotate, 1, 0, 1, 1, 0, 0, 0, 0, 0, headNode);
+            ClientManager.AddAnimatedSprite("sageCircle", AnimationType.None, BlendType.Additive, c, byte.MaxValue, ref TDManager.Identity, 0, ref TDManager.AlphaZeroQuickRotate, 1, 0, 1, 1, 0, 0, 0, 0, 0, headNode);
+            ClientManager.AddAnimatedSprite("lensStreakDiag", AnimationType.None, BlendType.Additive, c, byte.MaxValue, ref TDManager.Identity, 0, ref TDManager.AlphaZeroQuickRotate, 1, 0, 1, 1, 0, 0, 0, 0, 0, headNode);
+            ClientManager.AddAnimatedSprite("lensStreakDiag", AnimationType.None, BlendType.Additive, c, byte.MaxValue, ref TDManager.Identity, 0, ref TDManager.AlphaZeroNegQuickRotate, 1, 0, 1, 1, 0, 0, 0, 0, 0, headNode);
             // Only the reticle sprite scales by StealthAlphaMultiplier, so it follows the mine's
             // stealth state.
-            ClientManager.AddAnimatedSprite("reloadReticleInside", AnimationType.Static, BlendType.Additive, c, byte.MaxValue, ref TDManager.Identity, 0, ref TDManager.AlphaZeroQuickRotate, 1, 0, StealthAlphaMultiplier, StealthAlphaMultiplier, 0, 0, 0, 0, 0, headNode);
+            ClientManager.AddAnimatedSprite("reloadReticleInside", AnimationType.None, BlendType.Additive, c, byte.MaxValue, ref TDManager.Identity, 0, ref TDManager.AlphaZeroQuickRotate, 1, 0, StealthAlphaMultiplier, StealthAlphaMultiplier, 0, 0, 0, 0, 0, headNode);
             AudioManager.PlaySound3D(SBType.SFX, "explo1", ref Position);
             AudioManager.PlaySound3D(SBType.UISFX, "tone", ref Position);
         }

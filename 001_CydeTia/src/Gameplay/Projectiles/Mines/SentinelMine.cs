@@ -83,7 +83,7 @@ namespace CydeTia.Gameplay.Projectiles.Mines
 
         private void AddLighting(string lightAnimName)
         {
-            Light = ClientManager.AddAnimatedSprite(lightAnimName, AnimationType.Static, BlendType.Additive, ClientManager.EByID[OwnerUID].Faction.Tint, 255, 
+            Light = ClientManager.AddAnimatedSprite(lightAnimName, AnimationType.None, BlendType.Additive, ClientManager.EByID[OwnerUID].Faction.Tint, 255, 
                 ref TDManager.ScaleAlphaRotationZero, 0, ref TDManager.ScaleAlphaRotationZero, 0, Lifetime + 15, 1, 1,
                 0, 0, 0, 0, 0, this);
         }

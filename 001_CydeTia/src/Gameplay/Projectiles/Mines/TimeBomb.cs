@@ -79,7 +79,7 @@ namespace CydeTia.Gameplay.Projectiles.Mines
             //Timers
             Timer = ClientManager.AddAnimatedSprite(
                 "timeLock",
-                AnimationType.SingleCycle,
+                AnimationType.Stop,
                 BlendType.Additive,
                 ClientManager.EByID[OwnerUID].Faction.BrightTint,
                 255,
@@ -109,7 +109,7 @@ namespace CydeTia.Gameplay.Projectiles.Mines
         {
             Light = ClientManager.AddAnimatedSprite(
                 lightAnimName,
-                AnimationType.SingleCycle,
+                AnimationType.Stop,
                 BlendType.Additive,
                 ClientManager.EByID[OwnerUID].Faction.Tint,
                 255,

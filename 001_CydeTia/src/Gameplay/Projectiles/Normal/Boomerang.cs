@@ -92,7 +92,7 @@ namespace CydeTia.Gameplay.Projectiles.Normal
 
             Mass = 8f;
 
-            ClientManager.AddAnimatedSprite("overload", AnimationType.OneCycle, BlendType.Additive,
+            ClientManager.AddAnimatedSprite("overload", AnimationType.Stop, BlendType.Additive,
                     TintColor, 255, ref TDManager.ScaleAlphaRotationZero,
                     StealthAlphaMultiplier, ref TDManager.ScaleAlphaRotationZero, StealthAlphaMultiplier, Lifetime,
                 MathUtil.SqrtTwo, MathUtil.SqrtTwo, 0.0f, 0.0f, 0.0f, (float)ClientManager.Rand.NextDouble() * MathHelper.TwoPi, 

@@ -55,11 +55,11 @@ namespace CydeTia.Gameplay.Projectiles.Normal
             // Stored so the sprites below turn at the same rate as the bolt.
             AngularVelocity = 0.35f;
 
-            ClientManager.AddAnimatedSprite("overload", AnimationType.Forward, Graphics.ThreeDimensional.ParticleSystem.Particles.BlendType.Additive, TintColor,
+            ClientManager.AddAnimatedSprite("overload", AnimationType.Loop, Graphics.ThreeDimensional.ParticleSystem.Particles.BlendType.Additive, TintColor,
                 255, ref TDManager.ScaleAlphaRotationZero, StealthAlphaMultiplier, ref TDManager.ScaleAlphaRotationZero, StealthAlphaMultiplier, Lifetime,
                 MathUtil.SqrtTwo, MathUtil.SqrtTwo, 0, 0, 0, (float)ClientManager.Rand.NextDouble() * (float)Math.PI * 2, AngularVelocity * StealthAlphaMultiplier,
                 this, 0);
-            ClientManager.AddAnimatedSprite("lensStreakDiag", AnimationType.Forward, Graphics.ThreeDimensional.ParticleSystem.Particles.BlendType.Additive, TintColor,
+            ClientManager.AddAnimatedSprite("lensStreakDiag", AnimationType.Loop, Graphics.ThreeDimensional.ParticleSystem.Particles.BlendType.Additive, TintColor,
                 255, ref TDManager.ScaleAlphaRotationZero, StealthAlphaMultiplier, ref TDManager.ScaleAlphaRotationZero, StealthAlphaMultiplier, Lifetime,
                 3, 3, 0, 0, 0, (float)ClientManager.Rand.NextDouble() * (float)Math.PI * 2, AngularVelocity * StealthAlphaMultiplier,
                 this, 0);

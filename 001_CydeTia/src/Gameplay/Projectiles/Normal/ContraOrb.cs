@@ -75,7 +75,7 @@ namespace CydeTia.Gameplay.Projectiles.Normal
 
             ClientManager.AddAnimatedSprite(
                     "ring",
-                    AnimationType.Explicit,
+                    AnimationType.Loop,
                     BlendType.Additive,
                     TintColor,
                     255,
@@ -95,7 +95,7 @@ namespace CydeTia.Gameplay.Projectiles.Normal
             // The streak sprite is three times the size of the ring sprite.
             ClientManager.AddAnimatedSprite(
                     "lensStreakDiag",
-                    AnimationType.Explicit,
+                    AnimationType.Loop,
                     BlendType.Additive,
                     TintColor,
                     255,

@@ -80,14 +80,14 @@ namespace CydeTia.Gameplay.Projectiles.Normal
             emitter.Emitter.Animation = SpriteSheetManager.ParticleSheet.Animations["lensStreakDiag"];
 
             // Sprite
-            ClientManager.AddAnimatedSprite("lensStreakDiag", AnimationType.OneCycle, BlendType.Additive, TintColor, 255, ref TDManager.ScaleAlphaRotationZero,
+            ClientManager.AddAnimatedSprite("lensStreakDiag", AnimationType.Stop, BlendType.Additive, TintColor, 255, ref TDManager.ScaleAlphaRotationZero,
                 Lifetime, ref TDManager.ScaleAlphaRotationZero, 0.2f, Lifetime,
                 3.0f, 3.0f, 0.0f, 0.0f, 0.0f,
                 0.0f, -0.1f,
                 this, 0);
 
             // Sprite
-            ClientManager.AddAnimatedSprite("lensStreakDiag", AnimationType.OneCycle, BlendType.Additive, TintColor, 255, ref TDManager.ScaleAlphaRotationZero,
+            ClientManager.AddAnimatedSprite("lensStreakDiag", AnimationType.Stop, BlendType.Additive, TintColor, 255, ref TDManager.ScaleAlphaRotationZero,
                 Lifetime, ref TDManager.ScaleAlphaRotationZero, 0.2f, Lifetime,
                 3.0f, 3.0f, 0.0f, 0.0f, 0.0f,
                 0.0f, TimeBetweenSynchs,

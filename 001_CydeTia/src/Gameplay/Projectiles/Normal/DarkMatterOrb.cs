@@ -138,17 +138,17 @@ namespace CydeTia.Gameplay.Projectiles.Normal
 
 
             ClientManager.AddAnimatedSprite("flare",
-                AnimationType.EndsAtImageZeroIsStaticIDLE, BlendType.Alpha, this.TintColor, 255, ref TDManager.ScaleAlphaRotationZero,
+                AnimationType.Reverse, BlendType.Alpha, this.TintColor, 255, ref TDManager.ScaleAlphaRotationZero,
                 0.2f, ref TDManager.ScaleAlphaRotationZero, 1.5f, this.Lifetime, 1.75f, 1.75f, 0, 0, 0, (Single)ClientManager.Rand.NextDouble() * MathHelper.TwoPi,
                 .075f*speedChange, this, (byte)ClientManager.Rand.Next(256));
 
             ClientManager.AddAnimatedSprite("flare",
-                AnimationType.EndsAtImageZeroIsStaticIDLE, BlendType.Alpha, this.TintColor, 255, ref TDManager.ScaleAlphaRotationZero,
+                AnimationType.Reverse, BlendType.Alpha, this.TintColor, 255, ref TDManager.ScaleAlphaRotationZero,
                 0.2f, ref TDManager.ScaleAlphaRotationZero, 1.5f, this.Lifetime, 2.1f, 2.1f, 0, 0, 0, (Single)ClientManager.Rand.NextDouble() * MathHelper.TwoPi,
                 .05f*speedChange, this, (byte)ClientManager.Rand.Next(256));
 
             ClientManager.AddAnimatedSprite("flare",
-                AnimationType.EndsAtImageZeroIsStaticIDLE, BlendType.Alpha, this.TintColor, 255, ref TDManager.ScaleAlphaRotationZero,
+                AnimationType.Reverse, BlendType.Alpha, this.TintColor, 255, ref TDManager.ScaleAlphaRotationZero,
                 0.2f, ref TDManager.ScaleAlphaRotationZero, 1.5f, this.Lifetime, 2.5f, 2.5f, 0, 0, 0, (Single)ClientManager.Rand.NextDouble() * MathHelper.TwoPi,
                 .025f*speedChange, this, (byte)ClientManager.Rand.Next(256));
 
@@ -159,12 +159,12 @@ namespace CydeTia.Gameplay.Projectiles.Normal
                 0, ref TDManager.ScaleAlphaRotationZero, StealthAlphaMultiplier, this.Lifetime, 1, 1, 0, 0, 0, 0, 0, this, 0);
 
             ClientManager.AddAnimatedSprite("overload",
-                AnimationType.EndsAtImageZeroIsStaticIDLE, BlendType.Additive, this.TintColor, 255, ref TDManager.ScaleAlphaRotationZero,
+                AnimationType.Reverse, BlendType.Additive, this.TintColor, 255, ref TDManager.ScaleAlphaRotationZero,
                 0.2f, ref TDManager.ScaleAlphaRotationZero, 1.5f, this.Lifetime, 2f, 2f, 0, 0, 0, (Single)ClientManager.Rand.NextDouble() * MathHelper.TwoPi,
                 .05f * speedChange, this, (byte)ClientManager.Rand.Next(256));
 
             ClientManager.AddAnimatedSprite("ringAnim",
-                AnimationType.StaticIDLE, BlendType.Distortion, this.TintColor, 70, ref TDManager.AlphaRotationZero,
+                AnimationType.None, BlendType.Distortion, this.TintColor, 70, ref TDManager.AlphaRotationZero,
                 0.2f, ref TDManager.AlphaRotationZero, 1.5f, this.Lifetime, 6f, 6, 0, 0, 0, 0, 0, this, 0);
 
         }

@@ -59,10 +59,10 @@ namespace CydeTia.Gameplay.Projectiles.Normal
                Color.White, BlendType.Alpha, Lifetime, Scale, Scale, 1, 1, 1, 1, 0, 0, 0, 0, 0, 0, 0,//centered and not spinning
                on, 0.35f);
 
-            ClientManager.AddAnimatedSprite("lensStreakDiag", AnimationType.Play_Once, BlendType.Additive, Tint, 255,
+            ClientManager.AddAnimatedSprite("lensStreakDiag", AnimationType.Stop, BlendType.Additive, Tint, 255,
                 ref TDManager.AlphaRotationZero, 0.2f, ref TDManager.AlphaRotationZero, 0.2f, Lifetime, 5, 5, 0, 0, 0, 0, 0.075f, this, 0);
 
-            ClientManager.AddAnimatedSprite("lensStreakDiag", AnimationType.Play_Once, BlendType.Additive, Tint, 255,
+            ClientManager.AddAnimatedSprite("lensStreakDiag", AnimationType.Stop, BlendType.Additive, Tint, 255,
                ref TDManager.AlphaRotationZero, 0.2f, ref TDManager.AlphaRotationZero, 0.2f, Lifetime, 3, 3, 0, 0, 0, 0, 0.15f, this, 0);
         }
 

@@ -102,7 +102,7 @@ namespace CydeTia.Gameplay.Projectiles.Normal
 
             ClientManager.AddAnimatedSprite(
                 "alienFire",
-                AnimationType.LoopRandomStart,
+                AnimationType.Loop,
                 BlendType.Additive,
                 TintColor,
                 255,

@@ -87,7 +87,7 @@ namespace CydeTia.Gameplay.Projectiles.Normal {
                 RotateToVelocityDirection();
                 Color color = FireNanoCluster.GlowTint[Index];
                 VStreamBatch.AddEmitter(Lifetime, 0.35f, "gradiantInverse", BlendType.Additive, this, color, color, 1f, VStreamData.Engine, 0.333f, 0f, 1f, 0f, 0f, 0f, -1, 1, 0f, StealthAlphaMultiplier, 0f, 1f, 1f, 0f, true, true, float.MinValue);
-                ClientManager.AddAnimatedSprite("darkMatterOrb", AnimationType.FlashThenWaveFromBeginning, BlendType.Additive, color, 110, ref Graphics.ThreeDimensional.Sprite3D.TDManager.AlphaRotationZero, 0.2f, ref Graphics.ThreeDimensional.Sprite3D.TDManager.AlphaRotationZero, 0.2f, Lifetime, 2.5f, 2.5f, 0.0f, 0.0f, 0.0f, 0.0f, 0.0125f, this);
+                ClientManager.AddAnimatedSprite("darkMatterOrb", AnimationType.Loop, BlendType.Additive, color, 110, ref Graphics.ThreeDimensional.Sprite3D.TDManager.AlphaRotationZero, 0.2f, ref Graphics.ThreeDimensional.Sprite3D.TDManager.AlphaRotationZero, 0.2f, Lifetime, 2.5f, 2.5f, 0.0f, 0.0f, 0.0f, 0.0f, 0.0125f, this);
             }
         }
 

@@ -46,14 +46,14 @@ namespace CydeTia.Gameplay.Projectiles.Normal
             float radialIndex = 0f;
             float stealthAlpha = StealthAlphaMultiplier;
 
-            ClientManager.AddAnimatedSprite("photonStreaks", AnimationType.Play_Once,
+            ClientManager.AddAnimatedSprite("photonStreaks", AnimationType.Stop,
                 BlendType.Additive, TintColor, alpha, ref TDManager.ScaleAlphaRotationZero, radialIndex, ref TDManager.ScaleAlphaRotationZero, stealthAlpha, this.Lifetime, layerScale, layerScale, 0, 0, 0,
                 (float)ClientManager.Rand.NextDouble() * MathHelper.TwoPi,
                 MathHelper.Lerp(-0.075f, -0.125f, (float)ClientManager.Rand.NextDouble()) * layerAlphaMul, 
                 this,
                 0);
 // Second streak layer spins the opposite way from the first, so the two counter-rotate.
-ClientManager.AddAnimatedSprite("photonStreaks", AnimationType.Play_Once,
+ClientManager.AddAnimatedSprite("photonStreaks", AnimationType.Stop,
                 BlendType.Additive, TintColor, alpha, ref TDManager.ScaleAlphaRotationZero, radialIndex, ref TDManager.ScaleAlphaRotationZero, stealthAlpha, this.Lifetime, layerScale, layerScale, 0, 0, 0,
                 (float)ClientManager.Rand.NextDouble() * MathHelper.TwoPi,
                 MathHelper.Lerp(0.075f, 0.125f, (float)ClientManager.Rand.NextDouble()) * layerAlphaMul, 
@@ -61,13 +61,13 @@ ClientManager.AddAnimatedSprite("photonStreaks", AnimationType.Play_Once,
                 4);
             float side = (float)ClientManager.Rand.NextDouble() * MathHelper.TwoPi;
             float length = MathHelper.Lerp(0.09f, 0.11f, (float)ClientManager.Rand.NextDouble());
-            ClientManager.AddAnimatedSprite("lensStreakDiag", AnimationType.Play_Once,
+            ClientManager.AddAnimatedSprite("lensStreakDiag", AnimationType.Stop,
                 BlendType.Additive, TintColor, 127, ref TDManager.ScaleAlphaRotationZero, radialIndex, ref TDManager.ScaleAlphaRotationZero, stealthAlpha, this.Lifetime, 12, 12, 0, 0, 0,
                 side, length, this, 6);
 
             // Crossed lens streak: rotated a quarter turn from the first and given the negated
             // speed, so both spin in opposite directions.
-            ClientManager.AddAnimatedSprite("lensStreakDiag", AnimationType.Play_Once,
+            ClientManager.AddAnimatedSprite("lensStreakDiag", AnimationType.Stop,
                 BlendType.Additive, TintColor, 127, ref TDManager.ScaleAlphaRotationZero, radialIndex, ref TDManager.ScaleAlphaRotationZero, stealthAlpha, this.Lifetime, 12, 12, 0, 0, 0,
                 side + (float)Math.PI / 2, -length, this, 6);
 

@@ -86,7 +86,7 @@ namespace CydeTia.Gameplay.Projectiles.Normal
 
             // The sprite lives for the full Lifetime and fades with stealth through
             // StealthAlphaMultiplier.
-            ClientManager.AddAnimatedSprite("flare", AnimationType.Pulse, BlendType.Additive, TintColor, 255, ref TDManager.ScaleAlphaRotationZero, StealthAlphaMultiplier, ref TDManager.ScaleAlphaRotationZero, StealthAlphaMultiplier, Lifetime, MathUtil.SqrtTwo, MathUtil.SqrtTwo, 0f, 0f, 0f, (float)ClientManager.Rand.NextDouble() * MathUtil.TwoPi, 0f, this);
+            ClientManager.AddAnimatedSprite("flare", AnimationType.Pendulum, BlendType.Additive, TintColor, 255, ref TDManager.ScaleAlphaRotationZero, StealthAlphaMultiplier, ref TDManager.ScaleAlphaRotationZero, StealthAlphaMultiplier, Lifetime, MathUtil.SqrtTwo, MathUtil.SqrtTwo, 0f, 0f, 0f, (float)ClientManager.Rand.NextDouble() * MathUtil.TwoPi, 0f, this);
         }
         #endregion
 

@@ -59,7 +59,7 @@ namespace CydeTia.Gameplay.Projectiles.Normal
             Rotation = MathHelper.TwoPi * (float)ClientManager.Rand.NextDouble();
             AngularVelocity = MathHelper.Lerp(-0.125f, 0.125f, (float)ClientManager.Rand.NextDouble());
 
-            Sprite = ClientManager.AddAnimatedSprite("flare", AnimationType.Stream, BlendType.Additive, TintColor, 200, ref TDManager.ScaleAlphaRotationZero, 0f, ref TDManager.AlphaRotationZero, 0.2f, Lifetime, 1f, 1f, 0f, 0f, 0f, (float)ClientManager.Rand.NextDouble() * MathHelper.TwoPi, -AngularVelocity, this, (byte)ClientManager.Rand.Next(100));
+            Sprite = ClientManager.AddAnimatedSprite("flare", AnimationType.Loop, BlendType.Additive, TintColor, 200, ref TDManager.ScaleAlphaRotationZero, 0f, ref TDManager.AlphaRotationZero, 0.2f, Lifetime, 1f, 1f, 0f, 0f, 0f, (float)ClientManager.Rand.NextDouble() * MathHelper.TwoPi, -AngularVelocity, this, (byte)ClientManager.Rand.Next(100));
 
             var emsetup = Graphics.ThreeDimensional.ParticleSystem.ParticleCreator.AddAttachedTempEmitter(Graphics.ThreeDimensional.ParticleSystem.EmitterManager.F_ShipBreaks_Generic, Lifetime,
                 Graphics.ThreeDimensional.ParticleSystem.TempEmitterDataManager.Friction, Color.White, this);

@@ -90,11 +90,11 @@ namespace CydeTia.Gameplay.Projectiles.Normal
             // gets a ribbon trail instead.
             if (Index == 0)
             {
-                ClientManager.AddAnimatedSprite("flare", AnimationType.Flicker, BlendType.Additive, TintColor, 220, ref TDManager.AlphaRotationZero, 0.2f, ref TDManager.AlphaRotationZero, TimeBetweenSynchs, Lifetime,
+                ClientManager.AddAnimatedSprite("flare", AnimationType.Pendulum, BlendType.Additive, TintColor, 220, ref TDManager.AlphaRotationZero, 0.2f, ref TDManager.AlphaRotationZero, TimeBetweenSynchs, Lifetime,
                     MathUtil.OneOverRootTwo, MathUtil.OneOverRootTwo, 0, 0, 0, (float)ClientManager.Rand.NextDouble() * MathHelper.TwoPi, MathUtil.RandFloat(-0.1f, TimeBetweenSynchs, 1), this);
-                ClientManager.AddAnimatedSprite("flare", AnimationType.Flicker, BlendType.Additive, TintColor, 170, ref TDManager.AlphaRotationZero, 0.2f, ref TDManager.AlphaRotationZero, TimeBetweenSynchs, Lifetime,
+                ClientManager.AddAnimatedSprite("flare", AnimationType.Pendulum, BlendType.Additive, TintColor, 170, ref TDManager.AlphaRotationZero, 0.2f, ref TDManager.AlphaRotationZero, TimeBetweenSynchs, Lifetime,
                     MathUtil.SqrtTwo, MathUtil.SqrtTwo, 0, 0, 0, (float)ClientManager.Rand.NextDouble() * MathHelper.TwoPi, MathUtil.RandFloat(-0.075f, 0.075f, 1), this);
-                ClientManager.AddAnimatedSprite("flare", AnimationType.Flicker, BlendType.Additive, TintColor, 128, ref TDManager.AlphaRotationZero, 0.2f, ref TDManager.AlphaRotationZero, TimeBetweenSynchs, Lifetime,
+                ClientManager.AddAnimatedSprite("flare", AnimationType.Pendulum, BlendType.Additive, TintColor, 128, ref TDManager.AlphaRotationZero, 0.2f, ref TDManager.AlphaRotationZero, TimeBetweenSynchs, Lifetime,
                     2, 2, 0, 0, 0, (float)ClientManager.Rand.NextDouble() * MathHelper.TwoPi, MathUtil.RandFloat(-0.05f, 0.05f, 1), this);
                 TempEmitter te;
                 te = ParticleCreator.AddAttachedTempEmitter(EmitterManager.C_Overheat, float.MaxValue, TempEmitterDataManager.Overheat, new Color(255, 255, 255, 120), this, Scale * 0.875f, 2.5f);

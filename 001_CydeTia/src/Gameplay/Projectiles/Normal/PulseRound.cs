@@ -57,13 +57,13 @@ namespace CydeTia.Gameplay.Projectiles.Normal
             float rotation = 0;
             float globalAlpha = StealthAlphaMultiplier;
 
-            ClientManager.AddAnimatedSprite("photonStreaks", AnimationType.Single,
+            ClientManager.AddAnimatedSprite("photonStreaks", AnimationType.Stop,
                 BlendType.Additive, this.TintColor, (byte)alpha, ref TDManager.ScaleAlphaRotationZero, rotation, ref TDManager.ScaleAlphaRotationZero, globalAlpha, Lifetime,
                 size, size, 0, 0, 0, (float)ClientManager.Rand.NextDouble() * (float)Math.PI * 2, 
                 MathHelper.Lerp(-.075f, -.125f, (float)ClientManager.Rand.NextDouble()) * phase, this, 0);
             // Both streak sprites spin in opposite directions, and the last argument places them
             // on a separate layer.
-            ClientManager.AddAnimatedSprite("photonStreaks", AnimationType.Single,
+            ClientManager.AddAnimatedSprite("photonStreaks", AnimationType.Stop,
                 BlendType.Additive, this.TintColor, (byte)alpha, ref TDManager.ScaleAlphaRotationZero, rotation, ref TDManager.ScaleAlphaRotationZero, globalAlpha, Lifetime,
                 size, size, 0, 0, 0, (float)ClientManager.Rand.NextDouble() * (float)Math.PI * 2, 
                 MathHelper.Lerp(.075f, .125f, (float)ClientManager.Rand.NextDouble()) * phase, this, 4);
@@ -74,10 +74,10 @@ namespace CydeTia.Gameplay.Projectiles.Normal
             float lensStrikeRot = (float)ClientManager.Rand.NextDouble() * (float)Math.PI * 2;
             float lensStreakYRotVel = MathHelper.Lerp(.09f, .11f, (float)ClientManager.Rand.NextDouble());
 
-            ClientManager.AddAnimatedSprite("lensStreakDiag", AnimationType.Single,
+            ClientManager.AddAnimatedSprite("lensStreakDiag", AnimationType.Stop,
                 BlendType.Additive, this.TintColor, (byte)127, ref TDManager.ScaleAlphaRotationZero, rotation, ref TDManager.ScaleAlphaRotationZero, globalAlpha, Lifetime,
                 3f, 3f, 0, 0, 0, lensStrikeRot, lensStreakYRotVel, this, 6);
-            ClientManager.AddAnimatedSprite("lensStreakDiag", AnimationType.Single,
+            ClientManager.AddAnimatedSprite("lensStreakDiag", AnimationType.Stop,
                 BlendType.Additive, this.TintColor, (byte)127, ref TDManager.ScaleAlphaRotationZero, rotation, ref TDManager.ScaleAlphaRotationZero, globalAlpha, Lifetime,
                 3f, 3f, 0, 0, 0, lensStrikeRot + (float)Math.PI / 2, -lensStreakYRotVel, this, 6);
             SpeedCap = 30.0f;
@@ -102,11 +102,11 @@ namespace CydeTia.Gameplay.Projectiles.Normal
             // impact radius come only at full charge.
             if (ChargeRatio >= .5f)
             {
-                ClientManager.AddAnimatedSprite("overload", AnimationType.Single,
+                ClientManager.AddAnimatedSprite("overload", AnimationType.Stop,
                 BlendType.Additive, this.TintColor, (byte)127, ref TDManager.ScaleAlphaRotationZero, 0, ref TDManager.ScaleAlphaRotationZero, StealthAlphaMultiplier, Lifetime,
                 1f, 1f, 0, 0, 0, (float)(Math.PI * 2 * ClientManager.Rand.NextDouble()), TimeBetweenSynchs, this, 6);
 
-                ClientManager.AddAnimatedSprite("overload", AnimationType.Single,
+                ClientManager.AddAnimatedSprite("overload", AnimationType.Stop,
                 BlendType.Additive, this.TintColor, (byte)127, ref TDManager.ScaleAlphaRotationZero, 0, ref TDManager.ScaleAlphaRotationZero, StealthAlphaMultiplier, Lifetime,
                 2f, 2f, 0, 0, 0, (float)(Math.PI * 2 * ClientManager.Rand.NextDouble()), -.1f, this, 6);
 

@@ -53,7 +53,7 @@ namespace CydeTia.Gameplay.Projectiles.Normal
             AngularVelocity = MathUtil.LerpExtrema(-0.2f, 0.2f, ClientManager.Rand.NextFloat(), 9);
 
             //streak
-            ClientManager.AddAnimatedSprite("lensStreakDiag", AnimationType.Stretch, BlendType.Additive, TintColor, (byte)255, ref TDManager.ScaleAlphaRotationZero, 0.2f, ref TDManager.ScaleAlphaRotationZero, 0.2f,
+            ClientManager.AddAnimatedSprite("lensStreakDiag", AnimationType.Loop, BlendType.Additive, TintColor, (byte)255, ref TDManager.ScaleAlphaRotationZero, 0.2f, ref TDManager.ScaleAlphaRotationZero, 0.2f,
                 this.Lifetime, 4, 4, 0, 0, 0, ClientManager.Rand.NextFloat() * MathHelper.TwoPi, MathUtil.LerpExtrema(-0.125f, 0.125f, ClientManager.Rand.NextFloat(), 9), this, 0);
 
             //emitters

@@ -71,7 +71,7 @@ namespace CydeTia.Gameplay.Projectiles.Normal
 
             // The streak sprite spins at half the spark's rate in the opposite direction, starting
             // from a random angle.
-            ClientManager.AddAnimatedSprite("lensStreakDiag", AnimationType.OneCycle, BlendType.Additive,
+            ClientManager.AddAnimatedSprite("lensStreakDiag", AnimationType.Stop, BlendType.Additive,
                     TintColor, 255, ref TDManager.ScaleAlphaRotationZero,
                     StealthAlphaMultiplier, ref TDManager.ScaleAlphaRotationZero, StealthAlphaMultiplier, Lifetime,
                     2.5f, 2.5f, 0.0f, 0.0f, 0.0f,

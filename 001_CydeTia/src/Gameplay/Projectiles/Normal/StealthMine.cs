@@ -161,7 +161,7 @@ namespace CydeTia.Gameplay.Projectiles.Normal
         {
             // The light outlives the mine by 15 seconds, so it does not expire before the
             // projectile itself does.
-            Light = ClientManager.AddAnimatedSprite(lightAnimName, AnimationType.NoAnimation, BlendType.Additive, ClientManager.EByID[OwnerUID].Faction.Tint,
+            Light = ClientManager.AddAnimatedSprite(lightAnimName, AnimationType.None, BlendType.Additive, ClientManager.EByID[OwnerUID].Faction.Tint,
                 (byte)byte.MaxValue, ref TDManager.ScaleAlphaRotationZero, 0, ref TDManager.ScaleAlphaRotationZero, 0, Lifetime + 15, 1, 1, 0, 0, 0, 0, 0, this, 0);
         }
 

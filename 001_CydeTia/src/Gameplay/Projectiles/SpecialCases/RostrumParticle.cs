@@ -68,7 +68,7 @@ namespace CydeTia.Gameplay.Projectiles.SpecialCases
             float inTime = 0f, outTime = StealthAlphaMultiplier;
 
             ClientManager.AddAnimatedSprite("photonStreaks",
-                                            AnimationType.Oscillating,
+                                            AnimationType.Pendulum,
                                             BlendType.Additive,
                                             TintColor,
                                             alpha,
@@ -87,7 +87,7 @@ namespace CydeTia.Gameplay.Projectiles.SpecialCases
                                             this);
             // This second streak turns the opposite way from the first, at the same speed range.
             ClientManager.AddAnimatedSprite("photonStreaks",
-                                            AnimationType.Oscillating,
+                                            AnimationType.Pendulum,
                                             BlendType.Additive,
                                             TintColor,
                                             alpha,
@@ -109,7 +109,7 @@ namespace CydeTia.Gameplay.Projectiles.SpecialCases
             float lScale = (float)ClientManager.Rand.NextDouble() * MathHelper.TwoPi;
             float lRW = MathHelper.Lerp(0.09f, 0.11f, (float)ClientManager.Rand.NextDouble());
             ClientManager.AddAnimatedSprite("lensStreakDiag",
-                                            AnimationType.Oscillating,
+                                            AnimationType.Pendulum,
                                             BlendType.Additive,
                                             TintColor,
                                             alpha,
@@ -130,7 +130,7 @@ namespace CydeTia.Gameplay.Projectiles.SpecialCases
             // The second lens streak sits a quarter turn from the first and spins the other way,
             // so the two form a cross.
             ClientManager.AddAnimatedSprite("lensStreakDiag",
-                                            AnimationType.Oscillating,
+                                            AnimationType.Pendulum,
                                             BlendType.Additive,
                                             TintColor,
                                             alpha,

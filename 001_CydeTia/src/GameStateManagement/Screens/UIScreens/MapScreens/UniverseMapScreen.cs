@@ -785,13 +785,13 @@ namespace CydeTia.GameStateManagement.Screens.UIScreens.MapScreens
 		{
 			DesiredCursorRadius = CursorScale;
 			Cursor = ClientManager.AddIANode(Vector2.Zero, Vector2.Zero, Vector2.Zero, CursorScale, float.MaxValue);
-			ClientManager.AddAnimatedSprite("crossHair", AnimationType.Static,
+			ClientManager.AddAnimatedSprite("crossHair", AnimationType.None,
 				BlendType.Alpha, new Color(OutlineColor), 255, ref TDManager.AlphaRotationZero, 0, ref TDManager.AlphaRotationZero, 0,
 				float.MaxValue, 1f, 1f, 0f, 0f, 0f, 0f,
                 LineThickness * 7.5f,
 				Cursor);
 			
-			ClientManager.AddAnimatedSprite("circleFilled", AnimationType.Static,
+			ClientManager.AddAnimatedSprite("circleFilled", AnimationType.None,
 				BlendType.Alpha, new Color(OutlineColor), 255, ref TDManager.AlphaRotationZero, 0, ref TDManager.AlphaRotationZero, 0,
 				float.MaxValue, 0.2916667f, 0.2916667f,
 				0f, 0f, 0f, 0f, LineThickness * 7.5f,
@@ -800,7 +800,7 @@ namespace CydeTia.GameStateManagement.Screens.UIScreens.MapScreens
 			LineBatch.AddDoubleAttachedLine(Origin, Cursor, RingWidth, float.MaxValue, new Color(OutlineColor), LineDataManager.SolidAlpha);
 			
             Player = ClientManager.AddIANode(Vector2.Zero, Vector2.Zero, Vector2.Zero, NodeScale * MathUtil.SqrtTwo * 1.1f, float.MaxValue);
-			ClientManager.AddAnimatedSprite("circleFilled", AnimationType.Static,
+			ClientManager.AddAnimatedSprite("circleFilled", AnimationType.None,
 				BlendType.Additive, new Color(PlayerColor), 255, ref TDManager.AlphaRotationZero, 0, ref TDManager.AlphaRotationZero, 0,
 				float.MaxValue, 1f, 1f, 0f, 0f, 0f, 0f, LineThickness * 7.5f, Player);
 

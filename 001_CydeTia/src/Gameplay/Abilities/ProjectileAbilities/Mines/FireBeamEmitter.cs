@@ -265,7 +265,7 @@ namespace CydeTia.Gameplay.Abilities.ProjectileAbilities.Mines
 							Line l = LineBatch.AddDoubleAttachedLine(
 								BeamEmitter, PositionNodes[i], Width, LifetimeOfProjectile - TimeToActivate, tint, LineData, 1, 1, 0, 0, true, 0);
 							ClientManager.AddAnimatedSprite("circleFilled",
-								AnimationType.SingleFrame,
+								AnimationType.None,
 								BlendType.Additive, Color.White, 255,
 								ref TDManager.ScaleAlphaRotationZero, 0, ref TDManager.ScaleAlphaRotationZero, 0.5f,
 								LifetimeOfProjectile - TimeToActivate, Width, Width, 0, 0, 0, 0, 0,

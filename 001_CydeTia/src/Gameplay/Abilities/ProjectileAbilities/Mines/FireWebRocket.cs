@@ -124,7 +124,7 @@ namespace CydeTia.Gameplay.Abilities.ProjectileAbilities.Mines {
             // Apply can return null, so the friction sprite is only added if a buff was created.
             Buff friction = BuffManager.F_Hard.Apply(OwnerUID, entityUID, d);
             if (friction != null) {
-                ClientManager.AddAnimatedSprite("friction", AnimationType.Bound, BlendType.Additive, DrawUtil.FrictionTint, 255, ref TDManager.AlphaRotationZero, 0.25f, ref TDManager.AlphaRotationZero,
+                ClientManager.AddAnimatedSprite("friction", AnimationType.Loop, BlendType.Additive, DrawUtil.FrictionTint, 255, ref TDManager.AlphaRotationZero, 0.25f, ref TDManager.AlphaRotationZero,
                     0.25f, friction.Duration, 1.5f, 1.5f, 0f, 0f, 0f, 0f, 0.075f, friction);
             }
         }

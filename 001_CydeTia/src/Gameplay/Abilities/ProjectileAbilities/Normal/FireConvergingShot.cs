@@ -165,7 +165,7 @@ namespace CydeTia.Gameplay.Abilities.ProjectileAbilities.Normal
             node.Radius = ProjectileImpactRadius;
 
             Sprite = ClientManager.AddAnimatedSprite(
-                "sageCircle", AnimationType.SingleTextureRepeat, BlendType.Additive,
+                "sageCircle", AnimationType.Loop, BlendType.Additive,
                 owner.Faction.BrightTint, 255, ref TDManager.AlphaRotationZero, 0.25f, ref TDManager.AlphaRotationZero, 0.25f,
                 float.MaxValue, 1.0f, 1.0f, 0, 0, 0, 0, 0.075f,
                 node, 0);

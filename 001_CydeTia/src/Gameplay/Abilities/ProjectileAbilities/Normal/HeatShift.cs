@@ -109,15 +109,15 @@ namespace CydeTia.Gameplay.Abilities.ProjectileAbilities.Normal
             // The effects are shortened by the estimated latency so they end near the same moment
             // on every client.
             float animTime = Duration - EstimatedLatency;
-            ClientManager.AddAnimatedSprite("flare", AnimationType.Linear, BlendType.Additive, owner.Faction.BrightTint, 200,
+            ClientManager.AddAnimatedSprite("flare", AnimationType.Loop, BlendType.Additive, owner.Faction.BrightTint, 200,
                 ref TDManager.ScaleAlphaRotationZero, 0.2f, ref TDManager.ScaleAlphaRotationZero, 0.2f, animTime, 3,
                 3, 0, 0, 0, 0,
                 -0.075f, owner, 0);
-            ClientManager.AddAnimatedSprite("flare", AnimationType.Linear, BlendType.Additive, owner.Faction.BrightTint, 200,
+            ClientManager.AddAnimatedSprite("flare", AnimationType.Loop, BlendType.Additive, owner.Faction.BrightTint, 200,
                 ref TDManager.ScaleAlphaRotationZero, 0.2f, ref TDManager.ScaleAlphaRotationZero, 0.2f, animTime, 4,
                 4, 0, 0, 0, 0,
                 0.05f, owner, 0);
-            ClientManager.AddAnimatedSprite("flare", AnimationType.Pulsing, BlendType.Additive, owner.Faction.BrightTint, 200,
+            ClientManager.AddAnimatedSprite("flare", AnimationType.Pendulum, BlendType.Additive, owner.Faction.BrightTint, 200,
                 ref TDManager.ScaleAlphaRotationZero, 0.2f, ref TDManager.ScaleAlphaRotationZero, 0.2f, animTime, 2,
                 2, 0, 0, 1, 0,
                 -0.025f, owner, 0);

@@ -97,11 +97,11 @@ namespace CydeTia.Gameplay.Abilities.ProjectileAbilities.Normal
 
             //Spawn Hot Flare
             float remainingDuration = Duration - EstimatedLatency;
-            ClientManager.AddAnimatedSprite("flare", AnimationType.DrawAndDie, BlendType.Additive, owner.Faction.BrightTint,
+            ClientManager.AddAnimatedSprite("flare", AnimationType.Stop, BlendType.Additive, owner.Faction.BrightTint,
                 200, ref TDManager.ScaleAlphaRotationZero, 0.2f, ref TDManager.ScaleAlphaRotationZero, 0.2f, remainingDuration, 3.0f, 3.0f, 0.0f, 0.0f, 0.0f, 0.0f, -3.0f * 0.025f, owner, 0);
-            ClientManager.AddAnimatedSprite("flare", AnimationType.DrawAndDie, BlendType.Additive, owner.Faction.BrightTint,
+            ClientManager.AddAnimatedSprite("flare", AnimationType.Stop, BlendType.Additive, owner.Faction.BrightTint,
                 200, ref TDManager.ScaleAlphaRotationZero, 0.2f, ref TDManager.ScaleAlphaRotationZero, 0.2f, remainingDuration, 4.0f, 4.0f, 0.0f, 0.0f, 0.0f, 0.0f, 2.0f * 0.025f, owner, 0);
-            ClientManager.AddAnimatedSprite("flare", AnimationType.CycleForward, BlendType.Additive, owner.Faction.BrightTint,
+            ClientManager.AddAnimatedSprite("flare", AnimationType.Loop, BlendType.Additive, owner.Faction.BrightTint,
                 200, ref TDManager.ScaleAlphaRotationZero, 0.2f, ref TDManager.ScaleAlphaRotationZero, 0.2f, remainingDuration, 2.0f, 2.0f, 0.0f, 0.0f, 1.0f, 0.0f, -1.0f * 0.025f, owner, 0);
 
             //Spawn Hot Smoke

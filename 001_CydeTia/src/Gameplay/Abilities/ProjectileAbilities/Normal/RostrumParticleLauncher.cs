@@ -75,11 +75,11 @@ namespace CydeTia.Gameplay.Abilities.ProjectileAbilities.Normal {
             node.Radius = ProjectileImpactRadius;
             //line from center of ship to child node
             //expanding circle indicating range/impact point
-            CircleSprite = ClientManager.AddAnimatedSprite("sageCircle", AnimationType.Bound, BlendType.Additive, Tint, 255, 
+            CircleSprite = ClientManager.AddAnimatedSprite("sageCircle", AnimationType.Loop, BlendType.Additive, Tint, 255, 
                 ref TDManager.AlphaRotationZero, 0.25f, ref TDManager.AlphaRotationZero, 10f, float.MaxValue, 1, 1, 0, 0, 0, 0, 0.075f, node, 0);
 
             //impact point cross hair
-            ClientManager.AddAnimatedSprite("crossHair", AnimationType.Bound, BlendType.Additive, Tint, 255, 
+            ClientManager.AddAnimatedSprite("crossHair", AnimationType.Loop, BlendType.Additive, Tint, 255, 
                 ref TDManager.ScaleAlphaRotationZero, 0.25f, ref TDManager.ScaleAlphaRotationZero, 0.25f, float.MaxValue, 
                 0.175f, 0.175f, 0, 0, 0, 0, 0.075f, node, 0);
 

@@ -87,17 +87,17 @@ namespace CydeTia.Gameplay.Abilities.ProjectileAbilities.Normal
             float initalSmokeScale = 0.25f, initialAlpha = 1;
 
             ClientManager.AddAnimatedSprite(SpriteSheetManager.ParticleSheet.Animations["smoke"].SubAnimation(0),
-                                            AnimationType.NormalAnimation, BlendType.Alpha, new Color(127, 127, 127), 100, TDManager.ScaleAlphaRotationZero, initalSmokeScale,
+                                            AnimationType.Loop, BlendType.Alpha, new Color(127, 127, 127), 100, TDManager.ScaleAlphaRotationZero, initalSmokeScale,
                                             TDManager.ScaleAlphaRotationZero, initialAlpha, seconds, MathUtil.SqrtTwo, MathUtil.SqrtTwo, 0, 0, 0, (float) ClientManager.Rand.NextDouble()*MathHelper.TwoPi,
                                             MathUtil.LerpExtrema(-0.025f, 0.025f, (float) ClientManager.Rand.NextDouble(), 3), field, 0);
 
             ClientManager.AddAnimatedSprite("sparkle",
-                                            AnimationType.NormalAnimation, BlendType.Alpha, e.Faction.BrightTint, 255, ref TDManager.ScaleAlphaRotationZero, initalSmokeScale,
+                                            AnimationType.Loop, BlendType.Alpha, e.Faction.BrightTint, 255, ref TDManager.ScaleAlphaRotationZero, initalSmokeScale,
                                             ref TDManager.ScaleAlphaRotationZero, initialAlpha, seconds, MathUtil.SqrtTwo, MathUtil.SqrtTwo, 0, 0, 0, (float)ClientManager.Rand.NextDouble() * MathHelper.TwoPi,
                                             MathUtil.LerpExtrema(-0.025f, 0.025f, (float)ClientManager.Rand.NextDouble(), 3), field, 0);
 
             ClientManager.AddAnimatedSprite("glitter",
-                                            AnimationType.Looping, BlendType.Additive, e.Faction.BrightTint, 255, ref TDManager.ScaleAlphaRotationZero, initalSmokeScale,
+                                            AnimationType.Loop, BlendType.Additive, e.Faction.BrightTint, 255, ref TDManager.ScaleAlphaRotationZero, initalSmokeScale,
                                             ref TDManager.ScaleAlphaRotationZero, initialAlpha, seconds, 1, 1, 0, 0, 0, (float)ClientManager.Rand.NextDouble() * MathHelper.TwoPi, 0, field, 0);
 
             ClientManager.ActiveFields.AddLast(field);

@@ -96,19 +96,19 @@ namespace CydeTia.Gameplay.Abilities.ProjectileAbilities.Normal
             const float alphaBegin = 0.25f;
             const float alphaEnd = 1f;
             Color color = e.Faction.BrightTint;
-            ClientManager.AddAnimatedSprite("sageCircle", AnimationType.PBOMedium, BlendType.Additive, color, 175,
+            ClientManager.AddAnimatedSprite("sageCircle", AnimationType.Loop, BlendType.Additive, color, 175,
                                             ref TDManager.ScaleAlphaRotationZero, alphaBegin, ref TDManager.ScaleAlphaRotationZero, alphaEnd, duration,
                                             1f, 1f, 0f, 0f, 0f, 0f, 0f, f);
-            ClientManager.AddAnimatedSprite("lensStreakDiag", AnimationType.PBOMedium, BlendType.Additive, color, 130,
+            ClientManager.AddAnimatedSprite("lensStreakDiag", AnimationType.Loop, BlendType.Additive, color, 130,
                                             ref TDManager.ScaleAlphaRotationZero, alphaBegin, ref TDManager.ScaleAlphaRotationZero, alphaEnd, duration,
                                             2f, 2f, 0f, 0f, 0f, 0f, 0.09f, f);
-            ClientManager.AddAnimatedSprite("lensStreakDiag", AnimationType.PBOMedium, BlendType.Additive, color, 130,
+            ClientManager.AddAnimatedSprite("lensStreakDiag", AnimationType.Loop, BlendType.Additive, color, 130,
                                             ref TDManager.ScaleAlphaRotationZero, alphaBegin, ref TDManager.ScaleAlphaRotationZero, alphaEnd, duration,
                                             2.5f, 2.5f, 0f, 0f, 0f, 0f, -0.06f, f);
-            ClientManager.AddAnimatedSprite("attract", AnimationType.PBOMedium, BlendType.Additive, color, 90,
+            ClientManager.AddAnimatedSprite("attract", AnimationType.Loop, BlendType.Additive, color, 90,
                                             ref TDManager.ScaleAlphaRotationZero, alphaBegin, ref TDManager.ScaleAlphaRotationZero, alphaEnd, duration,
                                             2.75f, 2.75f, 0f, 0f, 0f, 0f, 0.03f, f);
-            ClientManager.AddAnimatedSprite("ringAnim", AnimationType.ProjectilePicsAndBlood, BlendType.Distortion, color, 60,
+            ClientManager.AddAnimatedSprite("ringAnim", AnimationType.Loop, BlendType.Distortion, color, 60,
                                             ref TDManager.ScaleAlphaRotationZero, alphaBegin, ref TDManager.ScaleAlphaRotationZero, alphaEnd, duration,
                                             1f, 1f, 0f, 0f, 0f, 0f, 0f, f);
 

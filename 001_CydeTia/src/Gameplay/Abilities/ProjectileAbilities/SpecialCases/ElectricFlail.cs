@@ -203,11 +203,11 @@ namespace CydeTia.Gameplay.Abilities.ProjectileAbilities.SpecialCases
 
             Color brightTint = targetEntity.Faction.BrightTint;
 
-            ClientManager.AddAnimatedSprite("overload", AnimationType.Standard, BlendType.Additive, brightTint, 255, ref TDManager.AlphaRotationZero, 0.2f, ref TDManager.AlphaRotationZero, 0.2f, Duration, 1.75f, 1.75f, 0, 0, 0, 0, 0.025f, targetEntity, 0);
+            ClientManager.AddAnimatedSprite("overload", AnimationType.Loop, BlendType.Additive, brightTint, 255, ref TDManager.AlphaRotationZero, 0.2f, ref TDManager.AlphaRotationZero, 0.2f, Duration, 1.75f, 1.75f, 0, 0, 0, 0, 0.025f, targetEntity, 0);
 
-            ClientManager.AddAnimatedSprite("overload", AnimationType.Standard, BlendType.Additive, brightTint, 255, ref TDManager.AlphaRotationZero, 0.2f, ref TDManager.AlphaRotationZero, 0.2f, Duration, 1.5f, 1.5f, 0, 0, 0, 0, -0.03f, targetEntity, 0);
+            ClientManager.AddAnimatedSprite("overload", AnimationType.Loop, BlendType.Additive, brightTint, 255, ref TDManager.AlphaRotationZero, 0.2f, ref TDManager.AlphaRotationZero, 0.2f, Duration, 1.5f, 1.5f, 0, 0, 0, 0, -0.03f, targetEntity, 0);
 
-            ClientManager.AddAnimatedSprite("lensStreakDiag", AnimationType.Standard, BlendType.Additive, brightTint, 200, ref TDManager.AlphaRotationZero, 0.2f, ref TDManager.AlphaRotationZero, 0.2f, Duration, 4.0f, 4.0f, 0, 0, 0, 0, 0, target, 0);
+            ClientManager.AddAnimatedSprite("lensStreakDiag", AnimationType.Loop, BlendType.Additive, brightTint, 200, ref TDManager.AlphaRotationZero, 0.2f, ref TDManager.AlphaRotationZero, 0.2f, Duration, 4.0f, 4.0f, 0, 0, 0, 0, 0, target, 0);
 
             // The field lasts Duration times the ratio, so a ratio of 0.5 with Duration 8 gives 4
             // seconds; it pulls with Force and ticks hits every TickInterval.

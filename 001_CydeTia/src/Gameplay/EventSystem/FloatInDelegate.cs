@@ -1,0 +1,7 @@
+namespace CydeTia.Gameplay.EventSystem
+{
+    /// <summary>
+    /// Takes a float and returns nothing.
+    /// </summary>
+    public delegate void FloatInDelegate(float value);
+}

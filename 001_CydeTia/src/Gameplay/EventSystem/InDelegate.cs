@@ -1,0 +1,7 @@
+namespace CydeTia.Gameplay.EventSystem
+{
+    /// <summary>
+    /// Takes a T and returns nothing.
+    /// </summary>
+    public delegate void InDelegate<T>(T value);
+}

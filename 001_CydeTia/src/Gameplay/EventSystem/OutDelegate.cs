@@ -1,0 +1,7 @@
+namespace CydeTia.Gameplay.EventSystem
+{
+    /// <summary>
+    /// Takes nothing and returns a T.
+    /// </summary>
+    public delegate T OutDelegate<T>();
+}

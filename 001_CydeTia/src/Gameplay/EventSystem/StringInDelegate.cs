@@ -1,0 +1,7 @@
+namespace CydeTia.Gameplay.EventSystem
+{
+    /// <summary>
+    /// Takes a string and returns nothing.
+    /// </summary>
+    public delegate void StringInDelegate(string value);
+}

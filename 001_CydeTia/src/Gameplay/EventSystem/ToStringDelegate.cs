@@ -1,0 +1,7 @@
+namespace CydeTia.Gameplay.EventSystem
+{
+    /// <summary>
+    /// Returns a string describing the instance.
+    /// </summary>
+    public delegate string ToStringDelegate<T>(T instance);
+}

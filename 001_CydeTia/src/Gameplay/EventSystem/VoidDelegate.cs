@@ -1,0 +1,7 @@
+namespace CydeTia.Gameplay.EventSystem
+{
+    /// <summary>
+    /// Takes nothing and returns nothing.
+    /// </summary>
+    public delegate void VoidDelegate();
+}
