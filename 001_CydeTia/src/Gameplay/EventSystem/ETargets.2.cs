@@ -11,7 +11,7 @@ using System.Linq;
 
 namespace CydeTia.Gameplay.EventSystem
 {
-    public class ETargets
+    public partial class ETargets
     {
         public bool RequiresAllFlags;
         public bool TargetPlayer;

@@ -206,6 +206,11 @@ namespace CydeTia.Gameplay.EventSystem
         /// the index, and then check whether it is in the group. This assumes hull IDs match their
         /// positions in Hulls; an ID outside that range throws.
         /// </summary>
+        /// <summary>
+        /// The hull ID is cast to int and used as an index into Hulls, which relies on each
+        /// hull sitting at the position equal to its ID. Membership is then checked against the
+        /// TetherPoles collection.
+        /// </summary>
         private static bool IsTetherPoleHull(Entity e) { return HullManager.TetherPoles.Contains(HullManager.Hulls[(int)e.GetHull().ID]); }
         private static bool IsHeavyCarrier(Entity e) { return e.GetHull().ID == HullManager.Carrier_Heavy.ID; }
         private static bool IsHeavyCarrier2(Entity e) { return e.GetHull().ID == HullManager.Carrier_Heavy.ID; }
@@ -218,6 +223,9 @@ namespace CydeTia.Gameplay.EventSystem
         private static bool IsScowCarrier(Entity e) { return e.GetHull().ID == HullManager.Carrier_Scow.ID; }
         private static bool IsScowCarrier2(Entity e) { return e.GetHull().ID == HullManager.Carrier_Scow.ID; }
         private static bool IsEscapePod(Entity e) { return e.GetHull().ID == HullManager.D_EscapePod.ID; }
+        /// <summary>
+        /// Same index-by-ID lookup as the tether pole test, checked against SingleTrailers.
+        /// </summary>
         private static bool IsSingleTrailer(Entity e) { return HullManager.SingleTrailers.Contains(HullManager.Hulls[(int)e.GetHull().ID]); }
         /// <summary>
         /// The IsWObject check comes first, so &amp;&amp; short-circuits before the cast to

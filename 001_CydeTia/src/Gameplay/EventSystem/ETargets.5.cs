@@ -62,9 +62,6 @@ namespace CydeTia.Gameplay.EventSystem
         private static bool IsAsteroidChaser(Entity e) { return e.Name == CydeTia.Gameplay.Entities.Ships.WObjectData.R_AsteroidChaser.DisplayName; }
 
 
-        private static bool AnyEntity(Entity e) { return true; }
-
-
         private static bool IsAsteroidNova(Entity e) { return e.Name == CydeTia.Gameplay.Entities.Ships.WObjectData.R_AsteroidNova.DisplayName; }
 
 

@@ -103,12 +103,6 @@ namespace CydeTia.Gameplay.EventSystem
             return val;
         }
 
-        static bool IsBull(Entity e)
-        {
-            bool val = e.GetHull().ID == HullManager.D_Bull.ID;
-            return val;
-        }
-
         /// <summary>
         /// UID is converted to float for use as a sort key. Very large UIDs may lose precision in
         /// the conversion, so neighbouring values can tie.
@@ -517,37 +511,12 @@ namespace CydeTia.Gameplay.EventSystem
         }
 
         /// <summary>
-        /// Delegates to the Scanner selector, so this keeps that selector's rules.
-        /// </summary>
-        static bool IsScanner(Entity e)
-        {
-            bool val = Scanner.CheckValid(e, false);
-            return val;
-        }
-
-        /// <summary>
         /// The number of beacon owners, so an entity with no beacons scores 0. For example, three
         /// owner UIDs give 3.
         /// </summary>
         static float BeaconCountKey(Entity e)
         {
             float val = e.BeaconOwnerUIDs.Count;
-            return val;
-        }
-
-        static bool IsTetherPole(Entity e)
-        {
-            // The hull ID is cast to int and used as an index into Hulls, which relies on each
-            // hull sitting at the position equal to its ID. Membership is then checked against the
-            // TetherPoles collection.
-            bool val = HullManager.TetherPoles.Contains(HullManager.Hulls[(int)e.GetHull().ID]);
-            return val;
-        }
-
-        static bool IsSingleTrailer(Entity e)
-        {
-            // Same index-by-ID lookup as the tether pole test, checked against SingleTrailers.
-            bool val = HullManager.SingleTrailers.Contains(HullManager.Hulls[(int)e.GetHull().ID]);
             return val;
         }
     }

@@ -27,22 +27,6 @@ namespace CydeTia.Gameplay.EventSystem
         /// Height of a lane in the arena layout. No selector in this file reads it.
         /// </summary>
         private const float MOBALaneHeight = 1250;
-        public bool RequiresAllFlags = false;
-        public bool TargetPlayer = false;
-        public string TargetSpawn;
-        public FactionType[] Factions;
-        public Archetype[] Archetypes;
-        public ushort[] EntityIDs;
-        public byte[] Ranks;
-        public List<ushort> MasterTargetUIDs;
-        public List<ushort> TargetUIDs;
-        public ConditionCheckDelegate<Entity> SpecialCase;
-        public bool CanTargetPendingRemoval = false;
-        public ETargets GetNearestTo;
-        public ToFloatDelegate<Entity> RefineLogic;
-        public bool RefineToOne = true;
-        public ETargets Exclude;
-        public bool CheckValidSmart = false;
 
         /// <summary>
         /// A tether pole is a Drone with isTetherPole set. Any other entity type fails the test

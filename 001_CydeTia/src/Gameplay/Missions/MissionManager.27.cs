@@ -11,11 +11,8 @@ using CydeTia.Gameplay.Entities;
 
 namespace CydeTia.Gameplay.Missions
 {
-    public static class MissionManager
+    public static partial class MissionManager
     {
-        public static List<GEvent> Events;
-        public static Mission Scow;
-
         //Shortcut functions for implementing similar missions in each faction quickly
         private static void AddMessagingLogic(FactionType faction)
         {

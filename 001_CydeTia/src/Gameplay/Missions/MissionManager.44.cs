@@ -61,14 +61,6 @@ namespace CydeTia.Gameplay.Missions
         {
             e.Name = "Feral Mohmil";
         }
-        private static void RemoveEntity(Entity e)
-        {
-            e.PrepareEntityForRemoval();
-        }
-        private static void SpawnEntity(Entity e)
-        {
-            e.Spawn();
-        }
         private static void ResetRankLookUp(Entity e)
         {
             e.SetRank(0);
@@ -263,10 +255,6 @@ namespace CydeTia.Gameplay.Missions
         {
             e.RemoveAllDebuffs();
         }
-        private static void KillEntity(Entity e)
-        {
-            e.Kill();
-        }
         private static void RemoveScaleToZero(Entity e)
         {
             e.RemoveBuffsByID(BuffManager.S_ScaleTo0.ID);
@@ -433,10 +421,6 @@ namespace CydeTia.Gameplay.Missions
         private static void ClearDebuffs4(Entity e)
         {
             e.RemoveAllDebuffs();
-        }
-        private static void RemoveInvulnerability(Entity e)
-        {
-            e.RemoveBuffsByID(BuffManager.E_Invulnerability.ID);
         }
         private static void NameShoddyDrone(Entity e)
         {

@@ -27,13 +27,6 @@ namespace CydeTia.Gameplay.Missions
 {
     public static partial class MissionManager
     {
-        private static void ActivateTimeSwell(Entity e)
-        {
-            // Forces the Time Swell ability on this entity through the ability system, so the
-            // normal ability-validity check is not consulted for this activation.
-            e.ForceAbilityActivation(AbilityManager.Sage_TimeSwell.ID, 1, 0, false);
-        }
-
         private static void FadeInOnLoad()
         {
             // Called on mission load so the scene comes in from black rather than popping in on
@@ -197,13 +190,6 @@ namespace CydeTia.Gameplay.Missions
             return e.IsSageAbility;
         }
 
-        private static bool IsActiveAbility(Ability e)
-        {
-            // Allows only abilities that are not passive; passive abilities are rejected by this
-            // check.
-            return !e.IsPassiveAbility;
-        }
-
         private static void FocusLocalShip4()
         {
             CameraManager.ActiveCamera.MoveTo(ClientManager.LocalShip);
@@ -224,16 +210,6 @@ namespace CydeTia.Gameplay.Missions
             // that flag set.
             e.ForceAbilityActivation(AbilityManager.D_TetherBuoy.ID, 1, 0, true);
             e.Name = "Hijacker";
-        }
-
-        private static void ClearDebuffs(Entity e)
-        {
-            e.RemoveAllDebuffs();
-        }
-
-        private static void ClearDebuffs2(Entity e)
-        {
-            e.RemoveAllDebuffs();
         }
 
         private static void RemoveDisarm(Entity e)
@@ -413,16 +389,6 @@ namespace CydeTia.Gameplay.Missions
             e.Name = "Mohmish Patron";
         }
 
-        private static void ClearDebuffs3(Entity e)
-        {
-            e.RemoveAllDebuffs();
-        }
-
-        private static void ClearDebuffs4(Entity e)
-        {
-            e.RemoveAllDebuffs();
-        }
-
         private static void NameAngryDiner(Entity e)
         {
             e.Name = "Angry Diner";
@@ -460,11 +426,6 @@ namespace CydeTia.Gameplay.Missions
         private static void NameSkwellBurgerRep(Entity e)
         {
             e.Name = "Skwell Burger Rep";
-        }
-
-        private static void ClearDebuffs5(Entity e)
-        {
-            e.RemoveAllDebuffs();
         }
 
         private static void NameEscortKewbwich()
@@ -531,11 +492,6 @@ namespace CydeTia.Gameplay.Missions
         private static void FaceHost(Entity e)
         {
             e.LookAt(ETargets.Host);
-        }
-
-        private static void ClearDebuffs6(Entity e)
-        {
-            e.RemoveAllDebuffs();
         }
 
         private static void NameMarauder(Entity e)
@@ -721,6 +677,8 @@ namespace CydeTia.Gameplay.Missions
 
         private static void RemoveSuddenDeath(Entity e)
         {
+            // The count of 99999 is meant to clear every stack of the sudden death debuff in one
+            // call.
             e.RemoveDebuffsByID(BuffManager.S_SuddenDeath.ID, 99999, 0);
         }
 

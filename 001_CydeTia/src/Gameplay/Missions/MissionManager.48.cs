@@ -49,10 +49,6 @@ namespace CydeTia.Gameplay.Missions
 		{
 			return ClientManager.LocalShip.Position2D.X - e.Position2D.X > 2500f;
 		}
-		private static void RemoveEntity2(Entity e)
-		{
-			e.PrepareEntityForRemoval();
-		}
 		/// <summary>
 		/// Same 2500-unit X test as the other two behind-checks. Distance on Y is ignored, so a
 		/// ship far above or below still counts as close.
@@ -60,14 +56,6 @@ namespace CydeTia.Gameplay.Missions
 		private static bool IsBehindLocalShip3(Entity e)
 		{
 			return ClientManager.LocalShip.Position2D.X - e.Position2D.X > 2500f;
-		}
-		private static void RemoveEntity3(Entity e)
-		{
-			e.PrepareEntityForRemoval();
-		}
-		private static void RemoveEntity4(Entity e)
-		{
-			e.PrepareEntityForRemoval();
 		}
 		private static void AddSageAura(Entity e)
 		{
@@ -294,10 +282,6 @@ namespace CydeTia.Gameplay.Missions
 		{
 			CameraManager.ActiveCamera.MoveTo(ClientManager.LocalShip);
 		}
-		private static void ShowHud()
-		{
-			HudMainScreen.Show();
-		}
 		private static void StopHeartbeat()
 		{
 			// This stops the cue under the key "heartBeat". The other heartbeat methods here use
@@ -415,6 +399,8 @@ namespace CydeTia.Gameplay.Missions
 		}
 		private static void StopSong()
 		{
+			// Stops only the cue under the song key, leaving other control cues such as the alarm
+			// running.
 			AudioManager.StopControlCue(AudioManager.SongControlKey);
 		}
 		private static Boolean IsLowestDifficulty()

@@ -22,18 +22,6 @@ namespace CydeTia.Gameplay.Missions
 {
 	public static partial class MissionManager
 	{
-		static void RemoveInvulnerability(Entity e)
-		{
-			// Removes invulnerability buffs with a count limit of 999; RemoveLongInvulnerability
-			// uses 99999 for longer stacks.
-			e.RemoveBuffsByID(BuffManager.E_Invulnerability.ID, 999, 0);
-		}
-
-		static void KillEntity(Entity e)
-		{
-			e.Kill(false);
-		}
-
 		static void MoveCameraToLocalShip()
 		{
 			CameraManager.ActiveCamera.MoveTo(ClientManager.LocalShip);
@@ -69,11 +57,6 @@ namespace CydeTia.Gameplay.Missions
 			SatelliteManager.MultiplyEntityLighting(cruiserLightMultiplier);
 		}
 
-		static void PlayOriginsUnknownSong()
-		{
-			AudioManager.PlaySong("originsUnknown");
-		}
-
 		static string BioWeaponHintText()
 		{
 			return "Press [" + InputManager.GetMap("Ability Slot - A") + "] to fire the bio weapon at the cruiser.";
@@ -95,38 +78,6 @@ namespace CydeTia.Gameplay.Missions
 			SatelliteManager.MultiplyEntityLighting(cruiserLightMultiplier);
 		}
 
-		static void StartAlarm()
-		{
-			// The alarm is registered as a control cue under the key "alarm", so
-			// StopAllControlCues in StopAlarm silences it along with any other control cue.
-			AudioManager.AddControlCue("alarm", new ControlCue(SBType.Linear, "alarmBase", new SmartParam(0.66f, 0f, 1f)));
-
-			// Red bloom channel pulses while the alarm runs; StopAlarm clears every delta on this
-			// channel, not only this wave.
-			PostProcessManager.Bloom.ColorAdjustR.AddDelta(new PD_Wave(0.066f, 0.125f, 10000f, 10000f, 1f, 0f, null, null, false));
-		}
-
-		static void StopAlarm()
-		{
-			// Clears the alarm's red bloom wave before the audio stops; any other delta added to
-			// ColorAdjustR elsewhere is removed too.
-			PostProcessManager.Bloom.ColorAdjustR.ClearDeltas();
-
-			// Stops every control cue, not only the alarm, so a song started as a control cue also
-			// ends here.
-			AudioManager.StopAllControlCues();
-		}
-
-		static void ShowHudAndFadeIn()
-		{
-			HudMainScreen.Show();
-			// The map is enabled together with the HUD; ShowHud leaves MapEnabled unchanged.
-			CurrentMission.MapEnabled = true;
-
-			// Fades in over 3 seconds after the HUD is already visible.
-			PostProcessManager.FadeFromBlack(3f, false);
-		}
-
 		static void PlayStareaterSong()
 		{
 			AudioManager.PlaySong("stareater");
@@ -135,14 +86,6 @@ namespace CydeTia.Gameplay.Missions
 		static Hull GetHeavyTrashHull()
 		{
             return HullManager.T_Heavy;
-		}
-
-		static void ReleaseOwnership(Entity e)
-		{
-			// Clearing the owner UID detaches the entity from whoever held it, and Priority is set
-			// back to 1.
-			e.UIDofOwner = 0;
-			e.Priority = 1f;
 		}
 
 		static bool IsNotFunnelsOrManeuvers(Ability a)
@@ -160,12 +103,6 @@ namespace CydeTia.Gameplay.Missions
 		{
 			HudMainScreen.Show();
 			CurrentMission.MapEnabled = true;
-		}
-
-		static void SpawnEntity(Entity e)
-		{
-			// Spawn flags are the same in SpawnEntity, SpawnEntity2 and SpawnEntity3.
-			e.Spawn(true, false, true);
 		}
 
 		static string CargoLoaderHintText()
@@ -265,12 +202,6 @@ namespace CydeTia.Gameplay.Missions
 			e.LookAt(Vector2.Zero);
 		}
 
-		static void ClearCameraMoves()
-		{
-			// Drops all queued camera moves, so any scripted camera path stops.
-			CameraManager.CameraMoves.Clear();
-		}
-
 		static void RemoveDisables(Entity e)
 		{
 			e.RemoveDebuffsByType(BuffType.Disable, 999);
@@ -299,11 +230,6 @@ namespace CydeTia.Gameplay.Missions
 		static void LookAtCenter2(Entity e)
 		{
 			e.LookAt(Vector2.Zero);
-		}
-
-		static void PlayTalonSong()
-		{
-			AudioManager.PlaySong("talon");
 		}
 
 		static void RemoveDisables2(Entity e)
@@ -374,11 +300,6 @@ namespace CydeTia.Gameplay.Missions
 			AudioManager.PlaySong("extinguisher");
 		}
 
-		static void ClearDebuffs(Entity e)
-		{
-			e.RemoveAllDebuffs();
-		}
-
 		static void ApplyArenaLighting5()
 		{
 			SatelliteManager.MultiplyEntityLighting(arenaLightMultiplier);
@@ -392,11 +313,6 @@ namespace CydeTia.Gameplay.Missions
 		static void PlayOriginsUnknownSong2()
 		{
 			AudioManager.PlaySong("originsUnknown");
-		}
-
-		static void ClearDebuffs2(Entity e)
-		{
-			e.RemoveAllDebuffs();
 		}
 
 		static bool IsNotReload(Ability a)
@@ -427,11 +343,6 @@ namespace CydeTia.Gameplay.Missions
 		static void PlayStareaterSong2()
 		{
 			AudioManager.PlaySong("stareater");
-		}
-
-		static void ClearDebuffs3(Entity e)
-		{
-			e.RemoveAllDebuffs();
 		}
 
 		static void ApplyArenaLighting7()
@@ -486,19 +397,9 @@ namespace CydeTia.Gameplay.Missions
 			e.SetRank(0);
 		}
 
-		static void PlayOortSong()
-		{
-			AudioManager.PlaySong("oort");
-		}
-
 		static void ClearCameraMoves4()
 		{
 			CameraManager.CameraMoves.Clear();
-		}
-
-		static void ClearDebuffs4(Entity e)
-		{
-			e.RemoveAllDebuffs();
 		}
 		static void SlowGameTime()
 		{
@@ -533,11 +434,6 @@ namespace CydeTia.Gameplay.Missions
 		{
 			HudMainScreen.Show();
 			CurrentMission.MapEnabled = true;
-		}
-
-		static void SpawnEntity2(Entity e)
-		{
-			e.Spawn(true, false, true);
 		}
 
 		static string BindingsReminderText()
@@ -603,11 +499,6 @@ namespace CydeTia.Gameplay.Missions
 			CameraManager.CameraMoves.Clear();
 		}
 
-		static void ClearDebuffs5(Entity e)
-		{
-			e.RemoveAllDebuffs();
-		}
-
 		static void SlowGameTime2()
 		{
 			ClientManager.GameTimeMultiplier.AddDelta(new PD_Spline(0f, -0.5f, 0.1f, 2.5f, 1f, null, null, true));
@@ -654,13 +545,6 @@ namespace CydeTia.Gameplay.Missions
 			AudioManager.PlaySong("extinguisher");
 		}
 
-		static void StopSong()
-		{
-			// Stops only the cue under the song key, leaving other control cues such as the alarm
-			// running.
-			AudioManager.StopControlCue(AudioManager.SongControlKey);
-		}
-
 		static void NameSolipsoAndSwellTime(Entity e)
 		{
 			e.Name = "Solipso";
@@ -679,11 +563,6 @@ namespace CydeTia.Gameplay.Missions
 
 			e.ForceAbilityActivation(AbilityManager.L_RailGun.ID, 1f, 0f, false);
 		}
-		static void KillEntity2(Entity e)
-		{
-			e.Kill(false);
-		}
-
 		static void PlaySolipsoSong()
 		{
 			AudioManager.PlaySong("solipso");
@@ -699,21 +578,6 @@ namespace CydeTia.Gameplay.Missions
 			EventManager.OnSpawn += RostrumManager.EMTimeBurstLogic;
 			EventManager.OnDeath += RostrumManager.EMBurstLogic;
 		}
-
-		static void ShowHud()
-		{
-			HudMainScreen.Show();
-		}
-		static void SpawnEntity3(Entity e)
-		{
-			e.Spawn(true, false, true);
-		}
-
-		static void ResetRank(Entity e)
-		{
-			e.SetRank(0);
-		}
-
 		static void AttachRostrumEventsWithCollisionKill()
 		{
 					EventManager.OnEntityCollision += RostrumManager.EMParticleAttach;

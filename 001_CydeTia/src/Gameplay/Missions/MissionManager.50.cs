@@ -54,16 +54,6 @@ namespace CydeTia.Gameplay.Missions
                 + InputManager.GetMap("Ability Slot - B") + "] button)";
         }
 
-        private static bool IsWorldObject(Entity e)
-        {
-            return e.IsWObject;
-        }
-
-        private static void KillEntity(Entity e)
-        {
-            e.Kill(false);
-        }
-
         private static bool AcceptAnyEntity(Entity e)
         {
             return true;
@@ -115,11 +105,6 @@ namespace CydeTia.Gameplay.Missions
             return "Press [" + InputManager.GetMap("Ability Slot - Sage") + "] to activate your corona.";
         }
         
-        private static void PlaySolipsoSong()
-        {
-            AudioManager.PlaySong("solipso");
-        }
-
         private static void VanishAndRemove(Entity e)
         {
             // The vanish ability is forced first, then the entity is queued for removal, so it
@@ -758,11 +743,6 @@ namespace CydeTia.Gameplay.Missions
             {
                 return false;
             };
-        }
-
-        private static void RemoveInvulnerability(Entity e)
-        {
-            e.RemoveBuffsByID(BuffManager.E_Invulnerability.ID, 99999, 0);
         }
 
         private static string LockedOnHint()

@@ -196,16 +196,6 @@ namespace CydeTia.Gameplay.Missions
             e.RemoveAllDebuffs();
         }
 
-        private static void AllowAllAbilities()
-        {
-            // Replaces any earlier filter, including the Gemini one above, so every ability counts
-            // again.
-            CurrentMission.ValidAbilityCheck = delegate(Ability ability)
-                {
-                    return true;
-                };
-        }
-
         private static void ClearDebuffsC(Entity e)
         {
             e.RemoveAllDebuffs();
@@ -568,12 +558,6 @@ namespace CydeTia.Gameplay.Missions
             e.RemoveAllBuffs();
         }
 
-        private static void SpawnEntity(Entity e)
-        {
-            // The same fixed flags are used for every entity spawned through this helper.
-            e.Spawn(true, false, false);
-        }
-
         #endregion
 
         /// <summary>
@@ -656,12 +640,6 @@ namespace CydeTia.Gameplay.Missions
             UIManager.AddAlertMessage("CIR Spire Core Exposed!", null, 0f, null, null, SBType.KillStreaks);
         }
 
-        private static void AnnounceCirCoreDestroyed()
-        {
-            // Uses a completion message rather than an alert to mark the end of the objective.
-            UIManager.AddCompletionMessage("CIR Core Destroyed!", null, 0f, null, null, SBType.KillStreaks);
-        }
-
         private static void AnnounceThreeRunnerGenerators()
         {
             UIManager.AddAlertMessage("Three Runner Shield Generators Remain.", null, 0f, null, null, SBType.KillStreaks);
@@ -680,11 +658,6 @@ namespace CydeTia.Gameplay.Missions
         private static void AnnounceRunnerCoreExposed()
         {
             UIManager.AddAlertMessage("Runner Spire Core Exposed!", null, 0f, null, null, SBType.KillStreaks);
-        }
-
-        private static void AnnounceRunnerCoreDestroyed()
-        {
-            UIManager.AddCompletionMessage("Runner Core Destroyed!", null, 0f, null, null, SBType.KillStreaks);
         }
 
         private static void RandomizeLighting()

@@ -422,18 +422,6 @@ namespace CydeTia.Gameplay.Missions
 
         #region Grappler
 
-        private static void AnnounceSuddenDeath()
-        {
-            UIManager.AddAlertMessage("Sudden Death! All Damage Doubled!", null, 0f, null, null, SBType.KillStreaks);
-        }
-
-        private static void RemoveSuddenDeath(Entity e)
-        {
-            // The count of 99999 is meant to clear every stack of the sudden death debuff in one
-            // call.
-            e.RemoveDebuffsByID(BuffManager.S_SuddenDeath.ID, 99999, 0);
-        }
-
         private static void AddSageAbilityOnEntityAdded()
         {
             // Subscribes each time it is called; nothing here unsubscribes, so calling it again

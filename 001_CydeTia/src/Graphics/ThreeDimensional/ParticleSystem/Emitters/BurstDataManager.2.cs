@@ -6,7 +6,7 @@ namespace CydeTia.Graphics.ThreeDimensional.ParticleSystem.Emitters {
     /// Global registry of burst settings; both fields are static and shared across the whole
     /// process.
     /// </summary>
-    public static class BurstDataManager {
+    public static partial class BurstDataManager {
 
         public static ushort BurstID = 0;
 
