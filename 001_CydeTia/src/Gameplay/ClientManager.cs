@@ -215,9 +215,9 @@ namespace CydeTia.Gameplay
 
         public static List<Obstacle> ObstacleMasterList;
         /// <summary>
-        /// NoFaction and All are the starting filters for building FilteredObstacles.
+        /// None and All are the starting filters for building FilteredObstacles.
         /// </summary>
-        public static FactionType OFactionFilter = FactionType.NoFaction;
+        public static FactionType OFactionFilter = FactionType.None;
         public static ObstructType OObstructFilter = ObstructType.All;
         public static QuadTree<Obstacle> ObstaclesByPartition;
         public static List<Obstacle> FilteredObstacles = new List<Obstacle>();
@@ -492,7 +492,7 @@ namespace CydeTia.Gameplay
             // ObstacleMaterial constructor; Metal and Rock share every value and differ only in
             // the burst effect.
             Obstacle.Materials[ObstacleMaterialType.Metal] = new ObstacleMaterial(0.325f, 0.6666f, 1f,
-                                                                                   SBType.ImpactMetallic, null,
+                                                                                   SBType.Ability, null,
                                                                                    1f, 0.85f,
                                                                                    1, 0.33f,
                                                                                    Color.White,
@@ -552,7 +552,7 @@ namespace CydeTia.Gameplay
                                                                                                   BurstDataManager.E_Barrier
                                                                                               });
             Obstacle.Materials[ObstacleMaterialType.WObject] = new ObstacleMaterial(1f, 1f, 1f,
-                                                                                    SBType.ImpactMetallic, null,
+                                                                                    SBType.Ability, null,
                                                                                     1f, 0.85f,
                                                                                     1, 0.2f,
                                                                                     Color.White,
@@ -563,7 +563,7 @@ namespace CydeTia.Gameplay
             // Identical to WObject except the third value, 2.5 instead of 1, which is the only
             // difference between the damaging and plain variants.
             Obstacle.Materials[ObstacleMaterialType.WObjectDamaging] = new ObstacleMaterial(1f, 1f, 2.5f,
-                                                                                            SBType.ImpactMetallic, null,
+                                                                                            SBType.Ability, null,
                                                                                             1f, 0.85f,
                                                                                             1, 0.2f,
                                                                                             Color.White,
@@ -573,7 +573,7 @@ namespace CydeTia.Gameplay
                                                                                                         .E_Sparks
                                                                                                 });
             Obstacle.Materials[ObstacleMaterialType.Spikes] = new ObstacleMaterial(0.25f, 0.25f, 5f,
-                                                                                    SBType.ImpactMetallic, null,
+                                                                                    SBType.Ability, null,
                                                                                     1f, 0.85f,
                                                                                     1, 0.2f,
                                                                                     Color.White,
@@ -592,7 +592,7 @@ namespace CydeTia.Gameplay
                                                                                                    .E_RostrumParticleCollision
                                                                                            });
             Obstacle.Materials[ObstacleMaterialType.Rock] = new ObstacleMaterial(0.325f, 0.6666f, 1f,
-                                                                                 SBType.ImpactMetallic, null,
+                                                                                 SBType.Ability, null,
                                                                                  1f, 0.85f,
                                                                                  1, 0.33f,
                                                                                  Color.White,
@@ -601,7 +601,7 @@ namespace CydeTia.Gameplay
                                                                                          BurstDataManager.E_Rocks
                                                                                      });
             Obstacle.Materials[ObstacleMaterialType.Vault] = new ObstacleMaterial(0.5f, 0.5f, 2.5f,
-                                                                                  SBType.ImpactMetallic, null,
+                                                                                  SBType.Ability, null,
                                                                                   1f, 0.85f,
                                                                                   1, 0.2f,
                                                                                   Color.White,
@@ -610,7 +610,7 @@ namespace CydeTia.Gameplay
                                                                                           BurstDataManager.E_Sparks
                                                                                       });
             Obstacle.Materials[ObstacleMaterialType.SpikeFlail] = new ObstacleMaterial(0.25f, 0.5f, 3.3333f,
-                                                                                       SBType.ImpactMetallic, null,
+                                                                                       SBType.Ability, null,
                                                                                        1f, 0.85f,
                                                                                        1, 0.2f,
                                                                                        Color.White,

@@ -251,9 +251,9 @@ namespace CydeTia.GUI.Controls
         public void CopyTo(UIMessageQueue copy)
         {
             if (CurrentMessage != null)
-                copy.AddMessage(CurrentMessage, CurrentProgressLogic, CurrentCompletionAmount, CurrentSecondaryMessage, null, SBType.None);
+                copy.AddMessage(CurrentMessage, CurrentProgressLogic, CurrentCompletionAmount, CurrentSecondaryMessage, null, SBType.KillStreaks);
             while (MessageQueue.Count > 0)
-                copy.AddMessage(MessageQueue.Dequeue(), ProgressLogics.Dequeue(), CompletionAmounts.Dequeue(), SecondaryMessageQueue.Dequeue(), null, SBType.None);
+                copy.AddMessage(MessageQueue.Dequeue(), ProgressLogics.Dequeue(), CompletionAmounts.Dequeue(), SecondaryMessageQueue.Dequeue(), null, SBType.KillStreaks);
             copy.TimeOfLastMessageAdd = TimeOfLastMessageAdd;
         }
     }

@@ -400,7 +400,7 @@ namespace CydeTia.Gameplay.Buffs {
         /// example, 0.25 and then 0.5 gives 0.125.
         /// </summary>
         private static void QuarterGoodAbilityCost(Ability ability) {
-            if (ability.Alignment == AbilityAlignment.Good) {
+            if (ability.Alignment == AbilityAlignment.Friendly) {
                 ability.CostModifier *= 0.25f;
             }
         }
@@ -409,7 +409,7 @@ namespace CydeTia.Gameplay.Buffs {
         /// Cooldown modifiers scale only the cooldown still remaining when they run.
         /// </summary>
         private static void QuarterGoodAbilityCooldown(Ability ability) {
-            if (ability.Alignment == AbilityAlignment.Good) {
+            if (ability.Alignment == AbilityAlignment.Friendly) {
                 ability.MultiplyCooldownRemaining(0.25f);
             }
         }
@@ -447,7 +447,7 @@ namespace CydeTia.Gameplay.Buffs {
         }
 
         private static void ReduceGoodAbilityCooldown(Ability ability) {
-            if (ability.Alignment == AbilityAlignment.Good) {
+            if (ability.Alignment == AbilityAlignment.Friendly) {
                 ability.MultiplyCooldownRemaining(0.75f);
             }
         }

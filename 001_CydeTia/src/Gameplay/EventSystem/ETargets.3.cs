@@ -238,7 +238,7 @@ namespace CydeTia.Gameplay.EventSystem
         public static readonly ETargets CIRPlayers = new ETargets(ConditionCheck: e => e.ManningEntity != null && e.ManningEntity.IsPlayerControlled) { Name = "CIRPlayers" };
         public static readonly ETargets CIRRightMost = new ETargets(factions: FactionManager.OFactions[FactionType.CIR]) { RefineLogic = e => e.Position.X, Name = "CIRRightMost" };
         public static readonly ETargets CIRMannedLeftMost = new ETargets(ConditionCheck: e => e.ManningEntity != null) { RefineLogic = e => -e.Position.X, Name = "CIRMannedLeftMost" };
-        public static readonly ETargets FreeLancers = new ETargets(factions: FactionManager.OFactions[FactionType.Lancers]) { Name = "FreeLancers" };
+        public static readonly ETargets FreeLancers = new ETargets(factions: FactionManager.OFactions[FactionType.FreeLancers]) { Name = "FreeLancers" };
         public static readonly ETargets FreeLancersManned = new ETargets(ConditionCheck: e => e.ManningEntity != null) { Name = "FreeLancersManned" };
         public static readonly ETargets FreeLancersMannedRecent = new ETargets(ConditionCheck: e => e.ManningEntity != null) { RefineLogic = e => e.Float, Name = "FreeLancersMannedRecent" };
         public static readonly ETargets MannedRank5 = new ETargets(ConditionCheck: e => e.ManningEntity != null && e.ManningEntity.Rank >= 5) { Name = "MannedRank5" };
@@ -317,9 +317,9 @@ namespace CydeTia.Gameplay.EventSystem
         public static readonly ETargets NearestTrashLevelPiece = new ETargets(ConditionCheck: e => e.EntityID.ArchetypeSet[MetaIndex.Material] == "trash") { Name = "NearestTrashLevelPiece", GetNearestTo = Host };
         public static readonly ETargets Fighter = new ETargets(types: new Archetype[] { Archetype.Fighter }) { Name = "Fighter" };
         /// <summary>
-        /// Filters on Archetype.None as the single allowed type.
+        /// Filters on Archetype.Arsenal as the single allowed type.
         /// </summary>
-        public static readonly ETargets Arsenal = new ETargets(types: new Archetype[] { Archetype.None }) { Name = "Arsenal" };
+        public static readonly ETargets Arsenal = new ETargets(types: new Archetype[] { Archetype.Arsenal }) { Name = "Arsenal" };
         public static readonly ETargets Caster = new ETargets(types: new Archetype[] { Archetype.Caster }) { Name = "Caster" };
         public static readonly ETargets Grappler = new ETargets(types: new Archetype[] { Archetype.Grappler }) { Name = "Grappler" };
         public static readonly ETargets Rogue = new ETargets(types: new Archetype[] { Archetype.Rogue }) { Name = "Rogue" };
@@ -439,7 +439,7 @@ namespace CydeTia.Gameplay.EventSystem
         /// explicitly so that key lookups use it rather than the default comparer. A faction
         /// without an entry throws KeyNotFoundException when indexed.
         /// </summary>
-        public static readonly Dictionary<FactionType, ETargets> MannedEntitiesByFaction = new Dictionary<FactionType, ETargets>(FactionTypeEqualityComparer.Default) { { FactionType.Runners, ETargets.RunnersManned }, { FactionType.CIR, ETargets.CIRManned }, { FactionType.Lancers, ETargets.FreeLancersManned } };
+        public static readonly Dictionary<FactionType, ETargets> MannedEntitiesByFaction = new Dictionary<FactionType, ETargets>(FactionTypeEqualityComparer.Default) { { FactionType.Runners, ETargets.RunnersManned }, { FactionType.CIR, ETargets.CIRManned }, { FactionType.FreeLancers, ETargets.FreeLancersManned } };
         public static readonly ETargets Nyrceff = new ETargets("nyrceff") { Name = "Nyrceff" };
         public static readonly ETargets NyrceffRecentlySpawned = new ETargets("nyrceff") { RefineLogic = e => e.Float, Name = "NyrceffRecentlySpawned" };
         public static readonly ETargets NearestNyrceff = new ETargets("nyrceff") { GetNearestTo = Host, Name = "NearestNyrceff" };
@@ -724,17 +724,17 @@ namespace CydeTia.Gameplay.EventSystem
                     case "RunnersCarrier": this.Types = new Archetype[] { Archetype.CarrierClass }; this.Factions = new FactionType[] { FactionType.Runners }; break;
 
                     // note: not sure that we want to be able to target the lancer carrier (which doesn't currently exist, anyway)
-                    case "LancersRepulsor": this.Types = new Archetype[] { Archetype.Repulsor }; this.Factions = new FactionType[] { FactionType.Lancers }; break;
-                    case "LancersWarbee": this.Types = new Archetype[] { Archetype.Warbee }; this.Factions = new FactionType[] { FactionType.Lancers }; break;
-                    case "LancersSpitfire": this.Types = new Archetype[] { Archetype.Spitfire }; this.Factions = new FactionType[] { FactionType.Lancers }; break;
-                    case "LancersAcid": this.Types = new Archetype[] { Archetype.Spitfire }; this.Factions = new FactionType[] { FactionType.Lancers }; break;
-                    case "LancersPaladin": this.Types = new Archetype[] { Archetype.Paladin }; this.Factions = new FactionType[] { FactionType.Lancers }; break;
-                    case "LancersSkirmisher": this.Types = new Archetype[] { Archetype.Skirmisher }; this.Factions = new FactionType[] { FactionType.Lancers }; break;
-                    case "LancersWarbuck": this.Types = new Archetype[] { Archetype.Warbuck }; this.Factions = new FactionType[] { FactionType.Lancers }; break;
-                    case "LancersFocus": this.Types = new Archetype[] { Archetype.Focus }; this.Factions = new FactionType[] { FactionType.Lancers }; break;
-                    case "LancersAcidL": this.Types = new Archetype[] { Archetype.AcidBelcher }; this.Factions = new FactionType[] { FactionType.Lancers }; break;
-                    case "LancersRetaliator": this.Types = new Archetype[] { Archetype.Retaliator }; this.Factions = new FactionType[] { FactionType.Lancers }; break;
-                    case "LancersInvictor": this.Types = new Archetype[] { Archetype.Invictor }; this.Factions = new FactionType[] { FactionType.Lancers }; break;
+                    case "LancersRepulsor": this.Types = new Archetype[] { Archetype.Repulsor }; this.Factions = new FactionType[] { FactionType.FreeLancers }; break;
+                    case "LancersWarbee": this.Types = new Archetype[] { Archetype.Warbee }; this.Factions = new FactionType[] { FactionType.FreeLancers }; break;
+                    case "LancersSpitfire": this.Types = new Archetype[] { Archetype.Spitfire }; this.Factions = new FactionType[] { FactionType.FreeLancers }; break;
+                    case "LancersAcid": this.Types = new Archetype[] { Archetype.Spitfire }; this.Factions = new FactionType[] { FactionType.FreeLancers }; break;
+                    case "LancersPaladin": this.Types = new Archetype[] { Archetype.Paladin }; this.Factions = new FactionType[] { FactionType.FreeLancers }; break;
+                    case "LancersSkirmisher": this.Types = new Archetype[] { Archetype.Skirmisher }; this.Factions = new FactionType[] { FactionType.FreeLancers }; break;
+                    case "LancersWarbuck": this.Types = new Archetype[] { Archetype.Warbuck }; this.Factions = new FactionType[] { FactionType.FreeLancers }; break;
+                    case "LancersFocus": this.Types = new Archetype[] { Archetype.Focus }; this.Factions = new FactionType[] { FactionType.FreeLancers }; break;
+                    case "LancersAcidL": this.Types = new Archetype[] { Archetype.AcidBelcher }; this.Factions = new FactionType[] { FactionType.FreeLancers }; break;
+                    case "LancersRetaliator": this.Types = new Archetype[] { Archetype.Retaliator }; this.Factions = new FactionType[] { FactionType.FreeLancers }; break;
+                    case "LancersInvictor": this.Types = new Archetype[] { Archetype.Invictor }; this.Factions = new FactionType[] { FactionType.FreeLancers }; break;
                 }
             }
             // Runs after the switch, so explicit factions and types override whatever the

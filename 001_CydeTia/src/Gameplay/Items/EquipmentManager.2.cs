@@ -220,46 +220,46 @@ namespace CydeTia.Gameplay.Items
             EquipTypePrefixes = new Dictionary<EquipType, string>(EquipTypeEqualityComparer.Default)
             {
                 //Sure this isn't the best way, but hard writing clarity > maintainability
-                {EquipType.SpecialNode, "AHS"},
-                {EquipType.ArtilleryNode, "AWP"},
-                {EquipType.LogisticsNode, "AGI"},
-                {EquipType.AuxNode, "AUX"},
-                {EquipType.CoolingNode, "CST"},
-                {EquipType.CloakingNode, "CLK"},
-                {EquipType.CarryingNode, "CRN"},
-                {EquipType.DimNode, "DIM"},
-                {EquipType.EngineNode, "ENG"},
-                {EquipType.EffectNode, "FXC"},
-                {EquipType.GeometricNode, "GEM"},
-                {EquipType.GenereticNode, "GEN"},
-                {EquipType.ArmoryNode, "GMP"},
-                {EquipType.HeatSinkNode, "HSK"},
-                {EquipType.ApertureNode, "HWP"},
-                {EquipType.KineticNode, "KIN"},
-                {EquipType.RepairNode, "MAS"},
+                {EquipType.AdvancedHeatSink, "AHS"},
+                {EquipType.AdvancedWeapons, "AWP"},
+                {EquipType.AgileDrive, "AGI"},
+                {EquipType.AuxiliaryDrives, "AUX"},
+                {EquipType.CasterDrive, "CST"},
+                {EquipType.Cloak, "CLK"},
+                {EquipType.Corona, "CRN"},
+                {EquipType.DimensionalArray, "DIM"},
+                {EquipType.Engine, "ENG"},
+                {EquipType.FixedCannon, "FXC"},
+                {EquipType.GeminiArray, "GEM"},
+                {EquipType.Generic, "GEN"},
+                {EquipType.GravmagPlatform, "GMP"},
+                {EquipType.HeatSink, "HSK"},
+                {EquipType.HeavyWeaponsPlatform, "HWP"},
+                {EquipType.KineticDrive, "KIN"},
+                {EquipType.MassEmitter, "MAS"},
                 {EquipType.MasterNode, "MST"},
-                {EquipType.MineNode, "MIN"},
-                {EquipType.NullNode, "NUL"},
-                {EquipType.PowerNode, "POW"},
+                {EquipType.MiningRig, "MIN"},
+                {EquipType.Null, "NUL"},
+                {EquipType.PowerHub, "POW"},
                 {EquipType.RostrumNode, "RST"},
-                {EquipType.ShieldNode, "BAR"},
-                {EquipType.SpaceBrakeNode, "SBS"},
-                {EquipType.PivotNode, "PIV"},
-                {EquipType.UtilityNode, "UTL"},
-                {EquipType.WeaponNode, "WPN"},
-                {EquipType.VetNode, "VET"},
-                {EquipType.AVetNode, "AVT"},
-                {EquipType.CVetNode, "CVT"},
-                {EquipType.GVetNode, "GVT"},
-                {EquipType.FVetNode, "FVT"},
-                {EquipType.RVetNode, "RVT"}
+                {EquipType.Shield, "BAR"},
+                {EquipType.SubterfugeSystems, "SBS"},
+                {EquipType.Turret, "PIV"},
+                {EquipType.Utility, "UTL"},
+                {EquipType.Weapons, "WPN"},
+                {EquipType.Veterancy, "VET"},
+                {EquipType.ArsenalVeterancy, "AVT"},
+                {EquipType.CasterVeterancy, "CVT"},
+                {EquipType.GrapplerVeterancy, "GVT"},
+                {EquipType.FighterVeterancy, "FVT"},
+                {EquipType.RogueVeterancy, "RVT"}
             };
             EquipRankPrefixes = new Dictionary<EquipRank, string>(EquipRankEqualityComparer.Default)
             {
                 //Sure this isn't the best way, but hard writing clarity > maintainability
-                {EquipRank.Advanced, "A"},
-                {EquipRank.Common, "C"},
-                {EquipRank.Prime, "P"},
+                {EquipRank.Archetype, "A"},
+                {EquipRank.Component, "C"},
+                {EquipRank.Primary, "P"},
                 {EquipRank.Unique, "U"},
             };
         }
@@ -565,7 +565,7 @@ namespace CydeTia.Gameplay.Items
             {
                 Equipment eq = EquipmentByID[i];
                 //Only ActiveNodes
-                if ((byte)eq.EquipSlot <= (byte)EquipType.RVetNode)
+                if ((byte)eq.EquipSlot <= (byte)EquipType.RogueVeterancy)
                 {
                     //Only add valid researables
                     if (!eq.Owned && !eq.Unlocked && eq.CanBeUnlockedByRandomShop && validResearchable(eq))

@@ -375,7 +375,7 @@ namespace CydeTia.Gameplay.Managers
                 // Progress is 1 once the highest recorded difficulty reaches the second-highest
                 // setting. The achievement stays gated until the Scenarios node is unlocked.
                 AddAchievement(new Achievement(m.Name, "Complete [" + m.Name + "] on [" + OptionsManager.DifficultySettings[OptionsManager.DifficultySettings.Length - 2] + "] or higher.", () => GetHighestMissionCompletion(m.LegacyName) >= (OptionsManager.DifficultySettings.Length - 2) ? 1 : 0, () => 1, 100000, true, () => MapManager.MissionNodes["Scenarios"].IsUnlocked()));
-                AddAchievement(new Achievement(m.Name + " Mastery", "Complete [" + m.Name + "] on [" + OptionsManager.DifficultySettings[OptionsManager.DifficultySettings.Length - 2] + "] or higher with all solo archetypes.", () => m.GetArchetypeDifficultyCompletions(OptionsManager.DifficultySettings.Length - 2, Archetype.None, Archetype.Caster, Archetype.Fighter, Archetype.Grappler, Archetype.Rogue), () => 5, 250000));
+                AddAchievement(new Achievement(m.Name + " Mastery", "Complete [" + m.Name + "] on [" + OptionsManager.DifficultySettings[OptionsManager.DifficultySettings.Length - 2] + "] or higher with all solo archetypes.", () => m.GetArchetypeDifficultyCompletions(OptionsManager.DifficultySettings.Length - 2, Archetype.Arsenal, Archetype.Caster, Archetype.Fighter, Archetype.Grappler, Archetype.Rogue), () => 5, 250000));
             }
             
             CreateAndAddSpecificBonusAchievment(MissionManager.Waves, "Why won't you Die?!");

@@ -1031,7 +1031,7 @@ namespace CydeTia.Gameplay.Missions {
                         1, 2, 1, 0.45f, 0.5f, 0.5f, 1f,
                         1, 500, 0, 1, 1,
                         null,
-                        Archetype.Generic,
+                        Archetype.Arsenal,
                         Archetype.Caster,
                         Archetype.Grappler,
                         Archetype.Fighter

@@ -108,8 +108,8 @@ namespace CydeTia.Gameplay.Missions
             // The coffin buff takes the tomb as its owner.
             Events.Add(new GEvent(null, 0, 1,
                         trigger.Clone(),
-                        new AWObjectShape(WObjectShapeType.matrix, "coffin", null, position, Vector2.UnitX, spaceX, spaceY, num, new WObjectShapeData(perp, DATA.Coffin)),
-                        new AWObjectShape(WObjectShapeType.matrix, "tomb", null, position - (unitDir * DATA.Coffin.Scale), Vector2.UnitX, spaceX, spaceY, num, new WObjectShapeData(perp, DATA.Tomb)),
+                        new AWObjectShape(WObjectShapeType.Grid, "coffin", null, position, Vector2.UnitX, spaceX, spaceY, num, new WObjectShapeData(perp, DATA.Coffin)),
+                        new AWObjectShape(WObjectShapeType.Grid, "tomb", null, position - (unitDir * DATA.Coffin.Scale), Vector2.UnitX, spaceX, spaceY, num, new WObjectShapeData(perp, DATA.Tomb)),
                         new ATGen(ETargets.Coffin, e => { e.LookDir(-unitDir); }),
                         new ATGen(ETargets.Tomb, e => { e.LookDir(unitDir); }),
                         new ABuff(ETargets.Coffin, float.MaxValue, BUFF.G_Coffin) { Owner = ETargets.Tomb, Direction = new HalfVector2(Vector2.UnitX * (DATA.Coffin.Scale + DATA.Tomb.Scale + NetMatchStartTime)) }));

@@ -44,7 +44,7 @@ namespace CydeTia.Gameplay.Missions
                         null, 0, 0,
                         new TSpawn(buff),
                         new ABuff(buff, advDepDur, BuffManager.S_PowerToEngineSpeedEnhance),
-                        new ACue3D(SBType.Fighter, "speedUp", buff, Vector3.Zero, true),
+                        new ACue3D(SBType.Ability, "speedUp", buff, Vector3.Zero, true),
                         new ATGen(buff, e => {
                             ClientManager.AddDistanceBasedAfterImageGenerator(e, advDepDur, 0.35f, 1.0f, e.GetHull().DefaultScale * 2f);
                         }, false)

@@ -152,7 +152,7 @@ namespace CydeTia.Gameplay.Missions
             //single particle passed.
             Events.Add(new GEvent(null, 0, 0,
                     new TReg("ParticlePassed", 1),
-                    new ACue3D(SBType.Particle, "disableShield", Vector3.Zero),
+                    new ACue3D(SBType.Ability, "disableShield", Vector3.Zero),
                     new ABuff(ETargets.Node, float.MaxValue, BuffManager.RostrumDisperseScaleDownOnCollide),
                     new AGen(() => { PostProcessManager.PlayFeint(null, 1, true, false); })
                     ));

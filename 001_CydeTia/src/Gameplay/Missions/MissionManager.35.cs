@@ -164,11 +164,11 @@ namespace CydeTia.Gameplay.Missions
             // 565.
             float barrierOffset = 300f;
             Events.Add(new GEvent(new TTime(0.2f), 
-                new AWObjectShape(WObjectShapeType.Square, "breakoutBase", null, new Vector2(hScale - barrierOffset, 0), Vector2.UnitY, particleOffset, 0f, 1, 
+                new AWObjectShape(WObjectShapeType.Grid, "breakoutBase", null, new Vector2(hScale - barrierOffset, 0), Vector2.UnitY, particleOffset, 0f, 1, 
                     new WObjectShapeData[] { 
                         new WObjectShapeData(c, WObjectData.R_NegativeParticle), 
                     }),
-                new AWObjectShape(WObjectShapeType.Square, "danglers", null, new Vector2(hScale - barrierOffset - particleOffset, 0), Vector2.UnitY, particleOffset, particleOffset, 4, 
+                new AWObjectShape(WObjectShapeType.Grid, "danglers", null, new Vector2(hScale - barrierOffset - particleOffset, 0), Vector2.UnitY, particleOffset, particleOffset, 4, 
                     new WObjectShapeData[] { 
                         new WObjectShapeData(cm, WObjectData.R_PositiveParticle),
                         new WObjectShapeData(c, WObjectData.R_NegativeParticle), 

@@ -61,7 +61,7 @@ namespace CydeTia.Gameplay.Missions {
 			Events.Add(new GEvent(null, 0, 1, new TTime(3f), new AMusic("subrostrum")));
 			// Each wave spawns only once the current objects are gone, checked with a 2 second
 			// interval, so waves never overlap.
-			Events.Add(new GEvent("waves", 0, numWaves, new TGen(() => { return ETargets.Object.GetTargets(true).Count == 0; }, false, 2f), new AWObjectShape(WObjectShapeType.Wave, "wave", null, Vector2.Zero, Vector2.Zero, 3000f, 1f, 1, new WObjectShapeData(4, CydeTia.Gameplay.Entities.Ships.WObjectData.R_NeutralParticle)) { NumSpawnDelta = 2f }) { TriggerDelay = 1f });
+			Events.Add(new GEvent("waves", 0, numWaves, new TGen(() => { return ETargets.Object.GetTargets(true).Count == 0; }, false, 2f), new AWObjectShape(WObjectShapeType.Circle, "wave", null, Vector2.Zero, Vector2.Zero, 3000f, 1f, 1, new WObjectShapeData(4, CydeTia.Gameplay.Entities.Ships.WObjectData.R_NeutralParticle)) { NumSpawnDelta = 2f }) { TriggerDelay = 1f });
 			// Creates the "end" event only after all waves finish, so completion requires clearing
 			// the final wave too.
 			Events.Add(new GEvent(null, 0, 1, new TEventF("waves"), new AEvent(new GEvent("end", 0, 1, new TGen(() => { return ETargets.Object.GetTargets(true).Count == 0; }, false, 2f), new EventAction[0]))));

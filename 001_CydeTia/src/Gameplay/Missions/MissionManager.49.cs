@@ -361,7 +361,7 @@ namespace CydeTia.Gameplay.Missions
 			e.RemoveAllDebuffs();
 			// Phase is a buff rather than a debuff, so RemoveAllDebuffs leaves it in place and it
 			// needs its own removal.
-			e.RemoveBuffsByType(BuffType.Phase, 999);
+			e.RemoveBuffsByType(BuffType.Phased, 999);
 		}
 
 		static void ApplyArenaLighting4()

@@ -217,7 +217,7 @@ namespace CydeTia.Gameplay.Missions
                         new AParticleBurst(ETargets.NonHostManned, Vector3.Zero, new Vector3(0, 1650, 0),
                             BurstDataManager.L_ShipSpawn,
                             DrawUtil.TargetReticleGreen, 1f, true, 1f, 0, 1, 0, 1, 1,
-                            SBType.Cinematic_Deep,
+                            SBType.Ability,
                             null, false))
                 })));
 
@@ -313,7 +313,7 @@ namespace CydeTia.Gameplay.Missions
                         new AParticleBurst(ETargets.NonHostManned, Vector3.Zero, new Vector3(0, 1650, 0),
                             BurstDataManager.L_ShipSpawn,
                             DrawUtil.TargetReticleGreen, 1f, true, 1f, 0, 1, 0, 1, 1,
-                            SBType.Cinematic_Deep,
+                            SBType.Ability,
                             null, false),
                         new ATGen(ETargets.NonHostManned, PatronExited, false))
                 })));

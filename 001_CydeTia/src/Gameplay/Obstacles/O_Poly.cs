@@ -67,7 +67,7 @@ namespace CydeTia.Gameplay.Obstacles
             }
             for (int i = obstaclesObstructTypes.Count - 1; i >= 0; --i)
             {
-                if (obstaclesObstructTypes[i] == ObstructType.Path)
+                if (obstaclesObstructTypes[i] == ObstructType.Pathfinding)
                 {
                     obstaclesObstructTypes.RemoveAt(i);
                 }

@@ -117,7 +117,7 @@ namespace CydeTia.Gameplay.Abilities.ArchetypeAbilities
         {
             ParticleCreator.Burst(ref ActivationPosition, ref ActivationDirection, BurstDataManager.C_RepulseCone, ClientManager.EByID[OwnerUID].Faction.BrightTint, Length, 1, 1, ConeAngle);
 
-            AudioManager.PlaySound3D(SBType.SideEffect, "repel", ref ActivationPosition, 1.0f);
+            AudioManager.PlaySound3D(SBType.Ability, "repel", ref ActivationPosition, 1.0f);
         }
 
         #region Sending

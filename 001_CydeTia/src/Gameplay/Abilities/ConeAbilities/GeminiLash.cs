@@ -108,7 +108,7 @@ namespace CydeTia.Gameplay.Abilities.ConeAbilities
         {
             switch (ai.ActiveStrategy)
             {
-                case AIStrategy.Assault:
+                case AIStrategy.Aggressive:
                     {
                         return base.ShouldActivateUniqueLogic(ai);
                     }

@@ -80,7 +80,7 @@ namespace CydeTia.Gameplay.Abilities.DefensiveAbilities
         }
         private void CommonActivate()
         {
-            AudioManager.PlaySound3D(SBType.Event, "flashUp", ref ActivationPosition);
+            AudioManager.PlaySound3D(SBType.Ability, "flashUp", ref ActivationPosition);
         }
         public override void WriteUniqueActivationData()
         {

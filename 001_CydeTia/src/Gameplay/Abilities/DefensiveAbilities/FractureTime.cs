@@ -102,7 +102,7 @@ namespace CydeTia.Gameplay.Abilities.DefensiveAbilities
             float durationLeft = Duration*durationLeftRatio;
 
             Entity owner = ClientManager.EByID[OwnerUID];
-            AudioManager.PlaySound3D(SBType.Field, "absorb", position);
+            AudioManager.PlaySound3D(SBType.Rostrum, "absorb", position);
 
             Field = new Field(FieldType.Null, false, false, OwnerUID, ID, durationLeft, owner.BoundingSphere.Radius * GlobalCooldownLong, 1, position, null, null, null, owner.Faction.BrightTint, "timeFracture");
 

@@ -209,7 +209,7 @@ namespace CydeTia.Gameplay.Abilities.DefensiveAbilities {
             // Graphics and Audio
             LineBatch.AddAttachedLine(ClientManager.EByID[OwnerUID], projectile, 6, 0.25f,
                 Tint, "solid", 28, BlendType.Additive, 0.4f, 2, true, 0);
-            AudioManager.PlaySound3D(SBType.Physics, "laserDefense", ClientManager.EByID[OwnerUID].Position2D, 1.0f);
+            AudioManager.PlaySound3D(SBType.Shot, "laserDefense", ClientManager.EByID[OwnerUID].Position2D, 1.0f);
         }
 
         #endregion

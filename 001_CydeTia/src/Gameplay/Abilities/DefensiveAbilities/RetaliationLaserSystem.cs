@@ -97,7 +97,7 @@ namespace CydeTia.Gameplay.Abilities.DefensiveAbilities
         public override void Activate()
         {
             CreateField(ClientManager.EByID[OwnerUID], ActivationPosition, 1);
-            AudioManager.PlaySound3D(SBType.ShipSystem, "riseBuzzing", ref ActivationPosition, 1.5f);
+            AudioManager.PlaySound3D(SBType.Ability, "riseBuzzing", ref ActivationPosition, 1.5f);
             base.Activate();
 
         }
@@ -106,7 +106,7 @@ namespace CydeTia.Gameplay.Abilities.DefensiveAbilities
             // The remote field is shortened by latency. Example: Duration 4 s with 0.2 s latency
             // gives a ratio of 0.95, or 3.8 s.
             CreateField(ClientManager.EByID[OwnerUID], ActivationPosition, 1 - (float)EstimatedLatency / Duration);
-            AudioManager.PlaySound3D(SBType.ShipSystem, "riseBuzzing", ref ActivationPosition, 1.5f);
+            AudioManager.PlaySound3D(SBType.Ability, "riseBuzzing", ref ActivationPosition, 1.5f);
 
         }
 

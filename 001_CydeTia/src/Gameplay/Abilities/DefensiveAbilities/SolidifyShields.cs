@@ -111,8 +111,8 @@ namespace CydeTia.Gameplay.Abilities.DefensiveAbilities
             ClientManager.AddAttachedModel(owner, SimpleModelManager.Shield, DrawUtil.TargetReticleGreen, BlendType.Additive, sgDuration,
                                            owner.BoundingSphere.Radius*2, owner.BoundingSphere.Radius*2, 1f, 1f, 0, 1, 0, MathHelper.PiOver2, 0, 0, 0, 0, 0, true);
             ClientManager.EByID[OwnerUID].FlashShields(sgDuration*.5f);
-            AudioManager.PlaySound3D(SBType.Fire, "flashUp", ref ActivationPosition);
-            AudioManager.PlaySound3D(SBType.Fire, "shieldUp", ref ActivationPosition);
+            AudioManager.PlaySound3D(SBType.Ability, "flashUp", ref ActivationPosition);
+            AudioManager.PlaySound3D(SBType.Ability, "shieldUp", ref ActivationPosition);
         }
 
         public override float ShouldActivateUniqueLogic(AIShip ai)

@@ -80,7 +80,7 @@ namespace CydeTia.Gameplay.Abilities.DeployAbilities {
             CommonActivate();
         }
         private void CommonActivate() {
-            AudioManager.PlaySound3D(SBType.Physics, "mineDrop1", ref ActivationPosition, 1.0f);
+            AudioManager.PlaySound3D(SBType.Ability, "mineDrop1", ref ActivationPosition, 1.0f);
             // Distortion effect
             ParticleCreator.Burst(LastDeployed.SimulationState.Position, Vector3.Zero,
                 BurstDataManager.E_DistortSphere, Color.White, LastDeployed.BoundingSphere.Radius, 1f, 0, 1f, false);

@@ -67,7 +67,7 @@ namespace CydeTia.Gameplay.Abilities.DeployAbilities
 
         private void CommonActivate()
         {
-            AudioManager.PlaySound3D(SBType.SE, "mineDrop1", ref ActivationPosition);
+            AudioManager.PlaySound3D(SBType.Ability, "mineDrop1", ref ActivationPosition);
             ParticleCreator.Burst(LastDeployed.SimulationState.Position, Vector3.Zero, BurstDataManager.E_DistortSphere,
                 Color.White, LastDeployed.BoundingSphere.Radius, 1f);
         }

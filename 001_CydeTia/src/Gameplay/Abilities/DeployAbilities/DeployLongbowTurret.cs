@@ -63,7 +63,7 @@ namespace CydeTia.Gameplay.Abilities.DeployAbilities
 
         private void CommonActivate()
         {
-            AudioManager.PlaySound3D(SBType.Trails, "mineDrop1", ref this.ActivationPosition, 1.0f);
+            AudioManager.PlaySound3D(SBType.Ability, "mineDrop1", ref this.ActivationPosition, 1.0f);
             ParticleCreator.Burst(this.LastDeployed.SimulationState.Position, Vector3.Zero, BurstDataManager.E_DistortSphere, Color.White, this.LastDeployed.BoundingSphere.Radius, 1.0f);
         }
 

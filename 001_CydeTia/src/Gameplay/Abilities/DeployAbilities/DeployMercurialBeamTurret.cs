@@ -56,7 +56,7 @@ namespace CydeTia.Gameplay.Abilities.DeployAbilities
         void CommonActivate()
         {
             //Audio
-            AudioManager.PlaySound3D(SBType.T_StaticTurretMaster, "mineDrop1", ref ActivationPosition);
+            AudioManager.PlaySound3D(SBType.Ability, "mineDrop1", ref ActivationPosition);
 
             //Particles!
             ParticleCreator.Burst(

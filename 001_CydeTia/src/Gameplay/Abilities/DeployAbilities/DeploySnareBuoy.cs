@@ -66,7 +66,7 @@ namespace CydeTia.Gameplay.Abilities.DeployAbilities
 
         private void CommonActivate()
         {
-            AudioManager.PlaySound3D(SBType.Weapon, "mineDrop1", ref ActivationPosition);
+            AudioManager.PlaySound3D(SBType.Ability, "mineDrop1", ref ActivationPosition);
             // Remote clients also read LastDeployed here, so the buoy must already exist on that
             // client when the activation arrives.
             ParticleCreator.Burst(LastDeployed.SimulationState.Position, Vector3.Zero, BurstDataManager.E_DistortSphere, Color.White, LastDeployed.BoundingSphere.Radius, 1, 0, 1, false);

@@ -58,11 +58,11 @@ namespace CydeTia.Gameplay.Abilities.DeployAbilities
 
 			base.Activate();
 
-			AudioManager.PlaySound3D(SBType.CombatAbility, "mineDrop1", ref this.ActivationPosition);
+			AudioManager.PlaySound3D(SBType.Ability, "mineDrop1", ref this.ActivationPosition);
 		}
 		public override void ActivateRemote(float latency)
 		{
-			AudioManager.PlaySound3D(SBType.CombatAbility, "mineDrop1", ref this.ActivationPosition);
+			AudioManager.PlaySound3D(SBType.Ability, "mineDrop1", ref this.ActivationPosition);
 		}
 
 		#endregion

@@ -132,7 +132,7 @@ namespace CydeTia.Gameplay.Abilities.DeployAbilities
 
         private void CommonActivate()
         {
-            AudioManager.PlaySound3D(SBType.Missile, "mineDrop1", ref ActivationPosition, 1);
+            AudioManager.PlaySound3D(SBType.Ability, "mineDrop1", ref ActivationPosition, 1);
             ParticleCreator.Burst(LastDeployed.SimulationState.Position, Vector3.Zero, BurstDataManager.E_DistortSphere, Color.White, LastDeployed.BoundingSphere.Radius, 1, 0, 1, false);
         }
 

@@ -69,7 +69,7 @@ namespace CydeTia.Gameplay.Abilities.DeployAbilities
 		}
 		private void CommonActivate()
 		{
-			AudioManager.PlaySound3D(SBType.CombatAbility, "mineDrop1", ref this.ActivationPosition);
+			AudioManager.PlaySound3D(SBType.Ability, "mineDrop1", ref this.ActivationPosition);
 			// LastDeployed must already be set on remote clients too; otherwise this line throws.
 			ParticleCreator.Burst(this.LastDeployed.SimulationState.Position, Vector3.Zero, BurstDataManager.E_DistortSphere, Color.White, this.LastDeployed.BoundingSphere.Radius, 1, 0, 1, false);
 		}

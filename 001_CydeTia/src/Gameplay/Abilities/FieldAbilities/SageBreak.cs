@@ -118,7 +118,7 @@ namespace CydeTia.Gameplay.Abilities.FieldAbilities
             ParticleCreator.Burst(entity.Position2D, entity.Velocity2D,
                 BurstDataManager.A_SageBreak, RostrumManager.TimeParticleTint,
                 Math.Max(entity.BoundingSphere.Radius, entity.GetHull().DefaultScale), 1.0f, 1, 1.0f, false);
-            AudioManager.PlaySound3D(SBType.Normal, "periliumPing",
+            AudioManager.PlaySound3D(SBType.Ability, "periliumPing",
                 ref entity.Position2D, 1.0f);
 
             BuffManager.E_BreakResist.Apply(OwnerUID, OwnerUID,

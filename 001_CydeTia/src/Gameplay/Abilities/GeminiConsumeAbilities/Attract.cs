@@ -53,7 +53,7 @@ namespace CydeTia.Gameplay.Abilities.GeminiConsumeAbilities
                 // minus estimated latency. For example, 3 beacons with 0.1 s latency give 0.65 ×
                 // MaxDuration. The field follows the entity, so the position is unused.
                 CreateField(ClientManager.EByID[id], Vector2.Zero, BeaconTargets[id] * 0.25f - EstimatedLatency);
-                AudioManager.PlaySound3D(SBType.Gameplay, "flashUp", ClientManager.EByID[id].Position2D, 1);
+                AudioManager.PlaySound3D(SBType.Ability, "flashUp", ClientManager.EByID[id].Position2D, 1);
             }
         }
 
@@ -69,7 +69,7 @@ namespace CydeTia.Gameplay.Abilities.GeminiConsumeAbilities
             float prio = 0;
 
             // AI considers this only while attacking a target.
-            if (ai.TargetUID != 0 && ai.ActiveStrategy == AIStrategy.Offensive)
+            if (ai.TargetUID != 0 && ai.ActiveStrategy == AIStrategy.Aggressive)
             {
                 // The search radius shrinks as piloting skill rises. For example, with
                 // PilotingSquared 1 it is 250, and with 0 it is 500.

@@ -82,7 +82,7 @@ namespace CydeTia.Gameplay.Abilities.LaserAbilities
         private void CommonActivate()
         {
             // Do client logic here;
-            AudioManager.PlaySound3D(SBType.SE, "laserDefense", ref ActivationPosition);
+            AudioManager.PlaySound3D(SBType.Shot, "laserDefense", ref ActivationPosition);
         }
 
         public override void OnEnemyHit(ushort entityUID)
@@ -90,7 +90,7 @@ namespace CydeTia.Gameplay.Abilities.LaserAbilities
             // The slow is cut by EstimatedLatency so it ends about when it does on the casting
             // machine.
             BuffManager.F_FrictionBeam.Apply(OwnerUID, entityUID, Duration - EstimatedLatency);
-            AudioManager.PlaySound3D(SBType.SE, "laserDefense", ref ClientManager.EByID[entityUID].Position2D);
+            AudioManager.PlaySound3D(SBType.Shot, "laserDefense", ref ClientManager.EByID[entityUID].Position2D);
         }
 
         public override void UpdateLocalAbilityLogic()

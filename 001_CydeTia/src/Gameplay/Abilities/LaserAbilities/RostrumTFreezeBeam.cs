@@ -65,7 +65,7 @@ namespace CydeTia.Gameplay.Abilities.LaserAbilities
             ParticleCreator.Burst(owner.Position2D, owner.SimulationState.FaceDirection * 2f, BurstDataManager.E_Sparks, tint, 20);
             ParticleCreator.Burst(owner.Position2D, owner.SimulationState.FaceDirection * .5f, BurstDataManager.A_BlinkDestination, tint, 10);
             ParticleCreator.Burst(new Vector2(owner.Position2D.X + (owner.SimulationState.FaceDirection.X * CollisionLength), owner.Position2D.Y + (owner.SimulationState.FaceDirection.Y * CollisionLength)), owner.SimulationState.FaceDirection, BurstDataManager.E_LaserHit, tint, 45);
-            AudioManager.PlaySound3D(SBType.Abilities, "chroneonBeam", ref owner.Position2D);
+            AudioManager.PlaySound3D(SBType.Ability, "chroneonBeam", ref owner.Position2D);
         }
 
         public override void OnEnemyHit(ushort entityUID)

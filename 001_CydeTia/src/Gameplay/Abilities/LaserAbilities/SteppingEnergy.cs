@@ -255,7 +255,7 @@ namespace CydeTia.Gameplay.Abilities.LaserAbilities {
         public override float ShouldActivateUniqueLogic(AIShip ai) {
             float total = 0f;
 
-            if (ai.ActiveStrategy == AIStrategy.Attack && ai.TargetUID != 0) {
+            if (ai.ActiveStrategy == AIStrategy.Aggressive && ai.TargetUID != 0) {
                 ClearHitLists();
 
                 // Since we get the amount of hits first, this will be an overestimate for a good amount of distances

@@ -58,7 +58,7 @@ namespace CydeTia.Gameplay.Abilities.MovementAbilities
             ParticleCreator.Burst(ActivationPosition, velocityDirection, BurstDataManager.C_AllStop, new Microsoft.Xna.Framework.Color(210, 200, 200, 255), velocityMagnitude * 2.75f, 1f, 0, (float)Math.PI * 0.125f, false);
             // Sound power scales with speed and saturates at about 13.3 units of speed (13.3 *
             // 0.075 = 1).
-            AudioManager.PlaySound3D(SBType.Ship, "allStop", ref ActivationPosition, 1f).SetPowerRatio(MathHelper.Clamp(velocityMagnitude * 0.075f, 0f, 1f));
+            AudioManager.PlaySound3D(SBType.Ability, "allStop", ref ActivationPosition, 1f).SetPowerRatio(MathHelper.Clamp(velocityMagnitude * 0.075f, 0f, 1f));
             ClientManager.AddDistanceBasedAfterImageGenerator(owner, 0.2f, 0.5f, 1f, owner.BoundingSphere.Radius * 0.65f);
         }
 

@@ -153,8 +153,8 @@ namespace CydeTia.Gameplay.Abilities.MovementAbilities
             ParticleCreator.Burst(owner.SimulationState.Position, new Vector3(0f, 1650f, 0f), BurstDataManager.L_ShipSpawn, owner.Faction.Tint, owner.BoundingSphere.Radius, 1f, 0, 1f, false);
             ParticleCreator.Burst(target.SimulationState.Position, new Vector3(0f, 1650f, 0f), BurstDataManager.L_ShipSpawn, target.Faction.Tint, target.BoundingSphere.Radius, 1f, 0, 1f, false);
 
-            AudioManager.PlaySound3D(SBType.Ship, "blinkArrive", ref owner.SimulationState.Position, 1f);
-            AudioManager.PlaySound3D(SBType.Ship, "blinkArrive", ref target.SimulationState.Position, 1f);
+            AudioManager.PlaySound3D(SBType.Ability, "blinkArrive", ref owner.SimulationState.Position, 1f);
+            AudioManager.PlaySound3D(SBType.Ability, "blinkArrive", ref target.SimulationState.Position, 1f);
         }
 
         public override void WriteUniqueActivationData()

@@ -88,7 +88,7 @@ namespace CydeTia.Gameplay.Abilities.PassiveAbilities
 
         private void CommonActivate()
         {
-            AudioManager.PlaySound3D(SBType.Enemy, SoundCueNamesV2.overloadZap, ref ActivationPosition, 1);
+            AudioManager.PlaySound3D(SBType.Shot, SoundCueNamesV2.overloadZap, ref ActivationPosition, 1);
             AudioManager.PlaySound3D(SBType.Ability, SoundCueNamesV2.casterVetNova, ref ActivationPosition, 1);
 
             // Emits one repulse burst scaled to Radius, then an electrical burst at a quarter of

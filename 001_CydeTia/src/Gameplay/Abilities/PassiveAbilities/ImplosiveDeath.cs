@@ -88,7 +88,7 @@ namespace CydeTia.Gameplay.Abilities.PassiveAbilities
         }
         public void OnAbility(Ability a, bool actualActivation)
         {
-            if (a.OwnerUID == OwnerUID && a.Type == AbilityType.Field && a.Alignment != AbilityAlignment.Damaging && a.EquipType == EquipType.MassEmitter)
+            if (a.OwnerUID == OwnerUID && a.Type == AbilityType.Field && a.Alignment != AbilityAlignment.Hostile && a.EquipType == EquipType.MassEmitter)
                 a.MultiplyCooldownRemaining(1f - CooldownReductionRatio);
         }
         public override void WriteUniqueActivationData()

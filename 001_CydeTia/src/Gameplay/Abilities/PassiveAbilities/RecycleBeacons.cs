@@ -34,12 +34,12 @@ namespace CydeTia.Gameplay.Abilities.PassiveAbilities
         public float RecycleChance;
 
         public RecycleBeacons(string name, float recycleChance) : 
-            base(name, AbilityType.NoType, AbilityAlignment.Neutral, 0, 0, 0, 0, 0, 0)
+            base(name, AbilityType.None, AbilityAlignment.Neutral, 0, 0, 0, 0, 0, 0)
         {
             this.RecycleChance = recycleChance;
         }
         protected RecycleBeacons(string name, float globalCooldown, ushort id, float recycleChance) : 
-            base(name, AbilityType.NoType, AbilityAlignment.Neutral, 0, 0, 0, 0, 0, 0, globalCooldown, id)
+            base(name, AbilityType.None, AbilityAlignment.Neutral, 0, 0, 0, 0, 0, 0, globalCooldown, id)
         {
             this.RecycleChance = recycleChance;
             this.DoActivationCostLogic = false;

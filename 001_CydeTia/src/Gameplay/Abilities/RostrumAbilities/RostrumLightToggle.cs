@@ -132,7 +132,7 @@ namespace CydeTia.Gameplay.Abilities.RostrumAbilities
             {
                 BuffManager.RostrumLightsOn.Apply(other.UID, other.UID, float.MaxValue, 0f, 0f);
                 LineBatch.AddAttachedLine(Clicked, other, lineLength, lineWidth, RostrumManager.LightsOnTint, LineDataManager.BebopBeam, 1f, 1f, 0, 1f);
-                AudioManager.PlaySound3D(SBType.Misc, "absorb", ref other.Position2D);
+                AudioManager.PlaySound3D(SBType.Rostrum, "absorb", ref other.Position2D);
             }
 
             // Also toggle the clicked object's buff

@@ -86,7 +86,7 @@ namespace CydeTia.Gameplay.Abilities.WObjectAbilities
             Entity owner = ClientManager.EByID[OwnerUID];
 
             ParticleCreator.Burst(ActivationPosition, owner.Velocity2D, BurstDataManager.E_DistortSphere, Color.White, owner.BoundingSphere.Radius, 1, 0, 1, false);
-            AudioManager.PlaySound3D(SBType.World, "haunt", ActivationPosition, 1);
+            AudioManager.PlaySound3D(SBType.Ability, "haunt", ActivationPosition, 1);
             // Target jamming lasts Duration scaled by GlobalCooldownMedium, minus latency.
             BuffManager.State_TargetJamming.Apply(OwnerUID, OwnerUID, Duration * GlobalCooldownMedium - EstimatedLatency, 0, 0);
 

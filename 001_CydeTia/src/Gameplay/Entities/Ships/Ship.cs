@@ -1300,7 +1300,7 @@ namespace CydeTia.Gameplay.Entities.Ships
 
             #endregion
 
-            AudioManager.PlaySound3D(SBType.Generic, HullManager.DeathSoundCuesByArchetype[Hull.Archetype], ref DisplayState.Position);
+            AudioManager.PlaySound3D(SBType.Explosion, HullManager.DeathSoundCuesByArchetype[Hull.Archetype], ref DisplayState.Position);
 
             Vector3 vel = new Vector3();
 
@@ -1331,7 +1331,7 @@ namespace CydeTia.Gameplay.Entities.Ships
             if(doMedia && UIDofOwner == 0 && AttachNode == null && (!IsSuperEntity) && Hull.Archetype != Archetype.WObject)
             {
                 ParticleCreator.Burst(SimulationState.Position, new Vector3(0f, 1650f, 0f), BurstDataManager.L_ShipSpawn, Faction.Tint, BoundingSphere.Radius, 1f);
-                AudioManager.PlaySound3D(SBType.Appear, "blinkArrive", ref SimulationState.Position);
+                AudioManager.PlaySound3D(SBType.Ability, "blinkArrive", ref SimulationState.Position);
             }
 
             SetAttachNodesLiveValue(1);

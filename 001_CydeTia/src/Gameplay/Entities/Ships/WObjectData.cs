@@ -43,7 +43,7 @@ namespace CydeTia.Gameplay.Entities.Ships
 		/// its contents changes all of those entries at once.
 		/// </summary>
 		public static readonly  ObstructType[]
-								Obstructs_Def = new ObstructType[] { ObstructType.Movement, ObstructType.Path };
+								Obstructs_Def = new ObstructType[] { ObstructType.Movement, ObstructType.Pathfinding };
 		/// <summary>
 		/// Rotation_Def is pi on every axis. AngVel_Def is scaled per entry; for example,
 		/// AngVel_Def * 0.333f gives about (0.0167, 0.0167, 0).
@@ -367,7 +367,7 @@ namespace CydeTia.Gameplay.Entities.Ships
 						new Vector3(0, 0, 0),	// angVel
 						false,
 						ObstacleMaterialType.WObject,
-						new ObstructType[] { ObstructType.Path },
+						new ObstructType[] { ObstructType.Pathfinding },
 						DrawUtil.BrightRunnerRed,			// tint
                         BlendType.Alpha,
 
@@ -852,7 +852,7 @@ namespace CydeTia.Gameplay.Entities.Ships
                         null,
 
                         new BurstData[] { BurstDataManager.E_PowerUpDeath },
-                        SBType.Reload,
+                        SBType.UI,
                         "reloadPowerUp",
 
 						null,
@@ -1020,7 +1020,7 @@ namespace CydeTia.Gameplay.Entities.Ships
                         null,
 
                         new BurstData[] { BurstDataManager.E_PowerUpDeath },
-                        SBType.Reload,
+                        SBType.UI,
                         "reloadPowerUp",
 
 						null,
@@ -1266,7 +1266,7 @@ namespace CydeTia.Gameplay.Entities.Ships
                 new Vector3(0.2f, 0, 0),	                                        // angVel
                 false,
                 ObstacleMaterialType.SmoothElastic,
-                new ObstructType[] { ObstructType.Path },
+                new ObstructType[] { ObstructType.Pathfinding },
                 faction.BrightTint,					                    // tint
                 BlendType.Alpha,
 

@@ -255,7 +255,7 @@ namespace CydeTia.Gameplay.EventSystem.Actions
             // The cone obstacle is 85% of the repulsor ability radius and is registered for the
             // repulsor faction's enemies, so their pathing avoids it.
             ClientManager.AddObstacle(new O_Cone(repulsor, AbilityManager.Def_RepulsorCone.Radius * 0.85f, AbilityManager.Def_RepulsorCone.ConeAngle, ObstacleMaterialType.Metal),
-                                      FactionManager.FactionEnemies[repulsor.Faction.Type], true, ObstructType.Path);
+                                      FactionManager.FactionEnemies[repulsor.Faction.Type], true, ObstructType.Pathfinding);
         }
 
         private void InitHub(string nodeName)

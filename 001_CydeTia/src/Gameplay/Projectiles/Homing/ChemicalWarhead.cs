@@ -104,7 +104,7 @@ namespace CydeTia.Gameplay.Projectiles.Homing {
         protected override void OnDeathMedia() {
             ParticleCreator.Burst(Position, Vector2.Zero, BurstDataManager.E_Fire, TintColor, ImpactRadius * 0.85f, 1.25f, 0, 1f, false);
             ParticleCreator.Burst(Position, Vector2.Zero, BurstDataManager.E_Bio, TintColor, ImpactRadius, 1.75f, 0, 1f, false);
-            AudioManager.PlaySound3D(SBType.Normal, "bioRocket", ref Position, float.MaxValue);
+            AudioManager.PlaySound3D(SBType.Loop, "bioRocket", ref Position, float.MaxValue);
         }
     }
 }

@@ -83,7 +83,7 @@ namespace CydeTia.Gameplay.Projectiles.Homing
             DrawUtil.MultiplyColorIntensity(ref TintColor, (float)Math.Pow(SatelliteManager.SpriteLightIntensityValue, 0.5f));
             HitsFriendly = 0;
             HitsEnemy = 1;
-            AudioManager.PlaySound3D(SBType.Sound, "rocketLaunch1", ref Position, 1.0f);
+            AudioManager.PlaySound3D(SBType.Shot, "rocketLaunch1", ref Position, 1.0f);
             AudioManager.PlaySmartSound3D(SBType.Loop, "trackingMissile", this, 1); 
 
             Color color = ClientManager.EByID[OwnerUID].Faction.BrightTint;

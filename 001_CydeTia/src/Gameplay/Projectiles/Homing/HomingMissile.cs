@@ -72,7 +72,7 @@ namespace CydeTia.Gameplay.Projectiles.Homing
             HitsFriendly = 0;
             HitsEnemy = 1;
 
-            AudioManager.PlaySound3D(SBType.Single, "rocketLaunch1", ref Position, 1.0f);
+            AudioManager.PlaySound3D(SBType.Shot, "rocketLaunch1", ref Position, 1.0f);
             AudioManager.PlaySmartSound3D(SBType.Loop, "trackingMissile", this, 1.0f);
 
             // The owner must still exist in EByID when the missile is created, or this lookup

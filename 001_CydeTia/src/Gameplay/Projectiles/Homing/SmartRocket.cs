@@ -102,7 +102,7 @@ namespace CydeTia.Gameplay.Projectiles.Homing
         protected override void OnDeathMedia()
         {
             ParticleCreator.Burst(ref Position, ref Velocity, BurstDataManager.E_Fire, Color.White, Scale, 1f, 0, 1f, false);
-            AudioManager.PlaySound3D(SBType.Reference, "exploSwarmer", ref Position, 1.0f);
+            AudioManager.PlaySound3D(SBType.Explosion, "exploSwarmer", ref Position, 1.0f);
         }
     }
 }

@@ -119,7 +119,7 @@ namespace CydeTia.Gameplay.Projectiles.Homing
             // The burst is given zero velocity, so the explosion stays where the missile died
             // instead of carrying on.
             ParticleCreator.Burst(Position, Vector2.Zero, BurstDataManager.E_Fire, Color.White, Scale, 1, 0, 1f);
-            AudioManager.PlaySound3D(SBType.Sound, "exploSwarmer", ref Position, 1.0f);
+            AudioManager.PlaySound3D(SBType.Explosion, "exploSwarmer", ref Position, 1.0f);
         }
     }
 }

@@ -153,7 +153,7 @@ namespace CydeTia.Gameplay.Projectiles.Mines
                 EventManager.OnGeminiApply -= OnGeminiApply;
             }
             ParticleCreator.Burst(Position, new Vector3(Velocity.X, 0, Velocity.Y), BurstDataManager.E_Fire, Color.White, Scale, 1f, 0, 1f, false);
-            AudioManager.PlaySound3D(SBType.Reference, "explo1", ref Position, 1.0f);
+            AudioManager.PlaySound3D(SBType.Explosion, "explo1", ref Position, 1.0f);
         }
     }
 }

@@ -128,7 +128,7 @@ namespace CydeTia.Gameplay.Projectiles.Mines
             {
                 this.Model.AlphaEnd = 0f;
                 this.Model.AlphaStart = 0f;
-                AudioManager.PlaySound3D(SBType.True, "heatCanisterHit", ref this.Position, 1f);
+                AudioManager.PlaySound3D(SBType.Ability, "heatCanisterHit", ref this.Position, 1f);
 
                 ParticleCreator.Burst(this.Position, Vector2.Zero, BurstDataManager.E_HeatWave , new Color(255, 255, 255, this.TintColor.A),
                     (float)this.ImpactRadius, 1f, 0, UpdatePacketLifetimeRemainingCutOff, false);

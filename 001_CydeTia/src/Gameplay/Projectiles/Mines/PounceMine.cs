@@ -292,7 +292,7 @@ namespace CydeTia.Gameplay.Projectiles.Mines
             ParticleCreator.Burst(ref Position, ref Velocity, BurstDataManager.E_SolarFlare[1],
                 Color.White, Scale, 1, 0, 1, false);
 
-            AudioManager.PlaySound3D(SBType.Projectile, "explo1", ref Position, 1f);
+            AudioManager.PlaySound3D(SBType.Explosion, "explo1", ref Position, 1f);
         }
     }
 }

@@ -79,8 +79,8 @@ namespace CydeTia.Gameplay.Projectiles.Mines {
             // Only the reticle sprite scales by StealthAlphaMultiplier, so it follows the mine's
             // stealth state.
             ClientManager.AddAnimatedSprite("reloadReticleInside", AnimationType.Static, BlendType.Additive, c, byte.MaxValue, ref TDManager.Identity, 0, ref TDManager.AlphaZeroQuickRotate, 1, 0, StealthAlphaMultiplier, StealthAlphaMultiplier, 0, 0, 0, 0, 0, headNode);
-            AudioManager.PlaySound3D(SBType.SFX, "explo1", ref Position);
-            AudioManager.PlaySound3D(SBType.UISFX, "tone", ref Position);
+            AudioManager.PlaySound3D(SBType.Explosion, "explo1", ref Position);
+            AudioManager.PlaySound3D(SBType.Ability, "tone", ref Position);
         }
     }
 }

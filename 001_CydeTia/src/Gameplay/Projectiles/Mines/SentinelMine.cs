@@ -164,7 +164,7 @@ namespace CydeTia.Gameplay.Projectiles.Mines
 
             ParticleCreator.Burst(Position, new Vector3(Velocity.X, 0, Velocity.Y), BurstDataManager.E_Fire, Color.White, Scale, 1, 0, 1, false);
 
-            AudioManager.PlaySound3D(SBType.Generic, "explo1", ref Position, 1f);
+            AudioManager.PlaySound3D(SBType.Explosion, "explo1", ref Position, 1f);
         }
     }
 }

@@ -194,7 +194,7 @@ namespace CydeTia.Gameplay.Projectiles.Mines
             false);
 
             // A fuller charge lowers the power ratio passed with the sound.
-            AudioManager.PlaySound3D(SBType.ImpactEntity, "timeBombExplosion", ref Position, 1f).SetPowerRatio(1f - ChargeRatio);
+            AudioManager.PlaySound3D(SBType.Explosion, "timeBombExplosion", ref Position, 1f).SetPowerRatio(1f - ChargeRatio);
         }
 
         #endregion

@@ -67,7 +67,7 @@ namespace CydeTia.Gameplay.Projectiles.Mines
             // ability type throws here on every client.
             float duration = ((FireWebRocket)ownAbil).Duration;
             ParticleCreator.Burst(Position, Vector2.Zero, BurstDataManager.E_SolarFlare[1], new Color(255, 255, 255, 160), ImpactRadius, duration, 0, 0.5f, false);
-            AudioManager.PlaySound3D(SBType.SFX, "explo1", ref Position, 1f);
+            AudioManager.PlaySound3D(SBType.Explosion, "explo1", ref Position, 1f);
             ClientManager.AddAttachedModel(
                 ClientManager.AddIANode(Position, new Vector2(), new Vector2(), 1f, duration),
                 SimpleModelManager.CrossHair,

@@ -72,6 +72,6 @@ public class ASPRocket : Projectile
 	protected override void OnDeathMedia()
 	{
 		ParticleCreator.Burst(Position, Vector2.Zero, BurstDataManager.E_DistortSphere, Color.White, Scale, 1f, 0, 1f, false);
-		AudioManager.PlaySound3D(SBType.Tracking, "aspExplo", ref Position, 1f);
+		AudioManager.PlaySound3D(SBType.Explosion, "aspExplo", ref Position, 1f);
 	}
 }

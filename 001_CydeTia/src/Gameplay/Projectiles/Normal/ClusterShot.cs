@@ -138,7 +138,7 @@ namespace CydeTia.Gameplay.Projectiles.Normal
             ParticleCreator.Burst(Position, Velocity * FireClusterBomb.BurstVelocityMultipliers[Index], FireClusterBomb.BurstData[Index], Color.White, Scale * FireClusterBomb.BurstScaleMultipliers[Index], 1f, 1, FireClusterBomb.BurstAmountMultipliers[Index], false);
 
             //Blast audio
-            AudioManager.PlaySound3D(SBType.Environmental, FireClusterBomb.ExplosionCueNames[Index], ref Position, 1f);
+            AudioManager.PlaySound3D(SBType.Explosion, FireClusterBomb.ExplosionCueNames[Index], ref Position, 1f);
 
             //Notify launching client to spawn cluster shots if this is the dummy
             if (Index == 0 && ClientManager.EByID[OwnerUID].IsLocal == GBL.True)

@@ -94,7 +94,7 @@ namespace CydeTia.Gameplay.Projectiles.Normal
         protected override void OnDeathMedia()
         {
             ParticleCreator.Burst(Position, Vector2.Zero, BurstDataManager.E_SolarFlare, TintColor, Radius, 1.0f, 0, UpdatePacketLifetimeRemainingCutOff);
-            AudioManager.PlaySound3D(SBType.Normal, "cometVanish", ref Position);
+            AudioManager.PlaySound3D(SBType.Explosion, "cometVanish", ref Position);
         }
     }
 }

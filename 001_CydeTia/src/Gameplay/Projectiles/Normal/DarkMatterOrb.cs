@@ -178,7 +178,7 @@ namespace CydeTia.Gameplay.Projectiles.Normal
         {
             ParticleCreator.Burst(this.Position, Vector2.Zero, BurstDataManager.E_DistortImplodeRing,
                 Color.White, this.ImpactRadius, 1.25f, 1, .5f, false);
-            AudioManager.PlaySound3D(SBType.Projectile, "darkOrbHit", ref this.Position, 1f);
+            AudioManager.PlaySound3D(SBType.Explosion, "darkOrbHit", ref this.Position, 1f);
         }
 
         /// <summary>

@@ -148,7 +148,7 @@ namespace CydeTia.Gameplay.Projectiles.Normal
         protected override void OnDeathMedia()
         {
             ParticleCreator.Burst(Position, new Vector3(Velocity.X, 0f, Velocity.Y), BurstDataManager.E_Fire, Color.White, Scale, 1f, 0, 1f, false);
-            AudioManager.PlaySound3D(SBType.One_Off_SFX, "explo1", ref Position, 1f);
+            AudioManager.PlaySound3D(SBType.Explosion, "explo1", ref Position, 1f);
         }
 
         protected override void EnemyHitLogic(ushort enemyUID, Vector2 relativeHitPosition)

@@ -80,7 +80,7 @@ namespace CydeTia.Gameplay.Projectiles.Normal
 
         protected override void OnDeathMedia()
         {
-            AudioManager.PlaySound3D(SBType.Single,
+            AudioManager.PlaySound3D(SBType.Ability,
                 "heatCanisterHit", Position, 1f);
             ParticleCreator.Burst(Position, Vector2.Zero, BurstDataManager.E_HeatWave, Color.White, ImpactRadius, 1f, 0, 0.5f, false);
             // Flame burst is sized at about two thirds of the heat wave, e.g. radius 30 gives a

@@ -126,7 +126,7 @@ namespace CydeTia.Gameplay.Projectiles.Normal
 			ParticleCreator.Burst(Position, Velocity, BurstDataManager.E_Fire, Color.White, (Scale), 1, 0, 1);
 			ParticleCreator.Burst(Position, Vector2.Zero, BurstDataManager.E_DistortImplodeRing, Color.White, Scale * 4, 1, 0, 0.375f);
 			ParticleCreator.Burst(Position, Velocity, BurstDataManager.E_Sparks, Color.White, (Scale), 1, 1, 1);
-				AudioManager.PlaySound3D(SBType.ThreeD, "aspExplo", ref Position, 1);
+				AudioManager.PlaySound3D(SBType.Explosion, "aspExplo", ref Position, 1);
 		}
 	}
 }

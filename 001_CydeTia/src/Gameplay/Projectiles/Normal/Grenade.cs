@@ -75,7 +75,7 @@ namespace CydeTia.Gameplay.Projectiles.Normal
 		protected override void OnDeathMedia()
 		{
 			ParticleCreator.Burst(Position, Velocity, BurstDataManager.E_Luminade, ClientManager.EByID[OwnerUID].Faction.BrightTint, ImpactRadius);
-			AudioManager.PlaySound3D(SBType.Effect_Ability, "grenadeExplosion", ref Position);
+			AudioManager.PlaySound3D(SBType.Explosion, "grenadeExplosion", ref Position);
 		}
 	}
 }

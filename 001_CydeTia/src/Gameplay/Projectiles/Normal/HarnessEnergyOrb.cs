@@ -159,7 +159,7 @@ namespace CydeTia.Gameplay.Projectiles.Normal
         protected override void OnDeathMedia()
         {
             ParticleCreator.Burst(Position, Vector2.Zero, BurstDataManager.E_CircleOfCircles, TintColor, Scale * 0.5f, 1f, 0, 1f, false);
-            AudioManager.PlaySound3D(SBType.Friendly, "orbPickUp", ref Position);
+            AudioManager.PlaySound3D(SBType.UI, "orbPickUp", ref Position);
 
             //artificial smart effect statistic
             Entity owner = ClientManager.EByID[OwnerUID];

@@ -63,7 +63,7 @@ namespace CydeTia.Gameplay.Projectiles.Normal {
         protected override void OnDeathMedia() {
             ParticleCreator.Burst(Position, Vector2.Zero, BurstDataManager.E_Fire, Color.White, Scale, 1, 0, 1, false);
 
-            AudioManager.PlaySound3D(SBType.Burst,"exploLongbow",ref Position, 1.0f);
+            AudioManager.PlaySound3D(SBType.Explosion,"exploLongbow",ref Position, 1.0f);
         }
     }
 }

@@ -105,7 +105,7 @@ namespace CydeTia.Gameplay.Projectiles.Normal {
 
         protected override void OnDeathMedia() {
             ParticleCreator.Burst(Position, new Vector3(Velocity.X, 0f, Velocity.Y), BurstDataManager.E_Fire, Color.White, Scale, 1f, 0, 0.85f, false);
-            AudioManager.PlaySound3D(SBType.Normal, "explo1", ref Position);
+            AudioManager.PlaySound3D(SBType.Explosion, "explo1", ref Position);
         }
     }
 }

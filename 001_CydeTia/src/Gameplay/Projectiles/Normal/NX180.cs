@@ -116,7 +116,7 @@ namespace CydeTia.Gameplay.Projectiles.Normal
         {
             ParticleCreator.Burst(Position, Vector2.Zero, BurstDataManager.E_Fire, Color.White, Scale, 1, 0, 1, false);
 
-            AudioManager.PlaySound3D(SBType.Generic, "exploLongbow", ref Position, 1f);
+            AudioManager.PlaySound3D(SBType.Explosion, "exploLongbow", ref Position, 1f);
         }
     }
 }

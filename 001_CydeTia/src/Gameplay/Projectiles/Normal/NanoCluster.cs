@@ -94,7 +94,7 @@ namespace CydeTia.Gameplay.Projectiles.Normal {
         protected override void OnDeathMedia() { 
             Color color = FireNanoCluster.GlowTint[Index];
             ParticleCreator.Burst(Position, Velocity * FireNanoCluster.BurstVelocityMultipliers[ClampedIndex], FireNanoCluster.BurstData[ClampedIndex], color, Scale * FireNanoCluster.BurstScaleMultipliers[ClampedIndex], 1.0f, 1, FireNanoCluster.BurstAmountMultipliers[ClampedIndex], false);
-            AudioManager.PlaySound3D(SBType.Single, FireNanoCluster.ExplosionCueNames[ClampedIndex], ref Position, 1f);
+            AudioManager.PlaySound3D(SBType.Explosion, FireNanoCluster.ExplosionCueNames[ClampedIndex], ref Position, 1f);
             // Only the owning client tells the ability the main rocket died, so the split happens
             // once rather than on every client.
             if (Index == 0 && ClientManager.EByID[OwnerUID].IsLocal == 1) (ClientManager.EByID[OwnerUID].Abilities[AbilityID] as FireNanoCluster).ProjectileDeath(this);
@@ -119,7 +119,7 @@ namespace CydeTia.Gameplay.Projectiles.Normal {
                 // Children apply their damage to a per-index stat; only HP goes through hull
                 // damage with a hit position.
                 var stat = FireNanoCluster.EffectedStat[Index];
-                if (stat != Items.StatType.HP) ClientManager.EByID[enemyUID].EffectStatistic(stat, Damage, OwnerUID);
+                if (stat != Items.StatType.Hull) ClientManager.EByID[enemyUID].EffectStatistic(stat, Damage, OwnerUID);
                 else ClientManager.EByID[enemyUID].DealHullDamage(ClientManager.EByID[OwnerUID].Abilities[AbilityID], Damage, OwnerUID, relativeHitPosition);
             }
         }

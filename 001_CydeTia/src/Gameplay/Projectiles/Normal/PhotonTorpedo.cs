@@ -97,7 +97,7 @@ ClientManager.AddAnimatedSprite("photonStreaks", AnimationType.Play_Once,
         protected override void OnDeathMedia()
         {
             ParticleCreator.Burst(Position, Vector2.Zero, BurstDataManager.E_Fire, Color.White, Scale * 2.5f, 1f, 0, 1f, false);
-            AudioManager.PlaySound3D(SBType.Single, "exploLongbow", ref Position, 1f);
+            AudioManager.PlaySound3D(SBType.Explosion, "exploLongbow", ref Position, 1f);
         }
 	}
 }

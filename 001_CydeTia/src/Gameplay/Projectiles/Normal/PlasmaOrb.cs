@@ -112,7 +112,7 @@ namespace CydeTia.Gameplay.Projectiles.Normal
         {
             ParticleCreator.Burst(Position, Velocity * FirePlasmaOrb.BurstVelocityMultipliers[Index], FirePlasmaOrb.BurstData[Index], TintColor, Scale * FirePlasmaOrb.BurstScaleMultipliers[Index], 1, 1, FirePlasmaOrb.BurstAmountMultipliers[Index], false);
             if (PlayDeathSound)
-                AudioManager.PlaySound3D(SBType.Cue, FirePlasmaOrb.ExplosionCueNames[Index], ref Position, 1);
+                AudioManager.PlaySound3D(SBType.Explosion, FirePlasmaOrb.ExplosionCueNames[Index], ref Position, 1);
         }
         public override int Update(float timeSmooth, bool isPredictionUpdate = false)
         {

@@ -144,7 +144,7 @@ namespace CydeTia.Gameplay.Projectiles.Normal
             if (ImpactRadius != 0)
             {
                 ParticleCreator.Burst(Position, Vector2.Zero, BurstDataManager.E_PulseBurst, TintColor, (float)ImpactRadius, 1.0f,0, 1.0f, false);
-                AudioManager.PlaySound3D(SBType.Fire, "pulseCannonExplosion", ref Position, 1.0f);
+                AudioManager.PlaySound3D(SBType.Explosion, "pulseCannonExplosion", ref Position, 1.0f);
             }
         }
 

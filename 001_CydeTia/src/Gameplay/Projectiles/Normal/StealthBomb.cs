@@ -124,7 +124,7 @@ namespace CydeTia.Gameplay.Projectiles.Normal
                                               BurstDataManager.E_DistortImplodeRing, Color.White,
                                               (float)ImpactRadius, 1, 0, 1, false);
 
-            AudioManager.PlaySound3D(SBType.OneOff, "stealthBombExplo", ref Position, 1);
+            AudioManager.PlaySound3D(SBType.Explosion, "stealthBombExplo", ref Position, 1);
             // Leaves a crosshair marker in the owner's faction tint, sized to the impact radius,
             // at the blast point.
             ClientManager.AddAttachedModel(ClientManager.AddIANode(Position,

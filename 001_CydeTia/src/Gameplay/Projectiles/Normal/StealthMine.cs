@@ -212,7 +212,7 @@ namespace CydeTia.Gameplay.Projectiles.Normal
             ParticleCreator.Burst(Position, new Vector3(Velocity.X, 0, Velocity.Y), BurstDataManager.E_Fire,
                 TintColor, Scale, 1, 0, 1, false);
 
-            AudioManager.PlaySound3D(SBType.Projectile, "explo1", ref Position, 1f);
+            AudioManager.PlaySound3D(SBType.Explosion, "explo1", ref Position, 1f);
         }
 
         protected override void EnemyHitLogic(ushort enemyUID, Vector2 relativeHitPosition)

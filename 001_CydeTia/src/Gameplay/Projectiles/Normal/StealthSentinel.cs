@@ -135,7 +135,7 @@ namespace CydeTia.Gameplay.Projectiles.Normal
         {
             ParticleCreator.Burst(Position, new Vector3(Velocity.X, 0f, Velocity.Y), BurstDataManager.E_Fire, TintColor, Scale, 1f, 0, 1f, false);
             ParticleCreator.Burst(ref Position, ref Velocity, BurstDataManager.E_DistortSphere, Color.White, Scale, 1f, 0, 1f, false);
-            AudioManager.PlaySound3D(SBType.One_Off_SFX, "explo3", ref Position, 1f);
+            AudioManager.PlaySound3D(SBType.Explosion, "explo3", ref Position, 1f);
         }
 
         #endregion Methods

@@ -58,7 +58,7 @@ namespace CydeTia.Gameplay.Projectiles.Normal
             // plays a sound at the final position.
             ParticleCreator.Burst(Position, Vector2.Zero, BurstDataManager.E_DistortImplodeRing, Color.White, Scale * 10, 1.25f, 1, .5f, false);
             ParticleCreator.Burst(Position, Vector2.Zero, BurstDataManager.E_SparkImplode, TintColor, Scale * .5f, 1.25f, 1, UpdatePacketLifetimeRemainingCutOff, false);
-            AudioManager.PlaySound3D(SBType.Norm, "kirbyIn", ref Position, 1f);
+            AudioManager.PlaySound3D(SBType.Ability, "kirbyIn", ref Position, 1f);
         }
         /// <summary>
         /// Stores the hit position and target on the owner's ability at AbilityID for that ability

@@ -123,7 +123,7 @@ namespace CydeTia.Gameplay.Projectiles.Normal
             ClientManager.AddAnimatedSprite("lensStreakDiag", 0, BlendType.Additive, ownerBrightTint, 255, ref TDManager.Identity, 0, ref TDManager.AlphaZeroQuickRotate, 1f, 0f, 1f, 1f, 0f, 0f, 0f, 0f, 0f, dummy);
             ClientManager.AddAnimatedSprite("lensStreakDiag", 0, BlendType.Additive, ownerBrightTint, 255, ref TDManager.Identity, 0, ref TDManager.AlphaZeroNegQuickRotate, 1f, 0f, 1f, 1f, 0f, 0f, 0f, 0f, 0f, dummy);
             ClientManager.AddAnimatedSprite("reloadReticleInside", 0, BlendType.Additive, ownerBrightTint, 255, ref TDManager.Identity, 0, ref TDManager.AlphaZeroQuickRotate, 1f, 0f, StealthAlphaMultiplier, StealthAlphaMultiplier, 0f, 0f, 0f, 0f, 0f, dummy);
-			AudioManager.PlaySound3D(SBType.Effect, "explo1", ref Position, 1f);
+			AudioManager.PlaySound3D(SBType.Explosion, "explo1", ref Position, 1f);
         }
 
         protected override void EnemyHitLogic(ushort enemyUID, Vector2 relativeHitPosition)

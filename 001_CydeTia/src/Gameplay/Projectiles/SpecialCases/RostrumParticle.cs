@@ -197,7 +197,7 @@ namespace CydeTia.Gameplay.Projectiles.SpecialCases
             ClientManager.ActiveFields.AddLast(new Field(FieldType.Null, false, false, OwnerUID, ID, RostrumManager.TFreezeNovaDuration, ImpactRadius, 1, Position, null, null, null, Color.White, "", new KillFieldEffect(OwnerUID, 0f, 0, 1, 0, 1)));
             ParticleCreator.Burst(Position, Vector2.Zero, BurstDataManager.E_EnergeticBurst, TintColor, (float)ImpactRadius, 1f, 1, 0.6666f, false);
             ParticleCreator.Burst(Position, new Vector2(0f, 3f), BurstDataManager.E_SparkRain, TintColor, ImpactRadius * UpdatePacketLifetimeRemainingCutOff, 1f, 1, 1f, false);
-            AudioManager.PlaySound3D(SBType.Normal, "arcaneExplosion", ref Position, 1f);
+            AudioManager.PlaySound3D(SBType.Explosion, "arcaneExplosion", ref Position, 1f);
         }
         #endregion
     }

@@ -75,7 +75,7 @@ namespace CydeTia.Gameplay.Projectiles.SpecialCases
             // fades with stealth alpha.
             ParticleCreator.Burst(this.Position, this.Velocity, BurstDataManager.E_LaserHit, ClientManager.EByID[this.OwnerUID].Faction.BrightTint, this.Scale * 1.75f, 1, 1, this.StealthAlphaMultiplier, false);
 
-            AudioManager.PlaySound3D(SBType.Explosions, "scrapnel", ref this.Position);
+            AudioManager.PlaySound3D(SBType.Explosion, "scrapnel", ref this.Position);
         }
     }
 }

@@ -430,17 +430,17 @@ namespace CydeTia.Graphics.ThreeDimensional.Models
             // drop is picked uniformly from the list, each doubled type has a 2/11 chance and
             // SyncRush has 1/11.
             List<PowerUpType> weightsBase = new List<PowerUpType>();
-            weightsBase.Add(PowerUpType.Missile);
-            weightsBase.Add(PowerUpType.Shielding);
-            weightsBase.Add(PowerUpType.Replenish);
-            weightsBase.Add(PowerUpType.Time_Earth_Ward);
-            weightsBase.Add(PowerUpType.Time_Reverse);
-            weightsBase.Add(PowerUpType.Missile);
-            weightsBase.Add(PowerUpType.Shielding);
-            weightsBase.Add(PowerUpType.Replenish);
-            weightsBase.Add(PowerUpType.Time_Earth_Ward);
-            weightsBase.Add(PowerUpType.Time_Reverse);
-            weightsBase.Add(PowerUpType.SyncRush);
+            weightsBase.Add(PowerUpType.DamageAmp);
+            weightsBase.Add(PowerUpType.Mitigate);
+            weightsBase.Add(PowerUpType.Reload);
+            weightsBase.Add(PowerUpType.Haste);
+            weightsBase.Add(PowerUpType.Repair);
+            weightsBase.Add(PowerUpType.DamageAmp);
+            weightsBase.Add(PowerUpType.Mitigate);
+            weightsBase.Add(PowerUpType.Reload);
+            weightsBase.Add(PowerUpType.Haste);
+            weightsBase.Add(PowerUpType.Repair);
+            weightsBase.Add(PowerUpType.Plex);
 
             // The same list instance is handed to every archetype. Any change to weightsBase here
             // affects every archetype's pool.

@@ -135,7 +135,7 @@ namespace CydeTia.GameStateManagement.Screens.UIScreens.HudScreens
                     else if (UIManager.ErrorMessages != null &&
                              UIManager.ErrorMessages.CanAddMessage())
                     {
-                        UIManager.ErrorMessages.AddMessage(this.NoOneWouldListen, null, 0, null, null, SBType.S_Error);
+                        UIManager.ErrorMessages.AddMessage(this.NoOneWouldListen, null, 0, null, null, SBType.KillStreaks);
                     }
                 }
             }
@@ -165,7 +165,7 @@ namespace CydeTia.GameStateManagement.Screens.UIScreens.HudScreens
                     else if (UIManager.ErrorMessages != null && 
                                 UIManager.ErrorMessages.CanAddMessage())
                     {
-                        UIManager.ErrorMessages.AddMessage(this.NoTarget, null, 0, null, null, SBType.S_Error);
+                        UIManager.ErrorMessages.AddMessage(this.NoTarget, null, 0, null, null, SBType.KillStreaks);
                     }
                 }
                 if (angle >= 3 * MathHelper.PiOver4 ||
@@ -223,7 +223,7 @@ namespace CydeTia.GameStateManagement.Screens.UIScreens.HudScreens
                     else if (UIManager.ErrorMessages != null &&
                                 UIManager.ErrorMessages.CanAddMessage())
                     {
-                        UIManager.ErrorMessages.AddMessage(this.NoTarget, null, 0, null, null, SBType.S_Error);
+                        UIManager.ErrorMessages.AddMessage(this.NoTarget, null, 0, null, null, SBType.KillStreaks);
                     }
                     // The cooldown restarts even when there was no target and only the error
                     // message was shown.
@@ -269,7 +269,7 @@ namespace CydeTia.GameStateManagement.Screens.UIScreens.HudScreens
             else if (UIManager.ErrorMessages != null &&
                         UIManager.ErrorMessages.CanAddMessage())
             {
-                UIManager.ErrorMessages.AddMessage(this.NoOneWouldListen, null, 0, null, null, SBType.S_Error);
+                UIManager.ErrorMessages.AddMessage(this.NoOneWouldListen, null, 0, null, null, SBType.KillStreaks);
             }
             return false;
         }

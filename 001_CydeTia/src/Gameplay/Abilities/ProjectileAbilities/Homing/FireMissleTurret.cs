@@ -123,7 +123,7 @@ namespace CydeTia.Gameplay.Abilities.ProjectileAbilities.Homing
 
         public override float ShouldActivateUniqueLogic(AIShip ai)
         {
-            if(ai.ActiveStrategy == AI.AIStrategy.Aggro && ai.TargetUID != 0)
+            if(ai.ActiveStrategy == AIStrategy.Aggressive && ai.TargetUID != 0)
             {
                 ActivationDirection = ai.NormalizedVectorToSimulatedTarget;
                 // The score is 1 at zero distance and falls linearly to 0 at range stretched by

@@ -126,7 +126,7 @@ namespace CydeTia.Gameplay.Abilities.ProjectileAbilities.Homing
             ClearHitLists();
             WriteActivationPacket();
 
-            AudioManager.PlaySound3D(SBType.Skill, "echoFireHard", ref this.ActivationPosition, 1.0f);
+            AudioManager.PlaySound3D(SBType.Shot, "echoFireHard", ref this.ActivationPosition, 1.0f);
         }
         public override void ActivateRemote(float latency)
         {
@@ -147,7 +147,7 @@ namespace CydeTia.Gameplay.Abilities.ProjectileAbilities.Homing
 
                 currLifetimeOffset -= this.LifetimeLostPerMissle;
             }
-            AudioManager.PlaySound3D(SBType.Skill, "echoFireHard", ref this.ActivationPosition, 1.0f);
+            AudioManager.PlaySound3D(SBType.Shot, "echoFireHard", ref this.ActivationPosition, 1.0f);
         }
 
 

@@ -53,7 +53,7 @@ namespace CydeTia.Gameplay.Abilities.ProjectileAbilities.Mines
         {
             ClientManager.AddProjectile(new BlackNeedle(OwnerUID, this as ProjectileAbility, Friction, LifetimeAfterAttack, TimeToActivate));
 
-            AudioManager.PlaySound3D(SBType.Projectile, "mineDrop1", ref ActivationPosition);
+            AudioManager.PlaySound3D(SBType.Ability, "mineDrop1", ref ActivationPosition);
             WriteActivationPacket();
         }
 
@@ -65,7 +65,7 @@ namespace CydeTia.Gameplay.Abilities.ProjectileAbilities.Mines
             //position Mine ahead
             canister.ApplyPrediction(NetworkActivationTime, latency, 0.5f);
 
-            AudioManager.PlaySound3D(SBType.Projectile, "mineDrop1", ref ActivationPosition);
+            AudioManager.PlaySound3D(SBType.Ability, "mineDrop1", ref ActivationPosition);
             ClientManager.AddProjectile(canister);
         }
 

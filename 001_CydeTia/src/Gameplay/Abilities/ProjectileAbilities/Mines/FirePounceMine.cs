@@ -43,7 +43,7 @@ namespace CydeTia.Gameplay.Abilities.ProjectileAbilities.Mines
             // The packet written after the mine is added carries its position, time and id, so
             // remote clients rebuild the same mine.
             ClientManager.AddProjectile(new PounceMine(OwnerUID, this, Friction, LifetimeAfterAttack, LightAnimation, SnareDuration, TimeToActivate));
-            AudioManager.PlaySound3D(SBType.Projectile, "mineDrop1", ref ActivationPosition, 1);
+            AudioManager.PlaySound3D(SBType.Ability, "mineDrop1", ref ActivationPosition, 1);
             WriteActivationPacket();
         }
         public override void ActivateRemote(float latency)
@@ -52,7 +52,7 @@ namespace CydeTia.Gameplay.Abilities.ProjectileAbilities.Mines
             p.ID = ProjectileID;
             // Remote mines are moved forward for the network delay at half weight (0.5).
             p.ApplyPrediction(NetworkActivationTime, latency, .5f);
-            AudioManager.PlaySound3D(SBType.Projectile, "mineDrop1", ref ActivationPosition, 1);
+            AudioManager.PlaySound3D(SBType.Ability, "mineDrop1", ref ActivationPosition, 1);
             ClientManager.AddProjectile(p);
         }
 

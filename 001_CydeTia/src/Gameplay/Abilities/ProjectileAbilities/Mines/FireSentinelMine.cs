@@ -154,7 +154,7 @@ namespace CydeTia.Gameplay.Abilities.ProjectileAbilities.Mines
                     LightAnimation
                 )
             );
-            AudioManager.PlaySound3D(SBType.Stack, "mineDrop1", ref ActivationPosition);
+            AudioManager.PlaySound3D(SBType.Ability, "mineDrop1", ref ActivationPosition);
             WriteActivationPacket();
         }
 
@@ -174,7 +174,7 @@ namespace CydeTia.Gameplay.Abilities.ProjectileAbilities.Mines
 
             par_Mine.ID = ProjectileID;
             par_Mine.ApplyPrediction(NetworkActivationTime, latency, 0.5f);
-            AudioManager.PlaySound3D(SBType.Stack, "mineDrop1", ref ActivationPosition);
+            AudioManager.PlaySound3D(SBType.Ability, "mineDrop1", ref ActivationPosition);
             ClientManager.AddProjectile(par_Mine);
         }
 

@@ -309,7 +309,7 @@ namespace CydeTia.Gameplay.Abilities.ProjectileAbilities.Normal
 
         private void PlayShotSound()
         {
-            AudioManager.PlaySound3D(SBType.Misc, "casterVetNova", ref ActivationPosition);
+            AudioManager.PlaySound3D(SBType.Ability, "casterVetNova", ref ActivationPosition);
         }
 
         public override Ability Clone()

@@ -60,7 +60,7 @@ namespace CydeTia.Gameplay.Abilities.ProjectileAbilities.Normal {
 
          ClientManager.AddProjectile(longbow);
 
-         AudioManager.PlaySound3D(SBType.Effect, "rocketLaunch1", ref ActivationPosition, 1f);
+         AudioManager.PlaySound3D(SBType.Shot, "rocketLaunch1", ref ActivationPosition, 1f);
 
          WriteActivationPacket();
       }
@@ -71,7 +71,7 @@ namespace CydeTia.Gameplay.Abilities.ProjectileAbilities.Normal {
          longbow.ApplyPrediction(NetworkActivationTime, latency, 0.5f);
          ClientManager.AddProjectile(longbow);
 
-         AudioManager.PlaySound3D(SBType.Effect, "rocketLaunch1", ref ActivationPosition, 1f);
+         AudioManager.PlaySound3D(SBType.Shot, "rocketLaunch1", ref ActivationPosition, 1f);
       }
 
       public override Projectile CreateRemoteProjectile() {

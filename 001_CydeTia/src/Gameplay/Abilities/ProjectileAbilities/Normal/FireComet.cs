@@ -61,7 +61,7 @@ namespace CydeTia.Gameplay.Abilities.ProjectileAbilities.Normal
             ActivationPosition += owner.SimulationState.FaceDirection * SpawnDistance;
             ActivationDirection = -owner.SimulationState.FaceDirection;
 
-            AudioManager.PlaySound3D(SBType.Environment, "cometArrive", ref ActivationPosition, 1);
+            AudioManager.PlaySound3D(SBType.Ability, "cometArrive", ref ActivationPosition, 1);
             AudioManager.PlaySmartSound3D(SBType.Ability, "cometArrive", owner, 1);
             CreateField(null, ActivationPosition, 1, 1);//field id seed doesnt matter because localized effect (and local owned abilities get placed above field id's) so if remote spawned unowned comets are in play, ids will not be misaligned
 
@@ -75,7 +75,7 @@ namespace CydeTia.Gameplay.Abilities.ProjectileAbilities.Normal
             // moment as on the owner's client.
             CreateField(null, ActivationPosition, 1- EstimatedLatency/SpawnTime, 1);//field id seed doesnt matter because localized effect (and local owned abilities get placed above field id's) so if remote spawned unowned comets are in play, ids will not be misaligned
 
-            AudioManager.PlaySound3D(SBType.Environment, "cometArrive", ref ActivationPosition, 1);
+            AudioManager.PlaySound3D(SBType.Ability, "cometArrive", ref ActivationPosition, 1);
             AudioManager.PlaySmartSound3D(SBType.Ability, "cometArrive", owner, 1);
         }
 

@@ -130,7 +130,7 @@ namespace CydeTia.Gameplay.Abilities.ProjectileAbilities.Normal
                 AudioManager.PlaySmartSound3D(SBType.Loop, SmartSoundCueName, projectile);
                 TimeOfLastSmartSound = ClientManager.TotalElapsedGameTimeSeconds;
             }
-            AudioManager.PlaySound3D(SBType.Normal, ShotSoundCueName, ref projectile.Position, 1f);
+            AudioManager.PlaySound3D(SBType.Shot, ShotSoundCueName, ref projectile.Position, 1f);
         }
 
         public override void WriteUniqueActivationData()

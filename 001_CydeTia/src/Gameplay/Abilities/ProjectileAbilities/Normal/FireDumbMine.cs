@@ -78,7 +78,7 @@ namespace CydeTia.Gameplay.Abilities.ProjectileAbilities.Normal {
 
          ClientManager.AddProjectile(mine);
 
-         AudioManager.PlaySound3D(SBType.Effect, "mineDrop1", ref ActivationPosition, 1f);
+         AudioManager.PlaySound3D(SBType.Ability, "mineDrop1", ref ActivationPosition, 1f);
 
          WriteActivationPacket();
       }
@@ -105,7 +105,7 @@ namespace CydeTia.Gameplay.Abilities.ProjectileAbilities.Normal {
          // owner's velocity.
          owner.SimulationState.Velocity = restoreVelocity;
 
-         AudioManager.PlaySound3D(SBType.Effect, "mineDrop1", ref ActivationPosition, 1f);
+         AudioManager.PlaySound3D(SBType.Ability, "mineDrop1", ref ActivationPosition, 1f);
       }
 
       public override void WriteUniqueActivationData() {
@@ -128,7 +128,7 @@ namespace CydeTia.Gameplay.Abilities.ProjectileAbilities.Normal {
 
       public override float ShouldActivateUniqueLogic(AIShip ai) {
          float weight = 0;
-         if (ai.ActiveStrategy == AIStrategy.Current) {
+         if (ai.ActiveStrategy == AIStrategy.Aggressive) {
             if (ai.TargetUID != 0) {
                // Piloting skill minus a distance penalty, floored at zero: with piloting 1 and a
                // target 400 units away this adds 0.6, and beyond 1000 units it adds nothing.

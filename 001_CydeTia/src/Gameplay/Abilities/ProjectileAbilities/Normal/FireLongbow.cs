@@ -42,7 +42,7 @@ namespace CydeTia.Gameplay.Abilities.ProjectileAbilities.Normal
             // Created before the packet is written, so the local shot exists before remotes are
             // told.
             ClientManager.AddProjectile(new Longbow(this.OwnerUID, this as ProjectileAbility));
-            AudioManager.PlaySound3D(SBType.Projectile, "rocketLaunch1", ref this.ActivationPosition, 1);
+            AudioManager.PlaySound3D(SBType.Shot, "rocketLaunch1", ref this.ActivationPosition, 1);
             WriteActivationPacket();
         }
 
@@ -56,7 +56,7 @@ namespace CydeTia.Gameplay.Abilities.ProjectileAbilities.Normal
             temp.ApplyPrediction(this.NetworkActivationTime, latency, 0.5f);
 
             ClientManager.AddProjectile(temp);
-            AudioManager.PlaySound3D(SBType.Projectile, "rocketLaunch1", ref this.ActivationPosition, 1);
+            AudioManager.PlaySound3D(SBType.Shot, "rocketLaunch1", ref this.ActivationPosition, 1);
         }
 
         public override Projectile CreateRemoteProjectile()

@@ -75,7 +75,7 @@ namespace CydeTia.Gameplay.Abilities.ProjectileAbilities.Normal
                     // Each rocket launches from where the ship is now, not from where the salvo
                     // began.
                     this.ActivationPosition = entity.Position2D;
-                    AudioManager.PlaySound3D(SBType.Projectile, "rocketLaunch1", ref this.ActivationPosition, 1);
+                    AudioManager.PlaySound3D(SBType.Shot, "rocketLaunch1", ref this.ActivationPosition, 1);
                     
 
                     Projectile temp = new Longbow(OwnerUID, this as ProjectileAbility);
@@ -122,7 +122,7 @@ namespace CydeTia.Gameplay.Abilities.ProjectileAbilities.Normal
             ReadActivationTimeOwnerPositionAndOrientation();
             ReadProjectileID();
 
-            AudioManager.PlaySound3D(SBType.Projectile, "rocketLaunch1", ref this.ActivationPosition, 1);
+            AudioManager.PlaySound3D(SBType.Shot, "rocketLaunch1", ref this.ActivationPosition, 1);
 
             Projectile temp = new Longbow(this.OwnerUID, ref this.ActivationPosition, ref this.ActivationDirection, this as ProjectileAbility);
             temp.ID = this.ProjectileID;

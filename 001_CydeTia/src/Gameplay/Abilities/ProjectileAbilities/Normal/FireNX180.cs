@@ -72,7 +72,7 @@ namespace CydeTia.Gameplay.Abilities.ProjectileAbilities.Normal
 
         public override float ShouldActivateUniqueLogic(AIShip ai)
         {
-            if (ai.TargetUID != 0 && ai.ActiveStrategy == AIStrategy.Offense)
+            if (ai.TargetUID != 0 && ai.ActiveStrategy == AIStrategy.Aggressive)
             {
                 // Offensive AIs only. Aim quality is dot² / Aim, capped at 1, times the range
                 // falloff 1 - (d/max)^3. At half range the falloff is 0.875.

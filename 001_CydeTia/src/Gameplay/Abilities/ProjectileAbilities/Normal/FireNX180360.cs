@@ -188,7 +188,7 @@ namespace CydeTia.Gameplay.Abilities.ProjectileAbilities.Normal
             // the square root of the distance between where both ships will be after a
             // speed-capped step. It reaches 0 at ChargeRadius or beyond; for example, 125 units
             // gives 0.5.
-            if (ai.TargetUID != 0 && ai.ActiveStrategy == AIStrategy.Aggro)
+            if (ai.TargetUID != 0 && ai.ActiveStrategy == AIStrategy.Aggressive)
             {
                 var target = ClientManager.EByID[ai.TargetUID];
                 float predTime = ChargingAbility.MaxChargeTime;

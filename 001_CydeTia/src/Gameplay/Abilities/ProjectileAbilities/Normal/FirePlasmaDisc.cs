@@ -49,7 +49,7 @@ namespace CydeTia.Gameplay.Abilities.ProjectileAbilities.Normal
         {
             ClientManager.AddProjectile(new PlasmaDisc(OwnerUID, this, CyclesPerSecond));
 
-            AudioManager.PlaySound3D(SBType.Ship, "create1", ref ActivationPosition, 1.0f);
+            AudioManager.PlaySound3D(SBType.Ability, "create1", ref ActivationPosition, 1.0f);
 
             WriteActivationPacket();
         }
@@ -65,7 +65,7 @@ namespace CydeTia.Gameplay.Abilities.ProjectileAbilities.Normal
 
             ClientManager.AddProjectile(proj);
 
-            AudioManager.PlaySound3D(SBType.Ship, "create1", ref ActivationPosition, 1.0f);
+            AudioManager.PlaySound3D(SBType.Ability, "create1", ref ActivationPosition, 1.0f);
         }
 
         public override Projectile CreateRemoteProjectile()

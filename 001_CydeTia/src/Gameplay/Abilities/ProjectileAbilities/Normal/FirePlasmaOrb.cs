@@ -201,7 +201,7 @@ namespace CydeTia.Gameplay.Abilities.ProjectileAbilities.Normal
                         if(LanceSoundIndex == 0)
                         {
                             //Play sound.
-                            AudioManager.PlaySound3D(SBType.Effect, "fireLance", ref ActivationPosition);
+                            AudioManager.PlaySound3D(SBType.Ability, "fireLance", ref ActivationPosition);
                             playSound = true;
                         }
 
@@ -318,7 +318,7 @@ namespace CydeTia.Gameplay.Abilities.ProjectileAbilities.Normal
             if(LanceSoundIndex == 0)
             {
                 //Play sound.
-                AudioManager.PlaySound3D(SBType.Effect, "fireLance", ref ActivationPosition);
+                AudioManager.PlaySound3D(SBType.Ability, "fireLance", ref ActivationPosition);
                 playSound = true;
             }
 

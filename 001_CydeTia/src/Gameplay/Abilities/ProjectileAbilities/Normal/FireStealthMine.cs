@@ -83,7 +83,7 @@ namespace CydeTia.Gameplay.Abilities.ProjectileAbilities.Normal
         {
             Projectile proj1 = new Gameplay.Projectiles.Normal.StealthMine(OwnerUID, this, Friction, Delay, FlashSpeed, FlashRange, Lighting);
             ClientManager.AddProjectile(proj1);
-            AudioManager.PlaySound3D(SBType.Normal, "mineDrop1", ref ActivationPosition, 1f);
+            AudioManager.PlaySound3D(SBType.Ability, "mineDrop1", ref ActivationPosition, 1f);
             WriteActivationPacket();
         }
 
@@ -105,7 +105,7 @@ namespace CydeTia.Gameplay.Abilities.ProjectileAbilities.Normal
 
             owner.SimulationState.Velocity = oldVelocity;
 
-            AudioManager.PlaySound3D(SBType.Normal, "mineDrop1", ref ActivationPosition, 1f);
+            AudioManager.PlaySound3D(SBType.Ability, "mineDrop1", ref ActivationPosition, 1f);
         }
 
         public override void WriteUniqueActivationData()

@@ -44,7 +44,7 @@ namespace CydeTia.Gameplay.Abilities.ProjectileAbilities.Normal
         {
             ClientManager.AddProjectile(new Teleorb(OwnerUID, this));
 
-            AudioManager.PlaySound3D(SBType.Ball, "sapLaserTransfer", ref ActivationPosition, 1.0f);
+            AudioManager.PlaySound3D(SBType.Shot, "sapLaserTransfer", ref ActivationPosition, 1.0f);
 
             WriteActivationPacket();
         }
@@ -63,7 +63,7 @@ namespace CydeTia.Gameplay.Abilities.ProjectileAbilities.Normal
 
             ClientManager.AddProjectile(proj);
 
-            AudioManager.PlaySound3D(SBType.Ball, "sapLaserTransfer", ref ActivationPosition, 1.0f);
+            AudioManager.PlaySound3D(SBType.Shot, "sapLaserTransfer", ref ActivationPosition, 1.0f);
         }
 
         /// <summary>
@@ -92,7 +92,7 @@ namespace CydeTia.Gameplay.Abilities.ProjectileAbilities.Normal
                                   BurstDataManager.E_DistortSphere, Color.White,
                                   owner.BoundingSphere.Radius, 1.0f, 0, 1.0f, false);
 
-            AudioManager.PlaySound3D(SBType.Ship, "blinkDepart", ref owner.Position2D, 1.0f);
+            AudioManager.PlaySound3D(SBType.Ability, "blinkDepart", ref owner.Position2D, 1.0f);
 
             // The 2D activation Y maps onto the simulation's Z axis, since the game plane is X/Z.
             owner.SimulationState.Position.X = ActivationPosition.X;

@@ -89,7 +89,7 @@ namespace CydeTia.Gameplay.Abilities.ProjectileAbilities.Normal
             TriMine mineB = new TriMine(OwnerUID, ref ActivationPosition, ref ActivationDirection, this, Friction, FlashSpeed, FlashRange, InitialSpeed, LightAnimationName);
             ClientManager.AddProjectile(mineB);
 
-            AudioManager.PlaySound3D(SBType.Projectile, "mineDrop1", ref ActivationPosition, 1.0f);
+            AudioManager.PlaySound3D(SBType.Ability, "mineDrop1", ref ActivationPosition, 1.0f);
         }
         public override void ActivateRemote(float latency)
         {
@@ -125,7 +125,7 @@ namespace CydeTia.Gameplay.Abilities.ProjectileAbilities.Normal
             ClientManager.AddProjectile(mineA);
             ClientManager.AddProjectile(mineB);
 
-            AudioManager.PlaySound3D(SBType.Projectile, "mineDrop1", ref ActivationPosition, 1.0f);
+            AudioManager.PlaySound3D(SBType.Ability, "mineDrop1", ref ActivationPosition, 1.0f);
         }
 
         /// <summary>

@@ -226,7 +226,7 @@ namespace CydeTia.Gameplay.Abilities.ProjectileAbilities.Normal
             }
 
             // The short per-shot sound plays on every beam, unlike the throttled loop above.
-            AudioManager.PlaySound3D(SBType.Stack, ShotSoundCueName, ref projectile.Position);
+            AudioManager.PlaySound3D(SBType.Shot, ShotSoundCueName, ref projectile.Position);
         }
 
         public override void UpdateLocalAbilityLogic()

@@ -76,7 +76,7 @@ namespace CydeTia.Gameplay.Abilities.ProjectileAbilities.Normal {
             // the tone.
             SoundIndex = 1;
             ClientManager.AddProjectile(new GeminiOrb(OwnerUID, this));
-            AudioManager.PlaySound3D(SBType.Special, "tone", ref ActivationPosition, 1f);
+            AudioManager.PlaySound3D(SBType.Ability, "tone", ref ActivationPosition, 1f);
             WriteActivationPacket();
         }
 
@@ -84,7 +84,7 @@ namespace CydeTia.Gameplay.Abilities.ProjectileAbilities.Normal {
             ClientManager.AddProjectile(new GeminiOrb(OwnerUID, ref ActivationPosition, ref ActivationDirection, this) { ID = ProjectileID });
             // The tone plays only on every second orb to avoid stacking sounds.
             if (SoundIndex % SoundsEvery == 0) {
-                AudioManager.PlaySound3D(SBType.Special, "tone", ref ActivationPosition, 1f);
+                AudioManager.PlaySound3D(SBType.Ability, "tone", ref ActivationPosition, 1f);
             }
             SoundIndex++;
         }
@@ -106,7 +106,7 @@ namespace CydeTia.Gameplay.Abilities.ProjectileAbilities.Normal {
                         ActivationPosition = entity.Position2D;
                         ClientManager.AddProjectile(new GeminiOrb(OwnerUID, this));
                         if (SoundIndex % SoundsEvery == 0) {
-                            AudioManager.PlaySound3D(SBType.Special, "tone", ref ActivationPosition, 1f);
+                            AudioManager.PlaySound3D(SBType.Ability, "tone", ref ActivationPosition, 1f);
                         }
                         SoundIndex++;
                         // Each dropped orb is sent as an update so remote clients spawn a matching

@@ -112,7 +112,7 @@ namespace CydeTia.Gameplay.Abilities.ProjectileAbilities.Normal
         {
             if (ClientManager.TotalElapsedGameTimeSeconds - TimeOfLastFireSound >= TimeBetweenFireSounds)
             {
-                AudioManager.PlaySound3D(SBType.Fire, "fireFast", ref ClientManager.EByID[OwnerUID].Position2D);
+                AudioManager.PlaySound3D(SBType.Shot, "fireFast", ref ClientManager.EByID[OwnerUID].Position2D);
                 TimeOfLastFireSound = ClientManager.TotalElapsedGameTimeSeconds;
             }
         }

@@ -160,7 +160,7 @@ namespace CydeTia.Gameplay.Abilities.ProjectileAbilities.Normal
             if (ClientManager.TotalElapsedGameTimeSeconds - TimeOfLastFireSound >=
                                     TimeBetweenFireSounds)
             {
-                AudioManager.PlaySound3D(SBType.SFX, "fireFast", ref ClientManager.EByID[OwnerUID].Position2D, 1.0f);
+                AudioManager.PlaySound3D(SBType.Shot, "fireFast", ref ClientManager.EByID[OwnerUID].Position2D, 1.0f);
                 TimeOfLastFireSound = ClientManager.TotalElapsedGameTimeSeconds;
             }
         }

@@ -123,7 +123,7 @@ namespace CydeTia.Gameplay.Abilities.ProjectileAbilities.Normal
         }
         private void CommonActivate()
         {
-            AudioManager.PlaySound3D(SBType.Abilities, "sageNova", ref ActivationPosition, 1f);
+            AudioManager.PlaySound3D(SBType.Ability, "sageNova", ref ActivationPosition, 1f);
         }
         public override float ShouldActivateUniqueLogic(AIShip ai)
         {

@@ -158,7 +158,7 @@ namespace CydeTia.Gameplay.Abilities.ProjectileAbilities.SpecialCases
             // movement and path. Friends of the faction block projectiles and lasers.
             w.Obstacle = ClientManager.AddObstacle(new O_Billiard(w, w.BoundingSphere.Radius, w.Statistics.Mass.Max, w.Data.MaterialType),
                 FactionManager.FactionEnemies[w.Faction.Type],
-                true, new ObstructType[] { ObstructType.Movement, ObstructType.Path }) as O_Billiard;
+                true, new ObstructType[] { ObstructType.Movement, ObstructType.Pathfinding }) as O_Billiard;
             ClientManager.AddObstacle(new O_Billiard(w, w.BoundingSphere.Radius, w.Statistics.Mass.Max, w.Data.MaterialType),
                 FactionManager.FactionFriends[w.Faction.Type],
                 true, new ObstructType[] { ObstructType.Projectile, ObstructType.Laser });

@@ -99,7 +99,7 @@ namespace CydeTia.Gameplay.Abilities.ProjectileAbilities.SpecialCases
 
             // The core/path obstacle blocks enemies, while the second one only stops friendly
             // projectiles and lasers; its result is not kept.
-            Vault.Obstacle = ClientManager.AddObstacle(new O_Billiard(Vault, Vault.BoundingSphere.Radius, Vault.Statistics.Mass.Max, Vault.Data.MaterialType), FactionManager.FactionEnemies[Vault.Faction.Type], true, ObstructType.Core, ObstructType.Path) as O_Billiard;
+            Vault.Obstacle = ClientManager.AddObstacle(new O_Billiard(Vault, Vault.BoundingSphere.Radius, Vault.Statistics.Mass.Max, Vault.Data.MaterialType), FactionManager.FactionEnemies[Vault.Faction.Type], true, ObstructType.Movement, ObstructType.Pathfinding) as O_Billiard;
             ClientManager.AddObstacle(new O_Billiard(Vault, Vault.BoundingSphere.Radius, Vault.Statistics.Mass.Max, Vault.Data.MaterialType), FactionManager.FactionFriends[Vault.Faction.Type], true, ObstructType.Projectile, ObstructType.Laser); 
             AudioManager.PlaySmartSound3D(SBType.Loop, "vault", Vault);
             // Only a full-life creation applies the tether buffs; a partial ratio means a late or

@@ -67,7 +67,7 @@ namespace CydeTia.Gameplay.EventSystem.Actions.Bonuses
                 if (entity.UID == ClientManager.LocalShip.UID)
                 {
                     if (Name != null && UIManager.CompletionMessages != null)
-                        UIManager.CompletionMessages.AddMessage("Bonus Completed!", null, 0, Name, null, SBType.MessagePop);
+                        UIManager.CompletionMessages.AddMessage("Bonus Completed!", null, 0, Name, null, SBType.KillStreaks);
 
                     Completed++;
 

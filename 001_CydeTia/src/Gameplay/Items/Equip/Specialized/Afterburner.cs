@@ -27,7 +27,7 @@ namespace CydeTia.Gameplay.Items.Equip.Specialized
         #endregion
 
         public Afterburner(byte size, float particleScaleMod, float particleVelocityMod, float particleLifetimeMod, float thrust, float topSpeedAdjust, float heatGeneration, float energyCost, params Emitter[] emitters)
-            : base("", EquipType.Armor, 1f, size, null, false, new StatModifier(StatType.AfterburnerThrust, SubStatType.Max, thrust), new StatModifier(StatType.Speed, SubStatType.Max, topSpeedAdjust), new StatModifier(StatType.AfterburnerEnergy, SubStatType.Max, energyCost), new StatModifier(StatType.AfterburnerHeat, SubStatType.Max, heatGeneration))
+            : base("", EquipType.Null, 1f, size, null, false, new StatModifier(StatType.AfterburnerThrust, SubStatType.Max, thrust), new StatModifier(StatType.Speed, SubStatType.Max, topSpeedAdjust), new StatModifier(StatType.AfterburnerEnergy, SubStatType.Max, energyCost), new StatModifier(StatType.AfterburnerHeat, SubStatType.Max, heatGeneration))
         {
             ParticleScaleMod = particleScaleMod;
             ParticleVelocityMod = particleVelocityMod;

@@ -11,7 +11,7 @@ namespace CydeTia.Gameplay.Items.Equip.Specialized
         public SpaceBrake SpaceBrake;
 
         public AuxiliaryDrive(string name, float potency, Ability ability, Afterburner afterBurner, SpaceBrake spaceBrake, params StatModifier[] statModifiers) :
-            base(name, EquipType.AuxiliaryDrive, potency, (byte)(afterBurner.Size + spaceBrake.Size), ability, true, afterBurner.StatModifiers.Concat(spaceBrake.StatModifiers).Concat(statModifiers).ToArray())
+            base(name, EquipType.AuxiliaryDrives, potency, (byte)(afterBurner.Size + spaceBrake.Size), ability, true, afterBurner.StatModifiers.Concat(spaceBrake.StatModifiers).Concat(statModifiers).ToArray())
         {
             Afterburner = afterBurner;
             SpaceBrake = spaceBrake;

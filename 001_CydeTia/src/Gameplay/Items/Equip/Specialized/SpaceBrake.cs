@@ -31,7 +31,7 @@ namespace CydeTia.Gameplay.Items.Equip.Specialized
         public float AppliedFriction;
 
         public SpaceBrake(byte size, Emitter emitter, float friction, float heatGeneration)
-            : base(String.Empty, EquipType.BrakeThrusters, 1f, size, null, false, new StatModifier(StatType.SpaceBrakeFriction, SubStatType.Max, friction), new StatModifier(StatType.SpaceBrakeHeat, SubStatType.Max, heatGeneration))
+            : base(String.Empty, EquipType.Null, 1f, size, null, false, new StatModifier(StatType.SpaceBrakeFriction, SubStatType.Max, friction), new StatModifier(StatType.SpaceBrakeHeat, SubStatType.Max, heatGeneration))
         {
             Emitters = new List<Emitter>(1);
             Emitters.Add(emitter);

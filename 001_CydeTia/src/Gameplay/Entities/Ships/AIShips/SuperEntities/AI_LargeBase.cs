@@ -201,7 +201,7 @@ namespace CydeTia.Gameplay.Entities.Ships.AIShips.SuperEntities
 				// A repulsor attached to this base gets a path obstacle at 85% of the repulsor
 				// cone radius, so enemy pathing keeps just inside its push area.
 				ClientManager.AddObstacle(new O_Cone(attached, AbilityManager.Def_RepulsorCone.Radius * 0.85f, AbilityManager.Def_RepulsorCone.ConeAngle, ObstacleMaterialType.Metal),
-					FactionManager.FactionEnemies[attached.Faction.Type], true, ObstructType.Path);
+					FactionManager.FactionEnemies[attached.Faction.Type], true, ObstructType.Pathfinding);
 			}
 		}
 

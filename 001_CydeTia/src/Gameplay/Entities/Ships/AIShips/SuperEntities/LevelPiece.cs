@@ -116,7 +116,7 @@ namespace CydeTia.Gameplay.Entities.Ships.AIShips.SuperEntities
             }
 
             ParticleCreator.Burst(this, Vector3.Zero, BurstDataManager.SB_LargeBaseDeath, 1.765f, Faction.BrightTint, 27, 4, 0, 28, false);
-            AudioManager.PlaySound3D(SBType.BigExplosion, "explosionMegaLongPart2", DisplayState.Position, Single.MaxValue, true);
+            AudioManager.PlaySound3D(SBType.Explosion, "explosionMegaLongPart2", DisplayState.Position, Single.MaxValue, true);
         }
         #endregion
 
