@@ -79,7 +79,7 @@ namespace CydeTia.GameStateManagement
         public static bool CanRecieveCursorInput(UIControl control)
         {
             //If sitting on top of an active popup, the cursor is a no-no
-            if (ActivePopUp != null && ActivePopUp.TransitionState != Enums.ScreenTransitionState.ON)
+            if (ActivePopUp != null && ActivePopUp.TransitionState != Enums.ScreenTransitionState.Active)
                 return false;
 
             //Always receive if forced (for selected cursor things like moving screens)

@@ -181,7 +181,7 @@ namespace CydeTia.GameStateManagement
                         if (TempScreens[i].TransitionPosition == 1)
                         {
                             TempScreens[i].OnTransitionInComplete();
-                            TempScreens[i].TransitionState = ScreenTransitionState.None;
+                            TempScreens[i].TransitionState = ScreenTransitionState.Active;
                         }
                         break;
                     case ScreenTransitionState.Exiting:
@@ -194,7 +194,7 @@ namespace CydeTia.GameStateManagement
                             TempScreens[i].OnExit();
                             if (TempScreens[i].IsLoaded && TempScreens[i].UnloadOnExit)
                                 TempScreens[i].Unload();
-                            TempScreens[i].TransitionState = ScreenTransitionState.None;
+                            TempScreens[i].TransitionState = ScreenTransitionState.Active;
                             TempScreens[i].InManager = false;
                             TempScreens[i].IsVisible = false;
                             // The screen is removed from Screens but not from TempScreens, so the
@@ -214,7 +214,7 @@ namespace CydeTia.GameStateManagement
                         if (TempScreens[i].LayerChangePosition == 1)
                         {
                             TempScreens[i].OnBecomeForeground();
-                            TempScreens[i].LayerTransitionState = ScreenLayerTransitionState.None;
+                            TempScreens[i].LayerTransitionState = ScreenLayerTransitionState.Active;
                             // Visibility becomes Foreground only when the layer fade ends. Until
                             // then the Update pass sees a screen that is in transition and does
                             // not call OnMoveToForeground again.
@@ -227,7 +227,7 @@ namespace CydeTia.GameStateManagement
                         if (TempScreens[i].LayerChangePosition == 0)
                         {
                             TempScreens[i].OnBecomeBackground();
-                            TempScreens[i].LayerTransitionState = ScreenLayerTransitionState.None;
+                            TempScreens[i].LayerTransitionState = ScreenLayerTransitionState.Active;
                             TempScreens[i].Visibility = ScreenVisibilityState.Background;
                         }
                         break;
@@ -314,7 +314,7 @@ namespace CydeTia.GameStateManagement
                     ActivePopUp = screen as UIPopUpScreen;
             }
             else
-                screen.TransitionState = ScreenTransitionState.None;
+                screen.TransitionState = ScreenTransitionState.Active;
         }
 
         public static void AddScreenToBottom(GameScreen screen)
@@ -332,7 +332,7 @@ namespace CydeTia.GameStateManagement
             if (screen.AutoTransitionOnAdd)
                 screen.OnBeginTransitionIn();
             else
-                screen.TransitionState = ScreenTransitionState.None;
+                screen.TransitionState = ScreenTransitionState.Active;
         }
 
         public static void RemoveScreen(GameScreen screen)
@@ -362,7 +362,7 @@ namespace CydeTia.GameStateManagement
             if (screen.IsLoaded)
                 screen.Unload();
 
-            screen.TransitionState = ScreenTransitionState.None;
+            screen.TransitionState = ScreenTransitionState.Active;
             screen.InManager = false;
             screen.IsVisible = false;
             Screens.Remove(screen);

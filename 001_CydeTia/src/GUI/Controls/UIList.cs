@@ -137,7 +137,7 @@ namespace CydeTia.GUI.Controls
                     // response. For example, a stick at 0.5 scrolls at a quarter of full speed.
                     this.YOffsetVel -= Math.Sign(InputManager.UIController.ThumbSticks.Right.Y) * InputManager.UIController.ThumbSticks.Right.Y * InputManager.UIController.ThumbSticks.Right.Y * ScrollSpeed * 0.2f * ClientManager.TS;
                 }
-                if (!DragScrolling && InputManager.UIController.Buttons.A.State == ButtonWrapperState.Held && ScrollBarRect.Intersects(UIManager.Cursor.Position))
+                if (!DragScrolling && InputManager.UIController.Buttons.A.State == ButtonWrapperState.Pressed && ScrollBarRect.Intersects(UIManager.Cursor.Position))
                 {
                     DragScrolling = true;
                 }

@@ -554,7 +554,7 @@ namespace CydeTia.GUI.Controls
                 }
 
                 //Touch style down/drag scroll.
-                if (!this.DragScrolling && InputManager.UIController.Buttons.A.State == ButtonWrapperState.Down)
+                if (!this.DragScrolling && InputManager.UIController.Buttons.A.State == ButtonWrapperState.Pressed)
                 {
                     this.DragScrolling = true;
                 }

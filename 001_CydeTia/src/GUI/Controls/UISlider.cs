@@ -292,8 +292,8 @@ namespace CydeTia.GUI.Controls
             else
             {
                 int direction = 0;
-                direction += InputManager.UIController.Buttons.Left.State == ButtonWrapperState.Down ? -1 : 0;
-                direction += InputManager.UIController.Buttons.Right.State == ButtonWrapperState.Down ? 1 : 0;
+                direction += InputManager.UIController.Buttons.Left.State == ButtonWrapperState.Pressed ? -1 : 0;
+                direction += InputManager.UIController.Buttons.Right.State == ButtonWrapperState.Pressed ? 1 : 0;
 
 
                 // The held arrow key moves the value a fixed 1% of the range per frame, half the

@@ -422,7 +422,7 @@ namespace CydeTia.Gameplay.Abilities
                 // longer.
                 if (Cooldown >= CooldownErrorMessageThreshold && CanAddErrorMessage())
                 {
-                    AddErrorMessage(ErrorMessage.AbilityCooldown, () => (1 - CooldownRemaining / Cooldown));
+                    AddErrorMessage(ErrorMessage.AbilityOnCooldown, () => (1 - CooldownRemaining / Cooldown));
                 }
 
                 return false; //ability on cooldown
@@ -512,12 +512,12 @@ namespace CydeTia.Gameplay.Abilities
                 {
                     if (statistics.Energy.ClampedCurrent < energyCost)
                     {
-                        if (CanAddErrorMessage()) AddErrorMessage(ErrorMessage.AbilityNoEnergy, () => (ClientManager.EByID[OwnerUID].Statistics.Energy.ClampedCurrent / GetStatCost(StatType.Energy)));
+                        if (CanAddErrorMessage()) AddErrorMessage(ErrorMessage.AbilityInsufficientEnergy, () => (ClientManager.EByID[OwnerUID].Statistics.Energy.ClampedCurrent / GetStatCost(StatType.Energy)));
                         return false;
                     }
                     else if (statistics.Energy.ClampedCurrent - energyCost > statistics.Energy.AbsoluteMax)
                     {
-                        if (CanAddErrorMessage()) AddErrorMessage(ErrorMessage.AbilityExcessEnergy, () => ((ClientManager.EByID[OwnerUID].Statistics.Energy.ClampedCurrent - ClientManager.EByID[OwnerUID].Statistics.Energy.AbsoluteMax) / GetStatCost(StatType.Energy)));
+                        if (CanAddErrorMessage()) AddErrorMessage(ErrorMessage.AbilityOverloadProtection, () => ((ClientManager.EByID[OwnerUID].Statistics.Energy.ClampedCurrent - ClientManager.EByID[OwnerUID].Statistics.Energy.AbsoluteMax) / GetStatCost(StatType.Energy)));
                         return false;
                     }
                 }
@@ -526,12 +526,12 @@ namespace CydeTia.Gameplay.Abilities
                 {
                     if (statistics.Heat.ClampedCurrent < heatCost)
                     {
-                        if (CanAddErrorMessage()) AddErrorMessage(ErrorMessage.AbilityNoHeat, () => (ClientManager.EByID[OwnerUID].Statistics.Heat.ClampedCurrent / GetStatCost(StatType.Heat)));
+                        if (CanAddErrorMessage()) AddErrorMessage(ErrorMessage.AbilityInsufficientHeat, () => (ClientManager.EByID[OwnerUID].Statistics.Heat.ClampedCurrent / GetStatCost(StatType.Heat)));
                         return false;
                     }
                     else if (statistics.Heat.ClampedCurrent - heatCost > statistics.Heat.AbsoluteMax)
                     {
-                        if (CanAddErrorMessage()) AddErrorMessage(ErrorMessage.AbilityExcessHeat, () => ((ClientManager.EByID[OwnerUID].Statistics.Heat.ClampedCurrent - ClientManager.EByID[OwnerUID].Statistics.Heat.AbsoluteMax) / GetStatCost(StatType.Heat)));
+                        if (CanAddErrorMessage()) AddErrorMessage(ErrorMessage.AbilityOverheatProtection, () => ((ClientManager.EByID[OwnerUID].Statistics.Heat.ClampedCurrent - ClientManager.EByID[OwnerUID].Statistics.Heat.AbsoluteMax) / GetStatCost(StatType.Heat)));
                         return false;
                     }
                 }
@@ -540,7 +540,7 @@ namespace CydeTia.Gameplay.Abilities
                 {
                     if (statistics.Shield.ClampedCurrent < shieldCost)
                     {
-                        if (CanAddErrorMessage()) AddErrorMessage(ErrorMessage.AbilityNoShield, () => (ClientManager.EByID[OwnerUID].Statistics.Shield.ClampedCurrent) / GetStatCost(StatType.Shield));
+                        if (CanAddErrorMessage()) AddErrorMessage(ErrorMessage.AbilityInsufficientShields, () => (ClientManager.EByID[OwnerUID].Statistics.Shield.ClampedCurrent) / GetStatCost(StatType.Shield));
                         return false;
                     }
                 }
@@ -549,7 +549,7 @@ namespace CydeTia.Gameplay.Abilities
                 {
                     if (statistics.Hull.ClampedCurrent < hullCost)
                     {
-                        if (CanAddErrorMessage()) AddErrorMessage(ErrorMessage.AbilityNoHull, () => (ClientManager.EByID[OwnerUID].Statistics.Hull.ClampedCurrent / GetStatCost(StatType.Hull)));
+                        if (CanAddErrorMessage()) AddErrorMessage(ErrorMessage.AbilityInsufficientHull, () => (ClientManager.EByID[OwnerUID].Statistics.Hull.ClampedCurrent / GetStatCost(StatType.Hull)));
                         return false;
                     }
                 }

@@ -547,7 +547,7 @@ namespace CydeTia.Gameplay.Abilities
         public static SpiritLink Passive_SHARE = new SpiritLink();
         public static AgileDeployment Passive_AgileDeployment = new AgileDeployment();
         public static BattleHardenedDeployable Passive_BattleHardenedDeployables = new BattleHardenedDeployable();
-        public static DeployableAuxThrusters Passive_DeployableAuxThrusters = new DeployableAuxThrusters();
+        public static DeployedEntityBuff Passive_DeployableAuxThrusters = new DeployedEntityBuff();
         public static TopGun Passive_TopGun = new TopGun();
         public static ProximityPlating Passive_ProximityPlating = new ProximityPlating();
         public static RecycleBeacons Passive_RecycleBeacons = new RecycleBeacons();
@@ -865,7 +865,7 @@ namespace CydeTia.Gameplay.Abilities
         /// Repulsion is built with Stat.NONE and a 0.5 factor.
         /// </summary>
         public static DeployedEntityBuff Passive_AnchorDeployables = new DeployedEntityBuff(new Repulsion(-1, Stat.NONE, .5f));
-        public static ConditionalOnDamage Passive_DisruptingWeaponry = new ConditionalOnDamage(Conditional.OnDealDamage);
+        public static ConditionalOnDamageBuff Passive_DisruptingWeaponry = new ConditionalOnDamageBuff(Conditional.OnDealDamage);
         public static ConditionalOnModifyDamage Passive_AmpBeacons = new ConditionalOnModifyDamage(delegate(Entity caster, Entity target)
         {
             // Damage is modified only against Beacon or Sentinel targets.

@@ -61,17 +61,17 @@ namespace CydeTia.Gameplay.Input {
 			if (Index != SPlayerIndex.KeyboardAndMouse) {
 				if (InputManager.RumbleEnabled) {
 					// The summed strengths can exceed 1, so each motor is capped at full strength.
-					GamePad.SetVibration(Index, Math.Min(1f, slow), Math.Min(1f, fast));
+					GamePad.SetVibration((Microsoft.Xna.Framework.PlayerIndex)Index, Math.Min(1f, slow), Math.Min(1f, fast));
 				} else {
 					// With rumble disabled the motors are still driven to zero every update, so
 					// any earlier vibration stops.
-					GamePad.SetVibration(Index, 0f, 0f);
+					GamePad.SetVibration((Microsoft.Xna.Framework.PlayerIndex)Index, 0f, 0f);
 				}
 			}
 
 			// Keyboard and mouse reads an empty pad state; the remap calls below fill sticks and
 			// buttons from keys.
-			CurrentState = (Index == SPlayerIndex.KeyboardAndMouse) ? default(GamePadState) : GamePad.GetState(Index);
+			CurrentState = (Index == SPlayerIndex.KeyboardAndMouse) ? default(GamePadState) : GamePad.GetState((Microsoft.Xna.Framework.PlayerIndex)Index);
 
 			// Get Thumb sticks
 			ThumbSticks.Left = CurrentState.ThumbSticks.Left;
@@ -101,7 +101,7 @@ namespace CydeTia.Gameplay.Input {
 			get {
 				for (int i = 0; i < Buttons.ButtonArray.Length; i++) {
 					if (Buttons.ButtonArray[i].State == ButtonWrapperState.JustReleased
-						|| Buttons.ButtonArray[i].State == ButtonWrapperState.Down) {
+						|| Buttons.ButtonArray[i].State == ButtonWrapperState.Pressed) {
 
 						return true;
 					}
@@ -161,7 +161,7 @@ namespace CydeTia.Gameplay.Input {
 				return true;
 			}
 
-			return GamePad.GetCapabilities(Index).IsConnected;
+			return GamePad.GetCapabilities((Microsoft.Xna.Framework.PlayerIndex)Index).IsConnected;
 		}
 
 		/// <summary>
@@ -172,7 +172,7 @@ namespace CydeTia.Gameplay.Input {
 			RumblePackets.Clear();
 
 			if (Index != SPlayerIndex.KeyboardAndMouse) {
-				GamePad.SetVibration(Index, 0.0f, 0.0f);
+				GamePad.SetVibration((Microsoft.Xna.Framework.PlayerIndex)Index, 0.0f, 0.0f);
 			}
 		}
 	}

@@ -224,7 +224,7 @@ namespace CydeTia.Gameplay.Input
             CommandToButtonType.Add(UI_SELECT, ButtonType.A);
             CommandToButtonType.Add(UI_UP, ButtonType.DPadUp);
             CommandToButtonType.Add(THRUST, ButtonType.RightTrigger);
-            CommandToButtonType.Add(AFTERBURNER, ButtonType.RightShoulder);
+            CommandToButtonType.Add(AFTERBURNER, ButtonType.RightBumper);
             CommandToButtonType.Add(DAMPENERS, ButtonType.LeftTrigger);
             CommandToButtonType.Add(MAP, ButtonType.Back);
             CommandToButtonType.Add(PAUSE, ButtonType.Start);
@@ -264,7 +264,7 @@ namespace CydeTia.Gameplay.Input
             ButtonTypeToUICommand.Add(ButtonType.A, UI_SELECT);
             ButtonTypeToUICommand.Add(ButtonType.DPadUp, UI_UP);
             ButtonTypeToGameCommand.Add(ButtonType.RightTrigger, THRUST);
-            ButtonTypeToGameCommand.Add( ButtonType.RightShoulder ,AFTERBURNER);
+            ButtonTypeToGameCommand.Add( ButtonType.RightBumper ,AFTERBURNER);
             ButtonTypeToGameCommand.Add(ButtonType.LeftTrigger, DAMPENERS);
             ButtonTypeToGameCommand.Add(ButtonType.Back, MAP);
             ButtonTypeToGameCommand.Add(ButtonType.Start, PAUSE);
@@ -466,9 +466,9 @@ namespace CydeTia.Gameplay.Input
                 for (int i = 0; i < KeysEnum.Count; ++i)
                 {
                     key = KeysEnum[i];
-                    // This relies on an implicit conversion from Keys to SKeys. KeysEnum holds
-                    // only values whose integer is also an SKeys value.
-                    skey = key;
+                    // SKeys shares the integer values of Keys, and KeysEnum holds only values
+                    // whose integer is also an SKeys value, so the cast names the same key.
+                    skey = (SKeys)key;
                     KeyStates[skey].Update(KeyboardState.IsKeyDown(key) ? ButtonState.Pressed : ButtonState.Released,
                                             KeyboardLastState.IsKeyDown(key) ? ButtonState.Pressed : ButtonState.Released);
                 }

@@ -493,7 +493,7 @@ namespace CydeTia.Gameplay.Missions
                                   new TKill(ETargets.Wave, 0),
                                   new APack(new ABindAbility(ETargets.Host,
                                                              AbilityManager.A_EvasiveManuever,
-                                                             ButtonType.Archetype),
+                                                             ButtonType.RightStickFlick),
                                             new AChat(new Chat("Another wave is incoming. Let's practice some evasive maneuvers."),
                                                       new Chat(() => "[" + InputManager.GetMap("Ability Slot - Archetype") + "] to perform an evasive maneuver in the direction of the flick."))
                                                 {
@@ -501,7 +501,7 @@ namespace CydeTia.Gameplay.Missions
                                                 }),
                                   new APack(new ABindAbility(ETargets.Host,
                                                              AbilityManager.Sage_TimeSwell,
-                                                             ButtonType.Sage),
+                                                             ButtonType.RightStickButton),
                                             new AChat(new Chat(() => "A ship can only have one Archetype Ability at a time, and it will activate when you [" + InputManager.GetMap("Ability Slot - Archetype") + "]."),
                                                       new Chat(() => "Alright, now here comes a bigger wave. Use your Sage Ability by pressing [" + InputManager.GetMap("Ability Slot - Sage") + "] if we're surrounded."),
                                                       new Chat("And remember, this is just a simulation, so try to contain all your liquids and solids."),

@@ -219,7 +219,7 @@ namespace CydeTia.Gameplay.Missions
             // targets are then cleansed, fully recovered and given the rainbow effect before their
             // class ability is bound.
             Events.Add(new GEvent(null, 0, 1, trigger.Clone(),
-                new ABindAbility(ETargets.Host, AB.Sage_TimeSwell, ButtonType.BLUE),
+                new ABindAbility(ETargets.Host, AB.Sage_TimeSwell, ButtonType.RightStickButton),
                 new ABuff(ETargets.Host, float.MaxValue, BUFF.S_HullRegenRainbow, BUFF.S_OverloadProtect),
                                 new ABuff(ETargets.Host, float.MaxValue, BUFF.E_Unstoppable,
                             BUFF.E_SageHaste,
@@ -243,7 +243,7 @@ namespace CydeTia.Gameplay.Missions
                         new ATBranch(targets, e => e.GetHull().Archetype == Archetype.Fighter,
                             new ABindAbility(targets, AB.Rainbow_Gun, ButtonType.X),
                             new ATBranch(targets, e => e.GetHull().Archetype == Archetype.Grappler,
-                                new ABindAbility(targets, AB.Rainbow_Charge, ButtonType.XY),
+                                new ABindAbility(targets, AB.Rainbow_Charge, ButtonType.X),
                                 new ATBranch(targets, e => e.GetHull().Archetype == Archetype.Rogue,
                                     new ABindAbility(targets, AB.Rainbow_Strike, ButtonType.X),
                                     new ABindAbility(targets, AB.Rainbow_Gun, ButtonType.X), 1, false), 1, false), 1, false), 1, false), 1, false)));

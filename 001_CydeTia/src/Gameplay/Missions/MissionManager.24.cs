@@ -31,7 +31,7 @@ namespace CydeTia.Gameplay.Missions {
         /// hub, AI waves on spawn timers, and hostility that shifts with kills. The match ends when
         /// either large base falls.
         /// </summary>
-        private static Mission CreateSpireBattleMission(string legacyName, float timeToInitialSpawn = 3f, float piloting = .5f,float sageChance = 0f, byte rank = HullValues.RankElite, bool singlePlayer = true, InstanceBool<Equipment> validAutoEquip = null, float minHostility = .5f, float maxHostility = .5f, float hostilityPower = 1f, FactionType playerFaction = FactionType.CIR, bool isVersus = false) {
+        private static Mission CreateSpireBattleMission(string legacyName, float timeToInitialSpawn = 3f, float piloting = .5f,float sageChance = 0f, byte rank = Hull.MaxRank, bool singlePlayer = true, InstanceBool<Equipment> validAutoEquip = null, float minHostility = .5f, float maxHostility = .5f, float hostilityPower = 1f, FactionType playerFaction = FactionType.CIR, bool isVersus = false) {
             // A null validAutoEquip falls back to Rank2E, so callers may omit it.
             if (validAutoEquip == null) {
                 validAutoEquip = Rank2E;

@@ -14,7 +14,7 @@ namespace CydeTia.Gameplay.WaypointSystem
 	/// A ring obstacle: only the band EdgeThickness either side of Radius is solid, so craft can
 	/// pass through the open middle.
 	/// </summary>
-	public class O_Circle : Obstacles.Obstacle
+	public class O_Circle : Obstacle
 	{
 		protected const float DefaultEdgeThickness = 10;
 		public float Radius;

@@ -75,11 +75,11 @@ namespace CydeTia.GameStateManagement.Screens.GameplayScreens
 			// Chat opens only when this screen and the pause layer are fully settled, no popup is
 			// open, and the mission is networked.
 			if (PauseScreen.LayerChangePosition == 0.0f &&
-				PauseScreen.LayerTransitionState == ScreenLayerTransitionState.InPlace &&
+				PauseScreen.LayerTransitionState == ScreenLayerTransitionState.Active &&
 				GameScreenManager.ActivePopUp == null &&
 				Visibility == ScreenVisibilityState.Foreground &&
-				LayerTransitionState == ScreenLayerTransitionState.InPlace &&
-				TransitionState == ScreenTransitionState.InPlace &&
+				LayerTransitionState == ScreenLayerTransitionState.Active &&
+				TransitionState == ScreenTransitionState.Active &&
 				Mission.IsNetworked)
 			{
 				bool useC1, useC2, useC3;

@@ -85,7 +85,7 @@ namespace CydeTia.Gameplay.Abilities.ArchetypeAbilities
             {
                 if (CanAddErrorMessage())
                 {
-                    AddErrorMessage(ErrorMessage.DecoyExists, delegate { return Decoy != null? (Decoy.Lifetime - (Decoy.LifetimeRemaining))/ Decoy.Lifetime : 1; }, 0);
+                    AddErrorMessage(ErrorMessage.AbilityAlreadyActive, delegate { return Decoy != null? (Decoy.Lifetime - (Decoy.LifetimeRemaining))/ Decoy.Lifetime : 1; }, 0);
                 }
 
                 return false;

@@ -76,7 +76,7 @@ namespace CydeTia.Gameplay.Abilities.ArchetypeAbilities
             if (Field != null)
             {
                 if (CanAddErrorMessage())
-                    AddErrorMessage(ErrorMessage.AbilityPhaseFieldActive, () =>
+                    AddErrorMessage(ErrorMessage.AbilityAlreadyActive, () =>
                     {
                         return Field != null ? ((Field.Duration - Field.DurationLeft) / Field.Duration) : 1.0f;
                     });

@@ -57,7 +57,7 @@ namespace CydeTia.Gameplay.Abilities.DefensiveAbilities
             if (Field != null)
             {
                 if (CanAddErrorMessage())
-                    AddErrorMessage(ErrorMessage.AbilityActive, () => Field != null ? (Field.Duration - Field.DurationLeft) / Field.Duration : 1, 0);
+                    AddErrorMessage(ErrorMessage.AbilityAlreadyActive, () => Field != null ? (Field.Duration - Field.DurationLeft) / Field.Duration : 1, 0);
 
                 return false;
             }

@@ -104,7 +104,7 @@ namespace CydeTia.Gameplay.Abilities.DeployAbilities
                 {
                     if (CanAddErrorMessage())
                     {
-                        AddErrorMessage(ErrorMessage.AbilityPreviousDurationNotOver, () =>
+                        AddErrorMessage(ErrorMessage.AbilityAlreadyActive, () =>
                         {
                             // This progress value is the fraction of the tether duration that has
                             // elapsed, so 3s into a 6s tether reads 0.5.

@@ -155,7 +155,7 @@ namespace CydeTia.Gameplay.Abilities.FieldAbilities
                     if (num >= MaxActivePerFaction)
                     {
                         if (CanAddErrorMessage())
-                            AddErrorMessage(GUI.ErrorMessage.AbilityTooManyActive, () => f != null ? (f.Duration - f.DurationLeft) / f.Duration : 1);
+                            AddErrorMessage(GUI.ErrorMessage.AbilityCruiserStrike, () => f != null ? (f.Duration - f.DurationLeft) / f.Duration : 1);
                         return false;
                     }
                 }

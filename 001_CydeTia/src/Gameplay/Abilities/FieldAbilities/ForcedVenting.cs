@@ -41,7 +41,7 @@ namespace CydeTia.Gameplay.Abilities.FieldAbilities
             }
             if (CanAddErrorMessage())
             {
-                AddErrorMessage(ErrorMessage.ForcedVentingNotOverhetaed, new FloatDelegate(() =>
+                AddErrorMessage(ErrorMessage.AbilityMustBeRunningHot, new FloatDelegate(() =>
                 {
                     return owner.Statistics.Heat.Current / owner.Statistics.Heat.Max;
                 }), 0f);

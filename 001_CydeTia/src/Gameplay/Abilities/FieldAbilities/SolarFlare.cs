@@ -73,7 +73,7 @@ namespace CydeTia.Gameplay.Abilities.FieldAbilities
 			if (this.Field != null)
 			{
 				if(CanAddErrorMessage())
-					AddErrorMessage(ErrorMessage.AbilityStillActive, delegate() { return Field != null ? (Field.Duration - Field.DurationLeft) / Field.Duration : 1f; });
+					AddErrorMessage(ErrorMessage.AbilityAlreadyActive, delegate() { return Field != null ? (Field.Duration - Field.DurationLeft) / Field.Duration : 1f; });
 				return false;
 			}
 			return base.UniqueCanActivate();

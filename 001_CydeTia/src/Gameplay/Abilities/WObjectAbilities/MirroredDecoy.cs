@@ -58,7 +58,7 @@ namespace CydeTia.Gameplay.Abilities.WObjectAbilities
             if (Image != null)
             {
                 if (CanAddErrorMessage())
-                    AddErrorMessage(ErrorMessage.MirrorDecoyInUse, () => { return Image != null ? 1 - (Image.LifetimeRemaining / Duration) : 1f; }, 0);
+                    AddErrorMessage(ErrorMessage.AbilityAlreadyActive, () => { return Image != null ? 1 - (Image.LifetimeRemaining / Duration) : 1f; }, 0);
                 return false;
             }
 

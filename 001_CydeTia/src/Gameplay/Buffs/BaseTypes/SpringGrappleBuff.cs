@@ -353,7 +353,7 @@ namespace CydeTia.Gameplay.Buffs.BaseTypes
         /// Deep copy this class onto supplied
         /// </summary>
         /// <param name="copyTo">The object to copy the data of this instance into</param>
-        public override void CopyTo(CydeTia.Gameplay.Buffs.Buff copyTo)
+        public override void CopyTo(Buff copyTo)
         {
             base.CopyTo(copyTo);
 

@@ -287,7 +287,7 @@ namespace CydeTia.Gameplay.Entities.Ships
                 }
                 else if (ability.IsSageAbility)
                 {
-                    SlotPrimaryAbility(ability, ButtonType.RightStick);
+                    SlotPrimaryAbility(ability, ButtonType.RightStickButton);
                 }
             }
         }

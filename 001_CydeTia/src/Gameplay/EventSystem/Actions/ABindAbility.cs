@@ -21,7 +21,7 @@ namespace CydeTia.Gameplay.EventSystem.Actions
             // Always synchronised, so every client binds the ability too.
             ForceSynch = true;
         }
-        public ABindAbility(ETargets targets, Ability ability) : this(targets, ability, ButtonType.Primary) { }
+        public ABindAbility(ETargets targets, Ability ability) : this(targets, ability, ButtonType.A) { }
 
         public override void DoActionLocal()
         {

@@ -70,7 +70,7 @@ namespace CydeTia.GameStateManagement.Screens.UIScreens.HudScreens
 
 			// Fades only when fully on, so it doesn't fight the transition alpha; full engine
 			// acceleration lowers it toward 0.65.
-			if(LayerTransitionState == ScreenTransitionState.On && TransitionState == ScreenTransitionState.On)
+			if(LayerTransitionState == ScreenLayerTransitionState.Active && TransitionState == ScreenTransitionState.Active)
 			{
 				MathUtil.Ease(ref MainControl.AlphaMultiplier, MathHelper.Lerp(1f, FadeAlpha, ClientManager.LocalShip.EngineAccelerationRatio), 0.075f, ClientManager.TS);
 				MainControl.SetAlphaMultiplier(MainControl.AlphaMultiplier);

@@ -343,19 +343,19 @@ namespace CydeTia.GameStateManagement.Screens.UIScreens.HudScreens
       UIGrid                    BExtGrid                 = new UIGrid(BlendType.Alpha, UIThemes.HUD, 4, 1);
       BExtGrid.SetUIControls(new UIControl[]
       {
-        new UIHudAbility(ClientManager.LocalShip.PrimaryAbilityNodes[11].Ability, ButtonType.DPad_Up, Alignment.RightSpecial),
-        new UIHudAbility(ClientManager.LocalShip.PrimaryAbilityNodes[12].Ability, ButtonType.DPad_Down, Alignment.RightSpecial),
-        new UIHudAbility(ClientManager.LocalShip.PrimaryAbilityNodes[13].Ability, ButtonType.DPad_Left, Alignment.RightSpecial),
-        new UIHudAbility(ClientManager.LocalShip.PrimaryAbilityNodes[14].Ability, ButtonType.DPad_Right, Alignment.RightSpecial)
+        new UIHudAbility(ClientManager.LocalShip.PrimaryAbilityNodes[11].Ability, ButtonType.DPadUp, Alignment.RightSpecial),
+        new UIHudAbility(ClientManager.LocalShip.PrimaryAbilityNodes[12].Ability, ButtonType.DPadDown, Alignment.RightSpecial),
+        new UIHudAbility(ClientManager.LocalShip.PrimaryAbilityNodes[13].Ability, ButtonType.DPadLeft, Alignment.RightSpecial),
+        new UIHudAbility(ClientManager.LocalShip.PrimaryAbilityNodes[14].Ability, ButtonType.DPadRight, Alignment.RightSpecial)
       });
 
       UIGrid                    BPayloadGrid                 = new UIGrid(BlendType.Alpha, UIThemes.HUD, 4, 1);
       BPayloadGrid.SetUIControls(new UIControl[]
       {
-        new UIPayloadBar(ClientManager.LocalShip.PrimaryAbilityNodes[11].Ability, ButtonType.DPad_Up),
-        new UIPayloadBar(ClientManager.LocalShip.PrimaryAbilityNodes[12].Ability, ButtonType.DPad_Down),
-        new UIPayloadBar(ClientManager.LocalShip.PrimaryAbilityNodes[13].Ability, ButtonType.DPad_Left),
-        new UIPayloadBar(ClientManager.LocalShip.PrimaryAbilityNodes[14].Ability, ButtonType.DPad_Right)
+        new UIPayloadBar(ClientManager.LocalShip.PrimaryAbilityNodes[11].Ability, ButtonType.DPadUp),
+        new UIPayloadBar(ClientManager.LocalShip.PrimaryAbilityNodes[12].Ability, ButtonType.DPadDown),
+        new UIPayloadBar(ClientManager.LocalShip.PrimaryAbilityNodes[13].Ability, ButtonType.DPadLeft),
+        new UIPayloadBar(ClientManager.LocalShip.PrimaryAbilityNodes[14].Ability, ButtonType.DPadRight)
       });
 
       UIGrid BCLabelGrid = new UIGrid(4, 1);
@@ -388,14 +388,14 @@ namespace CydeTia.GameStateManagement.Screens.UIScreens.HudScreens
       
       BRBExtGrid.SetUIControls(new UIControl[]
       {
-        new UIHudAbility(ClientManager.LocalShip.PrimaryAbilityNodes[7].Ability, ButtonType.RightStick, Alignment.RightSpecial),
+        new UIHudAbility(ClientManager.LocalShip.PrimaryAbilityNodes[7].Ability, ButtonType.RightStickButton, Alignment.RightSpecial),
         new UIHudAbility(ClientManager.LocalShip.PrimaryAbilityNodes[17].Ability, ButtonType.RightStickFlick, Alignment.RightSpecial)
       });
 
       UIGrid                    BPayloadRBGrid                 = new UIGrid(BlendType.Alpha, UIThemes.HUD, 2, 1);
       BPayloadRBGrid.SetUIControls(new UIControl[]
       {
-        new UIPayloadBar(ClientManager.LocalShip.PrimaryAbilityNodes[7].Ability, ButtonType.RightStick),
+        new UIPayloadBar(ClientManager.LocalShip.PrimaryAbilityNodes[7].Ability, ButtonType.RightStickButton),
         new UIPayloadBar(ClientManager.LocalShip.PrimaryAbilityNodes[17].Ability, ButtonType.RightStickFlick)
       });
 

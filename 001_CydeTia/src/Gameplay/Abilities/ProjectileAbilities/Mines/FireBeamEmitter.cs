@@ -375,7 +375,7 @@ namespace CydeTia.Gameplay.Abilities.ProjectileAbilities.Mines
 			if (BeamEmitter != null)
 			{
 				if (CanAddErrorMessage())
-					AddErrorMessage(CydeTia.GUI.ErrorMessage.AlreadyActive, () =>
+					AddErrorMessage(CydeTia.GUI.ErrorMessage.AbilityAlreadyActive, () =>
 					{
 						// Progress fraction of the current emitter's life for the error display.
 						// It rechecks for null because the emitter can be released before the

@@ -81,7 +81,7 @@ namespace CydeTia.Gameplay.Abilities.ProjectileAbilities.Mines
 
                 if (CanAddErrorMessage())
                 {
-                    AddErrorMessage(ErrorMessage.NotEnoughHeat,
+                    AddErrorMessage(ErrorMessage.AbilityMustBeRunningHot,
                         delegate { return owner.Statistics.Heat.Current * owner.Statistics.Heat.MaxReciprocal; }, 0);
                 }
             }
@@ -96,7 +96,7 @@ namespace CydeTia.Gameplay.Abilities.ProjectileAbilities.Mines
 
                 if (CanAddErrorMessage())
                 {
-                    AddErrorMessage(ErrorMessage.TriggerNotReady,
+                    AddErrorMessage(ErrorMessage.AbilityCannotDetonateAtThisTime,
                         delegate { return Mine != null ? (Mine.Lifetime - Mine.LifetimeRemaining) / TimeToDetonate : 1f; }, 0);
                 }
             }

@@ -90,7 +90,7 @@ namespace CydeTia.Gameplay.Abilities.ProjectileAbilities.Mines
 
             //Handle the mine trying to detonate too soon...
             if (CanAddErrorMessage())
-                AddErrorMessage(ErrorMessage.CoolDown, () => { return Mine != null ? (Mine.Lifetime - Mine.LifetimeRemaining) / TimeToDetonate : 1f; }, 0f);
+                AddErrorMessage(ErrorMessage.AbilityCannotDetonateAtThisTime, () => { return Mine != null ? (Mine.Lifetime - Mine.LifetimeRemaining) / TimeToDetonate : 1f; }, 0f);
 
             return false;
         }

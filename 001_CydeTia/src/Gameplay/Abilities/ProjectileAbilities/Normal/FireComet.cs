@@ -48,7 +48,7 @@ namespace CydeTia.Gameplay.Abilities.ProjectileAbilities.Normal
             if (Field != null)
             {
                 if (CanAddErrorMessage())
-                    AddErrorMessage(ErrorMessage.AbilityExistingLocalField, () => Field == null ? 1 : (Field.Duration - Field.DurationLeft) / Field.Duration, 0);
+                    AddErrorMessage(ErrorMessage.AbilityAlreadyActive, () => Field == null ? 1 : (Field.Duration - Field.DurationLeft) / Field.Duration, 0);
                 return false;
             }
 

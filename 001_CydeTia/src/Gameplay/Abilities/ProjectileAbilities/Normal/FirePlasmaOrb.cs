@@ -118,7 +118,7 @@ namespace CydeTia.Gameplay.Abilities.ProjectileAbilities.Normal
             {
                 if (CanAddErrorMessage())
                 {
-                    AddErrorMessage(ErrorMessage.ABILITY_COOLDOWN_SPECIAL, delegate { return Orb != null ? (Orb.Lifetime - Orb.LifetimeRemaining) / Orb.Lifetime : 1f; }, 0f);
+                    AddErrorMessage(ErrorMessage.AbilityAlreadyActive, delegate { return Orb != null ? (Orb.Lifetime - Orb.LifetimeRemaining) / Orb.Lifetime : 1f; }, 0f);
                 }
                 return false;
             }

@@ -71,7 +71,7 @@ namespace CydeTia.Gameplay.Abilities.ProjectileAbilities.Normal
             {
                 if (CanAddErrorMessage())
                 {
-                    AddErrorMessage(ErrorMessage.BLINK_HASNT_FINISHED_YET, () =>
+                    AddErrorMessage(ErrorMessage.AbilityAlreadyActive, () =>
                     {
                         // Progress ratio for the error display, from 0 at spawn to 1 at expiry;
                         // falls back to 1 if the Field is cleared while the message is shown.

@@ -237,7 +237,7 @@ namespace CydeTia.Gameplay.Entities.Ships.PlayerShips
         {
             if (ActiveChargingAbility != null)
             {
-                ActiveChargingAbility.ControllerIndex = (sbyte)SPlayerIndex.One;
+                ActiveChargingAbility.ControllerIndex = (byte)SPlayerIndex.GamePad_One;
             }
             for (int i = 0; i < PrimaryAbilityNodes.Length; i++)
             {
@@ -274,7 +274,7 @@ namespace CydeTia.Gameplay.Entities.Ships.PlayerShips
             // rumble follow player two.
             if (ActiveChargingAbility != null)
             {
-                ActiveChargingAbility.ControllerIndex = (sbyte)SPlayerIndex.Two;
+                ActiveChargingAbility.ControllerIndex = (byte)SPlayerIndex.GamePad_Two;
             }
             for (int i = 0; i < SecondaryAbilityNodes.Length; i++)
             {
@@ -647,11 +647,11 @@ namespace CydeTia.Gameplay.Entities.Ships.PlayerShips
             {
                 // An index at or below One reaches the primary controller; None or anything above
                 // One reaches the second controller if one exists.
-                if (controllerIndex <= (int)SPlayerIndex.One)
+                if (controllerIndex <= (int)SPlayerIndex.GamePad_One)
                 {
                     InputManager.PrimaryController.RumblePackets.Add(rp);
                 }
-                if (controllerIndex == (int)SPlayerIndex.None || controllerIndex > (int)SPlayerIndex.One)
+                if (controllerIndex == (int)SPlayerIndex.None || controllerIndex > (int)SPlayerIndex.GamePad_One)
                 {
                     if (InputManager.SecondaryController != null)
                     {

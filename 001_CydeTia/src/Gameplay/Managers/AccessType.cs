@@ -1,0 +1,10 @@
+namespace CydeTia.Gameplay.Managers
+{
+    /// <summary>
+    /// The pilot's level of access to the game's content.
+    /// </summary>
+    public enum AccessType
+    {
+        Full
+    }
+}
