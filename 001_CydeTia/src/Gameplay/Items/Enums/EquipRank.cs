@@ -1,4 +1,4 @@
-namespace CydeTia.Gameplay.Items
+namespace CydeTia.Gameplay.Items.Enums
 {
     /// <summary>
     /// The rank of a piece of equipment; EquipmentManager builds its tables for these four.
