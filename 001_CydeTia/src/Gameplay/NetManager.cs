@@ -7,7 +7,6 @@ using ExitGames.Client.Photon;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics.PackedVector;
 using CydeTia.Gameplay.Entities;
-using Microsoft.Xna.Framework.GamerServices;
 using CydeTia.ScreenStates;
 using CydeTia.Gameplay.Missions;
 using CydeTia.Gameplay.Abilities;

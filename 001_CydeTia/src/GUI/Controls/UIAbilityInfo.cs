@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using System.Windows.Forms;
 using CydeTia.Gameplay.ActorSystem;
 using CydeTia.Graphics.Particles;
 using CydeTia.GameStateManagement.Screens.UIScreens;

@@ -7,9 +7,7 @@ using CydeTia.Util;
 using CydeTia.Gameplay.Input.Gamepads;
 using System.Net.NetworkInformation;
 using Microsoft.Xna.Framework;
-using System.Windows.Forms;
 using Microsoft.Xna.Framework.Graphics;
-using System.Windows.Forms.VisualStyles;
 using CydeTia.Gameplay.Managers;
 using System.Runtime.InteropServices;
 using CydeTia.Gameplay.Entities.Ships.PlayerShips;
@@ -487,11 +485,9 @@ namespace CydeTia.Gameplay.Input
                 // 0.0125 / 2 = 0.75.
                 MouseWheelDelta = (MouseState.ScrollWheelValue - MouseLastState.ScrollWheelValue) * MOUSE_WHEEL_SENSE / (float)Math.Sqrt(ClientManager.TS);
 
-                // Re-centring after the read keeps the next frame's delta relative to the centre.
-                // Clipping the cursor to the client area keeps it inside the window while the game
-                // is active.
+                // Re-centring after the read keeps the next frame's delta relative to the centre,
+                // and keeps the cursor inside the window while the game is active.
                 Microsoft.Xna.Framework.Input.Mouse.SetPosition(center.X, center.Y);
-                System.Windows.Forms.Cursor.Clip = new System.Drawing.Rectangle(clientRec.X, clientRec.Y, clientRec.Width, clientRec.Height);
                 
                 // The last states are saved only while active, so the first frame back compares
                 // against the state from before focus was lost.
@@ -885,7 +881,7 @@ namespace CydeTia.Gameplay.Input
         /// <param name="typeLogic"></param>
         public static void AddKeyTypedLogic(Action<char> typeLogic)
         {
-            // The Windows message filter is installed only for the first listener, and
+            // The window's text input handler is installed only for the first listener, and
             // RemoveKeyTypedLogic removes it when the last listener is gone. Because of that, adds
             // and removes must be paired with the same delegate.
             if (Filter == null)
@@ -896,13 +892,13 @@ namespace CydeTia.Gameplay.Input
         }
 
         /// <summary>
-        /// Removes the text entry logic, and if no more text entries exists globally after this removal, then the KeyFilter MessageFilter is released and all job are balanced.
+        /// Removes the text entry logic, and if no more text entries exists globally after this removal, then the KeyFilter text input handler is released and all job are balanced.
         /// </summary>
         /// <param name="typeLogic"></param>
         public static void RemoveKeyTypedLogic(Action<char> typeLogic)
         {
             // Removing a delegate that was never added still reaches EndFilteringType if the list
-            // is empty, and it then passes a null Filter.
+            // is empty, and it then removes a handler that is not installed, which does nothing.
             KeyTyped -= typeLogic;
             if (KeyTyped == null)
             {
@@ -941,65 +937,29 @@ namespace CydeTia.Gameplay.Input
             Microsoft.Xna.Framework.Input.Mouse.SetPosition(ClientManager.Game.Window.ClientBounds.Width / 2, ClientManager.Game.Window.ClientBounds.Height / 2);
         }
         /// <summary>
-        /// This function is to do with pulling in key chord information ie shift+seven = '&' as opposed to Q+seven = '/' using xna process alone
-        /// is impossible. Currently it will switch the messages over to a legacy process which will use winforms to track key chords,
-        /// It also diminishes the opportunity to automatically know when a user releases a key by the legacy process. Some keyboards may specifically
-        /// called the keupmsg instead of a followup wm keydown to notify the process a key was released, however many keyboards may not work this way, and enabling key repeat simply will not work.
+        /// Pulls in key chord information, ie shift+seven = '&' as opposed to Q+seven = '/', which the keyboard state alone
+        /// cannot give: the window's TextInput event carries each typed character with its chord already applied.
         /// </summary>
         static void BeginFilteringType()
         {
             Filter = new KeyFilter();
-            Application.AddMessageFilter(Filter);
+            ClientManager.Game.Window.TextInput += KeyFilter.OnTextInput;
         }
         static void EndFilteringType()
         {
-            Application.RemoveMessageFilter(Filter);
+            ClientManager.Game.Window.TextInput -= KeyFilter.OnTextInput;
             Filter = null;
         }
 
-        //This is a memory intensive class used in filtering for key massaging. Because it's memory intensive we release it as much as possible and only use it as a last resort for key chords
-        public class KeyFilter : IMessageFilter
+        //Marks that text entry is being listened for; the window's text input is passed on only while it exists
+        public class KeyFilter
         {
-            const int WM_KEYDOWN = 0x0100;//only works with roughly 40 messages because WM_KEYUP is hijacked... needed for rapid entry
-
-            const int WCHAR_EVENT = 0x0102;
-            [DllImport("User32.dll", CharSet = CharSet.Auto, CallingConvention = System.Runtime.InteropServices.CallingConvention.StdCall)]
-            public static extern bool TranslateMessage(IntPtr msg);
-
-            public bool PreFilterMessage(ref System.Windows.Forms.Message m)
+            public static void OnTextInput(object sender, TextInputEventArgs e)
             {
-
-                if (m.Msg == WM_KEYDOWN)
+                if (KeyTyped != null)
                 {
-                    // The message is copied into unmanaged memory because TranslateMessage needs a
-                    // pointer. That call creates the WM_CHAR message which carries the character
-                    // with Shift and other chords already applied.
-                    IntPtr msg = Marshal.AllocHGlobal(Marshal.SizeOf(m));//DIY "key chords" that do not rely on down key order
-                    try
-                    {
-                        Marshal.StructureToPtr(m, msg, true);
-                        TranslateMessage(msg);
-                    }
-                    finally
-                    {
-                        Marshal.FreeHGlobal(msg);
-                    }
-
+                    KeyTyped(e.Character);
                 }
-                else if (m.Msg == WCHAR_EVENT)
-                {
-                    // WParam of the character message holds the typed character, already combined
-                    // with its chord.
-                    var key = (char)(int)m.WParam;
-                    if (KeyTyped != null)
-                    {
-                        KeyTyped(key);
-                    }
-                }
-
-                // Returning false lets every message continue, so the game still receives its
-                // normal input.
-                return false;
             }
         }
     }

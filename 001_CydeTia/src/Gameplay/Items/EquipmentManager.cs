@@ -6,7 +6,6 @@ using CydeTia.Util.DataStructures;
 using CydeTia.Gameplay.Items.Enums;
 using CydeTia.Util.IO;
 using CydeTia.Util;
-using Microsoft.Xna.Framework.GamerServices;
 using Microsoft.Xna.Framework;
 using CydeTia.Util.Drawing.Colors;
 using CydeTia.Gameplay.Ships;

@@ -2,7 +2,6 @@ namespace CydeTia.Gameplay.Managers
 {
     using System;
     using System.Collections.Generic;
-    using System.Drawing;
     using System.IO;
     using System.Linq;
     using Gameplay.EventSystem;
@@ -18,7 +17,6 @@ namespace CydeTia.Gameplay.Managers
     using Graphics.ThreeDimensional.ParticleSystem.Particles;
     using Microsoft.Xna.Framework;
     using Microsoft.Xna.Framework.Graphics;
-    using System.Windows.Forms;
     using Microsoft.Xna.Framework.Storage;
     using Audio;
     using Util;
@@ -239,7 +237,7 @@ namespace CydeTia.Gameplay.Managers
             var h = 720;
             const float screenRatio = 2f / 3f;
 
-            var resolution = SystemInformation.PrimaryMonitorSize;
+            var resolution = GraphicsAdapter.DefaultAdapter.CurrentDisplayMode;
             w = resolution.Width;
             h = resolution.Height;
             Strings.Add("Video", new Dictionary<string, string>());
@@ -1144,7 +1142,7 @@ namespace CydeTia.Gameplay.Managers
             {
                 // Only windowed modes touch the border: plain Windowed gets a fixed single border
                 // and Windowed Borderless gets none.
-                Control.FromHandle(game.Window.Handle).FindForm().FormBorderStyle = Strings["Video"][DisplayMode] == Display_Windowed ? FormBorderStyle.FixedSingle : FormBorderStyle.None;
+                game.Window.IsBorderless = Strings["Video"][DisplayMode] != Display_Windowed;
             }
         }
 

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using System.Windows.Forms;
 using CommunityExpressNS;
 using Microsoft.Xna.Framework;
 using CydeTia.Algorithms;

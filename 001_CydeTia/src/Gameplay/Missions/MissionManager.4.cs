@@ -1,7 +1,5 @@
 using System;
 using System.Diagnostics.Contracts;
-using System.Drawing;
-using System.Windows.Forms;
 using Microsoft.Xna.Framework;
 using CydeTia.Gameplay.Buffs;
 using CydeTia.Gameplay.Buffs.BaseTypes;

@@ -2,7 +2,6 @@ using CydeTia.Gameplay.Factions;
 using Microsoft.Xna.Framework;
 using CydeTia.Gameplay.Entities;
 using CydeTia.Gameplay.Entities.Ships;
-using System.Windows.Forms;
 using CydeTia.Util;
 using CydeTia.Gameplay.Missions;
 using CydeTia.Graphics.ThreeDimensional.Models;

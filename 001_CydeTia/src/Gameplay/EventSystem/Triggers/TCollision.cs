@@ -25,7 +25,6 @@ using CydeTia.Gameplay.Weapons.Projectiles.Chargeables;
 using CydeTia.Gameplay.Weapons.Projectiles;
 using CydeTia.Gameplay.Missions;
 using CydeTia.Gameplay.Entities.Ships.AIShips;
-using System.Windows.Forms;
 using System.IO;
 using CydeTia.Gameplay.WaypointSystem.Progression;
 using CydeTia.Gameplay.WaypointSystem;

@@ -18,7 +18,6 @@ using CydeTia.Gameplay.Events;
 using CydeTia.Interfaces;
 using CydeTia.Graphics.TwoDimensional.SpriteSheets;
 using CydeTia.Graphics.ThreeDimensional.Sprite3D;
-using System.Windows.Forms;
 using CydeTia.Gameplay.Obstacles;
 using CydeTia.Gameplay.Weapons.Projectiles.Chargeables;
 using CydeTia.Gameplay.Weapons.Projectiles;

@@ -4,7 +4,6 @@ using Microsoft.Xna.Framework;
 using CydeTia.Gameplay.Entities;
 using CydeTia.Gameplay.Entities.Ships;
 using CydeTia.Gameplay.Entities.Projectiles;
-using System.Windows.Forms;
 using Microsoft.Xna.Framework.Graphics;
 namespace CydeTia.Graphics.ThreeDimensional.Models
 {

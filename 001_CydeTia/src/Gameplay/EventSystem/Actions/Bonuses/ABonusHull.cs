@@ -5,7 +5,6 @@ using CydeTia.Gameplay.Factions;
 using CydeTia.GameStateManagement;
 using Microsoft.Xna.Framework;
 using CydeTia.GUI.Controls;
-using System.Windows.Forms;
 using CydeTia.GameStateManagement.Screens.UIScreens;
 
 namespace CydeTia.Gameplay.EventSystem.Actions.Bonuses
