@@ -4,7 +4,6 @@
 
 using System.Collections;
 using System.Collections.Generic;
-using ExitGames.Client.Photon;
 
 namespace ExitGames.Client.Photon.LoadBalancing
 {

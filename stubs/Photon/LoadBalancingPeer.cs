@@ -2,7 +2,6 @@
 // settings, traffic statistics and DebugLevel. It is never connected: OpRaiseEvent sends nothing.
 
 using System.Collections;
-using ExitGames.Client.Photon;
 
 namespace ExitGames.Client.Photon
 {
@@ -43,8 +42,8 @@ namespace ExitGames.Client.Photon.LoadBalancing
         /// <summary>
         /// How many channels sends may use
         /// </summary>
-        public byte ChannelCount = 2;
-        public DebugLevel DebugOut = DebugLevel.WARNING;
+        public byte ChannelCount;
+        public DebugLevel DebugOut;
         /// <summary>
         /// Round trip to the server in milliseconds
         /// </summary>

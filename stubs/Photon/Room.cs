@@ -16,13 +16,7 @@ namespace ExitGames.Client.Photon.LoadBalancing
         public byte MaxPlayers { get; set; }
         public bool IsOpen { get; set; }
         public bool IsVisible { get; set; }
-        public Hashtable CustomProperties { get; protected set; }
-
-        public RoomInfo(string name)
-        {
-            Name = name;
-            CustomProperties = new Hashtable();
-        }
+        public Hashtable CustomProperties { get; protected set; } = new Hashtable();
     }
 
     /// <summary>
@@ -34,12 +28,7 @@ namespace ExitGames.Client.Photon.LoadBalancing
         /// <summary>
         /// The players in the room, by ID
         /// </summary>
-        public Dictionary<int, Player> Players { get; protected set; }
-
-        public Room(string name) : base(name)
-        {
-            Players = new Dictionary<int, Player>();
-        }
+        public Dictionary<int, Player> Players { get; protected set; } = new Dictionary<int, Player>();
 
         /// <summary>
         /// The player with this ID, or null
