@@ -1,6 +1,5 @@
 using System;
 using CydeTia.Gameplay.Factions;
-using XACT3;
 using Microsoft.Xna.Framework.Audio;
 using Microsoft.Xna.Framework;
 

@@ -11,7 +11,6 @@ using CydeTia.Graphics;
 using CydeTia.Graphics.ThreeDimensional;
 using CydeTia.Graphics.ThreeDimensional.Models;
 using CydeTia.Graphics.ThreeDimensional.Models.Primitives;
-using CydeTia.Graphics.ThreeDimensional.Terrains;
 
 #endregion
 

@@ -13,7 +13,6 @@ using CydeTia.Graphics.TwoDimensional.GUI.Vertices;
 using CydeTia.Util;
 using CydeTia.Gameplay.Managers;
 using CydeTia.Util.SmartParams;
-using CydeTia.Gameplay.EventSystem.Events;
 
 namespace CydeTia.GUI
 {

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;
-using CydeTia.GUI.Alignments;
 using CydeTia.Graphics.TwoDimensional.GUI.Vertices;
 using CydeTia.GUI.Controls;
 using CydeTia.Gameplay;

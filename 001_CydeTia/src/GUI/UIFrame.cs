@@ -10,8 +10,8 @@ namespace CydeTia.GUI
     using Microsoft.Xna.Framework;
 
     using CydeTia.Graphics.TwoDimensional.GUI.Vertices;
-    using CydeTia.Rendering;
     using CydeTia.Util;
+    using CydeTia.GUI.Controls;
 
     /// <summary>
     /// Frame for UI that lets myself control everything inside!1

@@ -9,7 +9,6 @@ using CydeTia.Gameplay;
 using CydeTia.Gameplay.EventSystem;
 using CydeTia.Gameplay.Input;
 using CydeTia.GameStateManagement.Enums;
-using CydeTia.GameStateManagement.Screens.UIScreens.OptionsScreens.SettingsScreens;
 using CydeTia.Graphics;
 using CydeTia.Graphics.Cameras;
 using CydeTia.Graphics.ThreeDimensional.ConeSystem;

@@ -6,7 +6,6 @@ using CydeTia.Graphics.ThreeDimensional.ParticleSystem.Particles;
 using CydeTia.Gameplay.Missions;
 using CydeTia.GUI;
 using CydeTia.Gameplay.Managers;
-using CydeTia.Content;
 using CydeTia.Util;
 using Microsoft.Xna.Framework;
 using CydeTia.Gameplay;
@@ -17,12 +16,6 @@ using CydeTia.Gameplay.EventSystem.Actions.Bonuses;
 using CydeTia.Gameplay.EventSystem.Actions;
 using CydeTia.Gameplay.EventSystem;
 using CydeTia.Networking;
-using CydeTia.Gameplay.EventSystem.Conditions;
-using CydeTia.Gameplay.Managers.MissionManagers;
-using CydeTia.Graphics.ThreeDimensional.Screens;
-using CydeTia.Graphics.ThreeDimensional.Animations.Waypoints;
-using CydeTia.Gameplay.EventSystem.Actions.Modules;
-using CydeTia.Graphics.Screens;
 
 namespace CydeTia.GameStateManagement
 {

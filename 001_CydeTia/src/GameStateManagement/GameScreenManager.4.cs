@@ -12,7 +12,6 @@ using CydeTia.Graphics.ThreeDimensional.Models;
 using CydeTia.Graphics.ThreeDimensional.ParticleSystem.Particles;
 using CydeTia.GameStateManagement.Screens.UIScreens;
 using CydeTia.Gameplay.Items.Equip;
-using CydeTia.Gameplay.Systems.Save;
 
 using CydeTia.Gameplay.Input;
 using CydeTia.Gameplay.Input.Keyboards;
@@ -23,7 +22,6 @@ using XnaGamePadCapabilities = Microsoft.Xna.Framework.Input.GamePadCapabilities
 using XnaGamePadState = Microsoft.Xna.Framework.Input.GamePadState;
 using XnaButtonState = Microsoft.Xna.Framework.Input.ButtonState;
 using XnaKeys = Microsoft.Xna.Framework.Input.Keys;
-using XnaMouseButtons = Microsoft.Xna.Framework.Input.MouseButtons;
 
 using CydeTia.Gameplay.Managers;
 using CydeTia.Util;

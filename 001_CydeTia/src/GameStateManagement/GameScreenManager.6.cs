@@ -13,7 +13,6 @@ using CydeTia.Graphics.ThreeDimensional.Models;
 using CydeTia.Graphics.ThreeDimensional.ParticleSystem.Particles;
 using CydeTia.GUI;
 using CydeTia.GUI.Controls;
-using CydeTia.GUI.CustomizeScreens;
 using CydeTia.GameStateManagement.Screens;
 using CydeTia.GameStateManagement.Screens.UIScreens;
 using CydeTia.Gameplay.Managers;
@@ -26,7 +25,6 @@ using CydeTia.Gameplay.Missions;
 using CydeTia.Networking.Helpers;
 using CydeTia.Networking.Enums;
 using CydeTia.Gameplay.Entities;
-using CydeTia.GUI.CustomizeScreens.Controls;
 using CommunityExpressNS;
 
 namespace CydeTia.GameStateManagement {

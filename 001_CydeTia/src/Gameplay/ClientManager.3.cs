@@ -4,20 +4,13 @@ using System.Diagnostics;
 using System.Linq;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;
-using CydeTia.Config;
 using CydeTia.Gameplay.Abilities;
-using CydeTia.Gameplay.Effects;
 using CydeTia.Gameplay.Entities;
 using CydeTia.Gameplay.Factions;
-using CydeTia.Gameplay.Media;
-using CydeTia.Gameplay.Networking;
 using CydeTia.Gameplay.Obstacles;
-using CydeTia.Gameplay.Particles;
 using CydeTia.Gameplay.Projectiles;
-using CydeTia.Gameplay.StickyHands;
 using CydeTia.Gameplay.WaypointSystem;
 using CydeTia.Graphics;
-using CydeTia.Graphics.HUD;
 using CydeTia.Graphics.ThreeDimensional.Models;
 using CydeTia.Graphics.ThreeDimensional.Models.AttachedModels;
 using CydeTia.Graphics.ThreeDimensional.Sprite3D;
@@ -26,7 +19,6 @@ using CydeTia.Interfaces;
 using CydeTia.Util;
 using CydeTia.Util.DataStructures;
 using CydeTia.Gameplay.Abilities.LaserAbilities;
-using CydeTia.Util.Vertices;
 
 namespace CydeTia.Gameplay {
     public static partial class ClientManager {

@@ -17,11 +17,9 @@ using CydeTia.Graphics.Cameras;
 using CydeTia.Graphics.ThreeDimensional.Models;
 using CydeTia.Graphics.ThreeDimensional.Models.Hulls;
 using CydeTia.GameStateManagement.Screens.UIScreens.HudScreens;
-using CydeTia.Input;
 using CydeTia.Networking;
 using CydeTia.Util;
 using CydeTia.Util.DataStructures;
-using CydeTia.Upgrades;
 #endregion
 namespace CydeTia.Gameplay
 {

@@ -15,24 +15,18 @@ using CommunityExpressNS;
 
 using CydeTia.Audio;
 using CydeTia.Util;
-using CydeTia.Input;
 using CydeTia.Graphics;
 using CydeTia.Graphics.TwoDimensional.SpriteSheets;
-using CydeTia.Graphics.TwoDimensional.FontSprites;
 using CydeTia.Graphics.ThreeDimensional;
 using CydeTia.Graphics.ThreeDimensional.Sprite3D;
-using CydeTia.Graphics.ThreeDimensional.Models.ShipParts;
 using CydeTia.Graphics.ThreeDimensional.Models;
-using CydeTia.Graphics.ThreeDimensional.Models.TrailEffects;
 using CydeTia.Graphics.ThreeDimensional.Models.AttachedModels;
 using CydeTia.Graphics.ThreeDimensional.ParticleSystem.Particles;
 using CydeTia.Gameplay.Buffs;
-using CydeTia.Gameplay.Weapons;
 using CydeTia.Gameplay.Managers;
 using CydeTia.Gameplay.PowerUps;
 using CydeTia.Gameplay.Missions;
 using CydeTia.Gameplay.Fields;
-using CydeTia.Gameplay.PlayerClasses;
 using CydeTia.Gameplay.EventSystem;
 using CydeTia.Gameplay.Entities;
 using CydeTia.Gameplay.Entities.Ships;
@@ -45,10 +39,6 @@ using CydeTia.GameStateManagement.Screens;
 using WeaponDataEntry = System.Collections.Generic.KeyValuePair<CydeTia.Util.DataStructures.InstanceMethod<CydeTia.Gameplay.Entities.Ships.Ship>, CydeTia.Util.DataStructures.InstanceMethod<CydeTia.Gameplay.Entities.Ships.Ship>>;
 
 using CydeTia.Util.DataStructures;
-using CydeTia.Exceptions;
-using CydeTia.Internals.CustomPriorityQueue;
-using CydeTia.Gameplay.Entities.Pathfinding;
-using CydeTia.Network.Photon;
 
 namespace CydeTia.Gameplay
 {

@@ -3,10 +3,8 @@ using System.IO;
 using System.Reflection;
 
 using CydeTia.Audio;
-using CydeTia.Graphics.ThreeDimensional.Converters;
 using CydeTia.Graphics.ThreeDimensional.LineSystem;
 using CydeTia.Graphics.ThreeDimensional.LineSystem.Lines;
-using CydeTia.Graphics.ThreeDimensional.Cameras;
 using CydeTia.Graphics.ThreeDimensional.ParticleSystem;
 using CydeTia.Graphics.ThreeDimensional.ParticleSystem.Emitters;
 using CydeTia.Graphics.ThreeDimensional.ParticleSystem.Emitters.Burst;
@@ -16,33 +14,20 @@ using CydeTia.Graphics.ThreeDimensional.Models.AfterImage;
 using CydeTia.Graphics.ThreeDimensional.Models.AttachedModels;
 using CydeTia.Graphics.ThreeDimensional.Sprite3D;
 using CydeTia.Gameplay;
-using CydeTia.Gameplay.Cheats;
 using CydeTia.Gameplay.EventSystem;
 using CydeTia.Gameplay.Factions;
 using CydeTia.Gameplay.Fields;
-using CydeTia.Gameplay.Fleets;
 using CydeTia.Gameplay.Managers;
 using CydeTia.Gameplay.Obstacles;
 using CydeTia.Gameplay.PowerUps;
 using CydeTia.Gameplay.Projectiles;
 using CydeTia.Gameplay.Entities;
 using CydeTia.Gameplay.Entities.Ships;
-using CydeTia.Gameplay.Entities.Ships.SpawnIn;
-using CydeTia.Gameplay.Misc.RingCoin;
 using CydeTia.Gameplay.Rostrum;
 using CydeTia.Gameplay.WaypointSystem;
-using CydeTia.Gameplay.WorldMap;
-using CydeTia.Graphics.Gui.Text;
 using CydeTia.Util;
 using CydeTia.Util.DataStructures;
-using CydeTia.XNA;
-using CydeTia.XNA.Input.Actions;
-using CydeTia.XNA.Input.Devices;
-using CydeTia.XNA.Input.KeyHooks;
 
-using RingRunner.Input;
-using RingRunner.NetManager;
-using RingRunner.ReplaySystem;
 
 using Key = Microsoft.Xna.Framework.Input.Keys;
 using Microsoft.Xna.Framework;
@@ -144,9 +129,9 @@ namespace CydeTia.Gameplay
             set
             {
                 _LocalUIDSection = value;
-                if (RingRunner.NetManager.NetManager.LocalPeer == null)
+                if (NetManager.LocalPeer == null)
                     return;
-                RingRunner.NetManager.NetManager.LocalPeer.UIDSection = value;
+                NetManager.LocalPeer.UIDSection = value;
             }
         }
 

@@ -7,7 +7,6 @@ using CydeTia.Gameplay;
 using CydeTia.Util.DataStructures;
 using CydeTia.Util;
 using System.Collections;
-using CydeTia.Debugging;
 
 namespace CydeTia.Graphics
 {

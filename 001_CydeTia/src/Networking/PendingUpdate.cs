@@ -7,7 +7,6 @@ using Microsoft.Xna.Framework.Net;
 
 using CydeTia.Graphics;
 using CydeTia.Gameplay;
-using CydeTia.Gameplay.Performance;
 using CydeTia.Gameplay.Entities;
 using CydeTia.GUI;
 

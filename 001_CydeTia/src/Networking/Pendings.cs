@@ -3,7 +3,6 @@ using Microsoft.Xna.Framework;
 using CydeTia.Gameplay;
 using CydeTia.Gameplay.Entities;
 using CydeTia.Gameplay.Abilities;
-using CydeTia.Gameplay.Entities.PowerUps;
 using CydeTia.Util;
 
 namespace CydeTia.Networking

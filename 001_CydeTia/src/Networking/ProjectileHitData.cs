@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using Microsoft.Xna.Framework;
 using CydeTia.Gameplay;
-using CydeTia.Gameplay.Collision;
 using CydeTia.Gameplay.Entities;
 using CydeTia.Gameplay.Projectiles;
 using CydeTia.Util;

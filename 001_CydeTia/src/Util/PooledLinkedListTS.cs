@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using System.CodeDom;
-using CydeTia.Graphics.TwoDimensional.Rendering;
 using CydeTia.Util.DataStructures;
 
 namespace CydeTia.Util

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 
 using CydeTia.Gameplay;
 using CydeTia.Gameplay.Entities;
-using CydeTia.Gameplay.Entities.Friendly;
 using CydeTia.Gameplay.Entities.Ships;
 using CydeTia.Gameplay.Projectiles;
 

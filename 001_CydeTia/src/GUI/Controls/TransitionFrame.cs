@@ -8,24 +8,14 @@ using CydeTia.Gameplay.Factions;
 using CydeTia.Gameplay.Projectiles;
 using CydeTia.Graphics;
 using CydeTia.Graphics.Cameras;
-using CydeTia.Graphics.PlanetF;
 using CydeTia.Graphics.ThreeDimensional;
-using CydeTia.Graphics.ThreeDimensional.Lights;
 using CydeTia.Graphics.ThreeDimensional.Models;
-using CydeTia.Graphics.ThreeDimensional.Models.BoundingBoxes;
-using CydeTia.Graphics.ThreeDimensional.Models.Terrain;
 using CydeTia.Gameplay.Obstacles;
 using CydeTia.Graphics.ThreeDimensional.ParticleSystem;
-using CydeTia.Gameplay.Factions.AI;
 using CydeTia.Graphics.ThreeDimensional.VertexStreams;
-using CydeTia.Gameplay.Powerups;
-using CydeTia.Graphics.ThreeDimensional.MeshStreams;
-using CydeTia.Gameplay.Networking;
 using CydeTia.Interfaces;
 using CydeTia.Util;
-using CydeTia.GUI.AstroComputers;
 using CydeTia.GUI.Controls;
-using CydeTia.GUI.Hud;
 using CydeTia.Util.SmartParams;
 
 namespace CydeTia.GUI.Controls

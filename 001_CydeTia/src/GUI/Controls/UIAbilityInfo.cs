@@ -1,6 +1,4 @@
 using System.Collections.Generic;
-using CydeTia.Gameplay.ActorSystem;
-using CydeTia.Graphics.Particles;
 using CydeTia.GameStateManagement.Screens.UIScreens;
 using Microsoft.Xna.Framework;
 using CydeTia.Graphics.TwoDimensional.GUI.Vertices;

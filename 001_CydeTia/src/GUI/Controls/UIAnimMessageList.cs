@@ -6,9 +6,7 @@ using CydeTia.Util;
 using CydeTia.Gameplay;
 using CydeTia.Graphics.ThreeDimensional.ParticleSystem.Particles;
 using CydeTia.Graphics.TwoDimensional;
-using CydeTia.Graphics.TwoDimensional.GUI.Rendering;
 using CydeTia.Graphics.TwoDimensional.GUI.Vertices;
-using CydeTia.Graphics.TwoDimensional.GUI.Controls;
 
 namespace CydeTia.GUI.Controls
 {

@@ -7,7 +7,6 @@ using CydeTia.GameStateManagement;
 using CydeTia.GameStateManagement.Screens.UIScreens;
 using CydeTia.Gameplay;
 using CydeTia.Gameplay.EventSystem;
-using CydeTia.Gameplay.InputManager;
 using CydeTia.Graphics.TwoDimensional.GUI.Vertices;
 using CydeTia.Util;
 

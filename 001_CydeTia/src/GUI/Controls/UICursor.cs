@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using Microsoft.Xna.Framework;
-using CydeTia.GameStateManagement.Screens.UserControlScreens;
 using CydeTia.Graphics.ThreeDimensional.ParticleSystem.Particles;
 using CydeTia.Graphics.TwoDimensional.GUI.Vertices;
 using CydeTia.Graphics.TwoDimensional.SpriteSheets;

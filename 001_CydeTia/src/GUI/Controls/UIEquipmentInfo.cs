@@ -6,7 +6,6 @@ using CydeTia.Gameplay.Abilities;
 using CydeTia.Gameplay.Items.Equip;
 using CydeTia.Gameplay.Items.Stat;
 using CydeTia.Gameplay.Items;
-using CydeTia.Gameplay.InputManager;
 using CydeTia.Graphics.TwoDimensional.GUI.Vertices;
 using CydeTia.Util;
 

@@ -3,7 +3,6 @@ using Microsoft.Xna.Framework.Graphics;
 using CydeTia.Gameplay;
 using CydeTia.Gameplay.Entities;
 using CydeTia.Gameplay.EventSystem;
-using CydeTia.Gameplay.Statics;
 using CydeTia.Graphics.TwoDimensional.SpriteSheets;
 using CydeTia.Util;
 using CydeTia.Graphics.TwoDimensional.GUI.Vertices;

@@ -4,11 +4,9 @@ namespace CydeTia.GUI.Controls
     using Microsoft.Xna.Framework.Graphics;
     using CydeTia.Gameplay;
     using CydeTia.Gameplay.Factions;
-    using CydeTia.Gameplay.Objects.DynamicObjects.Ships;
     using CydeTia.GameStateManagement.Screens.UIScreens.HangerScreens;
     using CydeTia.Graphics;
     using CydeTia.Graphics.ThreeDimensional.Models;
-    using CydeTia.Graphics.ThreeDimensional.Models.TexturesAndMaps;
 
     /// <summary>
     /// Draws the selected hull as a rotating, environment-lit preview in the hangar; it carries no

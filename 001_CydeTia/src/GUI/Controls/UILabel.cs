@@ -1,9 +1,6 @@
 using Microsoft.Xna.Framework;
 using CydeTia.Graphics.ThreeDimensional.ParticleSystem.Particles;
 using CydeTia.Graphics.TwoDimensional.GUI.Vertices;
-using CydeTia.GUI.Controller;
-using CydeTia.GUI.Items;
-using CydeTia.GUI.Triggers;
 using CydeTia.GameStateManagement.Screens.UIScreens;
 using System;
 using System.Linq;

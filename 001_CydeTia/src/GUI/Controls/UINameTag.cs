@@ -4,12 +4,9 @@ using CydeTia;
 using CydeTia.Gameplay;
 using CydeTia.Gameplay.Entities;
 using CydeTia.Gameplay.EventSystem;
-using CydeTia.Input;
 using CydeTia.Graphics.ThreeDimensional.ParticleSystem.Particles;
 using CydeTia.Graphics.TwoDimensional;
-using CydeTia.Graphics.TwoDimensional.GUI.Rendering;
 using CydeTia.Graphics.TwoDimensional.GUI.Vertices;
-using CydeTia.Graphics.TwoDimensional.GUI.Controls;
 using CydeTia.GameStateManagement.Screens.UIScreens;
 
 namespace CydeTia.GUI.Controls

@@ -2,13 +2,10 @@ using System.Collections.Generic;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;
 using CydeTia;
-using CydeTia.Input;
 using CydeTia.Util;
 using CydeTia.Graphics.ThreeDimensional.ParticleSystem.Particles;
 using CydeTia.Graphics.TwoDimensional;
-using CydeTia.Graphics.TwoDimensional.GUI.Rendering;
 using CydeTia.Graphics.TwoDimensional.GUI.Vertices;
-using CydeTia.Graphics.TwoDimensional.GUI.Controls;
 using CydeTia.GameStateManagement.Screens.UIScreens;
 
 namespace CydeTia.GUI.Controls

@@ -1,5 +1,4 @@
 using Microsoft.Xna.Framework;
-using CydeTia.GUI.Alignments;
 using CydeTia.Graphics.TwoDimensional.GUI.Vertices;
 using CydeTia.Util.DataStructures;
 using CydeTia.Gameplay.EventSystem;

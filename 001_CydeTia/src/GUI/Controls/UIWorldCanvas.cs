@@ -1,6 +1,5 @@
 using CydeTia.GameStateManagement.Screens.UIScreens;
 using CydeTia.GUI.Controls;
-using CydeTia.GUI.Items;
 
 namespace CydeTia.GUI.Controls {
     /// <summary>

@@ -18,7 +18,6 @@ using CydeTia.GUI;
 using CydeTia.Gameplay.Entities;
 using CydeTia.Gameplay.Projectiles;
 using CydeTia.Gameplay.Entities.Ships.AIShips;
-using CydeTia.Gameplay.Entities.NonShips;
 using CydeTia.Gameplay.Buffs.BaseTypes;
 using CydeTia.Gameplay.Buffs.Enums;
 using CydeTia.Networking;

@@ -1,4 +1,3 @@
-using CommunityExpress;
 using CydeTia.Gameplay.Items;
 
 namespace CydeTia.Gameplay.Abilities

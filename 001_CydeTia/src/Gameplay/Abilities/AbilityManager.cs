@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using CydeTia.Gameplay.Abilities;
 using Microsoft.Xna.Framework;
 using CydeTia.Gameplay.Abilities.ProjectileAbilities.Normal;
-using CydeTia.Gameplay.Abilities.ProjectileAbilities.Spell;
 using CydeTia.Gameplay.Abilities.ArchetypeAbilities;
 using CydeTia.Gameplay.Abilities.MovementAbilities;
 using CydeTia.Graphics.ThreeDimensional.Models;

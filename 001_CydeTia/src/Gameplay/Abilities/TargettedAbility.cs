@@ -1,8 +1,6 @@
 using System;
 using Microsoft.Xna.Framework;
 using CydeTia.Gameplay.Entities;
-using CydeTia.Gameplay.AI;
-using CydeTia.Gameplay.Effects;
 using CydeTia.Audio;
 using CydeTia.Util;
 using CydeTia.Gameplay.Entities.Ships.AIShips;
@@ -11,7 +9,6 @@ using CydeTia.Graphics.ThreeDimensional;
 using CydeTia.Graphics.ThreeDimensional.ParticleSystem.Particles;
 using CydeTia.Gameplay.Obstacles;
 using CydeTia.Graphics.ThreeDimensional.ParticleSystem.Emitters;
-using CydeTia.Gameplay.Weapons;
 using CydeTia.GUI;
 
 #region Namespaces

@@ -18,11 +18,7 @@ using CydeTia.Gameplay.Abilities;
 using System.Runtime;
 using CydeTia.Util;
 using CydeTia.Gameplay.Items;
-using CydeTia.Gameplay.Abilities.BulletAbilities;
 using CydeTia.Gameplay.Abilities.ProjectileAbilities;
-using CydeTia.Gameplay.Abilities.BulkCarrierAbilities;
-using CydeTia.Gameplay.Abilities.OrbitingProjectileAbilities;
-using CydeTia.Gameplay.Abilities.SwarmAbilities;
 using CydeTia.Graphics.ThreeDimensional.Sprite3D;
 
 namespace CydeTia.Gameplay.Buffs {

@@ -8,10 +8,8 @@ using CydeTia.Gameplay.Entities.Ships;
 using CydeTia.Graphics;
 using CydeTia.Graphics.ThreeDimensional.Models.AttachedModels;
 using CydeTia.Audio;
-using CydeTia.Gameplay.EventSystem.Events;
 using CydeTia.Util;
 using CydeTia.Gameplay.Abilities;
-using CydeTia.Graphics.Textures2d;
 
 namespace CydeTia.Gameplay.Buffs
 {

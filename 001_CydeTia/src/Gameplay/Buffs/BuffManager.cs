@@ -4,34 +4,14 @@ using System.Collections.Generic;
 using CydeTia.Gameplay.Buffs.BaseTypes;
 using CydeTia.Util;
 using CydeTia.Util.DataStructures;
-using CydeTia.Gameplay.Buffs.Cooldowns;
-using CydeTia.Gameplay.Buffs.Setting;
 using CydeTia.Gameplay.Entities;
-using CydeTia.Gameplay.Entities.Ratings;
-using CydeTia.Gameplay.Entities.Weapons;
-using CydeTia.Gameplay.Entities.Projectiles;
 using CydeTia.Gameplay.EventSystem;
 using CydeTia;
-using CydeTia.Gameplay.Entities.Authority;
-using CydeTia.Gameplay.Buffs.ShieldCalc;
-using Photon;
 using Microsoft.Xna.Framework;
-using CydeTia.Renderer;
-using CydeTia.Renderer.CoreSubs;
-using CydeTia.Renderer.States;
-using CydeTia.Gameplay.Effects;
-using CydeTia.Gameplay.Battle;
-using CydeTia.MOBA;
 using Microsoft.Xna.Framework.Graphics;
-using CydeTia.Renderer.Modules;
 using Microsoft.Xna.Framework.Audio;
-using CydeTia.Gameplay.Loot;
-using CydeTia.Gameplay.Ship.Director;
 using System.Collections;
 using CydeTia.Gameplay.Buffs;
-using CydeTia.Gameplay.Entities.CommandFramework;
-using CydeTia.Etc;
-using CydeTia.Etc.EventArguments;
 
 namespace CydeTia.Gameplay.Buffs
 {

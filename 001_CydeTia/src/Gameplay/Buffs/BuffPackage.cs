@@ -5,6 +5,7 @@ namespace CydeTia.Gameplay.Buffs {
     using System.Collections.Generic;
     using System;
     using Util;
+    using CydeTia.Gameplay.Buffs.BaseTypes;
 
     /// <summary>
     /// Group of buffs removed together: unapplying any one unapplies them all.

@@ -1,4 +1,3 @@
-using CydeTia.Constants;
 using CydeTia.Gameplay.Abilities;
 
 namespace CydeTia.Gameplay.Entities

@@ -4,7 +4,6 @@ using Microsoft.Xna.Framework;
 using CydeTia.Gameplay.Entities;
 using CydeTia.Gameplay.Managers;
 using CydeTia.GameStateManagement.Screens.UIScreens.HudScreens;
-using CydeTia.GUI.UIThemes;
 using CydeTia.Util;
 using CydeTia.Util.DataStructures;
 

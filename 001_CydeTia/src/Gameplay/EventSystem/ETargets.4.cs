@@ -4,24 +4,11 @@ using System.Timers;
 
 using CydeTia.Gameplay.Entities;
 using CydeTia.Gameplay.Factions;
-using CydeTia.GameplayWrappers;
-using CydeTia.Gameplay.Maps;
 using CydeTia.Graphics.ThreeDimensional;
-using CydeTia.Gameplay.Phases;
-using CydeTia.MetaData;
-using CydeTia.Gameplay.Entities.Special;
 using CydeTia.Graphics.ThreeDimensional.Models;
 using CydeTia.Gameplay.Entities.Ships;
-using CydeTia.Graphics2D.HUD;
-using CydeTia.Gameplay.Experiments;
 using Microsoft.Xna.Framework;
-using CydeTia.Gameplay.Entities.Cranks;
 using CydeTia.Gameplay.Abilities;
-using CydeTia.Gameplay.EventSystem.Filters;
-using CydeTia.Gameplay.Displayables;
-using CydeTia.Gameplay.Sequences;
-using CydeTia.Graphics.Screens;
-using CydeTia.Gameplay.Ring;
 
 namespace CydeTia.Gameplay.EventSystem
 {

@@ -1,20 +1,12 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using Common.FiniteStateMachine;
-using Common.Util;
-using NetEngine;
 using CydeTia.Gameplay.Entities;
 using CydeTia.Gameplay.Factions;
-using CydeTia.Graphics.CrossPlatform;
 using CydeTia.Graphics.ThreeDimensional.Models;
 using CydeTia.Util;
 using CydeTia.Util.DataStructures;
-using CydeTia.Util.Math;
-using CydeTia.Util.Prefab;
 using Microsoft.Xna.Framework;
-using CydeTia.Languages;
-using CydeTia.Graphics.ThreeDimensional.Models.XNA;
 
 namespace CydeTia.Gameplay.EventSystem
 {

@@ -10,7 +10,6 @@ using Microsoft.Xna.Framework.Content;
 
 using CydeTia.Util;
 using CydeTia.Gameplay;
-using CydeTia.Storage;
 using CydeTia.Gameplay.Entities;
 using CydeTia.Gameplay.Missions;
 using CydeTia.Gameplay.Abilities;
@@ -19,25 +18,17 @@ using CydeTia.Gameplay.WaypointSystem;
 using CydeTia.Gameplay.Projectiles;
 using CydeTia.Gameplay.Buffs;
 using CydeTia.Gameplay.Items;
-using CydeTia.Gameplay.Abilities.Specific;
 using CydeTia.Gameplay.Managers;
-using CydeTia.Gameplay.Perks;
 using CydeTia.Graphics;
-using CydeTia.Graphics.UI;
 using CydeTia.Graphics.PostProcessing;
-using CydeTia.Graphics.Particles;
 using CydeTia.Graphics.ThreeDimensional;
 using CydeTia.Graphics.ThreeDimensional.Models;
-using CydeTia.Graphics.ThreeDimensional.Effects;
-using CydeTia.Graphics.ThreeDimensional.Effects.Beams;
 using CydeTia.Audio;
 using CydeTia.Networking;
 using CydeTia.GameStateManagement.Screens;
 using CydeTia.GameStateManagement.Screens.UIScreens.HudScreens;
 using CydeTia.Gameplay.EventSystem.Triggers;
-using CydeTia.GameStateManagement.Screens.ShipSelectScreens;
 using CydeTia.Gameplay.EventSystem.Actions;
-using CydeTia.Graphics.ThreeDimensional.Primitives;
 using CydeTia.Util.DataStructures;
 
 namespace CydeTia.Gameplay.EventSystem

@@ -3,13 +3,10 @@ using System.Collections.Generic;
 using System.Linq;
 using CydeTia.Gameplay.Projectiles;
 using CydeTia.Graphics.ThreeDimensional.VertexStreams;
-using CydeTia.Gameplay.Map;
 using CydeTia.Gameplay.Entities;
 
-using CydeTia.Gameplay.Zones;
 using CydeTia;
 using Microsoft.Xna.Framework;
-using CydeTia.Graphics.ThreeDimensional.Particles;
 using CydeTia.Graphics.ThreeDimensional.ParticleSystem.Particles;
 using CydeTia.Graphics.TwoDimensional.SpriteSheets;
 using CydeTia.Graphics.ThreeDimensional.Sprite3D;

@@ -1,7 +1,6 @@
 namespace CydeTia.Gameplay.Input {
 	using System.Collections.Generic;
 	using Microsoft.Xna.Framework.Input;
-	using CydeTia.Gameplay.Input.Gamepads;
 	using CydeTia.Gameplay.Input.Rumble;
 	using CydeTia.Util;
 	using System;

@@ -1,6 +1,5 @@
 using Microsoft.Xna.Framework.Input;
 using CydeTia.Gameplay.Input.Keyboards;
-using CydeTia.Gameplay.Input.Gamepads;
 
 namespace CydeTia.Gameplay.Input
 {

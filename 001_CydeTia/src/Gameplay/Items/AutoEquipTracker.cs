@@ -1,17 +1,8 @@
 using CydeTia.Gameplay.Items.Equip;
 using CydeTia.Networking;
-using CydeTia.Networking.Data;
 using CydeTia.Gameplay.Entities;
-using CydeTia.Gameplay.Entities.Components;
-using CydeTia.Gameplay.Entities.Enum;
 using CydeTia.Gameplay.Entities.Ships.AIShips;
-using CydeTia.Gameplay.Entities.Ships.AIShips.Modifiers;
-using CydeTia.Gameplay.Entities.Ships.Player.Leveling;
-using CydeTia.Gameplay.Entities.Structures;
 using CydeTia.Gameplay.Factions;
-using CydeTia.Gameplay.Items.Enum;
-using CydeTia.Gameplay.Items.Equip.Enum;
-using CydeTia.Gameplay.Items.Meta;
 using CydeTia.Gameplay.Abilities;
 using Microsoft.Xna.Framework;
 

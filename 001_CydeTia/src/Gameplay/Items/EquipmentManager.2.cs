@@ -9,8 +9,6 @@ using CydeTia.Gameplay.EventSystem;
 using CydeTia.Gameplay.Items.Enums;
 using CydeTia.Gameplay.Missions;
 using CydeTia.GameStateManagement.Screens;
-using CydeTia.GameStateManagement.Screens.UIScreens.EquipStoreScreens;
-using CydeTia.AssetManagement.Text.TextItems;
 using CydeTia.Util;
 using CydeTia.Util.DataStructures;
 

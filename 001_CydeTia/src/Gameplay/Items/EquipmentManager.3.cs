@@ -14,6 +14,7 @@ using CydeTia.Graphics.ThreeDimensional.Models.AttachedModels;
 using Managers;
 using Entities.Ships;
 using Graphics.ThreeDimensional.Models;
+using CydeTia.Gameplay.Entities.Ships;
 
 public static partial class EquipmentManager
 {

@@ -4,12 +4,8 @@ using CydeTia.Gameplay.Items.Equip;
 using CydeTia.Gameplay.Items.Equip.Specialized;
 using CydeTia.Util.DataStructures;
 using CydeTia.Gameplay.Items.Enums;
-using CydeTia.Util.IO;
 using CydeTia.Util;
 using Microsoft.Xna.Framework;
-using CydeTia.Util.Drawing.Colors;
-using CydeTia.Gameplay.Ships;
-using CydeTia.Gameplay.Ships.Enums;
 #if RingRunnerPLUS
 using RingRunnerPlusLib.Commerce.Store;
 using RingRunnerPlusLib.Commerce.Unlocks;

@@ -20,7 +20,7 @@ namespace CydeTia.Gameplay.Managers
     using Microsoft.Xna.Framework.Storage;
     using Audio;
     using Util;
-    using Systems.StatusEffects.Buffs.Ships;
+    using CydeTia.Gameplay.Entities.Ships.AIShips;
 
     //Manages all options and their values.
     public static class OptionsManager

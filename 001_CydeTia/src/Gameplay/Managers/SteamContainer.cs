@@ -1,5 +1,4 @@
 namespace CydeTia.Gameplay.Managers {
-	using CydeTia.Extensions;
 	using System;
 	using System.Collections.Generic;
 	using System.IO;

@@ -4,35 +4,19 @@ using Microsoft.Xna.Framework;
 using CydeTia.Audio;
 using CydeTia.Util;
 using CydeTia.Graphics.ThreeDimensional;
-using CydeTia.Graphics.ThreeDimensional.ParticleSystem.NoLimit;
 
-using CydeTia.Gameplay.Skills.ShipSkills;
 using CydeTia.Gameplay.Abilities;
 using CydeTia.Gameplay.Abilities.ChargedAbilities;
 using CydeTia.Gameplay.Entities.Ships;
 using CydeTia.Gameplay.Entities.Ships.AIShips;
-using CydeTia.Gameplay.Entities.Ships.AIShips.Enums;
-using CydeTia.Gameplay.Entities.Ships.PlayerOwned;
-using CydeTia.Gameplay.Entities.Enums;
-using CydeTia.Gameplay.Entities.WorldObjects;
-using CydeTia.Gameplay.Entities.WorldObjects.Enums;
-using CydeTia.Gameplay.Projectiles.Enums;
-using CydeTia.Gameplay.Spawners.Enums;
-using CydeTia.Gameplay.Skills;
-using CydeTia.Gameplay.Pickups;
 using CydeTia.Gameplay.Projectiles;
-using CydeTia.Gameplay.WavePoints;
-using CydeTia.Gameplay.EventSystem.Waves;
 using CydeTia.Gameplay.EventSystem.Triggers;
 using CydeTia.Gameplay.EventSystem.Spawns;
 using CydeTia.Gameplay.Abilities.ProjectileAbilities;
-using CydeTia.Gameplay.Abilities.ProjectileAbilities.Enums;
 using CydeTia.Gameplay.Buffs;
 using CydeTia.Gameplay.Buffs.Enums;
 using CydeTia.Gameplay.Fields;
-using CydeTia.Gameplay.Fields.Enums;
 using CydeTia.Gameplay.Fields.FieldEffects;
-using CydeTia.Gameplay.Types;
 using CydeTia.Graphics.TwoDimensional.SpriteSheets;
 
 

@@ -12,28 +12,17 @@ using Microsoft.Xna.Framework.Input;
 using Microsoft.Xna.Framework.Net;
 using Microsoft.Xna.Framework.Storage;
 using CydeTia.Gameplay.Managers;
-using CydeTia.Gameplay.Missions.Generators;
-using CydeTia.Gameplay.Missions.StoryScript;
-using CydeTia.Gameplay.Missions.TreeNodes;
 using CydeTia.Audio;
 using CydeTia.Gameplay.EventSystem;
 using CydeTia.Gameplay.EventSystem.Actions;
 using CydeTia.Gameplay.EventSystem.Triggers;
-using CydeTia.Gameplay.EventSystem.Actions.Avatar;
 using CydeTia.Util.DataStructures;
-using CydeTia.GUI.Menu_Widgets;
-using CydeTia.Gameplay.World.Mechanisms;
-using CydeTia.Gameplay.Missions.Operations;
 using CydeTia.GameStateManagement;
 using CydeTia.GameStateManagement.Screens;
 using CydeTia.GameStateManagement.Screens.UIScreens.TitleScreens;
-using CydeTia.GameStateManagement.Screens.InGameScreens;
-using CydeTia.GameStateManagement.Screens.UIScreens.MissionScreens;
 
-using CommunityExpress;
 
 using CydeTia.Gameplay.Missions;
-using CydeTia.Collections;
 using CydeTia.GUI.DialogueSystem;
 
 

@@ -19,8 +19,6 @@ using CydeTia.GUI.Controls;
 using CydeTia.Graphics.Cameras;
 using CydeTia.Graphics.ThreeDimensional.LineSystem;
 using CydeTia.Graphics.ThreeDimensional.Models;
-using CydeTia.Graphics.TwoDimensional.Backdrops;
-using CydeTia.Graphics.TwoDimensional.Backdrops.BGManagers;
 using CydeTia.Interfaces;
 using CydeTia.Networking.Enums;
 using CydeTia.Networking.Helpers;

@@ -2,38 +2,28 @@ using System.Collections.Generic;
 using System.Linq;
 using CydeTia.Gameplay.Entities;
 using CydeTia.Gameplay.Entities.Ships.AIShips;
-using CydeTia.Gameplay.Criteria;
 using CydeTia.Gameplay.EventSystem.Actions;
 using CydeTia.Gameplay.EventSystem.Actions.Bonuses;
 using CydeTia.Gameplay.EventSystem.Triggers;
 using CydeTia.Gameplay.Items;
-using CydeTia.Gameplay.Items.Order;
 using CydeTia.Gameplay.Items.Equip;
 using CydeTia.Gameplay.Buffs.BaseTypes;
 using CydeTia.Gameplay.Factions;
 using CydeTia.Gameplay.Abilities;
-using CydeTia.Gameplay.Items.Cpu.CSequences;
 using CydeTia.Graphics.ThreeDimensional.Models;
 using CydeTia.Graphics.ThreeDimensional.Models.Hulls;
-using CydeTia.Graphics.ThreeDimensional.Models.Archetypes;
 using CydeTia.Util;
 using CydeTia.Util.SmartParams;
 using CydeTia.Util.DataStructures;
-using CydeTia.Util.Timing;
 using CydeTia.Gameplay.Buffs;
 using CydeTia.Gameplay.EventSystem;
-using CydeTia.Gameplay.Mapping;
-using CydeTia.Graphics.Particles;
 using CydeTia.Graphics.Cameras;
 using CydeTia.Graphics.PostProcessing;
 using CydeTia.Audio;
-using CydeTia.Input;
 using CydeTia.GUI;
 using CydeTia.GUI.DialogueSystem;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics.PackedVector;
-using CydeTia.GUI.Frames;
-using CydeTia.Gameplay.Items.Cpu;
 
 namespace CydeTia.Gameplay.Missions {
     public static partial class MissionManager {

@@ -1,24 +1,12 @@
-using CydeTia.Gameplay.Creeps2;
 using Microsoft.Xna.Framework;
-using CydeTia.Gameplay.Attacking;
-using CydeTia.Graphical.Scenery.Environs;
-using CydeTia.Gameplay.Territories;
 using CydeTia.Gameplay.EventSystem;
 using CydeTia.Gameplay.EventSystem.Triggers;
 using CydeTia.Gameplay.EventSystem.Actions;
 using CydeTia.Util;
-using CydeTia.Physical;
-using CydeTia.Gameplay.Players;
 using CydeTia.Util.DataStructures;
-using CydeTia.Physical.Gen;
-using CydeTia.Gameplay.Items.Components;
 using CydeTia.Gameplay.Items.Equip;
 using CydeTia.Gameplay.Items;
 using CydeTia.Gameplay.Factions;
-using CydeTia.Graphical;
-using CydeTia.Util.Data;
-using CydeTia.Gameplay.World;
-using CydeTia.Gameplay.KillStreaks;
 
 namespace CydeTia.Gameplay.Missions {
     public static partial class MissionManager {

@@ -7,67 +7,31 @@ using CydeTia.Gameplay.Entities;
 using CydeTia.Graphics;
 using CydeTia.Graphics.Cameras;
 
-using CydeTia.InputEndpoints;
-using CydeTia.InputEndpoints.Controllers;
 
-using CydeTia.Graphics.Primitives2D;
 using CydeTia.Graphics.ThreeDimensional;
 using CydeTia.Graphics.ThreeDimensional.Models;
 using CydeTia.Graphics.ThreeDimensional.Models.Hulls;
-using CydeTia.Graphics.ThreeDimensional.WorldMapping;
 
-using CydeTia.GUI.ScreenSystem;
-using CydeTia.GUI.ScreenSystem.Screens;
-using CydeTia.GUI.ScreenSystem.Screens.HUD.Layers;
 
-using CydeTia.Gameplay.Items.Drops;
 using CydeTia.Gameplay.Buffs.BaseTypes;
 using CydeTia.Gameplay.Buffs;
 using CydeTia.Gameplay.Items;
 using CydeTia.Gameplay.Items.Equip;
-using CydeTia.Gameplay.Items.Drops.Pickups;
-using CydeTia.Gameplay.Upgrading;
 
-using CydeTia.Gameplay.Entities.Enemies;
-using CydeTia.Gameplay.Entities.Enemies.Bosses;
-using CydeTia.Gameplay.Entities.Projectiles;
 
-using CydeTia.Gameplay.AI;
-using CydeTia.Gameplay.AI.States;
-using CydeTia.Gameplay.AI.States.Basic;
-using CydeTia.Gameplay.AI.Schemes;
-using CydeTia.Gameplay.AI.Behavior;
 
-using CydeTia.Gameplay.Effects;
-using CydeTia.Gameplay.Effects.Hit;
-using CydeTia.Gameplay.Effects.Death;
 
 using CydeTia.Networking.Helpers;
 using CydeTia.Networking.Enums;
-using CydeTia.Networking.PhotonNetwork.Delegates.Open;
-using CydeTia.Networking.PhotonNetwork.Delegates.Closed;
 
 using CydeTia.Gameplay.Factions;
 using CydeTia.Gameplay.EventSystem;
-using CydeTia.Gameplay.EventSystem.VarSetter;
 using CydeTia.Gameplay.EventSystem.Spawns;
 using CydeTia.Gameplay.EventSystem.Triggers;
 using CydeTia.Gameplay.EventSystem.Actions;
-using CydeTia.Gameplay.EventSystem.Jumps;
-using CydeTia.Gameplay.EventSystem.Spawns.Shapes;
-using CydeTia.Gameplay.EventSystem.Spawns.Shapes.Nodes;
-using CydeTia.Gameplay.EventSystem.Triggers.Events;
 
-using CydeTia.Sound;
-using CydeTia.Sound.Cue;
 
-using CydeTia.Gatherers;
-using CydeTia.Physics.Dynamics;
-using CydeTia.Physics.StaticMaps;
 
-using CydeTia.Gameplay.Trading;
-using CydeTia.Gameplay.Unlocking;
-using CydeTia.Gameplay.Factions.Pilots;
 
 using CydeTia.Networking;
 
@@ -75,9 +39,7 @@ using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Input;
 using Microsoft.Xna.Framework.Graphics;
 
-using CydeTia.Gameplay.Entities.Star;
 using CydeTia.GUI;
-using CydeTia.InputEndpoints.Mouse;
  
 namespace CydeTia.Gameplay.Missions
 {

@@ -10,7 +10,6 @@ using CydeTia.Audio;
 using CydeTia.Gameplay.Buffs;
 using CydeTia.Gameplay.Buffs.BaseTypes;
 using CydeTia.Gameplay.Entities;
-using CydeTia.Gameplay.Entities.StatEffects;
 using CydeTia.Gameplay.EventSystem.Actions;
 using CydeTia.Gameplay.EventSystem.Triggers;
 using CydeTia.Gameplay.Factions;
@@ -18,25 +17,18 @@ using CydeTia.Gameplay.Input;
 using CydeTia.Gameplay.Managers;
 using CydeTia.Graphics;
 using CydeTia.Graphics.ThreeDimensional;
-using CydeTia.Graphics.ThreeDimensional.Cinematics;
 using CydeTia.Graphics.ThreeDimensional.Models;
 using CydeTia.Graphics.ThreeDimensional.Models.Hulls;
 using CydeTia.Graphics.ThreeDimensional.ParticleSystem.Emitters;
-using CydeTia.Graphics.ThreeDimensional.ParticleSystem.Media;
-using CydeTia.Graphics.ThreeDimensional.ParticleSystem.Media.Blit;
-using CydeTia.StatusHandlers.Game;
 using CydeTia.Util;
 using CydeTia.Util.DataStructures;
 
-using CommunityExpress;
 
 using AB = CydeTia.Gameplay.Abilities.AbilityManager;
 using BUFF = CydeTia.Gameplay.Buffs.BuffManager;
 using ENTITY = CydeTia.Gameplay.Entities.EntityManager;
-using HULL = CydeTia.Graphics.ThreeDimensional.Models.Hulls.HullManager;
 using DATA = CydeTia.Gameplay.Entities.Ships.WObjectData;
 using CydeTia.Gameplay.Abilities.ConeAbilities;
-using CydeTia.Gameplay.Managers.Missions;
 using CydeTia.Gameplay.Missions;
 using CydeTia.Gameplay.EventSystem;
 

@@ -2,7 +2,6 @@
 
 using System;
 using System.Collections.Generic;
-using CommunityExpress;
 using CydeTia.Gameplay.EventSystem;
 using CydeTia.Gameplay.EventSystem.Actions;
 using CydeTia.Gameplay.EventSystem.Triggers;

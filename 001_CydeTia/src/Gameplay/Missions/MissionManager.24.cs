@@ -1,4 +1,3 @@
-using CommunityExpress;
 using Microsoft.Xna.Framework;
 using CydeTia.Audio;
 using CydeTia.Gameplay.EventSystem;
@@ -7,9 +6,7 @@ using CydeTia.Gameplay.EventSystem.Actions.Bonuses;
 using CydeTia.Gameplay.EventSystem.Triggers;
 using CydeTia.Gameplay.Factions;
 using CydeTia.Gameplay.Items.Equip;
-using CydeTia.Gameplay.Items.TypeCollections;
 using CydeTia.Gameplay.Items;
-using CydeTia.GameStates;
 using CydeTia.GUI;
 using CydeTia.Graphics.Cameras;
 using CydeTia.Graphics.ThreeDimensional.Models;
@@ -19,7 +16,6 @@ using CydeTia.Graphics.ThreeDimensional.Models.Hulls;
 using CydeTia.Networking.Enums;
 using CydeTia.Util;
 using CydeTia.Util.DataStructures;
-using CydeTia.Util.Towns;
 using Camera = CydeTia.Graphics.Cameras.Camera;
 
 namespace CydeTia.Gameplay.Missions {

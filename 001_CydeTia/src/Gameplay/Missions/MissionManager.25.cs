@@ -13,24 +13,18 @@ using CydeTia.Gameplay.WaypointSystem;
 using CydeTia.Graphics.Cameras;
 using CydeTia.Graphics.ThreeDimensional.Models;
 using CydeTia.Graphics.ThreeDimensional.Models.Satellites;
-using CydeTia.Graphics.ThreeDimensional.Particles;
-using CydeTia.Graphics.ThreeDimensional.ParticleSystem.Benefits;
 using CydeTia.GUI;
 using CydeTia.Util;
 using CydeTia.Util.DataStructures;
 using CydeTia.Graphics.ThreeDimensional.ParticleSystem.Emitters;
 using CydeTia.Graphics.ThreeDimensional.ParticleSystem.Emitters.Burst;
 using CydeTia.Audio;
-using CydeTia.Graphics.ThreeDimensional.Models.ObjectData;
 using CydeTia.Graphics.ThreeDimensional.ParticleSystem.Particles;
 using CydeTia.Graphics.PostProcessing;
 using CydeTia.Gameplay.Entities.Ships;
-using CydeTia.GUI.Menus.Screens;
 using CydeTia.Networking;
 using CydeTia.Networking.Enums;
-using CydeTia.Graphics.ThreeDimensional.Models.Attacks;
 using CydeTia.Graphics.ThreeDimensional.Models.Hulls;
-using CydeTia.Graphics.ThreeDimensional.Models.Attacks.Weapons;
 using CydeTia.Graphics.ThreeDimensional.Models.AttachedModels;
 
 namespace CydeTia.Gameplay.Missions

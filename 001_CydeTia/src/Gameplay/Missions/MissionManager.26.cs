@@ -7,15 +7,10 @@ using CydeTia.Gameplay.Entities;
 using CydeTia.Gameplay.Entities.Ships;
 using CydeTia.Gameplay.Entities.Ships.AIShips;
 using CydeTia.Gameplay.Entities.Ships.AIShips.SuperEntities;
-using CydeTia.Gameplay.Entities.AsteroidTypes;
 using CydeTia.Gameplay.Factions;
-using CydeTia.Gameplay.Weapons;
-using CydeTia.Gameplay.Weapons.WeaponGroupTypes.Standard;
 using CydeTia.Gameplay.EventSystem;
 using CydeTia.Gameplay.EventSystem.Actions;
 using CydeTia.Gameplay.EventSystem.Triggers;
-using CydeTia.Gameplay.AIControllers;
-using CydeTia.Gameplay.Ability;
 
 namespace CydeTia.Gameplay.Missions
 {

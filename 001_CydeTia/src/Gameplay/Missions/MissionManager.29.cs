@@ -3,7 +3,6 @@ using Microsoft.Xna.Framework.Graphics;
 using CydeTia.Audio;
 using CydeTia.Gameplay.Buffs;
 using CydeTia.Gameplay.Buffs.BaseTypes;
-using CydeTia.Gameplay.Cargotron;
 using CydeTia.Gameplay.EventSystem;
 using CydeTia.Gameplay.EventSystem.Actions;
 using CydeTia.Gameplay.EventSystem.Actions.Bonuses;
@@ -11,29 +10,17 @@ using CydeTia.Gameplay.EventSystem.Triggers;
 using CydeTia.Gameplay.Factions;
 using CydeTia.Gameplay.Items.Equip;
 using CydeTia.Gameplay.Entities;
-using CydeTia.Gameplay.Entities.Enemies;
 using CydeTia.GUI;
 using CydeTia.Gameplay.Items;
-using CydeTia.Gameplay.Items.Weps;
 using CydeTia.Graphics.Cameras;
-using CydeTia.Graphics.ParticleEffects;
-using CydeTia.Graphics.ParticleEffects.PEDefinitions;
-using CydeTia.Gameplay.ProgressionEvents;
 using CydeTia.Graphics.ThreeDimensional;
-using CydeTia.Graphics.ThreeDimensional.Environment.Nebulae;
 using CydeTia.Graphics.ThreeDimensional.Models;
 using CydeTia.Graphics.ThreeDimensional.Models.Hulls;
-using CydeTia.Graphics.Viscera;
 using CydeTia.Networking.Enums;
-using CydeTia.Sound;
 using CydeTia.Util;
 using CydeTia.Util.DataStructures;
-using CydeTia.Graphics.ThreeDimensional.Models.Hulls.Cels;
-using CydeTia.Util.Misc;
 using System.Diagnostics;
 
-using RR = CydeTia.Properties.Resources;
-using CydeTia.Gameplay.Missions.MissionSpecifics.RunnerTraining;
 
 namespace CydeTia.Gameplay.Missions
 {

@@ -13,13 +13,7 @@ using CydeTia.Gameplay.Entities;
 using System;
 using CydeTia.Gameplay.Items.Equip;
 using CydeTia.GUI;
-using CydeTia.Gameplay.Items.Pickups;
-using CydeTia.Gameplay.Missions.InstanceScenarios;
-using CydeTia.Graphics.Path;
-using CydeTia.Gameplay.Missions.Summaries;
-using CydeTia.Graphics.Particles;
 using CydeTia.Networking.Enums;
-using CydeTia.Screens;
 using CydeTia.Util;
 using CydeTia.Util.DataStructures;
 

@@ -9,26 +9,14 @@ using CydeTia.Util.DataStructures;
 using CydeTia.Gameplay;
 using CydeTia.Gameplay.Buffs;
 using CydeTia.Gameplay.Buffs.BaseTypes;
-using CydeTia.Gameplay.Cities;
-using CydeTia.Gameplay.StoryLine;
 using CydeTia.Gameplay.Factions;
-using CydeTia.Gameplay.Missions.Events;
 using CydeTia.Gameplay.Entities;
 using CydeTia.Gameplay.Entities.Ships;
-using CydeTia.Gameplay.Entities.Ships.AI;
-using CydeTia.Gameplay.Entities.Ships.AI.NavigationTypes;
 using CydeTia.Gameplay.Entities.Ships.AIShips;
-using CydeTia.Gameplay.Entities.Ships.States;
-using CydeTia.Gameplay.Entities.Projectiles;
-using CydeTia.Gameplay.Entities.HomingMissiles;
 using CydeTia.Gameplay.EventSystem;
 using CydeTia.Gameplay.EventSystem.Actions;
 using CydeTia.Gameplay.EventSystem.Triggers;
-using CydeTia.Gameplay.EventSystem.Targeting;
-using CydeTia.Graphics.ThreeDimensional.Emitters;
 using CydeTia.Graphics.ThreeDimensional.Models;
-using CydeTia.Graphics.ThreeDimensional.Models.Environment;
-using CydeTia.Graphics.ThreeDimensional.Models.Projectiles;
 using CydeTia.Graphics.ThreeDimensional.Models.Satellites;
 
 namespace CydeTia.Gameplay.Missions {

@@ -23,12 +23,10 @@ using CydeTia.GameStateManagement.Screens.UIScreens.HudScreens;
 using CydeTia.Gameplay.Abilities;
 using CydeTia.Gameplay.Entities;
 using CydeTia.Gameplay.Items.Equip;
-using CydeTia.Graphics.ThreeDimensional.Models.ProceduralModelHelpers;
 using CydeTia.Graphics.ThreeDimensional.Models.Satellites;
 using CydeTia.Graphics.PostProcessing;
 using CydeTia.Util;
 using CydeTia.Util.DataStructures;
-using CydeTia.Util.Extensions.BasicTypes;
 using VoidDelegate=CydeTia.Gameplay.EventSystem.VoidDelegate;
 
 namespace CydeTia.Gameplay.Missions

@@ -4,7 +4,6 @@ using System.Linq;
 using Microsoft.Xna.Framework;
 
 using CydeTia.Audio;
-using CydeTia.Data;
 using CydeTia.GameStateManagement.Screens;
 using CydeTia.GameStateManagement.Screens.UIScreens.HudScreens;
 using CydeTia.Gameplay.Abilities;
@@ -14,17 +13,13 @@ using CydeTia.Gameplay.Entities.Ships;
 using CydeTia.Gameplay.EventSystem;
 using CydeTia.Gameplay.Factions;
 using CydeTia.Gameplay.Managers;
-using CydeTia.Gameplay.Missions.Challenge_and_Custom_Missions;
 using CydeTia.Gameplay.Obstacles;
-using CydeTia.Gameplay.Statistics;
 using CydeTia.Gameplay.WaypointSystem;
 using CydeTia.Graphics.Cameras;
 using CydeTia.Graphics.PostProcessing;
 using CydeTia.Graphics.ThreeDimensional.Models;
-using CydeTia.Graphics.ThreeDimensional.Models.Asteroids;
 using CydeTia.Graphics.ThreeDimensional.Models.Hulls;
 using CydeTia.Graphics.ThreeDimensional.Models.Satellites;
-using CydeTia.Misc.HelperClasses.UI;
 
 namespace CydeTia.Gameplay.Missions
 {

@@ -1,17 +1,13 @@
 using Microsoft.Xna.Framework;
 
 using CydeTia.Audio;
-using CydeTia.Gameplay.AI;
 using CydeTia.Gameplay.Abilities;
 using CydeTia.Gameplay.Buffs;
 using CydeTia.Gameplay.EventSystem;
-using CydeTia.Gameplay.EventSystem.EpisodeEvents;
-using CydeTia.Gameplay.EventSystem.ControlEvents;
 using CydeTia.Gameplay.Entities;
 using CydeTia.Gameplay.Factions;
 using CydeTia.Gameplay.Items;
 using CydeTia.Gameplay.Items.Equip;
-using CydeTia.Gameplay.Missions.ScriptBuilder;
 using CydeTia.Graphics;
 using CydeTia.Graphics.Cameras;
 using CydeTia.Graphics.PostProcessing;

@@ -24,8 +24,6 @@ using CydeTia.Gameplay.Abilities;
 using CydeTia.Gameplay.Abilities.ProjectileAbilities;
 using CydeTia.Util.DataStructures;
 using CydeTia.Gameplay.Entities.Ships;
-using CydeTia.Gameplay.Entities.Ships.Decorators;
-using CydeTia.Gameplay.EventSystem.Actions.Teaching;
 
 
 namespace CydeTia.Gameplay.Missions

@@ -5,22 +5,16 @@ using CydeTia.Gameplay.Entities;
 using CydeTia.Gameplay.Entities.Ships;
 using CydeTia.Gameplay.EventSystem;
 using CydeTia.Gameplay.Abilities;
-using CydeTia.Gameplay.Abilities.Projectiles;
 using CydeTia.Gameplay.Factions;
 using CydeTia.Gameplay.Buffs;
 using CydeTia.Gameplay.Buffs.Enums;
 using CydeTia.Graphics.ThreeDimensional.Models;
-using CydeTia.Gameplay.Grids;
-using CydeTia.Graphics.Cameras.CameraBreaths;
 using CydeTia.Graphics.Cameras;
-using CydeTia.Gameplay.EventSystem.Tutorial;
 using CydeTia.Util.SmartParams;
-using CydeTia.Maps;
 using CydeTia.Gameplay.Managers;
 using CydeTia.Util;
 using CydeTia.GUI;
 using CydeTia.Graphics.PostProcessing;
-using CydeTia.Gameplay.Abilities.Projectiles.GenericPool;
 using CydeTia.Graphics.ThreeDimensional.Models.Satellites;
 
 namespace CydeTia.Gameplay.Missions

@@ -1,8 +1,6 @@
 #region Using Statements
 using System;
 
-using CommunityExpress;
-using CommunityExpress.Serialization;
 
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;
@@ -11,33 +9,22 @@ using Microsoft.Xna.Framework.Graphics;
 using CydeTia.Gameplay.Entities;
 using CydeTia.Gameplay.Factions;
 using CydeTia.Gameplay.Buffs;
-using CydeTia.Gameplay.Buffs.Statuses;
-using CydeTia.Gameplay.Particles;
 using CydeTia.Gameplay.Items;
 using CydeTia.Gameplay.Items.Equip;
 using CydeTia.Gameplay.EventSystem;
 using CydeTia.Gameplay.EventSystem.Triggers;
 using CydeTia.Gameplay.EventSystem.Actions;
 using CydeTia.Gameplay.EventSystem.Actions.Bonuses;
-using CydeTia.Gameplay.Skills.Paths;
 
-using CydeTia.Gameplay.AI;
-using CydeTia.Gameplay.AI.Potentials;
 
 using CydeTia.Graphics;
 using CydeTia.Graphics.ThreeDimensional;
 using CydeTia.Graphics.ThreeDimensional.Models;
-using CydeTia.Graphics.UI;
-using CydeTia.Graphics.UI.Menus;
-using CydeTia.Network;
 using CydeTia.Util;
 using CydeTia.Util.DataStructures;
-using CydeTia.Util.Spatial;
 
-using CydeTia.Users;
 
 using CydeTia.GUI;
-using CydeTia.GUI.HUD;
 using CydeTia.GUI.DialogueSystem;
 #endregion
 

@@ -18,9 +18,6 @@ using CydeTia.Gameplay.Entities.Ships.AIShips;
 using CydeTia.Graphics.Cameras;
 using CydeTia.Graphics.ThreeDimensional.Models;
 using CydeTia.Graphics.ThreeDimensional.Models.Hulls;
-using CydeTia.Input;
-using CydeTia.Sound;
-using CydeTia.State;
 using CydeTia.Util;
 using CydeTia.Util.DataStructures;
 

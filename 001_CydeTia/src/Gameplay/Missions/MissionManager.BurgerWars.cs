@@ -16,16 +16,12 @@ using CydeTia.Gameplay.Factions;
 using CydeTia.Gameplay.Items.Equip;
 using CydeTia.Graphics.Cameras;
 using CydeTia.Graphics.ThreeDimensional.Models;
-using CydeTia.Graphics.ThreeDimensional.Models.Archetypes;
 using CydeTia.Graphics.ThreeDimensional.Models.Hulls;
 using CydeTia.Graphics.ThreeDimensional.ParticleSystem.Emitters;
-using CydeTia.Gameplay.Items.Trinkets;
 using CydeTia.Audio;
-using CydeTia.GUI.Primitives.Text;
 using CydeTia.GUI;
 using CydeTia.GUI.DialogueSystem;
 using CydeTia.Util;
-using CydeTia.GUI.Primitives;
 using CydeTia.Util.DataStructures;
 
 

@@ -7,7 +7,6 @@ using CydeTia.Gameplay.Entities;
 using CydeTia.Interfaces;
 using CydeTia.Util;
 
-using Color = Microsoft.Xna.Framework.Graphics.Color;
 
 namespace CydeTia.Gameplay.Obstacles
 {

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 
-using CydeTia.Gameplay.Entities.Characters;
 
 namespace CydeTia.Gameplay.Obstacles
 {

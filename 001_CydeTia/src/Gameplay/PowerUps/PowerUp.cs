@@ -5,7 +5,6 @@ using Microsoft.Xna.Framework;
 using CydeTia.Gameplay.Buffs;
 using CydeTia.Gameplay.Entities;
 using CydeTia.Gameplay.Factions;
-using CydeTia.Gameplay.Player;
 using CydeTia.Graphics;
 using CydeTia.Graphics.ThreeDimensional.Sprite3D;
 using CydeTia.Graphics.ThreeDimensional.ParticleSystem.Emitters;

@@ -3,7 +3,6 @@ using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;
 using CydeTia.Graphics;
 using CydeTia.Graphics.TwoDimensional;
-using CydeTia.Graphics.TwoDimensional.Bounding;
 using CydeTia.Gameplay;
 using CydeTia.Gameplay.Abilities;
 using CydeTia.Gameplay.Abilities.ProjectileAbilities;

@@ -22,11 +22,9 @@ using UID = System.UInt16;
 using CydeTia.Interfaces;
 using CydeTia.Gameplay.EventSystem;
 using CydeTia.Gameplay.Fields;
-using CydeTia.Gameplay.Physics;
 using CydeTia.Graphics.ThreeDimensional.ParticleSystem;
 using CydeTia.Graphics.ThreeDimensional.ParticleSystem.Particles;
 using CydeTia.Graphics.ThreeDimensional.Sprite3D;
-using CydeTia.Gameplay.Buffs.ProjectileBuffs;
 
 namespace CydeTia.Gameplay.Projectiles
 {

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using CydeTia.Gameplay.Obstacles;
 using CydeTia.Util;
 using CydeTia.Interfaces;
-using CydeTia.Networking.Packets;
 using Microsoft.Xna.Framework.Graphics;
 using CydeTia.Gameplay;
 using CydeTia.Graphics.ThreeDimensional;

@@ -2,7 +2,6 @@ using System;
 using Microsoft.Xna.Framework;
 using CydeTia.Util;
 using CydeTia.Interfaces;
-using CydeTia.Gameplay.Agents;
 using CydeTia.Gameplay.Entities.Ships.AIShips;
 using CydeTia.Gameplay.Obstacles;
 

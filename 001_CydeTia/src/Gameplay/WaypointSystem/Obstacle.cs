@@ -8,7 +8,6 @@ using CydeTia.Graphics.ThreeDimensional;
 using CydeTia.Graphics.ThreeDimensional.Models.Hulls;
 using CydeTia.Gameplay.Obstacles;
 using CydeTia.Gameplay.Projectiles;
-using CydeTia.Gameplay.PartitioningSystem;
 using CydeTia.Interfaces;
 using CydeTia.Util;
 using CydeTia.Util.DataStructures;

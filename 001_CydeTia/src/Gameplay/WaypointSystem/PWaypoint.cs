@@ -3,7 +3,6 @@ using CydeTia.Gameplay.Factions;
 using CydeTia.Graphics.TwoDimensional;
 using CydeTia.Graphics.ThreeDimensional;
 using CydeTia.Graphics.ThreeDimensional.Models.Primitives;
-using CydeTia.Graphics.ThreeDimensional.Models.DataStructs;
 using CydeTia.Graphics.TwoDimensional.SpriteSheets;
 using CydeTia.Graphics.ThreeDimensional.Sprite3D;
 using CydeTia.Graphics.ThreeDimensional.ParticleSystem.Particles;

@@ -6,7 +6,6 @@ using CydeTia.Audio;
 using CydeTia.Gameplay;
 using CydeTia.Gameplay.Entities;
 using CydeTia.Interfaces;
-using CydeTia.Native;
 using CydeTia.Networking;
 using CydeTia.Util;
 

@@ -11,7 +11,6 @@ using CydeTia.Gameplay.Fields;
 using CydeTia.Gameplay.Input;
 using CydeTia.Gameplay.Input.Keyboards;
 using CydeTia.Gameplay.Managers;
-using CydeTia.Gameplay.ShipYards;
 using CydeTia.GameStateManagement.Screens.UIScreens.HudScreens;
 using CydeTia.Graphics.TwoDimensional.SpriteSheets;
 using CydeTia.Graphics.ThreeDimensional.Models;

@@ -3,7 +3,6 @@ using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Input;
 using CydeTia.Gameplay;
 using CydeTia.Util;
-using CydeTia.Content;
 
 namespace CydeTia.Graphics.Cameras
 {

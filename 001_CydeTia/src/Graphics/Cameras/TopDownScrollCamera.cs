@@ -1,6 +1,5 @@
 using Microsoft.Xna.Framework;
 using CydeTia.Gameplay;
-using CydeTia.Gameplay.Statics;
 using CydeTia.Util;
 using System;
 

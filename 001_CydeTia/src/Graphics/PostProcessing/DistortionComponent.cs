@@ -2,10 +2,7 @@ using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;
 
 using CydeTia.Gameplay;
-using CydeTia.Graphics.ThreeDimensional.ParticleSystem.Managers;
 using CydeTia.Graphics.ThreeDimensional.ParticleSystem.Particles;
-using CydeTia.Graphics.ThreeDimensional.ParticleSystem.Particles.GeometricShapes;
-using CydeTia.Graphics.ThreeDimensional.ParticleSystem.Particles.ParticlePosition;
 using CydeTia.Gameplay.Managers;
 using CydeTia.Gameplay.EventSystem;
 

@@ -1,5 +1,4 @@
 using CydeTia.Gameplay.Missions;
-using CydeTia.Gameplay.NetManager;
 using CydeTia.Networking.Enums;
 using CydeTia.Networking.SmartClasses;
 

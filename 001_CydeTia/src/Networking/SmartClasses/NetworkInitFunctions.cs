@@ -18,10 +18,8 @@ using CydeTia.Graphics.ThreeDimensional.ParticleSystem;
 using CydeTia.Networking.Enums;
 using CydeTia.Networking.Helpers;
 using CydeTia.Networking.PendingPackets;
-using CydeTia.Networking.Writers;
 using CydeTia.Util;
 using CydeTia.Util.DataStructures;
-using CydeTia.Util.Enums;
 
 using System;
 using System.Collections.Generic;

@@ -2,7 +2,6 @@ using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;
 using CydeTia.Gameplay;
 using CydeTia.Gameplay.EventSystem;
-using CydeTia.Gameplay.Events;
 using System;
 
 namespace CydeTia.Util.SmartParams

@@ -1,5 +1,4 @@
 using System;
-using CommunityExpress;
 using Microsoft.Xna.Framework;
 using CydeTia.Audio;
 using CydeTia.GameStateManagement.Enums;

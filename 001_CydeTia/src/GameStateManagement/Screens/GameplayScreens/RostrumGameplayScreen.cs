@@ -3,19 +3,14 @@ using CydeTia.Gameplay.Rostrum;
 using CydeTia.Graphics.ThreeDimensional.Rostrum;
 using CydeTia.Graphics.ThreeDimensional;
 using CydeTia.Graphics.ThreeDimensional.Models.Satellites;
-using CydeTia.GameStateManagement.Screens.GameplayScreens.ObjectiveScreens;
-using CydeTia.GameStateManagement.Screens.MenuScreens;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework.Input;
 using Microsoft.Xna.Framework.Audio;
 using System;
-using CydeTia.Utilities;
-using CydeTia.Controls;
 using CydeTia.Graphics;
 using CydeTia.Graphics.ThreeDimensional.SpaceSpeck3D;
 using CydeTia.Graphics.ThreeDimensional.Models;
-using CydeTia.Gameplay.Sounds;
 
 namespace CydeTia.GameStateManagement.Screens.GameplayScreens
 {

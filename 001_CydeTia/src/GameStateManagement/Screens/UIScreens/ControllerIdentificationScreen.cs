@@ -2,25 +2,19 @@ using System;
 using System.Linq;
 
 using CydeTia.Graphics.ThreeDimensional.Models;
-using CydeTia.Graphics.ThreeDimensional.PostProcessing;
 using CydeTia.Graphics.ThreeDimensional.ParticleSystem.Particles;
 using CydeTia.GameStateManagement.Enums;
 using CydeTia.Gameplay;
 using CydeTia.Gameplay.Managers;
 using CydeTia.GUI;
 using CydeTia.GUI.Controls;
-using CydeTia.Input.Keyboards;
-using CydeTia.Gameplay.Levels;
 using CydeTia.Gameplay.Input;
 using CydeTia.Gameplay.Input.Keyboards;
-using CydeTia.Gameplay.Input.Gamepads;
 using CydeTia.Gameplay.EventSystem;
-using CydeTia.Gameplay.Weather;
 using CydeTia.Graphics.TwoDimensional;
 using CydeTia.Util;
 
 using Microsoft.Xna.Framework;
-using CydeTia.Gameplay.Managers.Steam;
 using CydeTia.Util.DataStructures;
 using CydeTia.Audio;
 

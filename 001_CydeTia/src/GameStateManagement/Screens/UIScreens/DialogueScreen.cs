@@ -11,17 +11,13 @@ using CydeTia.GUI;
 using CydeTia.GameStateManagement.Enums;
 using CydeTia.GUI.Controls;
 using CydeTia.GUI.DialogueSystem;
-using CydeTia.GUI.UIThemes;
 using CydeTia.Audio;
 using CydeTia.Util;
 using CydeTia.Util.SmartParams;
 using CydeTia.Gameplay.EventSystem;
-using CydeTia.Gameplay.GameModes.RingRun;
 using CydeTia.GameStateManagement.Screens.GameplayScreens;
 using CydeTia.Graphics;
 using CydeTia.Graphics.ThreeDimensional.ParticleSystem.Particles;
-using CydeTia.GUI.Popups;
-using CydeTia.GUI.Styles;
 using DialogueTheme = CydeTia.GUI.UIThemes.Dialogue;
 
 

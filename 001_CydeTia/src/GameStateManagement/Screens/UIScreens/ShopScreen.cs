@@ -14,7 +14,6 @@ using CydeTia.Gameplay.Items.Equip;
 using CydeTia.Gameplay.Missions;
 using CydeTia.Gameplay.EventSystem;
 using CydeTia.Gameplay.Managers;
-using CydeTia.GameStateManagement.Transitions;
 using CydeTia.Graphics.ThreeDimensional;
 using CydeTia.Graphics.ThreeDimensional.Models;
 using CydeTia.Graphics.ThreeDimensional.Models.AttachedModels;

@@ -4,17 +4,9 @@ using CydeTia.Gameplay;
 using CydeTia.Gameplay.Abilities;
 using CydeTia.Gameplay.EventSystem;
 using CydeTia.GameStateManagement.Enums;
-using CydeTia.GameStateManagement.Screens.UIScreens.GameplayScreens;
-using CydeTia.GameStateManagement.Screens.UIScreens.OptionsScreens;
-using CydeTia.GameStateManagement.Screens.UIScreens.OptionsScreens.ControlScreens;
-using CydeTia.GameStateManagement.Screens.UIScreens.OptionsScreens.ControlScreens.Keyboard;
-using CydeTia.GameStateManagement.Screens.UIScreens.OptionsScreens.GraphicsScreens;
-using CydeTia.GameStateManagement.Screens.UIScreens.OptionsScreens.SettingsScreens;
 using CydeTia.Graphics.Cameras;
 using CydeTia.GUI;
 using CydeTia.GUI.Controls;
-using CydeTia.Settings.Video;
-using CydeTia.SinglePlayer.MissionDescriptionData;
 
 namespace CydeTia.GameStateManagement.Screens.UIScreens
 {

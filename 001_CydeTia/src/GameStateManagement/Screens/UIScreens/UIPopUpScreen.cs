@@ -9,12 +9,8 @@ using CydeTia.GameStateManagement.Enums;
 using CydeTia.Graphics.ThreeDimensional.ParticleSystem.Particles;
 using CydeTia.Gameplay.Input;
 using CydeTia.Audio;
-using CydeTia.Gameplay.Systems.NetworkCommunication;
-using CydeTia.Graphics.TwoDimensional.Sprites;
 using CydeTia.Gameplay.EventSystem;
 using CydeTia.Util;
-using CydeTia.Gameplay.Settings;
-using CydeTia.Gameplay.Systems.Machinations;
 
 namespace CydeTia.GameStateManagement.Screens.UIScreens
 {

@@ -1,21 +1,16 @@
 using System;
 using Microsoft.Xna.Framework;
 using CydeTia.Audio;
-using CydeTia.GraphicalInterface.In_GameText;
 using CydeTia.Gameplay.Abilities;
 using CydeTia.Gameplay.Buffs;
 using CydeTia.Gameplay.Entities;
 using CydeTia.Gameplay.Projectiles;
 using CydeTia.Gameplay.Entities.Ships;
-using CydeTia.Gameplay.AbilityAIRelevancy;
 using CydeTia.Gameplay.Entities.Ships.AIShips;
-using CydeTia.Gameplay.Entities.Stations;
 using CydeTia.Gameplay.Fields;
 using CydeTia.Gameplay.Fields.FieldEffects;
 using CydeTia.Graphics.TwoDimensional.SpriteSheets;
 using CydeTia.Graphics.ThreeDimensional.ConeSystem.Cones;
-using CydeTia.Graphics.ThreeDimensional.Decals;
-using CydeTia.Graphics.ThreeDimensional.Lighting;
 using CydeTia.Graphics.ThreeDimensional.LineSystem;
 using CydeTia.Graphics.ThreeDimensional.Models;
 using CydeTia.Graphics.ThreeDimensional.ParticleSystem;
@@ -23,22 +18,7 @@ using CydeTia.Graphics.ThreeDimensional.ParticleSystem.Emitters;
 using CydeTia.Graphics.ThreeDimensional.ParticleSystem.Emitters.Parts;
 using CydeTia.Graphics.ThreeDimensional.ParticleSystem.Particles;
 using CydeTia.Graphics.ThreeDimensional.Sprite3D;
-using CydeTia.GraphicalInterface;
-using CydeTia.GraphicalInterface.IndicatorSystem.Off_ScreenIndicators;
-using CydeTia.GraphicalInterface.IndicatorSystem.On_ScreenIndicators;
-using CydeTia.GraphicalInterface.Menus;
-using CydeTia.GraphicalInterface.Menus.PauseScreenTabs;
-using CydeTia.GraphicalInterface.Menus.PauseScreenTabs.InventoryMenus;
-using CydeTia.GraphicalInterface.Menus.PauseScreenTabs.LoadoutMenus;
-using CydeTia.GraphicalInterface.Menus.PostBattleScreenTabs.RankingOverviewMenuThings;
-using CydeTia.GraphicalInterface.Menus.PreBattleScreenTabs.MultiplayerMenuTabs;
-using CydeTia.Input;
-using CydeTia.Levels;
-using CydeTia.Logic;
-using CydeTia.LogicalStateMachines;
-using CydeTia.Profile;
 using CydeTia.Util;
-using CydeTia.Util.NetworkingDataManagement;
 
 namespace CydeTia.Gameplay.Abilities.ArchetypeAbilities
 {

@@ -6,10 +6,8 @@ using CydeTia.Gameplay.Entities;
 using CydeTia.Gameplay.Entities.Ships.AIShips;
 using CydeTia.Gameplay.Items;
 using CydeTia.Gameplay.Obstacles;
-using CydeTia.Gameplay.Presets;
 using CydeTia.Graphics.ThreeDimensional.Sprite3D;
 using CydeTia.Graphics.TwoDimensional.SpriteSheets;
-using CydeTia.Graphics.TwoDimensional.TextMenus;
 using CydeTia.Util;
 using Microsoft.Xna.Framework;
 

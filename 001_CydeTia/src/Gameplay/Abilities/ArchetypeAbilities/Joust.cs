@@ -12,7 +12,6 @@ using CydeTia.Gameplay.Entities.Ships.AIShips;
 using CydeTia.Gameplay.Input;
 using CydeTia.Gameplay.Buffs;
 using CydeTia.Gameplay.Entities;
-using CydeTia.Gameplay.Networking;
 using CydeTia.Gameplay.Fields;
 using CydeTia.Gameplay.Fields.FieldEffects;
 using CydeTia.Graphics.ThreeDimensional.ParticleSystem.Emitters.Parts;

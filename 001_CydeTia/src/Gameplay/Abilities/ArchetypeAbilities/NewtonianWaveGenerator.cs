@@ -1,25 +1,18 @@
 using System;
 using Microsoft.Xna.Framework;
 using CydeTia.Graphics;
-using CydeTia.Graphics.ThreeDimensional.Shader;
 using CydeTia.Graphics.ThreeDimensional.ParticleSystem;
 using CydeTia.Graphics.ThreeDimensional.ParticleSystem.Emitters;
 using CydeTia.Graphics.ThreeDimensional.Sprite3D;
-using CydeTia.Graphics.TwoDimensional.Minimap;
 using CydeTia.Graphics.ThreeDimensional.ConeSystem.Cones;
 using CydeTia.Gameplay.Entities;
 using CydeTia.Gameplay.Entities.Ships;
 using CydeTia.Gameplay.Entities.Ships.AIShips;
-using CydeTia.Gameplay.Entities.Ships.Cores;
-using CydeTia.Gameplay.Entities.Ships.Cores.CoreTypes;
-using CydeTia.Gameplay.Entities.Ships.Spheres;
-using CydeTia.Gameplay.Entities.Entities2D;
 using CydeTia.Gameplay.Projectiles;
 using CydeTia.Gameplay.Input;
 using CydeTia.Audio;
 using CydeTia.Util;
 using CydeTia.Gameplay.Buffs;
-using CydeTia.Gameplay.Input.VirtualKeyClasses;
 
 namespace CydeTia.Gameplay.Abilities.ArchetypeAbilities
 {

@@ -2,7 +2,6 @@ using Microsoft.Xna.Framework;
 
 using CydeTia.Audio;
 using CydeTia.Gameplay.Buffs;
-using CydeTia.Gameplay.Buffs.Logic;
 using CydeTia.Gameplay.Entities;
 using CydeTia.Gameplay.Entities.Ships.AIShips;
 using CydeTia.Gameplay.EventSystem;

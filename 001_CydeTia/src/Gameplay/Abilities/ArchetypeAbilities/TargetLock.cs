@@ -2,17 +2,14 @@ using Microsoft.Xna.Framework;
 
 using CydeTia.Gameplay.Buffs;
 using CydeTia.Gameplay.Buffs.BaseTypes;
-using CydeTia.Gameplay.Buffs.Logic;
 using CydeTia.Gameplay.Entities;
 using CydeTia.Gameplay.Entities.Ships;
 using CydeTia.Gameplay.Entities.Ships.AIShips;
-using CydeTia.Gameplay.Entities.Ships.Normal;
 using CydeTia.Gameplay.EventSystem;
 using CydeTia.Gameplay.Input;
 using CydeTia.Gameplay.Projectiles;
 using CydeTia.Util;
 using CydeTia.Util.SmartParams;
-using CydeTia.Util.VisualFX;
 
 using System;
 using System.Collections.Generic;

@@ -3,32 +3,20 @@ using System.Collections.Generic;
 using System.Linq;
 using Microsoft.Xna.Framework;
 
-using CydeTia.Gameplay.Niche;
 using CydeTia.Graphics;
 using CydeTia.Audio;
 
 
 using CydeTia.Gameplay.Input;
 using CydeTia.Gameplay.Items;
-using CydeTia.Gameplay.Items.Laser;
 using CydeTia.Gameplay.Items.Stat;
 using CydeTia.Gameplay.Entities;
 using CydeTia.Gameplay.Entities.Ships.PlayerShips;
 using CydeTia.Gameplay.Entities.Ships.AIShips;
-using CydeTia.Gameplay.Entities.Ships.AIShips.Strategies;
-using CydeTia.Gameplay.Abilities.SingleAbilities;
-using CydeTia.Gameplay.Abilities.RingAbilities;
 using CydeTia.Gameplay.Abilities.ConeAbilities;
 using CydeTia.Gameplay.Buffs;
-using CydeTia.Gameplay.Buffs.Modifiers;
 using CydeTia.GUI;
-using CydeTia.Gameplay.Physics;
-using CydeTia.Gameplay.Audio;
 using CydeTia.Gameplay.Projectiles;
-using PhotonUtils;
-using Photon3;
-using Photon3.DataContainers;
-using CydeTia.Gameplay.Network;
 using CydeTia.Gameplay.EventSystem;
 
 using CydeTia.Graphics.ThreeDimensional.ParticleSystem;

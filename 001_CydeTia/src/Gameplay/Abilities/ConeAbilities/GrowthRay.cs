@@ -1,5 +1,4 @@
 using System;
-using CydeTia.Gameplay.Abilities.Wrappers;
 using CydeTia.Graphics.ThreeDimensional.ConeSystem.Cones;
 using CydeTia.Gameplay.Entities;
 using CydeTia.Gameplay.Buffs;
@@ -8,8 +7,6 @@ using CydeTia.Gameplay.Buffs.Enums;
 using CydeTia.Graphics.ThreeDimensional.ParticleSystem.Emitters;
 using CydeTia.Graphics.ThreeDimensional.ParticleSystem;
 using CydeTia.Interfaces;
-using CydeTia.Graphics.Effects;
-using CydeTia.Graphics.GameStates;
 using CydeTia.Audio;
 using CydeTia.Gameplay.Entities.Ships.AIShips;
 using CydeTia.Gameplay.Input;

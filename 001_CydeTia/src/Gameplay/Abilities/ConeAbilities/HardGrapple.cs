@@ -10,7 +10,6 @@ using CydeTia.Graphics.ThreeDimensional.ParticleSystem;
 using CydeTia.Graphics.ThreeDimensional.Sprite3D;
 using CydeTia.Gameplay.Entities;
 using CydeTia.Gameplay.EventSystem;
-using CydeTia.Gameplay.Abilities.ConeAbilities.ConeColliders;
 using CydeTia.Util;
 
 namespace CydeTia.Gameplay.Abilities.ConeAbilities

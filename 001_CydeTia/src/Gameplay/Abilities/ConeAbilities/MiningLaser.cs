@@ -1,5 +1,4 @@
 using System;
-using CydeTia.Gameplay.Abilities.Wrappers;
 using CydeTia.Graphics.ThreeDimensional.ConeSystem.Cones;
 using CydeTia.Gameplay.Entities;
 using Microsoft.Xna.Framework.Graphics;
@@ -11,7 +10,6 @@ using CydeTia.Graphics.ThreeDimensional.ParticleSystem.Emitters;
 using CydeTia.Graphics.ThreeDimensional.ParticleSystem;
 using CydeTia.Interfaces;
 using CydeTia.Gameplay.Buffs;
-using CydeTia.Gameplay.Acquaintances;
 using CydeTia.Gameplay.Input;
 using CydeTia.Audio;
 using CydeTia.Gameplay.Projectiles;

@@ -1,7 +1,6 @@
 using System;
 
 using CydeTia.Graphics.ThreeDimensional.ConeSystem;
-using RingRunnerMain;
 using CydeTia.Gameplay.Abilities;
 using CydeTia.Gameplay.Entities.Ships.AIShips;
 using CydeTia.Graphics.ThreeDimensional.ConeSystem.Cones;

@@ -1,9 +1,6 @@
 using System;
 using Microsoft.Xna.Framework;
-using CydeTia.GUI.UI_Objects;
-using CydeTia.GUI.Hud;
 using CydeTia.Gameplay.Buffs;
-using CydeTia.Gameplay.Buffs.Stats;
 using CydeTia.Gameplay.Entities.Ships.AIShips;
 using CydeTia.Gameplay.Entities;
 using CydeTia.Graphics.ThreeDimensional.ConeSystem.Cones;

@@ -1,7 +1,6 @@
 using System;
 using Microsoft.Xna.Framework;
 
-using CydeTia.Gameplay.Collisions;
 using CydeTia.Gameplay.Entities;
 using CydeTia.Graphics.ThreeDimensional.ParticleSystem;
 using CydeTia.Audio;

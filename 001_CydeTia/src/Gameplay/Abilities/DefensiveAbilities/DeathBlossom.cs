@@ -3,7 +3,6 @@ using Microsoft.Xna.Framework;
 using CydeTia.Audio;
 using CydeTia.Util;
 using CydeTia.Gameplay.Buffs;
-using CydeTia.Gameplay.Buffs.Gens;
 using CydeTia.Gameplay.Buffs.BaseTypes;
 using CydeTia.Gameplay.Entities.Ships.AIShips;
 using CydeTia.Graphics.ThreeDimensional.LineSystem;

@@ -1,11 +1,7 @@
 using Microsoft.Xna.Framework;
-using CydeTia.GUI.UI_Objects;
-using CydeTia.GUI.Hud;
 using CydeTia.Gameplay.Entities.Ships.AIShips;
 using CydeTia.Gameplay.Buffs;
-using CydeTia.Gameplay.Buffs.Stats;
 using CydeTia.Gameplay.Entities;
-using CydeTia.Graphics.Miscellaneous;
 using CydeTia.Graphics.ThreeDimensional.LineSystem;
 using CydeTia.Graphics.ThreeDimensional.ParticleSystem;
 using CydeTia.Graphics.ThreeDimensional.ParticleSystem.Emitters;

@@ -2,14 +2,11 @@
 using System;
 using Microsoft.Xna.Framework;
 using CydeTia.Audio;
-using CydeTia.Gameplay.Agents;
 using CydeTia.Gameplay.Buffs;
 using CydeTia.Gameplay.Buffs.BaseTypes;
-using CydeTia.Gameplay.Entities.MapEntities;
 using CydeTia.Gameplay.Entities.Ships.AIShips;
 using CydeTia.Gameplay.Abilities.ArchetypeAbilities;
 using CydeTia.Gameplay.Projectiles;
-using CydeTia.Gameplay.Projectiles.Projectiles;
 using CydeTia.Graphics.ThreeDimensional.ConeSystem;
 using CydeTia.Graphics.ThreeDimensional.LineSystem;
 using CydeTia.Graphics.ThreeDimensional.ParticleSystem.Particles;

@@ -14,7 +14,6 @@ using CydeTia.Graphics.ThreeDimensional.LineSystem;
 using CydeTia.Graphics.ThreeDimensional.ParticleSystem;
 using CydeTia.Graphics.ThreeDimensional.ParticleSystem.Emitters;
 using CydeTia.Graphics.ThreeDimensional.ParticleSystem.Emitters.Pump;
-using CydeTia.Graphics.ThreeDimensional.Primitives;
 using CydeTia.Graphics.TwoDimensional.SpriteSheets;
 using CydeTia.Util;
 using CydeTia.Gameplay.Obstacles;

@@ -7,7 +7,6 @@ using CydeTia.Util;
 using CydeTia.Audio;
 using CydeTia.Graphics.ThreeDimensional.ParticleSystem.Emitters;
 using CydeTia.Graphics.ThreeDimensional.ParticleSystem;
-using CydeTia.Gameplay.Abilities.Wrappers;
 using CydeTia.Gameplay.Buffs;
 using CydeTia.Gameplay.Buffs.BaseTypes;
 using Microsoft.Xna.Framework;

@@ -10,26 +10,16 @@ using CydeTia.Graphics.ThreeDimensional.ParticleSystem;
 using CydeTia.Gameplay.Buffs;
 using CydeTia.Gameplay.Obstacles;
 using CydeTia.Gameplay.Factions;
-using CydeTia.Graphics.ThreeDimensional.ParticleSystem.GPU;
 using CydeTia.Gameplay.Entities.Ships;
-using CydeTia.Gameplay.Particles;
-using CydeTia.Gameplay.AI.UnitControllers;
-using CydeTia.Gameplay.AI.Behavior;
 using CydeTia.Gameplay.Entities.Ships.AIShips;
-using CydeTia.Gameplay.AI;
 using CydeTia.Graphics.ThreeDimensional.ParticleSystem.Emitters.Parts;
 using CydeTia.Graphics.ThreeDimensional.ParticleSystem.Emitters.Pump;
-using CydeTia.Gameplay.Attributes;
-using CydeTia.Gameplay.PhysicsLib;
 using CydeTia.Gameplay.Fields;
 using CydeTia.GUI;
-using CydeTia.Gameplay.AI.Behavior.EnemyCriteria;
-using CydeTia.Graphics.ThreeDimensional.LineSystem.LightSystem;
 using CydeTia.Graphics.ThreeDimensional.LineSystem;
 using CydeTia.Graphics.ThreeDimensional.ParticleSystem.Particles;
 using CydeTia.Audio;
 using Microsoft.Xna.Framework.Graphics;
-using CydeTia.Gameplay.Effects;
 
 namespace CydeTia.Gameplay.Abilities.DefensiveAbilities
 {

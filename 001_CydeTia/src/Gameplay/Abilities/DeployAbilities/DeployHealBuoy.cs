@@ -6,7 +6,6 @@ using CydeTia.Gameplay.Entities.Ships.AIShips;
 using CydeTia.Gameplay.EventSystem;
 using CydeTia.Gameplay.Factions;
 using CydeTia.Gameplay.Items;
-using CydeTia.Gameplay.Locations;
 using CydeTia.Graphics.ThreeDimensional.Models;
 using CydeTia.Graphics.ThreeDimensional.Models.AttachedModels;
 using CydeTia.Graphics.ThreeDimensional.ParticleSystem;

@@ -4,13 +4,13 @@ namespace CydeTia.Gameplay.Abilities.DeployAbilities
 	using Gameplay.Entities;
 	using Gameplay.Entities.Ships.AIShips;
 	using Gameplay.Items;
-	using Gameplay.Player;
-	using Graphics.ThreeDimensional.AnimatedModelSystem;
 	using Graphics.ThreeDimensional.Models;
 	using Graphics.ThreeDimensional.ParticleSystem.Particles;
 	using Buffs;
 	using Gameplay.Entities.Ships;
 	using Util;
+	using CydeTia.Gameplay.Entities;
+	using CydeTia.Gameplay.Entities.Ships.AIShips;
 
 	/// <summary>
 	/// Drops a stealth drone that stays stealthed by re-pulsing its stealth on a timer.

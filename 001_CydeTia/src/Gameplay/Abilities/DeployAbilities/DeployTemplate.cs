@@ -1,20 +1,17 @@
 using System;
 using Microsoft.Xna.Framework;
 using CydeTia.Gameplay.Items;
-using CydeTia.Gameplay.Entities.Ships.AIShips.HumanAIShips;
 using CydeTia.Gameplay.Entities.Ships.AIShips;
 using CydeTia.Gameplay.Buffs;
 using CydeTia.Gameplay.Entities;
-using CydeTia.Gameplay.Buffs.BaseTypes.Bases;
-using CydeTia.Gameplay.Buffs.BuffBattles;
 using CydeTia.Graphics.ThreeDimensional.Models;
 using CydeTia.Audio;
 using CydeTia.Graphics.ThreeDimensional.ParticleSystem.Emitters;
 using CydeTia.Graphics.ThreeDimensional.ParticleSystem;
-using CydeTia.Graphics.ThreeDimensional.ModelGraphics.Hulls;
 using CydeTia.Graphics.ThreeDimensional.Models.Hulls;
 using CydeTia.Util;
 using CydeTia.Util.DataStructures;
+using CydeTia.Gameplay.Buffs.BaseTypes;
 
 namespace CydeTia.Gameplay.Abilities.DeployAbilities
 {

@@ -1,6 +1,5 @@
 using Microsoft.Xna.Framework;
 using CydeTia.Audio;
-using CydeTia.Gameplay.Abilities.BaseTypes;
 using CydeTia.Gameplay.Buffs;
 using CydeTia.Gameplay.Buffs.BaseTypes;
 using CydeTia.Gameplay.Entities;
@@ -11,7 +10,6 @@ using CydeTia.GUI;
 using CydeTia.Graphics.ThreeDimensional.Models;
 using CydeTia.Graphics.ThreeDimensional.ParticleSystem;
 using CydeTia.Graphics.ThreeDimensional.ParticleSystem.Emitters;
-using CydeTia.DataLoading;
 
 namespace CydeTia.Gameplay.Abilities.DeployAbilities
 {

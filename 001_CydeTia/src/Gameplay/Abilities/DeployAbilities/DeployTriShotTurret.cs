@@ -8,8 +8,6 @@ namespace CydeTia.Gameplay.Abilities.DeployAbilities
 	using Gameplay.Entities;
 	using Gameplay.Entities.Ships.AIShips;
 	using Gameplay.Items;
-	using Gameplay.Player;
-	using Graphics.ThreeDimensional.AnimatedModelSystem;
 	using Graphics.ThreeDimensional.Models;
 	using Graphics.ThreeDimensional.Models.AttachedModels;
 	using Graphics.ThreeDimensional.ParticleSystem;
@@ -18,6 +16,8 @@ namespace CydeTia.Gameplay.Abilities.DeployAbilities
 	using Gameplay.Entities.Ships;
 	using Graphics.ThreeDimensional.ParticleSystem.Emitters;
 	using Util;
+	using CydeTia.Gameplay.Entities;
+	using CydeTia.Gameplay.Entities.Ships.AIShips;
 
 	/// <summary>
 	/// Drops a turret with the TriShot cannon behind the owner.

@@ -10,6 +10,7 @@ namespace CydeTia.Gameplay.Abilities.FieldAbilities
 	using Graphics.ThreeDimensional.ParticleSystem.Emitters.Pump;
 	using Graphics.TwoDimensional.SpriteSheets;
 	using Util;
+	using CydeTia.Gameplay.Entities.Ships.AIShips;
 
 	/// <summary>
 	/// Heals and reloads friendly ships touching the owner's hull by fixed fractions of their

@@ -1,6 +1,5 @@
 using System;
 using Microsoft.Xna.Framework;
-using CydeTia.GUI.UI_Objects;
 using CydeTia.Gameplay.Entities.Ships.AIShips;
 using CydeTia.Gameplay.Entities;
 using CydeTia.Gameplay.Fields;

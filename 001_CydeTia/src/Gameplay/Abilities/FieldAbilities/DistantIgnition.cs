@@ -1,5 +1,4 @@
 using Microsoft.Xna.Framework;
-using CydeTia.GUI.UI_Objects;
 using CydeTia.Gameplay.Entities.Ships.AIShips;
 using CydeTia.Gameplay.Entities;
 using CydeTia.Graphics.ThreeDimensional.ParticleSystem;
@@ -8,7 +7,6 @@ using CydeTia.Graphics.ThreeDimensional.ParticleSystem.Particles;
 using CydeTia.Graphics.ThreeDimensional.Sprite3D;
 using CydeTia.Graphics.TwoDimensional.SpriteSheets;
 using CydeTia.Util;
-using CydeTia.Util.ObjectPooling;
 using System;
 namespace CydeTia.Gameplay.Abilities.FieldAbilities
 {

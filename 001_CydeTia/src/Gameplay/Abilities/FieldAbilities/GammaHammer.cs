@@ -12,6 +12,7 @@ namespace CydeTia.Gameplay.Abilities.FieldAbilities
     using Gameplay.Entities.Ships.AIShips;
     using Gameplay.Projectiles;
     using Util;
+    using CydeTia.Gameplay.Entities.Ships.AIShips;
 
     /// <summary>
     /// Melee ability with two modes set by ChargeRatio. Below 1 it is a forward swing centred

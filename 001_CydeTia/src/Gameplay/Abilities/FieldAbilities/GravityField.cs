@@ -1,6 +1,5 @@
 using System;
 using Microsoft.Xna.Framework;
-using CydeTia.GUI.UI_Objects;
 using CydeTia.Gameplay.Entities.Ships.AIShips;
 using CydeTia.Gameplay.Fields;
 using CydeTia.Gameplay.Fields.FieldEffects;

@@ -1,6 +1,5 @@
 using System;
 using Microsoft.Xna.Framework;
-using CydeTia.GUI.UI_Objects;
 using CydeTia.Gameplay.EventSystem;
 using CydeTia.Gameplay.Entities.Ships.AIShips;
 using CydeTia.Gameplay.Fields;
@@ -10,7 +9,6 @@ using CydeTia.Graphics.ThreeDimensional.ConeSystem.Cones;
 using CydeTia.Graphics.ThreeDimensional.LineSystem;
 using CydeTia.Interfaces;
 using CydeTia.Util;
-using CydeTia.Util.ObjectPooling;
 namespace CydeTia.Gameplay.Abilities.FieldAbilities
 {
     #region MartyrField (Healing)

@@ -11,7 +11,6 @@ using CydeTia.Gameplay.Rostrum;
 using CydeTia.Graphics.ThreeDimensional.ParticleSystem;
 using CydeTia.Graphics.ThreeDimensional.ParticleSystem.Emitters;
 using CydeTia.Graphics.Cameras;
-using CydeTia.Graphics.Lighting;
 using CydeTia.Util;
 
 namespace CydeTia.Gameplay.Abilities.FieldAbilities

@@ -5,8 +5,6 @@ namespace CydeTia.Gameplay.Abilities.FieldAbilities
 	using Microsoft.Xna.Framework;
 
 	using Audio;
-	using AttachedLineSystem;
-	using AttachedLineSystem.Lines;
 	using Buffs;
 	using EventSystem;
 	using Gameplay.Fields;

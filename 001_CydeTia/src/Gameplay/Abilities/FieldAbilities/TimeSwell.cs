@@ -6,7 +6,6 @@ using Microsoft.Xna.Framework;
 using CydeTia.Util.SmartParams;
 using System;
 using CydeTia.Audio;
-using CydeTia.Gameplay.Weapons.Types;
 using Microsoft.Xna.Framework.Graphics;
 using CydeTia.Graphics.ThreeDimensional.ConeSystem.Cones;
 using CydeTia.Graphics.ThreeDimensional.ParticleSystem.Emitters.Parts;

@@ -5,15 +5,12 @@ namespace CydeTia.Gameplay.Abilities.FieldAbilities
 	using Microsoft.Xna.Framework;
 
 	using Audio;
-	using AttachedLineSystem;
-	using AttachedLineSystem.Lines;
 	using Buffs;
 	using Gameplay.EventSystem;
 	using GUI;
 	using Util;
 	using Gameplay.Entities.Ships.AIShips;
 	using Gameplay.Obstacles;
-	using Graphics.ThreeDimensional.AnimatedModelSystem;
 	using Graphics.ThreeDimensional.LineSystem;
 	using Graphics.ThreeDimensional.Models.AttachedModels;
 	using Graphics.ThreeDimensional.ParticleSystem;
@@ -22,8 +19,8 @@ namespace CydeTia.Gameplay.Abilities.FieldAbilities
 	using Graphics.ThreeDimensional.ParticleSystem.Particles;
 	using Graphics.ThreeDimensional.Sprite3D;
 	using Graphics.TwoDimensional.SpriteSheets;
-	using Graphics.ThreeDimensional.LineSystem.LineData;
 	using Interfaces;
+	using CydeTia.Gameplay.Entities.Ships.AIShips;
 
 	/// <summary>
 	/// A charged laser that hits every enemy in range that it can see, with damage split among them

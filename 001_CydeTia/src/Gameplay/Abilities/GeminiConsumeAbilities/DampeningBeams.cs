@@ -4,7 +4,6 @@ using CydeTia.Gameplay.Buffs;
 using CydeTia.Gameplay.Entities.Ships.AIShips;
 using CydeTia.Gameplay.EventSystem;
 using CydeTia.Gameplay.Factions;
-using CydeTia.Gameplay.Locations;
 using CydeTia.Graphics.ThreeDimensional.ParticleSystem;
 using CydeTia.Graphics.ThreeDimensional.ParticleSystem.Emitters;
 using CydeTia.Graphics.ThreeDimensional.ParticleSystem.Particles;

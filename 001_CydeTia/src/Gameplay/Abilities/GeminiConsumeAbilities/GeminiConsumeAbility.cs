@@ -5,8 +5,9 @@ namespace CydeTia.Gameplay.Abilities.GeminiConsumeAbilities
     using Microsoft.Xna.Framework;
     using Gameplay.Entities;
     using Gameplay.Entities.Ships.AIShips;
-    using Gameplay.Upgrading;
     using GUI;
+    using CydeTia.Gameplay.Entities;
+    using CydeTia.Gameplay.Entities.Ships.AIShips;
 
     /// <summary>
     /// maintains a lot of logic that is specific to the gemini consume abilities.

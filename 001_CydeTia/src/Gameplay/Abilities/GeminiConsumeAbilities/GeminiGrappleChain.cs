@@ -3,14 +3,12 @@ using System.Linq;
 using Microsoft.Xna.Framework;
 using CydeTia.Audio;
 using CydeTia.Gameplay.Buffs;
-using CydeTia.Gameplay.Environmentals;
 using CydeTia.Gameplay.Entities.Ships;
 using CydeTia.Gameplay.Entities;
 using CydeTia.Gameplay.Entities.Ships.AIShips;
 using CydeTia.Gameplay.Missions;
 using CydeTia.Gameplay.Factions;
 using CydeTia.Graphics.ThreeDimensional.Sprite3D;
-using CydeTia.Graphics.TwoDimensional.Text;
 using CydeTia.Graphics.TwoDimensional.SpriteSheets;
 using CydeTia.Util;
 

@@ -1,5 +1,4 @@
 using CydeTia.Audio;
-using CydeTia.Gameplay.Abilities.SpecialCases;
 using CydeTia.Gameplay.Buffs;
 using CydeTia.Gameplay.Entities.Ships.AIShips;
 

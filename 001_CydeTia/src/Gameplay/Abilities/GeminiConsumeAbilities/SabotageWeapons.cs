@@ -4,8 +4,6 @@ using CydeTia.Audio;
 using CydeTia.Gameplay.Buffs;
 using CydeTia.Gameplay.Entities;
 using CydeTia.Gameplay.Entities.Ships.AIShips;
-using CydeTia.Gameplay.Pickups;
-using CydeTia.GUI.Sprites;
 using CydeTia.Graphics;
 using CydeTia.Graphics.ThreeDimensional;
 using CydeTia.Graphics.ThreeDimensional.LineSystem;

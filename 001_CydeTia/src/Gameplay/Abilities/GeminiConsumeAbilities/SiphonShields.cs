@@ -1,6 +1,5 @@
 using System;
 using CydeTia.Audio;
-using CydeTia.Physics;
 using CydeTia.Gameplay.Entities;
 using CydeTia.Graphics.ThreeDimensional.LineSystem;
 using Microsoft.Xna.Framework;

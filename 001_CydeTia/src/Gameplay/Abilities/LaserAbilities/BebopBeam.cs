@@ -10,13 +10,11 @@ using CydeTia.Gameplay.Entities.Ships.AIShips;
 using CydeTia.Graphics.ThreeDimensional.ParticleSystem.Emitters;
 using CydeTia.Gameplay.Buffs;
 using CydeTia.Gameplay.EventSystem;
-using CydeTia.Gameplay.Collisions;
 using CydeTia.Gameplay.Obstacles;
 using CydeTia.Graphics.Cameras;
 using CydeTia.GUI;
 using CydeTia.Graphics.ThreeDimensional.LineSystem.Lines;
 using CydeTia.Networking;
-using CydeTia.Gameplay.Synchronization;
 using CydeTia.Graphics.ThreeDimensional.LineSystem;
 
 namespace CydeTia.Gameplay.Abilities.LaserAbilities

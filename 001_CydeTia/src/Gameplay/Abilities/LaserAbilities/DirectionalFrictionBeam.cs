@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using Microsoft.Xna.Framework;
 
-using CydeTia.Gameplay.Collisions;
 using CydeTia.Gameplay.Entities;
 using CydeTia.Gameplay.Entities.Ships;
 using CydeTia.Graphics.ThreeDimensional.ParticleSystem;

@@ -1,5 +1,4 @@
 using CydeTia.Gameplay.Entities;
-using CydeTia.Gameplay.Entities.Mechanisms;
 using CydeTia.Gameplay.Entities.Ships.AIShips;
 using CydeTia.Gameplay.Input;
 using CydeTia.Gameplay.Projectiles;

@@ -14,7 +14,6 @@ using CydeTia.Gameplay.Missions;
 using CydeTia.Gameplay.Buffs;
 using CydeTia.Gameplay.Entities.Ships.AIShips;
 using CydeTia.Graphics.ThreeDimensional.Sprite3D;
-using CydeTia.Gameplay.Environmentals;
 using CydeTia.Graphics.Cameras;
 using CydeTia.Interfaces;
 

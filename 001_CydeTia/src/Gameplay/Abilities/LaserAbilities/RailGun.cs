@@ -4,7 +4,6 @@ using CydeTia.Graphics.ThreeDimensional.LineSystem;
 using CydeTia.Graphics.ThreeDimensional.ParticleSystem;
 using CydeTia.Gameplay.Entities;
 using CydeTia.Graphics.ThreeDimensional.ParticleSystem.Emitters;
-using CydeTia.Graphics.ThreeDimensional.LineSystem.LineDatas;
 using CydeTia.Graphics.ThreeDimensional.ParticleSystem.Particles;
 using CydeTia.Util;
 using CydeTia.Gameplay.Input;

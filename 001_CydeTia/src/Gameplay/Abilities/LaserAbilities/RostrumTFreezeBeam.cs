@@ -1,6 +1,5 @@
 using System;
 using CydeTia.Gameplay.Buffs;
-using CydeTia.DataPackets;
 using CydeTia.Gameplay.Rostrum;
 using Microsoft.Xna.Framework;
 using CydeTia.Audio;

@@ -13,6 +13,7 @@ namespace CydeTia.Gameplay.Abilities.LaserAbilities
     using Graphics.ThreeDimensional.LineSystem;
     using Microsoft.Xna.Framework;
     using Util;
+    using CydeTia.Gameplay.Entities.Ships.AIShips;
 
     /// <summary>
     /// emits multiple beams that fire in a cone

@@ -14,7 +14,6 @@ using CydeTia.Graphics.ThreeDimensional;
 using CydeTia.Graphics.ThreeDimensional.ParticleSystem.Particles;
 using CydeTia.Graphics.ThreeDimensional.Sprite3D;
 using CydeTia.Graphics.TwoDimensional.SpriteSheets;
-using CydeTia.Graphics.TwoDimensional.Texture;
 using CydeTia.Interfaces;
 using CydeTia.Util;
 

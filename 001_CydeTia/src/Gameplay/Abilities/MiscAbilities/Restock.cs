@@ -11,6 +11,7 @@ namespace CydeTia.Gameplay.Abilities.MiscAbilities
     using Microsoft.Xna.Framework;
     using Util;
     using Util.DataStructures;
+    using CydeTia.Gameplay.Entities.Ships.AIShips;
 
     /// <summary>
     /// Restock ability. Reloads payloads (class derived from ability)

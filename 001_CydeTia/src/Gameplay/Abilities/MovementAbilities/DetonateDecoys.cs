@@ -8,10 +8,8 @@ using CydeTia.Graphics.ThreeDimensional.ParticleSystem;
 using CydeTia.Graphics.ThreeDimensional.Models;
 using CydeTia.Graphics.ThreeDimensional.Models.AfterImage;
 using CydeTia.Graphics.ThreeDimensional.Sprite3D;
-using CydeTia.Network;
 using CydeTia.Graphics.TwoDimensional.SpriteSheets;
 using CydeTia.Graphics.ThreeDimensional.ParticleSystem.Particles;
-using CydeTia.Physics;
 using CydeTia.Graphics.ThreeDimensional.ParticleSystem.Emitters;
 
 namespace CydeTia.Gameplay.Abilities.MovementAbilities

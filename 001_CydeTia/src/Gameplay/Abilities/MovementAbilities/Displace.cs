@@ -10,19 +10,13 @@ namespace CydeTia.Gameplay.Abilities.MovementAbilities
 
     using CydeTia.Graphics.ThreeDimensional.Models;
     using CydeTia.Graphics.ThreeDimensional.Sprite3D;
-    using CydeTia.Graphics.TwoDimensional.Sprite2D;
     using CydeTia.Graphics.TwoDimensional.SpriteSheets;
     using CydeTia.Graphics.ThreeDimensional.LineSystem;
-    using CydeTia.Graphics.TwoDimensional.FontSystem;
     using CydeTia.Graphics.ThreeDimensional.ParticleSystem;
     using CydeTia.Graphics.ThreeDimensional.ParticleSystem.Particles;
     using CydeTia.Graphics.ThreeDimensional.ParticleSystem.Emitters;
-    using CydeTia.GUI.OptionsMenu;
     using CydeTia.Gameplay.Missions;
     using CydeTia.Gameplay.EventSystem;
-    using CydeTia.Gameplay.Levels;
-    using CydeTia.Gameplay.Triggers;
-    using CydeTia.Gameplay.Abilities.TieredAbilitySystem;
 
     using Vector3 = Microsoft.Xna.Framework.Vector3;
     using Vector2 = Microsoft.Xna.Framework.Vector2;

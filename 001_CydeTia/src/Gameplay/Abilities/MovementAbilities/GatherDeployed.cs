@@ -19,6 +19,7 @@ using CydeTia.Graphics.ThreeDimensional.LineSystem;
 using CydeTia.Graphics.ThreeDimensional.Sprite3D;
 using CydeTia.Networking;
 using CydeTia.Gameplay.Fields.FieldEffects;
+using CydeTia.Gameplay.Buffs.BaseTypes;
 
 namespace CydeTia.Gameplay.Abilities.MovementAbilities
 {

@@ -3,7 +3,6 @@ using System.Linq;
 using CydeTia.Gameplay.Entities.Ships.AIShips;
 using Microsoft.Xna.Framework;
 using CydeTia.Util;
-using CydeTia.Gameplay.Abilities.Wrappers;
 using CydeTia.Gameplay.Entities;
 using CydeTia.Graphics.ThreeDimensional.ParticleSystem.Emitters;
 using CydeTia.Audio;

@@ -3,15 +3,11 @@ using CydeTia.Gameplay.Entities.Ships.AIShips;
 using CydeTia.Gameplay.Entities;
 using CydeTia.Graphics.ThreeDimensional.ParticleSystem.Emitters;
 using Microsoft.Xna.Framework;
-using CydeTia.Gameplay.Entities.Ships.Splines.CatmullRomSplines;
-using CydeTia.Gameplay.Entities.Ships.Splines.SplineCameras;
-using CydeTia.Gameplay.Entities.Ships.Splines;
 using CydeTia.Graphics.ThreeDimensional;
 using CydeTia.Util;
 using CydeTia.Graphics.ThreeDimensional.ParticleSystem;
 using CydeTia.Gameplay.Buffs;
 using CydeTia.Graphics.ThreeDimensional.Models;
-using CydeTia.Gameplay.Abilities.HologramAbilities;
 using CydeTia.Graphics.PostProcessing;
 using CydeTia.Audio;
 

@@ -10,23 +10,13 @@ using CydeTia.Gameplay.Buffs;
 using CydeTia.Graphics.Cameras;
 using CydeTia.Audio;
 using CydeTia.Gameplay.Buffs.Enums;
-using CydeTia.Gameplay.Entities.Factions;
 using CydeTia.Gameplay.Entities.Ships.AIShips;
-using CydeTia.Gameplay.Collisions.DamageCollisions;
-using CydeTia.Gameplay.Collisions;
-using CydeTia.Gameplay.Emitters.BurstEmitters.BurstEvents;
-using CydeTia.Gameplay.Emitters.BurstEmitters;
 using CydeTia.Graphics.TwoDimensional.SpriteSheets;
-using CydeTia.Window;
 using CydeTia.Interfaces;
 using CydeTia.Graphics.ThreeDimensional.Sprite3D;
-using CydeTia.Gameplay.Abilities.UltiCombos;
-using CydeTia.Management;
-using CydeTia.Graphics.ThreeDimensional.Model3D;
 using CydeTia.Gameplay.Obstacles;
 using CydeTia.Graphics.ThreeDimensional.LineSystem;
 using CydeTia.Util;
-using CydeTia.Util.UsedByEditor;
 using CydeTia.Graphics.PostProcessing;
 
 namespace CydeTia.Gameplay.Abilities.MovementAbilities

@@ -12,10 +12,8 @@ using CydeTia.Gameplay.Buffs;
 using CydeTia.Gameplay.Buffs.BaseTypes;
 using CydeTia.Gameplay.Entities.Ships.AIShips;
 using CydeTia.Gameplay.Obstacles;
-using CydeTia.Gameplay.Maps.PartitionedGrids;
 using CydeTia.Gameplay.Entities;
 using CydeTia.Audio;
-using CydeTia.Scripts;
 using CydeTia.Graphics.ThreeDimensional.ParticleSystem.Emitters;
 
 namespace CydeTia.Gameplay.Abilities.MovementAbilities

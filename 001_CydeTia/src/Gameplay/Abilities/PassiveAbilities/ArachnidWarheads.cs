@@ -9,9 +9,6 @@ using CydeTia.Graphics.TwoDimensional.SpriteSheets;
 using CydeTia.Graphics.ThreeDimensional.Sprite3D;
 using CydeTia.Graphics.ThreeDimensional.ParticleSystem.Particles;
 using CydeTia.Gameplay.Buffs;
-using CydeTia.Gameplay.Buffs.States;
-using CydeTia.Gameplay.Buffs.Effects;
-using CydeTia.Gameplay.Buffs.Common;
 using CydeTia.Interfaces;
 using CydeTia.Util;
 

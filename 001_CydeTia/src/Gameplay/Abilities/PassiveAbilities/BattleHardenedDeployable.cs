@@ -4,13 +4,10 @@ using CydeTia.Graphics.ThreeDimensional.Models;
 using CydeTia.Graphics.ThreeDimensional;
 using Microsoft.Xna.Framework;
 using CydeTia.Util;
-using CydeTia.Gameplay.Abilities.Wrappers;
 using CydeTia.Gameplay.Entities;
-using CydeTia.Gameplay.Acquaintances;
 using CydeTia.Gameplay.EventSystem;
 using CydeTia.Gameplay.Factions;
 using CydeTia.Gameplay.Buffs.BaseTypes;
-using CydeTia.Gameplay.Entities.Ships.PlayableShips;
 
 namespace CydeTia.Gameplay.Abilities.PassiveAbilities
 {

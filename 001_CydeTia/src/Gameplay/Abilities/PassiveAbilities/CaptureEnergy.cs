@@ -5,10 +5,10 @@ namespace CydeTia.Gameplay.Abilities.PassiveAbilities
     using Buffs;
     using EventSystem;
     using Gameplay.Entities;
-    using Gameplay.Entities.Components;
     using Gameplay.Items;
     using Graphics.ThreeDimensional.LineSystem;
     using Graphics.ThreeDimensional.ParticleSystem.Particles;
+    using CydeTia.Gameplay.Entities;
 
     /// <summary>
     /// Passive that refunds energy and grants energy regeneration when the owner kills a ranked

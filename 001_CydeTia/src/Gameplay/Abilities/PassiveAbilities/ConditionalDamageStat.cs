@@ -6,7 +6,6 @@ using CydeTia.Gameplay.EventSystem;
 using CydeTia.Gameplay.Items;
 using CydeTia.Graphics.ThreeDimensional.ParticleSystem;
 using CydeTia.Graphics.ThreeDimensional.ParticleSystem.Particles;
-using CydeTia.Graphics.TwoDimensional.IDGraph;
 using CydeTia.Graphics.TwoDimensional.SpriteSheets;
 
 namespace CydeTia.Gameplay.Abilities.PassiveAbilities

@@ -8,7 +8,6 @@ using CydeTia.Graphics.ThreeDimensional.ParticleSystem.Particles;
 using CydeTia.Graphics.ThreeDimensional.Sprite3D;
 using CydeTia.Graphics.TwoDimensional.SpriteSheets;
 using CydeTia.Interfaces;
-using CydeTia.Network;
 using CydeTia.Util;
 
 namespace CydeTia.Gameplay.Abilities.PassiveAbilities

@@ -1,7 +1,6 @@
 using CydeTia.Gameplay.Buffs.BaseTypes;
 using CydeTia.Gameplay.Entities;
 using CydeTia.Gameplay.EventSystem;
-using CydeTia.Net;
 using CydeTia.Util;
 using Microsoft.Xna.Framework;
 

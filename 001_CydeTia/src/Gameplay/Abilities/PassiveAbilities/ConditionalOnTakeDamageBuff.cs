@@ -1,6 +1,5 @@
 using CydeTia.Gameplay.Buffs.BaseTypes;
 using CydeTia.Gameplay.EventSystem;
-using CydeTia.Net;
 using CydeTia.Util;
 using Microsoft.Xna.Framework;
 

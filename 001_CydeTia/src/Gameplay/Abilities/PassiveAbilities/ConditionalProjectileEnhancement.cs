@@ -1,10 +1,8 @@
 using Microsoft.Xna.Framework;
-using CydeTia.Core;
 using CydeTia.Gameplay.EventSystem;
 using CydeTia.Gameplay.Projectiles;
 using CydeTia.Graphics.ThreeDimensional.Sprite3D;
 using CydeTia.Interfaces;
-using CydeTia.Network;
 using CydeTia.Util;
 
 namespace CydeTia.Gameplay.Abilities.PassiveAbilities

@@ -1,4 +1,3 @@
-using CydeTia.Gameplay.Faction.Passives;
 using CydeTia.Gameplay.Items;
 using CydeTia.Gameplay.EventSystem;
 using Microsoft.Xna.Framework;

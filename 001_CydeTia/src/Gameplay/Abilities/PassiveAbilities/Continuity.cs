@@ -1,6 +1,5 @@
 using Microsoft.Xna.Framework;
 using CydeTia.Gameplay.EventSystem;
-using CydeTia.Net;
 using System;
 
 namespace CydeTia.Gameplay.Abilities.PassiveAbilities

@@ -4,7 +4,6 @@ namespace CydeTia.Gameplay.Abilities.PassiveAbilities
     using Buffs;
     using EventSystem;
     using Gameplay.Entities;
-    using GameStates;
     using Graphics.PostProcessing;
     using Graphics.ThreeDimensional.LineSystem;
     using Graphics.ThreeDimensional.ParticleSystem;

@@ -1,26 +1,18 @@
 using Microsoft.Xna.Framework;
 
-using CommunityExpress.Blas;
-using Blas = CommunityExpress.Blas.Blas;
 
 using CydeTia.Gameplay.EventSystem;
 using CydeTia.Gameplay.Entities;
 using CydeTia.Gameplay.Buffs.BaseTypes;
 using CydeTia.Graphics.Cameras;
 using CydeTia.Gameplay.Buffs.Enums;
-using CydeTia.Graphics.TwoDimensional.Particles;
-using CydeTia.Graphics.TwoDimensional.Particles.Animated;
-using CydeTia.Graphics.DirectX3D.Models;
-using CydeTia.Graphics.DirectX3D.Models.Materials;
 using CydeTia.Graphics.ThreeDimensional.Models;
 using CydeTia.Graphics.ThreeDimensional.Sprite3D;
-using CydeTia.Graphics.TwoDimensional.Decals;
 using CydeTia.Graphics.ThreeDimensional.LineSystem;
 using CydeTia.Gameplay.Fields;
 using CydeTia.Gameplay.Fields.FieldEffects;
 using CydeTia.Graphics.ThreeDimensional.ParticleSystem.Particles;
 using CydeTia.Gameplay.Items;
-using CydeTia.Graphics.StateManaging;
 using CydeTia.Interfaces;
 
 using CydeTia.Util;

@@ -1,4 +1,3 @@
-using CommunicationEncoding;
 using Microsoft.Xna.Framework;
 using CydeTia.Gameplay.EventSystem;
 using CydeTia.Gameplay.Buffs;

@@ -1,11 +1,8 @@
 using System;
 using System.Collections.Generic;
 
-using CydeTia.Gameplay.Statistics;
 using CydeTia.Gameplay.Entities;
 using CydeTia.Gameplay.Entities.Ships;
-using CydeTia.Gameplay.Faction;
-using CydeTia.Gameplay.Faction.Passives;
 using CydeTia.Graphics;
 using CydeTia.Graphics.ThreeDimensional.Models;
 using CydeTia.Graphics.ThreeDimensional.Sprite3D;
@@ -13,13 +10,11 @@ using CydeTia.Graphics.TwoDimensional.SpriteSheets;
 using CydeTia.Graphics.ThreeDimensional.ParticleSystem;
 using CydeTia.Graphics.ThreeDimensional.ParticleSystem.Emitters;
 using CydeTia.Graphics.ThreeDimensional.ParticleSystem.Particles;
-using CydeTia.IndexStructures;
 using CydeTia.Networking;
 using CydeTia.Gameplay.EventSystem;
 using CydeTia.Gameplay.Items;
 using Microsoft.Xna.Framework;
 using CydeTia.Audio;
-using CydeTia.Gameplay.Buffs.Overtime;
 using CydeTia.Gameplay.Buffs.BaseTypes;
 
 namespace CydeTia.Gameplay.Abilities.PassiveAbilities {

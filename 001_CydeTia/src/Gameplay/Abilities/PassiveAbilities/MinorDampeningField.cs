@@ -5,7 +5,6 @@ using CydeTia.Gameplay.Entities;
 using CydeTia.Gameplay.Fields;
 using CydeTia.Gameplay.Projectiles;
 using CydeTia.Gameplay.Projectiles.Normal;
-using CydeTia.Gameplay.Particles;
 using CydeTia.Gameplay.Fields.FieldEffects;
 using CydeTia.Gameplay.Entities.Ships;
 using CydeTia.Gameplay.Entities.Ships.AIShips;

@@ -7,9 +7,6 @@ using CydeTia.Gameplay.Obstacles;
 using CydeTia.Graphics.TwoDimensional.SpriteSheets;
 using CydeTia.Graphics.ThreeDimensional.Sprite3D;
 using CydeTia.Graphics.ThreeDimensional.ParticleSystem.Particles;
-using CydeTia.Gameplay.Buffs.States;
-using CydeTia.Gameplay.Buffs.Effects;
-using CydeTia.Gameplay.Buffs.Common;
 using CydeTia.Interfaces;
 
 namespace CydeTia.Gameplay.Abilities.PassiveAbilities

@@ -1,13 +1,11 @@
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Input;
-using CydeTia.DataStructures;
 using CydeTia.Gameplay.Entities;
 using CydeTia.Gameplay.Entities.Ships;
 using CydeTia.Gameplay.Entities.Ships.AIShips;
 using CydeTia.Gameplay.EventSystem;
 using CydeTia.Gameplay.Input;
 using CydeTia.Gameplay.Items;
-using CydeTia.Gameplay.Items.Alchemy;
 using CydeTia.Gameplay.Projectiles;
 using CydeTia.Gameplay.Projectiles.Normal;
 using CydeTia.GUI;

@@ -1,4 +1,3 @@
-using CydeTia.Gameplay.AI;
 using System;
 using CydeTia.Graphics.ThreeDimensional.ParticleSystem.Particles;
 using CydeTia.Graphics.ThreeDimensional.Sprite3D;

@@ -4,7 +4,6 @@ using CydeTia.Audio;
 using CydeTia.Gameplay.Buffs;
 using CydeTia.Gameplay.EventSystem;
 using CydeTia.Gameplay.Entities;
-using CydeTia.Graphics.TwoDimensional.Particles2D;
 using CydeTia.Graphics.TwoDimensional.SpriteSheets;
 using CydeTia.Graphics.ThreeDimensional.Models;
 using CydeTia.Graphics.ThreeDimensional.ParticleSystem.Particles;

@@ -7,7 +7,6 @@ using CydeTia.Gameplay.Buffs.BaseTypes;
 using CydeTia.Gameplay.EventSystem;
 using CydeTia.Gameplay.Projectiles;
 using Microsoft.Xna.Framework;
-using CydeTia.Graphics.ThreeDimensional.ParticleSystem.Extensions;
 using CydeTia.Util;
 using CydeTia.Interfaces;
 using CydeTia.Gameplay.Fields;

@@ -1,6 +1,5 @@
 using Microsoft.Xna.Framework;
 using CydeTia.Gameplay.Entities;
-using CydeTia.Gameplay.Entities.Enemies;
 using CydeTia.Gameplay.EventSystem;
 using CydeTia.Gameplay.Factions;
 using CydeTia.Graphics.ThreeDimensional.LineSystem;

@@ -4,7 +4,6 @@ using CydeTia.Audio;
 using CydeTia.Gameplay.Buffs;
 using CydeTia.Gameplay.Entities;
 using CydeTia.Gameplay.EventSystem;
-using CydeTia.Gameplay.PruningStructures;
 using CydeTia.Graphics.ThreeDimensional;
 using CydeTia.Graphics.ThreeDimensional.Models.AttachedModels;
 using CydeTia.Graphics.ThreeDimensional.ParticleSystem;

@@ -9,7 +9,6 @@ using CydeTia.Gameplay.Buffs.BaseTypes;
 using CydeTia.Gameplay.Items;
 using CydeTia.Graphics.ThreeDimensional.ParticleSystem.Particles;
 using CydeTia.Graphics.ThreeDimensional.Models.AttachedModels;
-using CydeTia.Gameplay.Abilities.ActiveAbilities.Instantaneous;
 using CydeTia.Util;
 using CydeTia.Gameplay.Buffs;
 

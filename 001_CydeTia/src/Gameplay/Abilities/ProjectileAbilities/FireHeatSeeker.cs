@@ -4,13 +4,10 @@ using CydeTia.Gameplay.Factions;
 using CydeTia.Gameplay.Entities.Ships.AIShips;
 using CydeTia.Gameplay.Obstacles;
 using CydeTia.Util;
-using CydeTia.Graphics._2D;
-using CydeTia.Graphics._2D.Sprites;
 using CydeTia.Graphics.ThreeDimensional;
 using CydeTia.Gameplay.Entities;
 using CydeTia.Gameplay.Projectiles;
 using CydeTia.Gameplay.Projectiles.Homing;
-using CydeTia.Input.KeyboardManager;
 using CydeTia.Gameplay.Abilities.ProjectileAbilities.Homing;
 
 namespace CydeTia.Gameplay.Abilities.ProjectileAbilities

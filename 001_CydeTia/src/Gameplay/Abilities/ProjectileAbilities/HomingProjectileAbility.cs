@@ -1,7 +1,6 @@
 using System;
 using Microsoft.Xna.Framework;
 using CydeTia.GUI;
-using CydeTia.Gameplay.Avatar;
 using CydeTia.Gameplay.Buffs.BaseTypes;
 using CydeTia.Gameplay.Entities;
 using CydeTia.Gameplay.Entities.Ships.AIShips;
@@ -10,7 +9,6 @@ using CydeTia.Gameplay.Factions;
 using CydeTia.Gameplay.Input;
 using CydeTia.Gameplay.Items;
 using CydeTia.Gameplay.Obstacles;
-using CydeTia.Net;
 using CydeTia.Util;
 
 namespace CydeTia.Gameplay.Abilities.ProjectileAbilities

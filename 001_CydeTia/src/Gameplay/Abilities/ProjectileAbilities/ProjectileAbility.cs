@@ -3,8 +3,6 @@ using Microsoft.Xna.Framework;
 using CydeTia.Gameplay.Entities.Ships.AIShips;
 using CydeTia.Gameplay.Factions;
 using CydeTia.Util;
-using CydeTia.Gameplay.Abilities.Enums;
-using CydeTia.Util.VectorMathUtil;
 using CydeTia.Gameplay.Entities;
 using CydeTia.Gameplay.Input;
 using CydeTia.GUI;

@@ -4,10 +4,7 @@ using Microsoft.Xna.Framework;
 using CydeTia.Graphics.ThreeDimensional.ParticleSystem;
 using CydeTia.Gameplay.Entities;
 using CydeTia.Gameplay.Obstacles;
-using CydeTia.Gameplay.Collisions;
 using CydeTia.Gameplay.Entities.Ships.AIShips;
-using CydeTia.Gameplay.Abilities.RostrumAbilities.Projectiles;
-using CydeTia.Gameplay.Collisions.DamageCollisions;
 using CydeTia.Gameplay.Rostrum;
 
 namespace CydeTia.Gameplay.Abilities.RostrumAbilities

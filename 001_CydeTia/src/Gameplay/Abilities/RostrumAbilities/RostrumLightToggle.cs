@@ -1,11 +1,9 @@
 using System;
 using CydeTia.Gameplay.Rostrum;
 using CydeTia.Gameplay.Buffs;
-using CydeTia.DataPackets;
 using CydeTia.Util;
 using CydeTia.Gameplay.Entities;
 using Microsoft.Xna.Framework;
-using CydeTia.GUI.StatusHud;
 using CydeTia.Graphics.ThreeDimensional.ParticleSystem;
 using CydeTia.Graphics.ThreeDimensional.LineSystem;
 using CydeTia.Audio;

@@ -1,4 +1,3 @@
-using CommunicationEncoding;
 using Microsoft.Xna.Framework;
 using CydeTia.Audio;
 using CydeTia.Gameplay.Buffs;

@@ -7,14 +7,12 @@ using CydeTia.Graphics.PostProcessing;
 using Microsoft.Xna.Framework;
 using CydeTia.Audio;
 using CydeTia.Graphics.ThreeDimensional.ParticleSystem;
-using CydeTia.Graphics.ThreeDimensional.Lights;
 using CydeTia.Graphics.ThreeDimensional.ParticleSystem.Emitters;
 using CydeTia.Util;
 using CydeTia.Graphics.ThreeDimensional;
 using CydeTia.Gameplay.Buffs;
 using CydeTia.Interfaces;
 using CydeTia.Gameplay.Abilities.ProjectileAbilities;
-using CydeTia.Gameplay.Entities.Projectiles;
 
 namespace CydeTia.Gameplay.Abilities.StealthAbilities
 {

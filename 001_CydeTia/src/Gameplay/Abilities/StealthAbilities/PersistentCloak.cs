@@ -1,13 +1,10 @@
 using System;
 using CydeTia.Gameplay.Entities;
-using CydeTia.Gameplay.Abilities.Enums;
-using CydeTia.Gameplay.Abilities.StealthSkills;
 using CydeTia.Gameplay.Buffs.BaseTypes;
 using CydeTia.Gameplay.Buffs.Enums;
 using CydeTia.Gameplay.Buffs;
 using CydeTia.Gameplay.EventSystem;
 using CydeTia.Gameplay.Entities.Ships.AIShips;
-using CydeTia.Gameplay.Skills.StealthSkills;
 using Microsoft.Xna.Framework;
 using CydeTia.Util;
 using CydeTia.Networking;

@@ -3,13 +3,10 @@ namespace CydeTia.Gameplay.Abilities.StealthAbilities
     using System;
     using Microsoft.Xna.Framework;
     using CydeTia.Audio;
-    using CydeTia.AutoMapper;
-    using CydeTia.Gameplay.Abilities.Enums;
     using CydeTia.Gameplay.Buffs;
     using CydeTia.Gameplay.Buffs.Enums;
     using CydeTia.Gameplay.Entities;
     using CydeTia.Gameplay.Entities.Ships.AIShips;
-    using CydeTia.Graphics.ThreeDimensional.ModelSystem;
     using CydeTia.Graphics.ThreeDimensional.ParticleSystem;
     using CydeTia.Graphics.ThreeDimensional.ParticleSystem.Emitters;
 

@@ -18,13 +18,7 @@ using CydeTia.Gameplay.Entities.Ships.AIShips;
 using CydeTia.Gameplay.Input;
 using CydeTia.Util;
 using CydeTia.GUI;
-using CydeTia.GUI.Menus.Overlays;
 using CydeTia.Gameplay.EventSystem;
-using CydeTia.Graphics.ThreeDimensional.WObjects;
-using CydeTia.Gameplay.Events;
-using CydeTia.Gameplay.TeamManagement;
-using CydeTia.Graphics.ThreeDimensional.Models.Textures;
-using CydeTia.Graphics.ThreeDimensional.Models.Builders;
 
 namespace CydeTia.Gameplay.Abilities.WObjectAbilities
 {

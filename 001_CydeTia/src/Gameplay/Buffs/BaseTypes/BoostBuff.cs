@@ -2,7 +2,6 @@ namespace CydeTia.Gameplay.Buffs.BaseTypes {
     
     using CydeTia.Gameplay.Buffs.Enums;
     using CydeTia.Gameplay.Entities;
-    using CydeTia.Gameplay.Enums;
     using CydeTia.Graphics.ThreeDimensional.ParticleSystem.Emitters.Pump;
     using CydeTia.Graphics.ThreeDimensional.ParticleSystem.Emitters.Parts;
     using CydeTia.Graphics.ThreeDimensional.LineSystem.Data;

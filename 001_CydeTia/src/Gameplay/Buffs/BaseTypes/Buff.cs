@@ -22,6 +22,7 @@ namespace CydeTia.Gameplay.Buffs.BaseTypes
     using Util.DataStructures;
 
     using Enums;
+    using CydeTia.Gameplay.Entities;
 
     /// <summary>
     /// Parent of all buffs

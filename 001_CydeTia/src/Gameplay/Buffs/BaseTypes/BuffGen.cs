@@ -1,11 +1,9 @@
 using CydeTia.Gameplay.Buffs.Enums;
 using CydeTia.Gameplay.Entities;
-using CydeTia.Graphics.ThreeDimensional.ConeSystem.Effects;
 using CydeTia.Graphics.ThreeDimensional.LineSystem.Data;
 using CydeTia.Graphics.ThreeDimensional.ParticleSystem.Emitters.Parts;
 using CydeTia.Graphics.ThreeDimensional.ParticleSystem.Emitters.Pump;
 using CydeTia.Graphics.ThreeDimensional.Sprite3D;
-using CydeTia.Gameplay.Buffs.Stats;
 using CydeTia.Util.SmartParams;
 using CydeTia.Util.DataStructures;
 using Microsoft.Xna.Framework;

@@ -1,6 +1,5 @@
 using System;
 using Microsoft.Xna.Framework;
-using CydeTia.Constants;
 using CydeTia.Gameplay.Buffs.Enums;
 using CydeTia.Gameplay.EventSystem;
 using CydeTia.Graphics.ThreeDimensional.LineSystem.Data;

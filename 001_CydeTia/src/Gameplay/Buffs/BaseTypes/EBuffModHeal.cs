@@ -6,6 +6,7 @@ using CydeTia.Graphics.ThreeDimensional.ParticleSystem;
 using CydeTia.Graphics.ThreeDimensional.ParticleSystem.Emitters.Parts;
 using CydeTia.Gameplay.Abilities;
 using CydeTia.Gameplay.EventSystem;
+using CydeTia.Gameplay.Entities;
 namespace CydeTia.Gameplay.Buffs.BaseTypes
 {
   public class EBuffModHeal : Buff

@@ -11,12 +11,10 @@ using CydeTia.Graphics.ThreeDimensional.ParticleSystem.Emitters.Pump;
 using CydeTia.Graphics.ThreeDimensional.ParticleSystem.Emitters.Parts;
 using CydeTia.Graphics.ThreeDimensional.LineSystem.Data;
 using CydeTia.Graphics.ThreeDimensional.Sprite3D;
-using CydeTia.Gameplay.Items.Statuses;
 using CydeTia.Gameplay.Buffs;
 using CydeTia.Gameplay.Entities;
 using CydeTia.Gameplay.Entities.Ships.AIShips;
 using CydeTia.Gameplay.Abilities;
-using CydeTia.Gameplay.EventLogging;
 
 namespace CydeTia.Gameplay.Buffs.BaseTypes
 {

@@ -2,17 +2,13 @@ using Microsoft.Xna.Framework;
 using CydeTia.Gameplay.Abilities;
 using CydeTia.Gameplay.EventSystem;
 using CydeTia.Gameplay.Buffs.Enums;
-using CydeTia.Gameplay.Buffs.BuildUps;
 using CydeTia.Gameplay.Entities;
-using CydeTia.Gameplay.Entities.Status;
 using CydeTia.Gameplay.Items;
-using CydeTia.Graphics.Animations;
 using CydeTia.Graphics.ThreeDimensional.LineSystem.Data;
 using CydeTia.Graphics.ThreeDimensional.ParticleSystem.Emitters.Parts;
 using CydeTia.Graphics.ThreeDimensional.ParticleSystem.Emitters.Pump;
 using CydeTia.Graphics.ThreeDimensional.ParticleSystem.Particles;
 using CydeTia.Graphics.ThreeDimensional.Sprite3D;
-using CydeTia.Graphics.EntityIcons;
 
 namespace CydeTia.Gameplay.Buffs.BaseTypes
 {

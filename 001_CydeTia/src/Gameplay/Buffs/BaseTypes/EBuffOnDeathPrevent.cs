@@ -1,5 +1,4 @@
 using System;
-using CydeTia.Graphics.ThreeDimensional.ParticleSystem.Emitters.Particles.ParticleAttributes;
 using CydeTia.Graphics.ThreeDimensional.ParticleSystem.Emitters.Pump;
 using CydeTia.Graphics.ThreeDimensional.ParticleSystem.Emitters.Parts;
 using CydeTia.Graphics.ThreeDimensional.LineSystem.Data;

@@ -1,28 +1,19 @@
-using CydeTia.Model;
 using Microsoft.Xna.Framework;
 using CydeTia.Gameplay.Abilities;
-using CydeTia.Gameplay.Abilities.Active;
-using CydeTia.Gameplay.Bony;
 using CydeTia.Gameplay.Buffs.Enums;
-using CydeTia.Gameplay.Buffs.Used;
 using CydeTia.Gameplay.EventSystem;
 using CydeTia.Gameplay.Managers;
-using CydeTia.Gameplay.Objectives.Navigation;
 using CydeTia.Graphics.ThreeDimensional.LineSystem;
-using CydeTia.Graphics.ThreeDimensional.LineSystem.Each;
 using CydeTia.Graphics.ThreeDimensional.ParticleSystem.Emitters.Parts;
 using CydeTia.Graphics.ThreeDimensional.ParticleSystem.Emitters.Pump;
 using CydeTia.Graphics.ThreeDimensional.LineSystem.Data;
 using CydeTia.Graphics.ThreeDimensional.ParticleSystem;
-using CydeTia.Graphics.ThreeDimensional.ParticleSystem.Each;
 using CydeTia.Graphics.ThreeDimensional.ParticleSystem.Particles;
 using CydeTia.Graphics.ThreeDimensional.Sprite3D;
 using CydeTia.Networking;
-using CydeTia.Properties;
 using CydeTia.Util;
 using CydeTia.Util.DataStructures;
 using CydeTia.Gameplay.Entities;
-using CydeTia.Util.Packets;
 
 namespace CydeTia.Gameplay.Buffs.BaseTypes
 {

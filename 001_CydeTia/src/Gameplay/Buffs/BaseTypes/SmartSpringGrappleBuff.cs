@@ -2,14 +2,10 @@ using System;
 using System.Collections.Generic;
 using Microsoft.Xna.Framework;
 using CydeTia.Gameplay.Entities;
-using CydeTia.Networking.NetCode.P2P;
-using CydeTia.Networking.NetCode;
 using CydeTia.Util.DataStructures;
 using CydeTia.Graphics.ThreeDimensional.LineSystem.Data;
 using CydeTia.Graphics.ThreeDimensional.ParticleSystem.Emitters.Parts;
 using CydeTia.Gameplay.WaypointSystem;
-using CydeTia.Graphics.ThreeDimensional.SpacialPartioning;
-using CydeTia.Gameplay.Maps.LevelSystem;
 using CydeTia.Graphics.ThreeDimensional.ParticleSystem.Emitters.Pump;
 using CydeTia.Graphics.ThreeDimensional.Sprite3D;
 

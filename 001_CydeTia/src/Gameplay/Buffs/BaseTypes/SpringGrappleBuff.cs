@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using CydeTia.Gameplay.Entities;
-using CydeTia.Gameplay.Entities.Particles;
 using CydeTia.Gameplay.Buffs.Enums;
 using CydeTia.Audio;
 using CydeTia.Graphics.ThreeDimensional;

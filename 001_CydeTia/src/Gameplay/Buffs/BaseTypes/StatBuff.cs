@@ -9,6 +9,7 @@ namespace CydeTia.Gameplay.Buffs.BaseTypes {
     using Microsoft.Xna.Framework;
     using Items;
     using System.Collections.Generic;
+    using CydeTia.Gameplay.Entities;
 
     /// <summary>
     /// Buff that applies a set of stat modifiers on apply and undoes the same set on unapply, and

@@ -12,18 +12,15 @@ using Microsoft.Xna.Framework.Input;
 using Microsoft.Xna.Framework.Graphics.PackedVector;
 
 using CydeTia.Audio;
-using CydeTia.Net;
 using CydeTia.Util;
 using CydeTia.Interfaces;
 using CydeTia.Gameplay.Items.Equip;
-using CydeTia.Gameplay.Particles;
 using CydeTia.Gameplay.EventSystem;
 using CydeTia.Gameplay.Factions;
 using CydeTia.Gameplay.Projectiles;
 using CydeTia.Gameplay.Abilities;
 using CydeTia.Gameplay.Buffs;
 using CydeTia.Gameplay.Buffs.BaseTypes;
-using CydeTia.Gameplay.Arenas;
 using CydeTia.Gameplay.Items;
 using CydeTia.Gameplay.Items.Stat;
 using CydeTia.Gameplay.Items.Enums;

@@ -1,23 +1,16 @@
 namespace CydeTia.Gameplay.EventSystem.Actions {
-    using Enums;
     using Entities;
-    using Ships.PlayerShips;
     using Missions;
-    using EventArguments;
     using Audio;
-    using Targeting;
     using Graphics.ThreeDimensional.ParticleSystem;
     using Graphics.ThreeDimensional.Sprite3D;
-    using Graphics.ThreeDimensional.BasicData;
     using Graphics.ThreeDimensional.LineSystem;
-    using Graphics.ThreeDimensional.Sprite3D.ModelCreation;
     using Graphics.ThreeDimensional.ParticleSystem.Particles;
     using Microsoft.Xna.Framework;
     using Util;
     using Items.Equip;
     using GameStateManagement.Screens.UIScreens.HudScreens;
     using Items;
-    using Items.Wep;
     using Graphics.ThreeDimensional.ParticleSystem.Emitters.Pump;
     using Buffs;
     using Items.Stat;

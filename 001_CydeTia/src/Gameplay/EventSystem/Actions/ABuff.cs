@@ -2,9 +2,7 @@ using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics.PackedVector;
 using CydeTia.Gameplay.Buffs;
 using CydeTia.Gameplay.Buffs.BaseTypes;
-using CydeTia.Gameplay.Statics;
 using CydeTia.Util;
-using CydeTia.Gameplay.Networking;
 
 namespace CydeTia.Gameplay.EventSystem.Actions
 {

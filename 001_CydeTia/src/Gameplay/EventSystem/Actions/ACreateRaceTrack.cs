@@ -10,9 +10,7 @@ using CydeTia.Gameplay.WaypointSystem;
 using CydeTia.Graphics.ThreeDimensional.Models;
 using CydeTia.Util;
 using CydeTia.Gameplay.Entities;
-using CydeTia.Gameplay.Events;
 using CydeTia.GameStateManagement;
-using CydeTia.Gameplay.Networking.NetworkMessages;
 
 namespace CydeTia.Gameplay.EventSystem.Actions
 {

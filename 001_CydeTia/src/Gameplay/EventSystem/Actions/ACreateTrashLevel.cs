@@ -18,7 +18,6 @@ using CydeTia.Gameplay.Entities.Ships.AIShips;
 using CydeTia.Graphics.ThreeDimensional.Models;
 using CydeTia.Graphics.ThreeDimensional.ParticleSystem;
 using CydeTia.Graphics.ThreeDimensional.ParticleSystem.Emitters;
-using CydeTia.Graphics.ThreeDimensional.Rendering;
 
 namespace CydeTia.Gameplay.EventSystem.Actions
 {

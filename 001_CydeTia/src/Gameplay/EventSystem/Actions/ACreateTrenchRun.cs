@@ -16,7 +16,6 @@ using CydeTia.Gameplay.Entities.Ships;
 using CydeTia.Gameplay.Entities.Ships.AIShips;
 using CydeTia.Graphics.ThreeDimensional.Models;
 using CydeTia.Graphics.ThreeDimensional.ParticleSystem;
-using CydeTia.Graphics.ThreeDimensional.Rendering;
 
 namespace CydeTia.Gameplay.EventSystem.Actions
 {

@@ -3,7 +3,6 @@ using CydeTia.GUI.Controls;
 using CydeTia.GameStateManagement;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;
-using CydeTia.Graphics.Textures2d;
 using CydeTia.GUI;
 
 namespace CydeTia.Gameplay.EventSystem.Actions

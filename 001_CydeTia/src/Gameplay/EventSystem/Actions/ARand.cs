@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using System.IO;
 using CydeTia.Gameplay.Missions;
-using CydeTia.Gameplay.Maps;
 using CydeTia.Util;
 
 namespace CydeTia.Gameplay.EventSystem.Actions

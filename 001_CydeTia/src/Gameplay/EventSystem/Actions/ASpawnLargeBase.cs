@@ -8,23 +8,15 @@ using CydeTia.Gameplay.Entities.Ships.AIShips;
 using CydeTia.Gameplay.Entities.Ships.AIShips.SuperEntities;
 using CydeTia.Gameplay.Items;
 using CydeTia.Gameplay.Factions;
-using CydeTia.Gameplay.Tactics;
-using CydeTia.Gameplay.Territories;
 using CydeTia.Networking;
-using CommunityExpress;
 using CydeTia.Gameplay.Entities;
 using CydeTia.Graphics.ThreeDimensional.Models;
 using Microsoft.Xna.Framework.Graphics;
-using CydeTia.Graphics.Music;
-using CydeTia.Web;
 using CydeTia.Util;
 using CydeTia.Graphics.ThreeDimensional.Models.Satellites;
 using CydeTia.Graphics.ThreeDimensional.Models.Hulls;
 using CydeTia.Gameplay.Buffs;
 using CydeTia.Gameplay.EventSystem.Triggers;
-using CydeTia.Gameplay.EventSystem.Notifications;
-using CydeTia.Gameplay.Buffs.SpecialBuffs;
-using CydeTia.Graphics.UI.Elements;
 
 namespace CydeTia.Gameplay.EventSystem.Actions {
     /// <summary>

@@ -7,7 +7,6 @@ using CydeTia.Graphics.Cameras;
 using CydeTia.Graphics.ThreeDimensional.Models;
 using CydeTia.Graphics.ThreeDimensional.Models.Hulls;
 using CydeTia.Networking;
-using CydeTia.Networking.Data;
 
 namespace CydeTia.Gameplay.EventSystem.Actions
 {

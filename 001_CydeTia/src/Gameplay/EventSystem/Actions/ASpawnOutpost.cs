@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using Microsoft.Xna.Framework;
 using CydeTia.Gameplay.Factions;
 using CydeTia.Graphics.ThreeDimensional.Models;
-using CydeTia.Gameplay.Entities.AI.Behaviors;
 using CydeTia.Gameplay.Entities;
 using CydeTia.Gameplay.Entities.Ships.AIShips.SuperEntities;
 using CydeTia.Gameplay.Entities.Ships.AIShips;

@@ -1,26 +1,18 @@
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;
 using CydeTia.Gameplay.Entities;
-using CydeTia.Gameplay.Entities.Ships.Computer;
-using CydeTia.Gameplay.Entities.Ships.Computer.AI;
-using CydeTia.Gameplay.EventSystem.Conditions;
 using CydeTia.Util.DataStructures;
 using System;
 using System.Collections.Generic;
-using CydeTia.Gameplay.Items.Equip.Specialized.Weapons;
 using CydeTia.Gameplay.Fields;
 using CydeTia.Gameplay.EventSystem.Triggers;
 using CydeTia.Gameplay.Factions;
-using CydeTia.Gameplay.Abilities.Weapons.Ammo;
 using CydeTia.Gameplay.Fields.FieldEffects;
 using CydeTia.Graphics.Lights;
-using CydeTia.Graphics.Particles.Emitters;
-using CydeTia.Graphics.Particles.MeshParticles;
 
 
 using CydeTia.Gameplay.Items.Equip.Specialized;
 using CydeTia.Graphics.ThreeDimensional.Models;
-using CydeTia.Gameplay.Abilities.Weapons;
 using CydeTia.Gameplay.Abilities;
 using CydeTia.Gameplay.Entities.Ships;
 using CydeTia.Gameplay.Missions;

@@ -2,15 +2,12 @@ using CydeTia.Gameplay.Entities;
 using CydeTia.Gameplay.Items;
 using CydeTia.Gameplay.Buffs;
 using CydeTia.Gameplay.Factions;
-using CydeTia.Gameplay.Coordinates;
 using CydeTia.Graphics.ThreeDimensional.Models;
 using Microsoft.Xna.Framework;
 using CydeTia.Gameplay.Entities.Ships.AIShips;
 using CydeTia.Gameplay.Obstacles;
 using CydeTia.Gameplay.WaypointSystem;
 using CydeTia.Gameplay.Entities.Ships.AIShips.SuperEntities;
-using CydeTia.Gameplay.Entities.Permanents;
-using CydeTia.Gameplay.EventSystem.Conditionals;
 
 namespace CydeTia.Gameplay.EventSystem.Actions
 {

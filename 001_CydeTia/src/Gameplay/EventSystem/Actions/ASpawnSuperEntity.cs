@@ -10,7 +10,6 @@ using CydeTia.Gameplay.WaypointSystem;
 using CydeTia.Graphics.ThreeDimensional.Models;
 using CydeTia.Util;
 using CydeTia.Gameplay.Entities;
-using CydeTia.Gameplay.Events;
 
 namespace CydeTia.Gameplay.EventSystem.Actions
 {

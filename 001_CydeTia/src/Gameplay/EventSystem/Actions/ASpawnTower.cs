@@ -6,7 +6,6 @@ using CydeTia.Gameplay.Entities.Ships.AIShips.SuperEntities;
 using CydeTia.Gameplay.Factions;
 using CydeTia.Gameplay.Items;
 using CydeTia.Graphics.ThreeDimensional.Models;
-using CydeTia.Graphics.ThreeDimensional.Meshes;
 using CydeTia.Util;
 
 namespace CydeTia.Gameplay.EventSystem.Actions

@@ -6,7 +6,6 @@ using CydeTia.Gameplay.Factions;
 using CydeTia.Graphics;
 using CydeTia.Graphics.Cameras;
 using CydeTia.Util;
-using CydeTia.Gameplay.Coordinates;
 using CydeTia.Graphics.ThreeDimensional.Models;
 using Microsoft.Xna.Framework;
 using System.Collections.Generic;
@@ -15,10 +14,6 @@ using CydeTia.Gameplay.Obstacles;
 using CydeTia.Gameplay.WaypointSystem;
 using CydeTia.Gameplay.Entities.Ships.AIShips.SuperEntities;
 using CydeTia.Graphics.ThreeDimensional.Models.Hulls;
-using CydeTia.Gameplay.Entities.Permanents;
-using CydeTia.Graphics.Foliages;
-using CydeTia.Graphics.GUI.HUDs;
-using CydeTia.Gameplay.EventSystem.Conditionals;
 using CydeTia.Gameplay.Abilities;
 using CydeTia.Graphics.ThreeDimensional.Models.Satellites;
 

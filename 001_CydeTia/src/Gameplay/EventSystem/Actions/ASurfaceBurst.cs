@@ -3,10 +3,6 @@ using CydeTia.Gameplay.Entities.Ships;
 using CydeTia.Gameplay.Entities;
 using CydeTia.Graphics.ThreeDimensional.ParticleSystem;
 using CydeTia.Graphics.ThreeDimensional.ParticleSystem.Emitters.Burst;
-using CydeTia.Input;
-using CydeTia.Gameplay.Settings;
-using CydeTia.Gameplay.Be;
-using CydeTia.Graphics.ThreeDimensional.TextSystem;
 
 namespace CydeTia.Gameplay.EventSystem.Actions {
     /// <summary>

@@ -1,4 +1,3 @@
-using MA;
 using CydeTia.Graphics.ThreeDimensional.Models.AttachedModels;
 using CydeTia.Gameplay.Missions;
 using CydeTia.Gameplay.Entities;
@@ -6,10 +5,8 @@ using Microsoft.Xna.Framework;
 using CydeTia.Gameplay.Entities.Ships;
 using CydeTia.Util;
 using CydeTia.Gameplay.Entities.Ships.AIShips;
-using CydeTia.Graphics.ThreeDimensional.Particles.Emitters;
 using CydeTia.Networking;
 using CydeTia.Gameplay.Factions;
-using CydeTia.Gameplay.EntityHelper.TargetTypes;
 
 namespace CydeTia.Gameplay.EventSystem.Actions
 {

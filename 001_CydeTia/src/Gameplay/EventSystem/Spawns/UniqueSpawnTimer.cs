@@ -6,7 +6,6 @@ namespace CydeTia.Gameplay.EventSystem.Spawns {
 	using CydeTia.Gameplay.Entities;
 	using CydeTia.Gameplay.Factions;
 	using CydeTia.Util;
-	using CydeTia.Extensions;
 
 	public class UniqueSpawnTimer : SpawnTimer {
 		/// <summary>

@@ -4,7 +4,6 @@ using System.Linq;
 using Microsoft.Xna.Framework;
 using CydeTia.Gameplay.WaypointSystem;
 using CydeTia.Gameplay.Factions;
-using CydeTia.Gameplay.Waypoints;
 using CydeTia.Interfaces;
 using CydeTia.Gameplay.Entities;
 using CydeTia.Util;

@@ -1,13 +1,10 @@
 using System;
 using CydeTia.GUI;
 using CydeTia.Gameplay.Factions;
-using CydeTia.Gameplay.Weapons;
 using CydeTia.Gameplay.Missions;
 using CydeTia.Util;
 using System.IO;
 using CydeTia.Audio;
-using CydeTia.Graphics.ThreeDimensional.Lights;
-using CydeTia.Gameplay.AI;
 
 #region Namespaces
 

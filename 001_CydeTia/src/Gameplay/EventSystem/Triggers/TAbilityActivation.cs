@@ -1,5 +1,4 @@
 using CydeTia.Gameplay.Abilities;
-using CydeTia.Gameplay.Weapons.Laser;
 using CydeTia.Networking.Enums;
 
 namespace CydeTia.Gameplay.EventSystem.Triggers

@@ -1,7 +1,6 @@
 using CydeTia.Gameplay.Entities;
 using CydeTia.Gameplay.Abilities;
 using CydeTia.Gameplay.Projectiles;
-using CydeTia.Gameplay.EntityHelper.TargetTypes;
 
 namespace CydeTia.Gameplay.EventSystem.Triggers
 {

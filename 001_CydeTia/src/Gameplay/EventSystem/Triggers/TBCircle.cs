@@ -5,7 +5,6 @@ using CydeTia.Gameplay.Entities.Ships;
 using CydeTia.Gameplay.Factions;
 using CydeTia.Graphics.ThreeDimensional.Models.AttachedModels;
 using CydeTia.Util;
-using CydeTia.Gameplay.EventSystem.Goals;
 using CydeTia.Graphics.ThreeDimensional.ParticleSystem.Particles;
 using CydeTia.Graphics.ThreeDimensional.ParticleSystem.Emitters;
 using CydeTia.Graphics.ThreeDimensional.ParticleSystem;

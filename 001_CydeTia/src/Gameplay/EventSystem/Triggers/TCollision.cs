@@ -1,9 +1,7 @@
 using System;
 using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework;
-using CydeTia.Gameplay.Weapons;
 using CydeTia.Graphics.ThreeDimensional.ParticleSystem;
-using CydeTia.Gameplay.Combat;
 using CydeTia.Gameplay.Entities;
 using CydeTia.Util;
 using CydeTia.Gameplay.Entities.Ships;
@@ -14,21 +12,15 @@ using CydeTia.GUI;
 using CydeTia.Graphics;
 using CydeTia.Gameplay.PowerUps;
 using CydeTia.Audio;
-using CydeTia.Graphics.ThreeDimensional.Lights;
 using CydeTia.Gameplay.Factions;
-using CydeTia.Gameplay.Events;
 using CydeTia.Interfaces;
 using CydeTia.Graphics.TwoDimensional.SpriteSheets;
 using CydeTia.Graphics.ThreeDimensional.Sprite3D;
 using CydeTia.Gameplay.Obstacles;
-using CydeTia.Gameplay.Weapons.Projectiles.Chargeables;
-using CydeTia.Gameplay.Weapons.Projectiles;
 using CydeTia.Gameplay.Missions;
 using CydeTia.Gameplay.Entities.Ships.AIShips;
 using System.IO;
-using CydeTia.Gameplay.WaypointSystem.Progression;
 using CydeTia.Gameplay.WaypointSystem;
-using CydeTia.Gameplay.AI;
 
 #region Namespaces
 

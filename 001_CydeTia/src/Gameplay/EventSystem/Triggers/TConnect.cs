@@ -1,11 +1,7 @@
 using System;
 using System.Collections.Generic;
-using CydeTia.Gameplay.EventSystem.Enums;
 using System.Collections.Concurrent;
-using CydeTia.Gameplay.EventSystem.Events;
-using CydeTia.Gameplay.EventSystem.Conditions;
 using CydeTia.Audio;
-using CydeTia.Gameplay.EventSystem.Info;
 using CydeTia.Gameplay.Entities;
 using CydeTia.Util.DataStructures;
 using CydeTia.Util;

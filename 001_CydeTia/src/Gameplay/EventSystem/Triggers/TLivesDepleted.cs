@@ -1,9 +1,5 @@
-using CydeTia.Gameplay.EventSystem.Enums;
 using System.Collections.Concurrent;
-using CydeTia.Gameplay.EventSystem.Events;
-using CydeTia.Gameplay.EventSystem.Conditions;
 using CydeTia.Audio;
-using CydeTia.Gameplay.EventSystem.Info;
 using CydeTia.Gameplay.Entities.Ships;
 using CydeTia.Gameplay.Entities;
 

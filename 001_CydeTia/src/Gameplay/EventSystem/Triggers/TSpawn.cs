@@ -1,8 +1,6 @@
 using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework;
-using CydeTia.Gameplay.Weapons;
 using CydeTia.Graphics.ThreeDimensional.ParticleSystem;
-using CydeTia.Gameplay.Combat;
 using CydeTia.Gameplay.Entities;
 using CydeTia.Util;
 using CydeTia.Graphics.ThreeDimensional.ParticleSystem.Particles;
@@ -12,20 +10,14 @@ using CydeTia.GUI;
 using CydeTia.Graphics;
 using CydeTia.Gameplay.PowerUps;
 using CydeTia.Audio;
-using CydeTia.Graphics.ThreeDimensional.Lights;
 using CydeTia.Gameplay.Factions;
-using CydeTia.Gameplay.Events;
 using CydeTia.Interfaces;
 using CydeTia.Graphics.TwoDimensional.SpriteSheets;
 using CydeTia.Graphics.ThreeDimensional.Sprite3D;
 using CydeTia.Gameplay.Obstacles;
-using CydeTia.Gameplay.Weapons.Projectiles.Chargeables;
-using CydeTia.Gameplay.Weapons.Projectiles;
 using CydeTia.Gameplay.Missions;
 using CydeTia.Gameplay.Entities.Ships.AIShips;
-using CydeTia.Gameplay.WaypointSystem.Progression;
 using CydeTia.Gameplay.WaypointSystem;
-using CydeTia.Gameplay.AI;
 
 #region Namespaces
 

@@ -1,10 +1,6 @@
 using System.Collections.Generic;
-using CydeTia.Gameplay.EventSystem.Enums;
 using System.Collections.Concurrent;
-using CydeTia.Gameplay.EventSystem.Events;
-using CydeTia.Gameplay.EventSystem.Conditions;
 using CydeTia.Audio;
-using CydeTia.Gameplay.EventSystem.Info;
 using CydeTia.Gameplay.Entities.Ships;
 
 namespace CydeTia.Gameplay.EventSystem.Triggers

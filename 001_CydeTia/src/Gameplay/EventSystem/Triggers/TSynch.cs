@@ -1,6 +1,5 @@
 using System;
 using System.Linq;
-using CydeTia.Gameplay.EventSystem.Notifications;
 using System.IO;
 using CydeTia.Gameplay.Entities.Ships;
 using CydeTia.Util;

@@ -1,13 +1,11 @@
 using CydeTia.Gameplay.Abilities;
 using CydeTia.Gameplay.Entities;
-using CydeTia.Gameplay.Math;
 using CydeTia.Gameplay.Projectiles;
 using CydeTia.Util;
 using Microsoft.Xna.Framework;
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using CydeTia.Gameplay.Control;
 using CydeTia.Gameplay.Factions;
 using CydeTia.Gameplay.Entities.Ships;
 

@@ -1,8 +1,6 @@
 using System.Collections.Generic;
-using CydeTia.Gameplay.Entities.General;
 using CydeTia.Gameplay.Entities.Ships;
 using CydeTia.Gameplay.Items.Enums;
-using CydeTia.Gameplay.Items.Weapons;
 using CydeTia.GameStateManagement.Screens.UIScreens;
 using CydeTia.GUI;
 using CydeTia.GUI.Controls;
@@ -12,7 +10,6 @@ using Microsoft.Xna.Framework.Content;
 using Microsoft.Xna.Framework.Graphics;
 using CydeTia.Graphics.ThreeDimensional.Models;
 using System;
-using CydeTia.Gameplay.Items.Ammos;
 
 namespace CydeTia.Gameplay.Items.Equip
 {

@@ -8,7 +8,6 @@ using CydeTia.GUI;
 using CydeTia.GameStateManagement.Screens.UIScreens;
 using CydeTia.GameStateManagement;
 using CydeTia.Graphics.ThreeDimensional.ParticleSystem.Particles;
-using CydeTia.GUI.Controls.UIHelpers;
 
 namespace CydeTia.Gameplay.Items.Equip
 {

@@ -7,14 +7,9 @@ using CydeTia.Gameplay.Entities.Ships;
 using CydeTia.GUI;
 using CydeTia.GameStateManagement.Screens.UIScreens;
 using CydeTia.GUI.Controls;
-using CydeTia.GUI.Menu;
-using CydeTia.Gameplay.Entities.General;
-using CydeTia.World.Universe;
 using CydeTia.Graphics.ThreeDimensional.ParticleSystem;
 using CydeTia.Graphics.ThreeDimensional.ParticleSystem.Particles;
-using HighFrontier;
 using CydeTia.GameStateManagement;
-using HighFrontier.GameStateManagement.Screens.UIScreens;
 using CydeTia.Util;
 namespace CydeTia.Gameplay.Items.Stat
 {

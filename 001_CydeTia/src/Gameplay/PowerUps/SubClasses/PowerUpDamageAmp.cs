@@ -1,13 +1,11 @@
 using System;
 using Microsoft.Xna.Framework;
-using CydeTia.Gameplay.Events;
 using CydeTia.Gameplay.Factions;
 using CydeTia.Gameplay.Entities;
 using CydeTia.Graphics.ThreeDimensional.Sprite3D;
 using CydeTia.Interfaces;
 using CydeTia.Graphics.ThreeDimensional.ParticleSystem.Particles;
 using CydeTia.Graphics.TwoDimensional.SpriteSheets;
-using CydeTia.Gameplay.Weapons;
 using CydeTia.Gameplay.Buffs;
 using CydeTia.Audio;
 

@@ -1,7 +1,5 @@
 using Microsoft.Xna.Framework;
 using CydeTia.Gameplay.Buffs;
-using CydeTia.Gameplay.Encounters;
-using CydeTia.Gameplay.Encounters.Goals;
 using CydeTia.Gameplay.Entities;
 using CydeTia.Gameplay.Factions;
 using CydeTia.Gameplay.PowerUps;

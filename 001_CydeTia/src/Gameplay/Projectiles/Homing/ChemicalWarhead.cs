@@ -10,9 +10,9 @@ namespace CydeTia.Gameplay.Projectiles.Homing {
     using Gameplay.EventSystem;
     using Graphics.ThreeDimensional.ParticleSystem;
     using Graphics.ThreeDimensional.ParticleSystem.Emitters;
-    using Items.Wep.Guns.ReloadStyles;
     using Entities;
     using Buffs;
+    using CydeTia.Gameplay.Abilities.ProjectileAbilities;
 
     /// <summary>
     /// Homing warhead that cannot be killed or hit anything until it comes near its target, then

@@ -10,8 +10,6 @@ using CydeTia.Graphics.ThreeDimensional.ParticleSystem.Particles;
 using CydeTia.Graphics.ThreeDimensional.Models.Satellites;
 using CydeTia.Graphics.ThreeDimensional;
 using CydeTia.Graphics.ThreeDimensional.Sprite3D;
-using CydeTia.Graphics.ThreeDimensional.TexturedQuadSystem.TQuads.Billboards;
-using CydeTia.Graphics.ThreeDimensional.TexturedQuadSystem.TQuads;
 using CydeTia.Graphics.ThreeDimensional.VertexStreams;
 using CydeTia.Graphics.TwoDimensional.SpriteSheets;
 using CydeTia.Util;

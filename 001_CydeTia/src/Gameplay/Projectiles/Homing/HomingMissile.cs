@@ -11,7 +11,6 @@ using CydeTia.Graphics.ThreeDimensional.ParticleSystem;
 using CydeTia.Graphics.ThreeDimensional.ParticleSystem.Particles;
 using CydeTia.Graphics.ThreeDimensional.ParticleSystem.Emitters;
 using CydeTia.Graphics.TwoDimensional;
-using CydeTia.Graphics.TwoDimensional.Bounding;
 using CydeTia.Graphics.ThreeDimensional.VertexStreams;
 using CydeTia.Audio;
 using CydeTia.Util;

@@ -9,7 +9,6 @@ using CydeTia.Graphics.ThreeDimensional.ParticleSystem;
 using CydeTia.Graphics.ThreeDimensional.ParticleSystem.Particles;
 using CydeTia.Graphics.ThreeDimensional.ParticleSystem.Emitters;
 using CydeTia.Graphics.ThreeDimensional.VertexStreams;
-using CydeTia.GUI.Hud;
 using CydeTia.Util;
 using CydeTia.Graphics.Cameras;
 using CydeTia.Gameplay.Obstacles;

@@ -9,8 +9,6 @@ using CydeTia.Graphics.ThreeDimensional.ParticleSystem.Emitters.Pump;
 using CydeTia.Graphics.ThreeDimensional.ParticleSystem.Particles;
 using CydeTia.Graphics.ThreeDimensional.Models.Satellites;
 using CydeTia.Graphics.ThreeDimensional.Sprite3D;
-using CydeTia.Graphics.ThreeDimensional.TexturedQuadSystem.TQuads.Billboards;
-using CydeTia.Graphics.ThreeDimensional.TexturedQuadSystem.TQuads;
 using CydeTia.Graphics.ThreeDimensional.VertexStreams;
 using CydeTia.Graphics.ThreeDimensional;
 using CydeTia.Graphics.TwoDimensional.SpriteSheets;

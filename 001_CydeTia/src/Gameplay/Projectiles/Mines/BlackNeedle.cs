@@ -7,7 +7,6 @@ using CydeTia.Graphics.ThreeDimensional;
 using CydeTia.Graphics.ThreeDimensional.Models.Satellites;
 using CydeTia.Graphics.ThreeDimensional.ParticleSystem;
 using CydeTia.Graphics.ThreeDimensional.ParticleSystem.Emitters;
-using CydeTia.GUI.Hud;
 using CydeTia.Util;
 using CydeTia.Gameplay.EventSystem;
 using CydeTia.Gameplay.Obstacles;

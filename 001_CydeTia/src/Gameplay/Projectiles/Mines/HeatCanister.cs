@@ -7,12 +7,9 @@ using CydeTia.Graphics.ThreeDimensional.Models.AttachedModels;
 using CydeTia.Audio;
 using CydeTia.Graphics.ThreeDimensional.ParticleSystem;
 using CydeTia.Graphics.ThreeDimensional.ParticleSystem.Emitters;
-using CydeTia.Graphics.ThreeDimensional.Sprites.Emanations;
 using CydeTia.Graphics.ThreeDimensional.VertexStreams;
 using CydeTia.Interfaces;
-using CydeTia.Mathematics;
 using CydeTia.Util;
-using CydeTia.Graphics.ThreeDimensional.Sprites;
 
 namespace CydeTia.Gameplay.Projectiles.Mines
 {

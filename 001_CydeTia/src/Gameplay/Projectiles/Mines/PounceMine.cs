@@ -11,13 +11,11 @@ using CydeTia.Util;
 using CydeTia.Gameplay.Buffs;
 using CydeTia.Gameplay.Buffs.BaseTypes;
 using CydeTia.Gameplay.Obstacles;
-using CydeTia.Gameplay.Waypoints;
 using CydeTia.Gameplay.Entities;
 using CydeTia.Graphics.ThreeDimensional.Models.Satellites;
 using CydeTia.Graphics.ThreeDimensional.ParticleSystem.Emitters;
 using CydeTia.Graphics.ThreeDimensional;
 using CydeTia.Graphics.ThreeDimensional.ParticleSystem;
-using CydeTia.Media;
 using CydeTia.Audio;
 
 namespace CydeTia.Gameplay.Projectiles.Mines

@@ -9,7 +9,6 @@ using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;
 using CydeTia.Util;
 using CydeTia.Gameplay.Entities;
-using CydeTia.Networking.Packets;
 using CydeTia.Audio;
 using CydeTia.Graphics.ThreeDimensional.ParticleSystem.Emitters;
 using CydeTia.Graphics.TwoDimensional.SpriteSheets;

@@ -7,7 +7,6 @@ using System.IO;
 using CydeTia.Util;
 using CydeTia.Audio;
 using CydeTia.Graphics;
-using CydeTia.Graphics.Particles;
 using CydeTia.Graphics.ThreeDimensional.VertexStreams;
 using CydeTia.Graphics.ThreeDimensional.ParticleSystem;
 using CydeTia.Graphics.ThreeDimensional.ParticleSystem.Emitters;

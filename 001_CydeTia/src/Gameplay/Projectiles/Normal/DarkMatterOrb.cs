@@ -1,15 +1,9 @@
 using System;
-using CydeTia.Gameplay.Projectiles.Enums;
 using CydeTia.Gameplay.Fields.FieldEffects;
 using CydeTia.Gameplay.Fields;
 using CydeTia.Gameplay.Abilities;
 using CydeTia.Gameplay.Entities;
-using CydeTia.Gameplay.Abilities.ProjectileAbilities.Enums;
 using CydeTia.Gameplay.Buffs.Enums;
-using CydeTia.Gameplay.Entities.WorldObjects.Enums;
-using CydeTia.Gameplay.Projectiles.Flight;
-using CydeTia.Gameplay.Stats;
-using CydeTia.Gameplay.Health;
 using CydeTia.Gameplay.Buffs.BaseTypes;
 using CydeTia.Graphics.ThreeDimensional;
 using CydeTia.Graphics.ThreeDimensional.Sprite3D;
@@ -26,6 +20,7 @@ using CydeTia.Util;
 using CydeTia.Interfaces;
 using CydeTia.Gameplay.Abilities.ChargedAbilities;
 using CydeTia.Gameplay.Abilities.ProjectileAbilities.Normal;
+using CydeTia.Gameplay.Abilities.ProjectileAbilities;
 
 namespace CydeTia.Gameplay.Projectiles.Normal
 {

@@ -4,7 +4,6 @@ using CydeTia.Graphics.ThreeDimensional.ParticleSystem;
 using CydeTia.Gameplay.Entities;
 using CydeTia.Gameplay.Abilities.ProjectileAbilities;
 using CydeTia.Graphics.TwoDimensional.SpriteSheets;
-using CydeTia.Actor.EmissaryLib;
 using CydeTia.Graphics.ThreeDimensional.ParticleSystem.Particles;
 using CydeTia.Interfaces;
 using CydeTia.Graphics.ThreeDimensional.Models.AttachedModels;

@@ -2,7 +2,6 @@ using System;
 using CydeTia.Graphics.ThreeDimensional.ParticleSystem.Particles;
 using CydeTia.Graphics.ThreeDimensional.ParticleSystem.Emitters;
 using CydeTia.Audio;
-using CydeTia.Graphics.PostProcessing.Blurs;
 using CydeTia.Gameplay.EventSystem;
 using CydeTia.Gameplay.Entities;
 using CydeTia.Gameplay.Obstacles;

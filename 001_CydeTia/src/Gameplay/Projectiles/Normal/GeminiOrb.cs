@@ -2,16 +2,11 @@ using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;
 using CydeTia.Gameplay.Abilities;
 using CydeTia.Graphics.ThreeDimensional;
-using CydeTia.Gameplay.Entities.Friendly.Players;
-using CydeTia.Maps;
 using CydeTia.Graphics.ThreeDimensional.ParticleSystem.Particles;
 using CydeTia.Gameplay.Factions;
 using CydeTia.Graphics.ThreeDimensional.ParticleSystem;
-using CydeTia.Graphics.Textures;
-using CydeTia.Gameplay.Projectiles.Normal.Releasers;
 using CydeTia.Graphics.ThreeDimensional.ParticleSystem.Emitters;
 using CydeTia.Gameplay.Abilities.ProjectileAbilities;
-using CydeTia.Gameplay.Entities.Friendly;
 using CydeTia.Networking;
 using CydeTia.Audio;
 

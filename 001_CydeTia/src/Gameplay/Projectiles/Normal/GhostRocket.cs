@@ -1,5 +1,4 @@
 using System;
-using CydeTia.ClientServer;
 using CydeTia.Gameplay.Abilities.ProjectileAbilities;
 using CydeTia.Graphics.ThreeDimensional.ParticleSystem;
 using CydeTia.Graphics.ThreeDimensional.ParticleSystem.Particles;
@@ -7,11 +6,9 @@ using Microsoft.Xna.Framework;
 using CydeTia.Graphics.ThreeDimensional.VertexStreams;
 using CydeTia.Audio;
 using CydeTia.Graphics.ThreeDimensional.ParticleSystem.Emitters;
-using CydeTia.Enumerations;
 using CydeTia.Gameplay.Projectiles;
 using CydeTia.Graphics.ThreeDimensional;
 using CydeTia.Gameplay.Entities;
-using CydeTia.Gameplay.Entities.Enemies;
 
 namespace CydeTia.Gameplay.Projectiles.Normal
 {

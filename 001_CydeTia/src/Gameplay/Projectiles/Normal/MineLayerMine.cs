@@ -12,6 +12,7 @@ namespace CydeTia.Gameplay.Projectiles.Normal {
     using Interfaces;
     using Graphics.ThreeDimensional.ParticleSystem.Emitters;
     using Entities;
+    using CydeTia.Gameplay.Abilities.ProjectileAbilities;
 
     /// <summary>
     /// Mine projectile that slows under friction and carries a looping light sprite whose alpha

@@ -6,7 +6,6 @@ using CydeTia.Gameplay.Entities;
 using CydeTia.Gameplay.Fields;
 using CydeTia.Gameplay.Fields.FieldEffects;
 using CydeTia.Graphics.ThreeDimensional;
-using CydeTia.Graphics.ThreeDimensional.Particle;
 using CydeTia.Graphics.ThreeDimensional.ParticleSystem;
 using CydeTia.Graphics.ThreeDimensional.ParticleSystem.Emitters;
 using CydeTia.Graphics.ThreeDimensional.ParticleSystem.Particles;
@@ -14,7 +13,6 @@ using CydeTia.Graphics.ThreeDimensional.Sprite3D;
 using CydeTia.Graphics.ThreeDimensional.VertexStreams;
 using CydeTia.Graphics.TwoDimensional.SpriteSheets;
 using CydeTia.Networking;
-using CydeTia.Pathing.Utilities;
 using CydeTia.Util;
 
 namespace CydeTia.Gameplay.Projectiles.Normal

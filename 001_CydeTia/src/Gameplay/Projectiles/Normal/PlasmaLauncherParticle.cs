@@ -5,7 +5,6 @@ using Microsoft.Xna.Framework;
 using System.IO;
 using CydeTia.Graphics.ThreeDimensional.Sprite3D;
 using CydeTia.Graphics.TwoDimensional.SpriteSheets;
-using CydeTia.Graphics.ThreeDimensional.Effects;
 using CydeTia.Gameplay.Items;
 using CydeTia.Gameplay.Entities;
 using CydeTia.Util;

@@ -1,13 +1,7 @@
 using CydeTia.Gameplay.Abilities;
-using CydeTia.Game;
-using CydeTia.Graphics.TwoDimensional.Other;
-using CydeTia.Physics.Q3;
-using CydeTia.Physics;
-using CydeTia.Net;
 using Microsoft.Xna.Framework;
 using CydeTia.Interfaces;
 using CydeTia.Graphics.ThreeDimensional.Sprite3D;
-using CydeTia.Gameplay.CharacterClasses;
 using CydeTia.Graphics.TwoDimensional.SpriteSheets;
 using CydeTia.Gameplay.Fields;
 using CydeTia.Graphics.ThreeDimensional.ParticleSystem.Emitters;
@@ -18,7 +12,6 @@ using CydeTia.Gameplay.Abilities.ProjectileAbilities;
 using CydeTia.Graphics.ThreeDimensional.Models.AttachedModels;
 using CydeTia.Graphics.ThreeDimensional.Models;
 using CydeTia.Graphics.ThreeDimensional.ParticleSystem.Particles;
-using CydeTia.Graphics.ThreeDimensional.ParticleSystem.Systems;
 namespace CydeTia.Gameplay.Projectiles.Normal
 {
     public class PoisonCoffin : Projectile

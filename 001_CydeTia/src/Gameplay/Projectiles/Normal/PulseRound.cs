@@ -1,9 +1,7 @@
 using System;
 using Microsoft.Xna.Framework;
 using CydeTia.Gameplay.Abilities.ProjectileAbilities;
-using CydeTia.Gameplay.Zones;
 using CydeTia.Gameplay.Entities;
-using CydeTia.Graphics.ThreeDimensional.Particles;
 using CydeTia.Graphics.ThreeDimensional.ParticleSystem;
 using CydeTia.Graphics.ThreeDimensional.ParticleSystem.Particles;
 using CydeTia.Graphics.ThreeDimensional.Sprite3D;

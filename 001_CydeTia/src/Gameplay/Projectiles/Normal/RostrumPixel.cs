@@ -1,8 +1,6 @@
 using Microsoft.Xna.Framework;
 using CydeTia.Audio;
 using CydeTia.Gameplay.Abilities.ProjectileAbilities;
-using CydeTia.Gameplay.Factions.HardpointSub;
-using CydeTia.Gameplay.Frames.Chassi;
 using CydeTia.Graphics;
 using CydeTia.Graphics.ThreeDimensional.ParticleSystem;
 using CydeTia.Graphics.ThreeDimensional.ParticleSystem.Particles;
@@ -13,9 +11,6 @@ using CydeTia.Graphics.ThreeDimensional.VertexStreams;
 using CydeTia.Graphics.ThreeDimensional.ParticleSystem.Emitters.Burst;
 using CydeTia.Gameplay.Entities;
 using CydeTia.Graphics.ThreeDimensional.ParticleSystem.Emitters.Pump;
-using CydeTia.Graphics.ThreeDimensional.ParticleSystem.TemplateEmitters;
-using CydeTia.Graphics.ThreeDimensional.FrameRenderer;
-using CydeTia.Gameplay.Maps;
 using CydeTia.Graphics.ThreeDimensional.ParticleSystem.Emitters;
 
 namespace CydeTia.Gameplay.Projectiles.Normal

@@ -1,6 +1,5 @@
 using System;
 using System.Linq;
-using CydeTia.Graphics.ThreeDimensional.Particles;
 using Microsoft.Xna.Framework;
 using CydeTia.Gameplay.Entities;
 using CydeTia.Gameplay.Abilities.ProjectileAbilities;

@@ -1,6 +1,5 @@
 using System;
 using CydeTia.Graphics.ThreeDimensional.Sprite3D;
-using CydeTia.Gameplay.Collision;
 using CydeTia.Gameplay.Abilities.ProjectileAbilities;
 using CydeTia.Gameplay.Entities;
 using Microsoft.Xna.Framework;
@@ -12,12 +11,10 @@ using CydeTia.Util;
 using CydeTia.Gameplay.Abilities;
 using CydeTia.Gameplay.Buffs;
 using CydeTia.Gameplay.Obstacles;
-using CydeTia.Gameplay.Waypoints;
 using CydeTia.Graphics.ThreeDimensional.Models;
 using CydeTia.Graphics.ThreeDimensional.Models.Satellites;
 using CydeTia.Graphics.ThreeDimensional.ParticleSystem.Emitters;
 using CydeTia.Graphics.ThreeDimensional.ParticleSystem;
-using CydeTia.Media;
 using CydeTia.Graphics.ThreeDimensional;
 using CydeTia.Audio;
 

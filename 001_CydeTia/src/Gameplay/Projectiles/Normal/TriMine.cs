@@ -4,7 +4,6 @@ using CydeTia.Audio;
 using CydeTia.Gameplay.Abilities.ProjectileAbilities;
 using CydeTia.Graphics.ThreeDimensional;
 using CydeTia.Graphics.ThreeDimensional.ConeSystem.Cones;
-using CydeTia.Graphics.ThreeDimensional.Particle;
 using CydeTia.Graphics.ThreeDimensional.ParticleSystem;
 using CydeTia.Graphics.ThreeDimensional.ParticleSystem.Emitters;
 using CydeTia.Graphics.ThreeDimensional.ParticleSystem.Particles;

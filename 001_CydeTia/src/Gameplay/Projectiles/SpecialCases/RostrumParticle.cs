@@ -7,7 +7,6 @@ using CydeTia.Graphics.ThreeDimensional;
 using CydeTia.Graphics.ThreeDimensional.ParticleSystem.Particles;
 using CydeTia.Gameplay.Factions;
 using CydeTia.Graphics.ThreeDimensional.ParticleSystem;
-using CydeTia.Gameplay.DarkMatter;
 using CydeTia.Audio;
 using Microsoft.Xna.Framework.Net;
 using CydeTia.Interfaces;

@@ -7,11 +7,9 @@ using CydeTia.Gameplay.Factions;
 using CydeTia.Graphics;
 using CydeTia.Graphics.Cameras;
 using CydeTia.Graphics.PostProcessing;
-using CydeTia.Graphics.ThreeDimensional.Models.LODLibrary;
 using CydeTia.Graphics.ThreeDimensional.Models.Primitives;
 using CydeTia.Graphics.ThreeDimensional.Models.Satellites;
 using CydeTia.Interfaces;
-using CydeTia.Tools;
 namespace CydeTia.Graphics.ThreeDimensional.Models
 {
     public class GameModel : ISimpleModel

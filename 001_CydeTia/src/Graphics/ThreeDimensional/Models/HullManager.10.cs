@@ -3,7 +3,6 @@ using System.Linq;
 using Microsoft.Xna.Framework;
 using CydeTia.Gameplay.Entities;
 using CydeTia.Gameplay.Entities.Ships;
-using CydeTia.Gameplay.Entities.Projectiles;
 using Microsoft.Xna.Framework.Graphics;
 namespace CydeTia.Graphics.ThreeDimensional.Models
 {

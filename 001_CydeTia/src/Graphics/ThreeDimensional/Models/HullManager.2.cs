@@ -3,12 +3,7 @@ using System;
 using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework;
 using CydeTia.Gameplay;
-using CydeTia.Cybernetics.Mods;
-using CydeTia.Cybernetics;
-using CydeTia.Cybernetics.Equipment;
-using CydeTia.Cybernetics.Mods.Definitions.Generic;
 using CydeTia.Util;
-using CydeTia.Cybernetics.Equipment.Weapons;
 using System.Security.Cryptography;
 using CydeTia.Graphics.ThreeDimensional.Models;
 

@@ -4,12 +4,10 @@ using System.Collections.Generic;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;
 
-using RingRunner;
 using CydeTia.GameStateManagement;
 using CydeTia.Gameplay.Entities;
 using CydeTia.Gameplay.Factions;
 using CydeTia.Graphics.ThreeDimensional.Models.Hulls;
-using CydeTia.Input;
 using CydeTia.Util;
 
 namespace CydeTia.Graphics.ThreeDimensional.Models

@@ -1,11 +1,8 @@
 using System.Collections.Generic;
 using Microsoft.Xna.Framework;
-using CydeTia.Flags;
 using CydeTia.Gameplay.Entities.Ships;
-using CydeTia.Gameplay.Items.Abilities;
 using CydeTia.Gameplay.Items.Equip;
 using CydeTia.Graphics;
-using CydeTia.Gameplay.Stats;
 using System.Linq;
 
 namespace CydeTia.Graphics.ThreeDimensional.Models

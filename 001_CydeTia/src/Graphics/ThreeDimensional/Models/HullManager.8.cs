@@ -3,38 +3,17 @@ using System.Collections.Generic;
 using Microsoft.Xna.Framework.Audio;
 using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework;
-using CydeTia.Content.ContentLoading;
 using CydeTia.Gameplay.Abilities;
 using CydeTia.Graphics;
-using CydeTia.Graphics.ColorSchemes;
-using CydeTia.Graphics.Colors;
-using CydeTia.Graphics.ThreeDimensional.Effects2D;
-using CydeTia.Graphics.Utils;
 using CydeTia.Gameplay.Entities;
-using CydeTia.Gameplay.Controlling;
-using CydeTia.Scenes;
 using System.Linq;
-using CydeTia.PhotonUtils;
-using CydeTia.Graphics.ThreeDimensional.Effects;
-using CydeTia.Graphics.ThreeDimensional.EntityRenderers;
-using CydeTia.Graphics.ThreeDimensional.EntityRenderers.AbilityRenderers;
 using CydeTia.Gameplay.Entities.Ships;
 using CydeTia.Graphics.ThreeDimensional.Models.Hulls;
-using CydeTia.Graphics.ThreeDimensional.Cameras;
-using CydeTia.Graphics.ThreeDimensional.Skyboxes;
-using CydeTia.Gameplay.Controlling.Scripts.ETG;
 using CydeTia.Gameplay.PowerUps;
-using CydeTia.Gameplay.Challenges;
-using CydeTia.Gameplay.Events.Crystaltine;
-using CydeTia.Gameplay.Controlling.Scripts;
-using CydeTia.Gameplay.Controlling.Scripts.ETP;
-using CydeTia.Gameplay.Effects.EffectHandlers;
-using CydeTia.Gameplay.Controlling.Scripting;
 using CydeTia.Gameplay.Missions;
 using System.Linq.Expressions;
 using CydeTia.Util.DataStructures;
 using CydeTia.Util;
-using CydeTia.Core;
 
 namespace CydeTia.Graphics.ThreeDimensional.Models {
     public static partial class HullManager {

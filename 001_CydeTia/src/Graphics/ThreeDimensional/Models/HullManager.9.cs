@@ -17,7 +17,6 @@ using CydeTia.GameStateManagement.Screens.UIScreens;
 using CydeTia.Gameplay.PowerUps.SubClasses;
 using CydeTia.Graphics.ThreeDimensional.Models.Hulls;
 using CydeTia.GameStateManagement.Screens.UIScreens.HangerScreens;
-using CydeTia.GameStateManagement.Screens.UIScreens.CampaignScreens;
 using CydeTia.GUI;
 using CydeTia.GUI.Controls;
 using CydeTia.Graphics.ThreeDimensional.ParticleSystem.Particles;

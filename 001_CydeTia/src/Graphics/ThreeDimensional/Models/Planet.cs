@@ -7,7 +7,6 @@ using CydeTia.Gameplay;
 using CydeTia.Graphics.Cameras;
 using CydeTia.Util;
 using CydeTia.Graphics.ThreeDimensional.Models.Satellites;
-using CydeTia.Graphics.ThreeDimensional.Wrappers;
 using CydeTia.Graphics.PostProcessing;
 
 namespace CydeTia.Graphics.ThreeDimensional.Models

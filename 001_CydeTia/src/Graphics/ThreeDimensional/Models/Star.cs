@@ -4,7 +4,6 @@ using Microsoft.Xna.Framework.Graphics;
 using CydeTia.Graphics.Cameras;
 using CydeTia.Gameplay;
 using CydeTia.Util;
-using CydeTia.Graphics.Ingame;
 using CydeTia.Graphics.ThreeDimensional.Models.Primitives;
 using CydeTia.Graphics.ThreeDimensional.Models.Satellites;
 

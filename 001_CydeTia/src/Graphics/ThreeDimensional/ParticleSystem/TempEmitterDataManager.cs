@@ -3,10 +3,8 @@ using System.Collections.Generic;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;
 using CydeTia.Graphics.ThreeDimensional.ParticleSystem.Emitters.Parts;
-using CydeTia.Graphics.ThreeDimensional.ParticleSystem.UI;
 using CydeTia.Graphics.ThreeDimensional.ParticleSystem.Emitters;
 using CydeTia.Interfaces;
-using CydeTia.Graphics.ThreeDimensional.Cameras;
 using CydeTia.Util;
 
 namespace CydeTia.Graphics.ThreeDimensional.ParticleSystem

@@ -7,13 +7,13 @@ using CydeTia.Util;
 using CydeTia.Gameplay;
 using CydeTia.Graphics.Cameras;
 using CydeTia.Graphics.TwoDimensional.RostrumGrid;
+using VertexPosition = CydeTia.Graphics.TwoDimensional.RostrumGrid.VertexPosition;
 using CydeTia.Gameplay.Entities;
 using Microsoft.Xna.Framework.Input;
 using CydeTia.Graphics;
 using CydeTia.Gameplay.Rostrum;
 using CydeTia.Graphics.ThreeDimensional.Models.Primitives;
 using CydeTia.Graphics.PostProcessing;
-using CydeTia.Gameplay.Player;
 #endregion
 namespace CydeTia.Graphics.ThreeDimensional.Rostrum
 {

@@ -6,7 +6,6 @@ using CydeTia.Graphics.TwoDimensional.SpriteSheets;
 using CydeTia.Graphics.ThreeDimensional.ParticleSystem.Particles;
 using CydeTia.Interfaces;
 using CydeTia.Util;
-using CydeTia.Logging;
 
 namespace CydeTia.Graphics.ThreeDimensional.Sprite3D
 {

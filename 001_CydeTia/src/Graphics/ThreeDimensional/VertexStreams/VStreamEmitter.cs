@@ -5,7 +5,6 @@ namespace CydeTia.Graphics.ThreeDimensional.VertexStreams
     using CydeTia.Audio;
     using CydeTia.Gameplay;
     using CydeTia.Graphics.Cameras;
-    using CydeTia.Graphics.ThreeDimensional.Materials;
     using CydeTia.Graphics.ThreeDimensional.ParticleSystem.Particles;
     using CydeTia.Graphics.TwoDimensional.SpriteSheets;
     using CydeTia.Interfaces;

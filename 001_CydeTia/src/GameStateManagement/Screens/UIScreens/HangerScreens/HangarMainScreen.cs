@@ -1,4 +1,3 @@
-using CommunityExpress.Controls;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;
 using CydeTia.Gameplay;

@@ -12,7 +12,6 @@ using CydeTia.Gameplay.Managers;
 using CydeTia.Gameplay.Entities.Ships;
 using CydeTia.Audio;
 using CydeTia.Graphics.ThreeDimensional.Models.Hulls;
-using CydeTia.Musical.Composition;
 using CydeTia.Gameplay.Items;
 using CydeTia.GameStateManagement.Screens.UIScreens.TitleScreens;
 using CydeTia.Gameplay.Missions;

@@ -11,7 +11,6 @@ using CydeTia.Gameplay.Entities.Ships;
 using CydeTia.Gameplay.Entities.Ships.AIShips;
 using CydeTia.Gameplay.Factions;
 using CydeTia.Gameplay.Missions;
-using CydeTia.Gameplay.ProceduralGeneration;
 using CydeTia.Gameplay.EventSystem;
 using System.Collections.Generic;
 using CydeTia.GameStateManagement.Enums;

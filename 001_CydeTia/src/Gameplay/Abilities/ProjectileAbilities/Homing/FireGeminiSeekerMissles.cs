@@ -5,7 +5,6 @@ using CydeTia.GUI;
 using CydeTia.Gameplay.Entities;
 using CydeTia.Gameplay.Entities.Ships.AIShips;
 using CydeTia.Gameplay.Input;
-using CydeTia.Gameplay.Managers.DebugUtils;
 using CydeTia.Gameplay.Projectiles.Homing;
 using CydeTia.Gameplay.Projectiles;
 using CydeTia.Util;

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using Microsoft.Xna.Framework;
 using CydeTia.GUI;
-using CydeTia.Gameplay.Abilities.ProjectileAbilities.Chargeable;
 using CydeTia.Gameplay.Entities;
 using CydeTia.Gameplay.Entities.Ships.AIShips;
 using CydeTia.Gameplay.Entities.Ships.PlayerShips;
@@ -11,7 +10,6 @@ using CydeTia.Gameplay.Input;
 using CydeTia.Gameplay.Items;
 using CydeTia.Gameplay.Obstacles;
 using CydeTia.Gameplay.Projectiles.Homing;
-using CydeTia.Net;
 using CydeTia.Util;
 
 namespace CydeTia.Gameplay.Abilities.ProjectileAbilities.Homing

@@ -1,11 +1,9 @@
 using System;
 using Microsoft.Xna.Framework;
 using CydeTia.Audio;
-using CydeTia.Graphics.ThreeDimensional.Lights;
 using CydeTia.Graphics.ThreeDimensional.ParticleSystem.Emitters;
 using CydeTia.Graphics.ThreeDimensional.Sprite3D;
 using CydeTia.Graphics.TwoDimensional.SpriteSheets;
-using CydeTia.Gameplay.AI;
 using CydeTia.Gameplay.EventSystem;
 using CydeTia.Gameplay.Projectiles;
 using CydeTia.Gameplay.Projectiles.Homing;

@@ -1,4 +1,3 @@
-using CommunityExpress;
 using Microsoft.Xna.Framework;
 using CydeTia.Audio;
 using CydeTia.Gameplay.Entities;

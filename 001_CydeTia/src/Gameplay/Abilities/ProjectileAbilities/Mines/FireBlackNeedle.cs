@@ -2,10 +2,8 @@ using System;
 using CydeTia.Audio;
 using CydeTia.Gameplay.Entities.Ships.AIShips;
 using CydeTia.GUI;
-using CydeTia.Gameplay.PruningStructures;
 using CydeTia.Gameplay.Projectiles;
 using CydeTia.Gameplay.Projectiles.Mines;
-using CydeTia.Gameplay.PruningStructures;
 using CydeTia.Graphics.ThreeDimensional.Sprite3D;
 using CydeTia.Gameplay.Input;
 

@@ -1,6 +1,5 @@
 using Microsoft.Xna.Framework;
 using CydeTia.Audio;
-using CydeTia.Data;
 using CydeTia.Gameplay.Entities.Ships;
 using CydeTia.Gameplay.Entities;
 using CydeTia.Gameplay.Entities.Ships.AIShips;
@@ -11,7 +10,6 @@ using CydeTia.GUI;
 using CydeTia.Graphics.ThreeDimensional.LineSystem;
 using CydeTia.Graphics.ThreeDimensional.ParticleSystem.Particles;
 using CydeTia.Graphics.ThreeDimensional.Models.AttachedModels;
-using CydeTia.Graphics.ThreeDimensional.Sets;
 using CydeTia.Util;
 using System;
 

@@ -1,8 +1,6 @@
 using System;
 using Microsoft.Xna.Framework;
 using CydeTia.Audio;
-using CydeTia.Gameplay.Abilities.AbilityDrawSystem;
-using CydeTia.Gameplay.Abilities.Enums;
 using CydeTia.Gameplay.Buffs;
 using CydeTia.Gameplay.Buffs.BaseTypes;
 using CydeTia.Gameplay.Entities;

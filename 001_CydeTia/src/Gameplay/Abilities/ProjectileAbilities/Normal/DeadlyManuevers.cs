@@ -10,14 +10,9 @@ using CydeTia.Gameplay.Entities.Ships;
 using CydeTia.Gameplay.Entities.Ships.AIShips;
 using CydeTia.Gameplay.Projectiles;
 using CydeTia.Gameplay.Projectiles.Normal;
-using CydeTia.Gameplay.Cycles;
-using CydeTia.Gameplay.Targets;
-using CydeTia.Gameplay.Components;
 using CydeTia.Gameplay.Items;
-using CydeTia.Input;
 using CydeTia.Gameplay.EventSystem;
 using CydeTia.Gameplay.Abilities.PassiveAbilities;
-using CydeTia.Gameplay.Hardpoints;
 
 namespace CydeTia.Gameplay.Abilities.ProjectileAbilities.Normal {
    /// <summary>

@@ -10,15 +10,7 @@ using CydeTia.Graphics.ThreeDimensional.ParticleSystem.Emitters.Burst;
 using CydeTia.Gameplay.Projectiles;
 using CydeTia.Graphics.TwoDimensional.SpriteSheets;
 using CydeTia.Interfaces;
-using CydeTia.Graphics.ThreeDimensional.Models.PreComputed;
-using CydeTia.Graphics.ThreeDimensional.PostProcessing;
-using CydeTia.Util.HLSL;
-using CydeTia.Graphics.ThreeDimensional.Post.Pasting;
-using CydeTia.Gameplay.Abilities.ProjectileAbilities.Normal.GraphicsEffects;
-using CydeTia.Gameplay.Entities.Types;
 using CydeTia.Graphics.ThreeDimensional.Sprite3D;
-using CydeTia.Gameplay.Lighting;
-using CydeTia.Gameplay.GameInstances;
 
 namespace CydeTia.Gameplay.Abilities.ProjectileAbilities.Normal
 {

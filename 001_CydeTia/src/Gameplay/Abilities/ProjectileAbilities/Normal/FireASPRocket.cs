@@ -1,5 +1,3 @@
-using CommunicationEncoding;
-using CommunicationEncoding.Wrappers.Abilities;
 using CydeTia.Audio;
 using CydeTia.Gameplay.Entities.Ships.AIShips;
 using CydeTia.Gameplay.Input;

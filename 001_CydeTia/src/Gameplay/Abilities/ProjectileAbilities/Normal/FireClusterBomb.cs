@@ -1,17 +1,11 @@
 using System;
 using Microsoft.Xna.Framework;
 using CydeTia.Audio;
-using CydeTia.Gameplay.Entities.WorldEntities;
 using CydeTia.Gameplay.Entities.Ships.AIShips;
 using CydeTia.Gameplay.Entities;
 using CydeTia.Gameplay.Factions;
-using CydeTia.Gameplay.Damages;
-using CydeTia.Gameplay.StatusEffects;
 using CydeTia.Gameplay.Projectiles;
 using CydeTia.Gameplay.Projectiles.Normal;
-using CydeTia.Gameplay.Modeling;
-using CydeTia.Graphics._2D.Bars;
-using CydeTia.Graphics.TextFactory;
 using CydeTia.Util;
 using CydeTia.Graphics.ThreeDimensional;
 using CydeTia.Graphics.ThreeDimensional.ParticleSystem.Emitters;

@@ -11,7 +11,6 @@ using CydeTia.Graphics.ThreeDimensional.ParticleSystem.Emitters;
 using CydeTia.Graphics.ThreeDimensional.ParticleSystem.Emitters.Parts;
 using CydeTia.Graphics.ThreeDimensional.ParticleSystem.Emitters.Burst;
 using CydeTia.Gameplay.Items;
-using CydeTia.Gameplay.Audio;
 using CydeTia.Gameplay.Entities;
 using CydeTia.Gameplay.Entities.Ships;
 using CydeTia.Gameplay.Entities.Ships.AIShips;

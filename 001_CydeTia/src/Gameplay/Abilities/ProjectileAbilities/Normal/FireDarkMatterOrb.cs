@@ -1,13 +1,10 @@
 using System;
 using Microsoft.Xna.Framework;
 using CydeTia.Audio;
-using CydeTia.Graphics.ThreeDimensional.Lights;
 using CydeTia.Graphics.ThreeDimensional.ParticleSystem.Emitters;
 using CydeTia.Graphics.ThreeDimensional.Sprite3D;
 using CydeTia.Graphics.TwoDimensional.SpriteSheets;
-using CydeTia.Gameplay.AI;
 using CydeTia.Gameplay.Buffs.BaseTypes;
-using CydeTia.Gameplay.CollisionDetection.Primitives;
 using CydeTia.Gameplay.EventSystem;
 using CydeTia.Gameplay.Projectiles;
 using CydeTia.Gameplay.Projectiles.Normal;

@@ -4,7 +4,6 @@ using System.Linq;
 using Microsoft.Xna.Framework;
 using CydeTia.Audio;
 using CydeTia.Graphics;
-using CydeTia.Input;
 using CydeTia.Interfaces;
 using CydeTia.Gameplay.Entities;
 using CydeTia.Gameplay.Entities.Ships;
@@ -12,8 +11,6 @@ using CydeTia.Gameplay.Entities.Ships.AIShips;
 using CydeTia.Gameplay.Projectiles;
 using CydeTia.Gameplay.Projectiles.Normal;
 using CydeTia.Gameplay.Input;
-using CydeTia.Gameplay.Targets;
-using CydeTia.Gameplay.Components;
 
 namespace CydeTia.Gameplay.Abilities.ProjectileAbilities.Normal {
    /// <summary>

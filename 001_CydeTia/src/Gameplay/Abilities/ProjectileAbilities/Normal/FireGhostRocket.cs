@@ -1,7 +1,6 @@
 using System;
 using CydeTia.Audio;
 using CydeTia.Gameplay.Entities.Ships.AIShips;
-using CydeTia.Gameplay.PruningStructures;
 using CydeTia.Gameplay.Projectiles;
 using CydeTia.Gameplay.Projectiles.Normal;
 using CydeTia.Graphics.ThreeDimensional.Sprite3D;

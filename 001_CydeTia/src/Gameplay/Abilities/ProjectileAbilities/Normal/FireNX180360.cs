@@ -7,8 +7,6 @@ using CydeTia.Interfaces;
 using CydeTia.Graphics.ThreeDimensional.Sprite3D;
 using CydeTia.Gameplay.Projectiles;
 using CydeTia.Gameplay.Projectiles.Normal;
-using CydeTia.Gameplay.Projectiles.Rockets;
-using CydeTia.Gameplay.Projectiles.Rockets.Guided;
 using Microsoft.Xna.Framework;
 using CydeTia.Audio;
 using CydeTia.Util;

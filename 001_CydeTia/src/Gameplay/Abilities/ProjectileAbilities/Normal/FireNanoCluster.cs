@@ -13,7 +13,6 @@ using CydeTia.Graphics.ThreeDimensional.ParticleSystem.Emitters.Burst;
 using CydeTia.Util;
 using CydeTia.Gameplay.Items;
 using CydeTia.Gameplay.Obstacles;
-using CydeTia.Gameplay.Audio;
 using CydeTia.Gameplay.Entities;
 using CydeTia.Gameplay.Entities.Ships;
 using CydeTia.Gameplay.Entities.Ships.AIShips;

@@ -3,10 +3,8 @@ using Microsoft.Xna.Framework;
 using CydeTia.Audio;
 using CydeTia.Gameplay.Entities;
 using CydeTia.Gameplay.Entities.Ships.AIShips;
-using CydeTia.Gameplay.PruningStructures;
 using CydeTia.Gameplay.Projectiles;
 using CydeTia.Gameplay.Projectiles.Normal;
-using CydeTia.Gameplay.PruningStructures;
 using CydeTia.Graphics.ThreeDimensional.Sprite3D;
 using CydeTia.Gameplay.Input;
 

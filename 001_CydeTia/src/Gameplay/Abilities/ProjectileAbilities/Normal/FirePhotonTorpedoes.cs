@@ -1,6 +1,5 @@
 using Microsoft.Xna.Framework;
 using CydeTia.Audio;
-using CydeTia.Data;
 using CydeTia.Gameplay.Entities.Ships.AIShips;
 using CydeTia.Gameplay.Projectiles.Normal;
 using CydeTia.Gameplay.Projectiles;

@@ -3,7 +3,6 @@ using System;
 using CydeTia.Gameplay.Projectiles.Normal;
 using CydeTia.Gameplay.Projectiles;
 using CydeTia.Gameplay.Entities.Ships.AIShips;
-using CydeTia.Gameplay.Abilities.Enums;
 
 namespace CydeTia.Gameplay.Abilities.ProjectileAbilities.Normal
 {

@@ -1,7 +1,6 @@
 using System;
 using CydeTia.Audio;
 using CydeTia.Gameplay.Buffs;
-using CydeTia.Gameplay.Buffs.Effects;
 using CydeTia.Gameplay.Input;
 using CydeTia.Gameplay.Projectiles;
 using CydeTia.Gameplay.Projectiles.Normal;

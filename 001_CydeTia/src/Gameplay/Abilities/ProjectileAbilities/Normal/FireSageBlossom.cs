@@ -8,7 +8,6 @@ using System.Xml.Serialization;
 using Microsoft.Xna.Framework;
 using CydeTia.Audio;
 using CydeTia.Gameplay.Projectiles.Normal;
-using CydeTia.Gameplay.Projectiles.AdvancedProjectiles;
 
 namespace CydeTia.Gameplay.Abilities.ProjectileAbilities.Normal
 {

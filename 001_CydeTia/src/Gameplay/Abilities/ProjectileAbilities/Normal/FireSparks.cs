@@ -1,7 +1,6 @@
 using Microsoft.Xna.Framework;
 using CydeTia.Gameplay.Entities.Ships.AIShips;
 using CydeTia.Gameplay.Projectiles.Normal;
-using CydeTia.Net;
 using CydeTia.Util;
 
 namespace CydeTia.Gameplay.Abilities.ProjectileAbilities.Normal

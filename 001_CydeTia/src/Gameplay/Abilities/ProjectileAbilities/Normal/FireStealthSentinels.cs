@@ -6,7 +6,6 @@ using CydeTia.Gameplay.Projectiles;
 using CydeTia.Gameplay.Projectiles.Normal;
 using CydeTia.Gameplay.Projectiles.SpecialCases;
 using CydeTia.Util;
-using CydeTia.Graphics.ThreeDimensional.ConeSystem.Lances;
 using CydeTia.Gameplay.Obstacles;
 using CydeTia.GUI;
 using CydeTia.Networking;

@@ -1,16 +1,12 @@
 using Microsoft.Xna.Framework;
-using CydeTia.Data;
-using CydeTia.Gameplay.Entities.Directors;
 using CydeTia.Gameplay.Entities.Ships.AIShips;
 using CydeTia.Gameplay.Entities.Ships;
 using CydeTia.Gameplay.Projectiles.Mines;
 using CydeTia.Gameplay.Projectiles;
 using CydeTia.Graphics.ThreeDimensional.ParticleSystem.Emitters.Parts;
-using CydeTia.Graphics.ThreeDimensional.ParticleSystem.Pools;
 using CydeTia.Util;
 using Microsoft.Xna.Framework.Graphics;
 using CydeTia.Graphics.ThreeDimensional.ParticleSystem.Particles;
-using CydeTia.Graphics.ThreeDimensional.ParticleSystem.Emitters.Samplers;
 using System;
 using CydeTia.Audio;
 

@@ -6,7 +6,6 @@ using CydeTia.Gameplay.Entities;
 using CydeTia.Gameplay.Items;
 using CydeTia.Gameplay.Projectiles;
 using CydeTia.Gameplay.Projectiles.Normal;
-using CydeTia.Graphics.TwoDimensional.Primitives2D;
 using CydeTia.Graphics.TwoDimensional.SpriteSheets;
 using CydeTia.Graphics.ThreeDimensional.Models;
 using CydeTia.Graphics.ThreeDimensional.ParticleSystem.Particles;

@@ -2,20 +2,16 @@ using System;
 using Microsoft.Xna.Framework;
 using CydeTia.Gameplay.Entities;
 using CydeTia.Gameplay.Entities.Ships.AIShips;
-using CydeTia.Gameplay.Mastery;
-using CydeTia.Gameplay.Particles;
 using CydeTia.Gameplay.Projectiles.Normal;
-using CydeTia.Gameplay.Story.Dialog;
 using CydeTia.Graphics.ThreeDimensional;
 using CydeTia.Graphics.ThreeDimensional.ParticleSystem.Particles;
 using CydeTia.Graphics.ThreeDimensional.Sprite3D;
-using CydeTia.Graphics.ThreeDimensional.Sprite3D.Models.EntityModels;
-using CydeTia.Graphics.ThreeDimensional.Sprite3D.Models.EntityModels.ShipModels;
 using CydeTia.Graphics.ThreeDimensional.VertexStreams;
 using CydeTia.Graphics.TwoDimensional.SpriteSheets;
 using CydeTia.Interfaces;
 using CydeTia.Audio;
 using CydeTia.Util;
+using CydeTia.Gameplay.Projectiles;
 
 namespace CydeTia.Gameplay.Abilities.ProjectileAbilities.Normal
 {

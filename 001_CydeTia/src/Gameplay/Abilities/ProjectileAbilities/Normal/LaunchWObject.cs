@@ -4,7 +4,6 @@ using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;
 
 using CydeTia.Audio;
-using CydeTia.Control;
 using CydeTia.GUI;
 using CydeTia.Gameplay.Entities;
 using CydeTia.Gameplay.Entities.Ships;
@@ -20,10 +19,7 @@ using CydeTia.Graphics.ThreeDimensional.ParticleSystem.Emitters.Pump;
 using CydeTia.Graphics.ThreeDimensional.VertexStreams;
 using CydeTia.Graphics.TwoDimensional.SpriteSheets;
 using CydeTia.Interfaces;
-using CydeTia.Inputs;
-using CydeTia.StorageManagement;
 using CydeTia.Graphics.Cameras;
-using CydeTia.Graphics.Lighting;
 using CydeTia.Util;
 
 namespace CydeTia.Gameplay.Abilities.ProjectileAbilities.Normal

@@ -9,7 +9,6 @@ using CydeTia.Gameplay.Input;
 using CydeTia.Gameplay.Projectiles;
 using CydeTia.Gameplay.Projectiles.Normal;
 using CydeTia.Util;
-using CydeTia.Util.VisualFX;
 
 using System;
 using System.Linq;

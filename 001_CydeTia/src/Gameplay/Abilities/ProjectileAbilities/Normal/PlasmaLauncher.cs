@@ -1,8 +1,6 @@
 using System;
 using Microsoft.Xna.Framework;
 using CydeTia.Audio;
-using CydeTia.Gameplay.Abilities.AbilityDrawSystem;
-using CydeTia.Gameplay.Abilities.Enums;
 using CydeTia.Gameplay.Entities;
 using CydeTia.Gameplay.Entities.Ships.AIShips;
 using CydeTia.Gameplay.Input;

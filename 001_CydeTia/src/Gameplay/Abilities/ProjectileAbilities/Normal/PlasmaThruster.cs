@@ -8,7 +8,6 @@ using CydeTia.Gameplay.Entities.Ships.AIShips;
 using CydeTia.Gameplay.Input;
 using CydeTia.Gameplay.Items;
 using CydeTia.Gameplay.Projectiles.Normal;
-using CydeTia.Net;
 using CydeTia.Util;
 
 namespace CydeTia.Gameplay.Abilities.ProjectileAbilities.Normal

@@ -3,7 +3,6 @@ using System;
 using CydeTia.Gameplay.Projectiles.Normal;
 using CydeTia.Gameplay.Projectiles;
 using CydeTia.Gameplay.Entities.Ships.AIShips;
-using CydeTia.Gameplay.Abilities.Enums;
 
 using CydeTia.Graphics.TwoDimensional.SpriteSheets;
 using CydeTia.Graphics.ThreeDimensional.Sprite3D;

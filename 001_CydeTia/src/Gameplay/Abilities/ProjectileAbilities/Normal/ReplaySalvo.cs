@@ -12,6 +12,7 @@ namespace CydeTia.Gameplay.Abilities.ProjectileAbilities.Normal
     using Microsoft.Xna.Framework;
     using Interfaces;
     using Util;
+    using CydeTia.Gameplay.Entities.Ships.AIShips;
     
     /// <summary>
     /// Passive projectile ability that may fire a follow-up Longbow rocket after one of the owner's

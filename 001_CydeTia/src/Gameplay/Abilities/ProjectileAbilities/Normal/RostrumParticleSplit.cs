@@ -5,15 +5,9 @@ using Microsoft.Xna.Framework;
 using CydeTia.Graphics.ThreeDimensional.ParticleSystem;
 using CydeTia.Gameplay.Entities;
 using CydeTia.Gameplay.Obstacles;
-using CydeTia.Gameplay.Collisions;
 using CydeTia.Gameplay.Abilities.RostrumAbilities;
 using CydeTia.Gameplay.Entities.Ships.AIShips;
-using CydeTia.Gameplay.Collisions.DamageCollisions;
-using CydeTia.Gameplay.Emitters.BurstEmitters.BurstEvents;
 using CydeTia.Audio;
-using CydeTia.Gameplay.Emitters.BurstEmitters;
-using CydeTia.Gameplay.Abilities.UltiCombos;
-using CydeTia.Gameplay.Abilities.RostrumAbilities.Projectiles;
 using CydeTia.Gameplay.Projectiles.SpecialCases;
 using CydeTia.Util;
 

@@ -7,15 +7,11 @@ using CydeTia.GUI.Controls;
 using CydeTia.Util;
 using CydeTia.Graphics.ThreeDimensional.ParticleSystem.Particles;
 using CydeTia.GUI;
-using CydeTia.Gameplay.Abilities.Triggers;
-using CydeTia.Gameplay.Agents;
-using CydeTia.Gameplay.Entities.Ships.Player;
 using CydeTia.Audio;
 using CydeTia.Gameplay.Factions;
 using CydeTia.Graphics.Cameras;
 using CydeTia.Gameplay.Input;
 using CydeTia.Gameplay.Projectiles.Normal;
-using CydeTia.Gameplay.Abilities.Normal.Info;
 using CydeTia.Graphics.ThreeDimensional.ParticleSystem.Emitters;
 
 namespace CydeTia.Gameplay.Abilities.ProjectileAbilities.Normal

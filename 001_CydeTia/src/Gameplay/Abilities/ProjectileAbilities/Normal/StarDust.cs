@@ -13,6 +13,7 @@ namespace CydeTia.Gameplay.Abilities.ProjectileAbilities.Normal
     using Interfaces;
     using Util;
     using Fields.FieldEffects;
+    using CydeTia.Gameplay.Entities;
 
     /// <summary>
     /// Leaves friction fields along the owner's path for Duration seconds after activation. Each

@@ -8,7 +8,6 @@ using CydeTia.Gameplay.Entities.Ships;
 using CydeTia.Gameplay.Entities.Ships.AIShips;
 using CydeTia.Gameplay.Fields;
 using CydeTia.Gameplay.Input;
-using CydeTia.Graphics.Basic.Minimap_Radar;
 using CydeTia.Graphics.ThreeDimensional.ParticleSystem.Particles;
 using CydeTia.Graphics.ThreeDimensional.VertexStreams;
 using CydeTia.Interfaces;

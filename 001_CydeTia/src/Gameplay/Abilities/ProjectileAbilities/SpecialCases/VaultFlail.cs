@@ -2,7 +2,6 @@ using System;
 using CydeTia.Audio;
 using CydeTia.Gameplay.EventSystem;
 using CydeTia.Interfaces;
-using CydeTia.Network.Messages;
 using CydeTia.Gameplay.Buffs.BaseTypes;
 using CydeTia.Gameplay.Buffs;
 using CydeTia.Gameplay.Factions;

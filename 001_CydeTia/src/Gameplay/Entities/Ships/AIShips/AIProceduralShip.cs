@@ -4,11 +4,8 @@ using Microsoft.Xna.Framework;
 using CydeTia.Graphics.ThreeDimensional.Models;
 using CydeTia.Gameplay.Items.Equip;
 using CydeTia.Gameplay.Projectiles;
-using CydeTia.Gameplay.Zones;
 using CydeTia.Gameplay.EventSystem;
-using CydeTia.Gameplay.Map;
 
-using CydeTia.IO;
 using CydeTia.Util;
 
 namespace CydeTia.Gameplay.Entities.Ships.AIShips

@@ -9,11 +9,6 @@ using CydeTia.Graphics.TwoDimensional.SpriteSheets;
 using CydeTia.Graphics.ThreeDimensional.ParticleSystem.Particles;
 using CydeTia.Gameplay.WaypointSystem;
 using CydeTia.Util;
-using CydeTia.Graphics.TwoDimensional.SpriteBatch;
-using CydeTia.Networking.NetCode;
-using CydeTia.Networking.NetCode.P2P;
-using CydeTia.Gameplay.Settings;
-using CydeTia.Gameplay.Be;
 
 namespace CydeTia.Gameplay.Entities.Ships.AIShips {
 

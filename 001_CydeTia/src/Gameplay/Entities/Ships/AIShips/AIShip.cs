@@ -17,6 +17,7 @@ using CydeTia.Gameplay.Managers;
 using CydeTia.Gameplay.Obstacles;
 using CydeTia.Gameplay.Projectiles;
 using CydeTia.Gameplay.WaypointSystem;
+using Path = CydeTia.Gameplay.WaypointSystem.Path;
 using CydeTia.Graphics.ThreeDimensional.ConeSystem.Cones;
 using CydeTia.Graphics.ThreeDimensional.Models;
 using CydeTia.Graphics.ThreeDimensional.Models.AfterImage;

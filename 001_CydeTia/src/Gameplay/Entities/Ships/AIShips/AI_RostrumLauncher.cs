@@ -6,8 +6,6 @@ using CydeTia.Util;
 using Microsoft.Xna.Framework;
 using CydeTia.Gameplay.Items.Equip;
 using CydeTia.Graphics.ThreeDimensional.Models;
-using CydeTia.Gameplay.TeamManagement;
-using CydeTia.Graphics.ThreeDimensional.Intro;
 using System.IO;
 using CydeTia.Audio;
 

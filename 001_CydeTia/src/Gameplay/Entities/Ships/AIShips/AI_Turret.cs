@@ -1,23 +1,18 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using CydeTia.Gameplay.AI;
 using CydeTia.Graphics.ThreeDimensional.Models;
 using CydeTia.Gameplay.Items.Equip;
-using CydeTia.Gameplay.Music;
 using CydeTia.Util;
 using Microsoft.Xna.Framework;
-using CydeTia.Gameplay.Movement;
 using Microsoft.Xna.Framework.Input;
 using CydeTia.Gameplay.Input;
 using CydeTia.Gameplay.EventSystem;
 using CydeTia.Gameplay.Projectiles;
 using CydeTia.Graphics.ThreeDimensional.Models.Hulls;
 using System.IO;
-using CydeTia.Graphics.ThreeDimensional.Graphics;
 using CydeTia.Gameplay.Obstacles;
 using CydeTia.Gameplay.WaypointSystem;
-using CydeTia.Gameplay.AttackPacketData;
 
 namespace CydeTia.Gameplay.Entities.Ships.AIShips
 {

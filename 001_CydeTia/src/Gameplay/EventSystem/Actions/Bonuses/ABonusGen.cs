@@ -1,8 +1,6 @@
 using Microsoft.Xna.Framework;
 using CydeTia.Gameplay.Entities;
 using CydeTia.Gameplay.Factions;
-using CydeTia.Gameplay.UI;
-using CydeTia.Gameplay.UI.Enums;
 using CydeTia.Graphics.ThreeDimensional.Models;
 
 namespace CydeTia.Gameplay.EventSystem.Actions.Bonuses

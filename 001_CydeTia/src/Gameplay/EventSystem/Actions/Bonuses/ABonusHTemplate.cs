@@ -1,13 +1,11 @@
 using Microsoft.Win32;
 using CydeTia.Gameplay.Entities;
-using CydeTia.Gameplay.Entities.Ships.FreeLanceShips;
 using CydeTia.GameStateManagement.Screens;
 using CydeTia.GameStateManagement.Screens.UIScreens;
 using CydeTia.Graphics.ThreeDimensional.Models;
 using CydeTia.Graphics.ThreeDimensional.Models.Hulls;
 using CydeTia.GUI;
 using CydeTia.GUI.Controls;
-using CydeTia.Networking.Delegates;
 using CydeTia.Util.DataStructures;
 using System;
 using System.Collections.Generic;

@@ -1,6 +1,4 @@
 using CydeTia.Gameplay.Entities;
-using CydeTia.Graphics.Effects;
-using CydeTia.Graphics.ThreeDimensional.Meshes;
 using CydeTia.Util;
 
 namespace CydeTia.Gameplay.EventSystem.Actions.Bonuses

@@ -11,14 +11,12 @@ using CydeTia.GameStateManagement.Screens.UIScreens;
 using CydeTia.GUI.Controls;
 using CydeTia.GUI;
 using CydeTia.Graphics.ThreeDimensional.ParticleSystem.Particles;
-using CydeTia.GUI.UIThemes;
 using CydeTia.Gameplay.Items;
 using CydeTia.Util;
 using CydeTia.Interfaces;
 using CydeTia.Graphics.ThreeDimensional.Models;
 using CydeTia.Gameplay.Factions;
 using CydeTia.GameStateManagement;
-using CydeTia.Gameplay.Abilities.BoostAbility;
 
 namespace CydeTia.Gameplay.EventSystem.Actions.Bonuses {
     /// <summary>

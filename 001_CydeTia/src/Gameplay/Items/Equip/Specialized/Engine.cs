@@ -3,7 +3,6 @@ using System.Linq;
 using CydeTia.Gameplay.Abilities;
 using CydeTia.Gameplay.Entities.Ships;
 using CydeTia.Gameplay.Items.Stat;
-using CydeTia.Gameplay.ShipYards;
 using CydeTia.Graphics.ThreeDimensional.ParticleSystem.Emitters.Pump;
 
 namespace CydeTia.Gameplay.Items.Equip.Specialized

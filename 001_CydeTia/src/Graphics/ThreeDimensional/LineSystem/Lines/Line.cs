@@ -6,7 +6,6 @@ using CydeTia.Graphics.ThreeDimensional.LineSystem.Vertices;
 using CydeTia.Graphics.ThreeDimensional.ParticleSystem;
 using CydeTia.Interfaces;
 using CydeTia.Util;
-using IDrawable = CydeTia.Interfaces.IDrawable;
 
 namespace CydeTia.Graphics.ThreeDimensional.LineSystem.Lines {
 	/// <summary>

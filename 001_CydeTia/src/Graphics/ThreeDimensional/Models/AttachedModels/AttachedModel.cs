@@ -10,7 +10,6 @@ using CydeTia.Graphics.ThreeDimensional.Models.Satellites;
 using CydeTia.Graphics.ThreeDimensional.Models.Primitives;
 using CydeTia.Graphics.ThreeDimensional.ParticleSystem;
 using CydeTia.Interfaces;
-using CydeTia.Native;
 using CydeTia.Util;
 
 namespace CydeTia.Graphics.ThreeDimensional.Models.AttachedModels

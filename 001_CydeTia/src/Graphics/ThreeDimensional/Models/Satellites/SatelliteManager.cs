@@ -14,10 +14,7 @@ using CydeTia.Graphics.TwoDimensional.Nebula;
 using CydeTia.Graphics.PostProcessing;
 using CydeTia.Gameplay.Missions;
 using CydeTia.Graphics.ThreeDimensional.Models.Primitives;
-using CydeTia.Graphics.ThreeDimensional.Models.Haloes;
-using CydeTia.Graphics.ProceduralTextures.Noise;
 using CydeTia.Graphics.PostProcessing.Fluids;
-using CydeTia.Gameplay.Particles.Particles3D;
 using CydeTia.Graphics.ThreeDimensional.SpaceSpeck3D;
 
 namespace CydeTia.Graphics.ThreeDimensional.Models.Satellites

@@ -1,6 +1,5 @@
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;
-using CydeTia.Graphics.ThreeDimensional.Models.Terrain;
 namespace CydeTia.Graphics.ThreeDimensional.Models.Vertices
 {
     /// <summary>

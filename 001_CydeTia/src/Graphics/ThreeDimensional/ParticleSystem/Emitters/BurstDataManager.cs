@@ -1,12 +1,6 @@
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;
-using CydeTia.Graphics.TwoDimensional.ParticleSystem.ParticleData;
-using CydeTia.Graphics.ThreeDimensional.ParticleSystem.ParticleData;
-using CydeTia.UserProfile;
-using CydeTia.Graphics.ThreeDimensional.ParticleSystem.Emitters.Model;
 using CydeTia.Graphics.ThreeDimensional.ParticleSystem.Emitters.Burst;
-using CydeTia.Characters.Heroes;
-using CydeTia.Characters.Enemies.Debris;
 
 namespace CydeTia.Graphics.ThreeDimensional.ParticleSystem.Emitters
 {

@@ -6,7 +6,6 @@ using CydeTia.GameStateManagement.Enums;
 using CydeTia.Gameplay.Abilities;
 using CydeTia.Gameplay.Input;
 using CydeTia.GameStateManagement.Screens.UIScreens.HangerScreens;
-using CydeTia.GameStateManagement.Screens.UIScreens.HangerScreens.EquipScreens;
 using CydeTia.GUI;
 using CydeTia.GUI.Controls;
 using CydeTia.Gameplay;

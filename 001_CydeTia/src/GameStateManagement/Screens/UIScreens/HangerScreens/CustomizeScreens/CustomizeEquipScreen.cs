@@ -14,21 +14,13 @@ using CydeTia.Gameplay.EventSystem;
 using CydeTia.Gameplay.Abilities;
 using CydeTia.Gameplay.Items;
 using CydeTia.Gameplay.Items.Equip;
-using CydeTia.Gameplay.Levels;
 using CydeTia.Util;
 using CydeTia.Gameplay;
 using CydeTia.Gameplay.Managers;
-using CydeTia.GUI.Controls.UIBar;
-using CydeTia.Gameplay.Weather;
-using CydeTia.Gameplay.Tutorial;
-using CydeTia.Gameplay.Cache;
 using CydeTia.Gameplay.Input;
-using CydeTia.Gameplay.Input.Gamepads;
 using CydeTia.Gameplay.Input.Keyboards;
-using CydeTia.Gameplay.IO;
 using CydeTia.Util.DataStructures;
 using CydeTia.Audio;
-using CydeTia.GameStateManagement.Screens.UIScreens.WorldMapScreens;
 
 namespace CydeTia.GameStateManagement.Screens.UIScreens.HangerScreens.CustomizeScreens {
     /// <summary>

@@ -4,11 +4,8 @@ using System.IO;
 
 using Microsoft.Xna.Framework;
 
-using RingRunnerShared.Netcode;
-using RingRunnerShared.Enums;
 using CydeTia.Util;
 using CydeTia.Audio;
-using RingRunnerMain;
 using CydeTia.Gameplay.Entities.Ships;
 using CydeTia.Gameplay.Factions;
 using CydeTia.Gameplay.Items.Equip;
@@ -18,10 +15,8 @@ using CydeTia.Gameplay.Obstacles;
 using CydeTia.Graphics.Cameras;
 using CydeTia.Graphics.ThreeDimensional.ParticleSystem;
 using CydeTia.Graphics.ThreeDimensional.Models;
-using CydeTia.Graphics.ThreeDimensional.Particles.Behaviors;
 using CydeTia.Interfaces;
 using CydeTia.Graphics.ThreeDimensional.Models.Hulls;
-using CydeTia.Gameplay.Weapons;
 using CydeTia.Graphics.ThreeDimensional.ParticleSystem.Emitters;
 using CydeTia.Gameplay.Entities;
 

@@ -4,7 +4,6 @@ using System.IO;
 using Microsoft.Xna.Framework;
 using CydeTia.Util;
 using CydeTia.Graphics.Cameras;
-using CydeTia.Gameplay.Entities.Ships.AIShips.SuperEntities.TowerAI;
 using CydeTia.Gameplay.Items.Equip;
 using CydeTia.Graphics.ThreeDimensional.Models;
 using CydeTia.Gameplay.Abilities;

@@ -5,8 +5,6 @@ using Microsoft.Xna.Framework;
 
 using CydeTia.Util;
 using CydeTia.Audio;
-using RingRunnerMain;
-using CydeTia.Lists;
 using CydeTia.Gameplay.Items.Equip;
 using CydeTia.Gameplay.WaypointSystem;
 using CydeTia.Graphics.ThreeDimensional.ParticleSystem;
@@ -17,9 +15,7 @@ using CydeTia.Graphics.Cameras;
 using CydeTia.Graphics.ThreeDimensional.Models.Hulls;
 using CydeTia.GUI;
 using CydeTia.Graphics.ThreeDimensional.Models;
-using CydeTia.Gameplay.Entities.Mechs;
 using CydeTia.Gameplay.Entities.Ships;
-using CydeTia.OurNetworking.Packets.Data;
 using CydeTia.Gameplay;
 using CydeTia.Gameplay.Entities;
 

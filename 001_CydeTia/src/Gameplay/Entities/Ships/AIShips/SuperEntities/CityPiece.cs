@@ -2,12 +2,10 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using Microsoft.Xna.Framework;
-using CydeTia.Constants;
 using CydeTia.Graphics.ThreeDimensional.Models;
 using CydeTia.Gameplay.Items.Equip;
 using CydeTia.Util;
 using CydeTia.Graphics.ThreeDimensional.Models.Hulls;
-using CydeTia.Graphics.ThreeDimensional.Models.Hulls.LevelPieces;
 using CydeTia.Gameplay.Missions;
 
 namespace CydeTia.Gameplay.Entities.Ships.AIShips.SuperEntities

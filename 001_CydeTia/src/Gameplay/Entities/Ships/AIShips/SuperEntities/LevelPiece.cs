@@ -6,8 +6,6 @@ using Microsoft.Xna.Framework;
 
 using CydeTia.Util;
 using CydeTia.Audio;
-using RingRunnerMain;
-using CydeTia.Lists;
 using CydeTia.Gameplay.Items.Equip;
 using CydeTia.Gameplay.WaypointSystem;
 using CydeTia.Graphics.ThreeDimensional.ParticleSystem;

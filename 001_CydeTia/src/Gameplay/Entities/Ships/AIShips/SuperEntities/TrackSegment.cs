@@ -1,15 +1,11 @@
 using System.Collections.Generic;
 using Microsoft.Xna.Framework;
-using CydeTia.Collections;
 using CydeTia.Graphics.Cameras;
 using CydeTia.Graphics.ThreeDimensional.Models.AttachedModels;
 using CydeTia.Graphics.ThreeDimensional.Models;
 using CydeTia.Graphics.ThreeDimensional.Models.Hulls;
-using CydeTia.Graphics.ThreeDimensional.Models.PlayerHulls;
 using CydeTia.Gameplay.Items.Equip;
-using CydeTia.Gameplay.Objectives.Navigation;
 using CydeTia.Gameplay.WaypointSystem;
-using CydeTia.Gameplay.Abilities.Active;
 using CydeTia.Gameplay.Managers;
 using CydeTia.Gameplay.Factions;
 using CydeTia.Gameplay.Entities;

@@ -2,7 +2,6 @@ using System;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;
 using CydeTia.Graphics.ThreeDimensional.ParticleSystem.Particles;
-using CydeTia.Graphics.TwoDimensional.Rendering;
 using CydeTia.Graphics.TwoDimensional.SpriteSheets;
 using CydeTia.Util;
 

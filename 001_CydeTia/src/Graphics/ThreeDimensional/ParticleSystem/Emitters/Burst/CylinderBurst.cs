@@ -2,9 +2,7 @@ namespace CydeTia.Graphics.ThreeDimensional.ParticleSystem.Emitters.Burst
 {
     using System;
     using Microsoft.Xna.Framework;
-    using CydeTia.Gameplay.Objects.StaticObjects.Particles;
     using CydeTia.Util;
-    using CydeTia.Util.Drawing;
 
     /// <summary>
     /// Spreads a burst of particles over a cylinder lying along the inertia vector; static scratch

@@ -1,7 +1,6 @@
 using System;
 using System.Linq;
 using Microsoft.Xna.Framework;
-using CydeTia.Graphics.ThreeDimensional.Renderers;
 using CydeTia.Util;
 
 namespace CydeTia.Graphics.ThreeDimensional.ParticleSystem.Emitters.Burst
