@@ -967,7 +967,7 @@ namespace CydeTia.Gameplay.Abilities
         /// separate instance.
         /// </summary>
         public static FireBeamEmitter MN_SLOD = new FireBeamEmitter();
-        public static DeployableAgroThrusters MN_SO_DeployAgroThrusters = new DeployableAgroThrusters();
+        public static DeployedEntityBuff MN_SO_DeployAgroThrusters = new DeployedEntityBuff();
         public static DecoyProjector MN_DecoyProjector = new DecoyProjector();
         
         public static AttachAtmosphere MN_AttachAtmosphere = new AttachAtmosphere();

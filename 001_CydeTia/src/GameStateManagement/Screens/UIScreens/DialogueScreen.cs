@@ -18,7 +18,6 @@ using CydeTia.Gameplay.EventSystem;
 using CydeTia.GameStateManagement.Screens.GameplayScreens;
 using CydeTia.Graphics;
 using CydeTia.Graphics.ThreeDimensional.ParticleSystem.Particles;
-using DialogueTheme = CydeTia.GUI.UIThemes.Dialogue;
 
 
 namespace CydeTia.GameStateManagement.Screens.UIScreens
@@ -29,6 +28,7 @@ namespace CydeTia.GameStateManagement.Screens.UIScreens
     public class DialogueScreen : UIGameScreen
     {
         public const float TransitionTime = 0.25f;
+        private static UITheme DialogueTheme { get { return UIThemes.Dialogue; } }
         private const float InputGracePeriod = 0.25f;
         private const float SkipHoldTime = 0.5f;
 
