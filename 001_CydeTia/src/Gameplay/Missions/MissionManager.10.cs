@@ -9,7 +9,7 @@ namespace CydeTia.Gameplay.Missions
     public static partial class MissionManager
     {
         #region Constants
-        private static AbilityBoolDelegate die = (e, b) => { };
+        private static EventManager.OnDeathEvent die = (e, b) => true;
         #endregion
 
         #region Initializers
@@ -28,7 +28,7 @@ namespace CydeTia.Gameplay.Missions
             // must stay ahead of this constructor.
             SpoolInTheDark = new Mission("Spool in the Dark",
                 0, 0, Level.CreateBounds(columns, rows),
-                Factions.FactionType.Player, null, 250,
+                Factions.FactionType.FreeLancers, null, 250,
                 true, false, false, null, true, R4E, HullSelectType.Free,
                 null, null, null, false, false, GUI.Alignment.Bottom, 1.0f);
 
@@ -44,7 +44,7 @@ namespace CydeTia.Gameplay.Missions
             // Fires at time zero, locking the host for three seconds while the camera settles on
             // the local ship; the intro chat at TTime(3) starts as the lock ends.
             Events.Add(new GEvent(null, 0, 1,
-                new Triggers.TTime(0, null),
+                new Triggers.TTime(0),
                 new Actions.ABuff(ETargets.Host, float.MaxValue, Buffs.BuffManager.S_ActIIBuff),
                 new Actions.ABuff(ETargets.Host, 3, Buffs.BuffManager.State_CinLock),
                 new Actions.AGen(() =>
@@ -56,7 +56,7 @@ namespace CydeTia.Gameplay.Missions
                 ));
             
             Events.Add(new GEvent(null, 0, 1,
-                new Triggers.TTime(3, null),
+                new Triggers.TTime(3),
                 new Actions.AChat(
                     new Chat("You sure these are the right coordinates?", Personas.You),
                     new Chat("They're the ones that Hapty gave us alright, but I don't see any Sages... Or anything else for that matter.", null),

@@ -68,7 +68,7 @@ namespace CydeTia.Gameplay.Missions {
 
 			// The host is made invulnerable for the whole of this mission, not only the opening,
 			// because the scripted anchor sequence that comes later must not kill the player.
-			Events.Add(new GEvent(null, 0, 1, new TTime(0, null),
+			Events.Add(new GEvent(null, 0, 1, new TTime(0),
 				new ABuff(ETargets.Host, float.MaxValue, BuffManager.S_ActIIBuff, BuffManager.E_Invulnerability),
 				new AGen(DeliveryStart, false)
 			));
@@ -76,17 +76,17 @@ namespace CydeTia.Gameplay.Missions {
 			// The city covers columns 0 to 2 across every row. Later the asteroid level is
 			// generated from column columns - 2, so in a 4-column map the two regions sit side by
 			// side.
-			Events.Add(new GEvent(null, 0, 1, new TTime(0, null),
+			Events.Add(new GEvent(null, 0, 1, new TTime(0),
 				CreateCityAction(0, 0, 2, rows, 0.25f, 0.25f, 1f, 1f, 0f, 0.1f, 0.25f, "city", null, null, "marq_hospital", false)
 			));
 
-			Events.Add(new GEvent(null, 0, 1, new TTime(1, null),
+			Events.Add(new GEvent(null, 0, 1, new TTime(1),
 				new AMusic(new string[] { "nightOrDay" })
 			));
 
 			// Hapty spawns 150 units beside the host. The stacked regen, HP and damage-reduction
 			// buffs keep the escort alive for the rest of the script.
-			Events.Add(new GEvent(null, 0, 1, new TTime(0, null),
+			Events.Add(new GEvent(null, 0, 1, new TTime(0),
 				new ASpawnTemplateEntity("hapty", ETargets.Host, new Vector2(150, 0), FriendlyFaction, true, 1, 2f, 1f, 1f, 0.5f, 0.5f, 1f, 1, 0f, 0f, null,
 					HullManager.DH(HullManager.D_Hapty, "Hapty")),
 				new ABuff(ETargets.Hapty, float.MaxValue, BuffManager.S_HPRegenMultiplier_9999, BuffManager.S_HPBoost500,
@@ -97,7 +97,7 @@ namespace CydeTia.Gameplay.Missions {
 			// Solipso's 100000000 argument sits in the same slot that other spawns fill with 2 or
 			// 0, so he is placed apart from the other two. Mavenbolt and Yelos are 125 units apart
 			// on either side of the -2750 line.
-			Events.Add(new GEvent(null, 0, 1, new TTime(0, null),
+			Events.Add(new GEvent(null, 0, 1, new TTime(0),
 				new ASpawnTemplateEntity("solipso", ETargets.Host, new Vector2(325, -2625), FriendlyFaction, true, 1, 100000000f, 1f, 1f, 0.5f, 0.5f, 1f, 1, 0f, 0f, null,
 					HullManager.DH(HullManager.R5_Aozora, "SolipsoFight")),
 				new ASpawnTemplateEntity("mavenbolt", ETargets.Host, new Vector2(325, -2875), FriendlyFaction, true, 1, 0f, 1f, 1f, 0.5f, 0.5f, 1f, 1, 0f, 0f, null,
@@ -114,7 +114,7 @@ namespace CydeTia.Gameplay.Missions {
 
 			// Must run after Solipso's spawn is queued above, because the shared logic targets
 			// ETargets.Solipso.
-			DoSolipsoLogic(Events, new TTime(0, null));
+			DoSolipsoLogic(Events, new TTime(0));
 
 			// Each of these two triggers fires once its target enters a band 325 units deep along
 			// the top edge. The intro chat below waits for both "hapty" and "you", so it starts
@@ -298,7 +298,7 @@ namespace CydeTia.Gameplay.Missions {
 			// counts from the rage, not from the start of the mission.
 			Events.Add(new GEvent(null, 0, 1, new TEventF("superSolipso"),
 				new AEvent(
-					new GEvent(null, 0, 0, new TTime(2, null),
+					new GEvent(null, 0, 0, new TTime(2),
 						new ATGen(ETargets.Solipso, DeliverySolipsoRageDelayed, false))
 				)
 			));
@@ -442,24 +442,24 @@ namespace CydeTia.Gameplay.Missions {
 			Events.Add(new GEvent(null, new ASpawnLocalPlayer(new Vector2(Boundaries.Left - 250, 0),
 				FriendlyFaction, 1, 2f, 1f, true, null, 0f)));
 
-			Events.Add(new GEvent(null, 0, 1, new TTime(0, null),
+			Events.Add(new GEvent(null, 0, 1, new TTime(0),
 				new ABuff(ETargets.Host, float.MaxValue, BuffManager.S_ActIIBuff),
 				new ABuff(ETargets.Host, 3f, BuffManager.State_CinLock, BuffManager.E_Invulnerability),
 				new AGen(PartingWaysStart, false)
 			));
 
-			Events.Add(new GEvent(null, 0, 1, new TTime(0, null),
+			Events.Add(new GEvent(null, 0, 1, new TTime(0),
 				new AGenLevel("asteroidLevel", 0f, 0, 0, columns, rows, PartingWaysLevelGenerated,
 					new ConstructParam<AIShip>(Level.GetInhabitedAsteroidPiece),
 					new DoubleInstanceMethod<ASpawnSuperEntity, Dictionary<string, object>>(Level.GenericAsteroidAttachLogic),
 					null, null, true, FactionType.FreeLancers, 1, 0f)
 			));
 
-			AddAsteroids(Events, new TTime(0, null), ETargets.AsteroidLevelPiece, 1, 3, 0, 2, 0, 1, 1250f);
+			AddAsteroids(Events, new TTime(0), ETargets.AsteroidLevelPiece, 1, 3, 0, 2, 0, 1, 1250f);
 
 			// The path runs around 8 points on a circle whose radius is a third of the map width.
 			// With columns = 4, that radius is 4/3 of one column's width.
-			Events.Add(new GEvent(null, 0, 1, new TTime(0, null),
+			Events.Add(new GEvent(null, 0, 1, new TTime(0),
 				new APath(FFactions, 0.15f, 0.5f, 750f, true, MathUtil.CreatePointsOnCircle(Vector2.Zero, Boundaries.Size.X * 0.33f, 8, 1)),
 				new ASpawnTemplateEntity("hapty", ETargets.Host, new Vector2(0, 75), FriendlyFaction, true, 1, 2f, 1f, 1f, 0.5f, 0.5f, 1f, 1, 0f, 0f, null,
 					HullManager.DH(HullManager.D_Hapty, "Hapty")),
@@ -477,12 +477,12 @@ namespace CydeTia.Gameplay.Missions {
 				DoHelperInvuln(ETargets.Yelos)
 			));
 
-			DoSolipsoLogic(Events, new TTime(0, null));
-			DoMavenboltLogic(Events, new TTime(0, null));
+			DoSolipsoLogic(Events, new TTime(0));
+			DoMavenboltLogic(Events, new TTime(0));
 
 			// The first wave comes from Mavenbolt's position: two talons that are always sage and
 			// veteran, and three wave ships.
-			Events.Add(new GEvent(null, 0, 1, new TTime(0, null),
+			Events.Add(new GEvent(null, 0, 1, new TTime(0),
 				new ASpawnProceduralEntity("talon", ETargets.Mavenbolt, Vector2.Zero, EnemyFaction, true, (byte)1, 2f, 1f, 0.5f, 0.5f, 0.5f, 1f, 2, 1250f, float.MinValue, 5, 5, (Entity)null, nonSpook) {
 					SageChance = 1f,
 					VeteranChance = 1f,
@@ -544,9 +544,9 @@ namespace CydeTia.Gameplay.Missions {
 
 			// Three seconds in, the host, Hapty and Solipso are stopped for 5s while the camera
 			// visits Mavenbolt.
-			AddStopLogic(Events, new TTime(3, null), 5f, new ETargets[] { ETargets.Host, ETargets.Hapty, ETargets.Solipso });
+			AddStopLogic(Events, new TTime(3), 5f, new ETargets[] { ETargets.Host, ETargets.Hapty, ETargets.Solipso });
 
-			Events.Add(new GEvent(null, 0, 1, new TTime(3, null),
+			Events.Add(new GEvent(null, 0, 1, new TTime(3),
 				new AMusic(new string[] { "talon" }),
 				new ACameraMove(ETargets.Mavenbolt, 4f, 1f, 1800f, 1f, "intro", true)
 			));
@@ -631,7 +631,7 @@ namespace CydeTia.Gameplay.Missions {
 			Events.Add(new GEvent(null, new ASpawnLocalPlayer(new Vector2(Boundaries.Left - 250, 0),
 				FriendlyFaction, 1, 2f, 1f, true, null, 0f)));
 
-			Events.Add(new GEvent(null, 0, 1, new TTime(0, null),
+			Events.Add(new GEvent(null, 0, 1, new TTime(0),
 				new ABuff(ETargets.Host, float.MaxValue, BuffManager.S_ActIIBuff),
 				new AGen(DeathLongGunStart, false)
 			));
@@ -646,13 +646,13 @@ namespace CydeTia.Gameplay.Missions {
 
 			// The asteroid field stops short of the last 2 columns, which leaves open space near
 			// the right end where the "arrive" circle sits.
-			Events.Add(new GEvent(null, 0, 1, new TTime(0, null),
+			Events.Add(new GEvent(null, 0, 1, new TTime(0),
 				new AGenLevel("asteroidLevel", 0f, 0, 0, (ushort)(columns - 2), rows, DeathLongGunLevelGenerated,
 					new ConstructParam<AIShip>(Level.GetUninhabitedAsteroidPiece),
 					null, null, null, true, FactionType.FreeLancers, 1, 0f)
 			));
 
-			Events.Add(new GEvent(null, 0, 1, new TTime(0, null),
+			Events.Add(new GEvent(null, 0, 1, new TTime(0),
 				new ASpawnTemplateEntity("solipso", ETargets.Host, new Vector2(0, 125), FriendlyFaction, true, 1, 2f, 1f, 1f, 0.5f, 0.5f, 1f, 1, 0f, 0f, null,
 					HullManager.DH(HullManager.R5_Aozora, "Solipso")),
 				new ASpawnTemplateEntity("hapty", ETargets.Host, new Vector2(0, -125), FriendlyFaction, true, 1, 2f, 1f, 1f, 0.5f, 0.5f, 1f, 1, 0f, 0f, null,
@@ -670,24 +670,24 @@ namespace CydeTia.Gameplay.Missions {
 				new ABindAbility(ETargets.Stygil, AbilityManager.L_AnchorCannon)
 			));
 
-			Events.Add(new GEvent(null, 0, 1, new TTime(0, null),
+			Events.Add(new GEvent(null, 0, 1, new TTime(0),
 				new ATGen(ETargets.Stygil, DeathLongGunStygilSetup, false)
 			));
 
-			DoSolipsoLogic(Events, new TTime(0, null));
+			DoSolipsoLogic(Events, new TTime(0));
 
-			Events.Add(new GEvent(null, 0, 1, new TTime(0, null),
+			Events.Add(new GEvent(null, 0, 1, new TTime(0),
 				new ABuff(ETargets.Solipso, float.MaxValue, BuffManager.State_Phase, BuffManager.Gen_DisableAbilities, BuffManager.S_MobilityEnhanceMedium, BuffManager.S_MobilityEnhanceMedium),
 				new ABuff(ETargets.Hapty, float.MaxValue, BuffManager.State_Phase, BuffManager.Gen_DisableAbilities, BuffManager.S_MobilityEnhanceMedium, BuffManager.S_MobilityEnhanceMedium)
 			));
 
 			// A path with a single point at zero, attached to the host, makes the phased runners
 			// follow the player.
-			Events.Add(new GEvent(null, 0, 1, new TTime(0, null),
+			Events.Add(new GEvent(null, 0, 1, new TTime(0),
 				new APath(FFactions, float.MaxValue, 0.5f, 1f, true, Vector2.Zero) { AttachTo = ETargets.Host }
 			));
 
-			Events.Add(new GEvent(null, 0, 1, new TTime(3, null),
+			Events.Add(new GEvent(null, 0, 1, new TTime(3),
 				new AChat(
 					new Chat("I've spotted Stygil just upspin of us!", Personas.Hapty),
 					new Chat("At last I've found you Solipso!", Personas.Stygil),
@@ -815,7 +815,7 @@ namespace CydeTia.Gameplay.Missions {
 			// The bonus is awarded if "arrive" happens within 60 seconds. TSynch's 1f is kept as
 			// it stands.
 			Events.Add(new GEvent(null, 0, 1,
-				new TSynch(1f, new TTime(60, null), new TEventF("arrive")),
+				new TSynch(1f, new TTime(60), new TEventF("arrive")),
 				new ABonusPlex(ETargets.Host, "What the Heck is a Parsec?", 1500, "Escape the asteroid field in under 60 seconds.")
 			));
 
@@ -837,30 +837,30 @@ namespace CydeTia.Gameplay.Missions {
 			Events.Add(new GEvent(null, new ASpawnLocalPlayer(new Vector2(Boundaries.Left - 250, 0),
 				FriendlyFaction, 1, 0f, 1f, false, null, 0f)));
 
-			Events.Add(new GEvent(null, 0, 1, new TTime(0, null),
+			Events.Add(new GEvent(null, 0, 1, new TTime(0),
 				new AGen(TheSmilingOrbStart, false)
 			));
 
 			// Generated from row 1 with a height of 1, so only the lower row of the 2x2 map holds
 			// asteroids.
-			Events.Add(new GEvent(null, 0, 1, new TTime(0, null),
+			Events.Add(new GEvent(null, 0, 1, new TTime(0),
 				new AGenLevel("asteroidLevel", 0f, 0, 1, columns, 1, TheSmilingOrbLevelGenerated,
 					new ConstructParam<AIShip>(Level.GetUninhabitedAsteroidPiece),
 					null, null, null, true, FactionType.FreeLancers, 1, 0f)
 			));
 
 			// A near-instant move pins the camera to the origin for the whole mission.
-			Events.Add(new GEvent(null, 0, 1, new TTime(0, null),
+			Events.Add(new GEvent(null, 0, 1, new TTime(0),
 				new ACameraMove(null, float.MaxValue, 0.001f, 1800f, 0.001f, "", true) { Position = new Vector2(0, 0) }
 			));
 
-			Events.Add(new GEvent(null, 0, 1, new TTime(1, null),
+			Events.Add(new GEvent(null, 0, 1, new TTime(1),
 				new AMusic(new string[] { "oort" })
 			));
 
 			// Hapty spawns at y = 19500 and Stygil at 20500. Both are far outside a 2-row map, so
 			// they arrive from off-screen.
-			Events.Add(new GEvent(null, 0, 1, new TTime(3, null),
+			Events.Add(new GEvent(null, 0, 1, new TTime(3),
 				new ASpawnTemplateEntity("hapty", null, new Vector2(0, 19500), FriendlyFaction, true, 1, 2f, 1f, 0f, 0.5f, 0.5f, 1f, 1, 0f, 0f,
 					EntityManager.AI_Dummy, HullManager.DH(HullManager.D_Hapty, "Hapty")),
 				new ATGen(ETargets.Hapty, TheSmilingOrbHaptySetup, false),
@@ -931,14 +931,14 @@ namespace CydeTia.Gameplay.Missions {
 			Events.Add(new GEvent(null, new ASpawnLocalPlayer(new Vector2(Boundaries.Right - 1250, 0),
 				FriendlyFaction, 1, 2f, 1f, true, null, 0f)));
 
-			Events.Add(new GEvent(null, 0, 1, new TTime(0, null),
+			Events.Add(new GEvent(null, 0, 1, new TTime(0),
 				new ABuff(ETargets.Host, float.MaxValue, BuffManager.S_ActIIBuff),
 				new AGen(TheEndOfRunningStart, false)
 			));
 
 			// A single asteroid piece at column 1. Exactly 9 small, 6 medium and 4 large asteroids
 			// are clustered 1250 units in from the left.
-			Events.Add(new GEvent(null, 0, 1, new TTime(0, null),
+			Events.Add(new GEvent(null, 0, 1, new TTime(0),
 				new AGenLevel("asteroidLevel", 0f, 1, 0, 1, 1, TheEndOfRunningLevelGenerated,
 					new ConstructParam<AIShip>(Level.GetUninhabitedAsteroidPiece),
 					new DoubleInstanceMethod<ASpawnSuperEntity, Dictionary<string, object>>(Level.GenericAsteroidAttachLogic),
@@ -948,20 +948,20 @@ namespace CydeTia.Gameplay.Missions {
 				new AWObject(null, null, new Vector2(Boundaries.Left + 1250, 0), WObjectData.BigAsteroid, 1250f, 4, 4)
 			));
 
-			Events.Add(new GEvent(null, 0, 1, new TTime(0, null),
+			Events.Add(new GEvent(null, 0, 1, new TTime(0),
 				new ASpawnTemplateEntity("solipso", ETargets.Host, new Vector2(0, 125), FriendlyFaction, true, 1, 2f, 1f, 1f, 0.5f, 0.5f, 1f, 1, 0f, 0f, null,
 					HullManager.DH(HullManager.R5_Aozora, "SolipsoFight"))
 			));
 
-			DoSolipsoLogic(Events, new TTime(0, null));
+			DoSolipsoLogic(Events, new TTime(0));
 
 			// The runners stay cinematic-locked until the intro chat finishes.
 			// TheEndOfRunningRunnersSetup runs on the chat's end.
-			Events.Add(new GEvent(null, 0, 1, new TTime(0, null),
+			Events.Add(new GEvent(null, 0, 1, new TTime(0),
 				new ABuff(ETargets.Runners, float.MaxValue, BuffManager.State_CinLock)
 			));
 
-			Events.Add(new GEvent(null, 0, 1, new TTime(3, null),
+			Events.Add(new GEvent(null, 0, 1, new TTime(3),
 				new AChat(
 					new Chat("What's our next move?", Personas.You),
 					new Chat("...", Personas.You),
@@ -1054,7 +1054,7 @@ namespace CydeTia.Gameplay.Missions {
 			// "end" must arrive within 210 seconds of the mission start, which takes in the long
 			// intro chat.
 			Events.Add(new GEvent(null, 0, 1,
-				new TSynch(1f, new TTime(210, null), new TChatF("end")),
+				new TSynch(1f, new TTime(210), new TChatF("end")),
 				new ABonusPlex(ETargets.Host, "CI Are Nada", 2000, "Defeat the CIR Armada in under 210 seconds.")
 			));
 

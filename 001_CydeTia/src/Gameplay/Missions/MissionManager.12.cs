@@ -78,7 +78,7 @@ namespace CydeTia.Gameplay.Missions {
             Events.Add(new GEvent(null,
                                0,
                                1,
-                               new TTime(0f, null),
+                               new TTime(0f),
                                new EventAction[] {
                                    new ABuff(ETargets.Host, float.MaxValue, BuffManager.S_ActIIBuff),
                                    new AGen(RemoveCriteria, false), }));
@@ -88,7 +88,7 @@ namespace CydeTia.Gameplay.Missions {
             Events.Add(new GEvent(null,
                                0,
                                1,
-                               new TTime(0f, null),
+                               new TTime(0f),
                                new EventAction[] {
                                    new ASpawnLargeBase(new Vector2(Boundaries.Left+3750f,0), 0f, EnemyFaction, 1f, new UtilityStructureType[] { default(UtilityStructureType), UtilityStructureType.MegaTurret, UtilityStructureType.MegaTurret, UtilityStructureType.MegaTurret }),
                                    new ASpawnTriBase(new Vector2(Boundaries.Left+10000f,-1250f), 0f, EnemyFaction, 2f, new UtilityStructureType[] { default(UtilityStructureType), UtilityStructureType.MegaTurret, UtilityStructureType.MegaTurret }),
@@ -98,7 +98,7 @@ namespace CydeTia.Gameplay.Missions {
             Events.Add(new GEvent(null,
                                0,
                                1,
-                               new TTime(0f, null),
+                               new TTime(0f),
                                new EventAction[] {
                                    new ATGen(ETargets.CIRLargeBaseHub, AddCriterion, false),
                                    new ACameraMove(ETargets.CIRLargeBaseHub, 5f, MathUtil.Epsilon, 1800f, MathUtil.Epsilon, "", true) }));
@@ -108,7 +108,7 @@ namespace CydeTia.Gameplay.Missions {
             Events.Add(new GEvent(null,
                                0,
                                1,
-                               new TTime(0f, null),
+                               new TTime(0f),
                                new EventAction[] {
                                    new ABuff(ETargets.CIRLargeBaseHub, float.MaxValue, BuffManager.E_FortifyWithLine) { Owner = ETargets.CIRTriBaseHubNorth },
                                    new ABuff(ETargets.CIRLargeBaseHub, float.MaxValue, BuffManager.E_FortifyWithLine) { Owner = ETargets.CIRTriBaseHubSouth },
@@ -163,13 +163,13 @@ namespace CydeTia.Gameplay.Missions {
             Events.Add(new GEvent(null,
                             0,
                             1,
-                            new TTime(0f, null),
+                            new TTime(0f),
                             new EventAction[] {
-                                new ASpawnGunboat(new Vector2(Boundaries.Left+1250f, Boundaries.Top), MathHelper.PiOverTwo, EnemyFaction, 1f, "left", null, false, 1f),
-                                new ASpawnGunboat(new Vector2(Boundaries.Left+6250f, Boundaries.Bottom), -MathHelper.PiOverTwo, EnemyFaction, 1f, "right", null, false, 1f),
-                                new ASpawnGunboat(new Vector2(Boundaries.Left+12500f, Boundaries.Top), MathHelper.PiOverTwo, EnemyFaction, 3f, "bottom", null, false, 1f),
-                                new ASpawnGunboat(new Vector2(Boundaries.Left+13750f, Boundaries.Bottom), -MathHelper.PiOverTwo, EnemyFaction, 4f, "middle", null, false, 1f),
-                                new ASpawnGunboat(new Vector2(Boundaries.Left+15000f, Boundaries.Top), MathHelper.PiOverTwo, EnemyFaction, 5f, "top", null, false, 1f),
+                                new ASpawnGunboat(new Vector2(Boundaries.Left+1250f, Boundaries.Top), MathHelper.PiOver2, EnemyFaction, 1f, "left", null, false, 1f),
+                                new ASpawnGunboat(new Vector2(Boundaries.Left+6250f, Boundaries.Bottom), -MathHelper.PiOver2, EnemyFaction, 1f, "right", null, false, 1f),
+                                new ASpawnGunboat(new Vector2(Boundaries.Left+12500f, Boundaries.Top), MathHelper.PiOver2, EnemyFaction, 3f, "bottom", null, false, 1f),
+                                new ASpawnGunboat(new Vector2(Boundaries.Left+13750f, Boundaries.Bottom), -MathHelper.PiOver2, EnemyFaction, 4f, "middle", null, false, 1f),
+                                new ASpawnGunboat(new Vector2(Boundaries.Left+15000f, Boundaries.Top), MathHelper.PiOver2, EnemyFaction, 5f, "top", null, false, 1f),
                                 new APath(EFactions, float.MaxValue, .5f, 750f, true, MathUtil.CreatePointsOnLine(new Vector2(Boundaries.Left+1250f,Boundaries.Top), new Vector2(Boundaries.Left+1250f, Boundaries.Bottom), 2)) {Name="left"},
                                 new APath(EFactions, float.MaxValue, .5f, 750f, true, MathUtil.CreatePointsOnLine(new Vector2(Boundaries.Left+6250f,Boundaries.Top), new Vector2(Boundaries.Left+6250f, Boundaries.Bottom), 2)) {Name="right"},
                                 new APath(EFactions, float.MaxValue, .5f, 750f, true, MathUtil.CreatePointsOnLine(new Vector2(Boundaries.Left+12500f, Boundaries.Top), new Vector2(Boundaries.Left+12500f, Boundaries.Bottom), 2)) {Name="bottom"},
@@ -187,7 +187,7 @@ namespace CydeTia.Gameplay.Missions {
             Events.Add(new GEvent(null,
                                0,
                                1,
-                               new TTime(0f, null),
+                               new TTime(0f),
                                new AGenLevel("asteroidLevel",
                                              0f,
                                              (ushort)(columns-3),
@@ -206,7 +206,7 @@ namespace CydeTia.Gameplay.Missions {
             // Adds asteroids on the asteroid pieces generated just above, so this call must stay
             // after AGenLevel.
             AddAsteroids(Events,
-                         new TTime(0f, null),
+                         new TTime(0f),
                          ETargets.AsteroidLevelPiece,
                          1,
                          3,
@@ -221,7 +221,7 @@ namespace CydeTia.Gameplay.Missions {
             Events.Add(new GEvent(null,
                   0,
                   1,
-                  new TTime(0f, null),
+                  new TTime(0f),
                   new EventAction[] {
                       new ASpawnTemplateEntity("solipso",
                                                ETargets.Host,
@@ -245,12 +245,12 @@ namespace CydeTia.Gameplay.Missions {
                       new ABuff(ETargets.Runners, 5f, BuffManager.State_CinLock), }));
             // Adds Solipso's shared combat logic. It runs after the spawn event so that
             // ETargets.Solipso exists by the time it applies.
-            DoSolipsoLogic(Events, new TTime(0f, null));
+            DoSolipsoLogic(Events, new TTime(0f));
 
             Events.Add(new GEvent(null,
                                   0,
                                   1,
-                                  new TTime(3, null),
+                                  new TTime(3),
                                   new AChat(new Chat[] { new Chat("You think Stygil is in there?", Personas.You, null),
                                                          new Chat("Hard to tell. But if we make enough noise, she's sure to turn up.", Personas.Solipso, null),
                                                          new Chat("This won't be easy, Sage. I'll understand if you want to back out.", Personas.Solipso, null),
@@ -269,7 +269,7 @@ namespace CydeTia.Gameplay.Missions {
                                   1,
                                   0,
                                   new ANull(),
-                                  new TTime(90f, null),
+                                  new TTime(90f),
                                   new TChatF("intro")));
 
             //Wave A
@@ -372,9 +372,9 @@ namespace CydeTia.Gameplay.Missions {
                                       new GEvent("incoming",
                                                  0,
                                                  0,
-                                                 new TSynch(1f, new TKill(ETargets.CIRLargeBaseHub, 1, null), new TTime(60f, null)),
+                                                 new TSynch(1f, new TKill(ETargets.CIRLargeBaseHub, 1, null), new TTime(60f)),
                                                  new EventAction[] {
-                                                     new ASpawnProceduralEntity("escort", null, new Vector2(Boundaries.Right+3750f, 0f), EnemyFaction, true, 1, 5f, 1f, .5f, .5f, .5f, 1f, 2, 1250f, MathHelper.PiOverTwo, 5, 5, null, nonSpook) { ValidAutoEquip = Rank2E,
+                                                     new ASpawnProceduralEntity("escort", null, new Vector2(Boundaries.Right+3750f, 0f), EnemyFaction, true, 1, 5f, 1f, .5f, .5f, .5f, 1f, 2, 1250f, MathHelper.PiOver2, 5, 5, null, nonSpook) { ValidAutoEquip = Rank2E,
                                                                                                                                                                                                                    MaxEntityClamp = 10},
                                                      new ASpawnProceduralEntity("talon", null, new Vector2(Boundaries.Right+3750f, 0f), EnemyFaction, true, 1, 5f, 1f, .5f, .5f, .5f, 1f, 1, 0f, 0f, 5, 5, null, nonSpook) { ValidAutoEquip = Rank3E,
                                                                                                                                                                                                        SageChance = 1f,
@@ -438,7 +438,7 @@ namespace CydeTia.Gameplay.Missions {
             Events.Add(new GEvent(null,
                                   0,
                                   1,
-                                  new TSynch(1f, new TTime(420f, null), new TKill(ETargets.CIRLargeBaseHub, 1, null)),
+                                  new TSynch(1f, new TTime(420f), new TKill(ETargets.CIRLargeBaseHub, 1, null)),
                                   new ABonusPlex(ETargets.Host, "Seven Ate Nine", 4000, "Destroy Outpost Nine in under 7 minutes.")));
             // The shop opens when the "end" chat finishes, the same moment AMissionEnd is queued.
             AddRandomShop(Events, ETargets.Host, new TChatF("end"), shopEquipment, shopHulls);
@@ -452,12 +452,12 @@ namespace CydeTia.Gameplay.Missions {
             Events.Add(new GEvent(null,
                                   0,
                                   1,
-                                  new TTime(0f, null),
+                                  new TTime(0f),
                                   new ANeuron(false, "neuron_c", "neuron_e")));
             Events.Add(new GEvent(null,
                                   0,
                                   1,
-                                  new TTime(3f, null),
+                                  new TTime(3f),
                                   new AChat(new Chat[] { new Chat("I must teach you a new macro before we face Stygil.", Personas.Solipso, null),
                                                          new Chat("What, no philosophy lesson first?", Personas.You, null),
                                                          new Chat("Hush! He's trying to teach us a new skill!", Personas.Nero, null),
@@ -536,7 +536,7 @@ namespace CydeTia.Gameplay.Missions {
             Events.Add(new GEvent(null,
                                0,
                                1,
-                               new TTime(0f, null),
+                               new TTime(0f),
                                new EventAction[] {
                                    new ABuff(ETargets.Host, float.MaxValue, BuffManager.S_ActIIBuff),
                                    new AGen(RemoveCriteria, false) }));
@@ -545,7 +545,7 @@ namespace CydeTia.Gameplay.Missions {
             Events.Add(new GEvent(null,
                                0,
                                1,
-                               new TTime(0f, null),
+                               new TTime(0f),
                                new EventAction[] {
                                    new ASpawnTemplateEntity("solipso",
                                                             ETargets.Host,
@@ -565,7 +565,7 @@ namespace CydeTia.Gameplay.Missions {
                                                              null,
                                                              HullManager.DH(HullManager.R5_Aozora, "SolipsoFight")),
                                    new APath(FFactions, 0.5f, 0.5f, 1f, true, new Vector2[] { Vector2.Zero }) { AttachTo = ETargets.Host }, }));
-            DoSolipsoLogic(Events, new TTime(0f, null));
+            DoSolipsoLogic(Events, new TTime(0f));
             // Stygil's boss setup happens in one event, so she spawns already buffed: HP ×5
             // (S_HPBoost500), half damage taken, and heat and energy power-ups. Her bound
             // abilities include the anchor cannon that the "Brush With Death" bonus watches. Every
@@ -573,7 +573,7 @@ namespace CydeTia.Gameplay.Missions {
             Events.Add(new GEvent(null,
                                0,
                                1,
-                               new TTime(0f, null),
+                               new TTime(0f),
                                new EventAction[] {
                                    new ASpawnTemplateEntity("stygil",
                                                             ETargets.Host,
@@ -604,7 +604,7 @@ namespace CydeTia.Gameplay.Missions {
             Events.Add(new GEvent(null,
                                   0,
                                   1,
-                                  new TTime(2,null),
+                                  new TTime(2),
                                   new ACameraMove(ETargets.Stygil, float.MaxValue, 1.25f, 750f+200f, 1f, "", true)));
             // "arrive" fires when Stygil enters a rectangle along the y axis that is the full map
             // height by 500 units, around the host. That starts the dialogue 3 seconds later.
@@ -649,7 +649,7 @@ namespace CydeTia.Gameplay.Missions {
             Events.Add(new GEvent(null,
                                   0,
                                   0,
-                                  new TSynch(1f, new TKill(ETargets.Stygil, 1, null), new TTime(20f, null)),
+                                  new TSynch(1f, new TKill(ETargets.Stygil, 1, null), new TTime(20f)),
                                   new EventAction[] {
                                       new ASpawnProceduralEntity("wave",
                                                                  ETargets.Host,
@@ -712,7 +712,7 @@ namespace CydeTia.Gameplay.Missions {
                                       new GEvent(null,
                                                  0,
                                                  1,
-                                                 new TSynch(1f, new TKill(ETargets.Host, 1, null), new TTime(3f, null)),
+                                                 new TSynch(1f, new TKill(ETargets.Host, 1, null), new TTime(3f)),
                                                  new ABonusPlex(ETargets.Host, "Brush With Death", 1250, "Be dangerously close to an anchor round when it is fired and survive.")) })));
             AddRandomShop(Events, ETargets.Host, new TChatF("end"), shopEquipment, shopHulls);
             #endregion
@@ -749,7 +749,7 @@ namespace CydeTia.Gameplay.Missions {
             Events.Add(new GEvent(null,
                               0,
                               1,
-                               new TTime(0f, null),
+                               new TTime(0f),
                                new EventAction[] {
                                    new ABuff(ETargets.Host, float.MaxValue, BuffManager.S_ActIIBuff),
                                    new AGen(RemoveCriteria, false),
@@ -757,12 +757,12 @@ namespace CydeTia.Gameplay.Missions {
             Events.Add(new GEvent(null,
                                   0,
                                   1,
-                                  new TTime(0f, null),
+                                  new TTime(0f),
                                   new ANeuron(false, "neuron_c", "neuron_e")));
             Events.Add(new GEvent(null,
                                   0,
                                   1,
-                                  new TTime(2f, null),
+                                  new TTime(2f),
                                   new AChat(new Chat[] { new Chat("Sage, my son and I owe you our lives.", Personas.Solipso, null),
                                                          new Chat("Poor payment though it may be, I will share the knowledge for which you sought me out.", Personas.Solipso, null),
                                                          new Chat("The eyes I've spread across this universe see much.", Personas.Solipso, null),
@@ -829,7 +829,7 @@ namespace CydeTia.Gameplay.Missions {
                                                  1,
                                                  new TInverse(new TBCircle(2750f, ETargets.TrenchPiece, ETargets.Host, 1, false, true, false)),
                                                  new EventAction[] {
-                                                     new ASpawnProceduralEntity("wave", ETargets.Host, new Vector2(2500f, 0f), EnemyFaction, true, 1, 2f, 1f, 0.5f, 0.5f, 0.5f, 1f, 2, 750f, MathHelper.PiOverTwo, 2, 2, null, nonSpook),
+                                                     new ASpawnProceduralEntity("wave", ETargets.Host, new Vector2(2500f, 0f), EnemyFaction, true, 1, 2f, 1f, 0.5f, 0.5f, 0.5f, 1f, 2, 750f, MathHelper.PiOver2, 2, 2, null, nonSpook),
                                                      new ATGen(ETargets.Wave, OriginsWaveAction, false) }) })));
             // "attacked" fires either when a wave ship comes within 750 units or when it damages
             // the host. Its pack runs the comment, and two follow-ups hang off it: one after 18 s
@@ -911,19 +911,19 @@ namespace CydeTia.Gameplay.Missions {
             Events.Add(new GEvent(null,
                                   0,
                                   1,
-                                  new TTime(0f, null),
+                                  new TTime(0f),
                                   new EventAction[] {
                                       new ANeuron(false, "neuron_c", "neuron_e"),
                                       new ABuff(ETargets.Host, 4f, BuffManager.State_CinLock) }));
             Events.Add(new GEvent(null,
                                   0,
                                   1,
-                                  new TTime(1f, null),
+                                  new TTime(1f),
                                   new AMusic()));
             Events.Add(new GEvent(null,
                                   0,
                                   1,
-                                  new TTime(3f, null),
+                                  new TTime(3f),
                                   new AChat(new Chat[] { new Chat("Do you know how I acquired my corona?", Personas.Solipso, null),
                                                          new Chat("Hapty told me the story.", Personas.You, null),
                                                          new Chat("Well, there's one part he didn't tell you. I know because I've never told anyone.", Personas.Solipso, null),
@@ -989,7 +989,7 @@ namespace CydeTia.Gameplay.Missions {
                                       new GEvent(null,
                                                  0,
                                                  1,
-                                                 new TSynch(1f, new TEventF("win"), new TTime(2f, null)),
+                                                 new TSynch(1f, new TEventF("win"), new TTime(2f)),
                                                  new AChat(new Chat[] { new Chat("Only by activating a node on the top row can you affect change on the bottom.", Personas.Solipso, null) }) { Name = "bottom" }) })));
             // "result" waits for a top-row node to carry RostrumLightsClicked. That matches the
             // hint that only the top row affects the bottom.
@@ -1011,7 +1011,7 @@ namespace CydeTia.Gameplay.Missions {
                                       new GEvent(null,
                                                  0,
                                                  1,
-                                                 new TSynch(1f, new TEventF("win"), new TTime(2f, null)),
+                                                 new TSynch(1f, new TEventF("win"), new TTime(2f)),
                                                  new AChat(new Chat[] { new Chat("If you isolate the bottom lights again, you will find a different result.", Personas.Solipso, null) }) { Name = "result" }) })));
             Events.Add(new GEvent(null,
                                   0,
@@ -1031,7 +1031,7 @@ namespace CydeTia.Gameplay.Missions {
                                       new GEvent(null,
                                                  0,
                                                  1,
-                                                 new TSynch(1f, new TEventF("win"), new TTime(2f, null)),
+                                                 new TSynch(1f, new TEventF("win"), new TTime(2f)),
                                                  new AChat(new Chat[] { new Chat("These simple patterns of mathematics, kept just beyond our immediate recognition, are The Way.", Personas.Solipso, null) })) })));
             // Two different chats both carry the name "endIntro": this praise after "win", and the
             // consolation at 240 s. Whichever finishes first leads into the shared "end" chat.
@@ -1045,7 +1045,7 @@ namespace CydeTia.Gameplay.Missions {
             Events.Add(new GEvent(null,
                                   0,
                                   1,
-                                  new TTime(240f, null),
+                                  new TTime(240f),
                                   new AChat(new Chat[] { new Chat("You show much promise, Sage.", Personas.Solipso, null),
                                                          new Chat("I believe you can master The Black Worm with time, which would make you the first of my pupils to do so.", Personas.Solipso, null),
                                                          new Chat("In that event, I regret that I must further indebt myself to your generosity.", Personas.Solipso, null) }) { Name = "endIntro" }));
@@ -1102,7 +1102,7 @@ namespace CydeTia.Gameplay.Missions {
             Events.Add(new GEvent(null,
                                   0,
                                   1,
-                                  new TTime(0f, null),
+                                  new TTime(0f),
                                   new EventAction[] {
                                       new ABuff(ETargets.Host, float.MaxValue, BuffManager.State_CinLock, BuffManager.S_DamageDealtEnhance9999),
                                       new AGen(SuddenTugSetup, false) }));
@@ -1111,7 +1111,7 @@ namespace CydeTia.Gameplay.Missions {
             Events.Add(new GEvent(null,
                                   0,
                                   1,
-                                  new TTime(0f, null),
+                                  new TTime(0f),
                                   new EventAction[] {
                                       new ACameraMove(null, float.MaxValue, MathUtil.Epsilon, 500f, MathUtil.Epsilon, "", true),
                                       new ASpawnTemplateEntity("solipso",
@@ -1136,7 +1136,7 @@ namespace CydeTia.Gameplay.Missions {
             Events.Add(new GEvent(null,
                                   0,
                                   1,
-                                  new TTime(3f, null),
+                                  new TTime(3f),
                                   new EventAction[] {
                                       new AMusic("valk"),
                                       new AChat(new Chat[] { new Chat("So that is how he hides his thread. So simple once you see it done.", Personas.AVoice, PostProcessManager.PlayValoraphimAutex),

@@ -58,7 +58,7 @@ namespace CydeTia.Gameplay.Missions {
 
             bool reqPlayers1 = true;
             MissionManager.RostrumBreakMission = MissionManager.CreateBreakMission("Break",
-                new TTime(0, null), new TEventF("particlesCleared"),
+                new TTime(0), new TEventF("particlesCleared"),
                 1850,
                 1260f,
                 10f, 3, 3, 6f*10f, 5f, reqPlayers1);
@@ -70,14 +70,14 @@ namespace CydeTia.Gameplay.Missions {
 
             bool reqPlayers5 = true;
             MissionManager.RostrumSageSurge = MissionManager.CreateSageSurgeMission(
-                "Sage Surge", new TTime(3, null), 650, 275, 200, 90, 1500, 3000, 5, 1500, 12, 3000, reqPlayers5);
+                "Sage Surge", new TTime(3), 650, 275, 200, 90, 1500, 3000, 5, 1500, 12, 3000, reqPlayers5);
             // Added right after Sage Surge is created, so it sits with that mission: five seconds
             // after the "win" event fires, the mission ends for the friendly faction.
             MissionManager.Events.Add(new GEvent(null, 0, 1, new TEventF("win"),
                 new AMissionEnd(MissionManager.FriendlyFaction, null, null, true)) { TriggerDelay = 5f });
 
             MissionManager.RostrumParticleCommand = MissionManager.CreateParticleCommandMission("Rostrum Particle Command",
-                new TTime(0, null), new TEventF("end"), true);
+                new TTime(0), new TEventF("end"), true);
             // Overrides the name given at creation, leaving "Particle Command" as the shown title.
             MissionManager.RostrumParticleCommand.Name = "Particle Command";
             // Named "end" so the Particle Command mission's own TEventF("end") trigger can pick it

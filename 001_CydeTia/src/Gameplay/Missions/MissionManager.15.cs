@@ -97,7 +97,7 @@ namespace CydeTia.Gameplay.Missions
 
             ZombieOnline = CreateZombieSurvival("Zombie Survival (Coop)", false, NetMatchStartTime);
             ZombieOnline.Name = "Zombie Survival";
-            ZombieOnline.NetData = new NetGameData(ScenarioType.WaveSurvival, MultiplayerType.Coop, 8, FactionType.Runners);
+            ZombieOnline.NetData = new NetGameData(ScenarioType.Survival, MultiplayerType.Coop, 8, FactionType.Runners);
             ZombieOnline.AICommandsEnabled = true;
 
             // This one byte sets both the deathmatch's per-player value and the NetData player
@@ -114,8 +114,8 @@ namespace CydeTia.Gameplay.Missions
             ushort team = 4;
             ushort teams = 4;
 
-            // The total entity count is team * teams, here 4 * 4 = 16, cast back to ushort.
-            GladiatorOnline = CreateGladiatorMission("Gladiator (Coop)", false, NetMatchStartTime, (ushort)(team * teams), 120f, 10f, team, teams);
+            // The total entity count is team * teams, here 4 * 4 = 16, cast to byte.
+            GladiatorOnline = CreateGladiatorMission("Gladiator (Coop)", false, NetMatchStartTime, (byte)(team * teams), 120f, 10f, team, teams);
             GladiatorOnline.Name = "Gladiator";
             GladiatorOnline.NetData = new NetGameData(ScenarioType.Deathmatch, MultiplayerType.Coop, 4, FactionType.Runners);
             GladiatorOnline.AuxBaysActive = true;
@@ -128,7 +128,7 @@ namespace CydeTia.Gameplay.Missions
             float maxWaves = NetMatchStartTime;
 
             WaveOnline = CreateWaveSurvivalMission("Wave Survival", false, 4, 4, 5, 5, maxWaves);
-            WaveOnline.NetData = new NetGameData(ScenarioType.WaveSurvival, MultiplayerType.Coop, 4, FactionType.Runners);
+            WaveOnline.NetData = new NetGameData(ScenarioType.Survival, MultiplayerType.Coop, 4, FactionType.Runners);
             WaveOnline.AuxBaysActive = true;
             WaveOnline.KillStreaksEnabled = true;
             WaveOnline.BGTypeOffset = 0.1f;
@@ -213,14 +213,14 @@ namespace CydeTia.Gameplay.Missions
                 
                 new ASpawnProceduralEntity("escort", null, Vector2.Zero, FriendlyFaction, 
                         true, (byte)1, 2, 1, 0.7f, 0.5f, 0.5f, 1, 12, 
-                        250f, float.MinValue, DensityType.Five, DensityType.Five, null) { 
+                        250f, float.MinValue, 5, 5, null) { 
                              // The chances are set to 1, so every procedural entity spawned here
                              // is both sage and veteran, capped at 12 entities.
                              SageChance = 1f, VeteranChance = 1f, MaxEntityClamp = 12},
 
                 new ASpawnProceduralEntity("wave", null, Vector2.Zero, EnemyFaction, 
                         true, (byte)1, 2, 1, 0.7f, 0.5f, 0.5f, 1, 12, 
-                        250f, float.MinValue, DensityType.Five, DensityType.Five, null) { 
+                        250f, float.MinValue, 5, 5, null) { 
                              SageChance = 1f, VeteranChance = 1f, MaxEntityClamp = 12}
             }));
 
@@ -229,7 +229,7 @@ namespace CydeTia.Gameplay.Missions
             // starts with.
             MultiplayerTeaser = CreateWaveSurvivalMission("Multiplayer Teaser", false, 4, 4, 5, 5, maxWaves, Mercury);
             MultiplayerTeaser.HullSelect = HullSelectType.Predetermined;
-            MultiplayerTeaser.NetData = new NetGameData(ScenarioType.WaveSurvival, MultiplayerType.Coop, 3, FactionType.Runners) {
+            MultiplayerTeaser.NetData = new NetGameData(ScenarioType.Survival, MultiplayerType.Coop, 3, FactionType.Runners) {
                 IsVisible = false,
             };
             MultiplayerTeaser.AuxBaysActive = true;

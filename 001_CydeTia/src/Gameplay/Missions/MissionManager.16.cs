@@ -170,7 +170,7 @@ namespace CydeTia.Gameplay.Missions {
                             // A slow red bloom pulse for the alarm lighting. It stays until
                             // ClearDeltas in "introFinish".
                             PostProcessManager.Bloom.ColorAdjustR.AddDelta(
-                                new PD_Wave(.066f, 0.125f, 10000, 10000, 1)
+                                new PD_Wave(.066f, 0.125f, 10000, 10000, 1, 0)
                             );
                         }, false),
                         new AChat(new Chat[] {

@@ -65,9 +65,9 @@ namespace CydeTia.Gameplay.Missions
             // starts a suddenDeathWarning-long countdown labelled "Sudden Death Imminent!".
             // Warning must not exceed suddenDeathTime or the wait goes negative.
             Events.Add(new GEvent(
-                e: 0, c: 0,
-                trigger: startTimer.Clone(),
-                action: new AEvent(true, new GEvent(null, 0, 1,
+                null, 0, 0,
+                startTimer.Clone(),
+                new AEvent(true, new GEvent(null, 0, 1,
                     new TSynch(1f,
                         endTimer.Clone(),
                         new TTime(suddenDeathTime - suddenDeathWarning)),
@@ -82,9 +82,9 @@ namespace CydeTia.Gameplay.Missions
             // trigger fires first, and gives every target the sudden-death buff for
             // float.MaxValue, so it lasts until removed by id below.
             Events.Add(new GEvent(
-                e: 0, c: 0,
-                trigger: startTimer.Clone(),
-                action: new AEvent(true, new GEvent("suddenDeath", 0, 1,
+                null, 0, 0,
+                startTimer.Clone(),
+                new AEvent(true, new GEvent("suddenDeath", 0, 1,
                     new TSynch(1f,
                         endTimer.Clone(),
                         new TTime(suddenDeathTime)),
@@ -98,9 +98,9 @@ namespace CydeTia.Gameplay.Missions
             // cloned so each event holds its own trigger instance rather than sharing the
             // caller's.
             Events.Add(new GEvent(
-                e: 1, c: 0,
-                action: new ATGen(targets, e => e.RemoveDebuffsByID(BuffManager.S_SuddenDeath.ID, 99999), false),
-                trigger_add: new EventTrigger[] { endTimer.Clone(), clearBuffTrigger.Clone() }
+                null, 1, 0,
+                new ATGen(targets, e => e.RemoveDebuffsByID(BuffManager.S_SuddenDeath.ID, 99999), false),
+                new EventTrigger[] { endTimer.Clone(), clearBuffTrigger.Clone() }
             ));
         }
 
@@ -116,9 +116,9 @@ namespace CydeTia.Gameplay.Missions
             // After a player of this faction leaves, waits until 10 seconds have passed and the
             // faction, counting AI, is below PlayersPerSide, then spawns one procedural ship to
             // fill the slot. The count check stops a leave-rejoin from adding an extra ship.
-            Events.Add(new GEvent(e: 0, c: 0,
-                trigger: new TPlayerLeft(faction),
-                action: new AEvent(new GEvent(null, 0, 1,
+            Events.Add(new GEvent(null, 0, 0,
+                new TPlayerLeft(faction),
+                new AEvent(new GEvent(null, 0, 1,
                     new TSynch(1f, new TTime(10), new TGen(() => ClientManager.GetNumPlayersInFactionIncludingAI(faction) < CurrentMission.NetData.PlayersPerSide, false, 0)),
                     new EventAction[] { new ASpawnProceduralEntity("replacement", null, Vector2.Zero, faction, false, Entity.Threat.none, 2, 1, 0.675f, 0.5f, 0.5f, 1, 1, 0, 0, minRank, maxRank, null, new Archetype[] { })
                         { SageChance = sageChance, VeteranChance = veteranChance, ValidAutoEquip = validAutoEquip != null ? validAutoEquip : MissionManager.Rank3E },
@@ -131,21 +131,21 @@ namespace CydeTia.Gameplay.Missions
         /// </summary>
         private static void AddPlayerEventDynamicDiffMessageLogic(List<GEvent> Events, FactionType faction)
         {
-            Events.Add(new GEvent(e: 0, c: 0,
-                trigger: new TPlayerJoin(faction),
-                action: new AGen(() => HudMainScreen.ChatMessage("Enemy ships upgraded.", DrawUtil.TargetReticleGreen, null), false)));
+            Events.Add(new GEvent(null, 0, 0,
+                new TPlayerJoin(faction),
+                new AGen(() => HudMainScreen.ChatMessage("Enemy ships upgraded.", DrawUtil.TargetReticleGreen, null), false)));
 
-            Events.Add(new GEvent(e: 0, c: 0,
-                trigger: new TPlayerLeft(faction),
-                action: new AGen(() => HudMainScreen.ChatMessage("Enemy ships downgraded.", DrawUtil.TargetReticleGreen, null), false)));
+            Events.Add(new GEvent(null, 0, 0,
+                new TPlayerLeft(faction),
+                new AGen(() => HudMainScreen.ChatMessage("Enemy ships downgraded.", DrawUtil.TargetReticleGreen, null), false)));
         }
 
         private static void AddStartMatchVoteLogic(List<GEvent> Events)
         {
             // Asks the network layer to start the match half a second of system time in.
-            Events.Add(new GEvent(e: 0, c: 1,
-                trigger: new TSysTime(.5f),
-                action: new AGen(() => NetManager.Call_StartMatch(), false)));
+            Events.Add(new GEvent(null, 0, 1,
+                new TSysTime(.5f),
+                new AGen(() => NetManager.Call_StartMatch(), false)));
         }
 
         #region Level Common
@@ -230,16 +230,16 @@ namespace CydeTia.Gameplay.Missions
             string[] diffStrings = { "Rookie: For players who are new to space-shooters.", "Runner: For veterans of space-shooters.", "Sage: For players seeking a challenge.", "Arch Sage: For players who don't mind dying.", "Flooded Gate: For players who don't mind dying a lot.", "The Pool: Old School Brutality.", "The Union: Masochists Only." };
 
             // conversation
-            Events.Add(new GEvent(e: 0, c: 1, trigger: trigger.Clone(),
-                action: new AChatOption(diffStrings)));
+            Events.Add(new GEvent(null, 0, 1, trigger.Clone(),
+                new AChatOption(diffStrings)));
             for (int i = 0; i < diffStrings.Length; i++)
             {
                 // Copies the loop index so each lambda keeps its own value instead of reading the
                 // final loop counter.
                 int j = i;
-                Events.Add(new GEvent(id: "difficultySelected", e: 0, c: 1,
-                    trigger: new TChatOption(diffStrings[i]),
-                    action: new AGen(() =>
+                Events.Add(new GEvent("difficultySelected", 0, 1,
+                    new TChatOption(diffStrings[i]),
+                    new AGen(() =>
                     {
                         EventManager.SetDifficulty(OptionsManager.DifficultySettings[j], true, false, false);
                         // Saves at once so the chosen difficulty persists beyond this session.
@@ -257,13 +257,13 @@ namespace CydeTia.Gameplay.Missions
             string option1 = "I would like to aim my ship with the mouse.";
             string option2 = "I would like to steer my ship with the keyboard.";
             // conversation
-            Events.Add(new GEvent(e: 0, c: 1, trigger: new TSynch(1, new TGen(() => InputManager.PrimaryController.Index != SPlayerIndex.KeyboardAndMouse, false, 0), trigger.Clone()),
-                action: new AChatOption(option2, option1)));
+            Events.Add(new GEvent(null, 0, 1, new TSynch(1, new TGen(() => InputManager.PrimaryController.Index != SPlayerIndex.KeyboardAndMouse, false, 0), trigger.Clone()),
+                new AChatOption(option2, option1)));
 
-            Events.Add(new GEvent(e: 0, c: 1, trigger: new TChatOption(option1),
-                action: new AGen(() => OptionsManager.ChangeString("Game", "Aim Mode", "Direct/Mouse", true), false)));
-            Events.Add(new GEvent(e: 0, c: 1, trigger: new TChatOption(option2),
-                action: new AGen(() => OptionsManager.ChangeString("Game", "Aim Mode", "Steer/Keyboard", true), false)));
+            Events.Add(new GEvent(null, 0, 1, new TChatOption(option1),
+                new AGen(() => OptionsManager.ChangeString("Game", "Aim Mode", "Direct/Mouse", true), false)));
+            Events.Add(new GEvent(null, 0, 1, new TChatOption(option2),
+                new AGen(() => OptionsManager.ChangeString("Game", "Aim Mode", "Steer/Keyboard", true), false)));
         }
 
         #endregion

@@ -271,7 +271,7 @@ namespace CydeTia.Gameplay.Missions
         {
             // TTime(0) fires at mission start. Each run of this event adds another subscription to
             // ModifyDirectDamage.
-            Events.Add(new GEvent(null, 0, 1, new TTime(0, null),
+            Events.Add(new GEvent(null, 0, 1, new TTime(0),
                 new AGen(() =>
                     {
                         EventManager.ModifyDirectDamage += R1Null_OnModifyDirectDamage;

@@ -43,7 +43,7 @@ namespace CydeTia.Gameplay.Missions {
                                                               },
                                                               new ConstructParam<AIShip>( Level.GetHermit ),
                                                               new DoubleInstanceMethod<ASpawnSuperEntity, Dictionary<string, object>>( Level.GenericAsteroidAttachLogic ),
-                                                              FactionType: FactionType.FreeLancers ) ) );
+                                                              faction: FactionType.FreeLancers ) ) );
 
       // Uninhabited pieces take every column across rows - 1 rows starting at row 1.
       Events.Add( new GEvent( null, 0, 1,
@@ -51,10 +51,10 @@ namespace CydeTia.Gameplay.Missions {
                                                               null,
                                                               new ConstructParam<AIShip>( Level.GetUninhabitedAsteroidPiece ),
                                                               new DoubleInstanceMethod<ASpawnSuperEntity, Dictionary<string, object>>( Level.GenericAsteroidAttachLogic ),
-                                                              asteroidPiece: true, FactionType: FactionType.FreeLancers ) ) );
+                                                              faction: FactionType.FreeLancers ) ) );
 
-      // Each wrapper targets ETargets.AsteroidLevelPiece, which the asteroid pieces built above
-      // are marked with through asteroidPiece.
+      // Each wrapper targets ETargets.AsteroidLevelPiece, which picks out the asteroid pieces
+      // built above by their ArchID.
       Events.Add( new GEvent( null, 0, 1,
                               trigger.Clone(), new EventAction[] {new AWObject( "asteroid", ETargets.AsteroidLevelPiece, Vector2.Zero, WObjectData.BigAsteroid, 1250, 0, 1 ),
                                                                  new AWObject( "asteroid", ETargets.AsteroidLevelPiece, Vector2.Zero, WObjectData.MediumAsteroid, 1250, 0, 2 ),
@@ -72,22 +72,22 @@ namespace CydeTia.Gameplay.Missions {
                                                               delegate() {
                                                                 // The trailer hulls and the store "6r" are loaded
                                                                 // before any trailer store is built; the
-                                                                // staticPhysics below points each store at that same
+                                                                // superEntParams below points each store at that same
                                                                 // key.
                                                                 HullManager.LoadAndInitTrailers();
                                                                 HullManager.LoadStores( "6r" );
                                                               },
                                                               new ConstructParam<AIShip>( Level.GetTrailerStore ),
                                                               new DoubleInstanceMethod<ASpawnSuperEntity, Dictionary<string, object>>( Level.TrailerAttachLogic ),
-                                                              staticPhysics: new Dictionary<string, object>() {{ "store", "6r" }},
-                                                              FactionType: FactionType.FreeLancers ) ) );
+                                                              superEntParams: new Dictionary<string, object>() {{ "store", "6r" }},
+                                                              faction: FactionType.FreeLancers ) ) );
 
       // The factory goes in the last row; the same rows - 1 ushort wrap applies when rows is 0.
       Events.Add( new GEvent( null, 0, 1,
                               trigger.Clone(), new AGenLevel( "dvorak", 0, 3, (ushort) ( rows - 1 ), 1, 1,
                                                               HullManager.LoadFactoryPieces,
                                                               new ConstructParam<AIShip>( delegate( Dictionary<string, object> staticPhysics ) { return Level.GetFactoryPiece( staticPhysics, "dvorakMain" ); } ),
-                                                              FactionType: FactionType.FreeLancers ) ) );
+                                                              faction: FactionType.FreeLancers ) ) );
 
       Events.Add( new GEvent( null, 0, 1,
                               trigger.Clone(), new AGenLevel( "trailerFactory", 0, 2, 2, 3, 2, null,
@@ -97,8 +97,8 @@ namespace CydeTia.Gameplay.Missions {
                                                                     Level.TrailerAttachLogic( a, staticPhysics );
                                                                     // Trailer attach logic runs first, then the factory
                                                                     // singles are attached on top.
-                                                                    Level.GenericAttach( a, HullManager.FactorySingles, "factory", floatEffectScale: 1 );
-                                                                  } ), asteroidPiece: true, FactionType: FactionType.FreeLancers ) ) );
+                                                                    Level.GenericAttach( a, HullManager.FactorySingles, "factory", 1 );
+                                                                  } ), faction: FactionType.FreeLancers ) ) );
 
       // trailer stuff
       Events.Add( new GEvent( null, 0, 1,
@@ -106,7 +106,7 @@ namespace CydeTia.Gameplay.Missions {
                                                               null,
                                                               new ConstructParam<AIShip>( Level.GetTrailerOutskirt ),
                                                               new DoubleInstanceMethod<ASpawnSuperEntity, Dictionary<string, object>>( Level.TrailerAttachLogic ),
-                                                              asteroidPiece: true, FactionType: FactionType.FreeLancers ) ) );
+                                                              faction: FactionType.FreeLancers ) ) );
 
       // The sign is placed on the piece targeted as ETargets.DvorakMain, which matches the
       // "dvorakMain" name given to the factory piece above.
@@ -119,7 +119,7 @@ namespace CydeTia.Gameplay.Missions {
       // carriers below are placed relative to this position.
       Events.Add( new GEvent( null, 0, 1,
                               trigger.Clone(), new ASpawnOutpost( position, 0, FactionType.CIR, 
-                                                                  expScale: 1, teleport: true, starter: UtilityStructureType.Scanner ) ) );
+                                                                  utility: UtilityStructureType.Scanner ) ) );
 
       // CIR Carriers
       float offset = HullManager.CarrierScale;
@@ -127,16 +127,16 @@ namespace CydeTia.Gameplay.Missions {
       // pi toward the middle.
       Events.Add( new GEvent( null, 0, 1,
                               trigger.Clone(), new ASpawnCarrier( position + new Vector2( offset, -offset ), -MathHelper.PiOver4, FactionType.CIR,
-                                                                  expScale: 1, name: "carrier", preventAggression: false, satelliteCarrier: true ) ) );
+                                                                  name: "carrier" ) ) );
       Events.Add( new GEvent( null, 0, 1,
                               trigger.Clone(), new ASpawnCarrier( position + new Vector2( -offset, -offset ), MathHelper.PiOver4, FactionType.CIR,
-                                                                  expScale: 1, name: "carrier", preventAggression: false, satelliteCarrier: true ) ) );
+                                                                  name: "carrier" ) ) );
       // The third carrier is offset by offset times the square root of two on the y axis. That
       // equals the diagonal distance of the first two, so all three sit the same distance from the
       // outpost.
       Events.Add( new GEvent( null, 0, 1,
                               trigger.Clone(), new ASpawnCarrier( position + new Vector2( 0, offset * MathUtil.SqrtTwo ), 0, FactionType.CIR,
-                                                                  expScale: 1, name: "carrier", preventAggression: false, satelliteCarrier: true ) ) );
+                                                                  name: "carrier" ) ) );
 
       // A duration of float.MaxValue keeps the carriers disabled for the whole mission.
       Events.Add( new GEvent( null, 0, 1,
@@ -144,8 +144,8 @@ namespace CydeTia.Gameplay.Missions {
 
       // barriers
       Events.Add( new GEvent( null, 0, 1,
-                              trigger.Clone(), new ABarrier( ETargets.DvorakMain, float.MaxValue, Texture: "circleFilled",
-                                                             blendType: BlendType.Additive, sbType: SBType.Ability, rawSFX: "shieldUp",
+                              trigger.Clone(), new ABarrier( ETargets.DvorakMain, float.MaxValue, spriteAnim: "circleFilled",
+                                                             blend: BlendType.Additive, soundBank: SBType.Ability, soundCue: "shieldUp",
                                                              material: ObstacleMaterialType.SmoothElastic ) ) );
 
       // CIR priority is set to 0 and the host's to 2.
@@ -164,7 +164,7 @@ namespace CydeTia.Gameplay.Missions {
       List<EventAction> actions = new List<EventAction>() {  new APack( new EventAction[] {new AGen( SetRandomLightIntensity, false ), new ACreateTrashLevel( Level.GetGridRect( Boundaries, startColumn, columns, startRow, rows ) ) }),
                                                              CreateRandomAsteroidEnv( startColumn, startRow, columns, rows ),
                                                              CreateRandomTrailerEnv( startColumn, startRow, columns, rows ),
-                                                             CreateCityAction( startColumn, startRow, columns, rows, 1, 1, 1, 1, 1, 0.1f, 0.25f, filterName: "city" )};
+                                                             CreateCityAction( startColumn, startRow, columns, rows, 1, 1, 1, 1, 1, 0.1f, 0.25f, name: "city" )};
       if ( arena )
         actions.Add( new ACreateArena( Vector2.Zero, true, true, true, true, "kruegler", 0, FactionType.FreeLancers, 1, "arena", 20, 40, 60, 12, true, true ) );
 

@@ -147,7 +147,7 @@ namespace CydeTia.Gameplay.Missions
                         (byte)(players - 1), 0, 0, 5, 5, null)
                         { SageChance = 1, VeteranChance = 1 }));
             }
-            CreateRandomEnvironment(Events, new TTime(0), 0, score: 0, size: _size, secDiv: _secDiv, threats: _threats);
+            CreateRandomEnvironment(Events, new TTime(0), 0, 0, _size, _secDiv, _threats);
 
             //GUI
             Events.Add(new GEvent(null, 0, 1, new TTime(0), new AGen(delegate()

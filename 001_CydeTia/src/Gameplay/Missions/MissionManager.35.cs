@@ -21,6 +21,7 @@ using CydeTia.Gameplay.Entities.Ships;
 using CydeTia.Graphics.ThreeDimensional.LineSystem;
 using CydeTia.Graphics.ThreeDimensional.LineSystem.Data;
 using CydeTia.Gameplay.Items;
+using CydeTia.Gameplay.Buffs;
 using CydeTia.Gameplay.Buffs.BaseTypes;
 using CydeTia.Graphics.ThreeDimensional.ParticleSystem;
 using CydeTia.Graphics.ThreeDimensional.ParticleSystem.Emitters;
@@ -53,9 +54,9 @@ namespace CydeTia.Gameplay.Missions
 
             //Create spawn event
             Events.Add(new GEvent(null, new EventAction[] { new ASpawnLocalPlayer(new Vector2(-xScale * 0.5f * 0.75f, 0), FriendlyFaction, 1, 2f, 1f, false, HullManager.DevHullTemplates[HullManager.D_PicoProbe.ID]["Master"], 0f) }));
-            Events.Add(new GEvent(new AGen(() => PostProcessManager.FadeFromBlack(fadeInTime, true))));
-            Events.Add(new GEvent(new TTime(1f), new ATGen(ETargets.Host, e => e.Spawn(true, false, false)), new ATGen(ETargets.Host, e => e.SetRank(0)), new ABuff(ETargets.Host, float.MaxValue, BuffManager.State_Disable, BuffManager.S_MaxSpeed, BuffManager.S_FifthMass, BuffManager.State_SageLock)));
-            Events.Add(new GEvent(new TTime(0f), 
+            Events.Add(new GEvent(null, 0, 1, new AGen(() => PostProcessManager.FadeFromBlack(fadeInTime, true))));
+            Events.Add(new GEvent(null, 0, 1, new TTime(1f), new ATGen(ETargets.Host, e => e.Spawn(true, false, false)), new ATGen(ETargets.Host, e => e.SetRank(0)), new ABuff(ETargets.Host, float.MaxValue, BuffManager.State_Disable, BuffManager.S_MaxSpeed, BuffManager.S_FifthMass, BuffManager.State_SageLock)));
+            Events.Add(new GEvent(null, 0, 1, new TTime(0f), 
 
                 //Rostrum Boundary Bounds
                 new ABarrier(null, float.MaxValue, null, null, null, "circleFilled", BlendType.Additive, SBType.Ability, "shieldUp", ObstacleMaterialType.EMParticle)
@@ -70,7 +71,7 @@ namespace CydeTia.Gameplay.Missions
                 }));
 
             //Setup
-            Events.Add(new GEvent(new AGen(() => { 
+            Events.Add(new GEvent(null, 0, 1, new AGen(() => { 
                 RostrumManager.BreakOutPaddleTint = RostrumManager.TimeParticleTint; 
                 RostrumManager.MaxBackBarrierHits = maxBackHits;
                 RostrumManager.MaxPaddleHits = maxPaddleHits;
@@ -96,7 +97,7 @@ namespace CydeTia.Gameplay.Missions
                 ClientManager.SpecialCaseUpdates.Add(ClientManager.LocalShip.UID, new InstanceMethod<Entity>(RostrumManager.UpdateMouseMovement));
             })));
             // Once the puck spawns, audio follows the puck instead of the player.
-            Events.Add(new GEvent(new TSpawnEvent("puck"), new AGen(() => { AudioManager.ListenerTarget = ETargets.BreakoutPuck.GetFirstValidTarget(false); })));
+            Events.Add(new GEvent(null, 0, 1, new TSpawnEvent("puck"), new AGen(() => { AudioManager.ListenerTarget = ETargets.BreakoutPuck.GetFirstValidTarget(false); })));
 
             //Particle generation
             byte c = 7, cm = (byte)(c - 1);
@@ -104,7 +105,7 @@ namespace CydeTia.Gameplay.Missions
             // at x = 925 - 300 = 625, and the danglers start one particleOffset further left, at
             // 565.
             float barrierOffset = 300f;
-            Events.Add(new GEvent(new TTime(0.2f), 
+            Events.Add(new GEvent(null, 0, 1, new TTime(0.2f), 
                 new AWObjectShape(WObjectShapeType.Grid, "breakoutBase", null, new Vector2(hScale - barrierOffset, 0), Vector2.UnitY, particleOffset, 0f, 1, 
                     new WObjectShapeData[] { 
                         new WObjectShapeData(c, WObjectData.R_NegativeParticle), 
@@ -120,17 +121,17 @@ namespace CydeTia.Gameplay.Missions
                 new ABuff(ETargets.BreakoutBase, float.MaxValue, BuffManager.RostrumTFreezeFriction, BuffManager.RostrumTFreezeMass, BuffManager.S_GrowthRayScale, BuffManager.S_GrowthRayScale)) { TriggerDelay = 4f });
             // The push points toward negative x, so unfrozen particles drift toward the player's
             // back barrier on the left.
-            Events.Add(new GEvent(new TEventF("locked"), new AGen(() => { RostrumManager.DesiredDarkEnergyForce = new Vector2(-RostrumManager.DarkEnergyForceMag_Def, 0) ; })));
+            Events.Add(new GEvent(null, 0, 1, new TEventF("locked"), new AGen(() => { RostrumManager.DesiredDarkEnergyForce = new Vector2(-RostrumManager.DarkEnergyForceMag_Def, 0) ; })));
 
             //Puck spawn
-            Events.Add(new GEvent(new TSynch(float.MaxValue, null, start.Clone(), new TEventF("locked")), 
+            Events.Add(new GEvent(null, 0, 1, new TSynch(float.MaxValue, null, start.Clone(), new TEventF("locked")), 
                 new AWObject("puck", null, new Vector2(xScale * -0.25f, 0), WObjectData.R_BreakOutPuck)));
 
             //BreakOut notations
             Events.Add(new GEvent(null, 0, 0, new TReg("Back Barrier Hit", 1f), new AGen(() => PostProcessManager.PlayLargeExplosionFlash(ClientManager.LocalShip, 1f, true, true))));
 
             //Music
-            Events.Add(new GEvent(new TEventF("locked"), new AMusic("subrostrum")));
+            Events.Add(new GEvent(null, 0, 1, new TEventF("locked"), new AMusic("subrostrum")));
             
             //End fail
             Events.Add(new GEvent("particlePassed", 0, 1, new TBRect(new Vector2(Boundaries.Left, 0), Vector2.UnitY, Boundaries.Size.Y, Boundaries.Size.X * 0.5f - xScale - 250f, ETargets.Object, 1, false, true)));
@@ -140,32 +141,32 @@ namespace CydeTia.Gameplay.Missions
             // mission cannot also end as a win.
             Events.Add(new GEvent("fail", 1, 1, new ANull(), new TEventF("particlePassed"), new TEventF("playerDead")));
             // A passed particle fails the mission immediately, while probe death waits 3 seconds.
-            Events.Add(new GEvent(new TEventF("particlePassed"), new AMissionFailure("Particle Passed Back Barrier.")) { TriggerDelay = 0f });
-            Events.Add(new GEvent(new TEventF("playerDead"), new AMissionFailure("Pico Probe Destroyed.")) { TriggerDelay = 3f });
+            Events.Add(new GEvent(null, 0, 1, new TEventF("particlePassed"), new AMissionFailure("Particle Passed Back Barrier.")) { TriggerDelay = 0f });
+            Events.Add(new GEvent(null, 0, 1, new TEventF("playerDead"), new AMissionFailure("Pico Probe Destroyed.")) { TriggerDelay = 3f });
 
             //End success
-            Events.Add(new GEvent("particlesCleared", new ANull(), new TKill(ETargets.BreakoutBase, 0), new TKill(ETargets.BreakoutDanglers, 0)));
+            Events.Add(new GEvent("particlesCleared", 0, 1, new ANull(), new TKill(ETargets.BreakoutBase, 0), new TKill(ETargets.BreakoutDanglers, 0)));
             // Success needs the caller's end trigger with "fail" not raised. The end trigger is
             // cloned so the caller's instance is left unused and can be cloned again for the shop.
-            Events.Add(new GEvent(new TSynch(1f, new TEventF("fail"), end.Clone()), new AMissionEnd(FriendlyFaction)) { TriggerDelay = 1f });
+            Events.Add(new GEvent(null, 0, 1, new TSynch(1f, new TEventF("fail"), end.Clone()), new AMissionEnd(FriendlyFaction)) { TriggerDelay = 1f });
             
             //Bonuses
-            Events.Add(new GEvent(new TReg("Combo", 5f), new ABonusPlex(ETargets.Host, "Plinko", 1500, "Have the puck hit 5 particles in a row. Count is reset if the puck hits the paddle or the back barrier.")));
+            Events.Add(new GEvent(null, 0, 1, new TReg("Combo", 5f), new ABonusPlex(ETargets.Host, "Plinko", 1500, "Have the puck hit 5 particles in a row. Count is reset if the puck hits the paddle or the back barrier.")));
             // The two Combo tiers use the same counter, so a run of 9 awards both bonuses.
-            Events.Add(new GEvent(new TReg("Combo", 9f), new ABonusPlex(ETargets.Host, "Mega Plinko", 3000, "Have the puck hit 9 particles in a row. Count is reset if the puck hits the paddle or the back barrier.")));
+            Events.Add(new GEvent(null, 0, 1, new TReg("Combo", 9f), new ABonusPlex(ETargets.Host, "Mega Plinko", 3000, "Have the puck hit 9 particles in a row. Count is reset if the puck hits the paddle or the back barrier.")));
 
-            Events.Add(new GEvent(new TReg("Back Barrier Kill", 10f), new ABonusPlex(ETargets.Host, "Nipping it in the Bud", 1500, "Destroy 10 particles by having them collide with the back barrier.")));
-            Events.Add(new GEvent(new TReg("Back Barrier Kill", 20f), new ABonusPlex(ETargets.Host, "Root of the Problem", 3000, "Destroy 20 particles by having them collide with the back barrier.")));
+            Events.Add(new GEvent(null, 0, 1, new TReg("Back Barrier Kill", 10f), new ABonusPlex(ETargets.Host, "Nipping it in the Bud", 1500, "Destroy 10 particles by having them collide with the back barrier.")));
+            Events.Add(new GEvent(null, 0, 1, new TReg("Back Barrier Kill", 20f), new ABonusPlex(ETargets.Host, "Root of the Problem", 3000, "Destroy 20 particles by having them collide with the back barrier.")));
 
-            Events.Add(new GEvent(new TSynch(1f, new TTime(150f), new TEventF("particlesCleared")), new ABonusPlex(ETargets.Host, "Break on Through", 1500, "Clear all particles in 150 seconds")));
+            Events.Add(new GEvent(null, 0, 1, new TSynch(1f, new TTime(150f), new TEventF("particlesCleared")), new ABonusPlex(ETargets.Host, "Break on Through", 1500, "Clear all particles in 150 seconds")));
 
             // The paddle bonus pairs "Paddle Hit" with "particlesCleared" in one TSynch, as its
             // text says; the back barrier bonus follows the same pattern.
-            Events.Add(new GEvent("pristinePaddle", new TSynch(1f, new TReg("Paddle Hit", 1f), new TEventF("particlesCleared")), new ABonusPlex(ETargets.Host, "Pristine Paddle", 1500, "Complete mission with full sized paddle.")));
-            Events.Add(new GEvent("bountifulBackBarrier", new TSynch(1f, new TReg("Back Barrier Hit", 1f), new TEventF("particlesCleared")), new ABonusPlex(ETargets.Host, "Bountiful Back Barrier", 1500, "Complete mission with full health back barrier.") ));
+            Events.Add(new GEvent("pristinePaddle", 0, 1, new TSynch(1f, new TReg("Paddle Hit", 1f), new TEventF("particlesCleared")), new ABonusPlex(ETargets.Host, "Pristine Paddle", 1500, "Complete mission with full sized paddle.")));
+            Events.Add(new GEvent("bountifulBackBarrier", 0, 1, new TSynch(1f, new TReg("Back Barrier Hit", 1f), new TEventF("particlesCleared")), new ABonusPlex(ETargets.Host, "Bountiful Back Barrier", 1500, "Complete mission with full health back barrier.") ));
 
             // Fires only after both of the named bonus events above have fired.
-            Events.Add(new GEvent(new ABonusPlex(ETargets.Host, "Perfect Paddling", 3000, "Complete Pristine Paddle and Bountiful Back Barrier bonuses."),
+            Events.Add(new GEvent(null, 0, 1, new ABonusPlex(ETargets.Host, "Perfect Paddling", 3000, "Complete Pristine Paddle and Bountiful Back Barrier bonuses."),
                 new TEventF("pristinePaddle"), 
                 new TEventF("bountifulBackBarrier")));
 

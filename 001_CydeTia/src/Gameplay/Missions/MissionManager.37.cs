@@ -57,17 +57,17 @@ namespace CydeTia.Gameplay.Missions {
                 new ASpawnLocalPlayer(Vector2.Zero, FriendlyFaction, 1, 2, 1, true, HullManager.DevHullTemplates[HullManager.D_PicoProbe.ID]["Empty"], (float)Math.PI / 2)
             }));
 
-            Events.Add(new GEvent(null, 0, 1, new TTime(0.5f, null), new EventAction[]
+            Events.Add(new GEvent(null, 0, 1, new TTime(0.5f), new EventAction[]
             {
                 new AEquipAndBind(ETargets.Host, EquipmentManager.R_LightSwitch, ButtonType.X, 1),
-                new ATGen(ETargets.Host, (e)=>{e.Spawn();}, false),
+                new ATGen(ETargets.Host, (e)=>{e.Spawn(true);}, false),
                 new ATGen(ETargets.Host, (e)=>{e.SetRank(0);}, false),
                 new ABuff(ETargets.Host, float.MaxValue, BuffManager.State_Disable, BuffManager.S_MaxSpeed, BuffManager.S_MaxSpeed, BuffManager.RostrumLightsOn, BuffManager.RostrumLightsOn, BuffManager.S_FifthMass) //Do Not Add Hull Specific Mass Bonus
             }));
 
-            Events.Add(new GEvent(null, 0, 1, new TTime(0.5f, null), new ABuff(ETargets.Host, float.MaxValue, BuffManager.RostrumLightsOn, BuffManager.S_MaxSpeed)));
+            Events.Add(new GEvent(null, 0, 1, new TTime(0.5f), new ABuff(ETargets.Host, float.MaxValue, BuffManager.RostrumLightsOn, BuffManager.S_MaxSpeed)));
 
-            Events.Add(new GEvent(null, 0, 1, new TTime(0, null), new AGen(() =>
+            Events.Add(new GEvent(null, 0, 1, new TTime(0), new AGen(() =>
             {
                 PostProcessManager.FadeFromBlack(3, true);
                 // The mouse bound is (mRank + 1) grid spaces square, one space wider than the
@@ -78,7 +78,7 @@ namespace CydeTia.Gameplay.Missions {
                 ClientManager.SpecialCaseUpdates.Add(ClientManager.LocalShip.UID, new InstanceMethod<Entity>(Rostrum.RostrumManager.UpdateMouseMovement));
             }, false)));
 
-            Events.Add(new GEvent(null, 0, 1, new TTime(0, null), new EventAction[] {
+            Events.Add(new GEvent(null, 0, 1, new TTime(0), new EventAction[] {
                 new ACameraMove(null, float.MaxValue, 1, 1800, 1, "")
                 {
                     Position = Vector2.Zero
@@ -86,13 +86,13 @@ namespace CydeTia.Gameplay.Missions {
                 new AWObjectShape(AWObjectShapeType.Grid_Odd, "nodes", null, new Vector2(Rostrum.RostrumManager.LightsOutGridSpace * 0.5f, -(mRank * 0.5f * Rostrum.RostrumManager.LightsOutGridSpace) + (Rostrum.RostrumManager.LightsOutGridSpace * 0.5f)), Vector2.UnitX, Rostrum.RostrumManager.LightsOutGridSpace, Rostrum.RostrumManager.LightsOutGridSpace, mRank, new WObjectShapeData(mRank, WObjectData.R_LightSwitch)),
             }));
 
-            Events.Add(new GEvent(null, 0, 1, new TTime(1, null), new AMusic("subrostrum")));
+            Events.Add(new GEvent(null, 0, 1, new TTime(1), new AMusic("subrostrum")));
             // The win check starts at three seconds, after the grid exists and the host's
             // lights-on buffs are applied at half a second.
             if (winOnLight) {
                 // Fires when no node carries the lights-on buff.
-                Events.Add(new GEvent(null, 0, 1, new TTime(3, null), new AEvent(new GEvent("win", 0, 1, new TInverse(new TTGen(ETargets.Object, (e) => e.GetNumberOfBuffsByID(BuffManager.RostrumLightsOn.ID) == 0)), new EventAction[0]))));
-            } else Events.Add(new GEvent(null, 0, 1, new TTime(3, null), new AEvent(new GEvent("win", 0, 1, new TInverse(new TTGen(ETargets.Object, (e) => e.GetNumberOfBuffsByID(BuffManager.RostrumLightsOn.ID) > 0)), new EventAction[0]))));
+                Events.Add(new GEvent(null, 0, 1, new TTime(3), new AEvent(new GEvent("win", 0, 1, new TInverse(new TTGen(ETargets.Object, (e) => e.GetNumberOfBuffsByID(BuffManager.RostrumLightsOn.ID) == 0)), new EventAction[0]))));
+            } else Events.Add(new GEvent(null, 0, 1, new TTime(3), new AEvent(new GEvent("win", 0, 1, new TInverse(new TTGen(ETargets.Object, (e) => e.GetNumberOfBuffsByID(BuffManager.RostrumLightsOn.ID) > 0)), new EventAction[0]))));
 
             // The X ability is unslotted on the win so the player cannot toggle nodes during the
             // ending effect.
@@ -112,7 +112,7 @@ namespace CydeTia.Gameplay.Missions {
             Events.Add(new GEvent(null, 0, 1, new TSynch(1, new TAbilityActivation(ETargets.Host, new EAbilities(new ushort[] { AbilityManager.R_LightsOn.ID }), (ushort)(mRank * mRank * 2), null), new EventTrigger[] { new TEventF("win") }), new ABonusPlex(ETargets.Host, "Selective Switching", (mRank * 200), "Complete mission in under " + (mRank * mRank * 2) + " moves.")));
             // The speed bonus uses the same synch with a time limit of mRank * mRank * 5 seconds,
             // e.g. mRank 3 gives 45 seconds.
-            Events.Add(new GEvent(null, 0, 1, new TSynch(1, new TTime(mRank * mRank * 5, null), new EventTrigger[] { new TEventF("win") }), new ABonusPlex(ETargets.Host, "Swift Switching", (mRank * 200), "Complete mission in under " + (mRank * mRank * 5) + " seconds.")));
+            Events.Add(new GEvent(null, 0, 1, new TSynch(1, new TTime(mRank * mRank * 5), new EventTrigger[] { new TEventF("win") }), new ABonusPlex(ETargets.Host, "Swift Switching", (mRank * 200), "Complete mission in under " + (mRank * mRank * 5) + " seconds.")));
             if (addShop)
                 AddRandomShop(Events, ETargets.Host, new TEventF("win"), GetScenarioEQ(), GetScenarioHulls());
             return ret;

@@ -36,7 +36,7 @@ namespace CydeTia.Gameplay.Missions
         static Mission CreateParticleCommandMission(string name, EventTrigger start, EventTrigger end, bool addShop = false)
         {
             Mission m;
-            float HUDModifier = 0;
+            int HUDModifier = 0;
             bool shouldAutoAssist = false;
             bool cameraMovement = false;
             bool opposingStats = false;
@@ -78,7 +78,7 @@ namespace CydeTia.Gameplay.Missions
 
             // Fixed in place: full stop, max mass and a permanent Adrift state keep the host
             // still, facing up (-UnitY), toward the level placed at (0, 650).
-            Events.Add(new GEvent(null, 0, 1, new TTime(0, null),
+            Events.Add(new GEvent(null, 0, 1, new TTime(0),
                 new EventAction[]
                 {
                     new ABuff(ETargets.Host, float.MaxValue, BuffManager.State_Adrift, BuffManager.F_FullStop,
@@ -88,12 +88,12 @@ namespace CydeTia.Gameplay.Missions
 
             // The camera follows a node at the origin for float.MaxValue, so it stays on the arena
             // for the whole mission.
-            Events.Add(new GEvent(null, 0, 1, new TTime(0, null),
+            Events.Add(new GEvent(null, 0, 1, new TTime(0),
                 new AGen(()=> CameraManager.CameraMoves.Add(new CameraMoveData(
                                   ClientManager.AddIANode(Vector2.Zero,Vector2.Zero,Vector2.Zero,1,float.MaxValue),
-                                  float.MaxValue, 1/2f, 1/2f,1800)))));
+                                  float.MaxValue, 1/2f, 1/2f,1800, true)))));
 
-            Events.Add(new GEvent(null, 0, 1, new TTime(0, null),
+            Events.Add(new GEvent(null, 0, 1, new TTime(0),
                 new EventAction[]
                 {
                     new AGen(()=> RostrumManager.DesiredDarkEnergyForce = new Vector2(0,0.75f/2f)),
@@ -104,7 +104,7 @@ namespace CydeTia.Gameplay.Missions
 
             // The level is created under the name "rostrumLevel" before the weapons are bound.
             // Both particle weapons are bound to the X button on the super entity.
-            Events.Add(new GEvent(null, 0, 1, new TTime(0, null),
+            Events.Add(new GEvent(null, 0, 1, new TTime(0),
                 new EventAction[]
                 {
                     new ACreateRostrumLevel(new Vector2(0, 650), HullManager.LoadRostrumCommandLevel, 
@@ -114,7 +114,7 @@ namespace CydeTia.Gameplay.Missions
                     new AEquipAndBind(ETargets.SuperEntity, EquipmentManager.R_ParticleSplit, ButtonType.X, 1)
                 }));
 
-            Events.Add(new GEvent(null, 0, 1, new TTime(0, null),
+            Events.Add(new GEvent(null, 0, 1, new TTime(0),
                 new ATGen(ETargets.SuperEntity, (InstanceMethod<Entity>)(e =>
                     {
                         e.Piloting = 1;
@@ -122,11 +122,11 @@ namespace CydeTia.Gameplay.Missions
 
             // The interval is 5*60/25 = 12 seconds. Each firing adds another permanent Quicken5
             // buff to the super entity.
-            Events.Add(new GEvent(null, 0, 18, new TTime(5*60f/25f, null),
+            Events.Add(new GEvent(null, 0, 18, new TTime(5*60f/25f),
                 new ABuff(ETargets.SuperEntity, float.MaxValue, BuffManager.S_Quicken5)));
 
             // The host is attached to the super entity under the name "player".
-            Events.Add(new GEvent(null, 0, 1, new TTime(0, null),
+            Events.Add(new GEvent(null, 0, 1, new TTime(0),
                 new EventAction[]
                 {
                     new AAttachEntity(ETargets.Host, ETargets.SuperEntity, "player"), 
@@ -156,7 +156,7 @@ namespace CydeTia.Gameplay.Missions
             // The "win" event combines the "lose" event check with a 2*60 + 34 = 154 second timer.
             // Once it fires, the CIR entities become invulnerable and the super entity is
             // cinematically locked.
-            Events.Add(new GEvent("win", 0, 1, new TSynch(1, new TEventF("lose"), new TTime(2*60 + 34, null)),
+            Events.Add(new GEvent("win", 0, 1, new TSynch(1, new TEventF("lose"), new TTime(2*60 + 34)),
                 new EventAction[]
                 {
                     new ABuff(ETargets.CIR, float.MaxValue, BuffManager.E_Invulnerability),
@@ -186,7 +186,7 @@ namespace CydeTia.Gameplay.Missions
 
             // Any damage dealt to a CIR entity before the win blocks this 7500 bonus.
             Events.Add(new GEvent(null, 0, 1, new TSynch(1, 
-                new TDamage(null, ETargets.CIR), new TEventF("win")),
+                new TDamage(null, ETargets.CIR, null, 1, true), new TEventF("win")),
                 new ABonusPlex(ETargets.Host, "Flawless Defense", 7500, "Complete mission without allowing a single hit.")));
 
             // The shop uses its own clone of the end trigger, so it does not share that trigger's

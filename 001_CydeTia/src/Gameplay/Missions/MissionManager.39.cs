@@ -103,7 +103,7 @@ namespace CydeTia.Gameplay.Missions
                 // strength.
                 if (e.Live == 0)
                 {
-                    e.Spawn();
+                    e.Spawn(true);
                 }
                 else
                 {
@@ -117,7 +117,7 @@ namespace CydeTia.Gameplay.Missions
             {
                 if (e.Live == 0)
                 {
-                    e.Spawn();
+                    e.Spawn(true);
                 }
                 else
                 {

@@ -32,7 +32,7 @@ namespace CydeTia.Gameplay.Missions
       {
       events.Add(new GEvent(null, 0, 1,
          new TSynch(1f, // Because we use state at time of triggering
-                      new TStat(recipients, StatType.Hull, 0.99f, value3: true), endTrigger),
+                      new TStat(recipients, StatType.Hull, 0.99f, true), endTrigger),
                       new ABonusPlex(recipients, "No Repair Costs", plexAmount,
                                       "Complete mission without taking hull damage.")));
       }
@@ -52,7 +52,7 @@ namespace CydeTia.Gameplay.Missions
     /// </summary>
     private static void AddKillBonus(List<GEvent> events, ETargets recipients, string name, ushort killAmount, int plexAmount)
       {
-      events.Add(new GEvent(null, 0, 1, new TKill(killAmount, recipients), new ABonusPlex(recipients, name, plexAmount, "Defeat " + killAmount + " enemies.")));
+      events.Add(new GEvent(null, 0, 1, new TKill(killAmount, recipients, null), new ABonusPlex(recipients, name, plexAmount, "Defeat " + killAmount + " enemies.")));
 
       }
 
@@ -73,9 +73,9 @@ namespace CydeTia.Gameplay.Missions
 
       //asteroid
         Events.Add(new GEvent(null, 0, 1, trigger.Clone(),
-        new AWObject("asteroid", ETargets.AsteroidLevelPiece, Vector2.Zero, WObjectData.SmallAsteroid, 1250f, amount: 1, weight: 3),
-        new AWObject("asteroid", ETargets.AsteroidLevelPiece, Vector2.Zero, WObjectData.MediumAsteroid, 1250f, amount: 0, weight: 2),
-        new AWObject("asteroid", ETargets.AsteroidLevelPiece, Vector2.Zero, WObjectData.BigAsteroid, 1250f, amount: 0, weight: 1),
+        new AWObject("asteroid", ETargets.AsteroidLevelPiece, Vector2.Zero, WObjectData.SmallAsteroid, 1250f, 1, 3),
+        new AWObject("asteroid", ETargets.AsteroidLevelPiece, Vector2.Zero, WObjectData.MediumAsteroid, 1250f, 0, 2),
+        new AWObject("asteroid", ETargets.AsteroidLevelPiece, Vector2.Zero, WObjectData.BigAsteroid, 1250f, 0, 1),
         new ATGen(ETargets.Asteroid, (e) => { e.Name = "Shattered Earth"; })));
 
       // Two rows of cities at columns 5 to 15 in steps of 2, on grid rows 2 and 0. The traffic
@@ -166,7 +166,7 @@ namespace CydeTia.Gameplay.Missions
                                                                           new TTime(0f),
                                                                           new AShop(recipients, validEq,
                                                                                     validHull, null, true, null,
-                                                                                    amountWeight: 4)))));
+                                                                                    4)))));
       }
 
     #endregion

@@ -520,7 +520,7 @@ namespace CydeTia.Gameplay.Missions {
                     // Only pilots that already have difficulty records for the mission get the
                     // active hull added. Nothing new is created here.
                     if(Pilot.MissionDifficulties.ContainsKey(m.LegacyName)) {
-                        Pilot.MissionDifficulties[m.LegacyName][OptionsManager.GetCurrentDifficultyIndex()]
+                        Pilot.MissionDifficulties[m.LegacyName][(byte)OptionsManager.GetCurrentDifficultyIndex()]
                             .AddUnique(HullManager.ActiveShip.Hull.LegacyName);
                     }
                 }
@@ -532,7 +532,7 @@ namespace CydeTia.Gameplay.Missions {
                 Mission m = Missions[i];
                 if(!m.IsMultiplayer && Pilot.Bonuses.ContainsKey(m.LegacyName)) {
                     foreach(string s in Pilot.Bonuses[m.LegacyName].Keys) {
-                        Pilot.Bonuses[m.LegacyName][s][OptionsManager.GetCurrentDifficultyIndex()].AddUnique(HullManager.ActiveShip.Hull.LegacyName);
+                        Pilot.Bonuses[m.LegacyName][s][(byte)OptionsManager.GetCurrentDifficultyIndex()].AddUnique(HullManager.ActiveShip.Hull.LegacyName);
                     }
                 }
             }

@@ -261,7 +261,7 @@ namespace CydeTia.Gameplay.Missions
         {
             // The facing is set before Spawn, so the entity already faces +Y when it appears.
             e.LookDir(Vector2.UnitY);
-            e.Spawn();
+            e.Spawn(true);
 
             // The velocity is set after Spawn, so spawning cannot override it; +Z is the forward
             // push here.
@@ -413,7 +413,7 @@ namespace CydeTia.Gameplay.Missions
         private static void SpawnFacingHost(Entity e)
         {
             // LookAt is called after Spawn, so the host is targeted once the entity exists.
-            e.Spawn();
+            e.Spawn(true);
             e.LookAt(ETargets.Host);
         }
         private static void ClearDebuffs4(Entity e)

@@ -321,8 +321,8 @@ namespace CydeTia.Gameplay.Missions
 
             sec.Add(new GEvent(null, 0, 1, new TLivesDepleted(ETargets.Host, 1),
                 new AMissionFailure(
-                title: "K.I.A",
-                subtitle: new string[0])
+                reason: "K.I.A",
+                tips: new string[0])
                 ) { TriggerDelay = 3 });
 
             // This is armed by "attack", so the bonus requires having fought, then clearing every
@@ -332,10 +332,10 @@ namespace CydeTia.Gameplay.Missions
                 {
                     new GEvent(null, 0, 1, new TKill(ETargets.NonHostManned, 0),
                         new ABonusPlex(
-                        target: ETargets.Host,
-                         title: "Dine and Bash",
-                         bonus: 1750,
-                         subtitle: "Defeat all angry diners and patrons."))
+                        recipients: ETargets.Host,
+                         name: "Dine and Bash",
+                         plex: 1750,
+                         description: "Defeat all angry diners and patrons."))
                 })));
 
             // "patient" is only awarded when the order chat finishes and "attack" never fired. It
@@ -343,10 +343,10 @@ namespace CydeTia.Gameplay.Missions
             sec.Add(new GEvent("patient", 0, 1,
                 new TSynch(1, new TEventF("attack"), new EventTrigger[] { new TChatF("ordered") }),
                 new ABonusPlex(
-                target: ETargets.Host,
-                 title: "Patient Patron",
-                 bonus: 750,
-                 subtitle: "Wait in line.")));
+                recipients: ETargets.Host,
+                 name: "Patient Patron",
+                 plex: 750,
+                 description: "Wait in line.")));
 
             // The shop is tied to "exit", the same event that ends the mission.
             AddRandomShop(Events, ETargets.Host, new TEventF("exit"), equip, hulls);
@@ -447,8 +447,8 @@ namespace CydeTia.Gameplay.Missions
 
             sec.Add(new GEvent(null, 0, 1, new TLivesDepleted(ETargets.Host, 1),
                 new AMissionFailure(
-                title: "K.I.A",
-                subtitle: new string[0])
+                reason: "K.I.A",
+                tips: new string[0])
                 ) { TriggerDelay = 3 });
 
             // "lose" is only armed after the escort has been respawned at least once. Losing the
@@ -461,8 +461,8 @@ namespace CydeTia.Gameplay.Missions
 
             sec.Add(new GEvent(null, 0, 1, new TEventF("lose"),
                 new AMissionFailure(
-                    title: "Failed to protect Skwell.",
-                    subtitle: new string[0])
+                    reason: "Failed to protect Skwell.",
+                    tips: new string[0])
                 ) { TriggerDelay = 3 });
 
             // "win" is armed only after the first 7r respawn. It needs every wave ship defeated
@@ -533,20 +533,20 @@ namespace CydeTia.Gameplay.Missions
             sec.Add(new GEvent(null, 0, 1,
                 new TSynch(1, new TTime(240), new EventTrigger[] { new TEventF("win") }),
                 new ABonusPlex(
-                target: ETargets.Host,
-                 title: "Upper Management Material",
-                 bonus: 2500,
-                 subtitle: "Defeat all R-Corp Solicitors in under 240 seconds.")));
+                recipients: ETargets.Host,
+                 name: "Upper Management Material",
+                 plex: 2500,
+                 description: "Defeat all R-Corp Solicitors in under 240 seconds.")));
 
             // The cancel trigger counts escort losses across all respawns. Ten defeated Skwellachi
             // forfeit the bonus even if the mission is still won.
             sec.Add(new GEvent(null, 0, 1,
                 new TSynch(1, new TKill(ETargets.Escort, 10), new EventTrigger[] { new TEventF("win") }),
                 new ABonusPlex(
-                target: ETargets.Host,
-                 title: "Skwell Savior",
-                 bonus: 1000,
-                 subtitle: "Defeat all R-Corp Solicitors before 10 Skwellachi are defeated.")));
+                recipients: ETargets.Host,
+                 name: "Skwell Savior",
+                 plex: 1000,
+                 description: "Defeat all R-Corp Solicitors before 10 Skwellachi are defeated.")));
 
             AddRandomShop(Events, ETargets.Host, new TChatF("end"), equip, hulls);
 
@@ -741,8 +741,8 @@ namespace CydeTia.Gameplay.Missions
 
             sec.Add(new GEvent(null, 0, 1, new TLivesDepleted(ETargets.Host, 1),
                 new AMissionFailure(
-                title: "K.I.A",
-                subtitle: new string[0])
+                reason: "K.I.A",
+                tips: new string[0])
                 ) { TriggerDelay = 3 });
 
             // Any carrier structure that crosses Bottom + 1250 ends the mission. This is separate
@@ -750,8 +750,8 @@ namespace CydeTia.Gameplay.Missions
             sec.Add(new GEvent(null, 0, 1,
                 new TBRect(new Vector2(0, Boundaries.Bottom + 1250), Vector2.UnitX, Boundaries.Size.X, 1, ETargets.RunnerCarrierStructures, 1, false, true),
                 new AMissionFailure(
-                title: "Transport managed to deliver onion rings.",
-                subtitle: new string[0])));
+                reason: "Transport managed to deliver onion rings.",
+                tips: new string[0])));
 
             // The ending is armed only once "spawns" has fired. This keeps the ending from firing
             // in the gap before the later transports exist.
@@ -777,10 +777,10 @@ namespace CydeTia.Gameplay.Missions
             sec.Add(new GEvent(null, 0, 1,
                 new TSynch(1, new TTime(240), new EventTrigger[] { new TChatF("end") }),
                 new ABonusPlex(
-                target: ETargets.Host,
-                 title: "Nonion Rings",
-                 bonus: 750,
-                 subtitle: "Complete mission in under 240 seconds.")));
+                recipients: ETargets.Host,
+                 name: "Nonion Rings",
+                 plex: 750,
+                 description: "Complete mission in under 240 seconds.")));
 
             AddRandomShop(Events, ETargets.Host, new TChatF("end"), equip, hulls);
 
@@ -918,16 +918,16 @@ namespace CydeTia.Gameplay.Missions
 
             sec.Add(new GEvent(null, 0, 1, new TLivesDepleted(ETargets.Host, 1),
                 new AMissionFailure(
-                title: "K.I.A",
-                subtitle: new string[0])
+                reason: "K.I.A",
+                tips: new string[0])
                 ) { TriggerDelay = 3 });
 
             // The 6 second delay leaves time after the last relay structure falls before failure
             // shows.
             sec.Add(new GEvent(null, 0, 1, new TKill(ETargets.CIROutpostStructures, 0),
                 new AMissionFailure(
-                title: "Failed to defend Relay.",
-                subtitle: new string[0])
+                reason: "Failed to defend Relay.",
+                tips: new string[0])
                 ) { TriggerDelay = 6 });
 
             sec.Add(new GEvent(null, 0, 1, new TChatF("end"),
@@ -941,10 +941,10 @@ namespace CydeTia.Gameplay.Missions
                     new TBRect(new Vector2(Boundaries.Left + 1250, 0), Vector2.UnitY, Boundaries.Size.Y, 1250, ETargets.Wave, 1, false, true),
                     new EventTrigger[] { new TChatF("end") }),
                 new ABonusPlex(
-                target: ETargets.Host,
-                 title: "Trench Warfare",
-                 bonus: 1250,
-                 subtitle: "Complete mission without a single drone making it out of the trench.")
+                recipients: ETargets.Host,
+                 name: "Trench Warfare",
+                 plex: 1250,
+                 description: "Complete mission without a single drone making it out of the trench.")
                 ));
 
             // The cancel trigger is a kill on the relay structures. Failure, above, needs the
@@ -952,10 +952,10 @@ namespace CydeTia.Gameplay.Missions
             sec.Add(new GEvent(null, 0, 1,
                 new TSynch(1, new TKill(ETargets.CIROutpostStructures, 1), new EventTrigger[] { new TChatF("end") }),
                 new ABonusPlex(
-                target: ETargets.Host,
-                 title: "Clean Signal",
-                 bonus: 1250,
-                 subtitle: "Complete mission with all Relay structures intact.")
+                recipients: ETargets.Host,
+                 name: "Clean Signal",
+                 plex: 1250,
+                 description: "Complete mission with all Relay structures intact.")
                 ));
 
             AddRandomShop(Events, ETargets.Host, new TChatF("end"), equip, hulls);
@@ -1148,14 +1148,14 @@ namespace CydeTia.Gameplay.Missions
 
             sec.Add(new GEvent(null, 0, 1, new TLivesDepleted(ETargets.Host, 1),
                 new AMissionFailure(
-                title: "K.I.A",
-                subtitle: new string[0])
+                reason: "K.I.A",
+                tips: new string[0])
                 ) { TriggerDelay = 3 });
 
             sec.Add(new GEvent(null, 0, 1, new TKill(ETargets.Skali, 1),
                 new AMissionFailure(
-                title: "Skali was defeated.",
-                subtitle: new string[0])
+                reason: "Skali was defeated.",
+                tips: new string[0])
                 ) { TriggerDelay = 3 });
 
             sec.Add(new GEvent(null, 0, 1, new TChatF("end"),
@@ -1172,10 +1172,10 @@ namespace CydeTia.Gameplay.Missions
                     new TTGen(ETargets.RunnersManned, IsMarauderActive, 11, false, null),
                     new EventTrigger[] { new TChatF("end") }),
                 new ABonusPlex(
-                target: ETargets.Host,
-                 title: "Buddygaurd",
-                 bonus: 1250,
-                 subtitle: "Complete mission without more than 10 R-Corps Marauders being active at once.")));
+                recipients: ETargets.Host,
+                 name: "Buddygaurd",
+                 plex: 1250,
+                 description: "Complete mission without more than 10 R-Corps Marauders being active at once.")));
 
             // The comparison is made only after "end", so it compares final counts of
             // EnemiesDefeated for host and Skali.
@@ -1185,10 +1185,10 @@ namespace CydeTia.Gameplay.Missions
                     new GEvent(null, 0, 1,
                         new TTCompare(ETargets.Host, ETargets.Skali, EnemiesDefeated, false, false),
                         new ABonusPlex(
-                        target: ETargets.Host,
-                         title: "Big Budder",
-                         bonus: 1250,
-                         subtitle: "Defeat more enemies than Skali."))
+                        recipients: ETargets.Host,
+                         name: "Big Budder",
+                         plex: 1250,
+                         description: "Defeat more enemies than Skali."))
                 })));
 
             AddRandomShop(Events, ETargets.Host, new TChatF("end"), equip, hulls);
