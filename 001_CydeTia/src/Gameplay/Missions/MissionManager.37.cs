@@ -83,7 +83,7 @@ namespace CydeTia.Gameplay.Missions {
                 {
                     Position = Vector2.Zero
                 },
-                new AWObjectShape(AWObjectShapeType.Grid_Odd, "nodes", null, new Vector2(Rostrum.RostrumManager.LightsOutGridSpace * 0.5f, -(mRank * 0.5f * Rostrum.RostrumManager.LightsOutGridSpace) + (Rostrum.RostrumManager.LightsOutGridSpace * 0.5f)), Vector2.UnitX, Rostrum.RostrumManager.LightsOutGridSpace, Rostrum.RostrumManager.LightsOutGridSpace, mRank, new WObjectShapeData(mRank, WObjectData.R_LightSwitch)),
+                new AWObjectShape(WObjectShapeType.Grid, "nodes", null, new Vector2(Rostrum.RostrumManager.LightsOutGridSpace * 0.5f, -(mRank * 0.5f * Rostrum.RostrumManager.LightsOutGridSpace) + (Rostrum.RostrumManager.LightsOutGridSpace * 0.5f)), Vector2.UnitX, Rostrum.RostrumManager.LightsOutGridSpace, Rostrum.RostrumManager.LightsOutGridSpace, mRank, new WObjectShapeData(mRank, WObjectData.R_LightSwitch)),
             }));
 
             Events.Add(new GEvent(null, 0, 1, new TTime(1), new AMusic("subrostrum")));

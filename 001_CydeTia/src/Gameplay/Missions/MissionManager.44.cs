@@ -155,7 +155,7 @@ namespace CydeTia.Gameplay.Missions
         {
             // Registered under the key "alarm"; StopAlarm stops every control cue rather than only
             // this one.
-            AudioManager.AddControlCue("alarm", new ControlCue(SBType.BG, "alarmBase", new SmartParam(0.66f, 0f, 1f)));
+            AudioManager.AddControlCue("alarm", new ControlCue(SBType.UI, "alarmBase", new SmartParam(0.66f, 0f, 1f)));
 
             // The red-channel wave is added as a delta, and StopAlarm clears every delta on
             // ColorAdjustR, including any added elsewhere.
@@ -476,7 +476,7 @@ namespace CydeTia.Gameplay.Missions
         {
             // The fade starts first, then the HUD and map are hidden straight after, without
             // waiting for the one-second fade to end.
-            PostProcessManager.FadeToBlack(1f);
+            PostProcessManager.FadeToBlack(1f, float.MaxValue);
 
             HudMainScreen.Hide();
             CurrentMission.MapEnabled = false;
@@ -518,7 +518,7 @@ namespace CydeTia.Gameplay.Missions
         }
         private static void FadeOut()
         {
-            PostProcessManager.FadeToBlack(1f);
+            PostProcessManager.FadeToBlack(1f, float.MaxValue);
         }
         private static void LookLeft3(Entity e)
         {
@@ -539,7 +539,7 @@ namespace CydeTia.Gameplay.Missions
         }
         private static void FadeOut2()
         {
-            PostProcessManager.FadeToBlack(1f);
+            PostProcessManager.FadeToBlack(1f, float.MaxValue);
         }
         private static void LookLeft4(Entity e)
         {

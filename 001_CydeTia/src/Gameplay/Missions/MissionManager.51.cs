@@ -344,7 +344,7 @@ namespace CydeTia.Gameplay.Missions
         {
             // The spawn point is registered with the Runner friendly faction set. AddCirSpawnPoint
             // uses the same arguments with the CIR set.
-            ClientManager.AddSpawnPoint(new SpawnPoint(e, 0, 4), FactionManager.FactionFriends[FactionType.INSRunner]);
+            ClientManager.AddSpawnPoint(new SpawnPoint(e, 0, 4), FactionManager.FactionFriends[FactionType.Runners]);
         }
 
         private static void RemoveMoveImpairDebuffs(Entity e)
@@ -575,7 +575,7 @@ namespace CydeTia.Gameplay.Missions
         private static void ResetSpawnTimersA()
         {
             // Both factions are set to 3 seconds, so their next spawns line up.
-            ClientManager.SpawnTimers[FactionType.INSRunner].TimeTillNextSpawn = 3f;
+            ClientManager.SpawnTimers[FactionType.Runners].TimeTillNextSpawn = 3f;
             ClientManager.SpawnTimers[FactionType.CIR].TimeTillNextSpawn = 3f;
         }
 
@@ -672,7 +672,7 @@ namespace CydeTia.Gameplay.Missions
 
         private static void ResetSpawnTimersB()
         {
-            ClientManager.SpawnTimers[FactionType.INSRunner].TimeTillNextSpawn = 3f;
+            ClientManager.SpawnTimers[FactionType.Runners].TimeTillNextSpawn = 3f;
             ClientManager.SpawnTimers[FactionType.CIR].TimeTillNextSpawn = 3f;
         }
 
