@@ -120,7 +120,7 @@ namespace CydeTia.Gameplay.Missions
                 new TPlayerLeft(faction),
                 new AEvent(new GEvent(null, 0, 1,
                     new TSynch(1f, new TTime(10), new TGen(() => ClientManager.GetNumPlayersInFactionIncludingAI(faction) < CurrentMission.NetData.PlayersPerSide, false, 0)),
-                    new EventAction[] { new ASpawnProceduralEntity("replacement", null, Vector2.Zero, faction, false, Entity.Threat.none, 2, 1, 0.675f, 0.5f, 0.5f, 1, 1, 0, 0, minRank, maxRank, null, new Archetype[] { })
+                    new EventAction[] { new ASpawnProceduralEntity("replacement", null, Vector2.Zero, faction, false, 0, 2, 1, 0.675f, 0.5f, 0.5f, 1, 1, 0, 0, minRank, maxRank, null, new Archetype[] { })
                         { SageChance = sageChance, VeteranChance = veteranChance, ValidAutoEquip = validAutoEquip != null ? validAutoEquip : MissionManager.Rank3E },
                         new ATGen(ETargets.Replacement, e => { e.DynamicHostility = true; e.WasPlayerControlled = true; }, false) }))));
         }
