@@ -83,7 +83,7 @@ namespace CydeTia.GUI.Controls
         /// Creates a new invisible uicanvas that contains no slices.
         /// </summary>
         /// <param name="owningScreen">The screen that owns this uicanvas, can be null.</param>
-        public UICanvas(UIGameScreen owningScreen)
+        public UICanvas(UIGameScreen owningScreen = null)
             {
             // OwningScreen is set first; it also decides how cursor events are passed on to
             // children.
@@ -114,7 +114,7 @@ namespace CydeTia.GUI.Controls
         /// <param name="owningScreen">The screen that owns this canvas, can be null.</param>
         public UICanvas(BlendType blendType, String borderAnimation, String cornerAnimation, float borderWidth, Color borderTint,
             Color borderTintCursorOver, Color sliceBorderTint, Color sliceBorderTintCursorOver, String backgroundAnimation,
-            Color backgroundColor, UIGameScreen owningScreen)
+            Color backgroundColor, UIGameScreen owningScreen = null)
             : base()
             {
             // Every field read by SetUIRectConstants (Tint, BorderWidth, BorderWidthHorizontal,
@@ -158,7 +158,7 @@ namespace CydeTia.GUI.Controls
         /// <param name="blendType">The blend type of the UI quads to be rendered.</param>
         /// <param name="theme">The UITheme to derive graphical attributes from.</param>
         /// <param name="owningScreen">The screen that owns this canvas, can be null.</param>
-        public UICanvas(BlendType blendType, UITheme theme, UIGameScreen owningScreen)
+        public UICanvas(BlendType blendType, UITheme theme, UIGameScreen owningScreen = null)
             : this(blendType, theme.Border, theme.BorderCorner, theme.BorderWidth, theme.BorderTint, theme.BorderHighlight,
             theme.CenterBorderTint, theme.CenterBorderHighlight, theme.Background, theme.BackgroundTint, owningScreen)
             {

@@ -20,7 +20,7 @@ namespace CydeTia.GUI.Controls
         public ushort UID;
 
         public UINameTag(ushort uid, Alignment alignment, BlendType blendType, UIFont font, Color tint, Color cursorOverTint,
-                               string text, bool isFontVertical, UIGameScreen owningScreen)
+                               string text, bool isFontVertical = false, UIGameScreen owningScreen = null)
             : base(alignment, blendType, font, tint, cursorOverTint, text, isFontVertical, owningScreen)
         {
             UID = uid;

@@ -50,7 +50,7 @@ namespace CydeTia.GUI.Controls
         protected float SpaceLengthDivider;
 
         public UINotchedBar(int numNotches, float spaceRatio, Alignment alignment, BlendType blend, string animation, Color tint,
-            Color tintHighlight, float min, float max, float current, UIGameScreen owningScreen)
+            Color tintHighlight, float min, float max, float current, UIGameScreen owningScreen = null)
             : base(alignment, blend, animation, tint, tintHighlight, min, max, current, owningScreen)
         {
             // Must be set before NumNotches, whose setter reads SpaceLengthRatio to work out the

@@ -98,7 +98,7 @@ namespace CydeTia.GUI.Controls
             this.InitUIRects(text, scrollBar, scrollBarBackground);
         }
 
-        public UIScrollText(BlendType blendType, Alignment alignment, UITheme theme, float scrollSpeed, string text, UIGameScreen owningScreen) : this(blendType, alignment, theme.Font, theme.TextTint, theme.TextHighlight, theme.BlockXMargin, theme.BlockYMargin, theme.ScrollBar, theme.ScrollBarBackground, theme.ScrollBarWidthRatio, theme.ScrollBarTint, theme.ScrollBarHighlight, theme.ScrollBarBackgroundTint, theme.ScrollBarBackgroundHighlight, scrollSpeed, text, owningScreen) { }
+        public UIScrollText(BlendType blendType, Alignment alignment, UITheme theme, float scrollSpeed, string text, UIGameScreen owningScreen = null) : this(blendType, alignment, theme.Font, theme.TextTint, theme.TextHighlight, theme.BlockXMargin, theme.BlockYMargin, theme.ScrollBar, theme.ScrollBarBackground, theme.ScrollBarWidthRatio, theme.ScrollBarTint, theme.ScrollBarHighlight, theme.ScrollBarBackgroundTint, theme.ScrollBarBackgroundHighlight, scrollSpeed, text, owningScreen) { }
 
         #endregion //Constructors
         #region Methods

@@ -17,7 +17,7 @@ namespace CydeTia.Util.SmartParams
 		{
 			Type = ParamDeltaType.Control;
 		}
-		public PD_Control(FloatDelegate control, float lifetime, ParamDelta chainDelta = null, BoolDelegate holdDelegate = null, bool EGT = true)
+		public PD_Control(FloatDelegate control, float lifetime = float.MaxValue, ParamDelta chainDelta = null, BoolDelegate holdDelegate = null, bool EGT = true)
 			: base(0, 0, lifetime, 0, 0, chainDelta, holdDelegate, EGT)
 		{
 			Control = control;

@@ -5,6 +5,7 @@ using CydeTia.GUI.DialogueSystem;
 using CydeTia.GUI.Controls;
 using CydeTia.Gameplay;
 using CydeTia.Gameplay.EventSystem;
+using CydeTia.GameStateManagement.Enums;
 using CydeTia.GUI;
 using CydeTia.Graphics.ThreeDimensional.ParticleSystem.Particles;
 using Microsoft.Xna.Framework;

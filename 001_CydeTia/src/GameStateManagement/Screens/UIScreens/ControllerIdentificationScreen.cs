@@ -78,7 +78,7 @@ namespace CydeTia.GameStateManagement.Screens.UIScreens {
             // The screen exits only after a device has been chosen and
             // StorageManager.DeviceConnected is true, and only once it is fully transitioned on.
             if(StorageManager.DeviceConnected && ControllerFound) {
-                if(TransitionState == TransitionState.On) {
+                if(TransitionState == ScreenTransitionState.Active) {
                     OnBeginTransitionExit();
                 }
             }

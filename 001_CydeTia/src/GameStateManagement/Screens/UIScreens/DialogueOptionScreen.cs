@@ -155,7 +155,7 @@ namespace CydeTia.GameStateManagement.Screens.UIScreens
 
             // While fully in the foreground, the cursor is removed and re-added every frame, which
             // keeps it registered with the manager.
-            if (LayerChangePosition == 1 && TransitionState == TransitionStates.OnForeground)
+            if (LayerChangePosition == 1 && Visibility == ScreenVisibilityState.Foreground)
             {
                 UIManager.Cursor.RemoveControlFromManager();
                 UIManager.Cursor.AddControlToManager();

@@ -87,7 +87,7 @@ namespace CydeTia.GameStateManagement.Screens.UIScreens
             // The panel height follows the font's screen size, grows on displays narrower than
             // 16:9, and takes off part of the border width. It then divides by the text row's
             // share of the panel so the text fits.
-            ScaleY = (DialogueTheme.Font.GreatestScreenDimensionY * Math.Max(1.7777778f * ClientManager.InverseAspectRatio, 1f) * 1.5f - Standard.BorderWidth * ClientManager.AspectRatio * 0.5f) / (0.8f - DialogueTheme.BlockYMargin);
+            ScaleY = (DialogueTheme.Font.GreatestScreenDimensionY * Math.Max(1.7777778f * ClientManager.InverseAspectRatio, 1f) * 1.5f - UIThemes.Standard.BorderWidth * ClientManager.AspectRatio * 0.5f) / (0.8f - DialogueTheme.BlockYMargin);
             // This is recomputed here because the static initializer used the default ScaleY.
             NameScaleY = NameScaleRatio * ScaleY;
 
@@ -97,7 +97,7 @@ namespace CydeTia.GameStateManagement.Screens.UIScreens
 
             nameLabelSizer.AddUIControl(0, 0, NameLabel);
 
-            Icon = new UIGraphic(Alignment.Center, BlendType.Alpha, "blank", Standard.BorderHighlight, Standard.BorderHighlight, null, false);
+            Icon = new UIGraphic(Alignment.Center, BlendType.Alpha, "blank", UIThemes.Standard.BorderHighlight, UIThemes.Standard.BorderHighlight, null, false);
 
             float iconSpace = ScaleY - NameScaleY;
             // The icon column's share is derived from the panel height left after the name strip,
@@ -117,7 +117,7 @@ namespace CydeTia.GameStateManagement.Screens.UIScreens
 
             IconAndTextHolder.AddUIControl(0, 1, TextHolder);
 
-            var highlight = Standard.TextHighlight;
+            var highlight = UIThemes.Standard.TextHighlight;
 
             var continueButtons = InputManager.GetMap("UI - Select");
 
@@ -221,7 +221,7 @@ namespace CydeTia.GameStateManagement.Screens.UIScreens
                 Icon.SetGraphic(nextDialogue.Persona.Icon);
                 // New text controls are built for each line, so HandleInput must go through these
                 // fields and not through cached references.
-                DialogueText = new UIDialogueText(nextDialogue, BlendType.Alpha, Align, DialogueTheme, ScrollSpeed, nextDialogue.Text);
+                DialogueText = new UIDialogueText(nextDialogue, BlendType.Alpha, Align, DialogueTheme, ScrollSpeed, nextDialogue.Text, null);
                 ShadowText = new UIDialogueText(nextDialogue, BlendType.Alpha, Align, DialogueTheme, ScrollSpeed, nextDialogue.Text, null, false, true, float.MinValue, 1f, 0f, 0f, Color.Black);
                 ShadowText.Offset = DialogueTheme.Font.GetShadowOffset();
 

@@ -164,7 +164,7 @@ namespace CydeTia.GameStateManagement.Screens.UIScreens
                     // replaying the current mission ID, with Change_Mission as the alternative
                     // type.
                     NetManager.Room.IsOpen = false;
-                    NetManager.ActiveVote = new OpenVote(VoteType.Replay_Mission, MissionManager.CurrentMission.ID, VoteType.Change_Mission);
+                    NetManager.ActiveVote = new OpenVote(VoteType.Restart_Mission, MissionManager.CurrentMission.ID, VoteType.Change_Mission);
                     UIGrid uiGrid1 = new UIGrid(2, 1, null);
                     UIShadowedLabel voteHelperText = new UIShadowedLabel(Alignment.Center, BlendType.Alpha, UIThemes.Dialogue.Font, UIThemes.Dialogue.TextHighlight, UIThemes.Dialogue.TextHighlight, "Please select which mission you would like to play next.", false, null);
                     UITimerBar uiTimerBar = new UITimerBar(Alignment.Left, BlendType.Alpha, UIThemes.Dialogue, 60f, null, false);
@@ -187,7 +187,7 @@ namespace CydeTia.GameStateManagement.Screens.UIScreens
                     this.PlayerStatButton = (UIControl)new UIShadowedLabel(BlendType.Additive, UIThemes.Dialogue, "Statistics", false, (UIGameScreen)this);
                     uiCanvas.AddUIControl(0.0f, 0.825f, 0.17f, 0.05833333f, this.PlayerStatButton);
                     UIControl playerStatButton = this.PlayerStatButton;
-                    UIEvent uiEvent = new UIEvent(() => GameScreenManager.CreatePlayerStatScreen((GameScreen)this, this.PlayerStatButton));
+                    UIEvent uiEvent = new UIEvent(() => GameScreenManager.CreatePlayerStatScreen(this, this.PlayerStatButton));
                     playerStatButton.OnSelectLogic = uiEvent;
                 }
             }
@@ -242,7 +242,7 @@ namespace CydeTia.GameStateManagement.Screens.UIScreens
                 // nowhere to continue to, so the button is disabled.
                 if ((!MissionManager.AllStoryMissionsComplete() || MissionManager.AllStoryMissionsMastered()) && MissionManager.GetNextCampaignMission() == MissionManager.Missions.First<Mission>())
                     this.TopButton.Disable();
-                this.MiddleButton.OnSelectLogic = new UIEvent(() => GameScreenManager.CreateRestartControls((GameScreen)this, this.MiddleButton, this.TopButton.DisplayRectangle.TopLeft, new Vector2(0.0f, this.MiddleButton.DisplayRectangle.Size.Y), this.TopButton.DisplayRectangle.TopLeft - new Vector2(this.MiddleButton.DisplayRectangle.Size.X, 0.0f), this.MiddleButton.DisplayRectangle.Size));
+                this.MiddleButton.OnSelectLogic = new UIEvent(() => GameScreenManager.CreateRestartControls(this, this.MiddleButton, this.TopButton.DisplayRectangle.TopLeft, new Vector2(0.0f, this.MiddleButton.DisplayRectangle.Size.Y), this.TopButton.DisplayRectangle.TopLeft - new Vector2(this.MiddleButton.DisplayRectangle.Size.X, 0.0f), this.MiddleButton.DisplayRectangle.Size));
             }
             this.MainMenuButton.OnSelectLogic = new UIEvent(() =>
             {
@@ -275,7 +275,7 @@ namespace CydeTia.GameStateManagement.Screens.UIScreens
                     leaderPop.Buttons["Friends"].OnSelectLogic = new UIEvent(() => GameScreenManager.CreateLeaderboardScreen(leaderPop, leaderPop.Buttons["Friends"], header + " (Friends)", MissionManager.GetLeaderboardName(), new InstanceMethod<Leaderboard>(l => l.RequestFriendLeaderboardEntries(0)), leaderboardMission, null));
                     leaderPop.Buttons[topLabel].OnSelectLogic = new UIEvent(() => GameScreenManager.CreateLeaderboardScreen(leaderPop, leaderPop.Buttons[topLabel], header + " (" + topLabel + ")", MissionManager.GetLeaderboardName(), new InstanceMethod<Leaderboard>(l => l.RequestLeaderboardEntries(0, StorageManager.MaxLeaderboardEntries, 0)), leaderboardMission, null));
                 });
-                leaderboardButton.OnSelectLogic = GameScreenManager.CreatePurchasePop((GameScreen)this, leaderboardButton);
+                leaderboardButton.OnSelectLogic = GameScreenManager.CreatePurchasePop(this, leaderboardButton);
             }
             uiCanvas.AddUIControl(0.825f, 0.825f, 0.175f, 0.175f, (UIControl)buttonGrid);
             // Focus goes to the top button unless it was disabled. This relies on Disable clearing
@@ -495,7 +495,7 @@ namespace CydeTia.GameStateManagement.Screens.UIScreens
                     GameScreenManager.CreatePopUp((GameScreen)this, (UIControl)null, 1f, false, this.TopButton, pos, new Vector2(0.0f, scale.Y), new Vector2(pos.X - scale.X, pos.Y), scale, "Confirm", "Cancel").Buttons["Confirm"].OnSelectLogic = new UIEvent(() => GameScreenManager.ActiveGameplayScreen.RemoveAndTransitionTo((GameScreen)MissionManager.CurrentMission.CreateNextScreen(true, false)));
                 }
             });
-            this.MiddleButton.OnSelectLogic = MissionManager.CreateChangeMissionPop((GameScreen)this, this.MiddleButton, 1f, 1f, 3, true, true);
+            this.MiddleButton.OnSelectLogic = MissionManager.CreateChangeMissionPop(this, this.MiddleButton, 1f, 1f, 3, true, true);
             // The middle button is left enabled only when this mission node offers more than one
             // mission to change to. Otherwise it is disabled.
             if (MissionManager.CurrentMission.GetMissionNode().MissionIDs.Count > 1)

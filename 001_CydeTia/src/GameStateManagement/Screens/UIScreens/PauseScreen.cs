@@ -6,6 +6,7 @@ using System.Linq;
 using Microsoft.Xna.Framework;
 using CydeTia.Audio;
 using CydeTia.GameStateManagement.Enums;
+using CydeTia.GameStateManagement.Screens.GameplayScreens;
 using CydeTia.GameStateManagement.Screens.UIScreens.HangerScreens;
 using CydeTia.GameStateManagement.Screens.UIScreens.TitleScreens;
 using CydeTia.GUI;
@@ -431,7 +432,7 @@ namespace CydeTia.GameStateManagement.Screens.UIScreens
             // Rebuilds the body only when the side popup is the active popup and fully on screen,
             // and only for changes involving a player-controlled entity. EByID must contain uid.
             if (SelectSidePop != null && SelectSidePop == GameScreenManager.ActivePopUp
-                && SelectSidePop.TransitionState == TransitionState.On && SelectSidePop.TransitionPosition == 1f
+                && SelectSidePop.TransitionState == ScreenTransitionState.Active && SelectSidePop.TransitionPosition == 1f
                 && ClientManager.EByID[uid].IsPlayerControlled)
             {
                 SelectSidePop.SetBody(CreateSelectSideBody());
@@ -820,7 +821,7 @@ namespace CydeTia.GameStateManagement.Screens.UIScreens
         public override void HandleInput()
         {
             //check Handled events, and make sure no popups are open
-            if (LayerTransitionState == TransitionState.On && GameScreenManager.PopUps.Count == 0)
+            if (LayerTransitionState == ScreenLayerTransitionState.Active && GameScreenManager.PopUps.Count == 0)
             {
                 if (!IsVisible)
                 {

@@ -192,8 +192,8 @@ namespace CydeTia.GameStateManagement.Screens.UIScreens
             var kb = MissionManager.FringeBenefits.Completed ? "dvorakBoard" : "qwertyBoard";
             (MainControl as UICanvas).AddUIControl(0.16f, 0, 0.4f, 0.32f, new UITexture(Content.Load<Texture2D>("Textures\\Images\\" + kb), Alignment.Center, true, true));
             (MainControl as UICanvas).AddUIControl(0.655f, 0.3685f, 0.188f, 0.53f, new UITextureGNoise(BlendState.Additive, Content.Load<Texture2D>("Textures\\Images\\shopProjection"),
-                DrawUtil.SetAlpha(WireframeTint, 1f), 1, 0.9f, dMix: 0.04f, tOffset: 1, gFrequency: 2, nFrequency: 2.12f, 
-                gAmplitude: 0.5f, typeString: "Turbulence", sOffset: 2f, scale: Alignment.Stretch, reverseOffset: true));
+                DrawUtil.SetAlpha(WireframeTint, 1f), 1, 0.9f, shiftSpeed: 0.04f, colorPower: 1, alphaPower: 2, lacunarity: 2.12f, 
+                gain: 0.5f, technique: "Turbulence", octaves: 2f, alignment: Alignment.Stretch, isBackground: true));
 
             if (ClientManager.SteamEnabled)
             {
@@ -781,7 +781,7 @@ namespace CydeTia.GameStateManagement.Screens.UIScreens
 
         public override void Update()
         {
-            if (TransitionState == TransitionStateType.Active && TransitionPosition == 1 &&
+            if (TransitionState == ScreenTransitionState.Active && TransitionPosition == 1 &&
                 ClientManager.TotalGameTimeSeconds - LastResearchUpdateTime >= 1)
             {
                 UpdateResearch();

@@ -3,6 +3,7 @@ using CydeTia.Audio;
 using CydeTia.Gameplay;
 using CydeTia.Gameplay.Abilities;
 using CydeTia.Gameplay.EventSystem;
+using CydeTia.Gameplay.Input;
 using CydeTia.GameStateManagement.Enums;
 using CydeTia.Graphics.Cameras;
 using CydeTia.GUI;

@@ -504,7 +504,7 @@ namespace CydeTia.GameStateManagement.Screens.UIScreens.HangerScreens
 
             // Ship cycling is blocked while the customize screen is at all visible or
             // transitioning. It also needs an active ship and at least one available hull.
-            if (CustomizeScreen.TransitionPosition == 0f && CustomizeScreen.TransitionState == TransitionState.Neutral
+            if (CustomizeScreen.TransitionPosition == 0f && CustomizeScreen.TransitionState == ScreenTransitionState.Active
                 && HullManager.ActiveShip != null && HullIDs.Count > 0)
             {
                 if (archetypeChange == 1)

@@ -212,7 +212,7 @@ namespace CydeTia.GameStateManagement.Screens.UIScreens.HangerScreens
                             Hull currentHull = HullManager.Hulls[hullID];
                             Color tint = DrawUtil.ArchetypeTints[currentHull.Archetype];
                             Color wTint = DrawUtil.SetAlpha(tint, 0.2f);
-                            UIDynamicWireframe hullModel = new UIDynamicWireframe(Alignment.Center, BlendType.Additive, wTint, wTint, currentHull.Model.Model, false);
+                            UIDynamicWireframe hullModel = new UIDynamicWireframe(Alignment.Center, BlendType.Additive, wTint, wTint, currentHull.Model.Model, false, Vector3.Zero, Vector3.Zero);
                             hullModel.Orientation = Matrix.CreateFromYawPitchRoll(0, -(float)Math.PI / 4, 0);
                             hullModel.AngularVelocities = new Vector3(0, HangarMainScreen.YRotationSpeed * 60f, 0);
                             //instantly set correct y rotation
@@ -244,7 +244,7 @@ namespace CydeTia.GameStateManagement.Screens.UIScreens.HangerScreens
                                     String description = HullManager.PrebuiltDescriptions[hullID];
                                     inspectCanvas.AddUIControl(0, 0, 1, 1, new UIScrollText(BlendType.Alpha, Alignment.Left, UIThemes.Dialogue, 0.03f, "- Unlocked at [" + MathUtil.AddCommasToNumber(HullManager.PrebuiltCosts[hullID]) + "] plex collected." + (description != "" ? "||" : "") + description));
 
-                                    UIDynamicWireframe inspectModel = new UIDynamicWireframe(Alignment.Center, BlendType.Additive, DrawUtil.SetAlpha(wTint, 0.075f), DrawUtil.SetAlpha(wTint, 0.075f), currentHull.Model.Model, false);
+                                    UIDynamicWireframe inspectModel = new UIDynamicWireframe(Alignment.Center, BlendType.Additive, DrawUtil.SetAlpha(wTint, 0.075f), DrawUtil.SetAlpha(wTint, 0.075f), currentHull.Model.Model, false, Vector3.Zero, Vector3.Zero);
                                     inspectModel.Orientation = Matrix.CreateFromYawPitchRoll(0, -(float)Math.PI / 4, 0);
                                     inspectModel.AngularVelocities = new Vector3(0, HangarMainScreen.YRotationSpeed * 60f, 0);
                                     // Same backdating as the grid thumbnails, so the inspected

@@ -736,7 +736,7 @@ namespace CydeTia.GameStateManagement.Screens.UIScreens.HudScreens
 
         if (open)
         {
-          DeathLogPop           =   GameScreenManager.CreateDeathLogScreen(this);
+          DeathLogPop           =   GameScreenManager.CreateDeathLogScreen(this, null);
           DeathLogPop.IsForegroundExclusive = true;
           // OnExitLogic clears the reference, so a new pop-up can open after this one closes.
           DeathLogPop.OnExitLogic += delegate()
@@ -1116,7 +1116,7 @@ namespace CydeTia.GameStateManagement.Screens.UIScreens.HudScreens
         Byte i = UIManager.ActiveLayerIndex;
         UIManager.ActiveLayerIndex = Instance.MainControl.LayerIndex;
 
-        HealthBarControls.Add(e.UID, new UIWorldCanvas(null, new UIWorldAttacher(new Vector2(1.75f * scale * 4.0f, 4.0f), e, newImplementation: true), false));
+        HealthBarControls.Add(e.UID, new UIWorldCanvas(null, new UIWorldAttacher(new Vector2(1.75f * scale * 4.0f, 4.0f), e), false));
 
         UIGrid shadow = new UIGrid(BlendType.Alpha, UIThemes.StandardThinBorder, 1, 1);
         shadow.SetForegroundColor(Color.Black);
@@ -1247,7 +1247,7 @@ namespace CydeTia.GameStateManagement.Screens.UIScreens.HudScreens
         Byte i                = UIManager.ActiveLayerIndex;
         UIManager.ActiveLayerIndex = Instance.MainControl.LayerIndex;
 
-        EnemyHealthBarControls.Add( e.UID, new UIWorldCanvas( null, new UIWorldAttacher( new Vector2( 1.75f * scale * 4.0f, 4.0f ), e, newImplementation: true ), true ) );
+        EnemyHealthBarControls.Add( e.UID, new UIWorldCanvas( null, new UIWorldAttacher( new Vector2( 1.75f * scale * 4.0f, 4.0f ), e ), true ) );
 
         UIGrid shadow = new UIGrid(BlendType.Alpha, UIThemes.StandardThinBorder, 1, 1);
         shadow.SetForegroundColor(Color.Black);

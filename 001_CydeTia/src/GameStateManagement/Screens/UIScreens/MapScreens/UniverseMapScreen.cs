@@ -250,7 +250,8 @@ namespace CydeTia.GameStateManagement.Screens.UIScreens.MapScreens
                 "solid",
                 "blank",
                 Color.Transparent,
-                null);
+                null,
+                1, 1);
 
             UIGrid right = new UIGrid(null,
                 new GridDefinition(PartitionType.Column, 1f),
@@ -268,7 +269,8 @@ namespace CydeTia.GameStateManagement.Screens.UIScreens.MapScreens
                 "solid",
                 "blank",
                 Color.Transparent,
-                null);
+                null,
+                1, 1);
 			
 			RadiusBar = new UIBar(Alignment.Left,
                 BlendType.Alpha,
@@ -582,7 +584,8 @@ namespace CydeTia.GameStateManagement.Screens.UIScreens.MapScreens
                     "solid",
                     "solid",
                     bg,
-                    null);
+                    null,
+                    1, 1);
 
             boxRows.AddUIControl(0, 0, border3);
 
@@ -1160,8 +1163,8 @@ namespace CydeTia.GameStateManagement.Screens.UIScreens.MapScreens
 			
 			// Progress along the current sector is measured by angle. The radius is lerped from it
 			// and clamped, so it never leaves the two node radii.
-			float sectorAngle = MathUtil.GetDirectionalAngleBetweenPoints(currentPos, nextPos);
-			float playerAngle = MathUtil.GetDirectionalAngleBetweenPoints(currentPos, PlayerDir);
+			float sectorAngle = MathUtil.GetDirectionalAngleBetweenPoints(currentPos, nextPos, 1);
+			float playerAngle = MathUtil.GetDirectionalAngleBetweenPoints(currentPos, PlayerDir, 1);
 			
 			float len = MathUtil.GetLerpAmount(0, sectorAngle, playerAngle);
 			
@@ -1202,7 +1205,7 @@ namespace CydeTia.GameStateManagement.Screens.UIScreens.MapScreens
 		
 		public override void HandleInput()
 		{
-			if (TransitionState != ScreenState.Visible)
+			if (TransitionState != ScreenTransitionState.Active)
 			{
 				return;
 			}

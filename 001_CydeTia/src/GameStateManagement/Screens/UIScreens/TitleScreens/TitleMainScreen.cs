@@ -98,7 +98,7 @@ namespace CydeTia.GameStateManagement.Screens.UIScreens.TitleScreens
         private int SelectedServerIndex;
 
         public TitleMainScreen(Mission activeMission = null, string errorMesssage = null)
-            : base("Title", 0.5f, 0.5f, 0.5f, 0.5f)
+            : base("Title", 0.5f, 0.5f, 0.5f, 0.5f, ScreenUpdatePriority.Always, ScreenInputPriority.IfFocused, true)
         {
             //dev
             IsVisibleInBackground = true;

@@ -104,7 +104,7 @@ namespace CydeTia.Graphics.ThreeDimensional.Models.Primitives
         /// at end. start and end must differ, or normalising the direction fails.
         /// </summary>
         public ConePrimitive(Vector3 start, Vector3 end, float radius, int divisions,
-                             byte scaleAbleNormals)
+                             byte scaleAbleNormals = 0)
         {
             this.Radius = radius;
             this.Divisions = divisions;

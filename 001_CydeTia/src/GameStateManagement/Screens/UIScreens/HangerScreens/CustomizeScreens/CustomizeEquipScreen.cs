@@ -157,7 +157,7 @@ namespace CydeTia.GameStateManagement.Screens.UIScreens.HangerScreens.CustomizeS
                     grid.AddUIControl(0, 0, new UIGraphic(Alignment.Center, BlendType.Additive, a.GetIcon(), AbilityManager.AbilityAlignmentColors[a.Alignment], AbilityManager.AbilityAlignmentColors[a.Alignment], null));
                 }
                 grid.AddUIControl(0, 1, new UILabel(BlendType.Additive, UIThemes.Standard, EquipmentManager.EquipmentByID[equipID].Name));
-                grid.AddUIControl(0, 2, new UIGraphic(Alignment.Center, BlendType.Additive, ((RankType)EquipmentManager.EquipmentByID[equipID].Rank).ToString(), UIManager.BorderColor, UIManager.HightlightColor, null));
+                grid.AddUIControl(0, 2, new UIGraphic(Alignment.Center, BlendType.Additive, EquipmentManager.EquipmentByID[equipID].Rank.ToString(), UIManager.BorderColor, UIManager.HightlightColor, null));
                 grid.AddUIControl(0, 3, new UILabel(BlendType.Additive, UIThemes.Standard, EquipmentManager.EquipmentByID[equipID].Size.ToString()));
                 EquippedControls.Add(grid);
                 grid.OnSelectLogic = delegate() {
@@ -200,7 +200,7 @@ namespace CydeTia.GameStateManagement.Screens.UIScreens.HangerScreens.CustomizeS
 
             // Scrolling here is deferred while a transition is running; OnTransitionInComplete
             // does it once the screen settles instead.
-            if (LayerTransitionState == LayerTransitionState.None) {
+            if (LayerTransitionState == Enums.ScreenLayerTransitionState.Active) {
                 EquippableControls.ScrollToLabel(LastEquippedName);
             }
 
@@ -325,7 +325,7 @@ namespace CydeTia.GameStateManagement.Screens.UIScreens.HangerScreens.CustomizeS
                 border.AddUIControl(0, 0, new UIGraphic(Alignment.Center, BlendType.Additive, a.GetIcon(), AbilityManager.AbilityAlignmentColors[a.Alignment], AbilityManager.AbilityAlignmentColors[a.Alignment], null));
             }
             border.AddUIControl(0, 1, new UILabel(BlendType.Additive, UIThemes.Standard, e.Name));
-            border.AddUIControl(0, 2, new UIGraphic(Alignment.Center, BlendType.Additive, ((RankType)e.Rank).ToString(), UIManager.BorderColor, UIManager.HightlightColor, null));
+            border.AddUIControl(0, 2, new UIGraphic(Alignment.Center, BlendType.Additive, e.Rank.ToString(), UIManager.BorderColor, UIManager.HightlightColor, null));
             border.AddUIControl(0, 3, new UILabel(BlendType.Additive, UIThemes.Standard, e.Size.ToString()));
             border.OnCursorOverDelegate = delegate() {
                 EquippableHeader.SetText("Equip " + e.Name);

@@ -92,7 +92,7 @@ namespace CydeTia.GameStateManagement.Screens.UIScreens.HangerScreens.CustomizeS
             Matrix[] transforms = playerShip.Hull.Model.OriginalTransforms;
             // The wireframe is drawn from the hull model's original bone transforms, so it matches
             // the node positions laid out over it.
-            HullWireframe = new UIDynamicWireframe(Alignment.Center, BlendType.Alpha, new Color(UIManager.BorderColor.R, UIManager.BorderColor.G, UIManager.BorderColor.B, 28), UIManager.HightlightColor, playerShip.Hull.Model.Model, false, Vector3.Zero, new Vector3(-.25f, 0f, 0f), true, true, null, "Wireframe", transforms);
+            HullWireframe = new UIDynamicWireframe(Alignment.Center, BlendType.Alpha, new Color(UIManager.BorderColor.R, UIManager.BorderColor.G, UIManager.BorderColor.B, (byte)28), UIManager.HightlightColor, playerShip.Hull.Model.Model, false, Vector3.Zero, new Vector3(-.25f, 0f, 0f), true, true, null, "Wireframe", transforms);
             
             // The lists are sized up front to the hull's node count. They are filled later, one
             // entry per node, in InitEquipNodeControls.
