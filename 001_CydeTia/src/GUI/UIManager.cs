@@ -634,7 +634,7 @@ namespace CydeTia.GUI
 
             if (GameScreenManager.CanRecieveCursorInput(currentControl))
             {
-                if (currentControl.OwningScreen == null || currentControl.OwningScreen.TransitionState == GameStateManagement.Enums.ScreenTransitionState.Active)
+                if (currentControl.OwningScreen == null || currentControl.OwningScreen.TransitionState == TransitionState.On)
                 {
                     if (currentControl.AlphaMultiplier != 0 && currentControl.DisplayRectangle.Size.X > DPadXScaleThreshold && currentControl.DisplayRectangle.Size.Y > DPadYScaleThreshold)
                     {
