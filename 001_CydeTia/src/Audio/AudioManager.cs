@@ -644,7 +644,7 @@ namespace CydeTia.Audio
         static void Game_Deactivated(object sender, EventArgs e)
         {
             if (ClientManager.Game != null)
-                if (OptionsManager.Strings[OptionsManager.AUDIO]["Mute On Losing Focus"] == OptionsManager.ON)
+                if (OptionsManager.Strings[OptionsManager.AUDIO]["Mute On Losing Focus"] == OptionsManager.CT_Normal)
                     MasterVolume.AddMultiplier(new PD_Lerp(1f, 0f, 1f, 0, 1f, null, () => { return !ClientManager.Game.IsActive; }, false));
         }
 

@@ -343,18 +343,18 @@ namespace CydeTia.GameStateManagement
 
                 // Refreshes the completed set before sorting, so the split between completed and
                 // not completed reflects the current state.
-                Pilot.UpdateAchievements();
+                Pilot.DoPendingAchievementCompletions();
 
                 List<UIControl> controls = new List<UIControl>();
 
-                List<Achievement> allAchievements = MissionManager.Achievements.Values.ToList();
+                List<Achievement> allAchievements = new List<Achievement>(Pilot.Achievements);
 
                 // Completed achievements come first, then the rest; each group is ordered by
-                // KeyName so the order is stable between openings.
+                // Name so the order is stable between openings.
                 allAchievements.Sort((a, b) =>
                     {
-                        bool aCompleted = Pilot.CompletedAchievements.Contains(a.KeyName);
-                        bool bCompleted = Pilot.CompletedAchievements.Contains(b.KeyName);
+                        bool aCompleted = a.IsCompleted;
+                        bool bCompleted = b.IsCompleted;
 
                         int result = 0;
 
@@ -363,7 +363,7 @@ namespace CydeTia.GameStateManagement
 
                         if (result == 0)
                         {
-                            result = a.KeyName.CompareTo(b.KeyName);
+                            result = a.Name.CompareTo(b.Name);
                         }
 
                         return result;
@@ -377,7 +377,7 @@ namespace CydeTia.GameStateManagement
                 {
                     // Completed entries show name and description inside a "Completed" switch; the
                     // others show only the description.
-                    if (Pilot.CompletedAchievements.Contains(a.KeyName))
+                    if (a.IsCompleted)
                     {
                         controls.Add(UIRenderer.CreateSwitch(null, "Completed", null, true,
                             new UIControl[]

@@ -447,7 +447,7 @@ namespace CydeTia.GameStateManagement
                 canvas.OnCursorOverDelegate =
                     () =>
                     {
-                        bottomRightEquipNodeLabel.SetText(EquipTypeManager.EquipNodeNames[id]);
+                        bottomRightEquipNodeLabel.SetText(EquipTypeManager.EquipNodeLabels[id]);
                     };
                 hit.OnCursorOutDelegate =
                     () =>

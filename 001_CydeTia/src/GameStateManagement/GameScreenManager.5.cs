@@ -20,6 +20,7 @@ using CydeTia.Networking.Helpers;
 using CydeTia.Gameplay.Entities.Ships;
 using CydeTia.Gameplay.EventSystem;
 using CydeTia.Graphics.ThreeDimensional.ParticleSystem;
+using Particles = CydeTia.Graphics.ThreeDimensional.ParticleSystem.Particles;
 
 namespace CydeTia.GameStateManagement
 {

@@ -375,7 +375,7 @@ namespace CydeTia.GameStateManagement
                 // Entries whose start and end times differ by less than epsilon print one value,
                 // seconds before death of the start time; wider entries print a range from end to
                 // start, e.g. death at 10.0, X = 7.5, Y = 8.0 gives "2-2.5".
-                item += (timeTuple.Y - timeTuple.X < epsilon ? ((player.TimeOfDeath - timeTuple.X).RoundToNearestMultipleOf(epsilon).ToString("0.##")) : ((player.TimeOfDeath - timeTuple.Y).RoundToNearestMultipleOf(epsilon)).ToString("0.##") + "-" + (player.TimeOfDeath - timeTuple.X).RoundToNearestMultipleOf(epsilon).ToString("0.##"));
+                item += (timeTuple.Y - timeTuple.X < epsilon ? (MathUtil.RoundToNearestMultipleOf(player.TimeOfDeath - timeTuple.X, epsilon).ToString("0.##")) : (MathUtil.RoundToNearestMultipleOf(player.TimeOfDeath - timeTuple.Y, epsilon)).ToString("0.##") + "-" + MathUtil.RoundToNearestMultipleOf(player.TimeOfDeath - timeTuple.X, epsilon).ToString("0.##"));
                 item += " secs)";
                 // create a label from th eitem
                 UIShadowedLabel label = new UIShadowedLabel(Alignment.Left, BlendType.Alpha, UIThemes.Standard.Font, UIThemes.Standard.TextTint, UIThemes.Standard.TextHighlight, item, false, screen);

@@ -43,7 +43,7 @@ namespace CydeTia.GameStateManagement
                 .SetTransitionEdges();
             // Buying deducts the template's cost, marks it unlocked and owned, then saves both the
             // pilot and the hull unlock data so the purchase survives a restart.
-            HangerMainUIScreen.PrebuiltBuyScreen.Buttons["Buy"].OnSelectLogic = (p) =>
+            HangerMainUIScreen.PrebuiltBuyScreen.Buttons["Buy"].OnSelectLogic = () =>
             {
                 // No check on the pilot's balance happens here, so a caller must only offer this
                 // popup when the cost can be paid.
@@ -78,7 +78,7 @@ namespace CydeTia.GameStateManagement
         {
             // NUMBER boards show scores with thousands separators, while any other display type
             // treats the score as a count of seconds.
-            var scoreToString = new ConvertDelegate<int, string>(s => data.Display == ELeaderboardDisplayType.NUMBER ? s.AddCommasToNumber() : s.ConvertSeconds());
+            var scoreToString = new ConvertDelegate<int, string>(s => data.Display == ELeaderboardDisplayType.NUMBER ? MathUtil.AddCommasToNumber(s) : MathUtil.ConvertSeconds(s));
             var displayLogic = new InstanceMethod<List<LeaderboardEntry>>((List<LeaderboardEntry> l) =>
             {
                 // The entries arrive asynchronously, so if another popup has taken the top of the

@@ -48,7 +48,7 @@ namespace CydeTia.GameStateManagement {
 
             pop.Buttons["Search"].SetText("Search: " + StorageManager.WorkshopSearchStrings[(GWorkshopEnumerationType)OptionsManager.Numbers["System"]["Workshop Search"]]);
 
-            HookTemplateSorting(filesList, headers);
+            HookTemplateSorting(filesList, headers[0], headers[1], headers[2], headers[3]);
 
             InstanceMethod<List<UserGeneratedContent.PublishedFile>> filesUpdated = l => {
                 List<UIControl> controls = new List<UIControl>();

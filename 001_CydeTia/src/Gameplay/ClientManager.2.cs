@@ -274,7 +274,7 @@ namespace CydeTia.Gameplay
             // Hostage entities are refreshed on the frame whose index equals Spectator.
             if (StealthFactionUpdateIndex == (int)FactionType.Spectator)
             {
-                entities = Entities[(FactionType)((byte)FactionType.Hostage)];
+                entities = Entities[(FactionType)((byte)FactionType.FreeLancers)];
                 for (int i = 0; i < entities.Count; i++)
                     entities[i].UpdateStealthAmounts(stealthEase);
             }

@@ -42,7 +42,7 @@ namespace CydeTia.Gameplay
         {
             // The owner must still be in EByID. A missing UID throws KeyNotFoundException.
             Entity enemyEntity = EByID[ability.OwnerUID];
-            Ray ray = new Ray(ability.ActivationPosition, ability.ActivationDirection);
+            RectangleRay ray = new RectangleRay(ability.ActivationPosition, ability.ActivationDirection, length, width);
 
             RectangleRay rectRay = new RectangleRay()
             {
@@ -752,7 +752,7 @@ namespace CydeTia.Gameplay
             {
                 if (isLocal == true && NetManager.ShouldWritePackets == 1)
                 {
-                    NetManager.Writer.Write((byte)NetMessageType.EntityDeath);
+                    NetManager.Writer.Write((byte)PacketType.EntityDeath);
                     NetManager.Writer.Write(uid);
                 }
             }
@@ -788,7 +788,7 @@ namespace CydeTia.Gameplay
             // Write Packet.
             if (NetManager.ShouldWritePackets == 1)
             {
-                NetManager.Writer.Write((byte)NetMessageType.EntitySwitch);
+                NetManager.Writer.Write((byte)PacketType.EntitySwitch);
                 NetManager.Writer.Write(existingEntity.UID);
                 NetManager.Writer.Write(newEntity.UID);
             }

@@ -153,7 +153,7 @@ namespace CydeTia.Gameplay
 
         public static void WriteClientEntityUpdatePacket()
         {
-            NetManager.ClientUpdateWriter.Write((byte)PacketType.EntityUpdate);
+            NetManager.ClientUpdateWriter.Write((byte)PacketType.ClientEntityUpdate);
 
             NetManager.ClientUpdateWriter.Write(TotalGameTimeSeconds);
 
@@ -254,7 +254,7 @@ namespace CydeTia.Gameplay
 
             for (int i = 0; i < ClientIDEntities[LocalClientID].Count; ++i)
             {
-                NetManager.PrefixPacketSizeToWriterDynamic(ClientIDEntities[LocalClientID][i].WriteCreationPacket, NetManager.RIOWriter);
+                NetManager.PrefixPacketSizeToWriterDynamic(() => { ClientIDEntities[LocalClientID][i].WriteCreationPacketWithoutHeader(NetManager.RIOWriter); }, NetManager.RIOWriter);
             }
 
             ushort fieldCount = 0;

@@ -2,6 +2,7 @@
 using Microsoft.Xna.Framework;
 using CydeTia.Audio;
 using CydeTia.Gameplay.Entities;
+using CydeTia.Gameplay.EventSystem;
 using CydeTia.Gameplay.Factions;
 using CydeTia.Gameplay.Items;
 using CydeTia.Gameplay.Managers;

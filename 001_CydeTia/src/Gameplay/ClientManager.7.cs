@@ -32,6 +32,7 @@ using CydeTia.Gameplay.Entities;
 using CydeTia.Gameplay.Entities.Ships;
 using CydeTia.Gameplay.Factions;
 using CydeTia.Gameplay.Abilities;
+using CydeTia.Gameplay.Input;
 
 using CydeTia.GameStateManagement;
 using CydeTia.GameStateManagement.Screens;
@@ -384,7 +385,7 @@ namespace CydeTia.Gameplay
 			// facing and thrust; values above 0.9 also turn on the main emitter. The perpendicular
 			// dot gives the strafe amount.
 			float strafingOrBackpedalingHolderA = (float)Math.Sqrt(Math.Abs(Vector2.Dot(e.SimulationState.FaceDirection, d)));
-			float strafingOrBackpedalingHolderB = Vector2.Dot(MathUtil.RotateVector2(e.SimulationState.FaceDirection), d);
+			float strafingOrBackpedalingHolderB = Vector2.Dot(MathUtil.RotateVector2(e.SimulationState.FaceDirection, MathHelper.PiOver2), d);
 			(e as Ship).ForceEngineEmitters(strafingOrBackpedalingHolderA, strafingOrBackpedalingHolderA > 0.9f ? 1 : 0, 0.0f, strafingOrBackpedalingHolderB);
 
             #endregion
@@ -398,7 +399,7 @@ namespace CydeTia.Gameplay
 					// Releasing the modifier resets a 0.25 s window. Once the key has been held
 					// past that window, the local ship's archetype abilities are excluded from the
 					// mission's ability check.
-					if (SKeyboard.GetKey("Archetype Modifier").WrapperState == PrimaryButtonState.Up)
+					if (SKeyboard.GetKey("Archetype Modifier").WrapperState == ButtonWrapperState.Released)
 					{
 						Scroll_ArchetypeTime = 0.25f;
 					}

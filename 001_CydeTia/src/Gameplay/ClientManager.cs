@@ -486,7 +486,7 @@ namespace CydeTia.Gameplay
                                                                                        });
 
             Obstacle.Materials[ObstacleMaterialType.DamageBumper] = new ObstacleMaterial(1f, 1f, 5f,
-                                                                                         SBType.Boundary_Obstacle,
+                                                                                         SBType.Ability,
                                                                                          "damageBumper",
                                                                                          0.5f, 1f,
                                                                                          0, 0.5f,
@@ -496,7 +496,7 @@ namespace CydeTia.Gameplay
                                                                                                  BurstDataManager.E_Barrier
                                                                                              });
             Obstacle.Materials[ObstacleMaterialType.BouncyBumper] = new ObstacleMaterial(1f, 1f, 0f,
-                                                                                         SBType.Boundary_Obstacle,
+                                                                                         SBType.Ability,
                                                                                          "barrier",
                                                                                          0.5f, 1f,
                                                                                          0, 0.5f,
@@ -506,7 +506,7 @@ namespace CydeTia.Gameplay
                                                                                                  BurstDataManager.E_Barrier
                                                                                              });
             Obstacle.Materials[ObstacleMaterialType.StickyBumper] = new ObstacleMaterial(0.1f, 0.1f, 0.25f,
-                                                                                         SBType.Boundary_Obstacle,
+                                                                                         SBType.Ability,
                                                                                          "stickyBumper",
                                                                                          0.5f, 1f,
                                                                                          0, 0.5f,
@@ -516,7 +516,7 @@ namespace CydeTia.Gameplay
                                                                                                  BurstDataManager.E_Barrier
                                                                                              });
             Obstacle.Materials[ObstacleMaterialType.SafeBumper] = new ObstacleMaterial(0.5f, 0.6666f, 0f,
-                                                                                       SBType.Boundary_Obstacle,
+                                                                                       SBType.Ability,
                                                                                        "barrier",
                                                                                        0.5f, 1f,
                                                                                        0, 0.5f,
@@ -526,7 +526,7 @@ namespace CydeTia.Gameplay
                                                                                                BurstDataManager.E_Barrier
                                                                                            });
             Obstacle.Materials[ObstacleMaterialType.SmoothElastic] = new ObstacleMaterial(1f, 0.75f, 0f,
-                                                                                          SBType.Boundary_Obstacle,
+                                                                                          SBType.Ability,
                                                                                           "barrier",
                                                                                           0.5f, 1f,
                                                                                           0, 0.5f,
@@ -566,7 +566,7 @@ namespace CydeTia.Gameplay
                                                                                             BurstDataManager.E_Sparks
                                                                                         });
             Obstacle.Materials[ObstacleMaterialType.EMParticle] = new ObstacleMaterial(1f, 1f, 0f,
-                                                                                       SBType.Impact, "impact",
+                                                                                       SBType.Rostrum, "impact",
                                                                                        1f, 0.85f,
                                                                                        1, 0.2f,
                                                                                        Color.White,

@@ -165,6 +165,15 @@ namespace CydeTia.Gameplay
         private static string VoteCalledCue = "vote"; private static string VotePassedCue = "infoSelect"; private static string VoteFailedCue = "infoSelect"; private static string VoteSentCue = "infoSelect";
         private static float VoteResultTime = 5f;
 
+        /// <summary>
+        /// UI cues of the join and leave messages; a member's name is its cue name.
+        /// </summary>
+        public enum SoundNames
+        {
+            playerJoin,
+            playerLeave
+        }
+
         public static Queue<string> GlobalChatLog = new Queue<string>();
         public static Queue<string> TeamChatLog = new Queue<string>();
         public static Dictionary<int, Queue<string>> PrivateChatLogs = new Dictionary<int, Queue<string>>();
@@ -1038,7 +1047,7 @@ namespace CydeTia.Gameplay
                                 case PausePacketType.Command:
                                     {
                                         if (pause != SmartPaused)
-                                            AudioManager.PlaySound(SBType.RelativeGlobal, SmartPaused ? "unpause" : "pause");
+                                            AudioManager.PlaySound(SBType.UI, SmartPaused ? "unpause" : "pause");
                                         SmartPaused = pause;
 
                                         if (pause)
@@ -2054,7 +2063,7 @@ namespace CydeTia.Gameplay
                         break;
                     }
             }
-            return q.Clone<string>();
+            return new Queue<string>(q);
         }
 
         public static Color GetChatTint(ChatType type)

@@ -54,7 +54,7 @@ namespace CydeTia.Networking
 
                 e.ActivateNetworkedAbility(AbilityID, ClientManager.TotalGameTimeSeconds - CreationTime + Latency);
 
-                e.Abilities[AbilityID].CurrentPayload = (byte)Math.Max(e.Abilities[AbilityID].CurrentPayload, 0);
+                e.Abilities[AbilityID].CurrentPayload = (byte)Math.Max(e.Abilities[AbilityID].CurrentPayload - 1, 0);
 
 
                 NetManager.Reader = tempReader;

@@ -1279,7 +1279,7 @@ namespace CydeTia.Gameplay.Abilities
             // Charging abilities do not send this packet here.
             if (NetManager.ShouldWritePackets == 1 && ChargingAbility == null)
             {
-                NetManager.Writer.Write((byte)PacketType.Ability);
+                NetManager.Writer.Write((byte)PacketType.AbilityActivation);
                 NetManager.Writer.Write(OwnerUID);                                                              //OwnerUID
                 NetManager.Writer.Write(ID);                                                                    //ID
                 // The custom data is prefixed with its size, so a reader can skip an ability's
@@ -1415,7 +1415,7 @@ namespace CydeTia.Gameplay.Abilities
             // equals Cooldown.
             if (NetManager.ShouldWritePackets == 1 && TotalHits > 0 && CooldownRemaining != Cooldown)
             {
-                NetManager.Writer.Write((byte)PacketType.AbilityTickHit);
+                NetManager.Writer.Write((byte)PacketType.AbilityHit);
                 NetManager.Writer.Write(OwnerUID);
                 NetManager.Writer.Write(ID);
                 NetManager.PrefixPacketSizeToWriterDynamic(WriteOnActivateHitPacket, NetManager.Writer);

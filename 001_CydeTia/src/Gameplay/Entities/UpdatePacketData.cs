@@ -75,7 +75,7 @@ namespace CydeTia.Gameplay.Entities
       {
         // Set this to prevent repeated requests at the same game time
         TimeOfLastSynchRequest = ClientManager.TotalGameTimeSeconds;
-        NetManager.Writer.Write((byte)PacketType.RemoteUpdateEntitySynchRequest);
+        NetManager.Writer.Write((byte)PacketType.SynchReq);
         NetManager.Writer.Write(e.UID);
       }
     }

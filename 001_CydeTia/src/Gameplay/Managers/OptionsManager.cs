@@ -90,6 +90,7 @@ namespace CydeTia.Gameplay.Managers
         public const string GenerateBackgrounds = "Generate Backgrounds";
 
         //Audio
+        public const string AUDIO = "Audio";
         public const string MuteOnFocusLost = "Mute On Losing Focus";
 
         //Gameplay

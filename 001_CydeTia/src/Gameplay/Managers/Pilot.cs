@@ -123,6 +123,16 @@ namespace CydeTia.Gameplay.Managers
         public static Dictionary<string, string> Strings;
 
         /// <summary>
+        /// True until the pilot closes the hangar's hull tutorial with "Don't Show Again"; kept
+        /// in Bools under Tut_Hangar, which is set once the tutorial is done with.
+        /// </summary>
+        public static bool ShowSelectTutorial
+        {
+            get { return !Bools[Tut_Hangar]; }
+            set { Bools[Tut_Hangar] = !value; }
+        }
+
+        /// <summary>
         /// Mission, then bonus, then difficulty index, then the players recorded for that
         /// completion. Save and Load both walk this nesting in the same order.
         /// </summary>
@@ -249,7 +259,7 @@ namespace CydeTia.Gameplay.Managers
             
             foreach (string name in MapManager.MissionNodes.Keys)
             {
-                if ((MapManager.MissionNodes[name].Type == MissionType.CAMPAIGN) && ValidMissionNodeForCompletion(MapManager.MissionNodes[name]))
+                if ((MapManager.MissionNodes[name].Type == MissionNodeType.Story) && ValidMissionNodeForCompletion(MapManager.MissionNodes[name]))
                 {
                     // Counted once here. Later missions added to the node do not change the target
                     // for this achievement.
@@ -1114,7 +1124,7 @@ namespace CydeTia.Gameplay.Managers
             {
                 Pilot.Strings[Pilot.S_LastPlayedMission] = mission.LegacyName;
             }
-            if (mission.GetMissionNode().Type == MissionType.CAMPAIGN)
+            if (mission.GetMissionNode().Type == MissionNodeType.Story)
             {
                 Pilot.Strings[Pilot.S_LastPlayedStoryMission] = mission.LegacyName;
             }

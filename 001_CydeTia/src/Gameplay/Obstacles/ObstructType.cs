@@ -10,6 +10,7 @@ namespace CydeTia.Gameplay.Obstacles
         Laser,
         Projectile,
         Teleport,
-        Pathfinding
+        Pathfinding,
+        All
     }
 }

@@ -123,7 +123,7 @@ namespace CydeTia.Networking.Helpers
 
         public virtual void End(VoteState state)
         {
-            NetManager.RIOWriter.Write((byte)RIOCommand.VoteEnd);
+            NetManager.RIOWriter.Write((byte)PacketType.Vote);
             NetManager.RIOWriter.Write((byte)state);
             NetManager.RIOWriter.Write((byte)this.Type);
             this.WriteData(NetManager.RIOWriter);

@@ -373,7 +373,7 @@ namespace CydeTia.Networking.SmartClasses
                 // broadcasts once on its first qualifying frame.
                 if (res != LastPauseState)
                 {
-                    NetManager.RIOWriter.Write((byte)NetManager.GameMethods.SetPausedBCast);
+                    NetManager.RIOWriter.Write((byte)PacketType.Pause);
                     NetManager.RIOWriter.Write((byte)1);
                     NetManager.RIOWriter.Write(res == PauseState.Paused);
                     NetManager.SendRIODataAll(0);
@@ -535,9 +535,9 @@ namespace CydeTia.Networking.SmartClasses
             int id = peer.Id;
             border.OnSelectLogic = (UIEvent)delegate
             {
-                InputManager.ShowKeyboardWithLog(ChatType.poke, id, border.OwningScreen, border,
+                InputManager.ShowKeyboardWithLog(ChatType.Private, id, border.OwningScreen, border,
                         "Send Private Message To [" + (PeersByID.ContainsKey(id) ? PeersByID[id].Gamertag : "N/A") + "]",
-                        (StringInDelegate)delegate(string s) { NetManager.SendChat(ChatType.poke, s, PeersByID.ContainsKey(id) ? PeersByID[id] : null); }, "", 64, true, openedByGamepad);
+                        (StringInDelegate)delegate(string s) { NetManager.SendChat(ChatType.Private, s, PeersByID.ContainsKey(id) ? PeersByID[id] : null); }, "", 64, true, openedByGamepad);
             };
             return border;
         }

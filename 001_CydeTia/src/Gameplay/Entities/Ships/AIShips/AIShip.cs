@@ -2198,7 +2198,7 @@ namespace CydeTia.Gameplay.Entities.Ships.AIShips
 
                 if (NetManager.ShouldWritePackets == 1)
                 {
-                    NetManager.Writer.Write((byte)PacketType.ChangeStealth);//Entity uid, owner, float time internally written as ushort float (32 -> 16 bits, previously, and internally, 16 -> 5)
+                    NetManager.Writer.Write((byte)PacketType.AIDecoy);//Entity uid, owner, float time internally written as ushort float (32 -> 16 bits, previously, and internally, 16 -> 5)
                     NetManager.Writer.Write(UID);
                     NetManager.Writer.Write(decoy.OwnerUID);
                     // The time is sent as a half-precision float, so the receiver gets a rounded

@@ -415,8 +415,8 @@ namespace CydeTia.Gameplay.Entities.Ships.AIShips.SuperEntities
         {
             if (NetManager.ShouldWritePackets == 1)
             {
-                // The SuperDeath packet holds the type byte, the UID and the seed.
-                NetManager.Writer.Write((byte)PacketType.SuperDeath); NetManager.Writer.Write(UID);
+                // The SuperEntityDeath packet holds the type byte, the UID and the seed.
+                NetManager.Writer.Write((byte)PacketType.SuperEntityDeath); NetManager.Writer.Write(UID);
                 NetManager.Writer.Write((short)DeathSeed);
             }
         }
