@@ -375,18 +375,11 @@ namespace CydeTia.GameStateManagement
 
                 foreach (Achievement a in allAchievements)
                 {
-                    // Completed entries show name and description inside a "Completed" switch; the
-                    // others show only the description.
+                    // Completed entries show name and description marked "Completed"; the others
+                    // show only the description.
                     if (a.IsCompleted)
                     {
-                        controls.Add(UIRenderer.CreateSwitch(null, "Completed", null, true,
-                            new UIControl[]
-
-                     { new UILabel(a.Name + ": " + a.Description)
-
-                     
-                     }
-                                ));
+                        controls.Add(new UILabel("[Completed] " + a.Name + ": " + a.Description));
                     }
                     else
                     {

@@ -59,13 +59,12 @@ namespace CydeTia.GameStateManagement
 
             if (autoTransToAbility)
             {
-                // This runs once the pop-up has fully transitioned in. It selects grid cell
-                // [0][1], so it relies on the equipment info panel keeping that entry at that
-                // position.
+                // This runs once the pop-up has fully transitioned in, and opens the ability info
+                // of the equipment info panel.
                 if (EquipmentManager.EquipmentByID[id].ShouldAutoTransitionToAbilityInfo())
                     eqInspect.OnTransitionInCompleteLogic = new VoidDelegate(() =>
                     {
-                        ((UIGrid)((UIPanel)eqInspect.MainControl).ContainedControl).GridEntries[0][1].OnSelectLogic.Activate();
+                        (eqInspect.Body as UIEquipmentInfo).AbilityName.OnInspection();
                     });
             }
 

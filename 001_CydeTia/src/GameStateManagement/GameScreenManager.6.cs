@@ -312,11 +312,7 @@ namespace CydeTia.GameStateManagement {
 
 		public static UIEvent CreateTemplateSearch(UIGameScreen screen, UIControl creator, Hull h) {
 			return new UIEvent(() => {
-				// Search arguments are set before the transition so the search menu can read the
-				// screen and hull when it opens.
-				SearchPop.SearchArguments = new SearchArgs(screen, h);
-				GameScreenManager.MouseForceOver(true);
-				screen.Manager.ForceTransitionOn(GameStateBank.Menu.SearchForTemplateMenu);
+				OpenTemplateSearchScreen(screen, creator, h);
 			});
 		}
 		#endregion

@@ -41,22 +41,11 @@ namespace CydeTia.GameStateManagement
         {
             HangerMainUIScreen.PrebuiltBuyScreen = CreatePopUp(screen, HangerMainUIScreen.CreateTemplateBuyBody(template, screen), buttonRatio, true, creator, displayRect, "Buy", "Cancel")
                 .SetTransitionEdges();
-            // Buying deducts the template's cost, marks it unlocked and owned, then saves both the
-            // pilot and the hull unlock data so the purchase survives a restart.
+            // Buying asks for confirmation over this popup's Buy button, then charges the missing
+            // parts, unlocks the template and saves (DisplayPrebuiltHullBuyPopup).
             HangerMainUIScreen.PrebuiltBuyScreen.Buttons["Buy"].OnSelectLogic = () =>
             {
-                // No check on the pilot's balance happens here, so a caller must only offer this
-                // popup when the cost can be paid.
-                AudioManager.PlaySound(SBType.UI, UISoundBoard.PurchaseSound);
-                Pilot.AdjustPlex(-template.Cost);
-                template.Unlocked = true;
-                template.Owned = true;
-                Pilot.Save();
-                HullManager.SaveUnlockData();
-                // ChainBack is set before Back so closing the buy popup also closes the screen
-                // beneath it.
-                HangerMainUIScreen.PrebuiltBuyScreen.ChainBack = true;
-                HangerMainUIScreen.PrebuiltBuyScreen.Back();
+                DisplayPrebuiltHullBuyPopup(template);
             };
             // PrebuiltBuyScreen is cleared on exit however the popup closes, so a stale popup is
             // never reused.
