@@ -271,7 +271,7 @@ namespace CydeTia.Gameplay
             for (int i = 0; i < entities.Count; i++)
                 entities[i].UpdateStealthAmounts(stealthEase);
 
-            // Hostage entities are refreshed on the frame whose index equals Spectator.
+            // FreeLancers entities are refreshed on the frame whose index equals Spectator.
             if (StealthFactionUpdateIndex == (int)FactionType.Spectator)
             {
                 entities = Entities[(FactionType)((byte)FactionType.FreeLancers)];

@@ -97,7 +97,7 @@ namespace CydeTia.Gameplay.Missions
 
             ZombieOnline = CreateZombieSurvival("Zombie Survival (Coop)", false, NetMatchStartTime);
             ZombieOnline.Name = "Zombie Survival";
-            ZombieOnline.NetData = new NetGameData(ScenarioType.WaveSurvival, MultiplayerType.Coop, 8, FactionType.Runners);
+            ZombieOnline.NetData = new NetGameData(ScenarioType.Survival, MultiplayerType.Coop, 8, FactionType.Runners);
             ZombieOnline.AICommandsEnabled = true;
 
             // This one byte sets both the deathmatch's per-player value and the NetData player
@@ -128,7 +128,7 @@ namespace CydeTia.Gameplay.Missions
             float maxWaves = NetMatchStartTime;
 
             WaveOnline = CreateWaveSurvivalMission("Wave Survival", false, 4, 4, 5, 5, maxWaves);
-            WaveOnline.NetData = new NetGameData(ScenarioType.WaveSurvival, MultiplayerType.Coop, 4, FactionType.Runners);
+            WaveOnline.NetData = new NetGameData(ScenarioType.Survival, MultiplayerType.Coop, 4, FactionType.Runners);
             WaveOnline.AuxBaysActive = true;
             WaveOnline.KillStreaksEnabled = true;
             WaveOnline.BGTypeOffset = 0.1f;
@@ -229,7 +229,7 @@ namespace CydeTia.Gameplay.Missions
             // starts with.
             MultiplayerTeaser = CreateWaveSurvivalMission("Multiplayer Teaser", false, 4, 4, 5, 5, maxWaves, Mercury);
             MultiplayerTeaser.HullSelect = HullSelectType.Predetermined;
-            MultiplayerTeaser.NetData = new NetGameData(ScenarioType.WaveSurvival, MultiplayerType.Coop, 3, FactionType.Runners) {
+            MultiplayerTeaser.NetData = new NetGameData(ScenarioType.Survival, MultiplayerType.Coop, 3, FactionType.Runners) {
                 IsVisible = false,
             };
             MultiplayerTeaser.AuxBaysActive = true;
