@@ -953,9 +953,9 @@ namespace CydeTia.Gameplay.Abilities
             //M_ZeroStop
             M_ZeroStop.Description = delegate
             {
-                // CDReductionRatio is the share of cooldown kept, so the percent shown is 1 −
+                // ZeroStop.CooldownMultiplier is the share of cooldown kept, so the percent shown is 1 −
                 // ratio. For example, a ratio of 0.7 shows as 30 percent reduced.
-                return "Come to an instant and complete stop.|Your acceleration is boosted for " + M_ZeroStop.Duration + " seconds.|All movement abilities on cooldown have their remaining cooldown reduced by " + MathUtil.ToPercent(1 - M_ZeroStop.CDReductionRatio, GlassCannonNerf) + " percent.";
+                return "Come to an instant and complete stop.|Your acceleration is boosted for " + M_ZeroStop.Duration + " seconds.|All movement abilities on cooldown have their remaining cooldown reduced by " + MathUtil.ToPercent(1 - ZeroStop.CooldownMultiplier, GlassCannonNerf) + " percent.";
             };
             M_ZeroStop.FlavorText = "Any runner will tell you: stopping is only good if you can go again.";
             //M_TheRocket

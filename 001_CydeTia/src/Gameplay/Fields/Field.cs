@@ -111,6 +111,18 @@ namespace CydeTia.Gameplay.Fields
 			Update();
 		}
 
+		/// <summary>
+		/// A dynamic field on target with no cone, emitter, sound or effects.
+		/// </summary>
+		public Field(FieldType type, bool canHitImmovable, bool intersectOnlyAtEdge,
+					 ushort ownerUID, ushort abilityID,
+			         float duration, float radius, int isDisabledOnOwnerDeath,
+			         IAnimated target)
+			: this(type, canHitImmovable, intersectOnlyAtEdge, ownerUID, abilityID, duration, radius, isDisabledOnOwnerDeath,
+				   target, null, null, null, Color.White, "")
+		{
+		}
+
 		public void AddFieldEffect(FieldEffect fieldEffect)
 		{
 			// Effects added here join the category lists but get no timer slot, so they only run

@@ -210,7 +210,7 @@ namespace CydeTia.Graphics.PostProcessing
 
         public GameModelAfterImage AddAfterImage(GameModel model,
                                         Vector3 position, Vector3 orientation,
-                                        Vector3 velocity, float lifetime, float alphaPower, bool drawsDepth,
+                                        Vector3 velocity, float lifetime, float alphaPower = 1, bool drawsDepth = false,
                                         float startAlpha = 1)
         {
             if (model == null)

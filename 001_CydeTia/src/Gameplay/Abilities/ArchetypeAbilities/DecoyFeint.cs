@@ -130,10 +130,10 @@ namespace CydeTia.Gameplay.Abilities.ArchetypeAbilities
             {
                  // Forward: the ship dashes by Thrust over mass and a stationary image lasting
                  // five times Duration stays behind.
-                 user.ApplyAbruptImpulse(this, NetworkActivationTime, OwnerUID, ActivationDirection * Thrust * user.Statistics.Mass.MaxReciprocal, scale: 1, forceApplicationPosition: ActivationPosition);
+                 user.ApplyAbruptImpulse(this, NetworkActivationTime, OwnerUID, ActivationDirection * Thrust * user.Statistics.Mass.MaxReciprocal, position: ActivationPosition);
                 float potencyCopy = Potency;
                 ClientManager.AddAIDecoy(OwnerUID, TransperencyAndDistortionManager.Instance.AddAfterImage(user.GetGameModel(), MathUtil.ToV3(ActivationPosition), new Vector3(0, user.SimulationState.Rotation, 0), Vector3.Zero, Duration * 5, 0.5f, true, 1), .8f, 0.5f, potencyCopy);
-                AudioManager.PlaySmartSound3D(SBType.Ability, "haunt", user, scale: 1);
+                AudioManager.PlaySmartSound3D(SBType.Ability, "haunt", user, distanceMultiplier: 1);
             }
             else
             {
@@ -149,14 +149,14 @@ namespace CydeTia.Gameplay.Abilities.ArchetypeAbilities
                 user.SimulationState.Position = MathUtil.ToV3(ActivationPosition);
                 user.ShouldSkipReadingNextUpdatePacket++; //no need to increment it more than once since readings are sequential
 
-                AudioManager.PlaySmartSound3D(SBType.Ability, "haunt", Decoy, scale: 1);
+                AudioManager.PlaySmartSound3D(SBType.Ability, "haunt", Decoy, distanceMultiplier: 1);
             }
 
             // Remaining duration subtracts the caster's latency so states end together across
             // clients.
             durationLeft = Duration - NetManager.GetAccurateLatency(OwnerUID, NetworkActivationTime);
 
-            ParticleCreator.Burst(ActivationPosition, Vector2.Zero, BurstDataManager.E_DistortSphere, Color.White, user.BoundingSphere.Radius, 1, distanceRatio: 0);
+            ParticleCreator.Burst(ActivationPosition, Vector2.Zero, BurstDataManager.E_DistortSphere, Color.White, user.BoundingSphere.Radius, 1);
 
             BuffManager.State_TargetJamming.Apply(OwnerUID, OwnerUID, durationLeft, 0, 0);
             BuffManager.State_Disable.Apply(OwnerUID, OwnerUID, durationLeft, 0, 0);

@@ -75,8 +75,8 @@ namespace CydeTia.Gameplay.Abilities.ArchetypeAbilities
             Vector3 orientation = new Vector3(0, user.SimulationState.Rotation, 0);
             Vector3 velocity = new Vector3(user.Velocity2D.X, 0, user.Velocity2D.Y);
 
-            ParticleCreator.Burst(ActivationPosition, Vector2.Zero, BurstDataManager.E_DistortSphere, Color.White, user.BoundingSphere.Radius, 1, distanceRatio: 0);
-            AudioManager.PlaySmartSound3D(SBType.Ability, "haunt", user, scale: 1);
+            ParticleCreator.Burst(ActivationPosition, Vector2.Zero, BurstDataManager.E_DistortSphere, Color.White, user.BoundingSphere.Radius, 1);
+            AudioManager.PlaySmartSound3D(SBType.Ability, "haunt", user, distanceMultiplier: 1);
 
             Vector2 ownerSlot = ActivationPosition;
             for (int i = 0; i < NumImages; i++)

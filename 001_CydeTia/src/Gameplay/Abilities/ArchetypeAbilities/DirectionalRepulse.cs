@@ -68,11 +68,11 @@ namespace CydeTia.Gameplay.Abilities.ArchetypeAbilities
                 ActivationDirection.Y *= -1.0f; 
             }
 
-            // Only AI ships are collected here; projectiles of both sides are pushed but never
-            // removed.
-            ClientManager.GetEnemyConeCollisions(OwnerUID, ActivationPosition, ActivationDirection, Length, CosConeAngle, SinConeAngle, HitEnemyEntityUIDs, applyEffects: true, onlyAI: true);
-            ClientManager.GetEnemyProjectileConeCollisions(OwnerUID, ActivationPosition, ActivationDirection, Length, CosConeAngle, SinConeAngle, HitEnemyProjectiles, applyEffects: true, removeProjectiles: false);
-            ClientManager.GetFriendlyProjectileConeCollisions(OwnerUID, ActivationPosition, ActivationDirection, Length, CosConeAngle, SinConeAngle, HitFriendlyProjectiles, applyEffects: true, removeProjectiles: false);
+            // Enemy entities and the projectiles of both sides are collected; projectiles are
+            // pushed but never removed.
+            ClientManager.GetEnemyConeCollisions(OwnerUID, ActivationPosition, ActivationDirection, Length, CosConeAngle, SinConeAngle, HitEnemyEntityUIDs);
+            ClientManager.GetEnemyProjectileConeCollisions(OwnerUID, ActivationPosition, ActivationDirection, Length, CosConeAngle, SinConeAngle, HitEnemyProjectiles);
+            ClientManager.GetFriendlyProjectileConeCollisions(OwnerUID, ActivationPosition, ActivationDirection, Length, CosConeAngle, SinConeAngle, HitFriendlyProjectiles);
 
             DoActivateMedia();
 

@@ -97,7 +97,7 @@ namespace CydeTia.Gameplay.Abilities.ArchetypeAbilities
             ParticleCreator.Burst(ref ActivationPosition, ref ActivationDirection, BurstDataManager.C_DisruptorCone,
                 ClientManager.EByID[OwnerUID].Faction.BrightTint, Length, Duration * GlobalCooldownMedium, 
                 0, ConeAngle, false);
-            AudioManager.PlaySound3D(SBType.GameSFX, "disruptionCone", ref ActivationPosition, 1f);
+            AudioManager.PlaySound3D(SBType.Ability, "disruptionCone", ref ActivationPosition, 1f);
         }
 
         public override void WriteUniqueActivationData()

@@ -156,7 +156,7 @@ namespace CydeTia.Gameplay.Abilities.ArchetypeAbilities
 
         public override float ShouldActivateUniqueLogic(AIShip ai)
         {
-            if (ai.ActiveStrategy == AIShip.CombatStrat.Attack)
+            if (ai.ActiveStrategy == AIStrategy.Aggressive)
             {
                 //searches towards target
                 if (ai.TargetUID != 0 && !ai.HasWeakTarget && ai.DistanceToTarget < Length &&

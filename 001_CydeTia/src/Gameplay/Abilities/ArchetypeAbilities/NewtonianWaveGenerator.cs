@@ -102,7 +102,7 @@ namespace CydeTia.Gameplay.Abilities.ArchetypeAbilities
         private void DoActivateMedia()
         {
             ParticleCreator.Burst(ref this.ActivationPosition, ref this.ActivationDirection, BurstDataManager.C_RepulseCone,
-                this.ClientManager.EByID[this.OwnerUID].Faction.BrightTint, this.Length, 1f, 1, ConeAngle, false);
+                ClientManager.EByID[this.OwnerUID].Faction.BrightTint, this.Length, 1f, 1, ConeAngle, false);
             AudioManager.PlaySound3D(SBType.Ability, "newtonianWave", ref this.ActivationPosition, 1f);
         }
 

@@ -1,4 +1,5 @@
 using Microsoft.Xna.Framework;
+using CydeTia.Graphics.ThreeDimensional.ParticleSystem.Emitters;
 using CydeTia.Audio;
 using CydeTia.Gameplay.Buffs;
 using CydeTia.Gameplay.Entities;

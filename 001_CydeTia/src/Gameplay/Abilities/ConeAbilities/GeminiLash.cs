@@ -62,7 +62,7 @@ namespace CydeTia.Gameplay.Abilities.ConeAbilities
         public override void Activate()
         {
             base.Activate();
-            AudioManager.PlaySound3D(SBType.SingleSound, "flashGemini", ref ActivationPosition, 1f);
+            AudioManager.PlaySound3D(SBType.Ability, "flashGemini", ref ActivationPosition, 1f);
         }
 
         public override void ActivateRemote(float latency)
@@ -70,7 +70,7 @@ namespace CydeTia.Gameplay.Abilities.ConeAbilities
             base.ActivateRemote(latency);
             // Remote clients use the owner's current position for the sound rather than
             // ActivationPosition.
-            AudioManager.PlaySound3D(SBType.SingleSound, "flashGemini", ref ClientManager.EByID[OwnerUID].Position2D, 1f);
+            AudioManager.PlaySound3D(SBType.Ability, "flashGemini", ref ClientManager.EByID[OwnerUID].Position2D, 1f);
         }
 
         public override void OnEnemyHit(ushort entityUID)

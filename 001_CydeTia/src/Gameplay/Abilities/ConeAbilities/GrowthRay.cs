@@ -56,8 +56,8 @@ namespace CydeTia.Gameplay.Abilities.ConeAbilities
 
         public override float ShouldActivateUniqueLogic(AIShip ai)
         {
-            // AI uses the ray only while its strategy is Attack.
-            if (ai.ActiveStrategy == ShipStrategy.Attack)
+            // AI uses the ray only while its strategy is Aggressive.
+            if (ai.ActiveStrategy == AIStrategy.Aggressive)
                 return base.ShouldActivateUniqueLogic(ai);
 
             return 0;

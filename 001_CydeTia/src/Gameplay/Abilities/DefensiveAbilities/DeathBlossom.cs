@@ -189,7 +189,7 @@ namespace CydeTia.Gameplay.Abilities.DefensiveAbilities
             if (LasersSinceLastSound >= LasersPerSound &&
                 ClientManager.TotalElapsedGameTimeSeconds - ActivationTime < Duration - 0.3f)
             {
-                AudioManager.PlaySound3D(SBType.Weapon, "deathBlossomLaser", ref ActivationPosition, 1f);
+                AudioManager.PlaySound3D(SBType.Shot, "deathBlossomLaser", ref ActivationPosition, 1f);
                 LasersSinceLastSound = 0;
             }
         }

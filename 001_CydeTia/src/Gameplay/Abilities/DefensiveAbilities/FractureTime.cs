@@ -1,4 +1,6 @@
 using System;
+using CydeTia.Graphics.ThreeDimensional.ParticleSystem.Particles;
+using CydeTia.Graphics.ThreeDimensional.ParticleSystem.Emitters;
 using System.Linq;
 using Microsoft.Xna.Framework;
 using CydeTia.Audio;

@@ -1,4 +1,5 @@
 using System;
+using CydeTia.Graphics.ThreeDimensional.ParticleSystem.Emitters.Burst;
 using System.Linq;
 using CydeTia.Gameplay.Entities.Ships;
 using Microsoft.Xna.Framework.Graphics;
@@ -63,7 +64,7 @@ namespace CydeTia.Gameplay.Abilities.DefensiveAbilities
 
             int burstNum = 1;
 
-            BurstData3D burstData = BurstDataManager.E_Repulse;
+            BurstData[] burstData = BurstDataManager.E_Repulse;
 
             ParticleCreator.Burst(ActivationPosition, Vector2.Zero, burstData, ClientManager.EByID[OwnerUID].Faction.BrightTint, Radius, 1f, burstNum, 1f);
         }
@@ -74,7 +75,7 @@ namespace CydeTia.Gameplay.Abilities.DefensiveAbilities
 
             int burstNum = 1;
 
-            BurstData3D burstData = BurstDataManager.E_Repulse;
+            BurstData[] burstData = BurstDataManager.E_Repulse;
 
             ParticleCreator.Burst(ActivationPosition, Vector2.Zero, burstData, ClientManager.EByID[OwnerUID].Faction.BrightTint, Radius, 1f, burstNum, 1f);
         }

@@ -69,7 +69,7 @@ namespace CydeTia.Gameplay.Abilities.DefensiveAbilities
         {
             // The damage handler is unhooked when the field dies. Every subscription must be
             // paired with this, or reflection outlives the field.
-            if (Field != null && Field.IsLive() == IsLiveEnum.False)
+            if (Field != null && Field.IsLive() == 0)
             {
                 EventManager.OnDealDirectDamage -= OnDealDirectDamage;
                 Field = null;
@@ -117,7 +117,7 @@ namespace CydeTia.Gameplay.Abilities.DefensiveAbilities
             float duration = Duration* durationLeftRatio;
 
             Field = new Field(FieldType.Null, false, false,
-                OwnerUID, ID, duration, 1, BlendType.Additive, target,
+                OwnerUID, ID, duration, 1, 1, target,
                 (Cone)null, null, null, Color.White, "", new FieldEffect[] { });
             // The buff ends 0.25 s before the field.
             BuffManager.V_RLS.Apply(OwnerUID, OwnerUID, duration - .25f, 0, 0);

@@ -106,7 +106,7 @@ namespace CydeTia.Gameplay.Abilities.DeployAbilities
             DoEquipingLogic(ai);
             // Registered under the owner before Spawn, with ForceLocalControl passed through.
             ClientManager.EByID[OwnerUID].AddActiveEntity(ai, true, ForceLocalControl);
-            ai.Spawn();
+            ai.Spawn(true);
             DoBuffLogic(ai);
             SetHullName(ai);
 

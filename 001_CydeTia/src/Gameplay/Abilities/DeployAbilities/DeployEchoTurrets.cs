@@ -219,7 +219,7 @@ namespace CydeTia.Gameplay.Abilities.DeployAbilities
             for (int i = 0; i < DeployedAI.Count; i++)
             {
                 ActivationPosition = DeployedAI[i].Position2D;
-                float collisionDist = ClientManager.GetLaserCollisions(this, LaserLength, LaserWidth);
+                float collisionDist = ClientManager.GetLaserCollisions(this, LaserLength, LaserWidth, 0, 1, 0, 0, 0);
                 // Stores the unobstructed fraction of the beam. For example, a hit at 300 on a 600
                 // laser stores 0.5, which keeps the ratio within one byte when it is sent.
                 LaserLengthRatios.Add(DeployedAI[i].UID, collisionDist / LaserLength);

@@ -12,6 +12,7 @@ using CydeTia.Graphics.ThreeDimensional.Models.Hulls;
 using CydeTia.Util;
 using CydeTia.Util.DataStructures;
 using CydeTia.Gameplay.Buffs.BaseTypes;
+using CydeTia.GUI;
 
 namespace CydeTia.Gameplay.Abilities.DeployAbilities
 {

@@ -55,7 +55,7 @@ namespace CydeTia.Gameplay.Abilities.DeployAbilities
 
             base.Activate();
 
-            AudioManager.PlaySound3D(SBType.T_DynamicTurretMaster, "forkingPath", ref ActivationPosition);
+            AudioManager.PlaySound3D(SBType.Ability, "forkingPath", ref ActivationPosition);
         }
 
         public override void ActivateRemote(float latency)
@@ -66,7 +66,7 @@ namespace CydeTia.Gameplay.Abilities.DeployAbilities
 
             DoCommonCloneLogic();
 
-            AudioManager.PlaySound3D(SBType.T_DynamicTurretMaster, "forkingPath", ref ActivationPosition);
+            AudioManager.PlaySound3D(SBType.Ability, "forkingPath", ref ActivationPosition);
         }
 
         /// <summary>

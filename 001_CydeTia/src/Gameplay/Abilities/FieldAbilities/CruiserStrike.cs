@@ -198,7 +198,7 @@ namespace CydeTia.Gameplay.Abilities.FieldAbilities
         private void CommonActivate()
         {
             AudioManager.PlaySmartSound3D(SBType.Ability, "flashUp", ClientManager.EByID[OwnerUID], 1f);
-            AudioManager.PlaySound3D(SBType.Fire, "lockOn", ref ActivationPosition, float.MaxValue);
+            AudioManager.PlaySound3D(SBType.Shot, "lockOn", ref ActivationPosition, float.MaxValue);
         }
 
         public override void UpdateLocalAbilityLogic()

@@ -70,7 +70,7 @@ namespace CydeTia.Gameplay.Abilities.FieldAbilities
         {
             ParticleCreator.Burst(ActivationPosition, Vector2.Zero, BurstDataManager.E_EnergeticBurst,
                 ClientManager.EByID[OwnerUID].Faction.BrightTint, Radius, 1f, 1, 1f, false);
-            Audio.AudioManager.PlaySound3D(Audio.SBType.Burst, "distantIgnition", ref ActivationPosition);
+            Audio.AudioManager.PlaySound3D(Audio.SBType.Ability, "distantIgnition", ref ActivationPosition);
         }
         public override void BeginChargeIndicator(IANode node)
         {

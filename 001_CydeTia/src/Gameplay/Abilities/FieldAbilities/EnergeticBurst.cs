@@ -111,7 +111,7 @@ namespace CydeTia.Gameplay.Abilities.FieldAbilities
 			FilterOutWObjectHits(HitEnemyEntityUIDs);
 			// rate each hit as 20% of the powerhub size
 			float ratePerHit = (float)PowerHubSize * 0.2f;
-			numHits = HitEnemyEntityUIDs.Count * ratePerHit * this.GlobalCooldownMedium;
+			numHits = HitEnemyEntityUIDs.Count * ratePerHit * GlobalCooldownMedium;
 			// The shared hit list is emptied so this AI probe does not leak into a real
 			// activation.
 			HitEnemyEntityUIDs.Clear();

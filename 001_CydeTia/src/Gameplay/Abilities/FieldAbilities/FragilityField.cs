@@ -148,7 +148,7 @@ namespace CydeTia.Gameplay.Abilities.FieldAbilities
         public override void CreateField(IAnimated target, Vector2 position, float durationLeftRatio, float radius = 1)
         {
             // The field is stored in Field so that hits and updates can read its remaining time.
-            Field = new Field(FieldType.Null, true, false, OwnerUID, ID, Duration * durationLeftRatio, Radius, 0, position, new Cone(1, ConeDataManager.FragilityField, ClientManager.EByID[OwnerUID].Faction.BrightTintV4), null, null, ClientManager.EByID[OwnerUID].Faction.Tint, "blackThorn", new AbilityFieldEffect(this, 1, 0.05f, 1));
+            Field = new Field(FieldType.Null, true, false, OwnerUID, ID, Duration * durationLeftRatio, Radius, 0, position, new Cone(1, ConeDataManager.FragilityField, ClientManager.EByID[OwnerUID].Faction.BrightTintV4), null, null, ClientManager.EByID[OwnerUID].Faction.Tint, "blackThorn", new AbilityFieldEffect(this, 1, 0.05f, 1, 0, 0, 0));
             ClientManager.AddAttachedModel(Field, SimpleModelManager.CrossHair, ClientManager.EByID[OwnerUID].Faction.BrightTint, BlendType.Additive, Field.Duration, Radius, Radius, 1, 1, 0, 1, 0, 0, 0, 0, 0.0125f, 0, 1, false, 0.35f);
             ClientManager.ActiveFields.AddLast(Field);
         }

@@ -92,7 +92,7 @@ namespace CydeTia.Gameplay.Abilities.FieldAbilities
             Color correctColor = ClientManager.EByID[OwnerUID].Faction.BrightTint;
             if (ChargeRatio < 1)
             {
-                AudioManager.PlaySound3D(SoundBank.GenericAbilities, "hammerSwing", ClientManager.EByID[OwnerUID].Position2D, 1);
+                AudioManager.PlaySound3D(SBType.Ability, "hammerSwing", ClientManager.EByID[OwnerUID].Position2D, 1);
                 ParticleCreator.Burst(pos, Vector2.Zero, BurstDataManager.E_EnergeticBurst, correctColor, Radius, 1, 1, 0.5f);
                 pos -= dir*OffsetLength;
                 // The rotation speed TwoPi/(halfLife*60) assumes 60 updates per second, giving one
@@ -103,7 +103,7 @@ namespace CydeTia.Gameplay.Abilities.FieldAbilities
             }
             else
             {
-                AudioManager.PlaySound3D(SoundBank.GenericAbilities, "hammerSpin", ClientManager.EByID[OwnerUID].Position2D, 1);
+                AudioManager.PlaySound3D(SBType.Ability, "hammerSpin", ClientManager.EByID[OwnerUID].Position2D, 1);
                 ParticleCreator.Burst(pos, Vector2.Zero, BurstDataManager.E_EnergeticBurst, correctColor, Radius + OffsetLength, 1, 1, GlobalCooldownMedium);
 
                 // Seven trailing copies, each with 85% of the previous alpha, give a motion-blur
@@ -153,7 +153,7 @@ namespace CydeTia.Gameplay.Abilities.FieldAbilities
             // frame.
             if (TimeOfLastHitSound != ClientManager.TotalElapsedGameTimeSeconds)
             {
-                AudioManager.PlaySound3D(SoundBank.GenericAbilities, cueName, ClientManager.EByID[OwnerUID].Position2D, 1);
+                AudioManager.PlaySound3D(SBType.Ability, cueName, ClientManager.EByID[OwnerUID].Position2D, 1);
                 TimeOfLastHitSound = ClientManager.TotalElapsedGameTimeSeconds;
             }
         }

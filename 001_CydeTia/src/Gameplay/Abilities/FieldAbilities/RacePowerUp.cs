@@ -1,4 +1,5 @@
 using System;
+using CydeTia.Graphics.ThreeDimensional.ParticleSystem;
 using CydeTia.Graphics.ThreeDimensional.ParticleSystem.Emitters;
 using CydeTia.Gameplay.Fields;
 using CydeTia.Graphics.ThreeDimensional.Models;

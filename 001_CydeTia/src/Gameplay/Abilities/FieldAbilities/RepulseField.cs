@@ -83,7 +83,7 @@ namespace CydeTia.Gameplay.Abilities.FieldAbilities
                 Radius, 0,
                 position,
                 new Cone(1f, ConeDataManager.RepulseField), EmitterManager.C_SageSparkle, TempEmitterDataManager.RepulseField, ClientManager.EByID[OwnerUID].Faction.BrightTint, "gravRepel",
-                new GravityFieldEffect(-Mass, 0, 1, 1));
+                new GravityFieldEffect(-Mass, 0, 1, 1, 0, 0));
             field.Emitter.Emitter.FadeInPower = 0.5f;
             ClientManager.ActiveFields.AddLast(field);
         }

@@ -78,7 +78,7 @@ namespace CydeTia.Gameplay.Abilities.FieldAbilities
             // duration.
             ClientManager.ActiveFields.AddLast(new Field(FieldType.Null, false, false, OwnerUID, ID, RostrumManager.TFreezeNovaDuration, Radius, 1, position, null, null, null, Color.White, "", new FieldEffect[]
             {
-                new AbilityFieldEffect(this, 1, 1f / 12)
+                new AbilityFieldEffect(this, 1, 1f / 12, 1, 0, 0, 0)
             }));
             ParticleCreator.Burst(position, Vector2.Zero, BurstDataManager.E_EnergeticBurst, RostrumManager.TimeParticleTint, Radius, 1);
             AudioManager.PlaySound3D(SBType.Explosion, "arcaneExplosion", ref ActivationPosition, 1f);

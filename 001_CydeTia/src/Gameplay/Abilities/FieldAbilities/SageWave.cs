@@ -117,7 +117,7 @@ namespace CydeTia.Gameplay.Abilities.FieldAbilities
             SoundNode.SetPosition(ActivationPosition);
             SoundNode.SetPosition(ActivationPosition);
 
-            AudioManager.PlaySound3D(SBType.Normal, "sageWaveRelease",
+            AudioManager.PlaySound3D(SBType.Ability, "sageWaveRelease",
                 ref ActivationPosition, 1.0f);
             AudioManager.PlaySmartSound3D(SBType.Loop, "sageWave",
                 SoundNode, 1.0f);

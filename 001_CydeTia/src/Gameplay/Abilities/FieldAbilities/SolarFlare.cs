@@ -79,7 +79,7 @@ namespace CydeTia.Gameplay.Abilities.FieldAbilities
 		public override void Activate()
 		{
 			this.CreateField(null, this.ActivationPosition, 1f, 1f);
-			AudioManager.PlaySound3D(SBType.Impact, "solarFlare", ref this.ActivationPosition, float.MaxValue);
+			AudioManager.PlaySound3D(SBType.Ability, "solarFlare", ref this.ActivationPosition, float.MaxValue);
 			base.Activate();
 		}
 		public override void ActivateRemote(float latency)
@@ -88,7 +88,7 @@ namespace CydeTia.Gameplay.Abilities.FieldAbilities
 			// does; for example, latency 0.2 and Duration 2 give a ratio of 0.9, i.e. 1.8 seconds
 			// left.
 			this.CreateField(null, this.ActivationPosition, 1f - this.EstimatedLatency / this.Duration, 1f);
-			AudioManager.PlaySound3D(SBType.Impact, "solarFlare", ref this.ActivationPosition, float.MaxValue);
+			AudioManager.PlaySound3D(SBType.Ability, "solarFlare", ref this.ActivationPosition, float.MaxValue);
 		}
 
 		#endregion

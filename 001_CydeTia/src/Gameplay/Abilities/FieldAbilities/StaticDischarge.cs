@@ -17,6 +17,7 @@ using CydeTia.Graphics.ThreeDimensional.ParticleSystem.Emitters;
 using CydeTia.Graphics.ThreeDimensional;
 using CydeTia.Interfaces;
 using CydeTia.Graphics.ThreeDimensional.ParticleSystem.Particles;
+using CydeTia.Graphics.ThreeDimensional.Sprite3D;
 using CydeTia.Graphics.ThreeDimensional.LineSystem;
 using CydeTia.Gameplay.Input;
 using CydeTia.Gameplay.Projectiles;
@@ -114,7 +115,7 @@ namespace CydeTia.Gameplay.Abilities.FieldAbilities
         {
             float duration = 1f;
 
-            AnimatedNode node = ClientManager.AddIANode(ActivationPosition, Vector2.Zero, Vector2.Zero, 1f, duration);
+            IANode node = ClientManager.AddIANode(ActivationPosition, Vector2.Zero, Vector2.Zero, 1f, duration);
 
             ClientManager.AddAttachedModel(node, SimpleModelManager.CrossHair,
             DrawUtil.SetAlpha(ClientManager.EByID[OwnerUID].Faction.BrightTint, (float)Math.Sqrt(Math.Min(1f, (float)NumHits / (float)MaxHitEffectiveness))), BlendType.Additive, duration,

@@ -53,7 +53,7 @@ namespace CydeTia.Gameplay.Abilities.GeminiConsumeAbilities
                 // RadiusPerBeacon 100 the blast is 300 wide in radius.
                 radius = BeaconTargets[targetUID] * RadiusPerBeacon;
                 ClientManager.GetEnemyCircleCollisions(this, position, radius, 
-                    applyIframes: true, shouldUseRadarHit: true);
+                    true, true);
                 damage = DamagePerBeacon * BeaconTargets[targetUID];
                 // Looping backwards lets each hit be removed as it is dealt, so the list is empty
                 // again before the next target.
@@ -103,7 +103,7 @@ namespace CydeTia.Gameplay.Abilities.GeminiConsumeAbilities
                 // Weaker pilots (OneMinusPiloting greater than 0) guess a blast up to twice as
                 // large, which makes them fire sooner.
                 ClientManager.GetEnemyCircleCollisions(this, target.Position2D, RadiusPerBeacon * BeaconTargets[i] * (1 + ai.OneMinusPiloting), 
-                    applyIframes: true, shouldUseRadarHit: true);
+                    true, true);
                 // Each enemy in reach adds a quarter point per beacon, so two enemies near 2
                 // beacons give 1.0.
                 ans += HitEnemyEntityUIDs.Count * BeaconTargets[i] * .25f;

@@ -40,7 +40,7 @@ namespace CydeTia.Gameplay.Abilities.GeminiConsumeAbilities
                 BuffManager.V_HeatSinkDebuff.Apply(OwnerUID, beaconUID, duration, 0, 0);
                 BuffManager.EndPackage();
 
-                AudioManager.PlaySound3D(SBType.Normal, "disableHeatsink", ref ClientManager.EByID[beacon].Position2D, 1f);
+                AudioManager.PlaySound3D(SBType.Ability, "disableHeatsink", ref ClientManager.EByID[beacon].Position2D, 1f);
             }
         }
 

@@ -123,7 +123,7 @@ namespace CydeTia.Gameplay.Abilities.LaserAbilities
 
             this.EndPoint.Live = 1;
             this.SoundNode.Live = 1;
-            this.Line = LineBatch.AddAttachedLine(ClientManager.EByID[this.OwnerUID], this.EndPoint, this.Width, this.Duration - this.EstimatedLatency, ClientManager.EByID[this.OwnerUID].Faction.BrightTint, LineDataManager.BebopBeam, this.GlobalCooldownLong, this.GlobalCooldownLong, 1, 1.0f, true, 0.0f);
+            this.Line = LineBatch.AddAttachedLine(ClientManager.EByID[this.OwnerUID], this.EndPoint, this.Width, this.Duration - this.EstimatedLatency, ClientManager.EByID[this.OwnerUID].Faction.BrightTint, LineDataManager.BebopBeam, GlobalCooldownLong, GlobalCooldownLong, 1, 1.0f, true, 0.0f);
 
             AudioManager.PlaySmartSound3D(SBType.Shot, "bebopBeamFire", ClientManager.EByID[this.OwnerUID], 1.0f);
             AudioManager.PlaySmartSound3D(SBType.Loop, "bebopBeamLoop", this.SoundNode, 1.0f);

@@ -119,7 +119,7 @@ namespace CydeTia.Gameplay.Abilities.LaserAbilities
         public override float ShouldActivateUniqueLogic(AIShip ai)
         {
             // Only used while brawling with a movable target.
-            if (ai.ActiveStrategy == AIBehaviorType.Brawl && ai.TargetUID != 0 &&!ClientManager.EByID[ai.TargetUID].IsImmovable)
+            if (ai.ActiveStrategy == AIStrategy.Aggressive && ai.TargetUID != 0 &&!ClientManager.EByID[ai.TargetUID].IsImmovable)
             {
                // The score rises with distance, e.g. distance 400, length 400 and
                // OneMinusSqrtPiloting 0 scale the base score by 1.

@@ -43,7 +43,7 @@ namespace CydeTia.Gameplay.Abilities.LaserAbilities
         {
             // Leftover hits are cleared first so only enemies near the ship right now count.
             ClearHitLists();
-            ClientManager.GetEnemyCircleCollisions(this, ClientManager.EByID[OwnerUID].Position2D, Radius, applyIframes: false, shouldUseRadarHit: false);
+            ClientManager.GetEnemyCircleCollisions(this, ClientManager.EByID[OwnerUID].Position2D, Radius, false, false);
             // World objects and unmanned entities are dropped so they cannot be the slowed target.
             FilterOutWObjectHits(HitEnemyEntityUIDs);
 			FilterOutUnmannedHits(HitEnemyEntityUIDs);
@@ -100,7 +100,7 @@ namespace CydeTia.Gameplay.Abilities.LaserAbilities
             {
                 // Fires by itself as soon as it is ready; UniqueCanActivate blocks it while no
                 // enemy is in Radius.
-                TryActivate(nilRadarAndSound: false);
+                TryActivate(false);
             }
             base.UpdateLocalAbilityLogic();
         }

@@ -282,7 +282,7 @@ namespace CydeTia.Gameplay.Abilities.LaserAbilities
             ParticleCreator.Burst(e.Position2D, e.SimulationState.FaceDirection * 2, BurstDataManager.E_Sparks, tint, 20f, 1f, 1, 1f);
             ParticleCreator.Burst(e.Position2D, e.SimulationState.FaceDirection * .5f, BurstDataManager.A_BlinkDestination, tint, 10f, 1f, 1, 1f);
             ParticleCreator.Burst(new Vector2(e.Position2D.X + e.SimulationState.FaceDirection.X * CollisionLength, e.Position2D.Y + e.SimulationState.FaceDirection.Y * CollisionLength), e.SimulationState.FaceDirection, BurstDataManager.E_LaserHit, tint, 45f, 1f, 1, 1f);
-            AudioManager.PlaySound3D(SBType.PrimaryFire, "laser", ref e.Position2D, 1f);
+            AudioManager.PlaySound3D(SBType.Shot, "laser", ref e.Position2D, 1f);
         }
 
         public override void OnEnemyHit(ushort entityUID)

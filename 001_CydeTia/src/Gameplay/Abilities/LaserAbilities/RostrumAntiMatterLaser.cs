@@ -48,7 +48,7 @@ namespace CydeTia.Gameplay.Abilities.LaserAbilities
             Graphics.ThreeDimensional.ParticleSystem.ParticleCreator.Burst(new Vector2(owner.Position2D.X + owner.SimulationState.FaceDirection.X * CollisionLength, 
                 owner.Position2D.Y + owner.SimulationState.FaceDirection.Y * CollisionLength), owner.SimulationState.FaceDirection, 
                 Graphics.ThreeDimensional.ParticleSystem.Emitters.BurstDataManager.E_LaserHit, tint, 45, 1, 1);
-            Audio.AudioManager.PlaySound3D(Audio.SBType.Normal, "laser", ref owner.Position2D, 1f);
+            Audio.AudioManager.PlaySound3D(Audio.SBType.Ability, "laser", ref owner.Position2D, 1f);
         }
 
         public override void OnEnemyHit(ushort entityUID)

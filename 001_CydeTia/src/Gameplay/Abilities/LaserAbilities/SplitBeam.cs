@@ -267,7 +267,7 @@ namespace CydeTia.Gameplay.Abilities.LaserAbilities
                     hitSize, 1, 0, Lengths[i] / MaxLength * .1f);
             }
 
-            AudioManager.PlaySound3D(Audio.SBType.World, "splitBeam", ref owner.Position2D);
+            AudioManager.PlaySound3D(Audio.SBType.Ability, "splitBeam", ref owner.Position2D);
         }
         /// <summary>
         /// called when an enemy is hit

@@ -153,7 +153,7 @@ namespace CydeTia.Gameplay.Abilities.MiscAbilities
             Entity entity = ClientManager.EByID[OwnerUID];
             Hull hull = entity.GetHull();
 
-            for (int i = 0; i < hull.SortedAttachNodeKeys.Count; i++)
+            for (int i = 0; i < hull.SortedAttachNodeKeys.Length; i++)
             {
                 string key = hull.SortedAttachNodeKeys[i];
 

@@ -120,7 +120,7 @@ namespace CydeTia.Gameplay.Abilities.MiscAbilities {
                     InnerLock.LiveTransition.Scale.Y = InnerLock.LiveTransition.Scale.X;
 
                 }
-                else if (!HasFinishedReloadAnimation && elapsed > Buff.Duration - Reload.AnimationTransitionTime) {
+                else if (!HasFinishedReloadAnimation && elapsed > Buff.Duration - AnimationTransitionTime) {
                     HasFinishedReloadAnimation = true;
 
                     AudioManager.PlaySmartSound3D(SBType.UI, "reloadEnd", ClientManager.EByID[OwnerUID]);

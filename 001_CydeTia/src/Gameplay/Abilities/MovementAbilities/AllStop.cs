@@ -83,7 +83,7 @@ namespace CydeTia.Gameplay.Abilities.MovementAbilities
                 float minRangeRatio = 0f;
                 // Scores highest when moving perpendicular to the target, and zero when heading
                 // straight toward or away from it.
-                return AIShip.DoGenericAvoidanceLogic(this, ai, 300f, isOffensive: false, haveNotCheckedForCollision: false, doBeforeDamageCheck: false, ratio: minRangeRatio) * (1f - Math.Abs(ai.VelocityDirection.X * ai.NormalizedVectorToTarget.X + ai.VelocityDirection.Y * ai.NormalizedVectorToTarget.Y));
+                return AIShip.DoGenericAvoidanceLogic(this, ai, 300f, false, false, false, minRangeRatio) * (1f - Math.Abs(ai.VelocityDirection.X * ai.NormalizedVectorToTarget.X + ai.VelocityDirection.Y * ai.NormalizedVectorToTarget.Y));
             }
             return 0;
         }

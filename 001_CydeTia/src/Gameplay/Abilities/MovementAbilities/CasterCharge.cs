@@ -98,7 +98,7 @@ namespace CydeTia.Gameplay.Abilities.MovementAbilities
         private void DoActivationMedia(float velocityDelta, float chargeRatio)
         {
             var owner = ClientManager.EByID[this.OwnerUID];
-            var tempEmitter = ParticleCreator.AddAttachedTempEmitter(EmitterManager.S_Overload, MathUtil.CalculateTimeInSecondsForEaseComplete(0.0485f, velocityDelta, this.GlobalCooldownMedium), TempEmitterDataManager.CasterCharge, owner.Faction.BrightTint, owner, 1.0f, 1.0f);
+            var tempEmitter = ParticleCreator.AddAttachedTempEmitter(EmitterManager.S_Overload, MathUtil.CalculateTimeInSecondsForEaseComplete(0.0485f, velocityDelta, GlobalCooldownMedium), TempEmitterDataManager.CasterCharge, owner.Faction.BrightTint, owner, 1.0f, 1.0f);
             tempEmitter.Emitter.SizeMultiplier = owner.BoundingSphere.Radius;
             tempEmitter.Emitter.ScaleMultiplier = owner.BoundingSphere.Radius;
             tempEmitter.Emitter.VelocityMultiplier = owner.BoundingSphere.Radius;

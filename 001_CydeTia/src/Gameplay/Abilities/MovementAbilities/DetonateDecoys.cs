@@ -115,7 +115,7 @@ namespace CydeTia.Gameplay.Abilities.MovementAbilities
             var factionColor = ClientManager.EByID[OwnerUID].Faction.BrightTint;
             for (int i = 0; i < ActivationPositions.Count; i++)
             {
-                ParticleCreator.Burst(this.ActivationPositions[i], Vector2.Zero, BurstDataManager.E_DistortImplodeRing, Color.White, this.Radius, 1.0f, 1, this.GlobalCooldownMedium);
+                ParticleCreator.Burst(this.ActivationPositions[i], Vector2.Zero, BurstDataManager.E_DistortImplodeRing, Color.White, this.Radius, 1.0f, 1, GlobalCooldownMedium);
                 ClientManager.AddAnimatedSprite("sageCircle", AnimationType.Loop, BlendType.Additive, factionColor, 255, ref TDManager.Identity, 0, ref TDManager.ScaleAlphaRotationZero, 1.0f, 0f, 1, 1, 0f, 0f, 0f, 0f, 0f, ClientManager.AddIANode(ActivationPositions[i], Vector2.Zero, Vector2.Zero, this.Radius, 0), 0);
                 AudioManager.PlaySound3D(Audio.SBType.Shot, "haunt", ActivationPositions[i], 1.0f);
             }
@@ -192,7 +192,7 @@ namespace CydeTia.Gameplay.Abilities.MovementAbilities
                         // exact, and with Piloting 0 it ranges up to twice the radius, biased
                         // toward small because scatter is squared.
                         ClientManager.GetEnemyCircleCollisions(this, decoyPos, this.Radius * MathHelper.Lerp(1.0f, 2.0f - ai.Piloting, scatter * scatter), true, true);
-                        score += this.HitEnemyEntityUIDs.Count * this.GlobalCooldownMedium;
+                        score += this.HitEnemyEntityUIDs.Count * GlobalCooldownMedium;
                     }
                 }
             }

@@ -187,7 +187,7 @@ namespace CydeTia.Gameplay.Abilities.MovementAbilities
             if (ai.TargetUID != 0)
             {
                 Entity target = ClientManager.EByID[ai.TargetUID];
-                damageRatio = AIShip.DoGenericAvoidanceLogic(this, ai, 300f, isOffensive: false, haveNotCheckedForCollision: false, doBeforeDamageCheck: false, ratio: 1f);
+                damageRatio = AIShip.DoGenericAvoidanceLogic(this, ai, 300f, false, false, false, 1f);
                 Vector2 vectorToTarget;
                 vectorToTarget.X = ai.MoveTargetPosition.X - target.Position2D.X;
                 vectorToTarget.Y = ai.MoveTargetPosition.Y - target.Position2D.Y;

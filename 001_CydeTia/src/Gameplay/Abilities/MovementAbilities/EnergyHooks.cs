@@ -172,7 +172,7 @@ namespace CydeTia.Gameplay.Abilities.MovementAbilities
         {
             // Only used while attacking a target within hook range whose direction agrees with the
             // move target.
-            if ((int)(ai.ActiveStrategy) == (int)(AIShip.ShipStrategy.Attack) &&
+            if ((int)(ai.ActiveStrategy) == (int)(AIStrategy.Aggressive) &&
                 ai.TargetUID != 0 &&
                 ai.DistanceToTarget < Length &&
                 (ai.NormalizedVectorToMoveTarget.X * ai.NormalizedVectorToTarget.X +

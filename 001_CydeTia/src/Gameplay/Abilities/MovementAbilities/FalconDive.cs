@@ -250,7 +250,7 @@ namespace CydeTia.Gameplay.Abilities.MovementAbilities
             }
 
             ParticleCreator.Burst(ActivationPosition, Vector2.Zero, BurstDataManager.E_EnergeticBurst, tint, Radius, 1, 1, 1.0f, false);
-            AudioManager.PlaySound3D(SBType.Hit, "falcon", ActivationPosition, 1.0f);
+            AudioManager.PlaySound3D(SBType.Ability, "falcon", ActivationPosition, 1.0f);
         }
 
         public override void OnEnemyHit(ushort entityUID)

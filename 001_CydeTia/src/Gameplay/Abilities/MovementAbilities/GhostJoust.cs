@@ -70,7 +70,7 @@ namespace CydeTia.Gameplay.Abilities.MovementAbilities
             // including the on-activate hits.
             ClearHitLists();
             // Heat is applied after base.Activate so cost logic does not see it.
-            e.EffectStatistic(StatType.Heat, HeatReduction, e.UID, true);
+            e.EffectStatistic(Items.StatType.Heat, HeatReduction, e.UID, true);
         }
         public override void ActivateRemote(float latency)
         {

@@ -73,8 +73,8 @@ namespace CydeTia.Gameplay.Abilities.MovementAbilities
 
             float rotationSpeed = (MathHelper.TwoPi / (ChargingAbility.MaxChargeTime * 60));
             Model = ClientManager.AddAttachedModel(node, SimpleModelManager.CrossHair, entity.Faction.Tint, BlendType.Additive, float.MaxValue, 1, 1, 1f, 1f, 0, 1, 0, 0, 0, 0, rotationSpeed, 0, 1, false, 0.35f);
-            Left = TransperencyAndDistortionManager.Instance.AddAfterImage(entity.GetGameModel(), ChargingAbility.MaxChargeTime);
-            Right = TransperencyAndDistortionManager.Instance.AddAfterImage(entity.GetGameModel(), ChargingAbility.MaxChargeTime);
+            Left = TransperencyAndDistortionManager.Instance.AddAfterImage(entity.GetGameModel(), ChargingAbility.MaxChargeTime, 1.0f);
+            Right = TransperencyAndDistortionManager.Instance.AddAfterImage(entity.GetGameModel(), ChargingAbility.MaxChargeTime, 1.0f);
 
             ClientManager.AddAfterImageGenerator(new GameModelAfterImageAttachGen(Left, Left, ChargingAbility.MaxChargeTime, 0.5f, 1, 0.075f) { ElapsedTickTime = 0 });
             ClientManager.AddAfterImageGenerator(new GameModelAfterImageAttachGen(Right, Right, ChargingAbility.MaxChargeTime, 0.5f, 1, 0.075f) { ElapsedTickTime = 0 });
@@ -145,7 +145,7 @@ namespace CydeTia.Gameplay.Abilities.MovementAbilities
             AudioManager.PlaySmartSound3D(SBType.Ability, "joust", entity, 1f);
 
             entity.TimeOfLastManuever = ClientManager.TotalElapsedGameTimeSeconds;
-            entity.EffectStatistic(Items.StatType.Heat, HeatReduction, entity.UID, preventWarnings: true);
+            entity.EffectStatistic(Items.StatType.Heat, HeatReduction, entity.UID, true);
         }
         public override void ActivateRemote(float latency)
         {
@@ -238,7 +238,7 @@ namespace CydeTia.Gameplay.Abilities.MovementAbilities
         }
         public override float ShouldActivateUniqueLogic(AIShip ai)
         {
-            if (ai.ActiveStrategy == AIShip.Strategy.Mobile && ai.HasMovementLOS)
+            if (ai.ActiveStrategy == AIStrategy.Aggressive && ai.HasMovementLOS)
             {
                 float targetVelocityMagnitude = ai.TargetUID != 0 ? ClientManager.EByID[ai.TargetUID].VelocityMagnitude : 0f;
                 return (float)Math.Pow(Math.Max(0, ai.FaceDirectionDotToTarget), ai.Piloting * 2.5f) *

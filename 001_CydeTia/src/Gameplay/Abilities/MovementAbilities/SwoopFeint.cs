@@ -85,7 +85,7 @@ namespace CydeTia.Gameplay.Abilities.MovementAbilities
 			GameModelAfterImage afterImage = TransperencyAndDistortionManager.Instance.AddAfterImage(owner.GetGameModel(),
 				new Vector3(behindTarget.X, 0, behindTarget.Y), new Vector3(0, target.SimulationState.Rotation, 0), new Vector3(ActivationVelocity.X, 0, ActivationVelocity.Y),
 				4, 0.5f, true);
-			ClientManager.AddAIDecoy(OwnerUID, afterImage, .9f, timeVisible: .5f);
+			ClientManager.AddAIDecoy(OwnerUID, afterImage, .9f, .5f);
 			AudioManager.PlaySmartSound3D(SBType.Ability, "spookSwoop", afterImage);
 			
 			// The second burst is placed at the spot behind the target and uses the target's

@@ -131,7 +131,7 @@ namespace CydeTia.Gameplay.Abilities.MovementAbilities
                     {
                         ActivationPosition = ship.Position2D;
                         ClientManager.GetEnemyCircleCollisions(this, ActivationPosition, Radius,
-                            applyIframes: true, shouldUseRadarHit: true);
+                            true, true);
                         // The update packet carries ActivationPosition, so it is sent only after
                         // that position is set; on receipt it also plays the explosion there.
                         WriteUpdatePacket();
@@ -203,7 +203,7 @@ namespace CydeTia.Gameplay.Abilities.MovementAbilities
                 }
                 // Dodging can still trigger the boost when there is no target path, scaled by
                 // GlobalCooldownMedium.
-                return Math.Max(toActivate, AIShip.DoGenericAvoidanceLogic(this, ai, 500f, minRadiusExtend: false, trustRadar: false, trustRadarMaxDistance: false, onlyDangerous: 1f) * GlobalCooldownMedium);
+                return Math.Max(toActivate, AIShip.DoGenericAvoidanceLogic(this, ai, 500f, false, false, false, 1f) * GlobalCooldownMedium);
             }
             return 0;
         }

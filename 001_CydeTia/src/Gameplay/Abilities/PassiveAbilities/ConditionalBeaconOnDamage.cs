@@ -1,4 +1,5 @@
 using Microsoft.Xna.Framework;
+using CydeTia.Gameplay.Entities;
 using CydeTia.Gameplay.EventSystem;
 using CydeTia.Graphics.ThreeDimensional.Models;
 using CydeTia.Graphics.ThreeDimensional.ParticleSystem.Particles;

@@ -13,7 +13,7 @@ namespace CydeTia.Gameplay.Abilities.PassiveAbilities
         public bool IncludePets;
 
         public ConditionalOnModHeal(string name, AbilityAlignment alignment, ModifyHealAmount receiveEffect = null, ModifyHealAmount dealEffect = null, bool includePets = false, DoubleInstanceBool<Entity, Entity> validReceivePair = null, DoubleInstanceBool<Entity, Entity> validDealPair = null)
-            : base(name, alignment)
+            : base(name, alignment, null)
         {
             ReceiveEffect = receiveEffect;
             DealEffect = dealEffect;
@@ -23,7 +23,7 @@ namespace CydeTia.Gameplay.Abilities.PassiveAbilities
             ValidDealPair = validDealPair != null ? validDealPair : new DoubleInstanceBool<Entity, Entity>((a, b) => { return true; });
         }
         protected ConditionalOnModHeal(string name, AbilityAlignment alignment, ushort id, ModifyHealAmount receiveEffect, ModifyHealAmount dealEffect, bool includePets, DoubleInstanceBool<Entity, Entity> validReceivePair, DoubleInstanceBool<Entity, Entity> validDealPair)
-            : base(name, alignment, id)
+            : base(name, alignment, id, null)
         {
             ReceiveEffect = receiveEffect;
             DealEffect = dealEffect;

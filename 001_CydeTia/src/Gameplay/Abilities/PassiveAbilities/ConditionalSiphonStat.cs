@@ -1,4 +1,5 @@
 using CydeTia.Gameplay.Items;
+using CydeTia.Gameplay.Entities;
 using CydeTia.Gameplay.EventSystem;
 using Microsoft.Xna.Framework;
 

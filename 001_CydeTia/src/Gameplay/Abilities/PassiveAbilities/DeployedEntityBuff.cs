@@ -1,4 +1,5 @@
 using CydeTia.Gameplay.Buffs.BaseTypes;
+using CydeTia.Gameplay.Entities;
 using CydeTia.Gameplay.EventSystem;
 
 namespace CydeTia.Gameplay.Abilities.PassiveAbilities {

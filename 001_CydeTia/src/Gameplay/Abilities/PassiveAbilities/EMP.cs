@@ -1,4 +1,5 @@
 using Microsoft.Xna.Framework.Graphics;
+using CydeTia.Graphics.ThreeDimensional.ParticleSystem.Emitters.Burst;
 using System;
 using CydeTia.Util;
 using CydeTia.Graphics.ThreeDimensional.ParticleSystem;
@@ -90,7 +91,7 @@ namespace CydeTia.Gameplay.Abilities.PassiveAbilities
             // Radius.
             int burstNum = 1;
 
-            BurstData3D burstData = BurstDataManager.E_Repulse;
+            BurstData[] burstData = BurstDataManager.E_Repulse;
 
             ParticleCreator.Burst(ActivationPosition, Vector2.Zero, burstData, ClientManager.EByID[OwnerUID].Faction.BrightTint, Radius, 1f, burstNum, 1f);
 

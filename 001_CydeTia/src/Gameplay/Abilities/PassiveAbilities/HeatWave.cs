@@ -82,7 +82,7 @@ namespace CydeTia.Gameplay.Abilities.PassiveAbilities
 
         private void CommonActivate()
         {
-            AudioManager.PlaySound3D(SBType.Gameplay, "heatwave", ref ActivationPosition, 1);
+            AudioManager.PlaySound3D(SBType.Ability, "heatwave", ref ActivationPosition, 1);
             ParticleCreator.Burst(ActivationPosition, Vector2.Zero, BurstDataManager.E_HeatWave, Color.White, Radius, 1, 0, 1, false);
         }
 

@@ -93,7 +93,7 @@ namespace CydeTia.Gameplay.Abilities.PassiveAbilities {
             IANode indicator = ClientManager.AddIANode(ActivationPositions[i], Vector2.Zero, Vector2.Zero, Radii[i], 1f);
 
             ParticleCreator.Burst(
-               ActivationPositions[i], Vector2.Zero, BurstDataManager.E_HeatWaveNoTint, tint, Radii[i], 1f, LightType.None, 0.3333f, false);
+               ActivationPositions[i], Vector2.Zero, BurstDataManager.E_HeatWaveNoTint, tint, Radii[i], 1f, 0, 0.3333f, false);
 
             int count = 9;
             for (int j = 0; j < count; j++) {
@@ -103,7 +103,7 @@ namespace CydeTia.Gameplay.Abilities.PassiveAbilities {
                   0f, 1f, 1f, 0f, 0f, 0f, 0f, 0f, indicator);
             }
 
-            AudioManager.PlaySound3D(SBType.Voice, "igniteCore", ActivationPositions[i]);
+            AudioManager.PlaySound3D(SBType.Ability, "igniteCore", ActivationPositions[i]);
          }
 
          // All queued explosions are drawn at once and then cleared, so one activation packet can

@@ -69,7 +69,7 @@ namespace CydeTia.Gameplay.Abilities.PassiveAbilities
         {
             Field f = new Field(FieldType.Gravity, false, false, OwnerUID, (ushort)ID, ImplodeDuration * durationLeftRatio,
                                 ImplodeRadius, 0, position, new Cone(1f, ConeDataManager.GravityFieldHeavy), EmitterManager.C_SageSparkle,
-                                TempEmitterDataManager.GravityField, ClientManager.EByID[OwnerUID].Faction.Tint, "", new GravityFieldEffect(ImplodeMass, 0f));
+                                TempEmitterDataManager.GravityField, ClientManager.EByID[OwnerUID].Faction.Tint, "", new GravityFieldEffect(ImplodeMass, 0f, 1, 0, 0, 0));
             f.Emitter.Emitter.BlendType = BlendType.Additive;
             ClientManager.ActiveFields.AddLast(f);
         }

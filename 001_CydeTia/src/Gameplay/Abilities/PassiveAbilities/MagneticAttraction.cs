@@ -66,7 +66,7 @@ namespace CydeTia.Gameplay.Abilities.PassiveAbilities
             // and it is attached to the owner entity.
             ClientManager.ActiveFields.AddLast(new Field(FieldType.Null, false, false, OwnerUID, ID, float.MaxValue, ClientManager.EByID[OwnerUID].BoundingSphere.Radius, 1, ClientManager.EByID[OwnerUID], null, null, null, Color.White, "", new FieldEffect[] 
             {
-                new SGravityFieldEffect(Mass, 1f, 0, target)
+                new SGravityFieldEffect(Mass, 1, 0, target)
             }));
             
             ClientManager.AddAnimatedSprite("attract", AnimationType.Loop, BlendType.Additive, new Color(120, 200, 225), 180,

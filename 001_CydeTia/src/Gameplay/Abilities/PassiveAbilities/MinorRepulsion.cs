@@ -80,7 +80,7 @@ namespace CydeTia.Gameplay.Abilities.PassiveAbilities
                 Color.White,
                 "",
                 new FieldEffect[] {
-                    new GravityFieldEffect(-this.Mass)
+                    new GravityFieldEffect(-this.Mass, 0, 1, 1, 0, 0)
                     }
                     ));
             // The sprite also follows the owner with a float.MaxValue duration, so it lasts as

@@ -32,7 +32,7 @@ namespace CydeTia.Gameplay.Abilities.PassiveAbilities
         private AttachedModel Model;
 
         public PrismPlating(string name, AbilityAlignment alignment, float radius, float healRatio)
-            : base(name, alignment)
+            : base(name, alignment, null)
         {
             this.Radius = radius;
             this.HealRatio = healRatio;
@@ -41,7 +41,7 @@ namespace CydeTia.Gameplay.Abilities.PassiveAbilities
         }
 
         protected PrismPlating(string name, AbilityAlignment alignment, ushort id, float radius, float healRatio)
-            : base(name, alignment, id)
+            : base(name, alignment, id, null)
         {
             this.Radius = radius;
             this.HealRatio = healRatio;

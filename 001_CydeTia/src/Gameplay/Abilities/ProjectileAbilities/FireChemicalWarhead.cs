@@ -94,7 +94,7 @@ namespace CydeTia.Gameplay.Abilities.ProjectileAbilities
 
     private void CommonActivate()
     {
-			AudioManager.PlaySound3D(SBType.Dynamic, "echoFire", ref ActivationPosition, 1f);
+			AudioManager.PlaySound3D(SBType.Shot, "echoFire", ref ActivationPosition, 1f);
 			// Firing, local or remote, applies F_Medium to the owner for 3 seconds.
 			BuffManager.F_Medium.Apply(OwnerUID, OwnerUID, 3f, 0f, 0f);
     }

@@ -86,7 +86,7 @@ namespace CydeTia.Gameplay.Abilities.ProjectileAbilities
 			ClientManager.AddProjectile(smartRocket);
 			// base.Activate runs after the projectile is queued and TargetUID is set.
 			base.Activate();
-			AudioManager.PlaySound3D(SBType.Dynamic, "echoFire", ref ActivationPosition, 1f);
+			AudioManager.PlaySound3D(SBType.Shot, "echoFire", ref ActivationPosition, 1f);
     }
 
     public override void ActivateRemote(float latency)
@@ -100,7 +100,7 @@ namespace CydeTia.Gameplay.Abilities.ProjectileAbilities
 			// client.
 			ClientManager.EByID[OwnerUID].RemoveOwnedGeminiBeacon(TargetUID);
 			ClientManager.AddProjectile(smartRocket);
-			AudioManager.PlaySound3D(SBType.Dynamic, "echoFire", ref ActivationPosition, 1f);
+			AudioManager.PlaySound3D(SBType.Shot, "echoFire", ref ActivationPosition, 1f);
     }
 
 		public override Projectile CreateRemoteProjectile()

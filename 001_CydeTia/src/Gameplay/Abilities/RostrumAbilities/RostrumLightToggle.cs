@@ -124,7 +124,7 @@ namespace CydeTia.Gameplay.Abilities.RostrumAbilities
             {
                 other.RemoveBuffsByID(BuffManager.RostrumLightsOn.ID, 99999, 0);
                 LineBatch.AddAttachedLine(Clicked, other, lineLength, lineWidth, Color.Red, LineDataManager.BebopBeam, 1f, 1f, 0, 1f);
-                AudioManager.PlaySound3D(SBType.Misc, "snap", ref other.Position2D);
+                AudioManager.PlaySound3D(SBType.Ability, "snap", ref other.Position2D);
             }
             else
             {

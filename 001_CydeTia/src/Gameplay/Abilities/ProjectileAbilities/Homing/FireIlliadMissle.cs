@@ -138,7 +138,7 @@ namespace CydeTia.Gameplay.Abilities.ProjectileAbilities.Homing
 
         public override float ShouldActivateUniqueLogic(AIShip ai)
         {
-            if (ai.ActiveStrategy == AIShip.Strategy.Attacking && ai.TargetUID != 0)
+            if (ai.ActiveStrategy == AIStrategy.Aggressive && ai.TargetUID != 0)
             {
                 // Score is 1 at zero distance and drops with range; worse piloting stretches the
                 // range, so the score can go negative beyond it.

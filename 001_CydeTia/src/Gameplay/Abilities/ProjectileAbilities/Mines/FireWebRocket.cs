@@ -62,7 +62,7 @@ namespace CydeTia.Gameplay.Abilities.ProjectileAbilities.Mines {
                 // Cooldown is set to the detonation window, allowing the second press after
                 // TimeToDetonate.
                 CooldownRemaining = TimeToDetonate; 
-                AudioManager.PlaySound3D(SBType.Special, "starShotFire", ref ActivationPosition, 1f);
+                AudioManager.PlaySound3D(SBType.Ability, "starShotFire", ref ActivationPosition, 1f);
 
                 Entity entity = ClientManager.EByID[OwnerUID];
                 // Aiming markers are only shown to the local player who fired.
@@ -93,7 +93,7 @@ namespace CydeTia.Gameplay.Abilities.ProjectileAbilities.Mines {
             // Remote rockets are moved forward by latency so they line up with the firer's.
             rocket.ApplyPrediction(NetworkActivationTime, latency, 0.5f);
             ClientManager.AddProjectile(rocket);
-            AudioManager.PlaySound3D(SBType.Special, "starShotFire", ref ActivationPosition, 1f);
+            AudioManager.PlaySound3D(SBType.Ability, "starShotFire", ref ActivationPosition, 1f);
             CooldownRemaining = TimeToDetonate;
         }
 

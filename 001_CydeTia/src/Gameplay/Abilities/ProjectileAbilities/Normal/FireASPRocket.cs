@@ -27,7 +27,7 @@ namespace CydeTia.Gameplay.Abilities.ProjectileAbilities.Normal
             // Only the owner's client builds the rocket from the ship's state; the packet lets
             // other clients rebuild it at the sent position.
             ClientManager.AddProjectile(new ASPRocket(OwnerUID, this));
-            AudioManager.PlaySound3D(SBType.Projectile, "aspLaunch", ref ActivationPosition, 1);
+            AudioManager.PlaySound3D(SBType.Shot, "aspLaunch", ref ActivationPosition, 1);
             WriteActivationPacket();
         }
         public override void ActivateRemote(float latency)
@@ -38,7 +38,7 @@ namespace CydeTia.Gameplay.Abilities.ProjectileAbilities.Normal
             // amount.
             p.ApplyPrediction(NetworkActivationTime, latency, .5f);
             ClientManager.AddProjectile(p);
-            AudioManager.PlaySound3D(SBType.Projectile, "aspLaunch", ref ActivationPosition, 1);
+            AudioManager.PlaySound3D(SBType.Shot, "aspLaunch", ref ActivationPosition, 1);
         }
 
         public override Projectile CreateRemoteProjectile()

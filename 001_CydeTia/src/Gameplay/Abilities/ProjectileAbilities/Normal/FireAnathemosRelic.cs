@@ -39,7 +39,7 @@ namespace CydeTia.Gameplay.Abilities.ProjectileAbilities.Normal
             // Locally the relic is built from the owner alone. The remote copy receives the
             // networked position and direction, and is then advanced by the latency prediction.
             ClientManager.AddProjectile(new AnathemosRelic(OwnerUID, this));
-            AudioManager.PlaySound3D(SBType.Sound, "anathemosLaunch", ref ActivationPosition, 1f);
+            AudioManager.PlaySound3D(SBType.Ability, "anathemosLaunch", ref ActivationPosition, 1f);
 
             WriteActivationPacket();
         }
@@ -56,7 +56,7 @@ namespace CydeTia.Gameplay.Abilities.ProjectileAbilities.Normal
 
             ClientManager.AddProjectile(relic);
 
-            AudioManager.PlaySound3D(SBType.Sound, "anathemosLaunch", ref ActivationPosition, 1f);
+            AudioManager.PlaySound3D(SBType.Ability, "anathemosLaunch", ref ActivationPosition, 1f);
         }
 
         public override Projectile CreateRemoteProjectile()

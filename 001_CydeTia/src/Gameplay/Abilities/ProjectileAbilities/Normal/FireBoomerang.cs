@@ -44,7 +44,7 @@ namespace CydeTia.Gameplay.Abilities.ProjectileAbilities.Normal
             ClientManager.AddProjectile(boomerang);
 
             // Play sound
-            AudioManager.PlaySound3D(SBType.Global, "starShotFire", ref ActivationPosition);
+            AudioManager.PlaySound3D(SBType.Ability, "starShotFire", ref ActivationPosition);
 
             // Write the activation packet
             WriteActivationPacket();
@@ -59,7 +59,7 @@ namespace CydeTia.Gameplay.Abilities.ProjectileAbilities.Normal
             ClientManager.AddProjectile(new Boomerang(OwnerUID, ref ActivationPosition, ref ActivationDirection, this, MinTimeTillReturn, MaxTimeTillReturn){ID = ProjectileID});
 
             // Play sound
-            AudioManager.PlaySound3D(SBType.Global, "starShotFire", ref ActivationPosition);
+            AudioManager.PlaySound3D(SBType.Ability, "starShotFire", ref ActivationPosition);
         }
 
         public override void WriteUniqueActivationData()

@@ -174,7 +174,7 @@ namespace CydeTia.Gameplay.Abilities.ProjectileAbilities.Normal
             ChargeRatio = 1.0f;
             ClientManager.AddProjectile(new ClusterShot(OwnerUID, ref ActivationPosition, ref ActivationDirection, this, 0, ActivationVelocity));
 
-            AudioManager.PlaySound3D(SBType.Ball, "clusterLaunch", ref ActivationPosition, 1.0f);
+            AudioManager.PlaySound3D(SBType.Ability, "clusterLaunch", ref ActivationPosition, 1.0f);
 
             WriteActivationPacket();
         }
@@ -190,7 +190,7 @@ namespace CydeTia.Gameplay.Abilities.ProjectileAbilities.Normal
 
             ClientManager.AddProjectile(proj);
 
-            AudioManager.PlaySound3D(SBType.Ball, "clusterLaunch", ref ActivationPosition, 1.0f);
+            AudioManager.PlaySound3D(SBType.Ability, "clusterLaunch", ref ActivationPosition, 1.0f);
         }
 
         /// <summary>

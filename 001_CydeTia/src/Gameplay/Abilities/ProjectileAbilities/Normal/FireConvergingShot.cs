@@ -113,7 +113,7 @@ namespace CydeTia.Gameplay.Abilities.ProjectileAbilities.Normal
             ClientManager.AddProjectile(new ConvergingShot(OwnerUID, this,
                 unitPlanar * Speed + ActivationVelocity, unitNorm * gSinTau, lifetime));
 
-            AudioManager.PlaySound3D(SBType.OneShot, "starShotFire", ref ActivationPosition, 1.0f);
+            AudioManager.PlaySound3D(SBType.Ability, "starShotFire", ref ActivationPosition, 1.0f);
 
             WriteActivationPacket();
         }
@@ -155,7 +155,7 @@ namespace CydeTia.Gameplay.Abilities.ProjectileAbilities.Normal
             cShot2.ApplyPrediction(NetworkActivationTime, latency, 0.5f);
             ClientManager.AddProjectile(cShot2);
 
-            AudioManager.PlaySound3D(SBType.OneShot, "starShotFire", ref ActivationPosition, 1.0f);
+            AudioManager.PlaySound3D(SBType.Ability, "starShotFire", ref ActivationPosition, 1.0f);
         }
 
         public override void BeginChargeIndicator(IANode node)

@@ -71,7 +71,7 @@ namespace CydeTia.Gameplay.Abilities.ProjectileAbilities.Normal
             ClientManager.AddProjectile(new DarkMatterOrb(OwnerUID, this, ActivationVelocity, SpeedCapOfProjectile * ChargeRatio));
 
             //Play sound.
-            AudioManager.PlaySound3D(SBType.Effect, "darkOrbShot", ref ActivationPosition);
+            AudioManager.PlaySound3D(SBType.Ability, "darkOrbShot", ref ActivationPosition);
 
             // We must create/intialize a network packet so that this activation will be visible to remote players.
             WriteActivationPacket();
@@ -88,7 +88,7 @@ namespace CydeTia.Gameplay.Abilities.ProjectileAbilities.Normal
             ClientManager.AddProjectile(orb);
 
             //Play sound.
-            AudioManager.PlaySound3D(SBType.Effect, "darkOrbShot", ref ActivationPosition);
+            AudioManager.PlaySound3D(SBType.Ability, "darkOrbShot", ref ActivationPosition);
         }
 
         /// <summary>

@@ -39,7 +39,7 @@ namespace CydeTia.Gameplay.Abilities.ProjectileAbilities.Normal
             // Fires at once with no windup; the activation packet goes out after the local rocket
             // is added.
             ClientManager.AddProjectile(new GhostRocket(OwnerUID, this as ProjectileAbility));
-            AudioManager.PlaySound3D(SBType.Projectile, "ghostRocket", ref ActivationPosition);
+            AudioManager.PlaySound3D(SBType.Shot, "ghostRocket", ref ActivationPosition);
             WriteActivationPacket();
         }
 
@@ -54,7 +54,7 @@ namespace CydeTia.Gameplay.Abilities.ProjectileAbilities.Normal
             rocket.ApplyPrediction(NetworkActivationTime, latency, 0.5f);
 
             ClientManager.AddProjectile(rocket);
-            AudioManager.PlaySound3D(SBType.Projectile, "ghostRocket", ref ActivationPosition);
+            AudioManager.PlaySound3D(SBType.Shot, "ghostRocket", ref ActivationPosition);
         }
 
         public override Projectile CreateRemoteProjectile()

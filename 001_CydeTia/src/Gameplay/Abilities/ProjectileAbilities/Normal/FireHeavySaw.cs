@@ -99,7 +99,7 @@ namespace CydeTia.Gameplay.Abilities.ProjectileAbilities.Normal
             // This is the end point at full reach. For example, position (0,0), direction (1,0)
             // and Distance 300 give (300,0).
             Vector2 target = new Vector2(ActivationPosition.X + ActivationDirection.X * Distance, ActivationPosition.Y + ActivationDirection.Y * Distance);
-            AudioManager.PlaySound3D(SBType.CombatWeapon, "starShotFire", ref ActivationPosition);
+            AudioManager.PlaySound3D(SBType.Shot, "starShotFire", ref ActivationPosition);
 
             IANode startNode = ClientManager.AddIANode(ActivationPosition, Vector2.Zero, Vector2.Zero, 1, duration);
             IANode endNode = ClientManager.AddIANode(target, Vector2.Zero, Vector2.Zero, 1, duration);

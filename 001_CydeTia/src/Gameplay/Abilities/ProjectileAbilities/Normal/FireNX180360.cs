@@ -132,7 +132,7 @@ namespace CydeTia.Gameplay.Abilities.ProjectileAbilities.Normal
 
         private void CommonActivate()
         {
-            AudioManager.PlaySound3D(SBType.Sound, "nx180360Release", ref ActivationPosition, 1f);
+            AudioManager.PlaySound3D(SBType.Ability, "nx180360Release", ref ActivationPosition, 1f);
         }
 
         public override void BeginChargeIndicator(IANode node)

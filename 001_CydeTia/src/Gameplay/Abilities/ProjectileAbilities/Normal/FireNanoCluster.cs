@@ -119,7 +119,7 @@ namespace CydeTia.Gameplay.Abilities.ProjectileAbilities.Normal
             ClientManager.AddProjectile(new NanoCluster(OwnerUID, 0,
                 ref ActivationPosition, ref ActivationDirection, this, 0, ActivationVelocity));
 
-            AudioManager.PlaySound3D(SBType.OneShot, "clusterLaunch", ref ActivationPosition, 1.0f);
+            AudioManager.PlaySound3D(SBType.Ability, "clusterLaunch", ref ActivationPosition, 1.0f);
 
             WriteActivationPacket();
         }
@@ -137,7 +137,7 @@ namespace CydeTia.Gameplay.Abilities.ProjectileAbilities.Normal
 
             ClientManager.AddProjectile(projectile);
 
-            AudioManager.PlaySound3D(SBType.OneShot, "clusterLaunch", ref ActivationPosition, 1.0f);
+            AudioManager.PlaySound3D(SBType.Ability, "clusterLaunch", ref ActivationPosition, 1.0f);
         }
 
         /// <summary>

@@ -69,7 +69,7 @@ namespace CydeTia.Gameplay.Abilities.ProjectileAbilities.Normal
                     // began.
                     ActivationPosition = owner.Position2D;
 
-                    AudioManager.PlaySound3D(SBType.Projectile, "photon", ref ActivationPosition);
+                    AudioManager.PlaySound3D(SBType.Ability, "photon", ref ActivationPosition);
                     ClientManager.AddProjectile(new PhotonTorpedo(OwnerUID, this as ProjectileAbility));
 
                     // Every missile sends its own update packet, so remote clients spawn torpedoes
@@ -110,7 +110,7 @@ namespace CydeTia.Gameplay.Abilities.ProjectileAbilities.Normal
             ReadActivationTimeOwnerPositionAndOrientation();
             ReadProjectileID();
 
-            AudioManager.PlaySound3D(SBType.Projectile, "photon", ref ActivationPosition);
+            AudioManager.PlaySound3D(SBType.Ability, "photon", ref ActivationPosition);
 
             // Remote torpedoes are built from the packet's position and direction, not from the
             // owner's current state.

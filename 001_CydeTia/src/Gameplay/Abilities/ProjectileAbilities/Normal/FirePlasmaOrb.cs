@@ -137,7 +137,7 @@ namespace CydeTia.Gameplay.Abilities.ProjectileAbilities.Normal
             ClientManager.AddProjectile(Orb);
 
             //Play sound.
-            AudioManager.PlaySound3D(SBType.Weapon, "pulsarRelease", ref ActivationPosition);
+            AudioManager.PlaySound3D(SBType.Shot, "pulsarRelease", ref ActivationPosition);
 
             // We must create/intialize a network packet so that this activation will be visible to remote players.
             WriteActivationPacket();
@@ -163,7 +163,7 @@ namespace CydeTia.Gameplay.Abilities.ProjectileAbilities.Normal
             ClientManager.AddProjectile(Orb);
 
             //Play sound.
-            AudioManager.PlaySound3D(SBType.Weapon, "pulsarRelease", ref ActivationPosition);
+            AudioManager.PlaySound3D(SBType.Shot, "pulsarRelease", ref ActivationPosition);
 
             // Prepare this to start firing.
             LanceSoundIndex = LancesPerSound;

@@ -104,7 +104,7 @@ namespace CydeTia.Gameplay.Abilities.ProjectileAbilities.Normal {
                 this.SpeedCapOfProjectile = MathUtil.FrictionAverageVelocity(this.MaxSpeedOfProjectile, 1);
                 // The travel distance under friction is cached here for the AI's range checks.
                 // ShouldActivateUniqueLogic recomputes it for each AI ship.
-                this.MaxDistanceOfProjectile = MathUtil.FrictionDistanceTraveled(this.MaxSpeedOfProjectile, this.Friction, this.MaxSpeedOfProjectile * this.GlobalCooldownMedium);
+                this.MaxDistanceOfProjectile = MathUtil.FrictionDistanceTraveled(this.MaxSpeedOfProjectile, this.Friction, this.MaxSpeedOfProjectile * GlobalCooldownMedium);
                 this.EndScaleRatio = endScaleRatio;
                 this.ActivationState = ButtonWrapperState.Pressed;
                 // This marks the ability's projectiles as invulnerable; unlike the other settings,
@@ -224,7 +224,7 @@ namespace CydeTia.Gameplay.Abilities.ProjectileAbilities.Normal {
         public override float ShouldActivateUniqueLogic(AIShip ai) {
             //Calculate the distance the plasma particle travels under the friction rate
             this.MaxDistanceOfProjectile = Math.Max(1, MathUtil.FrictionDistanceTraveled(this.MaxSpeedOfProjectile + (ai.SimulationState.Velocity.X * ai.SimulationState.FaceDirection.X + ai.SimulationState.Velocity.Z * ai.SimulationState.FaceDirection.Y),
-                                                                                     this.Friction, this.MaxSpeedOfProjectile * this.GlobalCooldownMedium));
+                                                                                     this.Friction, this.MaxSpeedOfProjectile * GlobalCooldownMedium));
             return base.ShouldActivateUniqueLogic(ai);
         }
 

@@ -124,7 +124,7 @@ namespace CydeTia.Gameplay.Abilities.ProjectileAbilities.Normal
         public override void Activate()
         {
             ClientManager.AddProjectile(new PoisonCoffin(OwnerUID, this));
-            AudioManager.PlaySound3D(SBType.Stack, "anathemosLaunch", ref ActivationPosition);
+            AudioManager.PlaySound3D(SBType.Ability, "anathemosLaunch", ref ActivationPosition);
             WriteActivationPacket();
         }
 
@@ -134,7 +134,7 @@ namespace CydeTia.Gameplay.Abilities.ProjectileAbilities.Normal
             projectile.ID = ProjectileID;
             projectile.ApplyPrediction(NetworkActivationTime, latency, 0.5f);
             ClientManager.AddProjectile(projectile);
-            AudioManager.PlaySound3D(SBType.Stack, "anathemosLaunch", ref ActivationPosition);
+            AudioManager.PlaySound3D(SBType.Ability, "anathemosLaunch", ref ActivationPosition);
         }
 
         /// <summary>
@@ -164,7 +164,7 @@ namespace CydeTia.Gameplay.Abilities.ProjectileAbilities.Normal
                         ID,
                         TickInterval,
                         1,
-                        DamageFlags.Normal,
+                        0,
                         false
                     )
                 );

@@ -93,9 +93,9 @@ namespace CydeTia.Gameplay.Abilities.ProjectileAbilities.Normal
         {
             // Anything below full charge plays the uncharged sound.
             if (ChargeRatio < 1.0f)
-                Audio.AudioManager.PlaySound3D(Audio.SBType.Gameplay, "pulseCannonUncharged", ref ActivationPosition);
+                Audio.AudioManager.PlaySound3D(Audio.SBType.Ability, "pulseCannonUncharged", ref ActivationPosition);
             else
-                Audio.AudioManager.PlaySound3D(Audio.SBType.Gameplay, "pulseCannonFull", ref ActivationPosition);
+                Audio.AudioManager.PlaySound3D(Audio.SBType.Ability, "pulseCannonFull", ref ActivationPosition);
         }
 
         public override void CalculateAttackOffset(AIShip ai)

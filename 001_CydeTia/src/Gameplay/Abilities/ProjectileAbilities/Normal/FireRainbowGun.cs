@@ -37,7 +37,7 @@ namespace CydeTia.Gameplay.Abilities.ProjectileAbilities.Normal
         public override void Activate()
         {
             ClientManager.AddProjectile(new RainbowBeam(OwnerUID, ref ActivationPosition, ref ActivationDirection, this, Length));
-            AudioManager.PlaySound3D(SBType.Projectile, "rainbowBeam", ActivationPosition);
+            AudioManager.PlaySound3D(SBType.Shot, "rainbowBeam", ActivationPosition);
 
             base.Activate();
         }

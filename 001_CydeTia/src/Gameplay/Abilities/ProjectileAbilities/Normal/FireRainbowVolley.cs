@@ -176,7 +176,7 @@ namespace CydeTia.Gameplay.Abilities.ProjectileAbilities.Normal
                     // ReadUpdatePacket applies the same rule so that remote clients hear the same
                     // rhythm.
                     if (NumMisslesFired % 3 == 0)
-                        AudioManager.PlaySound3D(SBType.SoundEffect, "rainbowVolley", ref ActivationPosition);
+                        AudioManager.PlaySound3D(SBType.Ability, "rainbowVolley", ref ActivationPosition);
 
                     // One random value sets both lifetime and speed, so a missile that starts
                     // slower also lives longer or shorter to match. It is sent in the update
@@ -255,7 +255,7 @@ namespace CydeTia.Gameplay.Abilities.ProjectileAbilities.Normal
             Lerp = NetManager.Reader.ReadAlpha8();
 
             if (NumMisslesFired % 3 == 0)
-                AudioManager.PlaySound3D(SBType.SoundEffect, "rainbowVolley", ref ActivationPosition);
+                AudioManager.PlaySound3D(SBType.Ability, "rainbowVolley", ref ActivationPosition);
 
             var p = new RainbowVolley(OwnerUID, ref ActivationPosition, ref ActivationDirection, TargetUID, this, MathHelper.Lerp(GlobalCooldownLong, GlobalCooldownMedium, Lerp) * LifetimeOfProjectile,
                 MathHelper.Lerp(0.33f, 1f, Lerp) * SpeedCapOfProjectile);

@@ -45,7 +45,7 @@ namespace CydeTia.Gameplay.Abilities.ProjectileAbilities.Normal
             // The local projectile is created before the activation packet is written, so the shot
             // exists here before remote players hear about it.
             ClientManager.AddProjectile(new StealthBomb(this.OwnerUID, this as ProjectileAbility));
-            AudioManager.PlaySound3D(SBType.Projectile, "stealthBombLaunch", ref this.ActivationPosition, 1);
+            AudioManager.PlaySound3D(SBType.Shot, "stealthBombLaunch", ref this.ActivationPosition, 1);
             WriteActivationPacket();
         }
 
@@ -59,7 +59,7 @@ namespace CydeTia.Gameplay.Abilities.ProjectileAbilities.Normal
             // scaled by 0.5, to make up for lag.
             temp.ApplyPrediction(this.NetworkActivationTime, latency, 0.5f);
             ClientManager.AddProjectile(temp);
-            AudioManager.PlaySound3D(SBType.Projectile, "stealthBombLaunch", ref this.ActivationPosition, 1);
+            AudioManager.PlaySound3D(SBType.Shot, "stealthBombLaunch", ref this.ActivationPosition, 1);
         }
 
         public override Projectile CreateRemoteProjectile()

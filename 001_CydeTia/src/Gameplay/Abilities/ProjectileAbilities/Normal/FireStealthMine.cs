@@ -130,7 +130,7 @@ namespace CydeTia.Gameplay.Abilities.ProjectileAbilities.Normal
         public override float ShouldActivateUniqueLogic( AIShip ai )
         {
             float weight = 0;
-            if (ai.ActiveStrategy == AIShipStrategy.Offensive)
+            if (ai.ActiveStrategy == AIStrategy.Aggressive)
             {
                 if (ai.TargetUID != 0)
                 {

@@ -77,7 +77,7 @@ namespace CydeTia.Gameplay.Abilities.ProjectileAbilities.Normal
                 ActivationStage = 4;
             }
 
-            AudioManager.PlaySound3D(SBType.Entity, "sineShot", ref ActivationPosition);
+            AudioManager.PlaySound3D(SBType.Ability, "sineShot", ref ActivationPosition);
             // This must come after ActivationStage is final, because WriteUniqueActivationData
             // writes it into the packet.
             WriteActivationPacket();
@@ -147,7 +147,7 @@ namespace CydeTia.Gameplay.Abilities.ProjectileAbilities.Normal
                 shotSub2.ApplyPrediction(NetworkActivationTime, latency, velocityCompensationMultiplier);
                 ClientManager.AddProjectile(shotSub2);
             }
-            AudioManager.PlaySound3D(SBType.Entity, "starShotFire", ref ActivationPosition);
+            AudioManager.PlaySound3D(SBType.Ability, "starShotFire", ref ActivationPosition);
         }
 
         public override void WriteUniqueActivationData()

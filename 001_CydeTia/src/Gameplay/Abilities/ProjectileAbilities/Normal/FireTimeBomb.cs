@@ -9,6 +9,7 @@ using Microsoft.Xna.Framework.Graphics;
 using CydeTia.Graphics.ThreeDimensional.ParticleSystem.Particles;
 using System;
 using CydeTia.Audio;
+using CydeTia.Gameplay.Entities;
 
 
 namespace CydeTia.Gameplay.Abilities.ProjectileAbilities.Normal
@@ -135,7 +136,7 @@ namespace CydeTia.Gameplay.Abilities.ProjectileAbilities.Normal
 
         private void CommonActivate()
         {
-            AudioManager.PlaySound3D(SBType.Misc, "timeBombRelease", ref ActivationPosition, 1f);
+            AudioManager.PlaySound3D(SBType.Ability, "timeBombRelease", ref ActivationPosition, 1f);
         }
 
         /// <summary>

@@ -67,7 +67,7 @@ namespace CydeTia.Gameplay.Abilities.ProjectileAbilities.Normal
             ClientManager.AddProjectile(new TriShot(this.OwnerUID, ref this.ActivationPosition, ref ActivationDirection, this));
 
             // Play sound
-            AudioManager.PlaySound3D(SBType.Global, "starShotFire", ref ActivationPosition);
+            AudioManager.PlaySound3D(SBType.Ability, "starShotFire", ref ActivationPosition);
         }
 
         /// <summary>
@@ -119,7 +119,7 @@ namespace CydeTia.Gameplay.Abilities.ProjectileAbilities.Normal
             ClientManager.AddProjectile(p3);
 
             // Play sound
-            AudioManager.PlaySound3D(SBType.Global, "starShotFire", ref ActivationPosition);
+            AudioManager.PlaySound3D(SBType.Ability, "starShotFire", ref ActivationPosition);
         }
 
         public override Projectile CreateRemoteProjectile()

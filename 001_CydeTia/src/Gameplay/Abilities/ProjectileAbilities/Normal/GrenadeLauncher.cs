@@ -46,7 +46,7 @@ namespace CydeTia.Gameplay.Abilities.ProjectileAbilities.Normal
             // The grenade inherits the owner's horizontal velocity (X and Z of the simulation
             // state) on top of the launch speed.
             ClientManager.AddProjectile(new Grenade(OwnerUID, this, Friction, (ActivationDirection * LaunchSpeed) + ActivationVelocity));
-            AudioManager.PlaySound3D(SBType.ProjectileFire, "grenadeLaunch", ref ActivationPosition);
+            AudioManager.PlaySound3D(SBType.Shot, "grenadeLaunch", ref ActivationPosition);
             this.WriteActivationPacket();
         }
         public override void ActivateRemote(float latency)
@@ -59,7 +59,7 @@ namespace CydeTia.Gameplay.Abilities.ProjectileAbilities.Normal
 
             ClientManager.AddProjectile(g);
 
-            AudioManager.PlaySound3D(SBType.ProjectileFire, "grenadeLaunch", ref ActivationPosition);
+            AudioManager.PlaySound3D(SBType.Shot, "grenadeLaunch", ref ActivationPosition);
         }
         #endregion
 

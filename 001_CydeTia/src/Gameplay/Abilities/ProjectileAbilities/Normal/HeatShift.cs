@@ -80,7 +80,7 @@ namespace CydeTia.Gameplay.Abilities.ProjectileAbilities.Normal
             // The first projectile is fired here without deducting heat in this method. Later
             // drops subtract HeatCost in UpdateLocalAbilityLogic.
             ClientManager.AddProjectile(new PlasmaBall(OwnerUID, this, HeatCost));
-            AudioManager.PlaySound3D(SBType.Sfx, "fireFastLow", ref ActivationPosition);
+            AudioManager.PlaySound3D(SBType.Ability, "fireFastLow", ref ActivationPosition);
             CommonActivate();
             // The impulse is computed locally, so it must be set before the activation packet is
             // written, because the packet carries it.
@@ -91,7 +91,7 @@ namespace CydeTia.Gameplay.Abilities.ProjectileAbilities.Normal
         {
             ClientManager.AddProjectile(new PlasmaBall(OwnerUID, ref ActivationPosition, ref ActivationDirection, this, HeatCost)
                 { ID = ProjectileID });
-            AudioManager.PlaySound3D(SBType.Sfx, "fireFastLow", ref ActivationPosition);
+            AudioManager.PlaySound3D(SBType.Ability, "fireFastLow", ref ActivationPosition);
             Entity ent = ClientManager.EByID[OwnerUID];
             // Remote clients use the impulse read from the packet rather than recomputing it,
             // since the sender's heat ratio is not known here.
@@ -145,7 +145,7 @@ namespace CydeTia.Gameplay.Abilities.ProjectileAbilities.Normal
                     ActivationPosition = e.Position2D;
                     e.Statistics.Heat.Current -= HeatCost;
                     ClientManager.AddProjectile(new PlasmaBall(OwnerUID, this, HeatCost));
-                    AudioManager.PlaySound3D(SBType.Sfx, "fireFastLow", ref ActivationPosition);
+                    AudioManager.PlaySound3D(SBType.Ability, "fireFastLow", ref ActivationPosition);
                     WriteUpdatePacket();
                 }
             }
@@ -189,7 +189,7 @@ namespace CydeTia.Gameplay.Abilities.ProjectileAbilities.Normal
             ReadProjectileID();
             ClientManager.AddProjectile(new PlasmaBall(OwnerUID, ref ActivationPosition, ref ActivationDirection,
                 this, HeatCost) { ID = ProjectileID });
-            AudioManager.PlaySound3D(SBType.Sfx, "fireFastLow", ref ActivationPosition);
+            AudioManager.PlaySound3D(SBType.Ability, "fireFastLow", ref ActivationPosition);
         }
 
         public override Projectile CreateRemoteProjectile()

@@ -159,7 +159,7 @@ namespace CydeTia.Gameplay.Abilities.ProjectileAbilities.Normal
 				TimeOfLastSmartSound = ClientManager.TotalElapsedGameTimeSeconds;
 			}
 
-            AudioManager.PlaySound3D(Audio.SBType.Projectile, ShotSoundCueName, ref projectile.Position);
+            AudioManager.PlaySound3D(Audio.SBType.Shot, ShotSoundCueName, ref projectile.Position);
 		}
 		public override void ActivateRemote(float latency)
 		{

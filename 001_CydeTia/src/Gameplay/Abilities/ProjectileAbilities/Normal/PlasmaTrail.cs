@@ -75,7 +75,7 @@ namespace CydeTia.Gameplay.Abilities.ProjectileAbilities.Normal
             // The first ball is not charged from Heat here; only trail drops after it take
             // HeatCost.
             ClientManager.AddProjectile(new PlasmaBall(OwnerUID, this, HeatCost));
-            Audio.AudioManager.PlaySound3D(Audio.SBType.Gameplay, "fireFastLow", ref ActivationPosition);
+            Audio.AudioManager.PlaySound3D(Audio.SBType.Ability, "fireFastLow", ref ActivationPosition);
             WriteActivationPacket();
 
             CommonActivate();
@@ -84,7 +84,7 @@ namespace CydeTia.Gameplay.Abilities.ProjectileAbilities.Normal
         public override void ActivateRemote(float latency)
         {
             ClientManager.AddProjectile(new PlasmaBall(OwnerUID, ref ActivationPosition, ref ActivationDirection, this, HeatCost) { ID = ProjectileID });
-            Audio.AudioManager.PlaySound3D(Audio.SBType.Gameplay, "fireFastLow", ref ActivationPosition);
+            Audio.AudioManager.PlaySound3D(Audio.SBType.Ability, "fireFastLow", ref ActivationPosition);
 
             CommonActivate();
         }
@@ -140,7 +140,7 @@ namespace CydeTia.Gameplay.Abilities.ProjectileAbilities.Normal
                         owner.Statistics.Heat.Current -= HeatCost;
 
                         ClientManager.AddProjectile(new PlasmaBall(OwnerUID, this, HeatCost));
-                        Audio.AudioManager.PlaySound3D(Audio.SBType.Gameplay, "fireFastLow", ref ActivationPosition);
+                        Audio.AudioManager.PlaySound3D(Audio.SBType.Ability, "fireFastLow", ref ActivationPosition);
 
                         WriteUpdatePacket();
                     }
@@ -177,7 +177,7 @@ namespace CydeTia.Gameplay.Abilities.ProjectileAbilities.Normal
             ReadProjectileID();
 
             ClientManager.AddProjectile(new PlasmaBall(OwnerUID, ref ActivationPosition, ref ActivationDirection, this, HeatCost) { ID = ProjectileID });
-            Audio.AudioManager.PlaySound3D(Audio.SBType.Gameplay, "fireFastLow", ref ActivationPosition);
+            Audio.AudioManager.PlaySound3D(Audio.SBType.Ability, "fireFastLow", ref ActivationPosition);
         }
 
         public override Projectile CreateRemoteProjectile()

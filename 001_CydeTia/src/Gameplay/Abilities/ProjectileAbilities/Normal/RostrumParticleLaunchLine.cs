@@ -95,7 +95,7 @@ namespace CydeTia.Gameplay.Abilities.ProjectileAbilities.Normal
             ActivationPosition = Vector2.Lerp(startVec, endVec, (float)ClientManager.Rand.NextDouble());
             // This reads TargetUID, which was chosen in UniqueCanActivate.
             ActivationDirection = SVector2.Normalize(ClientManager.EByID[TargetUID].Position2D - ActivationPosition);
-            ClientManager.AddProjectile(new RostrumParticle(OwnerUID, ref ActivationPosition, ref ActivationDirection, this));
+            ClientManager.AddProjectile(new RostrumParticle(OwnerUID, ref ActivationPosition, ref ActivationDirection, this, 1.5f));
         }
 
         public override float ShouldSetAsActiveProjectileAbility(AIShip ai)

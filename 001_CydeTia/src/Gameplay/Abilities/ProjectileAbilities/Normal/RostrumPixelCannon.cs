@@ -40,7 +40,7 @@ namespace CydeTia.Gameplay.Abilities.ProjectileAbilities.Normal
 			// packet.
 			ClientManager.AddProjectile(new RostrumPixel(OwnerUID, this));
 
-			AudioManager.PlaySound3D(SBType.Projectile, "photon", ref ActivationPosition);
+			AudioManager.PlaySound3D(SBType.Ability, "photon", ref ActivationPosition);
 			WriteActivationPacket();
 		}
 
@@ -53,7 +53,7 @@ namespace CydeTia.Gameplay.Abilities.ProjectileAbilities.Normal
 			// local shot already is.
 			proj.ApplyPrediction(NetworkActivationTime, latency, 0.5f);
 			ClientManager.AddProjectile(proj);
-			AudioManager.PlaySound3D(SBType.Projectile, "photon", ref ActivationPosition);
+			AudioManager.PlaySound3D(SBType.Ability, "photon", ref ActivationPosition);
 		}
 
 		public override Projectile CreateRemoteProjectile()

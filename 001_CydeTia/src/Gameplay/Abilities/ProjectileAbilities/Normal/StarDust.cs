@@ -84,7 +84,7 @@ namespace CydeTia.Gameplay.Abilities.ProjectileAbilities.Normal
             // copies expire together with the local ones.
             var seconds = Lifetime*durationLeftRatio;
             var field = new Field(FieldType.Friction, true, false, OwnerUID, ID, seconds, Radius, 0, position, null, null, null, Color.White, soundToPlay,
-                                  new FrictionFieldEffect(Friction));
+                                  new FrictionFieldEffect(Friction, 0f, 1, 1, 0, 0));
             float initalSmokeScale = 0.25f, initialAlpha = 1;
 
             ClientManager.AddAnimatedSprite(SpriteSheetManager.ParticleSheet.Animations["smoke"].SubAnimation(0),

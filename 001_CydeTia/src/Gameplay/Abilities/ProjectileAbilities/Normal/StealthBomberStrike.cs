@@ -188,13 +188,13 @@ namespace CydeTia.Gameplay.Abilities.ProjectileAbilities.Normal
                     // All three rockets share the lead's facing direction.
                     ActivationDirection = Images[0].GetFaceDirection();
                     WriteUpdatePacket();
-                    AudioManager.PlaySound3D(SBType.Projectile, "aspLaunch", ref ActivationPosition, 1f);
+                    AudioManager.PlaySound3D(SBType.Shot, "aspLaunch", ref ActivationPosition, 1f);
                     ClientManager.AddProjectile(new ASPRocket(OwnerUID, ref ActivationPosition, ref ActivationDirection, this));
                     ActivationPosition = Images[1].GetPosition2D();
-                    AudioManager.PlaySound3D(SBType.Projectile, "aspLaunch", ref ActivationPosition, 1f);
+                    AudioManager.PlaySound3D(SBType.Shot, "aspLaunch", ref ActivationPosition, 1f);
                     ClientManager.AddProjectile(new ASPRocket(OwnerUID, ref ActivationPosition, ref ActivationDirection, this));
                     ActivationPosition = Images[2].GetPosition2D();
-                    AudioManager.PlaySound3D(SBType.Projectile, "aspLaunch", ref ActivationPosition, 1f);
+                    AudioManager.PlaySound3D(SBType.Shot, "aspLaunch", ref ActivationPosition, 1f);
                     ClientManager.AddProjectile(new ASPRocket(OwnerUID, ref ActivationPosition, ref ActivationDirection, this));
                     ElapsedTickInterval -= TimeBetweenProjectiles;
                 }
@@ -224,7 +224,7 @@ namespace CydeTia.Gameplay.Abilities.ProjectileAbilities.Normal
             // IDs wrap at 65535 to fit a ushort, so 65535 itself is never produced.
             ProjectileID %= 65535;
 
-            AudioManager.PlaySound3D(SBType.Projectile, "aspLaunch", ref ActivationPosition, 1f);
+            AudioManager.PlaySound3D(SBType.Shot, "aspLaunch", ref ActivationPosition, 1f);
             ASPRocket p = new ASPRocket(OwnerUID, ref ActivationPosition, ref ActivationDirection, this);
             // Moves each rocket forward by the packet latency so it matches the owner's timeline.
             p.ApplyPrediction(NetworkActivationTime, latency, 0.5f);
@@ -235,7 +235,7 @@ namespace CydeTia.Gameplay.Abilities.ProjectileAbilities.Normal
             ActivationPosition.Y = sharedPosition.Y + direction.Y;
             ProjectileID++;
             ProjectileID %= 65535;
-            AudioManager.PlaySound3D(SBType.Projectile, "aspLaunch", ref ActivationPosition, 1f);
+            AudioManager.PlaySound3D(SBType.Shot, "aspLaunch", ref ActivationPosition, 1f);
             ASPRocket p2 = new ASPRocket(OwnerUID, ref ActivationPosition, ref ActivationDirection, this);
             p2.ApplyPrediction(NetworkActivationTime, latency, 0.5f);
             p2.ID = ProjectileID;
@@ -245,7 +245,7 @@ namespace CydeTia.Gameplay.Abilities.ProjectileAbilities.Normal
             ActivationPosition.Y = sharedPosition.Y + direction.Y;
             ProjectileID++;
             ProjectileID %= 65535;
-            AudioManager.PlaySound3D(SBType.Projectile, "aspLaunch", ref ActivationPosition, 1f);
+            AudioManager.PlaySound3D(SBType.Shot, "aspLaunch", ref ActivationPosition, 1f);
             ASPRocket p3 = new ASPRocket(OwnerUID, ref ActivationPosition, ref ActivationDirection, this);
             p3.ApplyPrediction(NetworkActivationTime, latency, 0.5f);
             p3.ID = ProjectileID;

@@ -110,7 +110,7 @@ namespace CydeTia.Gameplay.Abilities.ProjectileAbilities.SpecialCases
                 // ship.
                 ActivationVelocity = owner.Velocity2D + ActivationDirection * Speed;
 
-                Flail = ClientManager.CreateAndAddWObject(ActivationPosition, ActivationVelocity, WObjectData.EFlail, OwnerUID, owner.Faction.Type, networkActivate: true);
+                Flail = ClientManager.CreateAndAddWObject(ActivationPosition, ActivationVelocity, WObjectData.EFlail, OwnerUID, owner.Faction.Type, true);
 
                 CreateField(Flail, Vector2.Zero, 1.0f);
 
@@ -140,7 +140,7 @@ namespace CydeTia.Gameplay.Abilities.ProjectileAbilities.SpecialCases
             if (IsCreateActivate)
             {
                 Flail = ClientManager.EByID[SpawnUID];
-                Flail.ApplyAbruptImpulse(this, NetworkActivationTime, OwnerUID, ActivationVelocity, scale: 1.0f, forceApplicationPosition: ActivationPosition);
+                Flail.ApplyAbruptImpulse(this, NetworkActivationTime, OwnerUID, ActivationVelocity, position: ActivationPosition);
 
                 CreateField(Flail, Vector2.Zero, 1.0f);
             }
@@ -160,7 +160,7 @@ namespace CydeTia.Gameplay.Abilities.ProjectileAbilities.SpecialCases
             Flail = targetEntity;
             targetEntity.AttachedModel.EmissiveTint = targetEntity.Faction.BrightTintV4;
 
-            AudioManager.PlaySmartSound3D(SBType.Loop, "electricFlailLoop", targetEntity, scale: 1);
+            AudioManager.PlaySmartSound3D(SBType.Loop, "electricFlailLoop", targetEntity, distanceMultiplier: 1);
 
             float durationLeft;
 
@@ -176,7 +176,7 @@ namespace CydeTia.Gameplay.Abilities.ProjectileAbilities.SpecialCases
                 // cooldown.
                 BuffManager.Doom.Apply(targetEntity.UID, targetEntity.UID, durationLeft, 0, 0);
 
-                AudioManager.PlaySmartSound3D(SBType.Ability, "electricFlailFlick", Flail, scale: 1);
+                AudioManager.PlaySmartSound3D(SBType.Ability, "electricFlailFlick", Flail, distanceMultiplier: 1);
             }
 
             Color brightTint = targetEntity.Faction.BrightTint;
@@ -189,7 +189,7 @@ namespace CydeTia.Gameplay.Abilities.ProjectileAbilities.SpecialCases
 
             // The field lasts Duration times the ratio, so a ratio of 0.5 with Duration 8 gives 4
             // seconds; it pulls with Force and ticks hits every TickInterval.
-            Field field = new Field(FieldType.Gravity, friendly: true, hit: false, OwnerUID, ID, Duration * durationLeftRatio, Radius, 0, targetEntity, null, null, null, null, Color.White, "",
+            Field field = new Field(FieldType.Gravity, true, false, OwnerUID, ID, Duration * durationLeftRatio, Radius, 0, targetEntity, null, null, null, Color.White, "",
                                     new SGravityFieldEffect(Force, 1, 0, targetEntity, 0.0f, 1.1f, false), new AbilityFieldEffect(this, 0, TickInterval, 1, 0, 0, 0));
 
             ClientManager.ActiveFields.AddLast(field);
@@ -202,9 +202,9 @@ namespace CydeTia.Gameplay.Abilities.ProjectileAbilities.SpecialCases
                 //only update activation position from local player, since only it should ever read in history
                 if (ClientManager.EByID[OwnerUID].IsLocal == 1) ActivationPosition = Flail.Position2D;
 
-                Flail.ApplyAbruptImpulse(this, NetworkActivationTime, OwnerUID, new Vector2(ActivationDirection.X * Speed, ActivationDirection.Y * Speed), scale: 1.0f, forceApplicationPosition: ActivationPosition);
+                Flail.ApplyAbruptImpulse(this, NetworkActivationTime, OwnerUID, new Vector2(ActivationDirection.X * Speed, ActivationDirection.Y * Speed), position: ActivationPosition);
 
-                AudioManager.PlaySmartSound3D(SBType.Ability, "electricFlailFlick", Flail, scale: 1);
+                AudioManager.PlaySmartSound3D(SBType.Ability, "electricFlailFlick", Flail, distanceMultiplier: 1);
 
                 // Every flick restarts the short cooldown, which also sets how long the tether
                 // line is drawn.
@@ -236,11 +236,11 @@ namespace CydeTia.Gameplay.Abilities.ProjectileAbilities.SpecialCases
                 Entity source = ClientManager.EByID[OwnerUID];
                 Entity hit = ClientManager.EByID[entityUID];
 
-                LineBatch.AddAttachedLine(flail, hit, 10, 0.175f, source.Faction.BrightTint, LineDataManager.Zap, xAmplitudeScale: 1, timeScale: 1, scale: 1, true);
-                LineBatch.AddAttachedLine(hit, flail, 8, 0.175f, source.Faction.BrightTint, LineDataManager.Zap, xAmplitudeScale: -1.25f, timeScale: 0.8f, scale: 1, true);
+                LineBatch.AddAttachedLine(flail, hit, 10, 0.175f, source.Faction.BrightTint, LineDataManager.Zap, 1, 1, 1, true);
+                LineBatch.AddAttachedLine(hit, flail, 8, 0.175f, source.Faction.BrightTint, LineDataManager.Zap, -1.25f, 0.8f, 1, true);
 
                 // Damage direction points from the hit ship toward the flail.
-                hit.DealDirectDamage(this, DamagePerTick, OwnerUID, flail.Position2D - hit.Position2D, buffsEnabled: true);
+                hit.DealDirectDamage(this, DamagePerTick, OwnerUID, flail.Position2D - hit.Position2D);
 
                 AudioManager.PlaySoundOnRay(SBType.Ability, "electricFlailZap", hit.Position2D, flail.Position2D, 1.0f);
             }

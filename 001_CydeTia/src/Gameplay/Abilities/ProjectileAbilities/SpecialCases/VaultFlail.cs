@@ -147,7 +147,7 @@ namespace CydeTia.Gameplay.Abilities.ProjectileAbilities.SpecialCases
                             // PostAttachLife times the ideal framerate, and the cubic makes near
                             // collisions dominate; elapsed attach time and relative speed push
                             // toward an earlier release.
-                            timeToBricabracCollide = (float)Math.Max(1 - Math.Pow(timeToBricabracCollide / (PostAttachLife * BaseShip.IdealOperatingFramerate), 3), 0) *    //Time to collide: The closer to collision, the more often to use
+                            timeToBricabracCollide = (float)Math.Max(1 - Math.Pow(timeToBricabracCollide / (PostAttachLife * ClientManager.RefreshRate), 3), 0) *    //Time to collide: The closer to collision, the more often to use
                                 (float)Math.Pow(Cooldown, 0.35) *                                                                                   //Cooldown: less applications of doom occur if larger cooldown - so we should use it more often
                                 (float)Math.Pow((ClientManager.TotalElapsedGameTimeSeconds - this.ActivationTime) / AttachDuration, 0.25) *
                                 ((Vault.Velocity2D - new Vector2(target.SimulationState.Velocity.X, target.SimulationState.Velocity.Z)).Length() * 0.075f) * //We don't use doom so hard if the games are static so the doom wears off for longer.
@@ -247,7 +247,7 @@ namespace CydeTia.Gameplay.Abilities.ProjectileAbilities.SpecialCases
                 float timeToBricabracCollide = MathUtil.CalculateTimeToBallCollision(ai.Position2D, new Vector2(ai.SimulationState.Velocity.X + ai.SimulationState.FaceDirection.X * InitialSpeed, ai.SimulationState.Velocity.Z + ai.SimulationState.FaceDirection.Y * InitialSpeed), Scale, target.Position2D, new Vector2(target.SimulationState.Velocity.X, target.SimulationState.Velocity.Z), target.BoundingSphere.Radius);
                 if (timeToBricabracCollide > 0)
                 {
-                    return (float)Math.Max(1 - Math.Pow(timeToBricabracCollide / (PostAttachLife * BaseShip.IdealOperatingFramerate), 3), 0) *    //Time to collide: The closer to collision, the more often to use
+                    return (float)Math.Max(1 - Math.Pow(timeToBricabracCollide / (PostAttachLife * ClientManager.RefreshRate), 3), 0) *    //Time to collide: The closer to collision, the more often to use
                         (float)Math.Pow(Cooldown, 0.35) *                                                                                   //Cooldown: less applications of doom occur if larger cooldown - so we should use it more often
                         ai.ManueverResponseMultiplier();
                     //Don't have to use huge factor because the attach on the bricabrac will affect the chances of this thing being used
