@@ -22,22 +22,22 @@ namespace CydeTia.Gameplay.Abilities
             ArchetypeSageAbilities = new Dictionary<Archetype, Ability>(ArchetypeEqualityComparer.Default);
             ArchetypeSageButtons = new Dictionary<Archetype, int>(ArchetypeEqualityComparer.Default);
 
-            ArchetypeSageAbilities.Add(Archetype.RSVX, Rainbow_Volley);
-            ArchetypeSageAbilities.Add(Archetype.RSBX, Rainbow_Blossom);
-            ArchetypeSageAbilities.Add(Archetype.RSSX, Rainbow_Gun);
-            ArchetypeSageAbilities.Add(Archetype.RSCX, Rainbow_Charge);
-            ArchetypeSageAbilities.Add(Archetype.RSWX, Rainbow_Strike);
-            // RSAX shares Rainbow_Gun with RSSX; only the key must be unique, so one ability may
+            ArchetypeSageAbilities.Add(Archetype.Arsenal, Rainbow_Volley);
+            ArchetypeSageAbilities.Add(Archetype.Caster, Rainbow_Blossom);
+            ArchetypeSageAbilities.Add(Archetype.Fighter, Rainbow_Gun);
+            ArchetypeSageAbilities.Add(Archetype.Grappler, Rainbow_Charge);
+            ArchetypeSageAbilities.Add(Archetype.Rogue, Rainbow_Strike);
+            // Duo shares Rainbow_Gun with Fighter; only the key must be unique, so one ability may
             // back several archetypes.
-            ArchetypeSageAbilities.Add(Archetype.RSAX, Rainbow_Gun);
+            ArchetypeSageAbilities.Add(Archetype.Duo, Rainbow_Gun);
 
-            ArchetypeSageButtons.Add(Archetype.RSVX, 1);
-            ArchetypeSageButtons.Add(Archetype.RSBX, 1);
-            ArchetypeSageButtons.Add(Archetype.RSSX, 1);
-            // Only RSCX uses button 17; every other sage archetype uses 1.
-            ArchetypeSageButtons.Add(Archetype.RSCX, 17);
-            ArchetypeSageButtons.Add(Archetype.RSWX, 1);
-            ArchetypeSageButtons.Add(Archetype.RSAX, 1);
+            ArchetypeSageButtons.Add(Archetype.Arsenal, 1);
+            ArchetypeSageButtons.Add(Archetype.Caster, 1);
+            ArchetypeSageButtons.Add(Archetype.Fighter, 1);
+            // Only Grappler uses button 17; every other sage archetype uses 1.
+            ArchetypeSageButtons.Add(Archetype.Grappler, 17);
+            ArchetypeSageButtons.Add(Archetype.Rogue, 1);
+            ArchetypeSageButtons.Add(Archetype.Duo, 1);
         }
 
         private static void InitializeAbilityDictionaries()

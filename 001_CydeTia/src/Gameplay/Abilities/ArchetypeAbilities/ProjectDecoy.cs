@@ -136,9 +136,9 @@ namespace CydeTia.Gameplay.Abilities.ArchetypeAbilities
                 owner.BoundingSphere.Radius * 1.5f, 0, g,
                 new Cone(GlobalCooldownMedium, ConeDataManager.AbsorbLight),
                 null, null, Color.White, "", new GravityFieldEffect(Force, 0, 
-                SpecializationAlignment.Viridian, SpecializationType.Alpha, CounterType.Dash, 0, 0),
-                new KillFieldEffect(OwnerUID, 0, SpecializationAlignment.Viridian, SpecializationType.Alpha, 
-                CounterType.Dash, 0)));
+                0, 1, 0, 0, 0),
+                new KillFieldEffect(OwnerUID, 0, 0, 1, 
+                0, 0)));
 
             // Registers the after-image so AI ships can treat it as a target.
             ClientManager.AddAIDecoy(OwnerUID, g, 0.4f, 0.5f, 1f);
