@@ -4126,7 +4126,7 @@ namespace CydeTia.Util
             return new Vector2(v3.X, v3.Z);
         }
 
-        public static Vector3 ToV3(Vector2 v2)
+        public static Vector3 ToV3(this Vector2 v2)
         {
             return new Vector3(v2.X, 0.0f, v2.Y);
         }

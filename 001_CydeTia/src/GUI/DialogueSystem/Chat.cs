@@ -22,6 +22,11 @@ namespace CydeTia.GUI.DialogueSystem
             Action = action;
         }
 
+        public Chat(String text, DialoguePersona persona = null, VoidDelegate action = null)
+            : this(() => text, persona, action)
+        {
+        }
+
         /// <summary>
         /// Runs the optional action when the line is shown; a null action is skipped.
         /// </summary>

@@ -62,7 +62,7 @@ namespace CydeTia.Gameplay.Missions
             TheNecklace = new Mission(
                      "The Necklace", 0, 0,
                      Level.CreateBounds(columns, rows),
-                    FactionType.FriendlyShips, null, 250f, true, false, false, null, true,
+                    FactionType.CIR, null, 250f, true, false, false, null, true,
                     Rank2E, HullSelectType.Limited,
                     new InstanceBool<Hull>(h2 => h2.ID == HullManager.F3_Ericthonius.ID),
                     new AChat(
@@ -231,7 +231,7 @@ namespace CydeTia.Gameplay.Missions
             MeddlingMiddlemen = new Mission(
                      "Meddling Middlemen", 0, 0,
                      Level.CreateBounds(columns, rows),
-                    FactionType.FriendlyShips, null, 250f, true, false, false, null, true,
+                    FactionType.CIR, null, 250f, true, false, false, null, true,
                     Rank2E, HullSelectType.Limited,
                     new InstanceBool<Hull>(h2 => h2.ID == HullManager.F3_Ericthonius.ID));
 
@@ -317,7 +317,7 @@ namespace CydeTia.Gameplay.Missions
             TopaTopperAndHerMiddlemen = new Mission(
                      "Topa Topper and her Middlemen", 0, 0,
                      Level.CreateBounds(columns, rows),
-                    FactionType.FriendlyShips, null, 250f, true, false, false, null, true,
+                    FactionType.CIR, null, 250f, true, false, false, null, true,
                     Rank2E, HullSelectType.Free)
             {
                 HangarChat = new AChat(
@@ -441,7 +441,7 @@ namespace CydeTia.Gameplay.Missions
             TheHermit = new Mission(
                      "The Hermit", 0, 0,
                      Level.CreateBounds(columns, rows),
-                    FactionType.FriendlyShips, null, 250f, true, false, false, null, true,
+                    FactionType.CIR, null, 250f, true, false, false, null, true,
                     Rank2E, HullSelectType.Free);
 
             // Spawns just past the bottom-right corner, facing west (π radians), toward the
@@ -537,7 +537,7 @@ namespace CydeTia.Gameplay.Missions
             ToCatchAComet = new Mission(
                      "To Catch a Comet", 0, 0,
                      Level.CreateBounds(columns, rows),
-                    FactionType.FriendlyShips, null, 250f, true, false, false, null, true,
+                    FactionType.CIR, null, 250f, true, false, false, null, true,
                     Rank2E, HullSelectType.Free, null, null, null, false, true)
             {
                 HangarChat = new AChat(
@@ -686,8 +686,8 @@ namespace CydeTia.Gameplay.Missions
 
             // Two separate reward events, one per item. Both fire on "win", independent of the
             // closing chat.
-            Events.Add(new GEvent(null, 0, 1, new TEventF("win"), new ABonusEQ(ETargets.Host, items: EquipmentManager.Cor_ShieldMacro.ID)));
-            Events.Add(new GEvent(null, 0, 1, new TEventF("win"), new ABonusEQ(ETargets.Host, items: EquipmentManager.Cor_Salvation.ID)));
+            Events.Add(new GEvent(null, 0, 1, new TEventF("win"), new ABonusEQ(ETargets.Host, null, EquipmentManager.Cor_ShieldMacro.ID)));
+            Events.Add(new GEvent(null, 0, 1, new TEventF("win"), new ABonusEQ(ETargets.Host, null, EquipmentManager.Cor_Salvation.ID)));
 
 
 
@@ -702,7 +702,7 @@ namespace CydeTia.Gameplay.Missions
             Relocated = new Mission(
                      "Relocated", 0, 0,
                      Level.CreateBounds(columns, rows),
-                    FactionType.FriendlyShips, null, 250f, true, false, false, null, true,
+                    FactionType.CIR, null, 250f, true, false, false, null, true,
                     Rank2E, HullSelectType.Free, null,
                     new AChat(
                         new Chat("If you wanna load up the macro we learned from that old codger, just pop it into your corona, which is that little crystal-like node at the bottom-left corner of the template."),
@@ -867,7 +867,7 @@ namespace CydeTia.Gameplay.Missions
 
             // The comet portal is given as an equipment reward at the same "end" point as
             // AMissionEnd.
-            Events.Add(new GEvent(null, 0, 1, new TChatF("end"), new ABonusEQ(ETargets.Host, items: EquipmentManager.DA_CometPortal.ID)));
+            Events.Add(new GEvent(null, 0, 1, new TChatF("end"), new ABonusEQ(ETargets.Host, null, EquipmentManager.DA_CometPortal.ID)));
         }
     }
 }

@@ -74,7 +74,7 @@ namespace CydeTia.Gameplay.Missions
             Events.Add(new GEvent(null, 0, 1, new TTime(0f, null), new AGenLevel(
                 "bigTop", MathHelper.Pi,(ushort)(columns-1),0,1,1,
                 HullManager.LoadBigTop, new ConstructParam<AIShip>(Level.GetBigTop), 
-                firstFaction:FactionType.FreeLancers)));
+                faction: FactionType.FreeLancers)));
 
             // With columns = 6 this field covers grid columns 1 and 2 (width columns - 4 = 2),
             // which lies inside the opening bound of columns 0 through 2. Changing columns shifts
@@ -216,7 +216,7 @@ namespace CydeTia.Gameplay.Missions
             // The track must exist before the next event teleports the host to RaceStart and the
             // racers take the "raceTrack" path. Keep the order of these three events.
             Events.Add(new GEvent(null, 0, 1, new TTime(0f, null), new ACreateRaceTrack(1f,0f,0.8f,4,12,2,8,4,1f,false)));
-            Events.Add(new GEvent(null, 0, 1, new TTime(0f, null), new ATeleport(ETargets.Host,ETargets.RaceStart,new Vector2(0,550),light:true)));
+            Events.Add(new GEvent(null, 0, 1, new TTime(0f, null), new ATeleport(ETargets.Host,ETargets.RaceStart,new Vector2(0,550))));
             Events.Add(new GEvent(null, 0, 1, new TTime(0f, null), new EventAction[]
             {
                 new AGen(()=>CameraManager.ActiveCamera.MoveTo(ClientManager.LocalShip)),
@@ -350,7 +350,7 @@ namespace CydeTia.Gameplay.Missions
 
             Events.Add(new GEvent(null, 0, 1, new TTime(0f, null), new AGenLevel(
                 "bigTop", MathHelper.Pi, 2, 2, 1,1, HullManager.LoadBigTop,
-                new ConstructParam<AIShip>(Level.GetBigTop), firstFaction:FactionType.FreeLancers)));
+                new ConstructParam<AIShip>(Level.GetBigTop), faction: FactionType.FreeLancers)));
 
             // This event has no triggers and fires at once. The "intro" camera pull-out starts as
             // the level loads, and its finish drives "zoom".
@@ -387,7 +387,7 @@ namespace CydeTia.Gameplay.Missions
             Events.Add(new GEvent(null, 0, 1,
                 new TEventF("swap"),
                 new AGen(ClientManager.RemoveDeadObstacles),
-                new ATeleport(ETargets.Host,new Vector2(-250,0),light:true),
+                new ATeleport(ETargets.Host,new Vector2(-250,0)),
                 new ATGen(ETargets.Host,(e)=>
                 {
                     e.Spawn(true,false,false);
@@ -568,10 +568,10 @@ namespace CydeTia.Gameplay.Missions
             // minRange and maxRange values bound how many of each object type are placed.
             Events.Add(new GEvent(null, 0, 1, new TTime(0f,null), 
                 new ACreateTrashLevel(),
-                new AWObject(null, ETargets.TrashLevelPiece,data:WObjectData.ExplosiveBarrel,score:1250,minRange:4,maxRange:6),
-                new AWObject(null, ETargets.TrashLevelPiece,data:WObjectData.Crate,score:1250,minRange:1,maxRange:3),
-                new AWObject(null, ETargets.TrashLevelPiece,data:WObjectData.SpaceTumbler,score:1250,minRange:1,maxRange:3),
-                new AWObject(null, ETargets.TrashLevelPiece,data:WObjectData.CompactedTrash,score:1250,minRange:0,maxRange:2)));
+                new AWObject(null, ETargets.TrashLevelPiece, Vector2.Zero, WObjectData.ExplosiveBarrel, 1250, 4, 6),
+                new AWObject(null, ETargets.TrashLevelPiece, Vector2.Zero, WObjectData.Crate, 1250, 1, 3),
+                new AWObject(null, ETargets.TrashLevelPiece, Vector2.Zero, WObjectData.SpaceTumbler, 1250, 1, 3),
+                new AWObject(null, ETargets.TrashLevelPiece, Vector2.Zero, WObjectData.CompactedTrash, 1250, 0, 2)));
 
 
             // These are the five camera positions. Each one becomes a waypoint circle and its own

@@ -55,8 +55,8 @@ namespace CydeTia.Gameplay.Missions
                 false,
                 null,
                 true,
-                HLoadout: Rank2E,
-                ship: HullSelectType.Free)
+                validAutoEquip: Rank2E,
+                hullSelect: HullSelectType.Free)
             {
                 BGTypeOffset = 1f
             };
@@ -108,7 +108,7 @@ namespace CydeTia.Gameplay.Missions
                 {
                     new AMusic("tippyToe"),
                     new ATask("Search for ionic trail."),
-                    new AEvent(new GEvent("ionic", 0, 1, new TBCircle(300, new Vector2(-2500, 0)), new EventAction[]{}))
+                    new AEvent(new GEvent("ionic", 0, 1, new TBCircle(300, new Vector2(-2500, 0), ETargets.Host, 1), new EventAction[]{}))
                 }));
             // Fires when the "ionic" marker fires, not when the player first enters the circle.
             Events.Add(new GEvent(null, 0, 1, new TEventF("ionic"),
@@ -126,7 +126,7 @@ namespace CydeTia.Gameplay.Missions
                     new AEvent(
                         new GEvent("end", 1, 1, new ANull(),
                         new TChatF("guy"),
-                        new TBRect(new Vector2(Boundaries.Right, 0), Vector2.UnitY, Boundaries.Size.Y, 250)),
+                        new TBRect(new Vector2(Boundaries.Right, 0), Vector2.UnitY, Boundaries.Size.Y, 250, ETargets.Host, 1)),
                         new GEvent("trigger", 0, 1, new TBRect(new Vector2(2500, 0), Vector2.UnitY, Boundaries.Size.Y, 1750, ETargets.Host, 1, false), new EventAction[]{}))
                 }));
             // The boss spawns 2500 units inside the right boundary, and the wave is placed around
@@ -189,7 +189,7 @@ namespace CydeTia.Gameplay.Missions
                         new GEvent
                         (null,
                         0,1,
-                        new TBCircle(500, ETargets.Wave),
+                        new TBCircle(500, ETargets.Wave, ETargets.Host, 1),
                         new AChat(new Chat("Don't even think about it, brub. This is our claim.", Personas.Ghoul),
                         new Chat("I can honestly say I haven't thought of it because I don't even know what you're talking about.", Personas.You),
                         new Chat("Don't get chinny. I mean the graveyard. It's our quarry.", Personas.Ghoul),
@@ -279,8 +279,8 @@ namespace CydeTia.Gameplay.Missions
                 false,
                 null,
                 true,
-                HLoadout: Rank2E,
-                ship: HullSelectType.Free);
+                validAutoEquip: Rank2E,
+                hullSelect: HullSelectType.Free);
 
             Events.Add(new GEvent(null, new EventAction[] { new ASpawnLocalPlayer(new Vector2(Boundaries.Left - 250, 0), FriendlyFaction, 1, 2, 1, true) }));
             Events.Add(new GEvent(null, 0, 1, new TTime(0),
@@ -313,7 +313,7 @@ namespace CydeTia.Gameplay.Missions
                 {
                     new AMusic("oort"),
                     new ATask("Follow ionic trail."),
-                    new AEvent(new GEvent("arrive", 0, 1, new TBCircle(500, new Vector2(Boundaries.Left + 5000, 0)), new EventAction[]{}))
+                    new AEvent(new GEvent("arrive", 0, 1, new TBCircle(500, new Vector2(Boundaries.Left + 5000, 0), ETargets.Host, 1), new EventAction[]{}))
                 }));
             Events.Add(new GEvent(null, 0, 1, new TEventF("arrive"),
                 new AChat(new Chat("Picking up an unidentified ship..."))
@@ -373,7 +373,7 @@ namespace CydeTia.Gameplay.Missions
                     new ABound(Level.GetGridRect(Boundaries,1,2, 0, rows), 1),
                     new ATask("Follow ionic trail while fighting off zombies."),
                     new AEvent(new GEvent("end", 0, 1,
-                        new TBRect(new Vector2(Boundaries.Right, 0), Vector2.UnitY, Boundaries.Size.Y, 250),
+                        new TBRect(new Vector2(Boundaries.Right, 0), Vector2.UnitY, Boundaries.Size.Y, 250, ETargets.Host, 1),
                         new EventAction[]
                         {
                             new ABuff(ETargets.Host, float.MaxValue, BuffManager.E_Invulnerability),
@@ -449,8 +449,8 @@ namespace CydeTia.Gameplay.Missions
                 false,
                 null,
                 true,
-                HLoadout: Rank2E,
-                ship: HullSelectType.Free);
+                validAutoEquip: Rank2E,
+                hullSelect: HullSelectType.Free);
             Events.Add(new GEvent(null, new EventAction[] { new ASpawnLocalPlayer(new Vector2(Boundaries.Left - 250, 0), FriendlyFaction, 1, 2, 1, true) }));
             Events.Add(new GEvent(null, 0, 1, new TTime(0),
                 new EventAction[]
@@ -523,7 +523,7 @@ namespace CydeTia.Gameplay.Missions
                 new EventAction[]{
                     new ATask("Investigate the graveyard."),
                     new AMusic("tippyToe"),
-                    new AEvent(new GEvent("arrive", 0, 1, new TBCircle(500, new Vector2(0, 0)), new EventAction[]{}))
+                    new AEvent(new GEvent("arrive", 0, 1, new TBCircle(500, new Vector2(0, 0), ETargets.Host, 1), new EventAction[]{}))
                 }));
             // Both "arrive" events fire together. The host is locked with medium difficulty before
             // the boss appears.
@@ -542,7 +542,7 @@ namespace CydeTia.Gameplay.Missions
                     new ABuff(ETargets.Boss, float.MaxValue, BuffManager.F_Hard, BuffManager.State_CinLock, BuffManager.S_HPBoost500, BuffManager.S_HPBoost500, BuffManager.S_HPBoost500, BuffManager.S_ShieldRegenMultiplier_Minus25, BuffManager.S_ShieldRegenMultiplier_Minus25),
                     new ABuff(ETargets.Boss, 4, BuffManager.S_StealthRegenDisable),
                     new ATGen(ETargets.Boss, new InstanceMethod<Entity>((e)=>{ e.Name="The Caretaker"; e.LookDir(-Vector2.UnitX); e.FullRecover(); })),
-                    new AParticleBurst(ETargets.Boss, Vector3.Zero, Vector3.Zero, BurstDataManager.E_DistortSphere),
+                    new AParticleBurst(ETargets.Boss, Vector3.Zero, Vector3.Zero, BurstDataManager.E_DistortSphere, Color.White),
                     new ACue(SBType.Ability, "stealth"),
                     new ACameraMove(ETargets.Boss, 2, 1, 700, 1, "boss", true)
                 })

@@ -48,7 +48,7 @@ namespace CydeTia.Gameplay.Missions
                 InstanceBool<Equipment> eqRule =
                     Rank2E;
                 HullSelectType hullSelectType = HullSelectType.Free;
-                DolucreStreet = new Mission("Dolucre Street", 0, 0, Level.CreateBounds(columns, rows), FactionType.Friendly, null, 250f, true, false, false, null, true, eqRule,
+                DolucreStreet = new Mission("Dolucre Street", 0, 0, Level.CreateBounds(columns, rows), FactionType.CIR, null, 250f, true, false, false, null, true, eqRule,
                     hullSelectType, null, null, null);
                 // Spawns 250 units left of the map edge. The opening ABound keeps the player
                 // within grid columns 0 to 5 until the "mission" chat.
@@ -202,7 +202,7 @@ namespace CydeTia.Gameplay.Missions
                 InstanceBool<Equipment> eqRule =
                     Rank2E;
                 HullSelectType hullSelectType = HullSelectType.Free;
-                GettingMade = new Mission("Getting Made", 0, 0, Level.CreateBounds(columns, rows), FactionType.Friendly, null, 250f, true, false, false, null, true, eqRule,
+                GettingMade = new Mission("Getting Made", 0, 0, Level.CreateBounds(columns, rows), FactionType.CIR, null, 250f, true, false, false, null, true, eqRule,
                     hullSelectType, null, null, null);
                 Events.Add(new GEvent(null, new ASpawnLocalPlayer(new Vector2(Boundaries.Left + 2500, -125), FriendlyFaction, 3, 4f, 1f, true, null, -MathHelper.PiOver2)));
                 Events.Add(new GEvent(null, 0, 1, new TTime(0), new ABuff(ETargets.Host, float.MaxValue, BuffManager.S_ActIIBuff, BuffManager.S_DamageRecievedAmplify20), new ABuff(ETargets.Host, 3, BuffManager.State_CinLock),
@@ -327,7 +327,7 @@ namespace CydeTia.Gameplay.Missions
                 InstanceBool<Equipment> eqRule =
                     Rank2E;
                 HullSelectType hullSelectType = HullSelectType.Free;
-                SupplyAndDemanding = new Mission("Supply and Demanding", 0, 0, Level.CreateBounds(columns, rows), FactionType.Friendly, null, 250f, true, false, false, null, true, eqRule,
+                SupplyAndDemanding = new Mission("Supply and Demanding", 0, 0, Level.CreateBounds(columns, rows), FactionType.CIR, null, 250f, true, false, false, null, true, eqRule,
                     hullSelectType, null, null, null);
                 Events.Add(new GEvent(null, new ASpawnLocalPlayer(new Vector2(Boundaries.Left + 2500, Boundaries.Top - 1250), FriendlyFaction, 1, 2f, 1f, true, null, MathHelper.PiOver2)));
                 Events.Add(new GEvent(null, 0, 1, new TTime(0), new ABuff(ETargets.Host, float.MaxValue, BuffManager.S_ActIIBuff, BuffManager.State_CinLock),
@@ -453,7 +453,7 @@ namespace CydeTia.Gameplay.Missions
                 foreach (Vector2 spawn in spawns)
                 {
                     Events.Add(new GEvent(null, 0, 1, new TTime(0),
-                        new ASpawnProceduralEntity("wave", null, spawn, FactionType.Enemy,
+                        new ASpawnProceduralEntity("wave", null, spawn, EnemyFaction,
                             true, 1, 2, 1, 0.65f, 0.5f, 0.5f, 1, 1, 0, 0, 5, 5, null, nonSpook)));
                 }
                 Events.Add(new GEvent(null, 0, 1, new TTime(0),
@@ -621,7 +621,7 @@ namespace CydeTia.Gameplay.Missions
                 InstanceBool<Equipment> eqRule =
                     Rank2E;
                 HullSelectType hullSelectType = HullSelectType.Free;
-                JavagaboneMustDie = new Mission("Javagabone Must Die", 0, 0, Level.CreateBounds(columns, rows), FactionType.Friendly, null, 250f, true, false, false, null, true, eqRule,
+                JavagaboneMustDie = new Mission("Javagabone Must Die", 0, 0, Level.CreateBounds(columns, rows), FactionType.CIR, null, 250f, true, false, false, null, true, eqRule,
                     hullSelectType, null, null, null);
                 Events.Add(new GEvent(null, new ASpawnLocalPlayer(new Vector2(Boundaries.Left + 2500, 0), FriendlyFaction, 1, 2f, 1f, true, null, 0f)));
                 // Keeps the player within grid columns 0 to 5 of 9, with the base placed at the

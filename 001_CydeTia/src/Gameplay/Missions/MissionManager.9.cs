@@ -81,7 +81,7 @@ namespace CydeTia.Gameplay.Missions
             {
                 new AMusic("solipso"),
                 new ATask("Search for a molecule of duril in the wreckage of a prospector or proceed to The Zorasura Crescent."),
-                new AEvent(new GEvent("exit", 0, 1, new TBRect(Boundaries.RightCenter + new Vector2(1250, 0), Vector2.UnitY, Boundaries.Size.Y, 1250, ETargets.Host), new ANull()))
+                new AEvent(new GEvent("exit", 0, 1, new TBRect(Boundaries.RightCenter + new Vector2(1250, 0), Vector2.UnitY, Boundaries.Size.Y, 1250, ETargets.Host, 1), new ANull()))
             }));
 
             // The first enemy wave spawns at start. Every wave ship is a veteran, and there is a
@@ -91,7 +91,7 @@ namespace CydeTia.Gameplay.Missions
             // ships with HP <= 1" holds, after a 3-second delay. This keeps the wave topped up
             // while the player lingers. The 25000 and float.MinValue arguments differ from the
             // opening wave; their meaning depends on ASpawnProceduralEntity.
-            Events.Add(new GEvent(null, 0, 0, new TInverse(new TTGen(ETargets.Wave, delegate(Entity e) { return e.HP <= 1.0f; }, 4)), new ASpawnProceduralEntity("wave", null, Vector2.Zero, EnemyFaction, true, 1, 2, 1, 0.65f, 0.5f, 0.5f, 1, 1, 25000, float.MinValue, 5, 5, null, nonSpook) { SageChance = 0.1f, VeteranChance = 1.0f }) { TriggerDelay = 3});
+            Events.Add(new GEvent(null, 0, 0, new TInverse(new TTGen(ETargets.Wave, delegate(Entity e) { return e.CurrentHP <= 1.0f; }, 4)), new ASpawnProceduralEntity("wave", null, Vector2.Zero, EnemyFaction, true, 1, 2, 1, 0.65f, 0.5f, 0.5f, 1, 1, 25000, float.MinValue, 5, 5, null, nonSpook) { SageChance = 0.1f, VeteranChance = 1.0f }) { TriggerDelay = 3});
             // Runs on every wave spawn, not just the first. It buffs only the ships just spawned
             // and gives each 3 Shards, so later arrivals get the same treatment.
             Events.Add(new GEvent(null, 0, 0, new TSpawnEvent("wave", 1), new EventAction[]
@@ -101,7 +101,7 @@ namespace CydeTia.Gameplay.Missions
                 }));
 
             // One-time remark the first time the host comes within 1000 units of any wave ship.
-            Events.Add(new GEvent(null, 0, 1, new TBCircle(1000f, ETargets.Host, ETargets.Wave), new AComment(new Chat("Looks like you're not the only one afflicted with duril-lust."))));
+            Events.Add(new GEvent(null, 0, 1, new TBCircle(1000f, ETargets.Host, ETargets.Wave, 1), new AComment(new Chat("Looks like you're not the only one afflicted with duril-lust."))));
             // Each wave kill by the host has a 1-in-5 chance (Next(5) == 0) of adding a one-off
             // "mote" event that pays 10000 plex. Because a fresh "mote" event is added per
             // success, several motes can be collected.
@@ -145,7 +145,7 @@ namespace CydeTia.Gameplay.Missions
             // Second mission, "The Sage in the Crescent". Here the player defends a friendly base.
             columns = 5;
             rows = 4;
-            SageInTheCrescent = new Mission("The Sage in the Crescent", 0, 0, Level.CreateBounds(columns, rows), FactionType.Consortium, null, 250,
+            SageInTheCrescent = new Mission("The Sage in the Crescent", 0, 0, Level.CreateBounds(columns, rows), FactionType.Runners, null, 250,
                 false, false, false, null, true, Rank3E, HullSelectType.Free, null, null, null, false, false, Alignment.Center, 1) {BGTypeOffset = 1};
 
             // The player starts 250 units outside the right edge, facing Pi (leftward, toward the
@@ -162,7 +162,7 @@ namespace CydeTia.Gameplay.Missions
             // are placed around this same point.
             Events.Add(new GEvent(null, 0, 1, new TTime(), new ASpawnLargeBase(Boundaries.LeftCenter + new Vector2(5000, 0), 0, FriendlyFaction, 1, new UtilityStructureType[]
             {
-                UtilityStructureType.StandardTurret,
+                default(UtilityStructureType),
                 UtilityStructureType.MegaTurret,
                 UtilityStructureType.LaserDefenseRelay,
                 UtilityStructureType.Scanner
@@ -212,7 +212,7 @@ namespace CydeTia.Gameplay.Missions
 
             // Fires the first time the host comes within 1250 units of any non-host entity. Its
             // chat is named "friend" so a follow-up line can chain from it.
-            Events.Add(new GEvent(null, 0, 1, new TBCircle(1250, ETargets.Host, ETargets.NonHost), new AChat(new Chat("Sage! Are you friend or foe?", Personas.Mavenbolt), new Chat("That depends. What would destroying these four cruisers make me?", Personas.You), new Chat("A very welcomed friend!", Personas.Mavenbolt)) { Name = "friend" }));
+            Events.Add(new GEvent(null, 0, 1, new TBCircle(1250, ETargets.Host, ETargets.NonHost, 1), new AChat(new Chat("Sage! Are you friend or foe?", Personas.Mavenbolt), new Chat("That depends. What would destroying these four cruisers make me?", Personas.You), new Chat("A very welcomed friend!", Personas.Mavenbolt)) { Name = "friend" }));
             Events.Add(new GEvent(null, 0, 1, new TChatF("friend"), new AComment(new Chat("These are deep waters, Sage. I hope you know how to swim.", Personas.Mavenbolt))) { TriggerDelay = 3 });
             // Plays once every gunboat is destroyed, because TKill has no count.
             Events.Add(new GEvent(null, 0, 1, new TKill(ETargets.Gunboat), new AComment(new Chat("I am Julius Mavenbolt, Student of the First Sage!", Personas.Mavenbolt), new Chat("Return to your base, or I will return you to the Subrostrum.", Personas.Mavenbolt))) { TriggerDelay = 3 });
@@ -243,7 +243,7 @@ namespace CydeTia.Gameplay.Missions
             Events.Add(new GEvent(null, 0, 1, new TChatF("end"), new AMissionEnd(FriendlyFaction)) { TriggerDelay = 1 });
             // The bonus is armed only at the end. It compares DestroyedStructures between the host
             // and Mavenbolt, using the two false flags of TTCompare.
-            Events.Add(new GEvent(null, 0, 1, new TChatF("end"), new AEvent(new GEvent(null, 0, 1, new TTCompare(ETargets.Host, ETargets.Mavenbolt, delegate (Entity e) {return e.HullStorage.GetMod(StorageType.DestroyedStructures);}, false, false), new ABonusPlex(ETargets.Host, "More than Maven", 1250, "Destroy more structures than Mavenbolt.")))));
+            Events.Add(new GEvent(null, 0, 1, new TChatF("end"), new AEvent(new GEvent(null, 0, 1, new TTCompare(ETargets.Host, ETargets.Mavenbolt, delegate (Entity e) {return e.StructuresDestroyed;}, false, false), new ABonusPlex(ETargets.Host, "More than Maven", 1250, "Destroy more structures than Mavenbolt.")))));
             // Whichever comes first, 120 seconds or the CIR-kill condition, fires this trigger.
             // Because it is first-of-two, the 120-second bound comes from TSynch and not from a
             // timer check inside the bonus.
@@ -302,7 +302,7 @@ namespace CydeTia.Gameplay.Missions
             // alongside Mavenbolt.
             columns = 5;
             rows = 4;
-            TippingTheBalance = new Mission("Tipping the Balance", 0, 0, Level.CreateBounds(columns, rows), FactionType.Consortium, null, 250,
+            TippingTheBalance = new Mission("Tipping the Balance", 0, 0, Level.CreateBounds(columns, rows), FactionType.Runners, null, 250,
                 false, false, false, null, true, Rank2E, HullSelectType.Free, null, null, null, false, false, Alignment.Center, 1);
 
             // Starts 125 units above centre. Mavenbolt spawns 250 units below the host, so the two
@@ -320,7 +320,7 @@ namespace CydeTia.Gameplay.Missions
             // the previous mission.
             Events.Add(new GEvent(null, 0, 1, new TTime(), new ASpawnLargeBase(Boundaries.LeftCenter + new Vector2(5000, 0), 0, EnemyFaction, 1, new UtilityStructureType[]
             {
-                UtilityStructureType.StandardTurret,
+                default(UtilityStructureType),
                 UtilityStructureType.MegaTurret,
                 UtilityStructureType.MegaTurret,
                 UtilityStructureType.MegaTurret,
@@ -365,10 +365,10 @@ namespace CydeTia.Gameplay.Missions
             // leaving the right side clear for the player's entry.
             Events.Add(new GEvent(null, 0, 1, new TTime(), new EventAction[]
             {
-                new AGenLevel("asteroidLevel", 0, (ushort)(columns - 2), 0, 2, rows, Level.GetUninhabitedAsteroidPiece, Level.GenericAsteroidAttachLogic, null,null, true, FactionType.FreeLancers, 1, 0, 0),
-                new AWObject(null, 0, ETargets.AsteroidLevelPiece, Vector2.Zero, WObjectData.SmallAsteroid, 1250, 1, 3),
-                new AWObject(null, 0, ETargets.AsteroidLevelPiece, Vector2.Zero, WObjectData.MediumAsteroid, 1250, 0, 2),
-                new AWObject(null, 0, ETargets.AsteroidLevelPiece, Vector2.Zero, WObjectData.BigAsteroid, 1250, 0, 1)
+                new AGenLevel("asteroidLevel", 0, (ushort)(columns - 2), 0, 2, rows, () => HullManager.LoadAndInitAsteroidPieces(true, false, false, false, false, false), Level.GetUninhabitedAsteroidPiece, Level.GenericAsteroidAttachLogic, null,null, true, FactionType.FreeLancers, 1, 0),
+                new AWObject(null, ETargets.AsteroidLevelPiece, Vector2.Zero, WObjectData.SmallAsteroid, 1250, 1, 3),
+                new AWObject(null, ETargets.AsteroidLevelPiece, Vector2.Zero, WObjectData.MediumAsteroid, 1250, 0, 2),
+                new AWObject(null, ETargets.AsteroidLevelPiece, Vector2.Zero, WObjectData.BigAsteroid, 1250, 0, 1)
             }));
 
             // Three carriers 7000 to 8000 units in from the right edge. Each patrols its own
@@ -377,12 +377,12 @@ namespace CydeTia.Gameplay.Missions
             // step with the spawn names.
             Events.Add(new GEvent(null, 0, 1, new TTime(), new EventAction[]
             {
-                new ASpawnCarrier(Boundaries.RightBottom + new Vector2(-7500, 0), -MathHelper.PiOver2, EnemyFaction, 3.0f, "carrier"),
-                new ASpawnCarrier(Boundaries.RightTop + new Vector2(-7000, 0), MathHelper.PiOver2, EnemyFaction, 3.0f, "topCarrier"),
-                new ASpawnCarrier(Boundaries.RightTop + new Vector2(-8000, 0), MathHelper.PiOver2, EnemyFaction, 3.0f, "bottomCarrier"),
-                new APath(EFactions, float.MaxValue, .5f, 1250, true, MathUtil.CreatePointsOnLine(Boundaries.RightBottom + new Vector2(-7500, 0), Boundaries.RightTop + new Vector2(-7500, 0), 10)) { Name = "middle" },
-                new APath(EFactions, float.MaxValue, .5f, 1250, true, MathUtil.CreatePointsOnLine(Boundaries.RightBottom + new Vector2(-7000, 0), Boundaries.RightTop + new Vector2(-7000, 0), 10)) { Name = "top" },
-                new APath(EFactions, float.MaxValue, .5f, 1250, true, MathUtil.CreatePointsOnLine(Boundaries.RightBottom + new Vector2(-8000, 0), Boundaries.RightTop + new Vector2(-8000, 0), 10)) { Name = "bottom" },
+                new ASpawnCarrier(Boundaries.BottomRight + new Vector2(-7500, 0), -MathHelper.PiOver2, EnemyFaction, 3.0f, "carrier"),
+                new ASpawnCarrier(Boundaries.TopRight + new Vector2(-7000, 0), MathHelper.PiOver2, EnemyFaction, 3.0f, "topCarrier"),
+                new ASpawnCarrier(Boundaries.TopRight + new Vector2(-8000, 0), MathHelper.PiOver2, EnemyFaction, 3.0f, "bottomCarrier"),
+                new APath(EFactions, float.MaxValue, .5f, 1250, true, MathUtil.CreatePointsOnLine(Boundaries.BottomRight + new Vector2(-7500, 0), Boundaries.TopRight + new Vector2(-7500, 0), 10)) { Name = "middle" },
+                new APath(EFactions, float.MaxValue, .5f, 1250, true, MathUtil.CreatePointsOnLine(Boundaries.BottomRight + new Vector2(-7000, 0), Boundaries.TopRight + new Vector2(-7000, 0), 10)) { Name = "top" },
+                new APath(EFactions, float.MaxValue, .5f, 1250, true, MathUtil.CreatePointsOnLine(Boundaries.BottomRight + new Vector2(-8000, 0), Boundaries.TopRight + new Vector2(-8000, 0), 10)) { Name = "bottom" },
                 new ASetPath(ETargets.CIRCarrier, "middle"),
                 new ASetPath(ETargets.TopCarrier, "top"),
                 new ASetPath(ETargets.BottomCarrier, "bottom")
@@ -434,7 +434,7 @@ namespace CydeTia.Gameplay.Missions
                 new APriorityAdjust(ETargets.Host, 6f, 6f, true),
             }) { TriggerDelay = 1});
 
-            Events.Add(new GEvent(null, 0, 1, new TBCircle(1250, ETargets.Mavenbolt, ETargets.CIR), new AComment(new Chat("You who hold hands in a ring of agreement, falling freely through the air, I am the rushing ground!", Personas.Mavenbolt))));
+            Events.Add(new GEvent(null, 0, 1, new TBCircle(1250, ETargets.Mavenbolt, ETargets.CIR, 1), new AComment(new Chat("You who hold hands in a ring of agreement, falling freely through the air, I am the rushing ground!", Personas.Mavenbolt))));
             // After the intro, a repeating 45-second timer spawns either a Nyrceff or a Talon at
             // random. MaxEntityClamp = 4 caps how many there can be.
             Events.Add(new GEvent(null, 0, 1, new TChatF("intro"), new AEvent(new GEvent[] 
@@ -470,8 +470,8 @@ namespace CydeTia.Gameplay.Missions
             // The bonus requires the host to beat Mavenbolt on both destroyed structures and
             // destroyed enemies, because both compare triggers are passed.
             Events.Add(new GEvent(null, 0, 1, new TChatF("end"), new AEvent(new GEvent(null, 0, 1, new ABonusPlex(ETargets.Host, "Outshine the Star Pupil", 2000, "Destroy more structures and defeat more enemies than Mavenbolt."),
-                new TTCompare(ETargets.Host, ETargets.Mavenbolt, delegate (Entity e) {return e.HullStorage.GetMod(StorageType.DestroyedStructures);}, false, false),
-                new TTCompare(ETargets.Host, ETargets.Mavenbolt, delegate (Entity e) {return e.HullStorage.GetMod(StorageType.DestroyedEnemies);}, false, false)))));
+                new TTCompare(ETargets.Host, ETargets.Mavenbolt, delegate (Entity e) {return e.StructuresDestroyed;}, false, false),
+                new TTCompare(ETargets.Host, ETargets.Mavenbolt, delegate (Entity e) {return e.KillCount;}, false, false)))));
             // The repeat flag is 0, and the trigger fires on the first of 3 gunboat kills or the
             // TriBase hub kill. The stated rule (base first) relies on that TSynch.
             Events.Add(new GEvent(null, 0, 0, new TSynch(1, new TKill(ETargets.Gunboat, 3), new TKill(ETargets.CIRTriBaseHub, 1)), new ABonusPlex(ETargets.Host, "Tip the Top", 2000, "Destroy base before destroying 3 gunboats.")));
@@ -484,7 +484,7 @@ namespace CydeTia.Gameplay.Missions
             // 7-column map with tougher spawns.
             columns = 7;
             rows = 4;
-            LastingImpression = new Mission("Lasting Impression", 0, 0, Level.CreateBounds(columns, rows), FactionType.Consortium, null, 250,
+            LastingImpression = new Mission("Lasting Impression", 0, 0, Level.CreateBounds(columns, rows), FactionType.Runners, null, 250,
                 false, false, false, null, true, Rank2E, HullSelectType.Free, null, null, null, false, false, Alignment.Center, 1) { BGTypeOffset = 1 };
 
             Events.Add(new GEvent(null, new ASpawnLocalPlayer(new Vector2(Boundaries.Right + 250, -125), FriendlyFaction, 1, 0, 1, true, null, MathHelper.Pi)));
@@ -498,7 +498,7 @@ namespace CydeTia.Gameplay.Missions
 
             Events.Add(new GEvent(null, 0, 1, new TTime(), new ASpawnLargeBase(Boundaries.LeftCenter + new Vector2(5000, 0), 0, EnemyFaction, 1, new UtilityStructureType[]
             {
-                UtilityStructureType.StandardTurret,
+                default(UtilityStructureType),
                 UtilityStructureType.MegaTurret,
                 UtilityStructureType.MegaTurret,
                 UtilityStructureType.MegaTurret,
@@ -534,21 +534,21 @@ namespace CydeTia.Gameplay.Missions
 
             Events.Add(new GEvent(null, 0, 1, new TTime(), new EventAction[]
             {
-                new AGenLevel("asteroidLevel", 0, (ushort)(columns - 2), 0, 2, rows, Level.GetUninhabitedAsteroidPiece, Level.GenericAsteroidAttachLogic, null,null, true, FactionType.FreeLancers, 1, 0, 0),
-                new AWObject(null, 0, ETargets.AsteroidLevelPiece, Vector2.Zero, WObjectData.SmallAsteroid, 1250, 1, 3),
-                new AWObject(null, 0, ETargets.AsteroidLevelPiece, Vector2.Zero, WObjectData.MediumAsteroid, 1250, 0, 2),
-                new AWObject(null, 0, ETargets.AsteroidLevelPiece, Vector2.Zero, WObjectData.BigAsteroid, 1250, 0, 1)
+                new AGenLevel("asteroidLevel", 0, (ushort)(columns - 2), 0, 2, rows, () => HullManager.LoadAndInitAsteroidPieces(true, false, false, false, false, false), Level.GetUninhabitedAsteroidPiece, Level.GenericAsteroidAttachLogic, null,null, true, FactionType.FreeLancers, 1, 0),
+                new AWObject(null, ETargets.AsteroidLevelPiece, Vector2.Zero, WObjectData.SmallAsteroid, 1250, 1, 3),
+                new AWObject(null, ETargets.AsteroidLevelPiece, Vector2.Zero, WObjectData.MediumAsteroid, 1250, 0, 2),
+                new AWObject(null, ETargets.AsteroidLevelPiece, Vector2.Zero, WObjectData.BigAsteroid, 1250, 0, 1)
             }));
 
             Events.Add(new GEvent(null, 0, 1, new TTime(), new EventAction[]
             {
                 
-                new ASpawnCarrier(Boundaries.RightBottom + new Vector2(-7500, 0), -MathHelper.PiOver2, EnemyFaction, 3.0f, "carrier"),
-                new ASpawnCarrier(Boundaries.RightTop + new Vector2(-7000, 0), MathHelper.PiOver2, EnemyFaction, 3.0f, "topCarrier"),
-                new ASpawnCarrier(Boundaries.RightTop + new Vector2(-8000, 0), MathHelper.PiOver2, EnemyFaction, 3.0f, "bottomCarrier"),
-                new APath(EFactions, float.MaxValue, .5f, 1250, true, MathUtil.CreatePointsOnLine(Boundaries.RightBottom + new Vector2(-7500, 0), Boundaries.RightTop + new Vector2(-7500, 0), 10)) { Name = "middle" },
-                new APath(EFactions, float.MaxValue, .5f, 1250, true, MathUtil.CreatePointsOnLine(Boundaries.RightBottom + new Vector2(-7000, 0), Boundaries.RightTop + new Vector2(-7000, 0), 10)) { Name = "top" },
-                new APath(EFactions, float.MaxValue, .5f, 1250, true, MathUtil.CreatePointsOnLine(Boundaries.RightBottom + new Vector2(-8000, 0), Boundaries.RightTop + new Vector2(-8000, 0), 10)) { Name = "bottom" },
+                new ASpawnCarrier(Boundaries.BottomRight + new Vector2(-7500, 0), -MathHelper.PiOver2, EnemyFaction, 3.0f, "carrier"),
+                new ASpawnCarrier(Boundaries.TopRight + new Vector2(-7000, 0), MathHelper.PiOver2, EnemyFaction, 3.0f, "topCarrier"),
+                new ASpawnCarrier(Boundaries.TopRight + new Vector2(-8000, 0), MathHelper.PiOver2, EnemyFaction, 3.0f, "bottomCarrier"),
+                new APath(EFactions, float.MaxValue, .5f, 1250, true, MathUtil.CreatePointsOnLine(Boundaries.BottomRight + new Vector2(-7500, 0), Boundaries.TopRight + new Vector2(-7500, 0), 10)) { Name = "middle" },
+                new APath(EFactions, float.MaxValue, .5f, 1250, true, MathUtil.CreatePointsOnLine(Boundaries.BottomRight + new Vector2(-7000, 0), Boundaries.TopRight + new Vector2(-7000, 0), 10)) { Name = "top" },
+                new APath(EFactions, float.MaxValue, .5f, 1250, true, MathUtil.CreatePointsOnLine(Boundaries.BottomRight + new Vector2(-8000, 0), Boundaries.TopRight + new Vector2(-8000, 0), 10)) { Name = "bottom" },
                 new ASetPath(ETargets.CIRCarrier, "middle"),
                 new ASetPath(ETargets.TopCarrier, "top"),
                 new ASetPath(ETargets.BottomCarrier, "bottom")
@@ -591,7 +591,7 @@ namespace CydeTia.Gameplay.Missions
                 new APriorityAdjust(ETargets.Host, 6, 6, true)
             }) { TriggerDelay = 1 });
 
-            Events.Add(new GEvent(null, 0, 1, new TBCircle(1250, ETargets.Mavenbolt, ETargets.CIR), new AComment(new Chat("You who hold hands in a ring of agreement, falling freely through the air, I am the rushing ground!", Personas.Mavenbolt))));
+            Events.Add(new GEvent(null, 0, 1, new TBCircle(1250, ETargets.Mavenbolt, ETargets.CIR, 1), new AComment(new Chat("You who hold hands in a ring of agreement, falling freely through the air, I am the rushing ground!", Personas.Mavenbolt))));
             // Reinforcements here are generic "wave" ships every 20 seconds, capped at 4. They are
             // not the typed Nyrceff and Talon spawns, so the TSpawnEvent buffs above do not apply
             // to them.
@@ -619,8 +619,8 @@ namespace CydeTia.Gameplay.Missions
                 ) { Name = "end" }) { TriggerDelay = 6 });
             Events.Add(new GEvent(null, 0, 1, new TChatF("end"), new AMissionEnd(FriendlyFaction)) { TriggerDelay = 1 });
             Events.Add(new GEvent(null, 0, 1, new TChatF("end"), new AEvent(new GEvent(null, 0, 1, new ABonusPlex(ETargets.Host, "PROdigy", 4000, "Destroy more structures and defeat more enemies than Mavenbolt."),
-                new TTCompare(ETargets.Host, ETargets.Mavenbolt, delegate (Entity e) {return e.HullStorage.GetMod(StorageType.DestroyedStructures);}, false, false),
-                new TTCompare(ETargets.Host, ETargets.Mavenbolt, delegate (Entity e) {return e.HullStorage.GetMod(StorageType.DestroyedEnemies);}, false, false)))));
+                new TTCompare(ETargets.Host, ETargets.Mavenbolt, delegate (Entity e) {return e.StructuresDestroyed;}, false, false),
+                new TTCompare(ETargets.Host, ETargets.Mavenbolt, delegate (Entity e) {return e.KillCount;}, false, false)))));
             // TKill on Gunboat with no count means all gunboats. The first-of-two TSynch therefore
             // treats "base first" as the base falling before every gunboat is dead, which is
             // looser than the description.

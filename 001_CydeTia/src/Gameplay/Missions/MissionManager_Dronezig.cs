@@ -57,7 +57,7 @@ namespace CydeTia.Gameplay.Missions
             rows = 2;
 
             DenselyDroney = new Mission("Densely Droney with a Chance of Pain", 0, 0, Level.CreateBounds(columns, rows),
-                FactionType.Dronezig,
+                FactionType.CIR,
                 null,
                 250f,
                 true,
@@ -282,7 +282,7 @@ namespace CydeTia.Gameplay.Missions
             InstanceBool<Equipment> et = Rank2E;
 
             AssaultAndBatteries = new Mission("Assault and Batteries", 0, 0, Level.CreateBounds(columns, rows),
-                FactionType.Zarix,
+                FactionType.CIR,
                 null,
                 250f,
                 true,
@@ -313,7 +313,7 @@ namespace CydeTia.Gameplay.Missions
             // The Zarix tri-base sits at Left + 3750, which is the centre of the three-column
             // factory zone. Everything that follows refers to it as CIRTriBase.
             Events.Add(new GEvent(null, 0, 1, new TTime(0),
-                    new ASpawnTriBase(new Vector2(Boundaries.Left + 3750, 0), 0f, FactionType.Zarix, 1f,
+                    new ASpawnTriBase(new Vector2(Boundaries.Left + 3750, 0), 0f, FactionType.CIR, 1f,
                         new UtilityStructureType[] { default(UtilityStructureType), UtilityStructureType.MegaTurret, UtilityStructureType.LaserDefenseRelay }),
                     new AOccupy(ETargets.CIRTriBase),
                     new AGenLevel("factory", 0f, 0, 0, 3, rows,
@@ -449,7 +449,7 @@ namespace CydeTia.Gameplay.Missions
             // Friendly Zarix defenders get doubled HP, restored to full so they start at the
             // boosted value.
             Events.Add(new GEvent(null, 0, 1, new TEventF("dronezig"),
-                    new ASpawnProceduralEntity("zarix", ETargets.CIRTriBase, Vector2.Zero, FactionType.Zarix, true, 1, 2f, 1f, 1f, .5f, .5f, 1f, 1, 0f, 0f, 5, 5),
+                    new ASpawnProceduralEntity("zarix", ETargets.CIRTriBase, Vector2.Zero, FactionType.CIR, true, 1, 2f, 1f, 1f, .5f, .5f, 1f, 1, 0f, 0f, 5, 5),
                     new ABuff(ETargets.Zarix, float.MaxValue, BuffManager.S_HPBoost200),
                     new ATGen(ETargets.Zarix, (e) => { e.FullRecover(false); }, false)));
 
@@ -464,7 +464,7 @@ namespace CydeTia.Gameplay.Missions
                     new ATGen(ETargets.Host, (e) => { e.Faction = FactionManager.Runners; }, false),
                     new ATask("Help P.I.T.A destroy Dronezig facility."),
                     new AEvent(new GEvent[] { new GEvent(null, 0, 0, new TTime(6),
-                        new ASpawnProceduralEntity("node", ETargets.CIRTriBaseHub, Vector2.Zero, FactionType.Zarix, true, 1, 2f, 1f, 0.4f, .5f, .5f, 1f, 1, 0f, 0f, 3, 3) { MaxEntityClamp = 4 },
+                        new ASpawnProceduralEntity("node", ETargets.CIRTriBaseHub, Vector2.Zero, FactionType.CIR, true, 1, 2f, 1f, 0.4f, .5f, .5f, 1f, 1, 0f, 0f, 3, 3) { MaxEntityClamp = 4 },
                         new ATGen(ETargets.Node, (e) => { e.Name = "Dronezig MK III"; }, false)) })));
 
             #endregion
@@ -583,7 +583,7 @@ namespace CydeTia.Gameplay.Missions
             et = Rank1E;
 
             BlackBoxAffair = new Mission("A Black Box Affair", 0, 0, Level.CreateBounds(columns, rows),
-                FactionType.Dronezig,
+                FactionType.CIR,
                 null,
                 250f,
                 true,

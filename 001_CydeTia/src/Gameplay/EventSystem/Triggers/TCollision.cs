@@ -43,7 +43,7 @@ namespace CydeTia.Gameplay.EventSystem.Triggers
         public float ImpulseThreshold;
 		private byte ImpulseThresholdMet;
 
-        public TCollision(ETargets colliders, ETargets collideWith, ushort countRequired = 1, float damageRequired = 0, float impulseThreshold = 0)
+        public TCollision(ETargets colliders, ETargets collideWith = null, ushort countRequired = 1, float damageRequired = 0, float impulseThreshold = 0)
         {
             Colliders = colliders;
             CollideWith = collideWith;
