@@ -60,7 +60,7 @@ namespace CydeTia.Gameplay.Missions
                 new ASpawnLocalPlayer(new Vector2(Boundaries.Left - 250f,0),FriendlyFaction, 1, 2f, 1f, true)
             }));
 
-            Events.Add(new GEvent(null, 0,1,new TTime(0f,null),new EventAction[]
+            Events.Add(new GEvent(null, 0,1,new TTime(0f),new EventAction[]
             {
                 new ABuff(ETargets.Host,float.MaxValue,BuffManager.S_ActIIBuff),
                 new AGen(()=>
@@ -71,7 +71,7 @@ namespace CydeTia.Gameplay.Missions
                 new ABound(Level.GetGridRect(Boundaries,0,3,0,rows))
             }));
 
-            Events.Add(new GEvent(null, 0, 1, new TTime(0f, null), new AGenLevel(
+            Events.Add(new GEvent(null, 0, 1, new TTime(0f), new AGenLevel(
                 "bigTop", MathHelper.Pi,(ushort)(columns-1),0,1,1,
                 HullManager.LoadBigTop, new ConstructParam<AIShip>(Level.GetBigTop), 
                 faction: FactionType.FreeLancers)));
@@ -79,7 +79,7 @@ namespace CydeTia.Gameplay.Missions
             // With columns = 6 this field covers grid columns 1 and 2 (width columns - 4 = 2),
             // which lies inside the opening bound of columns 0 through 2. Changing columns shifts
             // the field, so recheck it against that bound.
-            CreateTurretField(Events, new TTime(0f, null), "turrets", EnemyFaction,
+            CreateTurretField(Events, new TTime(0f), "turrets", EnemyFaction,
                 Level.GetGridRect(Boundaries, 1, (ushort)(columns - 4), 0, rows), 500f, 0.6f, 2f,
                 new[]
                 {
@@ -89,13 +89,13 @@ namespace CydeTia.Gameplay.Missions
                 });
             // Both graveyards sit in column columns - 2 = 4 and are shrunk by 1250 in height. The
             // second one is also moved up by 1250, so the two stack instead of overlapping.
-            CreateGraveyard(Events, new TTime(0f, null), -Vector2.UnitX,
+            CreateGraveyard(Events, new TTime(0f), -Vector2.UnitX,
                 Level.GetGridRect(Boundaries, (ushort)(columns-2), 1, 0, rows).AdjustSize(new Vector2(0,-1250)), 25, 0.75f);
-            CreateGraveyard(Events, new TTime(0f, null), -Vector2.UnitX,
+            CreateGraveyard(Events, new TTime(0f), -Vector2.UnitX,
                 Level.GetGridRect(Boundaries, (ushort)(columns-2), 1, 0, rows).AdjustSize(new Vector2(0,-1250)).
                 AdjustPosition(new Vector2(0,-1250)), 25, 0.75f);
 
-            Events.Add(new GEvent(null, 0, 1, new TTime(3f, null), new AChat(new[]
+            Events.Add(new GEvent(null, 0, 1, new TTime(3f), new AChat(new[]
             {
                 new Chat("That's a pretty gnarly turret field.", null,
                     () => GameScreenManager.ActiveGameplayScreen.MapScreen.MoveScreenToTop()),
@@ -202,7 +202,7 @@ namespace CydeTia.Gameplay.Missions
                 new ASpawnLocalPlayer(new Vector2(Boundaries.Left - 250f,0),FriendlyFaction, 1, 2f, 1f, false)
             }));
 
-            Events.Add(new GEvent(null, 0, 1, new TTime(0f, null), new AGen(() =>
+            Events.Add(new GEvent(null, 0, 1, new TTime(0f), new AGen(() =>
             {
                 CameraManager.ActiveCamera.MoveTo(ClientManager.LocalShip);
                 SatelliteManager.MultiplyEntityLighting(0.5f);
@@ -215,9 +215,9 @@ namespace CydeTia.Gameplay.Missions
 
             // The track must exist before the next event teleports the host to RaceStart and the
             // racers take the "raceTrack" path. Keep the order of these three events.
-            Events.Add(new GEvent(null, 0, 1, new TTime(0f, null), new ACreateRaceTrack(1f,0f,0.8f,4,12,2,8,4,1f,false)));
-            Events.Add(new GEvent(null, 0, 1, new TTime(0f, null), new ATeleport(ETargets.Host,ETargets.RaceStart,new Vector2(0,550))));
-            Events.Add(new GEvent(null, 0, 1, new TTime(0f, null), new EventAction[]
+            Events.Add(new GEvent(null, 0, 1, new TTime(0f), new ACreateRaceTrack(1f,0f,0.8f,4,12,2,8,4,1f,false)));
+            Events.Add(new GEvent(null, 0, 1, new TTime(0f), new ATeleport(ETargets.Host,ETargets.RaceStart,new Vector2(0,550))));
+            Events.Add(new GEvent(null, 0, 1, new TTime(0f), new EventAction[]
             {
                 new AGen(()=>CameraManager.ActiveCamera.MoveTo(ClientManager.LocalShip)),
                 new ATGen(ETargets.Host,e=>e.Spawn(true,false,false)),
@@ -234,7 +234,7 @@ namespace CydeTia.Gameplay.Missions
                 new ASetPath(ETargets.Racer,"raceTrack")
             }));
 
-            Events.Add(new GEvent(null, 0, 1, new TTime(3f, null), new AChat(new[]
+            Events.Add(new GEvent(null, 0, 1, new TTime(3f), new AChat(new[]
             {
                 new Chat("Most of these ex-runners enjoy a good race, but at their tenebrous old age, they've lost their appetite for laps.", Personas.Wilma, null),
                 new Chat("In fact, I've got to build a new track from scratch for each race. Can you believe that, dear?", Personas.Wilma, null),
@@ -313,13 +313,13 @@ namespace CydeTia.Gameplay.Missions
             // out.
             Events.Add(new GEvent(null, 0, 1, new TEventF("start"),
                 new AEvent(new GEvent(null, 0, 1,
-                    new TSynch(1f, new TTime(0f, null) { SmartTime = () => ACreateRaceTrack.TrackLength / 500f }, new TEventF("winRace")),
+                    new TSynch(1f, new TTime(0f) { SmartTime = () => ACreateRaceTrack.TrackLength / 500f }, new TEventF("winRace")),
                     new ABonusPlex(ETargets.Host, "Spirit of Wolf",
                     500, "Complete race with an average speed over 500 m/s.")))));
 
             Events.Add(new GEvent(null, 0, 1, new TEventF("start"),
                 new AEvent(new GEvent(null, 0, 1,
-                    new TSynch(1f, new TTime(0f, null) { SmartTime = () => ACreateRaceTrack.TrackLength / 700f }, new TEventF("winRace")),
+                    new TSynch(1f, new TTime(0f) { SmartTime = () => ACreateRaceTrack.TrackLength / 700f }, new TEventF("winRace")),
                     new ABonusPlex(ETargets.Host, "Spirit of Cheetah",
                     500, "Complete race with an average speed over 700 m/s.")))));
 
@@ -340,7 +340,7 @@ namespace CydeTia.Gameplay.Missions
             }));
 
 
-            Events.Add(new GEvent(null, 0, 1, new TTime(0f, null),
+            Events.Add(new GEvent(null, 0, 1, new TTime(0f),
                 new AGen(() =>
                 {
                     CameraManager.ActiveCamera.MoveTo(ClientManager.LocalShip);
@@ -348,7 +348,7 @@ namespace CydeTia.Gameplay.Missions
                     SatelliteManager.MultiplyEntityLighting(0.25f);
                 })));
 
-            Events.Add(new GEvent(null, 0, 1, new TTime(0f, null), new AGenLevel(
+            Events.Add(new GEvent(null, 0, 1, new TTime(0f), new AGenLevel(
                 "bigTop", MathHelper.Pi, 2, 2, 1,1, HullManager.LoadBigTop,
                 new ConstructParam<AIShip>(Level.GetBigTop), faction: FactionType.FreeLancers)));
 
@@ -555,7 +555,7 @@ namespace CydeTia.Gameplay.Missions
 
             // The 3.25 s lock outlasts the 3 s delay of the first chat, so the host cannot move
             // before Wilma starts talking.
-            Events.Add(new GEvent(null, 0, 1, new TTime(0f, null),
+            Events.Add(new GEvent(null, 0, 1, new TTime(0f),
                 new ABuff(ETargets.Host, float.MaxValue, BuffManager.S_ActIIBuff),
                 new ABuff(ETargets.Host, 3.25f, BuffManager.State_CinLock),
                 new AGen(() =>
@@ -566,7 +566,7 @@ namespace CydeTia.Gameplay.Missions
 
             // The trash pieces are created in the same event that scatters objects onto them. The
             // minRange and maxRange values bound how many of each object type are placed.
-            Events.Add(new GEvent(null, 0, 1, new TTime(0f,null), 
+            Events.Add(new GEvent(null, 0, 1, new TTime(0f), 
                 new ACreateTrashLevel(),
                 new AWObject(null, ETargets.TrashLevelPiece, Vector2.Zero, WObjectData.ExplosiveBarrel, 1250, 4, 6),
                 new AWObject(null, ETargets.TrashLevelPiece, Vector2.Zero, WObjectData.Crate, 1250, 1, 3),
@@ -594,9 +594,9 @@ namespace CydeTia.Gameplay.Missions
             }
             // Runs after all five waypoint circles are added in the loop, so it applies to every
             // camera.
-            Events.Add(new GEvent(null,0,1,new TTime(0f, null), new APriorityAdjust(ETargets.Waypoints,0f,0f,true)));
+            Events.Add(new GEvent(null,0,1,new TTime(0f), new APriorityAdjust(ETargets.Waypoints,0f,0f,true)));
             
-            Events.Add(new GEvent(null, 0, 1, new TTime(3f, null), new AChat(new[]
+            Events.Add(new GEvent(null, 0, 1, new TTime(3f), new AChat(new[]
             {
                 new Chat("Dear, allow me to share a bit of entrepreneurial wisdom with you.", Personas.Wilma, null),
                 new Chat("And to what do I owe this privilege?", Personas.You, null),
