@@ -249,7 +249,7 @@ namespace CydeTia.Gameplay.Managers
             
             foreach (string name in MapManager.MissionNodes.Keys)
             {
-                if ((MapManager.MissionNodes[name].Type == MissionType.CAMPAIGN) && ValidMissionNodeForCompletion(MapManager.MissionNodes[name]))
+                if ((MapManager.MissionNodes[name].Type == MissionNodeType.Story) && ValidMissionNodeForCompletion(MapManager.MissionNodes[name]))
                 {
                     // Counted once here. Later missions added to the node do not change the target
                     // for this achievement.
@@ -1114,7 +1114,7 @@ namespace CydeTia.Gameplay.Managers
             {
                 Pilot.Strings[Pilot.S_LastPlayedMission] = mission.LegacyName;
             }
-            if (mission.GetMissionNode().Type == MissionType.CAMPAIGN)
+            if (mission.GetMissionNode().Type == MissionNodeType.Story)
             {
                 Pilot.Strings[Pilot.S_LastPlayedStoryMission] = mission.LegacyName;
             }

@@ -80,6 +80,8 @@ namespace CydeTia.Gameplay.Missions
         public bool IsRostrumMission;
         public RostrumData RostrumData;
         public NetGameData NetData;
+        public bool DOChangeMaps;           //Multiplayer map may be changed
+        public bool DOShuffleMaps;          //Multiplayer maps are shuffled
 
         public bool Unlocked;            //Player access to mission
         public bool Completed;           //Player completion
@@ -375,6 +377,8 @@ namespace CydeTia.Gameplay.Missions
             IsRostrumMission = m.IsRostrumMission;
             RostrumData = m.RostrumData;
             NetData = m.NetData;
+            DOChangeMaps = m.DOChangeMaps;
+            DOShuffleMaps = m.DOShuffleMaps;
 
             HullSelect = m.HullSelect;
             AuxBaysActive = m.AuxBaysActive;

@@ -49,7 +49,7 @@ namespace CydeTia.GameStateManagement.Screens.UIScreens
 			List<UIControl> ButtonList = new List<UIControl>();
 			// Campaign missions offer Skip in the slot where other missions offer Change Mission,
 			// so the grid always has five rows.
-			ButtonList.Add(DeathLog); ButtonList.Add(Restart); ButtonList.Add(ChangeDifficulty); if(MissionManager.CurrentMission.GetMissionNode().Type != MissionManager.MissionType.Campaign) { ButtonList.Add(ChangeMission); } else { ButtonList.Add(Skip); }; ButtonList.Add(MainMenu);
+			ButtonList.Add(DeathLog); ButtonList.Add(Restart); ButtonList.Add(ChangeDifficulty); if(MissionManager.CurrentMission.GetMissionNode().Type != MissionNodeType.Story) { ButtonList.Add(ChangeMission); } else { ButtonList.Add(Skip); }; ButtonList.Add(MainMenu);
 			UIGrid Options = new UIGrid(BlendType.Alpha, UIThemes.Standard, ButtonList.Count, 1, null);
 			Options.SetBackgroundAlpha(255);
 			Options.SetUIControls(ButtonList.ToArray());
