@@ -502,16 +502,28 @@ namespace CydeTia.GameStateManagement
                     topRightHullName.OnSelectLogic =
                         () =>
                         {
-                            topRightHullName.OwningScreen.SetPopUp<ConfirmPopUpScreen>(
-                                "Purchase hull #" + hull.ID + " " + hull.Name + " for " + hull.FullCost + " plex?",
+                            UIPopUpScreen confirm = CreatePopUp(
+                                topRightHullName.OwningScreen,
+                                new UIScrollText(BlendType.Alpha, Alignment.Center, UIThemes.Standard, 0.03f,
+                                    "Purchase hull #" + hull.ID + " " + hull.Name + " for " + hull.FullCost + " plex?", topRightHullName.OwningScreen),
+                                0.25f, true, topRightHullName, UIManager.SafeArea.ScaleFromCenter(0.65f, 0.25f), "Confirm", "Cancel");
+                            confirm.Buttons["Confirm"].OnSelectLogic =
                                 () =>
                                 {
-                                    // The notice says the purchase is pending because Pilot.Buy
-                                    // takes effect later.
-                                    topRightHullName.OwningScreen.NewNotification("Hull purchase pending.");
-
+                                    // Pilot.Buy charges at once; the charge may draw on plex still
+                                    // pending from the current mission, which is banked when the
+                                    // mission is left.
                                     Pilot.Buy(hull.ID);
-                                });
+
+                                    // Closing the notice backs out of the confirm pop-up and then
+                                    // of the inspection, whose remove logic sees the hull owned.
+                                    CreatePopUp(confirm, new UILabel("Hull purchase pending."), 0.25f, true, confirm.Buttons["Confirm"], UIManager.SafeArea.ScaleFromCenter(0.65f, 0.25f)).SetRemoveLogic(
+                                        () =>
+                                        {
+                                            confirm.OnRemoveLogic = () => bg.Back(true);
+                                            confirm.Back(true);
+                                        });
+                                };
                         };
 
                 }
@@ -523,7 +535,7 @@ namespace CydeTia.GameStateManagement
                     topRightHullName.OnSelectLogic =
                         () =>
                         {
-                            topRightHullName.OwningScreen.NewNotification("You don't have enough plex to purchase " + hull.Name + "!");
+                            CreatePopUp(topRightHullName.OwningScreen, new UILabel("You don't have enough plex to purchase " + hull.Name + "!"), 0.25f, true, topRightHullName, UIManager.SafeArea.ScaleFromCenter(0.65f, 0.25f));
                         };
                 }
                 topRightHullName.Alignment = Alignment.Center;

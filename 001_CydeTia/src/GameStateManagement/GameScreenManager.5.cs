@@ -47,7 +47,25 @@ namespace CydeTia.GameStateManagement
                 // Pending plex counts toward affordability, so an item can be bought before earned
                 // plex is banked. Example: 300 current plus 200 pending buys a 500 cost item.
                 if (Pilot.Nums["Current Plex"] + Pilot.GetPendingPlex() >= EquipmentManager.EquipmentByID[id].FullCost)
-                    eqInspect.Buttons["Purchase"].OnSelectLogic = new UIEvent(() => { UIControl.MainMenuClickOptions((GameScreen)screen, eqInspect, id); });
+                    eqInspect.Buttons["Purchase"].OnSelectLogic = new UIEvent(() =>
+                    {
+                        var e = EquipmentManager.EquipmentByID[id];
+                        UIPopUpScreen confirm = CreatePopUp(eqInspect, new UIScrollText(Particles.BlendType.Alpha, Alignment.Center, UIThemes.Standard, 0.03f,
+                            EquipmentManager.GetAcquiredInCampaignWarning(id) + "Purchase [" + e.Name + "] for [" + MathUtil.AddCommasToNumber(e.FullCost) + "] plex?", eqInspect),
+                            0.25f, true, eqInspect.Buttons["Purchase"], UIManager.SafeArea.ScaleFromCenter(0.65f, 0.25f), "Confirm", "Cancel");
+                        confirm.Buttons["Confirm"].OnSelectLogic = () =>
+                        {
+                            // Charged before unlocking, since FullCost includes research only
+                            // while the item is locked. Closing the confirm pop-up then closes the
+                            // inspection, whose remove logic sees the item owned.
+                            Pilot.AdjustPlex(-e.FullCost);
+                            e.Unlocked = true;
+                            e.Owned = true;
+                            StorageManager.SaveProfileData();
+                            confirm.OnRemoveLogic = () => eqInspect.Back(true);
+                            confirm.Back(true);
+                        };
+                    });
                 else
                 {
                     eqInspect.Buttons["Purchase"].SetForegroundColor(DrawUtil.UIDisableTint);

@@ -1293,6 +1293,21 @@ namespace CydeTia.Gameplay.Managers
             return (int)(ClientManager.LocalShip.PlexGathered * EventManager.GetDifficultyPlexMultiplier() + 0.5f);
         }
 
+        /// <summary>
+        /// Buys the hull for its full cost in plex, unlocks and owns it, and saves. Callers allow
+        /// the purchase on current plus pending plex, so during a mission the balance may fall
+        /// below zero until the mission's plex is banked.
+        /// </summary>
+        public static void Buy(ushort hullId)
+        {
+            Hull hull = HullManager.Hulls[hullId];
+            AdjustPlex(-hull.FullCost);
+            hull.Unlocked = true;
+            hull.Owned = true;
+            Save();
+            HullManager.SaveUnlockData();
+        }
+
         #endregion
 
         #region Debug
