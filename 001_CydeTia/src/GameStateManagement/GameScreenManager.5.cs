@@ -20,6 +20,7 @@ using CydeTia.Networking.Helpers;
 using CydeTia.Gameplay.Entities.Ships;
 using CydeTia.Gameplay.EventSystem;
 using CydeTia.Graphics.ThreeDimensional.ParticleSystem;
+using Particles = CydeTia.Graphics.ThreeDimensional.ParticleSystem.Particles;
 
 namespace CydeTia.GameStateManagement
 {
@@ -46,7 +47,25 @@ namespace CydeTia.GameStateManagement
                 // Pending plex counts toward affordability, so an item can be bought before earned
                 // plex is banked. Example: 300 current plus 200 pending buys a 500 cost item.
                 if (Pilot.Nums["Current Plex"] + Pilot.GetPendingPlex() >= EquipmentManager.EquipmentByID[id].FullCost)
-                    eqInspect.Buttons["Purchase"].OnSelectLogic = new UIEvent(() => { UIControl.MainMenuClickOptions((GameScreen)screen, eqInspect, id); });
+                    eqInspect.Buttons["Purchase"].OnSelectLogic = new UIEvent(() =>
+                    {
+                        var e = EquipmentManager.EquipmentByID[id];
+                        UIPopUpScreen confirm = CreatePopUp(eqInspect, new UIScrollText(Particles.BlendType.Alpha, Alignment.Center, UIThemes.Standard, 0.03f,
+                            EquipmentManager.GetAcquiredInCampaignWarning(id) + "Purchase [" + e.Name + "] for [" + MathUtil.AddCommasToNumber(e.FullCost) + "] plex?", eqInspect),
+                            0.25f, true, eqInspect.Buttons["Purchase"], UIManager.SafeArea.ScaleFromCenter(0.65f, 0.25f), "Confirm", "Cancel");
+                        confirm.Buttons["Confirm"].OnSelectLogic = () =>
+                        {
+                            // Charged before unlocking, since FullCost includes research only
+                            // while the item is locked. Closing the confirm pop-up then closes the
+                            // inspection, whose remove logic sees the item owned.
+                            Pilot.AdjustPlex(-e.FullCost);
+                            e.Unlocked = true;
+                            e.Owned = true;
+                            StorageManager.SaveProfileData();
+                            confirm.OnRemoveLogic = () => eqInspect.Back(true);
+                            confirm.Back(true);
+                        };
+                    });
                 else
                 {
                     eqInspect.Buttons["Purchase"].SetForegroundColor(DrawUtil.UIDisableTint);
@@ -58,13 +77,12 @@ namespace CydeTia.GameStateManagement
 
             if (autoTransToAbility)
             {
-                // This runs once the pop-up has fully transitioned in. It selects grid cell
-                // [0][1], so it relies on the equipment info panel keeping that entry at that
-                // position.
+                // This runs once the pop-up has fully transitioned in, and opens the ability info
+                // of the equipment info panel.
                 if (EquipmentManager.EquipmentByID[id].ShouldAutoTransitionToAbilityInfo())
                     eqInspect.OnTransitionInCompleteLogic = new VoidDelegate(() =>
                     {
-                        ((UIGrid)((UIPanel)eqInspect.MainControl).ContainedControl).GridEntries[0][1].OnSelectLogic.Activate();
+                        (eqInspect.Body as UIEquipmentInfo).AbilityName.OnInspection();
                     });
             }
 
