@@ -90,8 +90,6 @@ namespace CydeTia.Gameplay.Missions
         public bool IgnoreDifficulty;       //Strips away the difficulty settings
         public bool KillStreaksEnabled;
         public bool AICommandsEnabled;      //AI commands enabled
-        public bool DOChangeMaps;
-        public bool DOShuffleMaps;
 
         /// <summary>
         /// Defaults to 2, and the copy constructor carries it over.
