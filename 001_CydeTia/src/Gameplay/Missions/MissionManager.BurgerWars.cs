@@ -64,14 +64,14 @@ namespace CydeTia.Gameplay.Missions
             // Boundaries.Left - 250, outside this rect.
             sec.Add(new GEvent(null, 0, 1, new TTime(0),
                 new ABuff(ETargets.Host, float.MaxValue, new Buff[] { BuffManager.S_ActIIBuff, BuffManager.State_Disarm }),
-                new AGen(DinersDilemmaStart, false),
+                new AGen(FocusLocalShipDarkened3, false),
                 new ABound(Level.GetGridRect(Boundaries, 0, (ushort)(columns - 1), 0, rows), 0, 0)
                 ));
 
             // The two named stores sit in grid columns 2 and 3 of row 0. The outskirts fill the
-            // whole 6 x 2 grid. Only the first store raises TrailerStoreSpawned.
+            // whole 6 x 2 grid. Only the first store runs LoadStoreHulls.
             sec.Add(new GEvent(null, 0, 1, new TTime(0),
-                new AGenLevel(null, 0, 2, 0, 1, 1, TrailerStoreSpawned,
+                new AGenLevel(null, 0, 2, 0, 1, 1, LoadStoreHulls,
                     new ConstructParam<AIShip>(Level.GetTrailerStore),
                     new DoubleInstanceMethod<ASpawnSuperEntity, Dictionary<string, object>>(Level.TrailerAttachLogic),
                     null, new Dictionary<string, object> { { "store", "7r" } },
@@ -96,9 +96,9 @@ namespace CydeTia.Gameplay.Missions
                 new ASpawnProceduralEntity("mohmil", null, new Vector2(955, 1110),
                     EnemyFaction, true, 1, 2f, 1f, 0.5f, 0.5f, 0.5f, 1f, 1, 0f, 0f, 4, 4, null, nonSpook),
                 new ABuff(ETargets.NonHostManned, float.MaxValue, new Buff[] { BuffManager.State_CinLock, BuffManager.F_FullStop }),
-                new ATGen(ETargets.NonHostManned, SetDinerMounts, false),
-                new ATGen(ETargets.Centrian, SetCentrianMounts, false),
-                new ATGen(ETargets.Mohmil, SetMohmilMounts, false),
+                new ATGen(ETargets.NonHostManned, FacePatronDirection, false),
+                new ATGen(ETargets.Centrian, NamePatron, false),
+                new ATGen(ETargets.Mohmil, NameMohmishPatron, false),
                 new APath(FactionManager.PlayableFactions, 1, .5f, 1, true,
                     new Vector2[] { new Vector2(100000000, 0) })
             ));
@@ -174,7 +174,7 @@ namespace CydeTia.Gameplay.Missions
                 })));
 
             sec.Add(new GEvent(null, 0, 1, new TEventF("attack"),
-                new ATGen(ETargets.NonHostManned, DinerAttacked, false)));
+                new ATGen(ETargets.NonHostManned, ClearDebuffsAndJoinCir, false)));
 
             // The inner "ahh" chat is only produced by the "attack" event below. This reply plays
             // only when the player waits past "hamburger" and then attacks.
@@ -197,7 +197,7 @@ namespace CydeTia.Gameplay.Missions
                 new AMusic(new[] { "talon" }),
                 new ASpawnProceduralEntity("wave", ETargets.SkwellBurger, Vector2.Zero,
                     EnemyFaction, true, 1, 2f, 1f, 0.5f, 0.5f, 0.5f, 1f, 6, 100f, 0f, 2, 4, null, new Archetype[0]),
-                new ATGen(ETargets.Wave, DinerWaveSpawned, false)) { TriggerDelay = 6 });
+                new ATGen(ETargets.Wave, NameAngryDiner, false)) { TriggerDelay = 6 });
 
             // This is one of two events named "order". It fires if the player waits 10 seconds
             // after "hamburger" without attacking. The other one fires once the attack wave and
@@ -378,7 +378,7 @@ namespace CydeTia.Gameplay.Missions
             sec.Add(new GEvent(null, 0, 1, new TTime(0),
                 new ABuff(ETargets.Host, float.MaxValue, new Buff[] { BuffManager.S_ActIIBuff,
                 BuffManager.State_CinLock, BuffManager.F_Hard }),
-                new AGen(CorporateConundrumStart, false)
+                new AGen(FocusLocalShip6, false)
                 ));
 
             // This is shared by missions 2, 3 and 5, using the columns and rows current at the
@@ -395,10 +395,10 @@ namespace CydeTia.Gameplay.Missions
                 ));
 
             sec.Add(new GEvent(null, 0, 0, new TSpawnEvent("wave", 1),
-                new ATGen(ETargets.Wave, SolicitorSpawned, false)));
+                new ATGen(ETargets.Wave, NameSolicitor, false)));
 
             sec.Add(new GEvent(null, 0, 0, new TSpawnEvent("escort", 1),
-                new ATGen(ETargets.Escort, SkwellEscortSpawned, false)));
+                new ATGen(ETargets.Escort, NameSkwellBurgerRep, false)));
 
             // This fires once, on the first time the host damages a wave ship.
             sec.Add(new GEvent(null, 0, 1, new TDamage(ETargets.Host, ETargets.Wave, null, 1, true),
@@ -574,7 +574,7 @@ namespace CydeTia.Gameplay.Missions
             sec.Add(new GEvent(null, 0, 1, new TTime(0),
                 new ABuff(ETargets.Host, float.MaxValue, new Buff[] { BuffManager.S_ActIIBuff }),
                 new ABuff(ETargets.Host, 4, new Buff[] { BuffManager.State_CinLock }),
-                new AGen(BestRingsStart, false)
+                new AGen(FocusLocalShip7, false)
                 ));
 
             CreateSkwellBurgerHQ(sec, new TTime(0), columns, rows);
@@ -813,7 +813,7 @@ namespace CydeTia.Gameplay.Missions
                 BuffManager.S_ActIIBuff, BuffManager.E_FlyingFortress,
                 BuffManager.E_FlyingFortress, BuffManager.E_FlyingFortress }),
                 new ABuff(ETargets.Host, 3, new Buff[] { BuffManager.State_CinLock }),
-                new AGen(DonutsToDronesStart, false),
+                new AGen(FocusLocalShip8, false),
                 new ABound(Level.GetGridRect(Boundaries, 0, (ushort)(columns - 1), 0, rows), 0, 0)
                 ));
 
@@ -896,7 +896,7 @@ namespace CydeTia.Gameplay.Missions
 
             // This runs for every wave spawn (count 0), briefly locking each new drone.
             sec.Add(new GEvent(null, 0, 0, new TSpawnEvent("wave", 1),
-                new ATGen(ETargets.WaveRecentlySpawned, DroneSpawned, false),
+                new ATGen(ETargets.WaveRecentlySpawned, PrepareDrone, false),
                 new ABuff(ETargets.WaveRecentlySpawned, 0.5f, new Buff[] { BuffManager.State_CinLock })
                 ));
 
@@ -981,7 +981,7 @@ namespace CydeTia.Gameplay.Missions
 
             sec.Add(new GEvent(null, 0, 1, new TTime(0),
                 new ABuff(ETargets.Host, float.MaxValue, new Buff[] { BuffManager.S_ActIIBuff, BuffManager.State_CinLock }),
-                new AGen(VegamiteStart, false)));
+                new AGen(FocusLocalShip9, false)));
 
             CreateSkwellBurgerHQ(sec, new TTime(0), columns, rows);
 
@@ -999,7 +999,7 @@ namespace CydeTia.Gameplay.Missions
                     BuffManager.S_DamageRecievedReduction25,
                     BuffManager.S_PowerUpEnergy
                 }),
-                new ATGen(ETargets.Skali, SkaliSpawned, false),
+                new ATGen(ETargets.Skali, PrepareSkali, false),
                 new APath(FFactions, 1, 1, 1, true,
                     new Vector2[] { Vector2.Zero })
                 { AttachTo = ETargets.Host }
@@ -1017,11 +1017,11 @@ namespace CydeTia.Gameplay.Missions
                     new CydeTia.GUI.DialogueSystem.Chat("As additional thanks for saving our facility, allow me to serve you my own personal stock of Vegamite.", Personas.Skali)
                 }) { Name = "vegamite" }));
 
-            // "fed" runs a quarter second after the vegamite line, so VegamiteFed lands just after
-            // the chat closes.
+            // "fed" runs a quarter second after the vegamite line, so PlayFeintAndVisionLoss
+            // lands just after the chat closes.
             sec.Add(new GEvent("fed", 0, 1, new TChatF("vegamite"),
                 new ACue(SBType.Ability, "blinkArrive"),
-                new AGen(VegamiteFed, false)) { TriggerDelay = 0.25f });
+                new AGen(PlayFeintAndVisionLoss, false)) { TriggerDelay = 0.25f });
 
             sec.Add(new GEvent(null, 0, 1, new TEventF("fed"),
                 new AChat(new[]
@@ -1035,11 +1035,11 @@ namespace CydeTia.Gameplay.Missions
                     new CydeTia.GUI.DialogueSystem.Chat("I thought you knew.", Personas.Skali),
                     new CydeTia.GUI.DialogueSystem.Chat("What part of you did I just eat?", Personas.You),
                     new CydeTia.GUI.DialogueSystem.Chat("We hardly have parts. I suppose you could call it our detritus, similar to your dandruff.", Personas.Skali),
-                    new CydeTia.GUI.DialogueSystem.Chat("I think I'm gonna be sick.", Personas.You, VegamiteSick),
+                    new CydeTia.GUI.DialogueSystem.Chat("I think I'm gonna be sick.", Personas.You, PlayVisionLoss),
                     new CydeTia.GUI.DialogueSystem.Chat("Like R-Corps' \"meat\" is any better. Do you know what a 6Rib is made of?", Personas.Skali),
                     new CydeTia.GUI.DialogueSystem.Chat("Please don't tell me.", Personas.You),
                     new CydeTia.GUI.DialogueSystem.Chat("Asteroid hopper tripes, heart tissue, shoulder cartilage, and scalded stomach."),
-                    new CydeTia.GUI.DialogueSystem.Chat("...", Personas.You, VegamiteSicker)
+                    new CydeTia.GUI.DialogueSystem.Chat("...", Personas.You, PlayFeint)
                 }) { Name = "intro" }) { TriggerDelay = 3 });
 
             sec.Add(new GEvent(null, 0, 1, new TChatF("intro"),
@@ -1074,9 +1074,9 @@ namespace CydeTia.Gameplay.Missions
                         new TBCircle(1, ETargets.Skali, ETargets.Host, 2, true, true, false))
                 })) { TriggerDelay = 0.25f });
 
-            // MarauderSpawned runs for every wave spawn, including the repeat waves below.
+            // NameMarauder runs for every wave spawn, including the repeat waves below.
             sec.Add(new GEvent(null, 0, 0, new TSpawnEvent("wave", 1),
-                new ATGen(ETargets.WaveRecentlySpawned, MarauderSpawned, false)));
+                new ATGen(ETargets.WaveRecentlySpawned, NameMarauder, false)));
 
             // 240 seconds matches Skali's "ETA 4 minutes" line. Changing one without the other
             // breaks the dialogue.
@@ -1177,13 +1177,13 @@ namespace CydeTia.Gameplay.Missions
                  plex: 1250,
                  description: "Complete mission without more than 10 R-Corps Marauders being active at once.")));
 
-            // The comparison is made only after "end", so it compares final counts of
-            // EnemiesDefeated for host and Skali.
+            // The comparison is made only after "end", so it compares the final kill counts
+            // (GetKillCount) of host and Skali.
             sec.Add(new GEvent(null, 0, 1, new TChatF("end"),
                 new AEvent(new[]
                 {
                     new GEvent(null, 0, 1,
-                        new TTCompare(ETargets.Host, ETargets.Skali, EnemiesDefeated, false, false),
+                        new TTCompare(ETargets.Host, ETargets.Skali, GetKillCount, false, false),
                         new ABonusPlex(
                         recipients: ETargets.Host,
                          name: "Big Budder",
