@@ -25,7 +25,7 @@ namespace RingRunner
             // overwritten.
             string name = "RR Crash Log " + DateTime.Now.ToString("MM-dd-yyyy_HH-mm-ss") + ".txt";
             Directory.CreateDirectory(CydeTia.Gameplay.ClientManager.GetUserCrashLogDir());
-            FileStream file = File.Open(CydeTia.Gameplay.ClientManager.GetUserCrashLogDir() + @"\" + name, FileMode.Create);
+            FileStream file = File.Open(Path.Combine(CydeTia.Gameplay.ClientManager.GetUserCrashLogDir(), name), FileMode.Create);
             BinaryWriter writer = new BinaryWriter(file);
             string str = "[Version: " + CydeTia.Gameplay.ClientManager.Version + "] - ";
             str += "[" + exception.Message + "] ->";

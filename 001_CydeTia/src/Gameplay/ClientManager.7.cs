@@ -103,7 +103,7 @@ namespace CydeTia.Gameplay
 
         public static string GetUserCrashLogDir()
         {
-            return Environment.GetFolderPath(Environment.SpecialFolder.Personal) + "\\" + "Ring Runner Crash Logs";
+            return System.IO.Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.Personal, Environment.SpecialFolderOption.Create), "Ring Runner Crash Logs");
         }
         
 

@@ -1299,7 +1299,7 @@ namespace CydeTia.Gameplay.Managers
                 text += "(" + (i + 1) + ") " + Achievements[i].LegacyName + " - " + Achievements[i].Description + "\r\r";
             }
             Directory.CreateDirectory(ClientManager.GetUserCrashLogDir());
-            FileStream stream = System.IO.File.Open(ClientManager.GetUserCrashLogDir() + "\\Achievements.txt", FileMode.Create);
+            FileStream stream = System.IO.File.Open(System.IO.Path.Combine(ClientManager.GetUserCrashLogDir(), "Achievements.txt"), FileMode.Create);
             BinaryWriter fstream = new BinaryWriter(stream);
 
             // BinaryWriter.Write(string) writes a length prefix before the text, so the file
