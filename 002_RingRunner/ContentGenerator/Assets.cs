@@ -13,18 +13,24 @@ namespace RingRunner.ContentGenerator
     {
         const string R = Xnb.Content;
 
+        // Folder, then the textures in it.
         static readonly string[] Textures =
         {
-            @"Models\Hulls\Asteroids\asteroids_c", @"Models\Hulls\Asteroids\asteroids_e", @"Models\Hulls\BigTop\color",
-            @"Models\Hulls\BigTop\emissive", @"Models\Hulls\City\signs_c", @"Models\Hulls\City\signs_e",
-            @"Models\Hulls\City\spaceCity_c", @"Models\Hulls\City\spaceCity_e", @"Models\Hulls\Factory\factory_c",
-            @"Models\Hulls\Factory\factory_e", @"Models\Hulls\MOBA\color", @"Models\Hulls\MOBA\emissive",
-            @"Models\Hulls\Management\color", @"Models\Hulls\Management\emissive", @"Models\Hulls\Rostrum\rostrum_c",
-            @"Models\Hulls\Rostrum\rostrum_e", @"Models\Hulls\Trailers\trailers_c", @"Models\Hulls\Trailers\trailers_e",
-            @"Models\Hulls\Trash\trash_c", @"Textures\Hanger\main", @"Textures\Images\shopBackground",
-            @"Textures\Images\shopProjection", @"Textures\Images\solid", @"Textures\Images\splash_3B",
-            @"Textures\Images\splash_Control", @"Textures\Images\titleScreen", @"Textures\Shader\ShieldColor",
-            @"Textures\Shader\ShieldNormal",
+            @"Models\Hulls\Asteroids: asteroids_c asteroids_e",
+            @"Models\Hulls\BigTop: color emissive",
+            @"Models\Hulls\City: signs_c signs_e spaceCity_c spaceCity_e",
+            @"Models\Hulls\Factory: factory_c factory_e",
+            @"Models\Hulls\MOBA: color emissive",
+            @"Models\Hulls\Management: color emissive",
+            @"Models\Hulls\Rostrum: rostrum_c rostrum_e",
+            @"Models\Hulls\Trailers: trailers_c trailers_e",
+            @"Models\Hulls\Trash: trash_c",
+            @"Models\Hulls\TrackSegments: raceTrack_c raceTrack_e",
+            @"Models\Hulls\TrenchSegments: trenchRun_c trenchRun_e",
+            @"Textures\Hanger: main",
+            @"Textures\Images: shopBackground shopProjection solid splash_3B splash_Control titleScreen brainJarFocus dvorakBoard hallwayRender initialSurgery neuron_c neuron_e qwertyBoard titleBack titleFront titleMid",
+            @"Textures\Shader: ShieldColor ShieldNormal",
+            @"Models\Hulls\Arena: kruegler_c kruegler_e",
         };
 
         static readonly string[] TextureCubes = { @"Textures\Hanger\envMap", @"Textures\Hanger\lumMap" };
@@ -57,61 +63,91 @@ namespace RingRunner.ContentGenerator
         const string VectorArrayParameters = "AlphaGradientStoppers EMCharges EMPositions GodRaySampleWeights GradientStoppers HitDirections Intensities LightColors LightPositions LightRadii PerpDirections SampleOffsets SampleWeights SpotDirections SpotPositions StopperLocations TexCoordData";
         const string VectorParameters = "AdditiveTint Alpha AlphaMultiplier AlphaPower AlphaPulseRangeOffset AmbientColor Amplitude AspectRatio AtmosphereColor AtmosphereDensity BlindAlphaRange BlindAlphaRangeInverseMinusOne BlindAmount BlindSpeed BloomIntensity BloomSaturation BloomThresholdPower BlurAmount Bumpiness CameraForward CameraPosition CameraUp Center CenterPoint ColorAdjust ColorPower ColorRepeat ColorSpeed ConeAngle Density Direction DistanceOffset DxScale EdgeFadePower EmissiveTint EndConeAngle Epsilon FadeDistanceReciprocal FadePower FlowSpeed FocalDirection FocalLength FocalPoint ForceDirection ForceFocalPoint ForceFrequency ForceMultiplier Frequency Gain GridSizeReciprocal HalfGridSize HalfResolution HeightMapTexelHeight HeightMapTexelWidth HighColor HighTint InitNoiseRadiusMultiplier InitialAmplitude InitialFrequency Intensity Lacunarity LerpAmount LifetimeRemainingRatio LightColor LightDirection LightPosition LineThickness LowColor LowTint Magnitude MaxAlpha MaxScaleReciprocal MaxSpecularPower MaxSunIntensityV MidColor MinAlpha Multiplier NDotL NoiseAlphaRange NoiseAlphaRangeInverseMinusOne NoiseAmount NoiseOffset NoiseScale NoiseShiftSpeed NoiseYSpeed Normal NormalRepeat NormalSpeed NumAlphaStoppers NumColorStoppers NumEMForces NumLights NumStoppers Octaves Offset OutlineColor PermutationMapHalfTexelSize PermutationMapTexelSize PhaseShift PixelOffset PlanetRadius Position PositionOffset Power Radius RandX RandY ReciprocalBeta ReciprocalResolution ReciprocalViscosity RelativeRippleMagnitude Resolution SatellitePosition SatelliteRadius Scale SceneIntensity SceneSaturation ScreenSpaceOffset ScreenSpacePositionOffset SeaLevelMod ShadowMin Shift SolidColor SpecularColor SpecularPower StealthAmount SunIntensity TanConeAngle TexelOffset TextureDimensions TextureOffset Thickness Threshold ThresholdPower Time TimeSmoothMultiplier TimeStep Tint Translation UV Variable Vector VelocityRatio WaveAlphaRange WaveAlphaRangeInverseMinusOne WaveAmount WaveSpeed XAspectRatioCorrection XAxis YAspectRatioCorrection YAxis YMaxReciprocal";
 
+        // Folder under Models\Hulls, then the hull names in it. The City "city_" and MOBA "moba_"
+        // pieces are found by listing their folder, so one of each stands in for them.
         static readonly string[] Hulls =
         {
-            @"Arsenal\bandolier", @"Arsenal\bicar", @"Arsenal\bulldog", @"Arsenal\carion", @"Arsenal\darkStorm", @"Arsenal\dsd",
-            @"Arsenal\flashArsenal", @"Arsenal\kaeron", @"Arsenal\pipework", @"Arsenal\squareCannon", @"Arsenal\strata",
-            @"BigTop\bigTop", @"Caster\arrowCaster", @"Caster\lancer", @"Caster\legacy", @"Caster\manta", @"Caster\squid",
-            @"Caster\superCaster", @"Caster\tricaster", @"Caster\varius", @"Caster\yCaster", @"Caster\zephyr",
-            @"Drones\bull", @"Drones\dronebee", @"Drones\escapePod", @"Drones\hapty", @"Drones\hyperMessenger",
-            @"Drones\picoProbe", @"Drones\saltShaker", @"Duo\helion", @"Duo\hydralance", @"Duo\montAzul", @"Duo\umbrageist",
-            @"Duo\wolfAngel", @"Grappler\axe", @"Grappler\cube", @"Grappler\luciern", @"Grappler\quad", @"Grappler\scorpion",
-            @"Grappler\snarl", @"Grappler\spider", @"Grappler\threeC", @"Grappler\viper", @"Grappler\wyveros",
-            @"MOBA\attachNodes", @"MOBA\collisions", @"MOBA\core", @"MOBA\gatling", @"MOBA\path", @"MOBA\sam", @"MOBA\tower",
-            @"Management\mBody", @"Management\mHead", @"Misc\lighthouse", @"Misc\spawnatron", @"Rostrum\commandLevel",
-            @"Rostrum\launcher", @"Rostrum\shield", @"Rostrum\timeLevel", @"Spook\clawSail", @"Spook\eggSpook",
-            @"Spook\ghostWing", @"Spook\krang", @"Spook\scarab", @"Spook\shai", @"Spook\star", @"Spook\stinger",
-            @"Spook\wingedSaucer", @"Superiority\batwing", @"Superiority\eagle", @"Superiority\elise", @"Superiority\isosceles",
-            @"Superiority\lupine", @"Superiority\mech", @"Superiority\mercury", @"Superiority\propeller", @"Superiority\rocket",
-            @"Superiority\slideWing", @"Superiority\triHull", @"Superiority\trickTail", @"TrashHog\hogTurret",
-            @"Turrets\caracol", @"Turrets\deluxe", @"Turrets\dual", @"Turrets\heavyTurret", @"Turrets\sleekTurret",
-            @"Turrets\turret1", @"Turrets\vortop", @"WObject\wObject",
+            "Arsenal: bandolier bicar bulldog carion darkStorm dsd flashArsenal kaeron pipework squareCannon strata",
+            "Bases: largeBase largeBaseHub largeBaseRepulsor largeBaseShield outpost triBase triBaseHub",
+            "Carriers: gunBoat heavyCarrier heavyShield sleekCarrier sleekShield",
+            "BigTop: bigTop",
+            "Caster: arrowCaster lancer legacy manta squid superCaster tricaster varius yCaster zephyr",
+            "Drones: bull dronebee escapePod hapty hyperMessenger picoProbe saltShaker",
+            "Duo: helion hydralance montAzul umbrageist wolfAngel",
+            "Grappler: axe cube luciern quad scorpion snarl spider threeC viper wyveros",
+            "MOBA: attachNodes collisions core gatling path sam tower moba_1",
+            "Management: mBody mHead",
+            "Misc: lighthouse spawnatron",
+            "Rostrum: commandLevel launcher shield timeLevel",
+            "Spook: clawSail eggSpook ghostWing krang scarab shai star stinger wingedSaucer",
+            "Superiority: batwing eagle elise isosceles lupine mech mercury propeller rocket slideWing triHull trickTail",
+            "TrashHog: hogTurret trashHog",
+            "TrackSegments: platform cHardCorner cHardCornerBarrier cHook cNarrow cSimpleDiag cUBend cUBendNarrow sDiamond sDoubleBarrier sNarrow sSimple sSquare sStart sTri sUBend",
+            "Utility: droneBay gravector laserDefenseRelay megaTurret plexCapacitor powerPlant scanner",
+            "Turrets: caracol deluxe dual heavyTurret sleekTurret turret1 vortop",
+            "WObject: wObject",
+            "TrenchSegments: endPiece lWedge rWedge sSimple sTurret sTurret2 sTurret3 startPiece turret",
+            "Trash: trash10_mix trash11_mix trash12_mix trash1_race trash2_base trash3_mix trash4_mix trash5_mix trash6_mix trash7_mix trash8_mix trash9_mix trash_TD",
+            "City: tower city_1",
+            "Asteroids: dense1 dense2 dense3 dense4 dense5 dense6 dense7 dense8 dense9 hermit sparse1 sparse2 sparse3 sparse4 sparse5 sparse6 sparse7 sparse8 sparse9 sparse10 thornaAdd thornaMain topa uAst1 uAst2 uAst3 uAst4 uAst5 uAst6 uAst7 uAst8 uAst9 uAst10 uAst11 uAst12 uAst13 uAst14",
+            "Factory: dvorakMain factory1 factory2 factory3",
+            "Stores: 6r 6r2 7r muckees pupuseria saltines skwellBurger",
+            "Arena: arenaBase camera center dividers kingsBooth noSpikes spikes",
+            "Trailers: airstream clamHouseBlue clamHouseRed cluster1 cluster2 factoryCluster1 factoryCluster2 factoryCluster3 houseBlue houseBrown houseWithGarageBlue houseWithGarageYellow hub1 hub2 saturnWheel shopCluster1 shopCluster2 shopCluster3 smallHouseBeige smallHouseGreen starshiner tetherPole tetherPole2",
         };
 
-        static readonly string[] SimpleModels =
-        {
-            "aimCylinder", "bioRocket", "comet", "crossHair", "drill", "electricFlailRing", "grenade", "hammer",
-            "heatCanister", "pBat", "powerUpRepair", "powerUpSpeed", "powerUpWeapons", "shield", "spikeFlail", "vault",
-            // The equipment wireframe folder must hold at least one model: the first is the default.
-            @"EquipWireframes\default",
-        };
+        // Hull, then the name of the one attach node the code looks up on it.
+        static readonly string[] AttachNodes = { @"Bases\largeBase", "Hub", @"Bases\triBase", "hub" };
 
-        // Sheet name and the animation keys the code looks up by name.
-        static readonly string[][] SpriteSheets =
-        {
-            new[] { "SpriteSheet", "binary", "carC", "carE", "cross", "flare", "glitter", "lensStreakDiag", "orb", "photonStreaks", "sageCircle", "smoke", "square", "starBig", "starMedium", "starSmall", "trash", "alienFire", "inky", "darkEnergyTri", "darkEnergyTriCenter" },
-            new[] { "LineSheet" },
-            new[] { "UISheet", "dashedLine", "solid", "wpRing" },
-            new[] { "PlanetDecalSheet" },
-        };
+        // The models the code loads by name. The equipment wireframe folder and the "coffin_",
+        // "tomb_", "shin_", "wall_" and "marq_" models are found by listing their folder, so one
+        // of each stands in for them; the first wireframe is the default.
+        const string SimpleModels = "aimCylinder bioRocket comet crossHair drill electricFlailRing grenade hammer heatCanister pBat powerUpRepair powerUpSpeed powerUpWeapons shield spikeFlail vault barrel bigAst1 bigAst2 bigAst3 coffin1 crate laserPod medAst1 medAst2 medAst3 smallAst1 smallAst2 swellCrate tomb1 trashCube tumbler wpBuoy coffin_1 tomb_1 shin_1 wall_1 marq_1 EquipWireframes\\default";
+
+        // Every sheet holds one one-frame animation for each key the code names (in lookups, its
+        // animation-name fields and arrays, and the UI themes), and the fonts' glyph sequences: one
+        // frame for each character from 32 to 126.
+        static readonly string[] SpriteSheets = { "SpriteSheet", "LineSheet", "UISheet", "PlanetDecalSheet" };
+        const string AnimationKeys = "PowerUpHull PowerUpPlex PowerUpReload PowerUpShield alienFire arrows atmosphere attract beamEmitterNode binary carC carE circle circleFilled clusterBombCapsule clusterBombRocket cooldownReduction cross crossHair crossStroke damage darkEnergyTri darkEnergyTriCenter darkMatterOrb dashedLine electrical falcon fireLance flare friction glitter gradiant gradiantInverse gradient grapplerVet haste inky lensStreakDiag longbow mineLayer_c mineLayer_e mineSphere_c mineSphere_e mitigation notch orb overload photonStreaks plex radialGrad radialLineBuffAccent radialLineBuffMain reloadReticleInside repair resupply ring ringAnim rocketTopDown ruebot sage sageCircle sliderKnob smoke smokeBand smokeThick smokeWispy solid sparkle square starBig starMedium starSmall subrostrumParticleAnim swarm thornLines thornLinesTwirl timeLock totalReload trash whirl wpRing";
+        const string FontKeys = "Tahoma_Normal_Normal_24 Tahoma_Normal_Normal_40";
+        const int GlyphCount = 126 - 32 + 1;
 
         // Empty data files: each loader returns at once on an empty stream.
         static readonly string[] DataFiles =
         {
-            "abilityNames", "equipmentNames", "equipmentWireframes", "hullNames", "hullTemplates",
+            "abilityNames", "equipmentNames", "equipmentWireframes", "hullNames",
             "BGSeeds", "MissionSeeds", "SelectedBGSeeds", "SelectedMissionSeeds",
         };
 
+        // The legacy names of the player ships (the hulls loaded before the first turret). Each
+        // gets the "Tuned: Balance" template that DoOneTimeHullTemplateUnlocks looks up, with no
+        // equipment or abilities.
+        const string PlayerShips = "Mercury|Batwing|Elise|Isosceles|Lupine|Mech|Propeller|Rocket|Slide Wing|Trick Tail|Tri-Hull|Arrow|Lancer|Legacy|Manta|Squid|Super Caster|Tri|Varius|Y Caster|Zephyr|Bandolier|Bi-Car|Bulldog|Dark Storm|DSD|Flash|Kaeron|Pipework|Square Cannon|Strata|Claw Sail|Egg|Ghost|Krang|Scarab|Star|Stinger|Saucer|Shai|Eagle|Quad|Scorpion|Snarl|3c|Cube|Spider|Viper|Luciern|Wyveros|Axe|Carrion|Helion|Hydralance|Mont Azul|Wolf Angel|Umbrageist";
+
         public static void WriteAll(string root)
         {
-            foreach (string name in Textures) Save(root, name, x => Texture(x));
+            foreach (string folder in Textures)
+            {
+                string[] names = folder.Split(' ');
+                for (int i = 1; i < names.Length; i++) Save(root, names[0].TrimEnd(':') + @"\" + names[i], x => Texture(x));
+            }
             foreach (string name in TextureCubes) Save(root, name, TextureCube);
             foreach (string name in Effects) Save(root, @"Shaders\" + name, x => Effect(x, name));
-            foreach (string name in Hulls) Save(root, @"Models\Hulls\" + name, Hull);
-            foreach (string name in SimpleModels) Save(root, @"Models\SimpleModels\" + name, SimpleModel);
+            foreach (string folder in Hulls)
+            {
+                string[] names = folder.Split(' ');
+                for (int i = 1; i < names.Length; i++)
+                {
+                    string hull = names[0].TrimEnd(':') + @"\" + names[i];
+                    int node = Array.IndexOf(AttachNodes, hull);
+                    Save(root, @"Models\Hulls\" + hull, x => Hull(x, node < 0 ? null : AttachNodes[node + 1]));
+                }
+            }
+            foreach (string name in SimpleModels.Split(' ')) Save(root, @"Models\SimpleModels\" + name, SimpleModel);
             Save(root, @"Models\Primitives\ShieldSphere", x => { Model(x); Shared(x); });
-            foreach (string[] sheet in SpriteSheets) Save(root, @"Textures\SpriteSheets\" + sheet[0], x => SpriteSheet(x, sheet));
-            foreach (string name in DataFiles) Save(root, @"Data\" + name, Data);
+            foreach (string sheet in SpriteSheets) Save(root, @"Textures\SpriteSheets\" + sheet, x => SpriteSheet(x, sheet));
+            foreach (string name in DataFiles) Save(root, @"Data\" + name, x => Data(x, new byte[0]));
+            Save(root, @"Data\hullTemplates", x => Data(x, HullTemplates()));
         }
 
         static void Save(string root, string asset, Action<Xnb> write)
@@ -374,10 +410,10 @@ namespace RingRunner.ContentGenerator
         }
 
         /// <summary>
-        /// HullReader: game model, emitter data, equip nodes and attach nodes (none), then the
-        /// particle modifiers, maximum X rotation, mass and integrity.
+        /// HullReader: game model, emitter data and equip nodes (none), attach nodes (the named
+        /// one, if any), then the particle modifiers, maximum X rotation, mass and integrity.
         /// </summary>
-        static void Hull(Xnb x)
+        static void Hull(Xnb x, string attachNode)
         {
             x.Object("CydeTia.ContentReaders.HullReader" + Xnb.Game);
             GameModel(x);
@@ -386,60 +422,106 @@ namespace RingRunner.ContentGenerator
             x.Object(R + "ArrayReader`1[[CydeTia.Gameplay.Items.Equip.EquipNode" + Xnb.Game + "]]");
             x.W.Write(0u);
             x.Object(R + "ArrayReader`1[[CydeTia.Graphics.ThreeDimensional.Models.Hulls.AttachNode" + Xnb.Game + "]]");
-            x.W.Write(0u);
+            x.W.Write(attachNode == null ? 0u : 1u);
+            if (attachNode != null)
+            {
+                // AttachNodeReader: position, rotation, radius, name, offset and spawn radius
+                // multipliers, draw depth, and no data pairs.
+                x.Object("CydeTia.ContentReaders.AttachNodeReader" + Xnb.Game);
+                Floats(x, 0, 0, 0, 0, 1);
+                x.W.Write(attachNode);
+                Floats(x, 1, 1);
+                x.W.Write(false);
+                x.W.Write((byte)0);
+            }
             Floats(x, 1, 1, 1, 1, 1, 1, 0.5f, 1, 100);
             Shared(x);
         }
 
         /// <summary>
-        /// SpriteSheetReader: name, texture, animation keys, then one one-frame animation per key
-        /// as AnimationData2DReader reads it.
+        /// SpriteSheetReader: name, texture, animation keys, then the animations as
+        /// AnimationData2DReader reads them.
         /// </summary>
-        public static void SpriteSheet(Xnb x, string[] sheet)
+        public static void SpriteSheet(Xnb x, string name)
         {
+            string[] keys = (AnimationKeys + " " + FontKeys).Split(' ');
             x.Object("CydeTia.ContentReaders.SpriteSheetReader" + Xnb.Game);
-            String(x, sheet[0]);
+            String(x, name);
             Texture(x);
             x.Object(R + "ArrayReader`1[[System.String]]");
-            x.W.Write((uint)(sheet.Length - 1));
-            for (int i = 1; i < sheet.Length; i++) String(x, sheet[i]);
+            x.W.Write((uint)keys.Length);
+            foreach (string key in keys) String(x, key);
 
-            string vector2 = "Microsoft.Xna.Framework.Vector2" + Xnb.Xna;
             x.Object(R + "ArrayReader`1[[CydeTia.Graphics.TwoDimensional.SpriteSheets.AnimationData2D" + Xnb.Game + "]]");
-            x.W.Write((uint)(sheet.Length - 1));
-            for (int i = 1; i < sheet.Length; i++)
-            {
-                x.Object("CydeTia.ContentReaders.AnimationData2DReader" + Xnb.Game);
-                x.Reader(R + "Vector2Reader");
-                x.Object(R + "ArrayReader`1[[" + vector2 + "]]");
-                x.W.Write(1u);
-                Floats(x, 0, 0);
-                x.Object(R + "ArrayReader`1[[" + vector2 + "]]");
-                x.W.Write(1u);
-                Floats(x, 1, 1);
-                x.Object(R + "Vector2Reader");
-                Floats(x, 1, 1);
-                x.Reader(R + "RectangleReader");
-                x.Object(R + "ArrayReader`1[[Microsoft.Xna.Framework.Rectangle" + Xnb.Xna + "]]");
-                x.W.Write(1u);
-                x.W.Write(0);
-                x.W.Write(0);
-                x.W.Write(1);
-                x.W.Write(1);
-                Floats(x, 1, 1);
-                x.W.Write(1);
-            }
+            x.W.Write((uint)keys.Length);
+            foreach (string key in keys) Animation(x, Array.IndexOf(FontKeys.Split(' '), key) < 0 ? 1 : GlyphCount);
         }
 
         /// <summary>
-        /// BinaryReaderReader: an empty byte array.
+        /// Frames of the whole 1x1 texture: locations, sizes, cell size, pixel rectangles, then
+        /// lifetime, seconds per frame and count.
         /// </summary>
-        public static void Data(Xnb x)
+        static void Animation(Xnb x, int frames)
+        {
+            string vector2 = "Microsoft.Xna.Framework.Vector2" + Xnb.Xna;
+            x.Object("CydeTia.ContentReaders.AnimationData2DReader" + Xnb.Game);
+            x.Reader(R + "Vector2Reader");
+            x.Reader(R + "RectangleReader");
+            x.Object(R + "ArrayReader`1[[" + vector2 + "]]");
+            x.W.Write((uint)frames);
+            for (int i = 0; i < frames; i++) Floats(x, 0, 0);
+            x.Object(R + "ArrayReader`1[[" + vector2 + "]]");
+            x.W.Write((uint)frames);
+            for (int i = 0; i < frames; i++) Floats(x, 1, 1);
+            x.Object(R + "Vector2Reader");
+            Floats(x, 1, 1);
+            x.Object(R + "ArrayReader`1[[Microsoft.Xna.Framework.Rectangle" + Xnb.Xna + "]]");
+            x.W.Write((uint)frames);
+            for (int i = 0; i < frames; i++)
+            {
+                x.W.Write(0);
+                x.W.Write(0);
+                x.W.Write(1);
+                x.W.Write(1);
+            }
+            Floats(x, frames, 1);
+            x.W.Write(frames);
+        }
+
+        /// <summary>
+        /// BinaryReaderReader: the file's bytes as a byte array.
+        /// </summary>
+        public static void Data(Xnb x, byte[] data)
         {
             x.Object("CydeTia.ContentReaders.BinaryReaderReader" + Xnb.Game);
             x.Reader(R + "ByteReader");
             x.Object(R + "ArrayReader`1[[System.Byte]]");
-            x.W.Write(0u);
+            x.W.Write((uint)data.Length);
+            x.W.Write(data);
+        }
+
+        /// <summary>
+        /// In the order HullManager.LoadHullTemplatesFromReader reads them: the count of hulls,
+        /// then for each its legacy name and its templates, each a name and the HullTemplateData
+        /// (hull legacy name, then counts of equipment, primary and secondary abilities).
+        /// </summary>
+        static byte[] HullTemplates()
+        {
+            MemoryStream stream = new MemoryStream();
+            BinaryWriter w = new BinaryWriter(stream);
+            string[] ships = PlayerShips.Split('|');
+            w.Write((ushort)ships.Length);
+            foreach (string ship in ships)
+            {
+                w.Write(ship);
+                w.Write((ushort)1);
+                w.Write("Tuned: Balance");
+                w.Write(ship);
+                w.Write((byte)0);
+                w.Write((byte)0);
+                w.Write((byte)0);
+            }
+            return stream.ToArray();
         }
 
         /// <summary>
