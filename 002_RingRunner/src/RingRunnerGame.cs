@@ -14,9 +14,7 @@ using CydeTia.Gameplay.Buffs;
 using CydeTia.Gameplay.Items;
 using CydeTia.Gameplay.Items.Equip;
 using CydeTia.Gameplay.Managers;
-using CydeTia.Gameplay.NPC;
 using CydeTia.Gameplay.Entities;
-using CydeTia.Gameplay.Entities.Affectors;
 using CydeTia.Gameplay.Entities.Ships;
 using CydeTia.Gameplay.Factions;
 using CydeTia.Gameplay.Missions;
@@ -24,6 +22,7 @@ using CydeTia.Gameplay.EventSystem;
 
 using CydeTia.GUI.DialogueSystem;
 using CydeTia.GameStateManagement;
+using CydeTia.GameStateManagement.Enums;
 using CydeTia.GameStateManagement.Screens;
 using CydeTia.GameStateManagement.Screens.UIScreens;
 using CydeTia.GameStateManagement.Screens.UIScreens.TitleScreens;
@@ -31,18 +30,12 @@ using CydeTia.GameStateManagement.Screens.UIScreens.HudScreens;
 
 using CydeTia.Graphics;
 using CydeTia.Graphics.TwoDimensional;
-using CydeTia.Graphics.TwoDimensional.Device;
 using CydeTia.Graphics.TwoDimensional.StarField;
 using CydeTia.Graphics.TwoDimensional.SpriteSheets;
 using CydeTia.Graphics.ThreeDimensional.Models;
-using CydeTia.Graphics.ThreeDimensional.Models.Claw;
-using CydeTia.Graphics.ThreeDimensional.Models.Cube;
-using CydeTia.Graphics.ThreeDimensional.Models.Quad;
 using CydeTia.Graphics.ThreeDimensional.Models.Primitives;
-using CydeTia.Graphics.ThreeDimensional.Models.Planets;
 using CydeTia.Graphics.ThreeDimensional.Models.Satellites;
 using CydeTia.Graphics.ThreeDimensional.Models.AttachedModels;
-using CydeTia.Graphics.ThreeDimensional.Models.AttachedModels.Equip;
 using CydeTia.Graphics.ThreeDimensional.VertexStreams;
 using CydeTia.Graphics.ThreeDimensional.LineSystem;
 using CydeTia.Graphics.ThreeDimensional.Sprite3D;
@@ -53,7 +46,6 @@ using CydeTia.Graphics.ThreeDimensional.ParticleSystem.Emitters;
 using CydeTia.Graphics.ThreeDimensional.ParticleSystem.Particles;
 using CydeTia.Graphics.PostProcessing;
 using CydeTia.Graphics.PostProcessing.Fluids;
-using CydeTia.Graphics.PostProcessing.Filters;
 using CydeTia.Graphics.ProceduralTextures;
 using CydeTia.Graphics.Cameras;
 
@@ -151,7 +143,8 @@ namespace RingRunner
             SplashContent = new ContentManager(Services, Content.RootDirectory);
             Texture2D tex1 = SplashContent.Load<Texture2D>("Textures/Images/splash_3B");
             Texture2D tex2 = SplashContent.Load<Texture2D>("Textures/Images/splash_Control");
-            ControllerIdentificationScreen s0 = new ControllerIdentificationScreen();
+            ControllerIdentificationScreen s0 = new ControllerIdentificationScreen("Controller Identification", 0.5f, 0.5f, 0.5f, 0.5f,
+                ScreenUpdatePriority.Always, ScreenInputPriority.Always);
             ControllerIdentificationScreen conID = s0;
             List<GameScreen> l1 = new List<GameScreen>();
             List<GameScreen> conIDChildScreens = l1;
@@ -175,7 +168,7 @@ namespace RingRunner
 
             // Screen order is controller identification, then first splash, then second splash,
             // then title menu, each added when the one before it unloads.
-            conSplash1.AddChildScreens(conSplash2);
+            conSplash1.ScreensToAddOnUnload.Add(conSplash2);
             conIDChildScreens.Add(conSplash1);
       
             conID.ScreensToAddOnUnload = conIDChildScreens;
