@@ -410,8 +410,8 @@ namespace RingRunner.ContentGenerator
         }
 
         /// <summary>
-        /// HullReader: game model, emitter data and equip nodes (none), attach nodes (the named
-        /// one, if any), then the particle modifiers, maximum X rotation, mass and integrity.
+        /// HullReader: game model, emitter data (none), equip nodes, attach nodes (the named one,
+        /// if any), then the particle modifiers, maximum X rotation, mass and integrity.
         /// </summary>
         static void Hull(Xnb x, string attachNode)
         {
@@ -419,8 +419,18 @@ namespace RingRunner.ContentGenerator
             GameModel(x);
             x.Object(R + "ArrayReader`1[[CydeTia.Graphics.ThreeDimensional.ParticleSystem.Emitters.Parts.EmitterData" + Xnb.Game + "]]");
             x.W.Write(0u);
+            // EquipNodeReader: the seven basic slots (EquipTypeManager's ids 1 to 7, Engine to
+            // Weapons), capacity 1 each, in a row across the hangar's -1..1 layout.
             x.Object(R + "ArrayReader`1[[CydeTia.Gameplay.Items.Equip.EquipNode" + Xnb.Game + "]]");
-            x.W.Write(0u);
+            x.W.Write(7u);
+            for (int id = 1; id <= 7; id++)
+            {
+                x.Object("CydeTia.ContentReaders.EquipNodeReader" + Xnb.Game);
+                x.W.Write(id);
+                x.W.Write((byte)1);
+                x.Object(R + "Vector2Reader");
+                Floats(x, (id - 4) / 4f, 0);
+            }
             x.Object(R + "ArrayReader`1[[CydeTia.Graphics.ThreeDimensional.Models.Hulls.AttachNode" + Xnb.Game + "]]");
             x.W.Write(attachNode == null ? 0u : 1u);
             if (attachNode != null)
