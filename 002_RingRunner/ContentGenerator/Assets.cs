@@ -163,6 +163,7 @@ namespace RingRunner.ContentGenerator
         public static void Texture(Xnb x)
         {
             x.Object(R + "Texture2DReader");
+            // Format (0, Color), width, height, level count, then the level's size and pixel.
             x.W.Write(0);
             x.W.Write(1);
             x.W.Write(1);
@@ -174,6 +175,7 @@ namespace RingRunner.ContentGenerator
         static void TextureCube(Xnb x)
         {
             x.Object(R + "TextureCubeReader");
+            // Format (0, Color), size, level count, then each face's size and pixel.
             x.W.Write(0);
             x.W.Write(1);
             x.W.Write(1);
@@ -199,6 +201,7 @@ namespace RingRunner.ContentGenerator
             int key = 17;
             foreach (char c in name) key = key * 31 + c;
             e.Write(key);
+            // No constant buffers; two shaders.
             e.Write(0);
             e.Write(2);
             Shader(e, true, "void main() { gl_Position = vec4(0.0); }");
@@ -218,6 +221,7 @@ namespace RingRunner.ContentGenerator
             e.Write(techniques.Length);
             foreach (string technique in techniques)
             {
+                // Name, no annotations, two passes: name, no annotations, vertex and pixel shader.
                 e.Write(technique);
                 e.Write(0);
                 e.Write(2);
@@ -233,6 +237,7 @@ namespace RingRunner.ContentGenerator
                     e.Write(false);
                 }
             }
+            // The signature again closes the effect.
             e.Write(Encoding.ASCII.GetBytes("MGFX"));
 
             x.Object(R + "EffectReader");
@@ -261,6 +266,7 @@ namespace RingRunner.ContentGenerator
             e.Write(parameterClass);
             e.Write(type);
             e.Write(name);
+            // No semantic, no annotations.
             e.Write("");
             e.Write(0);
             e.Write(rows);
@@ -284,18 +290,23 @@ namespace RingRunner.ContentGenerator
         public static void Model(Xnb x)
         {
             x.Object(R + "ModelReader");
+            // Bones: count, name and transform, then no parent (bone references are 1-based
+            // bytes) and no children.
             x.W.Write(1u);
             String(x, "Root");
             Matrix(x);
             x.W.Write((byte)0);
             x.W.Write(0u);
 
+            // Meshes: count, name, parent bone, bounding sphere, no tag, then its part count.
             x.W.Write(1);
             String(x, "Mesh");
             x.W.Write((byte)1);
             Floats(x, 0, 0, 0, 1);
             x.W.Write7BitEncodedInt(0);
             x.W.Write(1);
+            // Part: vertex offset and count, start index, primitive count, no tag, then the
+            // shared vertex and index buffers (1-based) and no effect.
             x.W.Write(0);
             x.W.Write(3);
             x.W.Write(0);
@@ -305,6 +316,7 @@ namespace RingRunner.ContentGenerator
             x.W.Write7BitEncodedInt(x.SharedCount + 2);
             x.W.Write7BitEncodedInt(0);
 
+            // Root bone, no tag.
             x.W.Write((byte)1);
             x.W.Write7BitEncodedInt(0);
 
@@ -318,7 +330,8 @@ namespace RingRunner.ContentGenerator
         {
             x.Reader(R + "VertexDeclarationReader");
             x.Object(R + "VertexBufferReader");
-            // Declaration: a 12-byte stride of one Vector3 (format 2) Position (usage 0) element.
+            // Declaration: stride 12, one element at offset 0 (Vector3, format 2; Position, usage 0;
+            // index 0); then three vertices.
             x.W.Write(12);
             x.W.Write(1);
             x.W.Write(0);
@@ -329,6 +342,7 @@ namespace RingRunner.ContentGenerator
             Floats(x, 0, 0, 0, 1, 0, 0, 0, 0, 1);
 
             x.Object(R + "IndexBufferReader");
+            // Sixteen-bit indices, their size in bytes, then the indices.
             x.W.Write(true);
             x.W.Write(6);
             x.W.Write((short)0);
@@ -370,6 +384,7 @@ namespace RingRunner.ContentGenerator
             Model(x);
             Texture(x);
             x.W.Write7BitEncodedInt(0);
+            // Specular power 1 and white specular colour.
             Floats(x, 1);
             x.W.Write(-1);
             Triangles(x);
@@ -392,6 +407,7 @@ namespace RingRunner.ContentGenerator
                 x.Reader(R + "Int32Reader");
                 x.Reader(R + "EnumReader`1[[" + faction + "]]");
                 x.Object(R + "DictionaryReader`2[[" + faction + "],[Microsoft.Xna.Framework.Graphics.Texture" + Xnb.Xna + "]]");
+                // Each key is the faction's int value, each value a texture.
                 x.W.Write(3);
                 for (int key = 0; key < 3; key++)
                 {
@@ -399,6 +415,7 @@ namespace RingRunner.ContentGenerator
                     Texture(x);
                 }
             }
+            // Specular power 1 and white specular colour.
             Floats(x, 1);
             x.W.Write(-1);
             x.Object(R + "BoundingSphereReader");
