@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using Microsoft.Xna.Framework;
 using CydeTia.Gameplay.Entities;
+using CydeTia.GUI;
 using CydeTia.Gameplay.Managers;
 using CydeTia.GameStateManagement.Screens.UIScreens.HudScreens;
 using CydeTia.Util;
@@ -95,7 +96,7 @@ namespace CydeTia.Gameplay.EventSystem
                     // The total is rounded half up before display, e.g. 37.5 becomes 38.
                     HudMainScreen.AddStatText((int)(amount + 0.5f), e, clr,
                         MathUtil.RotateVector2(Direction, MathUtil.LerpMean(-DirectionAngleVariation, DirectionAngleVariation, (float)ClientManager.Rand.NextDouble(),
-                        AngleVariationPower)) * speed, acceleration, abbreviate ? Standard.Font : StandardLargeFont.Font,
+                        AngleVariationPower)) * speed, acceleration, abbreviate ? UIThemes.Standard.Font : UIThemes.StandardLargeFont.Font,
                         PostFix);
                     Resets.Add(uid);
                 }

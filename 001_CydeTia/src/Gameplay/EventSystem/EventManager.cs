@@ -300,7 +300,7 @@ namespace CydeTia.Gameplay.EventSystem
             combatTextStayOpaque, // stayOpaqueDuration
             "",
             directionAngleVariation:0,
-            accelerationRestriction:2,
+            angleVariationPower:2,
             acceleration: Vector2.UnitY * -0.6f // acceleration
             );
 
@@ -710,19 +710,18 @@ namespace CydeTia.Gameplay.EventSystem
         /// </summary>
         private static void DoKillStreakMessaging(Entity killer)
         {
-            if (killer.IsLocal == NetBoolean.True && killer.IsManned())
+            if (killer.IsLocal == 1 && killer.IsManned())
             {
                 // Only exact counts that have a message are announced. A run of 9 kills, or a
                 // streak of 7, says nothing.
                 if (ConsecutiveKillMessages.ContainsKey(ConsecutiveKills[killer.UID]))
                 {
                     DoConsecutiveKillMessage(killer.UID, ConsecutiveKills[killer.UID]);
-                    if (NetManager.ShouldWritePackets == NetBoolean.True)
+                    if (NetManager.ShouldWritePackets == 1)
                     {
-                        NetManager.Writer.Write((byte)PacketID.EventStringChange);
-                        // Subtype 1 is a consecutive kill, 0 a kill streak and 2 a streak end.
-                        // Whatever reads EventStringChange must use the same subtypes and field
-                        // order.
+                        NetManager.Writer.Write((byte)PacketType.KillMessage);
+                        // Subtype 1 is a consecutive kill, 0 a kill streak and 2 a streak end, as
+                        // KillMessageType numbers them for NetManager's reader.
                         NetManager.Writer.Write((byte)1);
                         NetManager.Writer.Write(killer.UID);
                         NetManager.Writer.Write(ConsecutiveKills[killer.UID]);
@@ -731,9 +730,9 @@ namespace CydeTia.Gameplay.EventSystem
                 if (KillStreakMessages.ContainsKey(KillStreaks[killer.UID]))
                 {
                     DoKillStreakMessage(killer.UID, KillStreaks[killer.UID]);
-                    if (NetManager.ShouldWritePackets == NetBoolean.True)
+                    if (NetManager.ShouldWritePackets == 1)
                     {
-                        NetManager.Writer.Write((byte)PacketID.EventStringChange);
+                        NetManager.Writer.Write((byte)PacketType.KillMessage);
                         NetManager.Writer.Write((byte)0);
                         NetManager.Writer.Write(killer.UID);
                         NetManager.Writer.Write(KillStreaks[killer.UID]);
@@ -744,15 +743,16 @@ namespace CydeTia.Gameplay.EventSystem
 
         private static void DoKillStreakEndMessaging(Entity killStreak, Entity ender)
         {
-            if (killStreak.IsLocal == NetBoolean.True && killStreak.IsManned())
+            if (killStreak.IsLocal == 1 && killStreak.IsManned())
             {
                 KillStreakEnded(killStreak.UID, ender.UID, KillStreaks[killStreak.UID]);
-                if (NetManager.ShouldWritePackets == NetBoolean.True)
+                if (NetManager.ShouldWritePackets == 1)
                 {
-                    NetManager.Writer.Write((byte)PacketID.EventStringChange);
+                    NetManager.Writer.Write((byte)PacketType.KillMessage);
                     NetManager.Writer.Write((byte)2);
                     NetManager.Writer.Write(killStreak.UID);
                     NetManager.Writer.Write(KillStreaks[killStreak.UID]);
+                    NetManager.Writer.Write(ender.UID);
                     // Streak end packets add the ender UID after the count, so they are one field
                     // longer than the other two subtypes.
                     NetManager.Writer.Write(ender.UID);

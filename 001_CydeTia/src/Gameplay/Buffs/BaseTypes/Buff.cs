@@ -244,6 +244,14 @@ namespace CydeTia.Gameplay.Buffs.BaseTypes
         public virtual void PredictionUpdate(Entity entity, ref EntityState state, float timeSmooth) { }
 
         /// <summary>
+        /// Applies an instance of this object for its own Duration
+        /// </summary>
+        public Buff Apply(ushort ownerUID, ushort targetUID)
+        {
+            return Apply(ownerUID, targetUID, Duration);
+        }
+
+        /// <summary>
         /// Applies an instance of this object to the effected entity
         /// </summary>
         public Buff Apply(ushort ownerUID, ushort targetUID, float duration,

@@ -99,8 +99,8 @@ namespace CydeTia.Gameplay.EventSystem.Actions
                     string[] attachNodeNames;
                     Entity e;
                     Hull hull;
-                    Hulls.EntityAttachNode value;
-                    List<Hulls.EntityAttachNode> nodes = new List<Hulls.EntityAttachNode>();
+                    CydeTia.Graphics.ThreeDimensional.Models.Hulls.EntityAttachNode value;
+                    List<CydeTia.Graphics.ThreeDimensional.Models.Hulls.EntityAttachNode> nodes = new List<CydeTia.Graphics.ThreeDimensional.Models.Hulls.EntityAttachNode>();
                     // Each target's hull is scanned on its own, so walls only join nodes on the
                     // same entity and never span two targets.
                     for (int ti = 0; ti < Targets.TargetUIDs.Count; ti++)

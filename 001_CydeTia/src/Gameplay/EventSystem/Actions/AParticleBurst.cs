@@ -1,6 +1,7 @@
 using System;
 using Microsoft.Xna.Framework;
 using CydeTia.Audio;
+using CydeTia.Gameplay.Entities;
 using CydeTia.Graphics.ThreeDimensional.ParticleSystem;
 using CydeTia.Graphics.ThreeDimensional.ParticleSystem.Emitters;
 using CydeTia.Graphics.ThreeDimensional.ParticleSystem.Emitters.Burst;

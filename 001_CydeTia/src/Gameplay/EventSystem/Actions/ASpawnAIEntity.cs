@@ -254,7 +254,7 @@ namespace CydeTia.Gameplay.EventSystem.Actions
                     {
                         CydeTia.Graphics.ThreeDimensional.ParticleSystem.ParticleCreator.Burst(entity.Position2D, new Vector3(0, 1650, 0), CydeTia.Graphics.ThreeDimensional.ParticleSystem.Emitters.BurstDataManager.L_ShipSpawn,
                             entity.Faction.Tint, entity.BoundingSphere.Radius);
-                        CydeTia.Audio.AudioManager.PlaySound3D(CydeTia.Audio.SBType.Sound, "blinkDepart", ref entity.Position2D, 1.0f);
+                        CydeTia.Audio.AudioManager.PlaySound3D(CydeTia.Audio.SBType.Ability, "blinkDepart", ref entity.Position2D, 1.0f);
                     }
                     entity.SimulationState.Position.X = TeleportLocation.X + TeleportRadius * (float)Math.Cos(seedRotation);
                     entity.SimulationState.Position.Z = TeleportLocation.Y + TeleportRadius * (float)Math.Sin(seedRotation);
@@ -266,7 +266,7 @@ namespace CydeTia.Gameplay.EventSystem.Actions
                     {
                         CydeTia.Graphics.ThreeDimensional.ParticleSystem.ParticleCreator.Burst(entity.Position2D, new Vector3(0, 1650, 0), CydeTia.Graphics.ThreeDimensional.ParticleSystem.Emitters.BurstDataManager.L_ShipSpawn,
                             entity.Faction.Tint, entity.BoundingSphere.Radius);
-                        CydeTia.Audio.AudioManager.PlaySound3D(CydeTia.Audio.SBType.Sound, "blinkArrive", ref entity.Position2D, 1.0f);
+                        CydeTia.Audio.AudioManager.PlaySound3D(CydeTia.Audio.SBType.Ability, "blinkArrive", ref entity.Position2D, 1.0f);
                     }
                     entity.ResolveTeleport();
                 }
@@ -286,7 +286,7 @@ namespace CydeTia.Gameplay.EventSystem.Actions
                     Entity entity = ClientManager.EByID[Targets.TargetUIDs[i]];
                     CydeTia.Graphics.ThreeDimensional.ParticleSystem.ParticleCreator.Burst(entity.Position2D, new Vector3(0, 1650, 0), CydeTia.Graphics.ThreeDimensional.ParticleSystem.Emitters.BurstDataManager.L_ShipSpawn,
                         entity.Faction.Tint, entity.BoundingSphere.Radius);
-                    CydeTia.Audio.AudioManager.PlaySound3D(CydeTia.Audio.SBType.Sound, "blinkDepart", ref entity.Position2D, 1.0f);
+                    CydeTia.Audio.AudioManager.PlaySound3D(CydeTia.Audio.SBType.Ability, "blinkDepart", ref entity.Position2D, 1.0f);
                     entity.SimulationState.Position.X = TeleportLocation.X + TeleportRadius * (float)Math.Cos(seedRotation);
                     entity.SimulationState.Position.Z = TeleportLocation.Y + TeleportRadius * (float)Math.Sin(seedRotation);
                     seedRotation += dRadians;
@@ -297,7 +297,7 @@ namespace CydeTia.Gameplay.EventSystem.Actions
                     entity.PreviousState = entity.SimulationState;
                     CydeTia.Graphics.ThreeDimensional.ParticleSystem.ParticleCreator.Burst(entity.Position2D, new Vector3(0, 1650, 0), CydeTia.Graphics.ThreeDimensional.ParticleSystem.Emitters.BurstDataManager.L_ShipSpawn,
                         entity.Faction.Tint, entity.BoundingSphere.Radius);
-                    CydeTia.Audio.AudioManager.PlaySound3D(CydeTia.Audio.SBType.Sound, "blinkArrive", ref entity.Position2D, 1.0f);
+                    CydeTia.Audio.AudioManager.PlaySound3D(CydeTia.Audio.SBType.Ability, "blinkArrive", ref entity.Position2D, 1.0f);
                     entity.ResolveTeleport();
                 }
             }

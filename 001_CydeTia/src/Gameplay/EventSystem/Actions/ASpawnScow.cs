@@ -56,7 +56,7 @@ namespace CydeTia.Gameplay.EventSystem.Actions
 
             carrier.OrbitsTarget = OrbitsTarget;
 
-            DoCommonSuperEntityLogic(carrier, scaleModifier: 0.8f);
+            DoCommonSuperEntityLogic(carrier, piloting: 0.8f);
 
             // Turrets are attached after DoCommonSuperEntityLogic, so the carrier is set up before
             // parts join it.
@@ -79,7 +79,7 @@ namespace CydeTia.Gameplay.EventSystem.Actions
             turret.Equip(EquipmentManager.S_MediumShield);
             turret.Equip(EquipmentManager.C_AdvancedAvoidancePlating);
 
-            DoCommonAttachLogic(turret, 0.725f, angularPos: 1f, nodeName: nodeName);
+            DoCommonAttachLogic(turret, 0.725f, priority: 1f, nodeName: nodeName);
         }
 
         public override EventAction Clone()

@@ -75,7 +75,7 @@ namespace CydeTia.Gameplay.EventSystem.Actions
 
         protected virtual void DoUniqueActionLocal() { }
 
-        protected void DoCommonSuperEntityLogic(AIShip superEntity, float piloting)
+        protected void DoCommonSuperEntityLogic(AIShip superEntity, float piloting = 0f)
         {
             SuperEntity = superEntity;
 

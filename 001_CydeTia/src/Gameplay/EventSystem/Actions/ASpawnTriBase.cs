@@ -191,7 +191,7 @@ namespace CydeTia.Gameplay.EventSystem.Actions
 
             // All six outer turrets use the same scale and angular position; only the node name
             // differs.
-            DoCommonAttachLogic(turret, 0.5f, angularPos: 3.5f, nodeName: nodeName);
+            DoCommonAttachLogic(turret, 0.5f, priority: 3.5f, nodeName: nodeName);
         }
 
         /// <summary>
@@ -210,7 +210,7 @@ namespace CydeTia.Gameplay.EventSystem.Actions
             turret.Equip(EquipmentManager.S_HeavyShield);
             turret.Equip(EquipmentManager.C_AdvancedAvoidancePlating);
 
-            DoCommonAttachLogic(turret, 0.5f, angularPos: 0.75f, nodeName: nodeName);
+            DoCommonAttachLogic(turret, 0.5f, priority: 0.75f, nodeName: nodeName);
         }
 
         private void InitShieldGenerator(string nodeName)
@@ -225,7 +225,7 @@ namespace CydeTia.Gameplay.EventSystem.Actions
             shieldGen.Equip(EquipmentManager.C_AdvancedAvoidancePlating);
 
             // Epsilon scale rather than zero, unlike some utilities that pass 0f.
-            DoCommonAttachLogic(shieldGen, MathUtil.Epsilon, angularPos: 3.5f, nodeName: nodeName);
+            DoCommonAttachLogic(shieldGen, MathUtil.Epsilon, priority: 3.5f, nodeName: nodeName);
 
             // Links the generator to the hub; float.MaxValue makes the buff effectively permanent.
             // Needs Hub already set.
@@ -245,7 +245,7 @@ namespace CydeTia.Gameplay.EventSystem.Actions
             repulsor.Equip(EquipmentManager.MN_RepulsorCone);
             repulsor.Equip(EquipmentManager.C_AdvancedAvoidancePlating);
 
-            DoCommonAttachLogic(repulsor, 0.5f, angularPos: 1.25f, nodeName: nodeName);
+            DoCommonAttachLogic(repulsor, 0.5f, priority: 1.25f, nodeName: nodeName);
 
             // The cone obstacle is 85% of the repulsor ability radius and is registered for the
             // repulsor faction's enemies, so their pathing avoids it.
@@ -267,7 +267,7 @@ namespace CydeTia.Gameplay.EventSystem.Actions
             hub.Equip(EquipmentManager.MN_BaseHubResupply);
             hub.Equip(EquipmentManager.C_AdvancedAvoidancePlating);
 
-            DoCommonAttachLogic(hub, 0.5f, angularPos: 2.25f, nodeName: nodeName);
+            DoCommonAttachLogic(hub, 0.5f, priority: 2.25f, nodeName: nodeName);
             Hub = hub;
         }
 
@@ -283,7 +283,7 @@ namespace CydeTia.Gameplay.EventSystem.Actions
             gravector.Equip(EquipmentManager.MN_ShieldRegen5);
             gravector.Equip(EquipmentManager.C_AdvancedAvoidancePlating);
 
-            DoCommonAttachLogic(gravector, 0f, angularPos: 2.25f, nodeName: nodeName);
+            DoCommonAttachLogic(gravector, 0f, priority: 2.25f, nodeName: nodeName);
 
             // Buffs the whole base entity (SuperEntity) rather than the hub.
             BuffManager.S_GravectorBaseBuff.Apply(gravector.UID, SuperEntity.UID, float.MaxValue);
@@ -310,7 +310,7 @@ namespace CydeTia.Gameplay.EventSystem.Actions
             megaTurret.Equip(EquipmentManager.MN_ShieldRegen5);
             megaTurret.Equip(EquipmentManager.C_AdvancedAvoidancePlating);
 
-            DoCommonAttachLogic(megaTurret, 0.7f, angularPos: 2.25f, nodeName: nodeName);
+            DoCommonAttachLogic(megaTurret, 0.7f, priority: 2.25f, nodeName: nodeName);
         }
 
         private void InitLaserDefenseRelay(string nodeName)
@@ -333,7 +333,7 @@ namespace CydeTia.Gameplay.EventSystem.Actions
             relay.Equip(EquipmentManager.MN_ShieldRegen5);
             relay.Equip(EquipmentManager.C_AdvancedAvoidancePlating);
 
-            DoCommonAttachLogic(relay, 0.5f, angularPos: 2.25f, nodeName: nodeName);
+            DoCommonAttachLogic(relay, 0.5f, priority: 2.25f, nodeName: nodeName);
         }
 
         private void InitPlexCapacitor(string nodeName)
@@ -348,7 +348,7 @@ namespace CydeTia.Gameplay.EventSystem.Actions
             capacitor.Equip(EquipmentManager.MN_ShieldRegen5);
             capacitor.Equip(EquipmentManager.C_AdvancedAvoidancePlating);
 
-            DoCommonAttachLogic(capacitor, 0f, angularPos: 2.25f, nodeName: nodeName);
+            DoCommonAttachLogic(capacitor, 0f, priority: 2.25f, nodeName: nodeName);
 
             // Each plex capacitor lowers the faction's maximum spawn time by 15.
             ClientManager.SpawnTimers[Faction].AdjustMaxSpawnTime(-15f);
@@ -370,7 +370,7 @@ namespace CydeTia.Gameplay.EventSystem.Actions
             plant.Equip(EquipmentManager.CD_ArcingReactor);
             plant.Equip(EquipmentManager.C_AdvancedAvoidancePlating);
 
-            DoCommonAttachLogic(plant, 0f, angularPos: 2.25f, nodeName: nodeName);
+            DoCommonAttachLogic(plant, 0f, priority: 2.25f, nodeName: nodeName);
 
             // Depends on Hub, so the power plant must be spawned after InitHub.
             BuffManager.S_PowerPlantBuff.Apply(plant.UID, Hub.UID, float.MaxValue);
@@ -391,7 +391,7 @@ namespace CydeTia.Gameplay.EventSystem.Actions
             scanner.Equip(EquipmentManager.MN_ScannerRelay);
             scanner.Equip(EquipmentManager.E_BasicEngine);
 
-            DoCommonAttachLogic(scanner, 0.5f, angularPos: 2.25f, nodeName: nodeName);
+            DoCommonAttachLogic(scanner, 0.5f, priority: 2.25f, nodeName: nodeName);
         }
 
         private void InitDroneBay(string nodeName)
@@ -407,7 +407,7 @@ namespace CydeTia.Gameplay.EventSystem.Actions
             droneBay.Equip(EquipmentManager.C_AdvancedAvoidancePlating);
             droneBay.Equip(EquipmentManager.MN_DroneBay);
 
-            DoCommonAttachLogic(droneBay, 0f, angularPos: 2.25f, nodeName: nodeName);
+            DoCommonAttachLogic(droneBay, 0f, priority: 2.25f, nodeName: nodeName);
         }
 
         /// <summary>

@@ -78,7 +78,7 @@ namespace CydeTia.Gameplay.EventSystem.Triggers
 			if (AddBuoy && ClientManager.IsHost)
 			{
 				Update();
-				Buoy = ClientManager.CreateAndAddWObject(Position, Vector2.Zero, WObjectData.WPBuoy, 0, FactionType.Blue);
+				Buoy = ClientManager.CreateAndAddWObject(Position, Vector2.Zero, WObjectData.WPBuoy, 0, FactionType.CIR);
 
 				// A green crosshair the size of the trigger radius is attached with an infinite
 				// lifetime. It spins at a quarter of the buoy's angular speed, in the opposite

@@ -114,7 +114,7 @@ namespace CydeTia.Gameplay.EventSystem.Actions.Bonuses {
                         Hull h = HullManager.Hulls[i];
                         // Only hulls up to the Hunter archetype with an ID below the player ship
                         // count are eligible.
-                        if(h.Archetype <= ShipArchetype.Hunter && h.ID < HullManager.PlayerShipCount) { // Filter non player hulls
+                        if(h.Archetype <= Archetype.Duo && h.ID < HullManager.PlayerShipCount) { // Filter non player hulls
                             if(h.CanBeUnlockedByRandomShop || requirementsUnnecessary) { // Filter non random shoppable hulls AND r requirements.
                                 if(!ForceNewItem || (!h.Unlocked && !h.Owned)) { // Filter Requirements...
                                     if(ValidHull(h)) {
@@ -204,7 +204,7 @@ namespace CydeTia.Gameplay.EventSystem.Actions.Bonuses {
 
             for(int i = 0; i < UnlockedEQ.Count; ++i) {
                 Equipment eq = UnlockedEQ[i];
-                int id = eq.ID;
+                ushort id = eq.ID;
 
                 Color color;
                 string dupe;

@@ -90,7 +90,7 @@ namespace CydeTia.Gameplay.EventSystem.Actions.Create
 
             // Each path's waypoints come from the spawned piece's own attach nodes, in sorted key
             // order, so the piece must be spawned first.
-            ClientManager.AddPath(new Path(FactionManager.OFactions[FactionType.Warden], pathRadius, pathHostility, true,
+            ClientManager.AddPath(new Path(FactionManager.OFactions[FactionType.FreeLancers], pathRadius, pathHostility, true,
                 Obstacle.ParseWaypointsFromAttachNodes(neutralSpawn.Hull.SortedAttachNodeKeys, neutralSpawn.Hull.EntityAttachNodes)), null, true);
 
 

@@ -121,8 +121,8 @@ namespace CydeTia.Gameplay.EventSystem.Actions.Spawn.SuperEntity {
 
 
             // Add animated sprites attached to the launcher...
-            ClientManager.AddAnimatedSprite("orb", AnimationType.Loop, BlendType.Additive, RostrumManager.NeutralColor, 255, ref TDManager.AlphaRotationZero, 0, ref TDManager.AlphaRotationZero, 0, float.MaxValue, 0.2f, 0.2f, attachedTo: launcher);
-            ClientManager.AddAnimatedSprite("lensStreakDiag", AnimationType.Loop, BlendType.Additive, RostrumManager.NeutralColor, 255, ref TDManager.AlphaRotationZero, 0, ref TDManager.AlphaRotationZero, 0, float.MaxValue, 0.6f, 0.6f, attachedTo: launcher);
+            ClientManager.AddAnimatedSprite("orb", AnimationType.Loop, BlendType.Additive, RostrumManager.NeutralColor, 255, ref TDManager.AlphaRotationZero, 0, ref TDManager.AlphaRotationZero, 0, float.MaxValue, 0.2f, 0.2f, 0f, 0f, 0, 0, 0, launcher);
+            ClientManager.AddAnimatedSprite("lensStreakDiag", AnimationType.Loop, BlendType.Additive, RostrumManager.NeutralColor, 255, ref TDManager.AlphaRotationZero, 0, ref TDManager.AlphaRotationZero, 0, float.MaxValue, 0.6f, 0.6f, 0f, 0f, 0, 0, 0, launcher);
 
             (SuperEntity as RostrumLevel).Launchers.Add(launcher);
         }
