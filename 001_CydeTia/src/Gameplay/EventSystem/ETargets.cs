@@ -21,114 +21,77 @@ namespace CydeTia.Gameplay.EventSystem
         private const float MOBALaneHeight = 1250;
 
         /// <summary>
-        /// A tether pole is a Drone with isTetherPole set. Any other entity type fails the test
-        /// before the cast, so the cast cannot throw here.
+        /// A tether pole is an entity whose hull is one of HullManager.TetherPoles.
         /// </summary>
         public static ConditionCheckDelegate<Entity> IsTetherPole = delegate(Entity entity)
         {
-            return entity is Drone && ((Drone)entity).isTetherPole;
+            return IsTetherPoleHull(entity);
         };
         /// <summary>
-        /// A trailer is a Drone with OutskirtsTrailer set. It is combined with IsTetherPole as the
-        /// Exclude of many world-object selectors below.
+        /// A trailer is an entity whose hull is one of HullManager.SingleTrailers. It is combined
+        /// with IsTetherPole as the Exclude of many world-object selectors below.
         /// </summary>
         public static ConditionCheckDelegate<Entity> IsTrailer = delegate(Entity entity)
         {
-            return entity is Drone && ((Drone)entity).OutskirtsTrailer;
+            return IsSingleTrailer(entity);
         };
 
-        /// <summary>
-        /// Every faction enum value listed here is a fighting side; Other and Swarm are absent, so
-        /// world objects and swarm units never match. The constant score gives all candidates the
-        /// same value, so refinement cannot rank one above another.
-        /// </summary>
         public static ETargets All = new ETargets()
         {
-            Factions = new FactionType[] { FactionType.CIR, FactionType.Runners, FactionType.Player }, RefineLogic = delegate { return -1; }
+            SpecialCase = AnyEntity, RefineLogic = delegate { return -1; }
         };
 
-        /// <summary>
-        /// The host is the entity owned by owner ID 1 that is not player-faction and not pending
-        /// removal. The test checks pending removal itself, so this selector skips dying entities
-        /// whatever CanTargetPendingRemoval holds.
-        /// </summary>
         public static ETargets Host = new ETargets()
         {
-            SpecialCase = delegate(Entity e) { return e.OwnerID == 1 && e.Faction != FactionType.Player && e.Pendingremoval == false; }
+            TargetPlayer = true
         };
         public static ETargets Players = new ETargets()
         {
-            Factions = new FactionType[] { FactionType.Player }, RefineLogic = delegate { return -1; }
+            SpecialCase = IsBattlingPlayer, RefineLogic = delegate { return -1; }
         };
-        /// <summary>
-        /// Uses the shared 5000 ms creation-time refiner, the same one the other "Recent" selectors
-        /// use. BossRecentlySpawned and MegaTurretRecentlySpawned use 2500 ms instead.
-        /// </summary>
         public static ETargets PlayersRecent = new ETargets()
         {
-            Factions = new FactionType[] { FactionType.Player }, RefineLogic = entityTimeRefine(5000L)
+            SpecialCase = IsBattlingPlayer2, RefineLogic = SpawnTime
         };
-        /// <summary>
-        /// Unmanned entities and empty seats score 0, so a manned player with zero kills ties with
-        /// an unmanned one.
-        /// </summary>
         public static ETargets PlayerWithHighestKills = new ETargets()
         {
-            Factions = new FactionType[] { FactionType.Player }, RefineLogic = delegate(Entity e) { if (e is IMannable && ((IMannable)e).Occupant != null) { return ((IMannable)e).Occupant.Kills; } else return 0; }, RefineToOne = true
+            SpecialCase = CountsForBonus, RefineLogic = Kills, RefineToOne = true
         };
-        /// <summary>
-        /// The cast to IMannable has no type check, so every player-faction candidate must
-        /// implement IMannable or this throws. A new ace scores 0 and everyone else scores -1.
-        /// RefineToOne is false, so the refinement is not narrowed to a single entity.
-        /// </summary>
         public static ETargets PlayerAce = new ETargets()
         {
-            Factions = new FactionType[] { FactionType.Player }, RefineLogic = (entity) => { return ((IMannable)entity).NewAce ? 0 : -1; }, RefineToOne = false
+            SpecialCase = CountsForBonus2, RefineLogic = KillDeathBalance, RefineToOne = true
         };
-        /// <summary>
-        /// Scores by the occupant's StructuresDestroyed. Unmanned entities and entities with no
-        /// occupant score 0.
-        /// </summary>
         public static ETargets PlayerWithHighestStructuresDestroyed = new ETargets()
         {
-            Factions = new FactionType[] { FactionType.Player }, RefineLogic = delegate(Entity e) { if (e is IMannable && ((IMannable)e).Occupant != null) { return ((IMannable)e).Occupant.StructuresDestroyed; } else return 0; }, RefineToOne = true
+            SpecialCase = CountsForBonus3, RefineLogic = StructuresDestroyedScore, RefineToOne = true
         };
-        /// <summary>
-        /// Scores by the occupant's ObjectsDestroyed. Unmanned entities score 0.
-        /// </summary>
         public static ETargets PlayerWithHighestObjectsDestroyed = new ETargets()
         {
-            Factions = new FactionType[] { FactionType.Player }, RefineLogic = delegate(Entity e) { if (e is IMannable && ((IMannable)e).Occupant != null) { return ((IMannable)e).Occupant.ObjectsDestroyed; } else return 0; }, RefineToOne = true
+            SpecialCase = CountsForBonus4, RefineLogic = ObjectsDestroyedScore, RefineToOne = true
         };
-        /// <summary>
-        /// Scores by the occupant's HealthRepaired. Unmanned entities score 0.
-        /// </summary>
         public static ETargets PlayerWithHighestHealing = new ETargets()
         {
-            Factions = new FactionType[] { FactionType.Player }, RefineLogic = delegate(Entity e) { if (e is IMannable && ((IMannable)e).Occupant != null) { return ((IMannable)e).Occupant.HealthRepaired; } else return 0; }, RefineToOne = true
+            SpecialCase = CountsForBonus5, RefineLogic = HealingDealtScore, RefineToOne = true
         };
-        /// <summary>
-        /// Scores by the occupant's DamageDealt. Unmanned entities score 0.
-        /// </summary>
         public static ETargets PlayerWithHighestDamageDealt = new ETargets()
         {
-            Factions = new FactionType[] { FactionType.Player }, RefineLogic = delegate(Entity e) { if (e is IMannable && ((IMannable)e).Occupant != null) { return ((IMannable)e).Occupant.DamageDealt; } else return 0; }, RefineToOne = true
+            SpecialCase = CountsForBonus6, RefineLogic = DamageDealtScore, RefineToOne = true
         };
         public static ETargets CIRPlayerLike = new ETargets()
         {
-            Factions = new FactionType[] { FactionType.CIR, FactionType.Player }, RefineLogic = delegate { return -1; }
+            SpecialCase = IsCIRBonusPlayer, RefineLogic = delegate { return -1; }
         };
         public static ETargets RunnerPlayerLike = new ETargets()
         {
-            Factions = new FactionType[] { FactionType.Runners, FactionType.Player }, RefineLogic = delegate { return -1; }
+            SpecialCase = IsRunnersBonusPlayer, RefineLogic = delegate { return -1; }
         };
         public static ETargets CIRPlayerLikeRecent = new ETargets()
         {
-            Factions = new FactionType[] { FactionType.CIR, FactionType.Player }, RefineLogic = entityTimeRefine(5000L)
+            SpecialCase = IsCIRBonusPlayer2, RefineLogic = SpawnTime2
         };
         public static ETargets RunnerPlayerLikeRecent = new ETargets()
         {
-            Factions = new FactionType[] { FactionType.Runners, FactionType.Player }, RefineLogic = entityTimeRefine(5000L)
+            SpecialCase = IsRunnersBonusPlayer2, RefineLogic = SpawnTime3
         };
         /// <summary>
         /// Matches entity ID 0 alone, with no faction or archetype filter. Several hub selectors
@@ -138,151 +101,112 @@ namespace CydeTia.Gameplay.EventSystem
         {
             EntityIDs = new ushort[] { 0 }
         };
-        /// <summary>
-        /// The pet archetype list is repeated in PlayerPetRecentlySpawned. Keep the two lists in
-        /// step when either one changes.
-        /// </summary>
         public static ETargets PlayerPets = new ETargets()
         {
-            Factions = new FactionType[] { FactionType.Player },
-            Archetypes = new Archetype[] { Archetype.Fighter, Archetype.Racer, Archetype.Messenger, Archetype.ThePrototypePaw, Archetype.PawPaw }, RefineLogic = delegate { return -1; }
+            SpecialCase = IsOwnedByLocalShip, RefineLogic = delegate { return -1; }
         };
         public static ETargets PlayerPetRecentlySpawned = new ETargets()
         {
-            Factions = new FactionType[] { FactionType.Player },
-            Archetypes = new Archetype[] { Archetype.Fighter, Archetype.Racer, Archetype.Messenger, Archetype.ThePrototypePaw, Archetype.PawPaw }, RefineLogic = entityTimeRefine(5000L)
+            SpecialCase = IsOwnedByLocalShip2, RefineLogic = SpawnTime4
         };
-        /// <summary>
-        /// Compares the owner with Game.Me, so the result depends on which machine evaluates it.
-        /// </summary>
         public static ETargets LocalPlayer = new ETargets()
         {
-            Factions = new FactionType[] { FactionType.Player }, SpecialCase = delegate(Entity e) { return e.OwnerID == Game.Me; }
+            SpecialCase = IsLocalShip
         };
-        /// <summary>
-        /// OwnerID + 1 keeps the score above zero for owner 0. For example, owner 0 scores 1 and
-        /// owner 3 scores 4, so higher owner IDs rank higher. An occupied seat whose occupant is
-        /// not the local player qualifies, whatever the faction.
-        /// </summary>
         public static ETargets NonLocalPlayerManned = new ETargets()
         {
-            RefineLogic = delegate (Entity e) { return e.OwnerID + 1; }, SpecialCase = delegate (Entity e) { return e is IMannable && ((IMannable)e).Occupant != null && ((IMannable)e).Occupant.ID != Game.Me; }
+            SpecialCase = IsOtherMannedShip
         };
         
         public static ETargets NonHost = new ETargets()
         {
-            SpecialCase = delegate(Entity e) { return e.OwnerID != 1; }
+            SpecialCase = IsNotLocalOrOwned
         };
-        /// <summary>
-        /// Entities that are not IMannable always pass. Mannable ones pass only when someone is
-        /// seated.
-        /// </summary>
         public static ETargets NonHostManned = new ETargets()
         {
-            SpecialCase = delegate(Entity e) { return e.OwnerID != 1 && ((e is IMannable) == false || ((IMannable)e).Occupant != null); }
+            SpecialCase = IsOtherMannedShip2
         };
         public static ETargets NonSuperEntity = new ETargets()
         {
-            SpecialCase = delegate(Entity e) { return e.Archetype != Archetype.CIRSuperEntity && e.Archetype != Archetype.RunnerSuperEntity; }
+            SpecialCase = IsOrdinaryEntity
         };
-        /// <summary>
-        /// A non-Ship passes on owner and archetype alone. A Ship must also have a non-null
-        /// AttackTarget.
-        /// </summary>
         public static ETargets NonHostNonSuperEntityEnemy = new ETargets()
         {
-            SpecialCase = delegate(Entity e) { return e.OwnerID != 1 && e.Archetype != Archetype.CIRSuperEntity && e.Archetype != Archetype.RunnerSuperEntity && ((e is Ship) == false || ((Ship)e).AttackTarget != null); }
+            SpecialCase = IsOrdinaryEnemy
         };
 
-        /// <summary>
-        /// This combines entity ID 7 with both super-entity archetypes. CanTargetPendingRemoval
-        /// lets a dying super entity still match.
-        /// </summary>
         public static ETargets SuperEntity = new ETargets()
         {
-            RefineLogic = delegate { return -1; },
-            Archetypes = new[] { Archetype.CIRSuperEntity, Archetype.RunnerSuperEntity },
-            EntityIDs = new ushort[] { 7 },
-            CanTargetPendingRemoval = true
+            RefineLogic = delegate { return -1; }, SpecialCase = IsSuper, CanTargetPendingRemoval = true
         };
-        /// <summary>
-        /// Reads Players, which is declared above. Static field initializers run in textual order,
-        /// so a selector referenced here must already be built.
-        /// </summary>
         public static ETargets SuperEntityNearestHost = new ETargets()
         {
-            RefineLogic = delegate { return -1; },
-            Archetypes = new[] { Archetype.CIRSuperEntity, Archetype.RunnerSuperEntity },
-            EntityIDs = new ushort[] { 7 },
-            GetNearestTo = Players,
-            RefineToOne = true
+            RefineLogic = delegate { return -1; }, SpecialCase = IsSuper2, GetNearestTo = Players, RefineToOne = true
         };
 
-        public static ETargets Object = new ETargets() { Factions = new FactionType[] { FactionType.Other }, RefineLogic = delegate { return -1; } };
-        /// <summary>
-        /// Exclude drops tether poles and trailers from the Other-faction objects. Object above
-        /// keeps them.
-        /// </summary>
-        public static ETargets WObject = new ETargets() { Factions = new FactionType[] { FactionType.Other }, RefineLogic = delegate { return -1; }, Exclude = ETargets.IsTetherPole + ETargets.IsTrailer };
-        public static ETargets WObjectRecentlySpawned = new ETargets() { Factions = new FactionType[] { FactionType.Other }, RefineLogic = entityTimeRefine(5000L), Exclude = ETargets.IsTetherPole + ETargets.IsTrailer };
-        /// <summary>
-        /// 1 - X grows as X shrinks. For example, X = 0.2 gives 0.8 and X = 0.9 gives 0.1, so the
-        /// leftmost object scores highest.
-        /// </summary>
-        public static ETargets WObjectLeftMost = new ETargets() { Factions = new FactionType[] { FactionType.Other }, RefineLogic = (entity) => { return 1 - entity.Position.X; }, RefineToOne = true, Exclude = ETargets.IsTetherPole + ETargets.IsTrailer };
-        /// <summary>
-        /// A positive score means the object lies left of the host. For example, host X 500 and
-        /// object X 300 give 200, while an object to the right scores negative.
-        /// </summary>
-        public static ETargets WObjectsLeftOfHost = new ETargets() { Factions = new FactionType[] { FactionType.Other }, RefineLogic = (e) => { return Game.Host.X - e.Position.X; }, RefineToOne = false, Exclude = ETargets.IsTetherPole + ETargets.IsTrailer };
-        /// <summary>
-        /// The score is the vertical distance from the host. For example, host Y 400 and object Y
-        /// 250 give 150, whichever side it is on.
-        /// </summary>
-        public static ETargets WObjectsVerticallyAway = new ETargets() { Factions = new FactionType[] { FactionType.Other }, RefineLogic = (e) => { return Math.Abs(e.Position.Y - Game.Host.Y); }, RefineToOne = false, Exclude = ETargets.IsTetherPole + ETargets.IsTrailer };
-        /// <summary>
-        /// 1 - Y favours small Y. For example, Y = 0.1 gives 0.9.
-        /// </summary>
-        public static ETargets BottomObject = new ETargets() { Factions = new FactionType[] { FactionType.Other }, RefineLogic = (entity) => { return 1 - entity.Position.Y; }, RefineToOne = true, Exclude = ETargets.IsTetherPole + ETargets.IsTrailer };
-        public static ETargets TopObject = new ETargets() { Factions = new FactionType[] { FactionType.Other }, RefineLogic = (entity) => { return entity.Position.Y; }, RefineToOne = true, Exclude = ETargets.IsTetherPole + ETargets.IsTrailer };
-        /// <summary>
-        /// This test keeps objects with Y above 0.5. An object at exactly 0.5 fails.
-        /// </summary>
-        public static ETargets NonBottomObject = new ETargets() { Factions = new FactionType[] { FactionType.Other }, SpecialCase = (entity) => { return entity.Position.Y > .5f; } };
+        public static ETargets Object = new ETargets()
+        {
+            SpecialCase = IsWorldObject, RefineLogic = delegate { return -1; }
+        };
+        public static ETargets WObject = new ETargets()
+        {
+            SpecialCase = IsWObjectInstance, RefineLogic = delegate { return -1; }, Exclude = new ETargets(e => IsTetherPole(e) || IsTrailer(e))
+        };
+        public static ETargets WObjectRecentlySpawned = new ETargets()
+        {
+            SpecialCase = IsWObjectInstance2, RefineLogic = SpawnTime5, Exclude = new ETargets(e => IsTetherPole(e) || IsTrailer(e))
+        };
+        public static ETargets WObjectLeftMost = new ETargets()
+        {
+            SpecialCase = IsWObjectInstance3, RefineLogic = NegativeX, RefineToOne = true, Exclude = new ETargets(e => IsTetherPole(e) || IsTrailer(e))
+        };
+        public static ETargets WObjectsLeftOfHost = new ETargets()
+        {
+            SpecialCase = IsWObjectInstance4, RefineLogic = BehindLocalShip, RefineToOne = false, Exclude = new ETargets(e => IsTetherPole(e) || IsTrailer(e))
+        };
+        public static ETargets WObjectsVerticallyAway = new ETargets()
+        {
+            SpecialCase = IsWObjectInstance5, RefineLogic = FarFromTrack, RefineToOne = false, Exclude = new ETargets(e => IsTetherPole(e) || IsTrailer(e))
+        };
+        public static ETargets BottomObject = new ETargets()
+        {
+            SpecialCase = IsWorldObject2, RefineLogic = PositionY, RefineToOne = true, Exclude = new ETargets(e => IsTetherPole(e) || IsTrailer(e))
+        };
+        public static ETargets TopObject = new ETargets()
+        {
+            SpecialCase = IsWorldObject3, RefineLogic = NegativeY, RefineToOne = true, Exclude = new ETargets(e => IsTetherPole(e) || IsTrailer(e))
+        };
+        public static ETargets NonBottomObject = new ETargets()
+        {
+            SpecialCase = IsWorldObject4
+        };
         public static ETargets NonObject = new ETargets()
         {
-            SpecialCase = delegate(Entity e) { return e.Faction != FactionType.Other; }
+            SpecialCase = IsNotWorldObject
         };
-        /// <summary>
-        /// Entity ID 4 and the two crate archetypes both apply. CanTargetPendingRemoval lets a
-        /// crate that is being removed still match.
-        /// </summary>
         public static ETargets Crate = new ETargets()
         {
-            Archetypes = new[] { Archetype.Crate, Archetype.PCrate },
-            EntityIDs = new ushort[] { 4 },
-            CanTargetPendingRemoval = true
+            TargetSpawn = "crate", CanTargetPendingRemoval = true
         };
         public static ETargets PerliteCrate = new ETargets()
         {
-            Archetypes = new[] { Archetype.PCrate },
-            CanTargetPendingRemoval = true
+            TargetSpawn = "perliteCrate", CanTargetPendingRemoval = true
         };
         public static ETargets Mugin = new ETargets()
         {
-            Archetypes = new[] { Archetype.Mugin }
+            SpecialCase = e => e.Name == "Mugin"
         };
         public static ETargets Zarix = new ETargets()
         {
-            Archetypes = new[] { Archetype.Zarix }
+            TargetSpawn = "zarix"
         };
         public static ETargets KingKruegler = new ETargets()
         {
-            Archetypes = new[] { Archetype.KingKruegler }
+            SpecialCase = e => e.Name == "King Kruegler"
         };
         public static ETargets Arena = new ETargets()
         {
-            Archetypes = new[] { Archetype.Arena }
+            SpecialCase = IsArenaBaseHull
         };
         public static ETargets ArenaFrame = new ETargets()
         {
@@ -290,102 +214,45 @@ namespace CydeTia.Gameplay.EventSystem
         };
         public static ETargets ArenaBooth = new ETargets()
         {
-            Archetypes = new[] { Archetype.ArenaBooth }
+            SpecialCase = IsArenaBoothHull
         };
         public static ETargets ArenaCamera = new ETargets()
         {
-            Archetypes = new[] { Archetype.ArenaCamera }
+            SpecialCase = IsArenaCameraHull
         };
 
-        /// <summary>
-        /// Unlike the 5000 ms selectors, this passes two arguments to entityTimeRefine: 0 and 500.
-        /// </summary>
         public static ETargets Wave = new ETargets()
         {
-            Factions = new FactionType[] { FactionType.Other }, RefineLogic = entityTimeRefine(0, 500), Exclude = ETargets.IsTetherPole + ETargets.IsTrailer
+            TargetSpawn = "wave", Exclude = new ETargets(e => IsTetherPole(e) || IsTrailer(e))
         };
         public static ETargets WaveRecentlySpawned = new ETargets()
         {
-            Factions = new FactionType[] { FactionType.Other }, RefineLogic = entityTimeRefine(5000L), Exclude = ETargets.IsTetherPole + ETargets.IsTrailer
+            TargetSpawn = "wave", RefineLogic = SpawnTime6, Exclude = new ETargets(e => IsTetherPole(e) || IsTrailer(e))
         };
         public static ETargets Swarm = new ETargets()
         {
-            Factions = new FactionType[] { FactionType.Swarm }, RefineLogic = delegate { return -1; }
+            TargetSpawn = "swarm", RefineLogic = delegate { return -1; }
         };
-        /// <summary>
-        /// Boss-screen entities that are not flagged as boss score -1, and so do Ships that have
-        /// not awakened. Everything else scores its health clamped to at most 1. For example,
-        /// health 250 gives 1 and health 0.4 gives 0.4, so all healthy bosses tie.
-        /// </summary>
         public static ETargets Boss = new ETargets()
         {
-            Factions = new FactionType[] { FactionType.Other }, RefineLogic = delegate(Entity e)
-            {
-                if (e is BossScreenEntity && ((BossScreenEntity)e).IsBoss == false)
-                    return -1;
-
-                if (e is Ship && ((Ship)e).Awakened == false)
-                    return -1;
-
-                return Math.Min(e.Health, 1);
-            }
+            TargetSpawn = "boss"
         };
-        /// <summary>
-        /// Applies the same boss checks as Boss, then scores by the 2500 ms creation-time window.
-        /// </summary>
         public static ETargets BossRecentlySpawned = new ETargets()
         {
-            Factions = new FactionType[] { FactionType.Other }, RefineLogic = delegate(Entity e)
-            {
-                if (e is BossScreenEntity && ((BossScreenEntity)e).IsBoss == false)
-                    return -1;
-
-                if (e is Ship && ((Ship)e).Awakened == false)
-                    return -1;
-
-                else return entityTimeRefine(2500L)(e);
-            }
+            TargetSpawn = "boss", RefineLogic = SpawnTime7
         };
-        /// <summary>
-        /// Only entities pending removal get a time-based score; living ones score -1.
-        /// CanTargetPendingRemoval is required so that dying bosses reach this test at all.
-        /// </summary>
         public static ETargets BossRecentlyDead = new ETargets()
         {
-            Factions = new FactionType[] { FactionType.Other }, RefineLogic = delegate(Entity e)
-            {
-                if (e is BossScreenEntity && ((BossScreenEntity)e).IsBoss == false)
-                    return -1;
-
-                if (e is Ship && ((Ship)e).Awakened == false)
-                    return -1;
-
-                else return e.Pendingremoval ? entityTimeRefine(2500L)(e) : -1;
-            },
-            CanTargetPendingRemoval = true
+            TargetSpawn = "boss", RefineLogic = DeathTime, CanTargetPendingRemoval = true
         };
 
-        /// <summary>
-        /// Candidates are all Other-faction entities. The final pick is taken by nearness to the
-        /// Players selector.
-        /// </summary>
         public static ETargets NearestWave = new ETargets()
         {
-            Factions = new FactionType[] { FactionType.Other },
-            GetNearestTo = Players
+            TargetSpawn = "wave", GetNearestTo = Players
         };
-        /// <summary>
-        /// The signed X offset from the host. For example, entity X 900 and host X 400 give 500, so
-        /// entities further right score higher.
-        /// </summary>
         public static ETargets WaveLeft = new ETargets()
         {
-            Factions = new FactionType[] { FactionType.Other },
-            RefineLogic = delegate(Entity e)
-            {
-                return e.X - Game.Host.X;
-            },
-            RefineToOne = true
+            TargetSpawn = "wave", RefineLogic = NegativeX2, RefineToOne = true
         };
         /// <summary>
         /// The distance from the point 1000 units right of the host. For example, host X 400 and
@@ -393,26 +260,16 @@ namespace CydeTia.Gameplay.EventSystem
         /// </summary>
         public static ETargets WaveMediumRange = new ETargets()
         {
-            Factions = new FactionType[] { FactionType.Other },
+            TargetSpawn = "wave",
             RefineLogic = delegate(Entity e)
             {
-                return Math.Abs(e.X - Game.Host.X - 1000);
+                return Math.Abs(e.Position2D.X - ClientManager.LocalShip.Position2D.X - 1000);
             },
             RefineToOne = true
         };
-        /// <summary>
-        /// The cast to Ship runs only after the faction check. It therefore relies on every
-        /// Other-faction candidate being a Ship. A LastAttacker equal to 0xffff scores -1; any
-        /// other value scores 1.
-        /// </summary>
         public static ETargets WaveLastHit = new ETargets()
         {
-            Factions = new FactionType[] { FactionType.Other },
-            RefineLogic = delegate(Entity e)
-            {
-                return e.Faction == FactionType.Other ? (((Ship)e).LastAttacker == 0xffff ? -1 : 1) : -1;
-            },
-            RefineToOne = false
+            TargetSpawn = "wave", RefineLogic = HitTime, RefineToOne = false
         };
 
         /// <summary>
@@ -425,111 +282,52 @@ namespace CydeTia.Gameplay.EventSystem
         };
         public static ETargets Prospector = new ETargets()
         {
-            Archetypes = new Archetype[] { Archetype.Fighter, Archetype.Racer, Archetype.MercuryMagellan }
+            SpecialCase = e => e.Name == "Prospector"
         };
         public static ETargets Solipso = new ETargets()
         {
-            Archetypes = new Archetype[] { Archetype.Fighter, Archetype.Racer, Archetype.MercuryBlade, Archetype.Zapdose }
+            TargetSpawn = "solipso"
         };
-        /// <summary>
-        /// Candidates must be a fighting faction and have an occupant. The SpecialCase is reused by
-        /// Manned5Kill and the other kill-threshold selectors below.
-        /// </summary>
         public static ETargets Manned = new ETargets()
         {
-            Factions = new FactionType[] { FactionType.CIR, FactionType.Runners, FactionType.Player },
-            RefineLogic = delegate { return -1; },
-            SpecialCase = delegate(Entity e) { return e is IMannable && ((IMannable)e).Occupant != null; }
+            SpecialCase = IsManned, RefineLogic = delegate { return -1; }
         };
-        /// <summary>
-        /// Wraps the shared refiner in a delegate that only forwards to it. The scores are the same
-        /// as using entityTimeRefine(5000L) directly.
-        /// </summary>
         public static ETargets MannedRecent = new ETargets()
         {
-            Factions = new FactionType[] { FactionType.CIR, FactionType.Runners, FactionType.Player },
-            RefineLogic = delegate (Entity e) { return entityTimeRefine(5000L)(e); },
-            SpecialCase = delegate(Entity e) { return e is IMannable && ((IMannable)e).Occupant != null; }
+            SpecialCase = IsManned2, RefineLogic = SpawnTime8
         };
-        /// <summary>
-        /// Occupied entities that are pending removal get the 5000 ms time score, and all others
-        /// score -1. CanTargetPendingRemoval keeps dying ones in the candidate set.
-        /// </summary>
         public static ETargets MannedRecentDead = new ETargets()
         {
-            Factions = new FactionType[] { FactionType.CIR, FactionType.Runners, FactionType.Player },
-            RefineLogic = delegate(Entity e)
-            {
-                return e.Pendingremoval ? entityTimeRefine(5000L)(e) : -1;
-            },
-            SpecialCase = delegate(Entity e) { return e is IMannable && ((IMannable)e).Occupant != null; },
-            CanTargetPendingRemoval = true
+            SpecialCase = IsManned3, RefineLogic = DeathTime2, CanTargetPendingRemoval = true
         };
         public static ETargets Runners = new ETargets()
         {
             Factions = new FactionType[] { FactionType.Runners },
             RefineLogic = delegate { return -1; }
         };
-        /// <summary>
-        /// The SpecialCase keeps entities created less than 5000 ms ago. For example, an entity
-        /// created at 12000 ms passes until the game clock reaches 17000 ms. Among those, occupied
-        /// ones score -1 and empty ones score 0.
-        /// </summary>
         public static ETargets RunnersNonOwnedRecent = new ETargets()
         {
-            Factions = new FactionType[] { FactionType.Runners },
-            RefineLogic = delegate(Entity e)
-            {
-                if (e is IMannable && ((IMannable)e).Occupant != null)
-                    return -1;
-                return 0;
-            },
-            SpecialCase = delegate(Entity e)
-            {
-                return e.CreationTime + 5000L > Game.GameTime.TotalGameTime.TotalMilliseconds;
-            },
-            RefineToOne = false
+            SpecialCase = IsOwnedRunner, RefineLogic = SpawnTime9, RefineToOne = false
         };
-        /// <summary>
-        /// Excludes the R5 archetype by archetype, not by the occupant's rank. MannedRank5 below
-        /// tests the occupant's rank instead.
-        /// </summary>
         public static ETargets RunnersNonRank5 = new ETargets()
         {
-            Factions = new FactionType[] { FactionType.Runners },
-            SpecialCase = delegate(Entity e) { return e.Archetype != Archetype.R5; }
+            SpecialCase = IsRankedRunner
         };
         public static ETargets RunnersManned = new ETargets()
         {
-            Factions = new FactionType[] { FactionType.Runners },
-            SpecialCase = delegate(Entity e) { return e is IMannable && ((IMannable)e).Occupant != null; }
+            SpecialCase = IsMannedRunner
         };
-        /// <summary>
-        /// Player-faction ships whose occupant is a PlayerMannableEntityInfo with IsRunner set.
-        /// CIRPlayers is the same test with IsRunner false.
-        /// </summary>
         public static ETargets RunnerPlayers = new ETargets()
         {
-            Factions = new FactionType[] { FactionType.Player },
-            SpecialCase = delegate(Entity e) { return e is IMannable && ((IMannable)e).Occupant is PlayerMannableEntityInfo && ((PlayerMannableEntityInfo)((IMannable)e).Occupant).IsRunner; }
+            SpecialCase = IsPlayerRunner
         };
-        /// <summary>
-        /// Raw X as the score, so the rightmost Runner wins. The CIR selectors mirror this with 1 -
-        /// X for leftmost.
-        /// </summary>
         public static ETargets RunnersRightMost = new ETargets()
         {
-            Factions = new FactionType[] { FactionType.Runners },
-            RefineLogic = delegate(Entity e) { return e.Position.X; },
-            RefineToOne = true,
-            Exclude = ETargets.IsTetherPole + ETargets.IsTrailer
+            Factions = new FactionType[] { FactionType.Runners }, RefineLogic = PositionX, RefineToOne = true, Exclude = new ETargets(e => IsTetherPole(e) || IsTrailer(e))
         };
         public static ETargets RunnersRecentlySpawned = new ETargets()
         {
-            Factions = new FactionType[] { FactionType.Runners },
-            RefineLogic = entityTimeRefine(5000L),
-            RefineToOne = true,
-            Exclude = ETargets.IsTetherPole + ETargets.IsTrailer
+            Factions = new FactionType[] { FactionType.Runners }, RefineLogic = SpawnTime10, RefineToOne = true, Exclude = new ETargets(e => IsTetherPole(e) || IsTrailer(e))
         };
         /// <summary>
         /// Excludes the Host selector, so Runner entities owned by ID 1 drop out unless they are
@@ -548,87 +346,47 @@ namespace CydeTia.Gameplay.EventSystem
         };
         public static ETargets CIRManned = new ETargets()
         {
-            Factions = new FactionType[] { FactionType.CIR },
-            SpecialCase = delegate(Entity e) { return e is IMannable && ((IMannable)e).Occupant != null; }
+            SpecialCase = IsUnalignedManned
         };
-        /// <summary>
-        /// Entities last hit by the local player score -1 and all others score 0. The result
-        /// depends on which machine evaluates it.
-        /// </summary>
         public static ETargets CIRMannedLastHit = new ETargets()
         {
-            Factions = new FactionType[] { FactionType.CIR },
-            SpecialCase = delegate(Entity e) { return e is IMannable && ((IMannable)e).Occupant != null; },
-            RefineLogic = delegate(Entity e) { return e.LastAttacker == Game.Me ? -1 : 0; }
+            SpecialCase = IsUnalignedManned2, RefineLogic = HitTime2
         };
-        /// <summary>
-        /// Integer division by 250 puts creation times into 250 ms buckets. For example, 10100 and
-        /// 10240 both give 40, and 10250 gives 41. Entities spawned within the same bucket tie.
-        /// </summary>
         public static ETargets CIRMannedMostRecentlySpawned = new ETargets()
         {
-            Factions = new FactionType[] { FactionType.CIR },
-            SpecialCase = delegate(Entity e) { return e is IMannable && ((IMannable)e).Occupant != null; },
-            RefineLogic = delegate(Entity e) { return e.CreationTime / 250L; },
-            RefineToOne = true,
+            SpecialCase = IsUnalignedManned3, RefineLogic = SpawnTime11, RefineToOne = true
         };
         public static ETargets CIRPlayers = new ETargets()
         {
-            Factions = new FactionType[] { FactionType.Player },
-            SpecialCase = delegate(Entity e) { return e is IMannable && ((IMannable)e).Occupant is PlayerMannableEntityInfo && ((PlayerMannableEntityInfo)((IMannable)e).Occupant).IsRunner == false; }
+            SpecialCase = IsUnalignedPlayer
         };
         public static ETargets CIRRightMost = new ETargets()
         {
-            Factions = new FactionType[] { FactionType.CIR },
-            RefineLogic = delegate(Entity e) { return e.Position.X; },
-            RefineToOne = true,
-            Exclude = ETargets.IsTetherPole + ETargets.IsTrailer
+            Factions = new FactionType[] { FactionType.CIR }, RefineLogic = PositionX2, RefineToOne = true, Exclude = new ETargets(e => IsTetherPole(e) || IsTrailer(e))
         };
-        /// <summary>
-        /// 1 - X makes the smallest X score highest, limited to occupied CIR ships.
-        /// </summary>
         public static ETargets CIRMannedLeftMost = new ETargets()
         {
-            Factions = new FactionType[] { FactionType.CIR },
-            RefineLogic = delegate(Entity e) { return 1 - e.Position.X; },
-            RefineToOne = true,
-            SpecialCase = delegate(Entity e) { return e is IMannable && ((IMannable)e).Occupant != null; }
+            SpecialCase = IsUnalignedManned4, RefineLogic = NegativeX3, RefineToOne = true
         };
         public static ETargets FreeLancers = new ETargets()
         {
-            Factions = new FactionType[] { FactionType.Other },
-            RefineLogic = delegate { return -1; }
+            Factions = new FactionType[] { FactionType.FreeLancers }, RefineLogic = delegate { return -1; }
         };
         public static ETargets FreeLancersManned = new ETargets()
         {
-            Factions = new FactionType[] { FactionType.Other },
-            SpecialCase = delegate(Entity e) { return e is IMannable && ((IMannable)e).Occupant != null; }
+            SpecialCase = IsMannedFreeLancer
         };
         public static ETargets FreeLancersMannedRecent = new ETargets()
         {
-            Factions = new FactionType[] { FactionType.Other },
-            SpecialCase = delegate(Entity e) { return e is IMannable && ((IMannable)e).Occupant != null; },
-            RefineLogic = entityTimeRefine(5000L)
+            SpecialCase = IsMannedFreeLancer2, RefineLogic = SpawnTime12
         };
-        /// <summary>
-        /// Requires a MannableEntity, not just IMannable, with an occupant of rank 5.
-        /// </summary>
         public static ETargets MannedRank5 = new ETargets()
         {
-            SpecialCase = delegate(Entity e) { return e is MannableEntity && ((MannableEntity)e).Occupant != null && ((MannableEntity)e).Occupant.Rank == 5; }
+            SpecialCase = IsMannedRank5
         };
-        /// <summary>
-        /// The cast to Drone has no type check. Every Other-faction Satellite reaching this test
-        /// must be a Drone, or the cast throws.
-        /// </summary>
         public static ETargets TetherPoles = new ETargets()
         {
-            Factions = new Factions.FactionType[] { FactionType.Other },
-            Archetypes = new Archetype[] { Archetype.Satellite },
-            SpecialCase = delegate (Entity e)
-            {
-                return ((Drone)e).isTetherPole == true;
-            }
+            SpecialCase = IsTetherPoleHull
         };
 
         /// <summary>
@@ -650,232 +408,169 @@ namespace CydeTia.Gameplay.EventSystem
 
         public static ETargets RunnerCarrier = new ETargets()
         {
-            Archetypes = new Archetype[] { Archetype.RunnerCarrier }
+            SpecialCase = IsHeavyCarrier
         };
-        /// <summary>
-        /// Matches only hull entities with the RunnerCarrier archetype. RunnerCarrierTurrets
-        /// excludes these to leave the non-hull parts.
-        /// </summary>
         public static ETargets RunnerCarrierHull = new ETargets()
         {
-            SpecialCase = delegate(Entity e) { return e.Archetype == Archetype.RunnerCarrier && e is Hull; }
+            SpecialCase = IsHeavyCarrier2
         };
         public static ETargets NearestRunnerCarrier = new ETargets()
         {
-            Archetypes = new Archetype[] { Archetype.RunnerCarrier },
-            GetNearestTo = Players
+            SpecialCase = IsHeavyCarrier, GetNearestTo = Players
         };
         public static ETargets RunnerCarrierStructures = new ETargets()
         {
-            Archetypes = new Archetype[] { Archetype.RunnerCarrier },
-            SpecialCase = delegate(Entity e) { return e is Hull; }
+            SpecialCase = IsOwnedByRunnersHeavy
         };
         public static ETargets RunnerCarrierTurrets = new ETargets()
         {
-            Archetypes = new Archetype[] { Archetype.RunnerCarrier },
-            Exclude = ETargets.RunnerCarrierHull
+            SpecialCase = IsHeavyTHull, Exclude = ETargets.RunnerCarrierHull
         };
         public static ETargets RunnerSuperEntity = new ETargets()
         {
-            Archetypes = new Archetype[] { Archetype.RunnerSuperEntity }
+            Factions = new FactionType[] { FactionType.Runners }, SpecialCase = IsSuper3, RequiresAllFlags = true
         };
         
         public static ETargets CIRCarrier = new ETargets()
         {
-            Archetypes = new Archetype[] { Archetype.CIRCarrier }
+            SpecialCase = IsSleekCarrier
         };
         public static ETargets CIRCarrierHull = new ETargets()
         {
-            SpecialCase = delegate(Entity e) { return e.Archetype == Archetype.CIRCarrier && e is Hull; }
+            SpecialCase = IsCirSleek
         };
         public static ETargets CIRCarrierStructures = new ETargets()
         {
-            Archetypes = new Archetype[] { Archetype.CIRCarrier },
-            SpecialCase = delegate(Entity e) { return e is Hull; }
+            SpecialCase = IsOwnedByCirSleek
         };
-        /// <summary>
-        /// Entity ID 141 picks the CIR carrier's shield; RunnerCarrierShieldGen uses 142 with the
-        /// same archetype.
-        /// </summary>
         public static ETargets CIRCarrierShieldGen = new ETargets()
         {
-            EntityIDs = new ushort[] { 141 },
-            Archetypes = new Archetype[] { Archetype.CarrierShield }
+            EntityIDs = new ushort[] { 141 }, SpecialCase = IsSleekShieldCarrier
         };
 
-        /// <summary>
-        /// Combines several nearest-to selectors as the reference set. NearestScow, NearestGunboat,
-        /// CIRTriBaseHub and CIRLargeBaseHub are declared further down, and static initializers run
-        /// in textual order, so they hold whatever value they have at that point.
-        /// </summary>
         public static ETargets CIROutpost = new ETargets()
         {
-            Archetypes = new Archetype[] { Archetype.CIRCarrier, Archetype.CIROutpostHead },
-            GetNearestTo = ETargets.NearestRunnerCarrierHull + ETargets.NearestScow + ETargets.NearestGunboat + ETargets.CIRTriBaseHub + ETargets.CIRLargeBaseHub
+            TargetSpawn = "outpostSuper", Factions = new FactionType[] { FactionType.CIR }, RequiresAllFlags = true
         };
 
         public static ETargets CIROutpostStructures = new ETargets()
         {
-            Archetypes = new Archetype[] { Archetype.CIRCarrier, Archetype.CIROutpostHead },
-            SpecialCase = delegate(Entity e) { return e is Hull; }
+            TargetSpawn = "outpost", Factions = new FactionType[] { FactionType.CIR }, RequiresAllFlags = true
         };
         public static ETargets CIRSuperEntity = new ETargets()
         {
-            Archetypes = new Archetype[] { Archetype.CIRSuperEntity }
+            SpecialCase = IsCIRSuperEntity
         };
 
-        /// <summary>
-        /// Uses the same reference set as CIROutpost, with the same textual-order dependency on
-        /// fields declared below.
-        /// </summary>
         public static ETargets RunnerOutpost = new ETargets()
         {
-            Archetypes = new Archetype[] { Archetype.RunnerCarrier, Archetype.RunnerOutpostHead },
-            GetNearestTo = ETargets.NearestRunnerCarrierHull + ETargets.NearestScow + ETargets.NearestGunboat + ETargets.CIRTriBaseHub + ETargets.CIRLargeBaseHub 
+            TargetSpawn = "outpostSuper", Factions = new FactionType[] { FactionType.Runners }, RequiresAllFlags = true
         };
 
         public static ETargets RunnerOutpostStructures = new ETargets()
         {
-            Archetypes = new Archetype[] { Archetype.RunnerCarrier, Archetype.RunnerOutpostHead },
-            SpecialCase = delegate(Entity e) { return e is Hull; }
+            TargetSpawn = "outpost", Factions = new FactionType[] { FactionType.Runners }, RequiresAllFlags = true
         };
 
         public static ETargets HogTurrets = new ETargets()
         {
-            EntityIDs = new ushort[] { 104, 105 },
-            SpecialCase = delegate(Entity e) { return e is Turret; }
+            EntityIDs = new ushort[] { 104, 105 }, SpecialCase = IsScowTurretCarrier
         };
         
         public static ETargets Scow = new ETargets()
         {
-            Archetypes = new[] { Archetype.Scow }
+            SpecialCase = IsScowCarrier
         };
         public static ETargets NearestScow = new ETargets()
         {
-            Archetypes = new[] { Archetype.Scow },
-            GetNearestTo = Players
+            SpecialCase = IsScowCarrier2, GetNearestTo = Players
         };
         public static ETargets Scow1 = new ETargets()
         {
-            Archetypes = new[] { Archetype.Scow }, EntityIDs = new ushort[] { 1 }
+            SpecialCase = IsScowCarrier, EntityIDs = new ushort[] { 1 }
         };
         public static ETargets Scow2 = new ETargets()
         {
-            Archetypes = new[] { Archetype.Scow }, EntityIDs = new ushort[] { 2 }
+            SpecialCase = IsScowCarrier, EntityIDs = new ushort[] { 2 }
         };
         public static ETargets EscapeCapsule = new ETargets()
         {
-            Archetypes = new[] { Archetype.EscapeCapsule }
+            SpecialCase = IsEscapePod
         };
 
         public static ETargets Outskirts = new ETargets()
         {
-            Archetypes = new[] { Archetype.Citizen, Archetype.OutskirtsHallway, Archetype.OutskirtsHallwayPeriphery, Archetype.OutskirtsHallwayEntrance, Archetype.Claybrick, Archetype.OutskirtsHallwayInterior, Archetype.StreetRail, Archetype.StreetLightFixture, Archetype.TallMarsTrailer, Archetype.SectorSignGroup, Archetype.SectorSignCitizen }
+            TargetSpawn = "outskirts"
         };
         public static ETargets NearestOutskirtTrailer = new ETargets()
         {
-            Archetypes = new[] { Archetype.TallMarsTrailer },
-            GetNearestTo = Host
+            SpecialCase = IsTrailer, GetNearestTo = Host
         };
         public static ETargets SaturnWheelSign = new ETargets()
         {
-            Archetypes = new[] { Archetype.SectorSignGroup, Archetype.SectorSignCitizen }
+            SpecialCase = IsSaturnWheelSign, RefineLogic = NegativeX4
         };
 
         public static ETargets Centrian = new ETargets()
         {
-            Archetypes = new[] { Archetype.SixR, Archetype.SevenR, Archetype.SkwellBurger, Archetype.ScreamingMohawks, Archetype.Pupuseria }
+            TargetSpawn = "centrian"
         };
-        /// <summary>
-        /// All Space_Pizza entities except the one with ArchID 9, which SparkyHouse selects by
-        /// entity ID 9.
-        /// </summary>
         public static ETargets Sparky = new ETargets()
         {
-            Archetypes = new[] { Archetype.Space_Pizza },
-            SpecialCase = delegate(Entity e)
-            {
-                return e.ArchID != 9;
-            }
+            TargetSpawn = "sparky"
         };
         public static ETargets SparkyHouse = new ETargets()
         {
-            Archetypes = new[] { Archetype.Space_Pizza },
-            EntityIDs = new ushort[] { 9 }
+            TargetSpawn = "sparkyHouseSuper"
         };
         public static ETargets SparkyOwner = new ETargets()
         {
-            Archetypes = new[] { Archetype.Space_Pizza_Owner_Sparky }
+            SpecialCase = e => e.Name == "Sparky's Owner"
         };
-        /// <summary>
-        /// All subsidiaries except ArchID 35. SpiroHouse takes entity ID 35.
-        /// </summary>
         public static ETargets Spiro = new ETargets()
         {
-            Archetypes = new[] { Archetype.SpacePizzaSubsidiary },
-            SpecialCase = delegate(Entity e)
-            {
-                return e.ArchID != 35;
-            }
+            TargetSpawn = "spiro"
         };
         public static ETargets SpiroHouse = new ETargets()
         {
-            Archetypes = new[] { Archetype.SpacePizzaSubsidiary },
-            EntityIDs = new ushort[] { 35 }
+            TargetSpawn = "spiroHouseSuper"
         };
         public static ETargets SpiroOwner = new ETargets()
         {
-            Archetypes = new[] { Archetype.Capn }
+            SpecialCase = e => e.Name == "Spiro's Owner"
         };
-        /// <summary>
-        /// All subsidiaries except ArchID 34. SpikeHouse takes entity ID 34.
-        /// </summary>
         public static ETargets Spike = new ETargets()
         {
-            Archetypes = new[] { Archetype.SpacePizzaSubsidiary },
-            SpecialCase = delegate(Entity e)
-            {
-                return e.ArchID != 34;
-            }
+            TargetSpawn = "spike"
         };
         public static ETargets SpikeHouse = new ETargets()
         {
-            Archetypes = new[] { Archetype.SpacePizzaSubsidiary },
-            EntityIDs = new ushort[] { 34 }
+            TargetSpawn = "spikeHouseSuper"
         };
         public static ETargets SpikeOwner = new ETargets()
         {
-            Archetypes = new[] { Archetype.Fyuutch }
+            SpecialCase = e => e.Name == "Spike's Owner"
         };
 
         public static ETargets Turrets = new ETargets()
         {
-            SpecialCase = delegate(Entity e) { return e is Turret; }
+            Archetypes = new Archetype[] { Archetype.Turret }
         };
         public static ETargets TurretsLeftMost = new ETargets()
         {
-            SpecialCase = delegate(Entity e) { return e is Turret; },
-            RefineLogic = delegate(Entity e) { return 1 - e.Position.X; },
-            RefineToOne = true,
+            Archetypes = new Archetype[] { Archetype.Turret }, RefineLogic = NegativeX, RefineToOne = true
         };
         public static ETargets FreeTurrets = new ETargets()
         {
-            SpecialCase = delegate(Entity e) { return e is Turret && ((Turret)e).Owner == null; }
+            Archetypes = new Archetype[] { Archetype.Turret }, SpecialCase = IsUnattached, RequiresAllFlags = true
         };
         public static ETargets FreeTurretsRunner = new ETargets()
         {
-            SpecialCase = delegate(Entity e) { return e is Turret && ((Turret)e).Owner == null && e.Faction == FactionType.Runners; }
+            Archetypes = new Archetype[] { Archetype.Turret }, Factions = new FactionType[] { FactionType.Runners }, SpecialCase = IsUnattached2, RequiresAllFlags = true
         };
-        /// <summary>
-        /// Copies the Archetypes and SpecialCase from FreeTurrets, which is declared above. An
-        /// array field assignment shares the same array instance, so changing one array's contents
-        /// changes both selectors.
-        /// </summary>
         public static ETargets NearestFreeTurret = new ETargets()
         {
-            Archetypes = FreeTurrets.Archetypes,
-            SpecialCase = FreeTurrets.SpecialCase,
-            GetNearestTo = Host
+            Archetypes = FreeTurrets.Archetypes, SpecialCase = IsUnattached3, RequiresAllFlags = true, GetNearestTo = Host
         };
         /// <summary>
         /// Shares Turrets' fields in the same way. Turrets has no Archetypes, so this copies null.
@@ -887,24 +582,14 @@ namespace CydeTia.Gameplay.EventSystem
             GetNearestTo = Host
         };
 
-        /// <summary>
-        /// Entity ID 6 is shared by the level-piece selectors. The ArchID list is what tells trash
-        /// pieces apart from asteroid, trailer, trench and caretaker pieces.
-        /// </summary>
         public static ETargets TrashLevelPiece = new ETargets()
         {
-            EntityIDs = new ushort[] { 6 },
-            SpecialCase = delegate(Entity e) { return e.ArchID == 1503 || e.ArchID == 1505 || e.ArchID == 1509; }
+            SpecialCase = IsTrashLevelPiece
         };
 
-        /// <summary>
-        /// Shares the ID array and test with TrashLevelPiece, which must stay declared above this.
-        /// </summary>
         public static ETargets NearestTrashLevelPiece = new ETargets()
         {
-            EntityIDs = TrashLevelPiece.EntityIDs,
-            SpecialCase = TrashLevelPiece.SpecialCase,
-            GetNearestTo = Host
+            SpecialCase = IsTrashLevelPiece2, GetNearestTo = Host
         };
 
         public static ETargets Fighter = new ETargets()
@@ -930,11 +615,11 @@ namespace CydeTia.Gameplay.EventSystem
         };
         public static ETargets RaceStart = new ETargets()
         {
-            Archetypes = new Archetype[] { Archetype.RaceStart }
+            SpecialCase = IsRaceStartSegment, RefineLogic = SpawnTime13
         };
         public static ETargets Racer = new ETargets()
         {
-            Archetypes = new Archetype[] { Archetype.Racer }
+            TargetSpawn = "racer"
         };
         public static ETargets Rube = new ETargets()
         {
@@ -950,22 +635,20 @@ namespace CydeTia.Gameplay.EventSystem
         };
         public static ETargets Enkidu = new ETargets()
         {
-            Archetypes = new Archetype[] { Archetype.Enkidu }
+            SpecialCase = e => e.GetHull().ID == HullManager.A2_Enkidu.ID
         };
         public static ETargets Escort = new ETargets()
         {
-            Archetypes = new Archetype[] { Archetype.Messenger, Archetype.PawPaw }
+            TargetSpawn = "escort"
         };
 
         public static ETargets EscortNearest = new ETargets()
         {
-            Archetypes = new Archetype[] { Archetype.Messenger, Archetype.PawPaw },
-            GetNearestTo = Host
+            TargetSpawn = "escort", GetNearestTo = Host
         };
         public static ETargets EscortRecentlySpawned = new ETargets()
         {
-            Archetypes = new Archetype[] { Archetype.Messenger, Archetype.PawPaw },
-            RefineLogic = entityTimeRefine(5000L)
+            TargetSpawn = "escort", RefineLogic = SpawnTime
         };
 
         /// <summary>
@@ -989,173 +672,128 @@ namespace CydeTia.Gameplay.EventSystem
         };
         public static ETargets CarrierRecentlySpawned = new ETargets()
         {
-            Archetypes = new Archetype[] { Archetype.RunnerCarrier, Archetype.CIRCarrier, Archetype.RunnerOutpostHead, Archetype.CIROutpostHead },
-            RefineLogic = entityTimeRefine(5000L)
+            SpecialCase = IsCarrier2, RefineLogic = SpawnTime14
         };
-        /// <summary>
-        /// Raw creation time as the score, so the most recently created carrier scores highest.
-        /// </summary>
         public static ETargets CarrierOld = new ETargets()
         {
-            Archetypes = new Archetype[] { Archetype.RunnerCarrier, Archetype.CIRCarrier, Archetype.RunnerOutpostHead, Archetype.CIROutpostHead },
-            RefineLogic = (entity) => { return entity.CreationTime; }
+            SpecialCase = IsCarrier3, RefineLogic = NegativeSpawnTime
         };
 
         public static ETargets AllStructures = new ETargets()
         {
-            SpecialCase = delegate(Entity e) { return e is Hull; }
+            SpecialCase = IsAttached
         };
         public static ETargets CIRStructures = new ETargets()
         {
-            Archetypes = new Archetype[] { Archetype.CIRTriBase, Archetype.CIRCarrier, Archetype.CIRLargeBase },
-            SpecialCase = delegate(Entity e) { return e is Hull; }
+            SpecialCase = IsAttachedCIR
         };
 
         public static ETargets CIRTriBase = new ETargets()
         {
-            Archetypes = new Archetype[] { Archetype.CIRTriBase }
+            TargetSpawn = "triBaseSuper", Factions = new FactionType[] { FactionType.CIR }, RequiresAllFlags = true
         };
         public static ETargets CIRTriBaseStructures = new ETargets()
         {
-            Archetypes = new Archetype[] { Archetype.CIRTriBase },
-            SpecialCase = delegate(Entity e) { return e is Hull; }
+            TargetSpawn = "triBase", Factions = new FactionType[] { FactionType.CIR }, RequiresAllFlags = true
         };
-        /// <summary>
-        /// A Hull with a non-null parent, so the root hull, which has no parent, is left out.
-        /// CanTargetPendingRemoval is set here but not on the CIR large-base variant.
-        /// </summary>
         public static ETargets CIRTriBaseStructuresNonHub = new ETargets()
         {
-            Archetypes = new Archetype[] { Archetype.CIRTriBase },
-            CanTargetPendingRemoval = true,
-            SpecialCase = delegate(Entity e) { var h = e as Hull; return h != null && h.parent != null; }
+            TargetSpawn = "triBase", Factions = new FactionType[] { FactionType.CIR }, SpecialCase = IsNotTriHub, RequiresAllFlags = true, CanTargetPendingRemoval = true
         };
         public static ETargets CIRTriBaseHub = new ETargets()
         {
-            EntityIDs = new ushort[] { 0 },
-            Archetypes = new Archetype[] { Archetype.CIRTriBase }
+            SpecialCase = IsCIRTriHub
         };
 
-        /// <summary>
-        /// Entity ID 0 on a tri-base, split by isNorth. CIRTriBaseHubSouth takes the other half.
-        /// </summary>
         public static ETargets CIRTriBaseHubNorth = new ETargets()
         {
-            EntityIDs = new ushort[] { 0 },
-            Archetypes = new Archetype[] { Archetype.CIRTriBase },
-            SpecialCase = delegate(Entity e) { return e.isNorth == true; }
+            SpecialCase = IsCIRTriHub2, RefineLogic = NegativeY2, RefineToOne = true
         };
 
         public static ETargets CIRTriBaseHubSouth = new ETargets()
         {
-            EntityIDs = new ushort[] { 0 },
-            Archetypes = new Archetype[] { Archetype.CIRTriBase },
-            SpecialCase = delegate(Entity e) { return e.isNorth == false; }
+            SpecialCase = IsCIRTriHub3, RefineLogic = PositionY2, RefineToOne = true
         };
 
         public static ETargets CIRShieldGenerator = new ETargets()
         {
-            Archetypes = new Archetype[] { Archetype.Shield },
-            SpecialCase = delegate(Entity e) { return e.isNorth == false && e.SubFaction == SubFactionType.CIR; }
+            SpecialCase = IsCIRLargeShield
         };
         
         public static ETargets CIRLargeBase = new ETargets()
         {
-            Archetypes = new Archetype[] { Archetype.CIRLargeBase }
+            TargetSpawn = "largeBaseSuper", Factions = new FactionType[] { FactionType.CIR }, RequiresAllFlags = true
         };
         public static ETargets CIRLargeBaseStructures = new ETargets()
         {
-            Archetypes = new Archetype[] { Archetype.CIRLargeBase },
-            SpecialCase = delegate(Entity e) { return e is Hull; }
+            TargetSpawn = "largeBase", Factions = new FactionType[] { FactionType.CIR }, RequiresAllFlags = true
         };
         public static ETargets CIRLargeBaseStructuresNonHub = new ETargets()
         {
-            Archetypes = new Archetype[] { Archetype.CIRLargeBase },
-            SpecialCase = delegate(Entity e) { var h = e as Hull; return h != null && h.parent != null; }
+            TargetSpawn = "largeBase", Factions = new FactionType[] { FactionType.CIR }, SpecialCase = IsNotLargeHub, RequiresAllFlags = true
         };
-        /// <summary>
-        /// Unlike CIRTriBaseHub, this also requires isNorth false.
-        /// </summary>
         public static ETargets CIRLargeBaseHub = new ETargets()
         {
-            EntityIDs = new ushort[] { 0 },
-            Archetypes = new Archetype[] { Archetype.CIRLargeBase },
-            SpecialCase = delegate(Entity e) { return e.isNorth == false; }
+            SpecialCase = IsCIRLargeHub
         };
         public static ETargets RunnerUtilityScanner = new ETargets()
         {
-            Archetypes = new Archetype[] { Archetype.UtilityScanner },
-            SpecialCase = delegate(Entity e) { return e.Faction == FactionType.Runners; }
+            Factions = new FactionType[] { FactionType.Runners }, SpecialCase = IsScanner, RequiresAllFlags = true
         };
         public static ETargets RunnerCarrierShieldGen = new ETargets()
         {
-            EntityIDs = new ushort[] { 142 },
-            Archetypes = new Archetype[] { Archetype.CarrierShield }
+            EntityIDs = new ushort[] { 142 }, SpecialCase = IsHeavyShieldCarrier
         };
 
         public static ETargets RunnerShieldGenerator = new ETargets()
         {
-            EntityIDs = new ushort[] { 0 },
-            Archetypes = new Archetype[] { Archetype.Shield }
+            SpecialCase = IsRunnersLargeShield
         };
         public static ETargets RunnerTriBase = new ETargets()
         {
-            Archetypes = new Archetype[] { Archetype.RunnerTriBase }
+            TargetSpawn = "triBaseSuper", Factions = new FactionType[] { FactionType.Runners }, RequiresAllFlags = true
         };
         public static ETargets RunnerTriBaseStructures = new ETargets()
         {
-            Archetypes = new Archetype[] { Archetype.RunnerTriBase },
-            SpecialCase = delegate(Entity e) { return e is Hull; }
+            TargetSpawn = "triBase", Factions = new FactionType[] { FactionType.Runners }, RequiresAllFlags = true
         };
         public static ETargets RunnerTriBaseStructuresNonHub = new ETargets()
         {
-            Archetypes = new Archetype[] { Archetype.RunnerTriBase },
-            SpecialCase = delegate(Entity e) { var h = e as Hull; return h != null && h.parent != null; }
+            TargetSpawn = "triBase", Factions = new FactionType[] { FactionType.Runners }, SpecialCase = IsNotTriHub2, RequiresAllFlags = true
         };
         public static ETargets RunnerTriBaseHub = new ETargets()
         {
-            EntityIDs = new ushort[] { 0 },
-            Archetypes = new Archetype[] { Archetype.RunnerTriBase }
+            SpecialCase = IsRunnersTriHub
         };
         public static ETargets RunnerLargeBase = new ETargets()
         {
-            Archetypes = new Archetype[] { Archetype.RunnerLargeBase }
+            TargetSpawn = "largeBaseSuper", Factions = new FactionType[] { FactionType.Runners }, RequiresAllFlags = true
         };
         public static ETargets RunnerLargeBaseStructures = new ETargets()
         {
-            Archetypes = new Archetype[] { Archetype.RunnerLargeBase },
-            SpecialCase = delegate(Entity e) { return e is Hull; }
+            TargetSpawn = "largeBase", Factions = new FactionType[] { FactionType.Runners }, RequiresAllFlags = true
         };
         public static ETargets RunnerLargeBaseStructuresNonHub = new ETargets()
         {
-            Archetypes = new Archetype[] { Archetype.RunnerLargeBase },
-            CanTargetPendingRemoval = true,
-            SpecialCase = delegate(Entity e) { var h = e as Hull; return h != null && h.parent != null; }
+            TargetSpawn = "largeBase", Factions = new FactionType[] { FactionType.Runners }, SpecialCase = IsNotLargeHub2, RequiresAllFlags = true, CanTargetPendingRemoval = true
         };
         public static ETargets RunnerLargeBaseHub = new ETargets()
         {
-            EntityIDs = new ushort[] { 0 },
-            Archetypes = new Archetype[] { Archetype.RunnerLargeBase }
+            SpecialCase = IsRunnersLargeHub
         };
-        /// <summary>
-        /// Uses the same entity ID and archetype as RunnerLargeBaseHub, so the two select the same
-        /// entities.
-        /// </summary>
         public static ETargets RunnerPlexCapicitor = new ETargets()
         {
-            EntityIDs = new ushort[] { 0 },
-            Archetypes = new Archetype[] { Archetype.RunnerLargeBase }
+            SpecialCase = IsRunnersPlexCapacitor
         };
 
         public static ETargets LargeBaseHub = new ETargets()
         {
-            EntityIDs = new ushort[] { 0 },
-            Archetypes = new Archetype[] { Archetype.RunnerLargeBase, Archetype.CIRLargeBase }
+            SpecialCase = IsLargeHub
         };
 
         public static ETargets Messenger = new ETargets()
         {
-            Archetypes = new Archetype[] { Archetype.Messenger }
+            SpecialCase = e => e.GetHull().ID == HullManager.D_Messenger.ID
         };
         public static ETargets PawPaw = new ETargets()
         {
@@ -1163,42 +801,41 @@ namespace CydeTia.Gameplay.EventSystem
         };
         public static ETargets Pipework = new ETargets()
         {
-            Archetypes = new Archetype[] { Archetype.Pipework }
+            SpecialCase = e => e.GetHull().ID == HullManager.A1_Churchill.ID
         };
         public static ETargets MiningRigs = new ETargets()
         {
-            Archetypes = new Archetype[] { Archetype.TricilMiningRig }
+            TargetSpawn = "miningRigs"
         };
 
         public static ETargets DecoyProjector = new ETargets()
         {
-            Archetypes = new Archetype[] { Archetype.ProjectorDecoy }
+            SpecialCase = HasDecoyProjector
         };
         public static ETargets Scanner = new ETargets()
         {
-            Archetypes = new Archetype[] { Archetype.Scanner }
+            TargetSpawn = "scanner"
         };
         public static ETargets Rizzo = new ETargets()
         {
-            Archetypes = new Archetype[] { Archetype.Rizzo }
+            TargetSpawn = "rizzo"
         };
 
         public static ETargets Spotter = new ETargets()
         {
-            Archetypes = new Archetype[] { Archetype.Spotter }
+            SpecialCase = e => e.Name == "Spotter"
         };
         public static ETargets SpotterNearestRunnerCarrier = new ETargets()
         {
-            Archetypes = new Archetype[] { Archetype.Spotter },
-            GetNearestTo = NearestRunnerCarrier
+            SpecialCase = e => e.Name == "Spotter", GetNearestTo = NearestRunnerCarrier
         };
         public static ETargets RostrumShield = new ETargets()
         {
-            Archetypes = new Archetype[] { Archetype.RostrumShield }
+            SpecialCase = IsRostShield
         };
         public static ETargets Middlemen = new ETargets()
         {
-            Archetypes = new Archetype[] { Archetype.SandpaperMiddleMan, Archetype.AlterErgoMiddleMan, Archetype.AlloyMiddleMan }
+            TargetSpawn = "middlemen"
         };
         public static ETargets Ambush = new ETargets()
         {
@@ -1206,115 +843,104 @@ namespace CydeTia.Gameplay.EventSystem
         };
         public static ETargets AsteroidLevelPiece = new ETargets()
         {
-            EntityIDs = new ushort[] { 6 },
-            SpecialCase = delegate(Entity e) { return e.ArchID == 1502 || e.ArchID == 1504 || e.ArchID == 1507; }
+            TargetSpawn = "asteroidLevelSuper"
         };
         public static ETargets TrailerLevelPiece = new ETargets()
         {
-            EntityIDs = new ushort[] { 6 },
-            SpecialCase = delegate(Entity e) { return e.ArchID == 1501; }
+            TargetSpawn = "trailerLevelSuper"
         };
 
         public static ETargets Asteroid = new ETargets()
         {
-            SpecialCase = delegate(Entity e) { return e.ArchID == 1520 || e.ArchID == 1522 || e.ArchID == 1524; }
+            TargetSpawn = "asteroid"
         };
         public static ETargets SparseAsteroidPiece = new ETargets()
         {
-            SpecialCase = delegate(Entity e) { return e.ArchID == 1520; }
+            TargetSpawn = "sparseSuper"
         };
         public static ETargets DenseAsteroidPiece = new ETargets()
         {
-            SpecialCase = delegate(Entity e) { return e.ArchID == 1522; }
+            TargetSpawn = "denseSuper"
         };
         public static ETargets CityPiece = new ETargets()
         {
             SpecialCase = delegate(Entity e) { return e.ArchID == 1524; }
         };
 
-        public static ETargets Hermit = new ETargets() { SpecialCase = (e) => { return e.ArchID == 22; } };
-        public static ETargets Comet = new ETargets() { SpecialCase = (e) => { return e.ArchID == 23; } };
+        public static ETargets Hermit = new ETargets()
+        {
+            TargetSpawn = "hermit"
+        };
+        public static ETargets Comet = new ETargets()
+        {
+            TargetSpawn = "comet"
+        };
 
         public static ETargets Topa = new ETargets()
         {
-            Archetypes = new Archetype[] { Archetype.Tanaka, Archetype.Tanaka2 }
+            TargetSpawn = "topa"
         };
         public static ETargets SixR = new ETargets()
         {
-            SpecialCase = delegate(Entity e) { return e.ArchID == 4 && e.ArchetypeType == 6; }
+            SpecialCase = IsStore6r
         };
         public static ETargets SevenR = new ETargets()
         {
-            SpecialCase = delegate(Entity e) { return e.ArchID == 7 && e.ArchetypeType == 6; }
+            SpecialCase = IsStore7r
         };
-        /// <summary>
-        /// The nearness reference is a bare selector for entity ID 7, built inline rather than
-        /// declared as a field.
-        /// </summary>
         public static ETargets SevenRLeft = new ETargets()
         {
-            SpecialCase = delegate(Entity e) { return e.ArchID == 7 && e.ArchetypeType == 6; },
-            GetNearestTo = new ETargets() { EntityIDs = new ushort[] { 7 } }
+            SpecialCase = IsStore7r2, RefineLogic = Store7rOrder, RefineToOne = true
         };
 
         public static ETargets Pupuseria = new ETargets()
         {
-            Archetypes = new Archetype[] { Archetype.Pupuseria }
+            SpecialCase = IsPupuseria
         };
         public static ETargets Saltines = new ETargets()
         {
-            SpecialCase = delegate(Entity e) { return e.ArchID == 5 && e.ArchetypeType == 6; }
+            SpecialCase = IsSaltines
         };
         public static ETargets SkwellBurger = new ETargets()
         {
-            SpecialCase = delegate(Entity e) { return e.ArchID == 1 && e.ArchetypeType == 6; }
+            SpecialCase = IsSkwellBurger
         };
-        /// <summary>
-        /// The nearness reference is entity ID 1 only, built inline.
-        /// </summary>
         public static ETargets SkwellBurgerLeft = new ETargets()
         {
-            SpecialCase = delegate(Entity e) { return e.ArchID == 1 && e.ArchetypeType == 6; },
-            GetNearestTo = new ETargets() { EntityIDs = new ushort[] { 1 } }
+            SpecialCase = IsSkwellBurger2, RefineLogic = SkwellBurgerOrder, RefineToOne = true
         };
         public static ETargets Muckees = new ETargets()
         {
-            Archetypes = new Archetype[] { Archetype.Muckees }
+            SpecialCase = IsMuckees
         };
         public static ETargets DvorakMain = new ETargets()
         {
-            SpecialCase = delegate(Entity e) { return e.ArchID == 0 && e.ArchetypeType == 6; }
+            SpecialCase = IsDvorakMain
         };
         public static ETargets DvorakRep = new ETargets()
         {
             SpecialCase = delegate(Entity e) { return e.ArchID == 8 && e.ArchetypeType == 6; }
         };
-        /// <summary>
-        /// This tests ArchetypeType, not ArchID, against 1507 and 1508.
-        /// </summary>
         public static ETargets Jeffy = new ETargets()
         {
-            SpecialCase = delegate(Entity e) { return e.ArchetypeType == 1507 || e.ArchetypeType == 1508; }
+            SpecialCase = e => e.Name == "Jeffy"
         };
 
         public static ETargets SpawnatronCIR = new ETargets()
         {
-            SpecialCase = delegate(Entity e) { return e.ArchID == 1 && e.ArchetypeType == 301; }
+            TargetSpawn = "spawnatronCIRSuper"
         };
         public static ETargets SpawnatronRunners = new ETargets()
         {
-            SpecialCase = delegate(Entity e) { return e.ArchID == 2 && e.ArchetypeType == 302; }
+            TargetSpawn = "spawnatronRunnersSuper"
         };
         public static ETargets BreakoutBase = new ETargets()
         {
-            Archetypes = new Archetype[] { Archetype.CIRLargeBase, Archetype.CIRTriBase, Archetype.RunnerTriBase, Archetype.RunnerLargeBase }
+            TargetSpawn = "breakoutBase"
         };
-        /// <summary>
-        /// The same test as RostrumPuck, so the two select the same entities.
-        /// </summary>
         public static ETargets BreakoutPuck = new ETargets()
         {
-            SpecialCase = delegate(Entity e) { return e.ArchID == 1 && e.ArchetypeType == 303; }
+            TargetSpawn = "puck"
         };
         public static ETargets BreakoutDanglers = new ETargets()
         {
@@ -1322,23 +948,29 @@ namespace CydeTia.Gameplay.EventSystem
         };
         public static ETargets AsteroidChaser = new ETargets()
         {
-            Archetypes = new Archetype[] { Archetype.AsteroidChaser }
+            SpecialCase = IsAsteroidChaser
         };
         public static ETargets AllButAsteroidChaser = new ETargets()
         {
-            SpecialCase = delegate(Entity e) { return e.Archetype != Archetype.AsteroidChaser; }
+            SpecialCase = e => !IsAsteroidChaser(e)
         };
         public static ETargets AsteroidNova = new ETargets()
         {
-            Archetypes = new Archetype[] { Archetype.AsteroidWorm }
+            SpecialCase = IsAsteroidNova
         };
         public static ETargets RostrumPuck = new ETargets()
         {
-            SpecialCase = delegate(Entity e) { return e.ArchID == 1 && e.ArchetypeType == 303; }
+            SpecialCase = IsBreakOutPuck
         };
 
-        public static ETargets Node = new ETargets() { SpecialCase = delegate(Entity e) { return e is Node; } };
-        public static ETargets SurgeParticle = new ETargets() { SpecialCase = delegate(Entity e) { return e is SurgeParticle; } };
+        public static ETargets Node = new ETargets()
+        {
+            TargetSpawn = "node"
+        };
+        public static ETargets SurgeParticle = new ETargets()
+        {
+            SpecialCase = IsSurgeParticle, RefineLogic = SurgeParticleOrder
+        };
 
         /// <summary>
         /// Keyed by the occupant's faction, not the entity's own faction. For example, the CIR
@@ -1352,103 +984,37 @@ namespace CydeTia.Gameplay.EventSystem
                 SpecialCase = (entity) => { return entity is IMannable && ((IMannable)entity).Occupant != null && ((IMannable)entity).Occupant.Faction == FactionType.Runners; } }},
         };
 
-        /// <summary>
-        /// Constant scores like this 0.5 rank no candidate above another within the selector. The
-        /// value differs between Nyrceff, Churchill, Stygil, Sage and Hapty.
-        /// </summary>
         public static ETargets Nyrceff = new ETargets()
         {
-            RefineLogic = delegate(Entity e)
-            {
-                return .5f;
-            },
-            EntityIDs = new[] { (ushort)7 },
-            SpecialCase = delegate(Entity e)
-            {
-                return e is TambourineNyrceff;
-            }
+            RefineLogic = delegate(Entity e) { return .5f; }, TargetSpawn = "nyrceff"
         };
         public static ETargets NyrceffRecentlySpawned = new ETargets()
         {
-            RefineLogic = delegate(Entity e)
-            {
-                return entityTimeRefine(5000L)(e);
-            },
-            EntityIDs = new[] { (ushort)7 },
-            SpecialCase = delegate(Entity e)
-            {
-                return e is TambourineNyrceff;
-            }
+            RefineLogic = SpawnTime, TargetSpawn = "nyrceff"
         };
-        /// <summary>
-        /// Copies every filter from Nyrceff, which must be declared above. Nyrceff has no
-        /// Archetypes, so this copies null.
-        /// </summary>
         public static ETargets NearestNyrceff = new ETargets()
         {
-            GetNearestTo = Host,
-            Archetypes = Nyrceff.Archetypes,
-            EntityIDs = Nyrceff.EntityIDs,
-            SpecialCase = Nyrceff.SpecialCase,
-            RefineLogic = Nyrceff.RefineLogic
+            GetNearestTo = Host, TargetSpawn = Nyrceff.TargetSpawn, RefineLogic = Nyrceff.RefineLogic
         };
 
         public static ETargets Sage = new ETargets()
         {
-            RefineLogic = delegate (Entity e)
-            {
-                return 5f;
-            },
-            EntityIDs = new[] { (ushort)129 },
-            SpecialCase = delegate(Entity e)
-            {
-                return e is Automaton;
-            }
+            RefineLogic = delegate (Entity e) { return 5f; }, SpecialCase = e => e.Name == "Sage"
         };
 
-        /// <summary>
-        /// Same type test as Nyrceff, but entity ID 9 and score 0.25.
-        /// </summary>
         public static ETargets Churchill = new ETargets()
         {
-            RefineLogic = delegate(Entity e)
-            {
-                return .25f;
-            },
-            EntityIDs = new[] { (ushort)9 },
-            SpecialCase = delegate(Entity e)
-            {
-                return e is TambourineNyrceff;
-            }
+            RefineLogic = delegate(Entity e) { return .25f; }, SpecialCase = IsChurchill
         };
 
-        /// <summary>
-        /// Same ID and type test as Nyrceff, with score 0.2, so the two match the same entities.
-        /// </summary>
         public static ETargets Stygil = new ETargets()
         {
-            RefineLogic = delegate(Entity e)
-            {
-                return .2f;
-            },
-            EntityIDs = new[] { (ushort)7 },
-            SpecialCase = delegate(Entity e)
-            {
-                return e is TambourineNyrceff;
-            }
+            RefineLogic = delegate(Entity e) { return .2f; }, TargetSpawn = "stygil"
         };
 
         public static ETargets Hapty = new ETargets()
         {
-            RefineLogic = delegate(Entity e)
-            {
-                return .5f;
-            },
-            EntityIDs = new[] { (ushort)98 },
-            SpecialCase = delegate(Entity e)
-            {
-                return e is Automaton;
-            }
+            RefineLogic = delegate(Entity e) { return .5f; }, TargetSpawn = "hapty"
         };
 
         public static ETargets TrenchPiece = new ETargets()
@@ -1459,8 +1025,7 @@ namespace CydeTia.Gameplay.EventSystem
 
         public static ETargets TrenchStart = new ETargets()
         {
-            EntityIDs = new ushort[] { 6 },
-            SpecialCase = delegate(Entity e) { return e.ArchID == 1506 && e.isNorth == true; }
+            SpecialCase = IsTrenchStart
         };
 
         public static ETargets Vault = new ETargets()
@@ -1470,212 +1035,152 @@ namespace CydeTia.Gameplay.EventSystem
 
         public static ETargets Eagle5 = new ETargets()
         {
-            Archetypes = new[] { Archetype.Eagle5 }
+            SpecialCase = IsStarshiner
         };
         public static ETargets Eagle5TopRight = new ETargets()
         {
-            Archetypes = new[] { Archetype.Eagle5 },
-            GetNearestTo = Runners,
-#pragma warning disable CS0612 // Type or member is obsolete
-            EntityIDs = new[] { MobaDisplayEqualizer.CIRTowerID, MobaDisplayEqualizer.RunnerTowerID }
-#pragma warning restore CS0612 // Type or member is obsolete
+            SpecialCase = IsStarshiner2, RefineLogic = StarshinerOrder, RefineToOne = true
         };
 
         public static ETargets NearestFactory = new ETargets()
         {
-            SpecialCase = delegate(Entity e) { return e is Factory; }
+            SpecialCase = IsFactoryPiece
         };
 
         public static ETargets Management = new ETargets()
         {
-            Archetypes = new Archetype[] { Archetype.Management, Archetype.ManagementHead, Archetype.ManagementHallway, Archetype.ManagementBoss, Archetype.ManagementStairs, Archetype.ManagementArtifact }
+            SpecialCase = IsManagementBody
         };
 
         public static ETargets ManagementHead = new ETargets()
         {
-            Archetypes = new Archetype[] { Archetype.ManagementHead, Archetype.ManagementBoss }
+            SpecialCase = IsManagementHead
         };
 
         public static ETargets ManagementStructures = new ETargets()
         {
-            Archetypes = new Archetype[] { Archetype.Management, Archetype.ManagementHallway, Archetype.ManagementBoss, Archetype.ManagementStairs },
-            SpecialCase = delegate(Entity e) { return e is Hull; }
+            SpecialCase = IsOwnedByManagementBody
         };
 
         public static ETargets MegaTurret = new ETargets()
         {
-            Archetypes = new Archetype[] { Archetype.MegaTurret, Archetype.MegaHeavyRollerTurret, Archetype.MegaFlamethrowerTurret, Archetype.MegaPhaserTurret, Archetype.MegaSilverSpikeTurret, Archetype.MegaMiniGunTurret }
+            SpecialCase = IsMegaTurret
         };
 
         public static ETargets MegaTurretRecentlySpawned = new ETargets()
         {
-            Archetypes = new Archetype[] { Archetype.MegaTurret },
-            RefineLogic = entityTimeRefine(2500L)
+            SpecialCase = IsMegaTurret2, RefineLogic = MegaTurretOrder
         };
 
         public static ETargets Coffin = new ETargets()
         {
-            EntityIDs = new ushort[] { 40 },
-            Archetypes = new Archetype[] { Archetype.XCoffin, Archetype.XManCoffin }
+            EntityIDs = new ushort[] { 40 }
         };
         public static ETargets RandomCoffin = new ETargets()
         {
-            EntityIDs = new ushort[] { 40 },
-            Archetypes = new Archetype[] { Archetype.XCoffin, Archetype.XManCoffin },
-            SpecialCase = delegate(Entity e) { return e.isNorth == false; }
+            EntityIDs = new ushort[] { 40 }, RefineLogic = RandomOrder, RefineToOne = true
         };
         public static ETargets InvCoffin = new ETargets()
         {
-            EntityIDs = new ushort[] { 40 },
-            Archetypes = new Archetype[] { Archetype.XCoffin, Archetype.XManCoffin },
-            SpecialCase = delegate(Entity e) { return e.isNorth == true; }
+            EntityIDs = new ushort[] { 40 }, RefineLogic = InvulnerabilityOrder, RefineToOne = true
         };
         public static ETargets Tomb = new ETargets()
         {
-            SpecialCase = delegate(Entity e) { return e is Zealot; }
+            TargetSpawn = "tomb"
         };
         public static ETargets BigTop = new ETargets()
         {
-            EntityIDs = new ushort[] { 9 },
-            Archetypes = new Archetype[] { Archetype.Warlord },
-            SpecialCase = delegate(Entity e) { return ((Zealot)e).BigTop == true; }
+            SpecialCase = IsBigTop
         };
 
         public static ETargets Waypoints = new ETargets()
         {
-            Archetypes = new Archetype[] { Archetype.Waypoint }
+            SpecialCase = IsWaypoint
         };
 
-        /// <summary>
-        /// The archetype list is repeated in WaveHighestHP and WaveRecentlyDead. Keep all three
-        /// lists in step.
-        /// </summary>
         public static ETargets WaveClosestToDeath = new ETargets()
         {
-            RefineLogic = entityHealthRefine(),
-            Archetypes = new Archetype[] { Archetype.Fighter, Archetype.FVehicleF, Archetype.FVehicleA, Archetype.FVehicleR, Archetype.Normal, Archetype.Mono, Archetype.Caster, Archetype.Arsenal, Archetype.Grappler, Archetype.Rogue, Archetype.Racer, Archetype.RVehicleF, Archetype.RVehicleA, Archetype.RVehicleB, Archetype.Rube, Archetype.Brungler, Archetype.Zapdose, Archetype.Velour, Archetype.Kruggernaut, Archetype.Simian, Archetype.Gruggernaut, Archetype.NumanCow, Archetype.Velveteen, Archetype.Messenger, Archetype.PawPaw, Archetype.DVehicleF, Archetype.DVehicleA, Archetype.DVehicleR, Archetype.KBrungler, Archetype.Captain, Archetype.Scamp, Archetype.KMemento, Archetype.Cult, Archetype.VGrappler, Archetype.FVehicleX, Archetype.DVehicleX, Archetype.RVehicleX },
-            RefineToOne = true,
-            Exclude = ETargets.IsTetherPole + ETargets.IsTrailer
+            TargetSpawn = "wave", RefineLogic = WaypointOrder
         };
 
         public static ETargets WaveHighestHP = new ETargets()
         {
-            RefineLogic = entityMaxHealthRefine(),
-            Archetypes = new Archetype[] { Archetype.Fighter, Archetype.FVehicleF, Archetype.FVehicleA, Archetype.FVehicleR, Archetype.Normal, Archetype.Mono, Archetype.Caster, Archetype.Arsenal, Archetype.Grappler, Archetype.Rogue, Archetype.Racer, Archetype.RVehicleF, Archetype.RVehicleA, Archetype.RVehicleB, Archetype.Rube, Archetype.Brungler, Archetype.Zapdose, Archetype.Velour, Archetype.Kruggernaut, Archetype.Simian, Archetype.Gruggernaut, Archetype.NumanCow, Archetype.Velveteen, Archetype.Messenger, Archetype.PawPaw, Archetype.DVehicleF, Archetype.DVehicleA, Archetype.DVehicleR, Archetype.KBrungler, Archetype.Captain, Archetype.Scamp, Archetype.KMemento, Archetype.Cult, Archetype.VGrappler, Archetype.FVehicleX, Archetype.DVehicleX, Archetype.RVehicleX },
-            RefineToOne = true,
-            Exclude = ETargets.IsTetherPole + ETargets.IsTrailer
+            TargetSpawn = "wave", RefineLogic = WaypointHealthOrder, RefineToOne = true
         };
 
         public static ETargets WaveRecentlyDead = new ETargets()
         {
-            Archetypes = new Archetype[] { Archetype.Fighter, Archetype.FVehicleF, Archetype.FVehicleA, Archetype.FVehicleR, Archetype.Normal, Archetype.Mono, Archetype.Caster, Archetype.Arsenal, Archetype.Grappler, Archetype.Rogue, Archetype.Racer, Archetype.RVehicleF, Archetype.RVehicleA, Archetype.RVehicleB, Archetype.Rube, Archetype.Brungler, Archetype.Zapdose, Archetype.Velour, Archetype.Kruggernaut, Archetype.Simian, Archetype.Gruggernaut, Archetype.NumanCow, Archetype.Velveteen, Archetype.Messenger, Archetype.PawPaw, Archetype.DVehicleF, Archetype.DVehicleA, Archetype.DVehicleR, Archetype.KBrungler, Archetype.Captain, Archetype.Scamp, Archetype.KMemento, Archetype.Cult, Archetype.VGrappler, Archetype.FVehicleX, Archetype.DVehicleX, Archetype.RVehicleX },
-            RefineLogic = (e) =>
-            {
-                // Counts the kill only when the last attacker is the local player or the ID one
-                // above it. For example, with Game.Me = 4, attackers 4 and 5 both count. The
-                // entity must also be pending removal, and others score -1.
-                return e.Pendingremoval && (e.LastAttacker == Game.Me || e.LastAttacker == Game.Me + 1) ? entityTimeRefine(5000L)(e) : -1;
-            },
-            CanTargetPendingRemoval = true,
-            Exclude = ETargets.IsTetherPole + ETargets.IsTrailer
+            TargetSpawn = "wave", RefineLogic = WaypointDeathOrder, CanTargetPendingRemoval = true
         };
 
         public static ETargets Quad = new ETargets()
         {
-            Archetypes = new Archetype[] { Archetype.Clubs, Archetype.Spades, Archetype.Diamonds, Archetype.Hearts },
-            RefineLogic = delegate { return -1; }
+            SpecialCase = IsQuad, RefineLogic = delegate { return -1; }
         };
 
         public static ETargets Link = new ETargets()
         {
-            Archetypes = new Archetype[] { Archetype.Link },
-            RefineLogic = delegate { return -1; }
+            SpecialCase = IsLink, RefineLogic = delegate { return -1; }
         };
 
         public static ETargets Spade = new ETargets()
         {
-            Archetypes = new Archetype[] { Archetype.Clubs, Archetype.Spades },
-            RefineLogic = delegate { return -1; }
+            SpecialCase = IsSpade, RefineLogic = delegate { return -1; }
         };
 
-        /// <summary>
-        /// 1 - X favours the leftmost tri-base hull. RightMostTriBase uses raw X.
-        /// CIRTowerStructureDead and RunnerTowerStructureDead share this Archetypes array.
-        /// </summary>
         public static ETargets LeftMostTriBase = new ETargets()
         {
-            SpecialCase = delegate(Entity e) { return e is Hull; },
-            Archetypes = new Archetype[] { Archetype.CIRTriBase, Archetype.RunnerTriBase },
-            RefineLogic = delegate(Entity e) { return 1 - e.Position.X; },
-            RefineToOne = true
+            SpecialCase = IsBaseTri, RefineLogic = BaseTriOrder, RefineToOne = true
         };
 
         public static ETargets RightMostTriBase = new ETargets()
         {
-            SpecialCase = delegate(Entity e) { return e is Hull; },
-            Archetypes = new Archetype[] { Archetype.CIRTriBase, Archetype.RunnerTriBase },
-            RefineLogic = delegate(Entity e) { return e.Position.X; },
-            RefineToOne = true
+            SpecialCase = IsBaseTri2, RefineLogic = BaseTriOrder2, RefineToOne = true
         };
 
         public static ETargets NearestCIRManned = new ETargets()
         {
-            Factions = new FactionType[] { FactionType.CIR, FactionType.Runners, FactionType.Player },
-            GetNearestTo = Host,
-            SpecialCase = delegate(Entity e) { return e is IMannable && ((IMannable)e).Occupant != null && ((IMannable)e).Occupant.Faction == FactionType.CIR; }
+            GetNearestTo = Host, SpecialCase = IsMannedDefaultFaction
         };
 
         public static ETargets Lighthouse = new ETargets()
         {
-            Archetypes = new Archetype[] { Archetype.FastTravelBeacon }
+            SpecialCase = IsLighthouse
         };
 
         public static ETargets Mohmil = new ETargets()
         {
-            SpecialCase = delegate(Entity e) { return e.ArchID == 13 && e.ArchetypeType == 6; }
+            TargetSpawn = "mohmil"
         };
 
         public static ETargets CityCenterLeft = new ETargets()
         {
-            EntityIDs = new[] { (ushort)KingdomAmbushMilestoneScript.CenterIDLeft }
+            SpecialCase = IsSaturnWheel, RefineLogic = SaturnWheelOrder, RefineToOne = true
         };
 
         public static ETargets CityCenterRight = new ETargets()
         {
-            EntityIDs = new[] { (ushort)KingdomAmbushMilestoneScript.CenterIDRight }
+            SpecialCase = IsSaturnWheel2, RefineLogic = SaturnWheelOrder2, RefineToOne = true
         };
 
         public static ETargets Schumacher = new ETargets()
         {
-            Archetypes = new[] { Archetype.IndustrialManBehindCounter },
-            CanTargetPendingRemoval = true
+            SpecialCase = e => e.Name == "Schumacher", CanTargetPendingRemoval = true
         };
 
         public static ETargets Sprint = new ETargets()
         {
-            Archetypes = new[] { Archetype.OutskirtPromenade, Archetype.OutskirtPromenade2, Archetype.OutskirtBunker },
-            CanTargetPendingRemoval = true
+            SpecialCase = e => e.Name == "Sprint Daison", CanTargetPendingRemoval = true
         };
 
         public static ETargets Swayson = new ETargets()
         {
-            Archetypes = new[] { Archetype.CasinoEmployee, Archetype.CasinoEmployee2 },
-            CanTargetPendingRemoval = true
+            SpecialCase = e => e.Name == "Swayson", CanTargetPendingRemoval = true
         };
 
         public static ETargets CenterMostStraightTrack = new ETargets()
         {
-            Archetypes = new[] { Archetype.TrackStraight },
-            RefineLogic = delegate(Entity e)
-            {
-                // Only track pieces with X strictly within 0.3 to 0.7 get a real score; the rest
-                // score -1. For example, X 0.6 and Y 0.8 give 0.3, and X 0.75 gives -1.
-                if (Math.Abs(e.Position.X - .5f) < .2f)
-                    return Math.Abs(e.Position.Y - .5f);
-                else return -1;
-            },
-            RefineToOne = true,
-            CanTargetPendingRemoval = true
+            SpecialCase = IsStraightTrackSegment, RefineLogic = TrackSegmentOrder, RefineToOne = true, CanTargetPendingRemoval = true
         };
 
         public static ETargets Top = new ETargets()
@@ -1700,472 +1205,281 @@ namespace CydeTia.Gameplay.EventSystem
 
         public static ETargets Skali = new ETargets()
         {
-            Archetypes = new[] { Archetype.RogueMerchant },
-            CanTargetPendingRemoval = true
+            TargetSpawn = "skali", CanTargetPendingRemoval = true
         };
 
         public static ETargets TrafficTower = new ETargets()
         {
-            Archetypes = new[] { Archetype.TrafficTower },
-            CanTargetPendingRemoval = true
+            SpecialCase = IsCityTrafficTower, CanTargetPendingRemoval = true
         };
 
         public static ETargets Mavenbolt = new ETargets()
         {
-            Archetypes = new[] { Archetype.OutskirtsStage, Archetype.StageLogo },
-            CanTargetPendingRemoval = true
+            TargetSpawn = "mavenbolt", CanTargetPendingRemoval = true
         };
 
         public static ETargets Yelos = new ETargets()
         {
-            Archetypes = new[] { Archetype.Monkey },
-            CanTargetPendingRemoval = true
+            TargetSpawn = "yelos", CanTargetPendingRemoval = true
         };
 
         public static ETargets Gunboat = new ETargets()
         {
-            Archetypes = new[] { Archetype.Gunboat },
+            SpecialCase = IsGunboat
         };
 
         public static ETargets NearestGunboat = new ETargets()
         {
-            Archetypes = Gunboat.Archetypes,
-            GetNearestTo = Players
+            SpecialCase = IsGunboat2, RefineLogic = GunboatOrder, GetNearestTo = Players
         };
 
-        /// <summary>
-        /// Excludes the Link selector. CanTargetPendingRemoval keeps dying talons in the candidate
-        /// set.
-        /// </summary>
         public static ETargets Talon = new ETargets()
         {
-            Archetypes = new[] { Archetype.Talon },
-            RefineLogic = delegate { return -1; },
-            CanTargetPendingRemoval = true,
-            Exclude = ETargets.Link
+            TargetSpawn = "talon", RefineLogic = delegate { return -1; }, CanTargetPendingRemoval = true, Exclude = ETargets.Link
         };
 
         public static ETargets TalonRecentlySpawned = new ETargets()
         {
-            Archetypes = new[] { Archetype.Talon },
-            RefineLogic = entityTimeRefine(5000L),
-            CanTargetPendingRemoval = true,
-            Exclude = ETargets.Link
+            TargetSpawn = "talon", RefineLogic = SpawnTime, CanTargetPendingRemoval = true, Exclude = ETargets.Link
         };
 
         public static ETargets TopSuper = new ETargets()
         {
-            Archetypes = new[] { Archetype.RunnerSuperEntity },
-            RefineLogic = delegate(Entity e)
-            {
-                // Negated Y, so the smallest Y scores highest. BottomSuper uses raw Y on the other
-                // archetype.
-                return -e.Position.Y;
-            },
-            RefineToOne = true
+            Factions = new FactionType[] { FactionType.Runners }, SpecialCase = IsSuper, RequiresAllFlags = true, RefineLogic = NegativeY, RefineToOne = true
         };
 
         public static ETargets BottomSuper = new ETargets()
         {
-            Archetypes = new[] { Archetype.CIRSuperEntity },
-            RefineLogic = delegate(Entity e)
-            {
-                return e.Position.Y;
-            },
-            RefineToOne = true
+            SpecialCase = IsCIRSuperEntity, RefineLogic = PositionY, RefineToOne = true
         };
 
         public static ETargets LeftSuper = new ETargets()
         {
-            Archetypes = new[] { Archetype.CIRSuperEntity },
-            RefineLogic = delegate(Entity e)
-            {
-                // Raw X favours the rightmost CIR super entity, and RightSuper negates X for the
-                // Runner one.
-                return e.Position.X;
-            },
-            RefineToOne = true
+            SpecialCase = IsCIRSuperEntity, RefineLogic = PositionX, RefineToOne = true
         };
 
         public static ETargets RightSuper = new ETargets()
         {
-            Archetypes = new[] { Archetype.RunnerSuperEntity },
-            RefineLogic = delegate(Entity e)
-            {
-                return -e.Position.X;
-            },
-            RefineToOne = true
+            Factions = new FactionType[] { FactionType.Runners }, SpecialCase = IsSuper, RequiresAllFlags = true, RefineLogic = NegativeX, RefineToOne = true
         };
 
         public static ETargets MiddleSuper = new ETargets()
         {
-            Archetypes = new[] { Archetype.CIRSuperEntity, Archetype.RunnerSuperEntity },
-            RefineLogic = delegate(Entity e)
-            {
-                // The distance from the centre point (0.5, 0.5, 0.5). For example, position (0.8,
-                // 0.5, 0.1) gives 0.5.
-                return (e.Position - new Vector3(.5f, .5f, .5f)).Length();
-            },
-            RefineToOne = true
+            SpecialCase = IsSuper, RefineLogic = e => e.Position2D.Length(), RefineToOne = true
         };
 
         public static ETargets Valkaros = new ETargets()
         {
-            Archetypes = new[] { Archetype.Valkaros }
+            SpecialCase = e => e.Name == "Valkaros"
         };
 
         public static ETargets CIRNonValkaros = new ETargets()
         {
-            Factions = new FactionType[] { FactionType.CIR },
-            Archetypes = new[] { Archetype.CityPiece, Archetype.Asteroid, Archetype.TrashLevelPieces, Archetype.AsteroidLevelPieces, Archetype.RunnerSuperEntity, Archetype.RunnerCarrier, Archetype.RunnerDrone, Archetype.RunnerTriBase }, SpecialCase = delegate(Entity e)
-            {
-                return !(e is Valkaros || e is China);
-            }
+            SpecialCase = IsDefaultFactionNonSuper
         };
 
         public static ETargets R1Recent = new ETargets()
         {
-            Archetypes = new[] { Archetype.R1 },
-            RefineLogic = entityTimeRefine(5000L)
+            TargetSpawn = "R1", RefineLogic = SpawnOrder
         };
         public static ETargets R2Recent = new ETargets()
         {
-            Archetypes = new[] { Archetype.R2 },
-            RefineLogic = entityTimeRefine(5000L)
+            TargetSpawn = "R2", RefineLogic = SpawnOrder2
         };
         public static ETargets R3Recent = new ETargets()
         {
-            Archetypes = new[] { Archetype.R3 },
-            RefineLogic = entityTimeRefine(5000L)
+            TargetSpawn = "R3", RefineLogic = SpawnOrder3
         };
         public static ETargets R4Recent = new ETargets()
         {
-            Archetypes = new[] { Archetype.R4 },
-            RefineLogic = entityTimeRefine(5000L)
+            TargetSpawn = "R4", RefineLogic = SpawnOrder4
         };
         public static ETargets R5Recent = new ETargets()
         {
-            Archetypes = new[] { Archetype.R5 },
-            RefineLogic = entityTimeRefine(5000L)
+            TargetSpawn = "R5", RefineLogic = SpawnOrder5
         };
         public static ETargets BEVORecent = new ETargets()
         {
-            Archetypes = new[] { Archetype.DVehicleX },
-            RefineLogic = entityTimeRefine(5000L)
+            SpecialCase = IsBull, RefineLogic = BullOrder
         };
         public static ETargets HunterRecent = new ETargets()
         {
-            Archetypes = new[] { Archetype.FVehicleX },
-            RefineLogic = entityTimeRefine(5000L)
+            SpecialCase = IsAiHunter, RefineLogic = HunterOrder
         };
 
-        /// <summary>
-        /// Every candidate scores the constant 1, and the sibling selectors use 2 to 6. The score
-        /// is the same across candidates, so the selectors differ only in that level.
-        /// </summary>
         public static ETargets Manned5Kill = new ETargets()
         {
-            Archetypes = new[] { Archetype.Fighter, Archetype.Racer },
-            SpecialCase = ETargets.Manned.SpecialCase,
-            RefineLogic = (entity) =>
-            {
-                return 1;
-            },
-
+            SpecialCase = IsMannedFive, RefineLogic = HasFiveKills
         };
         public static ETargets Manned10Kill = new ETargets()
         {
-            Archetypes = new[] { Archetype.Fighter, Archetype.Racer },
-            SpecialCase = ETargets.Manned.SpecialCase,
-            RefineLogic = (entity) =>
-            {
-                return 2;
-            },
-
+            SpecialCase = IsMannedTen, RefineLogic = HasTenKills
         };
         public static ETargets Manned15Kill = new ETargets()
         {
-            Archetypes = new[] { Archetype.Fighter, Archetype.Racer },
-            SpecialCase = ETargets.Manned.SpecialCase,
-            RefineLogic = (entity) =>
-            {
-                return 3;
-            },
-
+            SpecialCase = IsMannedFifteen, RefineLogic = HasFifteenKills
         };
         public static ETargets Manned20Kill = new ETargets()
         {
-            Archetypes = new[] { Archetype.Fighter, Archetype.Racer },
-            SpecialCase = ETargets.Manned.SpecialCase,
-            RefineLogic = (entity) =>
-            {
-                return 4;
-            },
-
+            SpecialCase = IsMannedTwenty, RefineLogic = HasTwentyKills
         };
         public static ETargets Manned25Kill = new ETargets()
         {
-            Archetypes = new[] { Archetype.Fighter, Archetype.Racer },
-            SpecialCase = ETargets.Manned.SpecialCase,
-            RefineLogic = (entity) =>
-            {
-                return 5;
-            },
-
+            SpecialCase = IsMannedTwentyFive, RefineLogic = HasTwentyFiveKills
         };
         public static ETargets Manned30Kill = new ETargets()
         {
-            Archetypes = new[] { Archetype.Fighter, Archetype.Racer },
-            SpecialCase = ETargets.Manned.SpecialCase,
-            RefineLogic = (entity) =>
-            {
-                return 6;
-            },
-
+            SpecialCase = IsMannedThirty, RefineLogic = HasThirtyKills
         };
 
         public static ETargets MannedHighestKills = new ETargets()
         {
-            Factions = new[] { FactionType.Runners, FactionType.CIR, FactionType.Player },
-            SpecialCase = ETargets.Manned.SpecialCase,
-            RefineLogic = delegate (Entity e ) { return ((IMannable)e).Occupant.Kills; },
-            RefineToOne = true
+            SpecialCase = IsMannedKills, RefineLogic = KillCountOrder, RefineToOne = true
         };
 
         public static ETargets MannedHighestKillsNonLocalPlayer = new ETargets()
         {
-            Factions = new[] { FactionType.Runners, FactionType.CIR, FactionType.Player },
-            SpecialCase = delegate(Entity e ){ return ((IMannable)e).Occupant != null && ((IMannable)e).Occupant.ID != Game.Me; },
-            RefineLogic = delegate (Entity e ) { return ((IMannable)e).Occupant.Kills; },
-            RefineToOne = true
+            SpecialCase = IsMannedOthers, RefineLogic = KillCountExcludingLocalOrder, RefineToOne = true
         };
 
         public static ETargets MannedLastKiller = new ETargets()
         {
-            Factions = new[] { FactionType.Runners, FactionType.CIR, FactionType.Player },
-            SpecialCase = ETargets.Manned.SpecialCase,
-            RefineLogic = delegate (Entity e ) { return ((IMannable)e).Occupant.ID == e.LastAttacker ? -1 : 0; },
-            RefineToOne = false
+            SpecialCase = IsMannedLastKill, RefineLogic = LastKillOrder, RefineToOne = false
         };
 
         public static ETargets Tower = new ETargets()
         {
-#pragma warning disable CS0612 // Type or member is obsolete
-            EntityIDs = new[] { MobaDisplayEqualizer.CIRTowerID, MobaDisplayEqualizer.RunnerTowerID }
-#pragma warning restore CS0612 // Type or member is obsolete
+            SpecialCase = IsMobaTower
         };
         public static ETargets CIRTower = new ETargets()
         {
-            EntityIDs = new[] { MobaDisplayEqualizer.CIRTowerID }
+            SpecialCase = IsCirMobaTower
         };
         public static ETargets RunnerTower = new ETargets()
         {
-            EntityIDs = new[] { MobaDisplayEqualizer.RunnerTowerID }
+            SpecialCase = IsRunnersMobaTower
         };
         public static ETargets CIRDronebee = new ETargets()
         {
-            Archetypes = new[] { Archetype.GlimmerBee }
+            SpecialCase = IsCirDronebee
         };
         public static ETargets RunnerDronebee = new ETargets()
         {
-            Archetypes = new[] { Archetype.AngelBee }
+            SpecialCase = IsRunnersDronebee
         };
         public static ETargets CIRDronebeeRecent = new ETargets()
         {
-            Archetypes = new[] { Archetype.GlimmerBee },
-            RefineLogic = entityTimeRefine(5000L)
+            SpecialCase = IsCirDronebee2, RefineLogic = CirDronebeeSpawnOrder
         };
         public static ETargets RunnerDronebeeRecent = new ETargets()
         {
-            Archetypes = new[] { Archetype.AngelBee },
-            RefineLogic = entityTimeRefine(5000L)
+            SpecialCase = IsRunnersDronebee2, RefineLogic = RunnersDronebeeSpawnOrder
         };
-        /// <summary>
-        /// The SpecialCase keeps only entities pending removal, which CanTargetPendingRemoval lets
-        /// through.
-        /// </summary>
         public static ETargets CIRDronebeeRecentDead = new ETargets()
         {
-            Archetypes = new[] { Archetype.GlimmerBee },
-            SpecialCase = delegate(Entity e)
-            {
-                return e.Pendingremoval;
-            },
-            RefineLogic = entityTimeRefine(5000L),
-            CanTargetPendingRemoval = true
+            SpecialCase = IsCirDronebee3, RefineLogic = CirDronebeeDeathOrder, CanTargetPendingRemoval = true
         };
         public static ETargets RunnerDronebeeRecentDead = new ETargets()
         {
-            Archetypes = new[] { Archetype.AngelBee },
-            SpecialCase = delegate(Entity e)
-            {
-                return e.Pendingremoval;
-            },
-            RefineLogic = entityTimeRefine(5000L),
-            CanTargetPendingRemoval = true
+            SpecialCase = IsRunnersDronebee3, RefineLogic = RunnersDronebeeDeathOrder, CanTargetPendingRemoval = true
         };
 
         public static ETargets MOBAAttach = new ETargets()
         {
-            SpecialCase = delegate(Entity e)
-            {
-                return e is MOBAAttachEntity;
-            }
+            SpecialCase = IsMobaAttachNode
         };
         public static ETargets MOBACollisions = new ETargets()
         {
-            SpecialCase = delegate(Entity e)
-            {
-                return e is MOBACollisionboard;
-            }
+            SpecialCase = IsMobaCollision
         };
 
         public static ETargets RunnerScow = new ETargets()
         {
-            SpecialCase = delegate(Entity e)
-            {
-                return e.Faction == FactionType.Runners && e.Archetype == Archetype.Scow;
-            }
+            SpecialCase = IsRunnersScow
         };
         public static ETargets CIRScow = new ETargets()
         {
-            SpecialCase = delegate(Entity e)
-            {
-                return e.Faction == FactionType.CIR && e.Archetype == Archetype.Scow;
-            }
+            SpecialCase = IsCirScow
         };
         public static ETargets RunnerScowStructures = new ETargets()
         {
-            SpecialCase = delegate(Entity e)
-            {
-                return e.Faction == FactionType.Runners && e is Hull && e.Archetype == Archetype.Scow;
-            }
+            SpecialCase = IsOwnedByRunnersScow
         };
         public static ETargets CIRScowStructures = new ETargets()
         {
-            SpecialCase = delegate(Entity e)
-            {
-                return e.Faction == FactionType.CIR && e is Hull && e.Archetype == Archetype.Scow;
-            }
+            SpecialCase = IsOwnedByCirScow
         };
-        /// <summary>
-        /// A Runner-faction entity with the CIRCarrier archetype. CIRCruiser is the mirror, a
-        /// CIR-faction RunnerCarrier.
-        /// </summary>
         public static ETargets RunnerCruiser = new ETargets()
         {
-            SpecialCase = delegate(Entity e)
-            {
-                return e.Faction == FactionType.Runners && e.Archetype == Archetype.CIRCarrier;
-            }
+            SpecialCase = IsRunnersHeavy
         };
         public static ETargets CIRCruiser = new ETargets()
         {
-            SpecialCase = delegate(Entity e)
-            {
-                return e.Faction == FactionType.CIR && e.Archetype == Archetype.RunnerCarrier;
-            }
+            SpecialCase = IsCirSleek
         };
         public static ETargets RunnerCruiserStructures = new ETargets()
         {
-            SpecialCase = delegate(Entity e)
-            {
-                return e.Faction == FactionType.Runners && e is Hull && e.Archetype == Archetype.CIRCarrier;
-            }
+            SpecialCase = IsOwnedByRunnersHeavy
         };
         public static ETargets CIRCruiserStructures = new ETargets()
         {
-            SpecialCase = delegate(Entity e)
-            {
-                return e.Faction == FactionType.CIR && e is Hull && e.Archetype == Archetype.RunnerCarrier;
-            }
+            SpecialCase = IsOwnedByCirSleek
         };
         public static ETargets RunnerGunboat = new ETargets()
         {
-            SpecialCase = delegate(Entity e)
-            {
-                return e.Faction == FactionType.Runners && e.Archetype == Archetype.Gunboat;
-            }
+            SpecialCase = IsRunnersGunboat
         };
         public static ETargets CIRGunboat = new ETargets()
         {
-            SpecialCase = delegate(Entity e)
-            {
-                return e.Faction == FactionType.CIR && e.Archetype == Archetype.Gunboat;
-            }
+            SpecialCase = IsCirGunboat
         };
         public static ETargets RunnerGunboatStructures = new ETargets()
         {
-            SpecialCase = delegate(Entity e)
-            {
-                return e.Faction == FactionType.Runners && e is Hull && e.Archetype == Archetype.Gunboat;
-            }
+            SpecialCase = IsOwnedByRunnersGunboat
         };
         public static ETargets CIRGunboatStructures = new ETargets()
         {
-            SpecialCase = delegate(Entity e)
-            {
-                return e.Faction == FactionType.CIR && e is Hull && e.Archetype == Archetype.Gunboat;
-            }
+            SpecialCase = IsOwnedByCirGunboat
         };
         public static ETargets CenterCrate = new ETargets()
         {
-            EntityIDs = new[] { (ushort)4 },
-            Archetypes = new[] { Archetype.Crate },
-            CanTargetPendingRemoval = true
+            EntityIDs = new[] { (ushort)4 }, CanTargetPendingRemoval = true
         };
         public static ETargets RunnerCrate = new ETargets()
         {
-            EntityIDs = new[] { (ushort)14, (ushort)15 },
-            Archetypes = new[] { Archetype.Crate },
-            CanTargetPendingRemoval = true
+            EntityIDs = new[] { (ushort)14, (ushort)15 }, TargetSpawn = "runnerCrate", CanTargetPendingRemoval = true
         };
         public static ETargets CIRCrate = new ETargets()
         {
-            EntityIDs = new[] { (ushort)16, (ushort)17 },
-            Archetypes = new[] { Archetype.Crate },
-            CanTargetPendingRemoval = true
+            EntityIDs = new[] { (ushort)16, (ushort)17 }, TargetSpawn = "cirCrate", CanTargetPendingRemoval = true
         };
         public static ETargets RunnerCrateRecent = new ETargets()
         {
-            EntityIDs = new[] { (ushort)14, (ushort)15 },
-            Archetypes = new[] { Archetype.Crate },
-            RefineLogic = entityTimeRefine(5000L)
+            EntityIDs = new[] { (ushort)14, (ushort)15 }, TargetSpawn = "runnerCrate", RefineLogic = GunboatSpawnOrder
         };
         public static ETargets CIRCrateRecent = new ETargets()
         {
-            EntityIDs = new[] { (ushort)16, (ushort)17 },
-            Archetypes = new[] { Archetype.Crate },
-            RefineLogic = entityTimeRefine(5000L)
+            EntityIDs = new[] { (ushort)16, (ushort)17 }, TargetSpawn = "cirCrate", RefineLogic = GunboatSpawnOrder2
         };
 
         public static ETargets CIRSage = new ETargets()
         {
-            EntityIDs = new[] { (ushort)17 },
-            Archetypes = new[] { Archetype.Sage }
+            EntityIDs = new[] { (ushort)17 }, TargetSpawn = "cirSage"
         };
 
         public static ETargets RunnerSage = new ETargets()
         {
-            EntityIDs = new[] { (ushort)7 },
-            Archetypes = new[] { Archetype.Sage }
+            EntityIDs = new[] { (ushort)7 }, TargetSpawn = "runnerSage"
         };
 
         public static ETargets CIRTowerCoreRecentDead = new ETargets()
         {
-            EntityIDs = new[] { MobaDisplayEqualizer.CIRTowerID },
-            RefineLogic = entityTimeRefine(3000L),
-            CanTargetPendingRemoval = true
+            SpecialCase = IsCirMobaTowerCore, RefineLogic = MobaTowerCoreDeathOrder, CanTargetPendingRemoval = true
         };
 
         public static ETargets CIRTowerStructuresNearDeadCore = new ETargets()
         {
-            SpecialCase = delegate(Entity e)
-            {
-                // A hull whose parent exists and is pending removal. The parent check comes first,
-                // so a root hull with no parent fails safely.
-                return e.Faction == FactionType.CIR && e is Hull && ((Hull)e).Parent != null && ((Hull)e).Parent.Pendingremoval == true;
-            }
+            SpecialCase = IsOwnedByCirMobaTower
         };
 
         public static ETargets RunnerTowerCoreRecentDead = new ETargets()
@@ -2471,22 +1785,22 @@ namespace CydeTia.Gameplay.EventSystem
 
         public static ETargets BaseRepulsor = new ETargets()
         {
-            Archetypes = new Archetype[] { Archetype.RepulsorCore }
+            SpecialCase = e => e.GetHull().ID == HullManager.Base_LargeRepulsor.ID
         };
        
         public static ETargets TutMercury = new ETargets()
         {
-            SpecialCase = delegate(Entity e) { return e is FirstMercuryMagcard; }
+            TargetSpawn = "tutMercury"
         };
 
         public static ETargets TutGhost = new ETargets()
         {
-            SpecialCase = delegate(Entity e) { return e is MagcardGauntlet; }
+            TargetSpawn = "tutGhost"
         };
 
         public static ETargets TutStrata = new ETargets()
         {
-            SpecialCase = delegate(Entity e) { return e is StrataMagcard; }
+            TargetSpawn = "tutStrata"
         };
 
         /// <summary>
