@@ -20,6 +20,7 @@ using CydeTia.Networking.Helpers;
 using CydeTia.Gameplay.Entities.Ships;
 using CydeTia.Gameplay.EventSystem;
 using CydeTia.Graphics.ThreeDimensional.ParticleSystem;
+using Particles = CydeTia.Graphics.ThreeDimensional.ParticleSystem.Particles;
 
 namespace CydeTia.GameStateManagement
 {
@@ -58,13 +59,12 @@ namespace CydeTia.GameStateManagement
 
             if (autoTransToAbility)
             {
-                // This runs once the pop-up has fully transitioned in. It selects grid cell
-                // [0][1], so it relies on the equipment info panel keeping that entry at that
-                // position.
+                // This runs once the pop-up has fully transitioned in, and opens the ability info
+                // of the equipment info panel.
                 if (EquipmentManager.EquipmentByID[id].ShouldAutoTransitionToAbilityInfo())
                     eqInspect.OnTransitionInCompleteLogic = new VoidDelegate(() =>
                     {
-                        ((UIGrid)((UIPanel)eqInspect.MainControl).ContainedControl).GridEntries[0][1].OnSelectLogic.Activate();
+                        (eqInspect.Body as UIEquipmentInfo).AbilityName.OnInspection();
                     });
             }
 
