@@ -16,9 +16,15 @@ namespace CydeTia.Gameplay.EventSystem
     public partial class ETargets
     {
         /// <summary>
-        /// Height of a lane in the arena layout. No selector in this file reads it.
+        /// Height of a lane in the arena layout.
         /// </summary>
         private const float MOBALaneHeight = 1250;
+
+        /// <summary>
+        /// The arena lane an entity stands in: -1 top, 0 middle, 1 bottom. The middle lane is
+        /// MOBALaneHeight tall around Y = 0.
+        /// </summary>
+        private static int MOBALane(Entity e) { return Math.Abs(e.Position2D.Y) <= MOBALaneHeight / 2 ? 0 : Math.Sign(e.Position2D.Y); }
 
         /// <summary>
         /// A tether pole is an entity whose hull is one of HullManager.TetherPoles.
@@ -206,11 +212,11 @@ namespace CydeTia.Gameplay.EventSystem
         };
         public static ETargets Arena = new ETargets()
         {
-            SpecialCase = IsArenaBaseHull
+            TargetSpawn = "arenaSuper"
         };
         public static ETargets ArenaFrame = new ETargets()
         {
-            Archetypes = new[] { Archetype.ArenaFrame }
+            SpecialCase = IsArenaBaseHull
         };
         public static ETargets ArenaBooth = new ETargets()
         {
@@ -272,13 +278,9 @@ namespace CydeTia.Gameplay.EventSystem
             TargetSpawn = "wave", RefineLogic = HitTime, RefineToOne = false
         };
 
-        /// <summary>
-        /// Fighter and Racer with no faction filter, so either side's ships match.
-        /// </summary>
         public static ETargets Wingmen = new ETargets()
         {
-            Archetypes = new Archetype[] { Archetype.Fighter, Archetype.Racer },
-            RefineLogic = delegate { return -1; }
+            Archetypes = new Archetype[] { Archetype.Fighter }, TargetSpawn = "wingmen", RefineLogic = delegate { return -1; }
         };
         public static ETargets Prospector = new ETargets()
         {
@@ -389,21 +391,9 @@ namespace CydeTia.Gameplay.EventSystem
             SpecialCase = IsTetherPoleHull
         };
 
-        /// <summary>
-        /// The constant score 1 is shared by every candidate. Entity ID 7 together with the
-        /// Neighbor type test narrows the candidates.
-        /// </summary>
         public static ETargets Neighbor = new ETargets()
         {
-            RefineLogic = delegate
-            {
-                return 1f;
-            },
-            EntityIDs = new[] { (ushort)7 },
-            SpecialCase = delegate(Entity e)
-            {
-                return e is Neighbor;
-            }
+            RefineLogic = delegate { return 1f; }, TargetSpawn = "neighbor"
         };
 
         public static ETargets RunnerCarrier = new ETargets()
@@ -623,15 +613,15 @@ namespace CydeTia.Gameplay.EventSystem
         };
         public static ETargets Rube = new ETargets()
         {
-            Archetypes = new Archetype[] { Archetype.Rube }
+            TargetSpawn = "rube"
         };
         public static ETargets Brungler = new ETargets()
         {
-            Archetypes = new Archetype[] { Archetype.Brungler }
+            TargetSpawn = "brungler"
         };
         public static ETargets Zapdose = new ETargets()
         {
-            Archetypes = new Archetype[] { Archetype.Zapdose }
+            TargetSpawn = "zapdose"
         };
         public static ETargets Enkidu = new ETargets()
         {
@@ -797,7 +787,7 @@ namespace CydeTia.Gameplay.EventSystem
         };
         public static ETargets PawPaw = new ETargets()
         {
-            Archetypes = new Archetype[] { Archetype.PawPaw }
+            TargetSpawn = "pawpaw"
         };
         public static ETargets Pipework = new ETargets()
         {
@@ -864,7 +854,7 @@ namespace CydeTia.Gameplay.EventSystem
         };
         public static ETargets CityPiece = new ETargets()
         {
-            SpecialCase = delegate(Entity e) { return e.ArchID == 1524; }
+            TargetSpawn = "citySuper"
         };
 
         public static ETargets Hermit = new ETargets()
@@ -919,7 +909,7 @@ namespace CydeTia.Gameplay.EventSystem
         };
         public static ETargets DvorakRep = new ETargets()
         {
-            SpecialCase = delegate(Entity e) { return e.ArchID == 8 && e.ArchetypeType == 6; }
+            TargetSpawn = "dvorakRep"
         };
         public static ETargets Jeffy = new ETargets()
         {
@@ -944,7 +934,7 @@ namespace CydeTia.Gameplay.EventSystem
         };
         public static ETargets BreakoutDanglers = new ETargets()
         {
-            SpecialCase = delegate(Entity e) { return e.ArchID == 1 && e.ArchetypeType == 304; }
+            TargetSpawn = "danglers"
         };
         public static ETargets AsteroidChaser = new ETargets()
         {
@@ -973,15 +963,12 @@ namespace CydeTia.Gameplay.EventSystem
         };
 
         /// <summary>
-        /// Keyed by the occupant's faction, not the entity's own faction. For example, the CIR
-        /// entry finds Other- or Player-faction ships seated by a CIR occupant.
+        /// Keyed by faction: the manned entities of that faction.
         /// </summary>
         public static Dictionary<FactionType, ETargets> MannedEntitiesByFaction = new Dictionary<FactionType, ETargets>()
         {
-            {FactionType.CIR, new ETargets() { Factions = new FactionType[] { FactionType.Other, FactionType.Player},
-                SpecialCase = (entity) => { return entity is IMannable && ((IMannable)entity).Occupant != null && ((IMannable)entity).Occupant.Faction == FactionType.CIR; } }},
-            {FactionType.Runners, new ETargets() { Factions = new FactionType[] { FactionType.Other, FactionType.Player},
-                SpecialCase = (entity) => { return entity is IMannable && ((IMannable)entity).Occupant != null && ((IMannable)entity).Occupant.Faction == FactionType.Runners; } }},
+            {FactionType.CIR, new ETargets() { SpecialCase = IsUnalignedManned }},
+            {FactionType.Runners, new ETargets() { SpecialCase = IsMannedRunner }},
         };
 
         public static ETargets Nyrceff = new ETargets()
@@ -1019,8 +1006,7 @@ namespace CydeTia.Gameplay.EventSystem
 
         public static ETargets TrenchPiece = new ETargets()
         {
-            EntityIDs = new ushort[] { 6 },
-            SpecialCase = delegate(Entity e) { return e.ArchID == 1506; }
+            TargetSpawn = "trenchRunSuper"
         };
 
         public static ETargets TrenchStart = new ETargets()
@@ -1030,7 +1016,7 @@ namespace CydeTia.Gameplay.EventSystem
 
         public static ETargets Vault = new ETargets()
         {
-            Archetypes = new[] { Archetype.Vault }
+            TargetSpawn = "vault"
         };
 
         public static ETargets Eagle5 = new ETargets()
@@ -1185,22 +1171,12 @@ namespace CydeTia.Gameplay.EventSystem
 
         public static ETargets Top = new ETargets()
         {
-            SpecialCase = delegate(Entity e)
-            {
-                // Top and Bottom split at Y 0.5 with strict comparisons, so an entity at exactly
-                // 0.5 matches neither.
-                return e.Position.Y < .5f;
-            },
-            CanTargetPendingRemoval = true
+            TargetSpawn = "top", CanTargetPendingRemoval = true
         };
 
         public static ETargets Bottom = new ETargets()
         {
-            SpecialCase = delegate(Entity e)
-            {
-                return e.Position.Y > .5f;
-            },
-            CanTargetPendingRemoval = true
+            TargetSpawn = "bottom", CanTargetPendingRemoval = true
         };
 
         public static ETargets Skali = new ETargets()
@@ -1484,303 +1460,202 @@ namespace CydeTia.Gameplay.EventSystem
 
         public static ETargets RunnerTowerCoreRecentDead = new ETargets()
         {
-            EntityIDs = new[] { MobaDisplayEqualizer.RunnerTowerID },
-            RefineLogic = entityTimeRefine(3000L),
-            CanTargetPendingRemoval = true
+            SpecialCase = e => e.GetHull().ID == HullManager.MobaTowerCore.ID && e.Faction.Type == FactionType.Runners, RefineLogic = MobaTowerCoreDeathOrder, CanTargetPendingRemoval = true
         };
 
         public static ETargets RunnerTowerStructuresNearDeadCore = new ETargets()
         {
-            SpecialCase = delegate(Entity e)
-            {
-                return e.Faction == FactionType.Runners && e is Hull && ((Hull)e).Parent != null && ((Hull)e).Parent.Pendingremoval == true;
-            }
+            SpecialCase = e => e.UIDofOwner != 0 && ClientManager.EByID[e.UIDofOwner].GetHull().ID == HullManager.MobaTower.ID && e.Faction.Type == FactionType.Runners
         };
 
-        /// <summary>
-        /// The SpecialCase admits only living entities, and RefineLogic scores those 0. The 2000 ms
-        /// time branch runs only for entities pending removal.
-        /// </summary>
         public static ETargets CIRTowerStructureDead = new ETargets()
         {
-            EntityIDs = new[] { MobaDisplayEqualizer.CIRTowerID },
-            Archetypes = LeftMostTriBase.Archetypes,
-            SpecialCase = delegate(Entity e)
-            {
-                return !e.Pendingremoval;
-            },
-            RefineLogic = delegate(Entity e)
-            {
-                if (e.Pendingremoval == false)
-                    return 0;
-                else return entityTimeRefine(2000L)(e);
-            },
-            CanTargetPendingRemoval = true
+            SpecialCase = IsOwnedByCirMobaTower, RefineLogic = delegate(Entity e) { if (e.IsPendingRemoval() == false) return 0; else return DeathTime(e); }, CanTargetPendingRemoval = true
         };
 
         public static ETargets CIRTowerCoreNearDeadStructure = new ETargets()
         {
-            SpecialCase = delegate(Entity e)
-            {
-                // Both the hull and its parent must still be living.
-                return e.Faction == FactionType.CIR && e.Pendingremoval == false && e is Hull && ((Hull)e).Parent != null && ((Hull)e).Parent.Pendingremoval == false;
-            }
+            SpecialCase = e => IsCirMobaTowerCore(e) && !e.IsPendingRemoval(), GetNearestTo = CIRTowerStructureDead, NearestMustBeLive = false
         };
 
         public static ETargets RunnerTowerStructureDead = new ETargets()
         {
-            EntityIDs = new[] { MobaDisplayEqualizer.RunnerTowerID },
-            Archetypes = LeftMostTriBase.Archetypes,
-            SpecialCase = delegate(Entity e)
-            {
-                return e.Pendingremoval == false;
-            },
-            RefineLogic = delegate(Entity e)
-            {
-                if (e.Pendingremoval == false)
-                    return 0;
-                else return entityTimeRefine(2000L)(e);
-            },
-            CanTargetPendingRemoval = true
+            SpecialCase = RunnerTowerStructuresNearDeadCore.SpecialCase, RefineLogic = delegate(Entity e) { if (e.IsPendingRemoval() == false) return 0; else return DeathTime(e); }, CanTargetPendingRemoval = true
         };
 
         public static ETargets RunnerTowerCoreNearDeadStructure = new ETargets()
         {
-            SpecialCase = delegate(Entity e)
-            {
-                return e.Faction == FactionType.Runners && e.Pendingremoval == false && e is Hull && ((Hull)e).Parent != null && ((Hull)e).Parent.Pendingremoval == false;
-            }
+            SpecialCase = e => RunnerTowerCoreRecentDead.SpecialCase(e) && !e.IsPendingRemoval(), GetNearestTo = RunnerTowerStructureDead, NearestMustBeLive = false
         };
 
-        /// <summary>
-        /// The CIR super entity scores -1. Everything else scores by the length of its rotational
-        /// velocity, for example (3, 4, 0) gives 5.
-        /// </summary>
         public static ETargets CIRNonAttachedNonSuper = new ETargets()
         {
-            RefineLogic = delegate(Entity e)
-            {
-                if (e.Archetype == Archetype.CIRSuperEntity)
-                    return -1;
-
-                return e.RotationalVelocity.Length();
-            }
+            Factions = new FactionType[] { FactionType.CIR }, SpecialCase = e => !e.IsAttached && !e.IsSuperEntity, RequiresAllFlags = true
         };
 
         public static ETargets RunnerNonAttachedNonSuper = new ETargets()
         {
-            RefineLogic = delegate(Entity e)
-            {
-                if (e.Archetype == Archetype.RunnerSuperEntity)
-                    return -1;
-
-                return e.RotationalVelocity.Length();
-            }
+            Factions = new FactionType[] { FactionType.Runners }, SpecialCase = e => !e.IsAttached && !e.IsSuperEntity, RequiresAllFlags = true
         };
 
         public static ETargets MobaBoss = new ETargets()
         {
-            Archetypes = new Archetype[] { Archetype.Valkaros, Archetype.China }
+            SpecialCase = e => IsManagementBody(e) || IsBull(e)
         };
 
         public static ETargets LastCaretakerSpawn = new ETargets()
         {
-            EntityIDs = new ushort[] { 6 },
-            SpecialCase = delegate(Entity e) { return e.ArchID == 1517; }
+            SpecialCase = IsBull, RefineLogic = BullOrder, RefineToOne = true
         };
 
         public static ETargets BottomTowersCIR = new ETargets()
         {
-            EntityIDs = new ushort[] { MobaDisplayEqualizer.cirTowerBottom },
+            SpecialCase = e => IsCirMobaTower(e) && MOBALane(e) == 1
         };
 
         public static ETargets MiddleTowersCIR = new ETargets()
         {
-            MasterTargetUIDs = new List<ushort>() { 9 },
-            SpecialCase = delegate(Entity e) { return e is Hull && ((Hull)e).Parent != null; }
+            SpecialCase = e => IsCirMobaTower(e) && MOBALane(e) == 0
         };
 
         public static ETargets TopTowersCIR = new ETargets()
         {
-            EntityIDs = new ushort[] { MobaDisplayEqualizer.cirTowerTop },
+            SpecialCase = e => IsCirMobaTower(e) && MOBALane(e) == -1
         };
 
         public static ETargets BottomTowersRunners = new ETargets()
         {
-            EntityIDs = new ushort[] { MobaDisplayEqualizer.runnerTowerBottom },
+            SpecialCase = e => IsRunnersMobaTower(e) && MOBALane(e) == 1
         };
 
         public static ETargets MiddleTowersRunners = new ETargets()
         {
-            MasterTargetUIDs = new List<ushort>() { 29 },
-            SpecialCase = delegate(Entity e) { return e is Hull && ((Hull)e).Parent != null; }
+            SpecialCase = e => IsRunnersMobaTower(e) && MOBALane(e) == 0
         };
 
         public static ETargets TopTowersRunners = new ETargets()
         {
-            EntityIDs = new ushort[] { MobaDisplayEqualizer.runnerTowerTop },
+            SpecialCase = e => IsRunnersMobaTower(e) && MOBALane(e) == -1
         };
 
         public static ETargets BottomOutpostStructuresCIR = new ETargets()
         {
-            TargetUIDs = new List<ushort>() { MobaDisplayEqualizer.cirBottomHull1UID, MobaDisplayEqualizer.cirBottomOutpostHead },
-            SpecialCase = delegate(Entity e) { return e is Hull; }
+            TargetSpawn = "outpost", Factions = new FactionType[] { FactionType.CIR }, SpecialCase = e => MOBALane(e) == 1, RequiresAllFlags = true
         };
 
         public static ETargets MiddleOutpostStructuresCIR = new ETargets()
         {
-            EntityIDs = new ushort[] { 13 },
-            Archetypes = new Archetype[] { Archetype.CIRCarrier, Archetype.CIROutpostHead },
-            SpecialCase = delegate(Entity e) { return e is Hull && ((Hull)e).Parent != null; }
+            TargetSpawn = "outpost", Factions = new FactionType[] { FactionType.CIR }, SpecialCase = e => MOBALane(e) == 0, RequiresAllFlags = true
         };
 
         public static ETargets TopOutpostStructuresCIR = new ETargets()
         {
-            TargetUIDs = new List<ushort>() { MobaDisplayEqualizer.cirTopOutpostHead },
-            SpecialCase = delegate(Entity e) { return e is Hull; }
+            TargetSpawn = "outpost", Factions = new FactionType[] { FactionType.CIR }, SpecialCase = e => MOBALane(e) == -1, RequiresAllFlags = true
         };
 
         public static ETargets BottomOutpostStructuresRunners = new ETargets()
         {
-            TargetUIDs = new List<ushort>() { MobaDisplayEqualizer.runnerBottomHull1UID, MobaDisplayEqualizer.runnerBottomOutpostHead },
-            SpecialCase = delegate(Entity e) { return e is Hull; }
+            TargetSpawn = "outpost", Factions = new FactionType[] { FactionType.Runners }, SpecialCase = e => MOBALane(e) == 1, RequiresAllFlags = true
         };
 
         public static ETargets MiddleOutpostStructuresRunners = new ETargets()
         {
-            EntityIDs = new ushort[] { 13 },
-            Archetypes = new Archetype[] { Archetype.RunnerCarrier, Archetype.RunnerOutpostHead },
-            SpecialCase = delegate(Entity e) { return e is Hull && ((Hull)e).Parent != null; }
+            TargetSpawn = "outpost", Factions = new FactionType[] { FactionType.Runners }, SpecialCase = e => MOBALane(e) == 0, RequiresAllFlags = true
         };
 
         public static ETargets TopOutpostStructuresRunners = new ETargets()
         {
-            TargetUIDs = new List<ushort>() { MobaDisplayEqualizer.runnerTopOutpostHead },
-            SpecialCase = delegate(Entity e) { return e is Hull; }
+            TargetSpawn = "outpost", Factions = new FactionType[] { FactionType.Runners }, SpecialCase = e => MOBALane(e) == -1, RequiresAllFlags = true
         };
 
         public static ETargets BottomFrontTowerCIR = new ETargets()
         {
-            EntityIDs = new ushort[] { MobaDisplayEqualizer.cirBottomFrontTower },
-            Archetypes = new Archetype[] { Archetype.CIRCarrier, Archetype.CIROutpostHead },
-            CheckValidSmart = true
+            TargetSpawn = "outpostSuper", Factions = new FactionType[] { FactionType.CIR }, SpecialCase = e => MOBALane(e) == 1, RequiresAllFlags = true, CheckValidSmart = true
         };
 
         public static ETargets MiddleFrontTowerCIR = new ETargets()
         {
-            EntityIDs = new ushort[] { MobaDisplayEqualizer.cirMiddleFrontTower },
-            Archetypes = new Archetype[] { Archetype.CIRCarrier, Archetype.CIROutpostHead },
-            CheckValidSmart = true
+            TargetSpawn = "outpostSuper", Factions = new FactionType[] { FactionType.CIR }, SpecialCase = e => MOBALane(e) == 0, RequiresAllFlags = true, CheckValidSmart = true
         };
 
         public static ETargets TopFrontTowerCIR = new ETargets()
         {
-            EntityIDs = new ushort[] { MobaDisplayEqualizer.cirTopFrontTower },
-            Archetypes = new Archetype[] { Archetype.CIRCarrier, Archetype.CIROutpostHead },
-            CheckValidSmart = true
+            TargetSpawn = "outpostSuper", Factions = new FactionType[] { FactionType.CIR }, SpecialCase = e => MOBALane(e) == -1, RequiresAllFlags = true, CheckValidSmart = true
         };
 
-        /// <summary>
-        /// This uses CIR archetypes with Runner tower IDs, as do the other Runner front-tower
-        /// selectors.
-        /// </summary>
         public static ETargets BottomFrontTowerRunners = new ETargets()
         {
-            EntityIDs = new ushort[] { MobaDisplayEqualizer.runnerBottomFrontTower },
-            Archetypes = new Archetype[] { Archetype.CIRCarrier, Archetype.CIROutpostHead },
-            CheckValidSmart = true
+            TargetSpawn = "outpostSuper", Factions = new FactionType[] { FactionType.Runners }, SpecialCase = e => MOBALane(e) == 1, RequiresAllFlags = true, CheckValidSmart = true
         };
 
         public static ETargets MiddleFrontTowerRunners = new ETargets()
         {
-            EntityIDs = new ushort[] { MobaDisplayEqualizer.runnerMiddleFrontTower },
-            Archetypes = new Archetype[] { Archetype.CIRCarrier, Archetype.CIROutpostHead },
-            CheckValidSmart = true
+            TargetSpawn = "outpostSuper", Factions = new FactionType[] { FactionType.Runners }, SpecialCase = e => MOBALane(e) == 0, RequiresAllFlags = true, CheckValidSmart = true
         };
 
         public static ETargets TopFrontTowerRunners = new ETargets()
         {
-            EntityIDs = new ushort[] { MobaDisplayEqualizer.runnerTopFrontTower },
-            Archetypes = new Archetype[] { Archetype.CIRCarrier, Archetype.CIROutpostHead },
-            CheckValidSmart = true
+            TargetSpawn = "outpostSuper", Factions = new FactionType[] { FactionType.Runners }, SpecialCase = e => MOBALane(e) == -1, RequiresAllFlags = true, CheckValidSmart = true
         };
 
-        /// <summary>
-        /// The "Living" variants drop CheckValidSmart and the archetype filter and only reject
-        /// entities pending removal.
-        /// </summary>
         public static ETargets BottomFrontTowerCIRLiving = new ETargets()
         {
-            EntityIDs = new ushort[] { MobaDisplayEqualizer.cirBottomFrontTower },
-            SpecialCase = delegate(Entity e) { return e.Pendingremoval == false; }
+            TargetSpawn = "outpostSuper", Factions = new FactionType[] { FactionType.CIR }, SpecialCase = e => MOBALane(e) == 1 && e.IsPendingRemoval() == false, RequiresAllFlags = true
         };
 
         public static ETargets MiddleFrontTowerCIRLiving = new ETargets()
         {
-            EntityIDs = new ushort[] { MobaDisplayEqualizer.cirMiddleFrontTower },
-            SpecialCase = delegate(Entity e) { return e.Pendingremoval == false; }
+            TargetSpawn = "outpostSuper", Factions = new FactionType[] { FactionType.CIR }, SpecialCase = e => MOBALane(e) == 0 && e.IsPendingRemoval() == false, RequiresAllFlags = true
         };
 
         public static ETargets TopFrontTowerCIRLiving = new ETargets()
         {
-            EntityIDs = new ushort[] { MobaDisplayEqualizer.cirTopFrontTower },
-            SpecialCase = delegate(Entity e) { return e.Pendingremoval == false; }
+            TargetSpawn = "outpostSuper", Factions = new FactionType[] { FactionType.CIR }, SpecialCase = e => MOBALane(e) == -1 && e.IsPendingRemoval() == false, RequiresAllFlags = true
         };
 
         public static ETargets BottomFrontTowerRunnersLiving = new ETargets()
         {
-            EntityIDs = new ushort[] { MobaDisplayEqualizer.runnerBottomFrontTower },
-            SpecialCase = delegate(Entity e) { return e.Pendingremoval == false; }
+            TargetSpawn = "outpostSuper", Factions = new FactionType[] { FactionType.Runners }, SpecialCase = e => MOBALane(e) == 1 && e.IsPendingRemoval() == false, RequiresAllFlags = true
         };
 
         public static ETargets MiddleFrontTowerRunnersLiving = new ETargets()
         {
-            EntityIDs = new ushort[] { MobaDisplayEqualizer.runnerMiddleFrontTower },
-            SpecialCase = delegate(Entity e) { return e.Pendingremoval == false; }
+            TargetSpawn = "outpostSuper", Factions = new FactionType[] { FactionType.Runners }, SpecialCase = e => MOBALane(e) == 0 && e.IsPendingRemoval() == false, RequiresAllFlags = true
         };
 
         public static ETargets TopFrontTowerRunnersLiving = new ETargets()
         {
-            EntityIDs = new ushort[] { MobaDisplayEqualizer.runnerTopFrontTower },
-            SpecialCase = delegate(Entity e) { return e.Pendingremoval == false; }
+            TargetSpawn = "outpostSuper", Factions = new FactionType[] { FactionType.Runners }, SpecialCase = e => MOBALane(e) == -1 && e.IsPendingRemoval() == false, RequiresAllFlags = true
         };
 
         public static ETargets AllCIROutposts = new ETargets()
         {
-            MasterTargetUIDs = new List<ushort>() { MobaDisplayEqualizer.cirBottomMaster, MobaDisplayEqualizer.cirMiddleMaster, MobaDisplayEqualizer.cirTopMaster },
-            SpecialCase = delegate(Entity e) { return e is Hull; }
+            TargetSpawn = "outpostSuper", Factions = new FactionType[] { FactionType.CIR }, RequiresAllFlags = true
         };
 
         public static ETargets AllRunnerOutposts = new ETargets()
         {
-            MasterTargetUIDs = new List<ushort>() { MobaDisplayEqualizer.runnerBottomMaster, MobaDisplayEqualizer.runnerMiddleMaster, MobaDisplayEqualizer.runnerTopMaster },
-            SpecialCase = delegate(Entity e) { return e is Hull; }
+            TargetSpawn = "outpostSuper", Factions = new FactionType[] { FactionType.Runners }, RequiresAllFlags = true
         };
 
         public static ETargets AllCIROutpostStructures = new ETargets()
         {
-            Archetypes = new Archetype[] { Archetype.CIRCarrier, Archetype.CIROutpostHead },
-            SpecialCase = delegate(Entity e) { return e is Hull; }
+            TargetSpawn = "outpost", Factions = new FactionType[] { FactionType.CIR }, RequiresAllFlags = true
         };
 
         public static ETargets AllRunnerOutpostStructures = new ETargets()
         {
-            Archetypes = new Archetype[] { Archetype.RunnerCarrier, Archetype.RunnerOutpostHead },
-            SpecialCase = delegate(Entity e) { return e is Hull; }
+            TargetSpawn = "outpost", Factions = new FactionType[] { FactionType.Runners }, RequiresAllFlags = true
         };
 
         public static ETargets LastHitCIROutpostStructure = new ETargets()
         {
-            MasterTargetUIDs = new List<ushort>() { MobaDisplayEqualizer.cirBottomMaster, MobaDisplayEqualizer.cirMiddleMaster, MobaDisplayEqualizer.cirTopMaster },
-            SpecialCase = delegate(Entity e) { return e is Hull; },
-            RefineLogic = delegate(Entity e) { return e.LastAttacker == Game.Me ? -1 : 0; }
+            TargetSpawn = "outpostSuper", Factions = new FactionType[] { FactionType.CIR }, RequiresAllFlags = true, RefineLogic = delegate(Entity e) { return e.LastHitterUID == ClientManager.LocalShip.UID ? -1 : 0; }
         };
 
         public static ETargets LastHitRunnerOutpostStructure = new ETargets()
         {
-            MasterTargetUIDs = new List<ushort>() { MobaDisplayEqualizer.runnerBottomMaster, MobaDisplayEqualizer.runnerMiddleMaster, MobaDisplayEqualizer.runnerTopMaster },
-            SpecialCase = delegate(Entity e) { return e is Hull; },
-            RefineLogic = delegate(Entity e) { return e.LastAttacker == Game.Me ? -1 : 0; }
+            TargetSpawn = "outpostSuper", Factions = new FactionType[] { FactionType.Runners }, RequiresAllFlags = true, RefineLogic = delegate(Entity e) { return e.LastHitterUID == ClientManager.LocalShip.UID ? -1 : 0; }
         };
 
         public static ETargets BaseRepulsor = new ETargets()
@@ -1803,14 +1678,9 @@ namespace CydeTia.Gameplay.EventSystem
             TargetSpawn = "tutStrata"
         };
 
-        /// <summary>
-        /// Keeps only UtilityScanner instances with exactly two beacon targets. Other
-        /// Scanner-archetype entities fail the type check.
-        /// </summary>
         public static ETargets ScannerWithBeacons = new ETargets()
         {
-            Archetypes = new Archetype[] { Archetype.Scanner },
-            SpecialCase = delegate(Entity e) { var scnr = e as UtilityScanner; return scnr != null && scnr.BeaconTargets.Count == 2; }
+            SpecialCase = e => IsScanner(e) && e.BeaconTargetUIDS.Count == 2
         };
     }
 }

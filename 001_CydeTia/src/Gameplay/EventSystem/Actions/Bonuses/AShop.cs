@@ -167,7 +167,7 @@ namespace CydeTia.Gameplay.EventSystem.Actions.Bonuses {
                 // Now that we know what slots are valid, weight them by number of slots...
                 List<EquipType> weightedPossibleEquipSlotOptions = new List<EquipType>();
                 for(int i = 0; i < possibleEquipSlotOptions.Count; ++i) {
-                    weightedPossibleEquipSlotOptions.AddMultiple(possibleEquipSlotOptions[i], activeHull.GetEquipSlotCapacity(possibleEquipSlotOptions[i]));
+                    weightedPossibleEquipSlotOptions.AddRange(Enumerable.Repeat(possibleEquipSlotOptions[i], activeHull.GetEquipSlotCapacity(possibleEquipSlotOptions[i])));
                 }
 
 
