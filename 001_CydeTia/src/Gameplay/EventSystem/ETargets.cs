@@ -100,8 +100,7 @@ namespace CydeTia.Gameplay.EventSystem
             SpecialCase = IsRunnersBonusPlayer2, RefineLogic = SpawnTime3
         };
         /// <summary>
-        /// Matches entity ID 0 alone, with no faction or archetype filter. Several hub selectors
-        /// below use the same ID, so this filter alone does not single out one kind of entity.
+        /// Matches entity ID 0 alone, with no faction or archetype filter.
         /// </summary>
         public static ETargets Replacement = new ETargets()
         {
@@ -332,8 +331,7 @@ namespace CydeTia.Gameplay.EventSystem
             Factions = new FactionType[] { FactionType.Runners }, RefineLogic = SpawnTime10, RefineToOne = true, Exclude = new ETargets(e => IsTetherPole(e) || IsTrailer(e))
         };
         /// <summary>
-        /// Excludes the Host selector, so Runner entities owned by ID 1 drop out unless they are
-        /// player-faction or pending removal.
+        /// Excludes the Host selector, so the local player's ship drops out.
         /// </summary>
         public static ETargets RunnersNonHost = new ETargets()
         {
@@ -563,7 +561,7 @@ namespace CydeTia.Gameplay.EventSystem
             Archetypes = FreeTurrets.Archetypes, SpecialCase = IsUnattached3, RequiresAllFlags = true, GetNearestTo = Host
         };
         /// <summary>
-        /// Shares Turrets' fields in the same way. Turrets has no Archetypes, so this copies null.
+        /// Shares Turrets' fields in the same way.
         /// </summary>
         public static ETargets NearestTurret = new ETargets()
         {
