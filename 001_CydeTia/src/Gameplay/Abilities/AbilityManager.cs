@@ -13,6 +13,20 @@ namespace CydeTia.Gameplay.Abilities
         #region Initializations
 
         /// <summary>
+        /// Builds the lookups, descriptions and equip rules around the ability templates (the
+        /// static fields of AbilityManager.defines.cs), then applies the saved ability names.
+        /// </summary>
+        public static void Initialize()
+        {
+            InitPrefixes();
+            InitializeAbilityDictionaries();
+            InitializeArchetypeSageAbilities();
+            SetAbilityDescriptions();
+            SetAbilityShouldEquipLogic();
+            LoadAbilityNames(ClientManager.Game.Content);
+        }
+
+        /// <summary>
         /// Builds both sage lookups from scratch, so calling it again replaces earlier contents.
         /// Every archetype given an ability should also get a button entry, or a button lookup for
         /// it will miss.
