@@ -42,6 +42,10 @@ using CydeTia.Gameplay.Abilities.SageAbilities;
 using CydeTia.Gameplay.Abilities.PassiveAbilities;
 using CydeTia.Gameplay.Abilities.PassiveAbilities.GenericPassives;
 using CydeTia.Gameplay.Abilities.RostrumAbilities;
+using CydeTia.Gameplay.Buffs;
+using CydeTia.Gameplay.Buffs.Enums;
+using CydeTia.Gameplay.Items;
+using CydeTia.Gameplay.Projectiles;
 namespace CydeTia.Gameplay.Abilities
 {
     public static partial class AbilityManager
@@ -472,455 +476,309 @@ namespace CydeTia.Gameplay.Abilities
         #endregion
 
         #region PassiveAbilities
-        public static Salvage Passive_Salvage = new Salvage();
-        public static DeadlyManuevers Passive_DeadlyManuevers = new DeadlyManuevers();
-        public static DeadlyBeacons Passive_DeadlyBeacons = new DeadlyBeacons();
-        public static TacticalWeaponsBoost Passive_TacticalWeaponsBoost = new TacticalWeaponsBoost();
-        public static FeignDeath Passive_FeignDeath = new FeignDeath();
-        public static MinorRepulsion Passive_MinorRepulsion = new MinorRepulsion();
-        public static AuxiliaryShielding Passive_AuxiliaryShielding = new AuxiliaryShielding();
-        public static ImplosiveDeath Passive_ImplosiveDeath = new ImplosiveDeath();
-        public static IgniteCore Passive_IgniteCore = new IgniteCore();
-        public static HeatWave Passive_HeatWave = new HeatWave();
-        public static EMP Passive_EMP = new EMP();
-        public static ArcingOverload Passive_ArcingOverload = new ArcingOverload();
-        public static ShedBeacons Passive_ShedBeacons = new ShedBeacons();
-        public static DumpPayload Passive_DumpPayload = new DumpPayload();
-        public static MigrateBeacons Passive_MigrateBeacons = new MigrateBeacons();
-        public static PiercingBeacons Passive_PiercingBeacons = new PiercingBeacons();
-        public static HarnessEnergy Passive_HarnessEnergy = new HarnessEnergy();
-        public static MagneticAttraction Passive_MagneticAttraction = new MagneticAttraction();
-        public static StationaryCloaking Passive_StationaryCloaking = new StationaryCloaking();
-        public static MinorDampeningField Passive_MinorDampeningField = new MinorDampeningField();
-        public static CriticalTimeLoop Passive_CriticalTimeLoop = new CriticalTimeLoop();
+        public static Salvage Passive_Salvage = new Salvage("Salvage", AbilityType.Passive, AbilityAlignment.Neutral, 0, 0, 0, 0, 0, 0, 0.1f, 1f);
+        public static DeadlyManuevers Passive_DeadlyManuevers = new DeadlyManuevers("Deadly Manuevers", AbilityType.Passive, AbilityAlignment.Neutral, 1.5f, 1000, 500, 1, 30, 20, "rocket", 0, 0, 0, 0, 0, 0);
+        public static DeadlyBeacons Passive_DeadlyBeacons = new DeadlyBeacons("Deadly Beacons", AbilityType.Passive, AbilityAlignment.Neutral, 0, 0, 0, 0, 0, 0, 25);
+        public static TacticalWeaponsBoost Passive_TacticalWeaponsBoost = new TacticalWeaponsBoost("Tactical Weapons Boost", AbilityType.Passive, AbilityAlignment.Neutral, 0, 0, 0, 0, 0, 0, 3);
+        public static FeignDeath Passive_FeignDeath = new FeignDeath("Feign Death", AbilityType.Passive, AbilityAlignment.Neutral, 60, 0, 0, 0, 0, 0);
+        public static MinorRepulsion Passive_MinorRepulsion = new MinorRepulsion("Minor Repulsion", AbilityType.Passive, AbilityAlignment.Neutral, 0, 0, 0, 0, 0, 0, 50);
+        public static AuxiliaryShielding Passive_AuxiliaryShielding = new AuxiliaryShielding("Auxiliary Shielding", AbilityType.Passive, AbilityAlignment.Neutral, 20, 0, 0, 0, 0, 0, 0.25f, 5);
+        public static ImplosiveDeath Passive_ImplosiveDeath = new ImplosiveDeath("Implosive Death", AbilityType.Passive, AbilityAlignment.Neutral, 0, 0, 0, 0, 0, 0, 500, 3, 0.1f);
+        public static IgniteCore Passive_IgniteCore = new IgniteCore("Ignite Core", AbilityType.Passive, AbilityAlignment.Neutral, 0, 0, 0, 0, 0, 0, 3, 0.1f);
+        public static HeatWave Passive_HeatWave = new HeatWave("Heat Wave", AbilityType.Passive, AbilityAlignment.Neutral, 10, 0, 0, 0, 0, 0, 500, 50, 25);
+        public static EMP Passive_EMP = new EMP("EMP", AbilityType.Passive, AbilityAlignment.Neutral, 10, 0, 0, 0, 0, 0, 500, 50, 25);
+        public static ArcingOverload Passive_ArcingOverload = new ArcingOverload("Arcing Overload", AbilityType.Passive, AbilityAlignment.Neutral, 0, 0, 0, 0, 0, 0, 500, 20, 10, 1, 0.5f);
+        public static ShedBeacons Passive_ShedBeacons = new ShedBeacons("Shed Beacons", AbilityType.Passive, AbilityAlignment.Neutral, 5, 0, 0, 0, 0, 0);
+        public static DumpPayload Passive_DumpPayload = new DumpPayload("Dump Payload", AbilityType.Passive, AbilityAlignment.Neutral, 1.5f, 1000, 500, 1, 30, 20, "rocket", 0, 0, 0, 0, 0, 0, 0.1f);
+        public static MigrateBeacons Passive_MigrateBeacons = new MigrateBeacons("Migrate Beacons", AbilityType.Passive, AbilityAlignment.Neutral, 0, 0, 0, 0, 0, 0);
+        public static PiercingBeacons Passive_PiercingBeacons = new PiercingBeacons("Piercing Beacons", AbilityType.Passive, AbilityAlignment.Neutral, 0, 0, 0, 0, 0, 0);
+        public static HarnessEnergy Passive_HarnessEnergy = new HarnessEnergy("Harness Energy", AbilityType.Passive, AbilityAlignment.Neutral, 10, 200, 300, 1, 0, 20, "orb", 0, 0, 0, 0, 0, 0);
+        public static MagneticAttraction Passive_MagneticAttraction = new MagneticAttraction("Magnetic Attraction", AbilityType.Passive, AbilityAlignment.Neutral, 0, 0, 0, 0, 0, 0, 50);
+        public static StationaryCloaking Passive_StationaryCloaking = new StationaryCloaking("Stationary Cloaking", AbilityAlignment.Neutral, 1, 1, 0, 5);
+        public static MinorDampeningField Passive_MinorDampeningField = new MinorDampeningField("Minor Dampening Field", AbilityType.Passive, AbilityAlignment.Neutral, 0, 0, 0, 0, 0, 0, 0.5f);
+        public static CriticalTimeLoop Passive_CriticalTimeLoop = new CriticalTimeLoop("Critical Time Loop", AbilityType.Passive, AbilityAlignment.Neutral, 120, 0, 0, 0, 0, 0);
         /// <summary>
         /// The field name and the type name differ. The field name is kept as it stands.
         /// </summary>
-        public static CaptureEnergy Passive_DEAD = new CaptureEnergy();
-        public static ReflectedDecoy Passive_ReflectedDecoy = new ReflectedDecoy();
-        public static ActiveLaserDefense Passive_ActiveLaserDefense = new ActiveLaserDefense();
-        public static ReplaySalvo Passive_ReplaySalvo = new ReplaySalvo();
-        public static ReactiveShielding Passive_ReactiveShielding = new ReactiveShielding();
-        public static ViolentImpulses Passive_ViolentImpulses = new ViolentImpulses();
-        public static DeceptiveWarheads Passive_DeceptiveWarheads = new DeceptiveWarheads();
-        public static HarvestMineCores Passive_HarvestMineCores = new HarvestMineCores();
-        public static PeriliumPhasing Passive_PeriliumPhasing = new PeriliumPhasing();
-        public static PredatorSystem Passive_PredatorSystem = new PredatorSystem();
-        public static OpportuneBlows Passive_OpportuneBlows = new OpportuneBlows();
-        public static KineticHarvest Passive_KineticHarvest = new KineticHarvest();
-        public static PersistentCloak Passive_PersistentCloak = new PersistentCloak();
+        public static CaptureEnergy Passive_DEAD = new CaptureEnergy("Capture Energy", AbilityType.Passive, AbilityAlignment.Neutral, 0, 0, 0, 0, 0, 0, 0.04f);
+        public static ReflectedDecoy Passive_ReflectedDecoy = new ReflectedDecoy("Reflected Decoy", AbilityType.Passive, AbilityAlignment.Neutral, 0, 0, 0, 0, 0, 0, 3);
+        public static ActiveLaserDefense Passive_ActiveLaserDefense = new ActiveLaserDefense("Active Laser Defense", AbilityType.Passive, AbilityAlignment.Neutral, 2, 0, 0, 0, 0, 0, 0.5f, 300);
+        public static ReplaySalvo Passive_ReplaySalvo = new ReplaySalvo("Replay Salvo", AbilityType.Passive, AbilityAlignment.Neutral, 1.5f, 1000, 500, 1, 30, 20, "rocket", 0, 0, 0, 0, 0, 0);
+        public static ReactiveShielding Passive_ReactiveShielding = new ReactiveShielding("Reactive Shielding", AbilityType.Passive, AbilityAlignment.Neutral, 0, 0, 0, 0, 0, 0);
+        public static ViolentImpulses Passive_ViolentImpulses = new ViolentImpulses("Violent Impulses", AbilityType.Passive, AbilityAlignment.Neutral, 0, 0, 0, 0, 0, 0, 0.01f);
+        public static DeceptiveWarheads Passive_DeceptiveWarheads = new DeceptiveWarheads("Deceptive Warheads", AbilityType.Passive, AbilityAlignment.Neutral, 0, 0, 0, 0, 0, 0, 0.25f);
+        public static HarvestMineCores Passive_HarvestMineCores = new HarvestMineCores("Harvest Mine Cores", AbilityType.Passive, AbilityAlignment.Neutral, 0, 0, 0, 0, 0, 0, 0.1f);
+        public static PeriliumPhasing Passive_PeriliumPhasing = new PeriliumPhasing("Perilium Phasing", AbilityAlignment.Neutral, 0.5f);
+        public static PredatorSystem Passive_PredatorSystem = new PredatorSystem("Predator System", AbilityAlignment.Neutral, 0.2f);
+        public static OpportuneBlows Passive_OpportuneBlows = new OpportuneBlows("Opportune Blows", AbilityAlignment.Neutral, 0.5f);
+        public static KineticHarvest Passive_KineticHarvest = new KineticHarvest("Kinetic Harvest", AbilityAlignment.Neutral, 3);
+        public static PersistentCloak Passive_PersistentCloak = new PersistentCloak("Persistent Cloak", AbilityType.Passive, AbilityAlignment.Neutral, 0, 0, 0, 0, 0, 0);
         /// <summary>
         /// The field name and the type name differ. The field name is kept as it stands.
         /// </summary>
-        public static SpiritLink Passive_SHARE = new SpiritLink();
-        public static AgileDeployment Passive_AgileDeployment = new AgileDeployment();
-        public static BattleHardenedDeployable Passive_BattleHardenedDeployables = new BattleHardenedDeployable();
-        public static DeployedEntityBuff Passive_DeployableAuxThrusters = new DeployedEntityBuff();
-        public static TopGun Passive_TopGun = new TopGun();
-        public static ProximityPlating Passive_ProximityPlating = new ProximityPlating();
-        public static RecycleBeacons Passive_RecycleBeacons = new RecycleBeacons();
-        public static ThermalConduction Passive_ThermalConduction = new ThermalConduction();
-        public static EmergencyPayload Passive_EmergencyPayload = new EmergencyPayload();
-        public static ResonantSaw Passive_ResonantSaw = new ResonantSaw();
-        public static Shroud Passive_Shroud = new Shroud();
-        public static Fortification Passive_Fortifications = new Fortification();
-        public static Continuity Passive_Continuity = new Continuity();
-        public static BouncePlating Passive_BouncePlating = new BouncePlating();
-        public static Battery Passive_Battery = new Battery();
-        public static SupportSystems Passive_SupportSystems = new SupportSystems();
-        public static Guardian Passive_Guardian = new Guardian();
-        public static HeatBleed Passive_HeatBleed = new HeatBleed();
-        public static Mothership Passive_Mothership = new Mothership();
-        public static StubbornThread Passive_StubbornThread = new StubbornThread();
-        public static PrismPlating Passive_PrismPlating = new PrismPlating();
-        public static ImpulseControl Passive_ImpulseControl = new ImpulseControl();
-        public static ArachnidWarheads Passive_ArachnidWarheads = new ArachnidWarheads();
+        public static SpiritLink Passive_SHARE = new SpiritLink("SHARE", 0.25f, 1000);
+        public static AgileDeployment Passive_AgileDeployment = new AgileDeployment("Agile Deployment", AbilityAlignment.Neutral, BuffManager.S_AgileDeployment, 0.2f);
+        public static BattleHardenedDeployable Passive_BattleHardenedDeployables = new BattleHardenedDeployable("Battle Hardened Deployables", 0.25f, BuffManager.S_BHD1, BuffManager.S_BHD2, BuffManager.S_BHD3);
+        public static DeployedEntityBuff Passive_DeployableAuxThrusters = new DeployedEntityBuff("Deployable Aux Thrusters", AbilityAlignment.Neutral, BuffManager.S_DeployableAuxThrusters, float.MaxValue);
+        public static TopGun Passive_TopGun = new TopGun("Top Gun", BuffManager.E_TopGun1, BuffManager.E_TopGun2, BuffManager.E_TopGun3, BuffManager.E_TopGun4, BuffManager.E_TopGun5, BuffManager.E_TopGun6, BuffManager.E_TopGun7);
+        public static ProximityPlating Passive_ProximityPlating = new ProximityPlating("Proximity Plating", AbilityAlignment.Neutral, 0.25f, 1000);
+        public static RecycleBeacons Passive_RecycleBeacons = new RecycleBeacons("Recycle Beacons", 0.25f);
+        public static ThermalConduction Passive_ThermalConduction = new ThermalConduction("Thermal Conduction", AbilityType.Passive, AbilityAlignment.Neutral, 0, 0, 0, 0, 0, 0, 500, 0.5f, 0.5f);
+        public static EmergencyPayload Passive_EmergencyPayload = new EmergencyPayload("Emergency Payload", 30);
+        public static ResonantSaw Passive_ResonantSaw = new ResonantSaw("Resonant Saw", AbilityType.Passive, AbilityAlignment.Neutral, 0, 0, 0, 0, 0, 0, 300, 5, 1, 5, 0.02f);
+        /// <summary>
+        /// One set of buffs per stack, up to ShroudStacks and FortificationStacks.
+        /// </summary>
+        public static Shroud Passive_Shroud = new Shroud("Shroud", 0.5f,
+            new Buff[] { BuffManager.E_ShroudBS, BuffManager.E_ShroudSiphon, BuffManager.E_ShroudAvoidance },
+            new Buff[] { BuffManager.E_ShroudBS, BuffManager.E_ShroudSiphon, BuffManager.E_ShroudAvoidance },
+            new Buff[] { BuffManager.E_ShroudBS, BuffManager.E_ShroudSiphon, BuffManager.E_ShroudAvoidance },
+            new Buff[] { BuffManager.E_ShroudBS, BuffManager.E_ShroudSiphon, BuffManager.E_ShroudAvoidance },
+            new Buff[] { BuffManager.E_ShroudBS, BuffManager.E_ShroudSiphon, BuffManager.E_ShroudAvoidance });
+        public static Fortification Passive_Fortifications = new Fortification("Fortifications", 0.1f,
+            new Buff[] { BuffManager.E_FortMitigate, BuffManager.E_FortAmp },
+            new Buff[] { BuffManager.E_FortMitigate, BuffManager.E_FortAmp },
+            new Buff[] { BuffManager.E_FortMitigate, BuffManager.E_FortAmp },
+            new Buff[] { BuffManager.E_FortMitigate, BuffManager.E_FortAmp },
+            new Buff[] { BuffManager.E_FortMitigate, BuffManager.E_FortAmp });
+        public static Continuity Passive_Continuity = new Continuity("Continuity", AbilityAlignment.Neutral, 0.25f, 1);
+        public static BouncePlating Passive_BouncePlating = new BouncePlating("Bounce Plating", AbilityAlignment.Neutral, 0.5f, 2, 1);
+        public static Battery Passive_Battery = new Battery("Battery", AbilityType.Passive, AbilityAlignment.Neutral, 0, 0, 0, 0, 0, 0, 500, 5, 0.5f);
+        public static SupportSystems Passive_SupportSystems = new SupportSystems("Support Systems", AbilityType.Passive, AbilityAlignment.Neutral, 0, 0, 0, 0, 0, 0, 500, 5, 0.5f);
+        public static Guardian Passive_Guardian = new Guardian("Guardian", AbilityType.Passive, AbilityAlignment.Neutral, 0, 0, 0, 0, 0, 0, 500, 0.9f);
+        public static HeatBleed Passive_HeatBleed = new HeatBleed("Heat Bleed", AbilityType.Passive, AbilityAlignment.Neutral, 0, 0, 0, 0, 0, 0, 500, 5, 0.5f);
+        public static Mothership Passive_Mothership = new Mothership("Mothership", 0.8f, 1.25f, 0.75f, 5);
+        public static StubbornThread Passive_StubbornThread = new StubbornThread("Stubborn Thread", AbilityType.Passive, AbilityAlignment.Neutral, 60, 0, 0, 0, 0, 0, 3);
+        public static PrismPlating Passive_PrismPlating = new PrismPlating("Prism Plating", AbilityAlignment.Neutral, 500, 0.25f);
+        public static ImpulseControl Passive_ImpulseControl = new ImpulseControl("Impulse Control", 0.5f, 1.25f);
+        public static ArachnidWarheads Passive_ArachnidWarheads = new ArachnidWarheads("Arachnid Warheads", 300, 1, 1, 50);
         /// <summary>
         /// Conditional-based passives share one class per effect. The delegate passed in decides
         /// when the effect applies, so two fields with the same condition are still separate
         /// instances.
         /// </summary>
-        public static ConditionalAmplifyDamage Passive_ImprovedPhotocell = new ConditionalAmplifyDamage(Conditional.OnRotating);
-        public static ConditionalAmplifyDamage Passive_AmplifyRig = new ConditionalAmplifyDamage(Conditional.OnMoving);
-        public static ConditionalAmplifyDamage Passive_LaserAmp = new ConditionalAmplifyDamage(Conditional.OnFireLaser);
-        public static ConditionalAmplifyDamage Passive_MeleeAmp = new ConditionalAmplifyDamage(Conditional.OnMelee);
-        public static ConditionalAmplifyDamage Passive_AEAmp = new ConditionalAmplifyDamage(Conditional.OnFireAE);
-        public static ConditionalAmplifyDamage Passive_DamageAmp = new ConditionalAmplifyDamage(delegate(Entity caster, Entity target)
-                                                                                                {
-                                                                                                    // Any IDamagable target qualifies, so this applies
-                                                                                                    // to all damage, whatever the source.
-                                                                                                    return target is IDamagable;
-                                                                                                });
-        public static ConditionalAmplifyDamage Passive_AdvancedDamageAmp = new ConditionalAmplifyDamage(delegate(Entity caster, Entity target)
-                                                                                                        {
-                                                                                                            // Same IDamagable condition as Passive_DamageAmp,
-                                                                                                            // but a separate instance, so the two can be tuned
-                                                                                                            // independently.
-                                                                                                            return target is IDamagable;
-                                                                                                        }); 
-        public static ConditionalAmplifyDamage Passive_AdvancedLaserAmp = new ConditionalAmplifyDamage(Conditional.OnFireLaser);
-        public static ConditionalAmplifyDamage Passive_AdvancedAEAmp = new ConditionalAmplifyDamage(Conditional.OnFireAE); 
-        public static ConditionalAmplifyDamage Passive_Ultimamp = new ConditionalAmplifyDamage(Conditional.OnFireProjectile);
-        public static ConditionalEfficiency Passive_EfficientManuevers = new ConditionalEfficiency(Conditional.OnRotating);
-        public static ConditionalEfficiency Passive_EfficientCannon = new ConditionalEfficiency(Conditional.OnMoving);
-        public static ConditionalEfficiency Passive_OptimizedRig = new ConditionalEfficiency(Conditional.OnFireLaser);
-        public static ConditionalEfficiency Passive_EfficientHostility = new ConditionalEfficiency(Conditional.OnFireProjectile);
+        public static ConditionalAmplifyDamage Passive_ImprovedPhotocell = new ConditionalAmplifyDamage("Improved Photocell", AbilityAlignment.Neutral, Conditional.OnFireLaser, 1.1f);
+        public static ConditionalAmplifyDamage Passive_AmplifyRig = new ConditionalAmplifyDamage("Amplify Rig", AbilityAlignment.Neutral, Conditional.OnMiningRig, 1.1f);
+        public static ConditionalAmplifyDamage Passive_LaserAmp = new ConditionalAmplifyDamage("Laser Amp", AbilityAlignment.Neutral, Conditional.OnFireLaser, 1.1f);
+        public static ConditionalAmplifyDamage Passive_MeleeAmp = new ConditionalAmplifyDamage("Melee Amp", AbilityAlignment.Neutral, Conditional.OnMelee, 1.1f);
+        public static ConditionalAmplifyDamage Passive_AEAmp = new ConditionalAmplifyDamage("AE Amp", AbilityAlignment.Neutral, Conditional.OnFireAE, 1.1f);
+        public static ConditionalAmplifyDamage Passive_DamageAmp = new ConditionalAmplifyDamage("Damage Amp", AbilityAlignment.Neutral, Conditional.OnDealDamage, 1.05f);
         /// <summary>
-        /// Plating instances are keyed by the Conditional passed in. Several fields share the same
-        /// condition here.
+        /// Same condition as Passive_DamageAmp, but a separate instance, so the two can be tuned
+        /// independently.
         /// </summary>
-        public static ConditionalPlating Passive_AdvancedAntiMinePlating = new ConditionalPlating(Conditional.OnMineDamage);
-        public static ConditionalPlating Passive_AdvancedAvoidancePlating = new ConditionalPlating(Conditional.OnProjectileDamage);
-        public static ConditionalPlating Passive_MirroredPlating = new ConditionalPlating(Conditional.OnEnergyWeaponDamage);
-        public static ConditionalPlating Passive_AntiMinePlating = new ConditionalPlating(Conditional.OnMineDamage);
-        public static ConditionalPlating Passive_AvoidancePlating = new ConditionalPlating(Conditional.OnProjectileDamage);
-        public static ConditionalPlating Passive_AntiProjectilePlating = new ConditionalPlating(Conditional.OnProjectileDamage);
-        public static ConditionalPlating Passive_MeleePlating = new ConditionalPlating(Conditional.OnMineDamage);
-        public static ConditionalPlating Passive_AdvancedMeleePlating = new ConditionalPlating(Conditional.OnMineDamage);
+        public static ConditionalAmplifyDamage Passive_AdvancedDamageAmp = new ConditionalAmplifyDamage("Advanced Damage Amp", AbilityAlignment.Neutral, Conditional.OnDealDamage, 1.1f);
+        public static ConditionalAmplifyDamage Passive_AdvancedLaserAmp = new ConditionalAmplifyDamage("Advanced Laser Amp", AbilityAlignment.Neutral, Conditional.OnFireLaser, 1.2f);
+        public static ConditionalAmplifyDamage Passive_AdvancedAEAmp = new ConditionalAmplifyDamage("Advanced AE Amp", AbilityAlignment.Neutral, Conditional.OnFireAE, 1.2f);
+        public static ConditionalAmplifyDamage Passive_Ultimamp = new ConditionalAmplifyDamage("Ultimamp", AbilityAlignment.Neutral, Conditional.OnFireAE, 1.3f);
         /// <summary>
-        /// Each ModEffectStat is tied to one BaseHull.Stat through its constructor.
+        /// A negative multiplier inverts the cost: Efficient Manuevers gives back half of it.
         /// </summary>
-        public static ModEffectStat Passive_HeatDeflectPlating = new ModEffectStat(BaseHull.Stat.HeatGain);
-        public static ModEffectStat Passive_InsulatedPerlite = new ModEffectStat(BaseHull.Stat.HeatGain);
-        public static ModEffectStat Passive_InsulatedPlating = new ModEffectStat(BaseHull.Stat.HeatGain);
-        public static ModEffectStat Passive_ResistivePlating = new ModEffectStat(BaseHull.Stat.HeatGain);
-        public static ModEffectStat Passive_Ohmwrecker = new ModEffectStat(BaseHull.Stat.EnergyCost);
-        public static ModEffectStat Passive_GroundPlating = new ModEffectStat(BaseHull.Stat.CollisionSiphon);
-        public static ConditionalQuicken Passive_QuickenCannon = new ConditionalQuicken(Conditional.OnMoving);
-        public static ConditionalQuicken Passive_QuickenRig = new ConditionalQuicken(Conditional.OnRotating);
-        public static ConditionalQuicken Passive_RapidRockets = new ConditionalQuicken(Conditional.OnFireProjectile);
-        public static ConditionalQuicken Passive_RapidGyros = new ConditionalQuicken(Conditional.OnFireLaser);
-        public static ConditionalQuicken Passive_RapidImpulses = new ConditionalQuicken(Conditional.OnMelee);
-        public static ConditionalQuicken Passive_MinorQuicken = new ConditionalQuicken(Conditional.LowHUD);
-        public static ConditionalQuicken Passive_HostileQuicken = new ConditionalQuicken(Conditional.InCombat);
-        public static ConditionalQuicken Passive_MercurialMineCores = new ConditionalQuicken(Conditional.OnFireMine);
-        public static ConditionalQuicken Passive_Amplifier = new ConditionalQuicken(Conditional.OnBuff);
-        public static ConditionalQuicken Passive_AuxProjectors = new ConditionalQuicken(Conditional.OnApplySystemDebuff);
-        public static ConditionalLifeSiphon Passive_SiphonRig = new ConditionalLifeSiphon(Conditional.OnFireLaser);
-        public static ConditionalLifeSiphon Passive_SiphonWarheads = new ConditionalLifeSiphon(Conditional.OnFireProjectile);
-        public static ConditionalLifeSiphon Passive_SiphonMineCores = new ConditionalLifeSiphon(Conditional.OnFireMine);
-        public static ConditionalOnDamageDebuff Passive_GrapplingStrikes = new ConditionalOnDamageDebuff(Conditional.OnMelee);
-        public static ConditionalOnDamageDebuff Passive_DampeningStrikes = new ConditionalOnDamageDebuff(Conditional.OnFireLaser);
+        public static ConditionalEfficiency Passive_EfficientManuevers = new ConditionalEfficiency("Efficient Manuevers", AbilityAlignment.Neutral, Conditional.OnMoving, -0.5f);
+        public static ConditionalEfficiency Passive_EfficientCannon = new ConditionalEfficiency("Efficient Cannon", AbilityAlignment.Neutral, Conditional.OnFixedCannon, 0.75f);
+        public static ConditionalEfficiency Passive_OptimizedRig = new ConditionalEfficiency("Optimized Rig", AbilityAlignment.Neutral, Conditional.OnMiningRig, 0.75f);
+        public static ConditionalEfficiency Passive_EfficientHostility = new ConditionalEfficiency("Efficient Hostility", AbilityAlignment.Neutral, Conditional.InCombat, 0.9f);
+        public static ConditionalPlating Passive_AdvancedAntiMinePlating = new ConditionalPlating("Advanced Anti Mine Plating", AbilityAlignment.Neutral, Conditional.OnFireMine, 0.5f);
+        public static ConditionalPlating Passive_AdvancedAvoidancePlating = new ConditionalPlating("Advanced Avoidance Plating", AbilityAlignment.Neutral, Conditional.OnFireAE, 0.5f);
+        public static ConditionalPlating Passive_MirroredPlating = new ConditionalPlating("Mirrored Plating", AbilityAlignment.Neutral, Conditional.OnFireLaser, 0.75f);
+        public static ConditionalPlating Passive_AntiMinePlating = new ConditionalPlating("Anti Mine Plating", AbilityAlignment.Neutral, Conditional.OnFireMine, 0.75f);
+        public static ConditionalPlating Passive_AvoidancePlating = new ConditionalPlating("Avoidance Plating", AbilityAlignment.Neutral, Conditional.OnFireAE, 0.75f);
+        public static ConditionalPlating Passive_AntiProjectilePlating = new ConditionalPlating("Anti Projectile Plating", AbilityAlignment.Neutral, Conditional.OnProjectileDamage, 0.75f);
+        public static ConditionalPlating Passive_MeleePlating = new ConditionalPlating("Melee Plating", AbilityAlignment.Neutral, Conditional.OnMelee, 0.75f);
+        public static ConditionalPlating Passive_AdvancedMeleePlating = new ConditionalPlating("Advanced Melee Plating", AbilityAlignment.Neutral, Conditional.OnMelee, 0.5f);
+        /// <summary>
+        /// Each ModEffectStat scales what external sources add to one stat.
+        /// </summary>
+        public static ModEffectStat Passive_HeatDeflectPlating = new ModEffectStat("Heat Deflect Plating", AbilityAlignment.Neutral, StatType.Heat, true, 0.75f);
+        public static ModEffectStat Passive_InsulatedPerlite = new ModEffectStat("Insulated Perlite", AbilityAlignment.Neutral, StatType.Heat, true, 0.75f);
+        public static ModEffectStat Passive_InsulatedPlating = new ModEffectStat("Insulated Plating", AbilityAlignment.Neutral, StatType.Heat, true, 0.5f);
+        public static ModEffectStat Passive_ResistivePlating = new ModEffectStat("Resistive Plating", AbilityAlignment.Neutral, StatType.Energy, true, 0.75f);
+        public static ModEffectStat Passive_Ohmwrecker = new ModEffectStat("Ohmwrecker", AbilityAlignment.Neutral, StatType.Energy, true, 0.75f);
+        public static ModEffectStat Passive_GroundPlating = new ModEffectStat("Ground Plating", AbilityAlignment.Neutral, StatType.Energy, true, 0.5f);
+        public static ConditionalQuicken Passive_QuickenCannon = new ConditionalQuicken("Quicken Cannon", AbilityAlignment.Neutral, Conditional.OnFixedCannon, 0.1f);
+        public static ConditionalQuicken Passive_QuickenRig = new ConditionalQuicken("Quicken Rig", AbilityAlignment.Neutral, Conditional.OnMiningRig, 0.1f);
+        public static ConditionalQuicken Passive_RapidRockets = new ConditionalQuicken("Rapid Rockets", AbilityAlignment.Neutral, Conditional.OnFireProjectile, 0.1f);
+        public static ConditionalQuicken Passive_RapidGyros = new ConditionalQuicken("Rapid Gyros", AbilityAlignment.Neutral, Conditional.OnMoving, 0.1f);
+        public static ConditionalQuicken Passive_RapidImpulses = new ConditionalQuicken("Rapid Impulses", AbilityAlignment.Neutral, Conditional.OnImpulse, 0.1f);
+        public static ConditionalQuicken Passive_MinorQuicken = new ConditionalQuicken("Minor Quicken", AbilityAlignment.Neutral, Conditional.OnDealDamage, 0.05f);
+        public static ConditionalQuicken Passive_HostileQuicken = new ConditionalQuicken("Hostile Quicken", AbilityAlignment.Neutral, Conditional.InCombat, 0.1f);
+        public static ConditionalQuicken Passive_MercurialMineCores = new ConditionalQuicken("Mercurial Mine Cores", AbilityAlignment.Neutral, Conditional.OnFireMine, 0.1f);
+        public static ConditionalQuicken Passive_Amplifier = new ConditionalQuicken("Amplifier", AbilityAlignment.Neutral, Conditional.OnSage, 0.1f);
+        public static ConditionalQuicken Passive_AuxProjectors = new ConditionalQuicken("Aux Projectors", AbilityAlignment.Neutral, Conditional.OnHologram, 0.1f);
+        public static ConditionalLifeSiphon Passive_SiphonRig = new ConditionalLifeSiphon("Siphon Rig", AbilityAlignment.Neutral, Conditional.OnMelee, 0.1f);
+        public static ConditionalLifeSiphon Passive_SiphonWarheads = new ConditionalLifeSiphon("Siphon Warheads", AbilityAlignment.Neutral, Conditional.OnFireProjectile, 0.1f);
+        public static ConditionalLifeSiphon Passive_SiphonMineCores = new ConditionalLifeSiphon("Siphon Mine Cores", AbilityAlignment.Neutral, Conditional.OnFireMine, 0.1f);
+        public static ConditionalOnDamageDebuff Passive_GrapplingStrikes = new ConditionalOnDamageDebuff("Grappling Strikes", AbilityAlignment.Neutral, Conditional.OnMelee, TargetConditional.IsNotWObject, false, 0, 1, 0, BuffManager.G_GrappleChain);
+        public static ConditionalOnDamageDebuff Passive_DampeningStrikes = new ConditionalOnDamageDebuff("Dampening Strikes", AbilityAlignment.Neutral, Conditional.OnMelee, TargetConditional.IsNotWObject, false, 0, 2, 0, BuffManager.F_Light);
         /// <summary>
         /// Triggers on either projectile fire or melee. The combined condition is true when either
         /// test passes.
         /// </summary>
-        public static ConditionalOnDamageDebuff Passive_PiercingStrikes = new ConditionalOnDamageDebuff(delegate (Entity caster, Entity target) { return Conditional.OnFireProjectile(caster, target) || Conditional.OnMelee(caster, target); });
-        public static ConditionalOnDamageDebuff Passive_DampeningWarheads = new ConditionalOnDamageDebuff(Conditional.OnFireProjectile);
-        public static ConditionalOnDamageDebuff Passive_DampeningMineCores = new ConditionalOnDamageDebuff(Conditional.OnFireMine);
-        public static ConditionalOnDamageDebuff Passive_DisablingMineCores = new ConditionalOnDamageDebuff(Conditional.OnFireMine);
-        public static ConditionalOnDamageDebuff Passive_CorrosiveStrikes = new ConditionalOnDamageDebuff(Conditional.OnMelee);
-        public static ConditionalOnDamageDebuff Passive_ScrambleShields = new ConditionalOnDamageDebuff(Conditional.OnFireMine);
-        public static ConditionalOnDamageBuff Passive_MobileCannon = new ConditionalOnDamageBuff(Conditional.OnMoving);
-        public static ConditionalOnDamageBuff Passive_ZealShielding = new ConditionalOnDamageBuff(Conditional.InCombat);
-        public static ConditionalOnTakeDamageBuff Passive_EscapeThrusters = new ConditionalOnTakeDamageBuff(Conditional.LowHUD);
+        public static ConditionalOnDamageDebuff Passive_PiercingStrikes = new ConditionalOnDamageDebuff("Piercing Strikes", AbilityAlignment.Neutral, delegate (Ability ability) { return Conditional.OnFireProjectile(ability) || Conditional.OnMelee(ability); }, TargetConditional.IsNotWObject, true, 0, 2, 0, BuffManager.DSN_VeryLight_MediumSpread_WithFade);
+        public static ConditionalOnDamageDebuff Passive_DampeningWarheads = new ConditionalOnDamageDebuff("Dampening Warheads", AbilityAlignment.Neutral, Conditional.OnFireProjectile, TargetConditional.IsNotWObject, false, 0, 2, 0, BuffManager.F_VeryLight);
+        public static ConditionalOnDamageDebuff Passive_DampeningMineCores = new ConditionalOnDamageDebuff("Dampening Mine Cores", AbilityAlignment.Neutral, Conditional.OnFireMine, TargetConditional.IsNotWObject, false, 0, 2, 0, BuffManager.F_Light);
+        public static ConditionalOnDamageDebuff Passive_DisablingMineCores = new ConditionalOnDamageDebuff("Disabling Mine Cores", AbilityAlignment.Neutral, Conditional.OnFireMine, TargetConditional.IsNotWObject, false, 0, 1, 100, BuffManager.State_Disable);
+        public static ConditionalOnDamageDebuff Passive_CorrosiveStrikes = new ConditionalOnDamageDebuff("Corrosive Strikes", AbilityAlignment.Neutral, Conditional.OnMelee, TargetConditional.IsNotWObject, false, 0, 1, 50, BuffManager.E_Corrode);
+        public static ConditionalOnDamageDebuff Passive_ScrambleShields = new ConditionalOnDamageDebuff("Scramble Shields", AbilityAlignment.Neutral, Conditional.OnFireMine, TargetConditional.IsNotWObject, false, 0, 1, 50, BuffManager.S_ScrambleShields);
+        public static ConditionalOnDamageBuff Passive_MobileCannon = new ConditionalOnDamageBuff("Mobile Cannon", AbilityAlignment.Neutral, Conditional.OnFixedCannon, false, 1, 1, BuffManager.S_MobilityEnhanceLight);
         /// <summary>
-        /// The Stat argument decides which statistic the speed-based regeneration feeds.
+        /// Duration / cooldown gives the stack count: 6 / 2 = ZealShieldStacks.
         /// </summary>
-        public static SpeedBasedStatRegen Passive_StellarWindFunnels = new SpeedBasedStatRegen(Stat.ProjectileDamage);
-        public static SpeedBasedStatRegen Passive_SteadfastShielding = new SpeedBasedStatRegen(Stat.ShieldRegen);
-        public static SpeedBasedStatRegen Passive_VentilationSystem = new SpeedBasedStatRegen(Stat.HeatDampening);
-        public static SpeedBasedStatRegen Passive_AgileShielding = new SpeedBasedStatRegen(Stat.ShieldRegen);
-        public static SpeedBasedStatRegen Passive_StellarShielding = new SpeedBasedStatRegen(Stat.ShieldRegen);
+        public static ConditionalOnDamageBuff Passive_ZealShielding = new ConditionalOnDamageBuff("Zeal Shielding", AbilityAlignment.Neutral, Conditional.OnMelee, false, 2, 6, BuffManager.E_ZealShielding);
+        public static ConditionalOnTakeDamageBuff Passive_EscapeThrusters = new ConditionalOnTakeDamageBuff("Escape Thrusters", AbilityAlignment.Neutral, Conditional.OnDealDamage, false, 1, 1, 0, BuffManager.S_MobilityEnhanceLight);
+        /// <summary>
+        /// The stat argument decides which statistic the speed-based regeneration feeds.
+        /// </summary>
+        public static SpeedBasedStatRegen Passive_StellarWindFunnels = new SpeedBasedStatRegen("Stellar Wind Funnels", AbilityAlignment.Neutral, StatType.Energy, 0, 1, 100);
+        public static SpeedBasedStatRegen Passive_SteadfastShielding = new SpeedBasedStatRegen("Steadfast Shielding", AbilityAlignment.Neutral, StatType.Shield, 1, 0, 100);
+        public static SpeedBasedStatRegen Passive_VentilationSystem = new SpeedBasedStatRegen("Ventilation System", AbilityAlignment.Neutral, StatType.Heat, 0, 1, 100);
+        public static SpeedBasedStatRegen Passive_AgileShielding = new SpeedBasedStatRegen("Agile Shielding", AbilityAlignment.Neutral, StatType.Shield, 0, 1, 100);
+        public static SpeedBasedStatRegen Passive_StellarShielding = new SpeedBasedStatRegen("Stellar Shielding", AbilityAlignment.Neutral, StatType.Shield, 0.5f, 1, 100);
         /// <summary>
         /// The trailing comment and the 0.75 argument are both kept here as they stand.
         /// </summary>
-        public static StatBasedPeriodicBuff Passive_HeatFlash = new StatBasedPeriodicBuff(Stat.HeatGain, .75f); //25% chance
-        public static StatShielding Passive_EnergyShield = new StatShielding(Stat.EnergyRegen);
-        public static StatShielding Passive_AbsorbantShield = new StatShielding(Stat.CollisionSiphon);
-        public static StatShielding Passive_ThermalShield = new StatShielding(Stat.HeatDampening);
-        public static StatShielding Passive_UnstableBarrier = new StatShielding(Stat.KillReward);
-        public static StatDamageBoost Passive_WeaponizedExhaust = new StatDamageBoost(Stat.ProjectileDamage);
-        public static StatDamageBoost Passive_Overkill = new StatDamageBoost(Stat.HeatDampening);
-        public static StatDamageBoost Passive_DICE = new StatDamageBoost(Stat.LaserDamage);
-        public static StatRegenReroute Passive_Overcharger = new StatRegenReroute(Stat.EnergyRegen);
-        public static StatRegenReroute Passive_ThermalCircuits = new StatRegenReroute(Stat.HeatDampening);
+        public static StatBasedPeriodicBuff Passive_HeatFlash = new StatBasedPeriodicBuff("Heat Flash", StatType.Heat, 4, BuffManager.S_HeatFlash, .75f); //25% chance
+        public static StatShielding Passive_EnergyShield = new StatShielding("Energy Shield", StatType.Energy, 0.25f, 1);
+        public static StatShielding Passive_AbsorbantShield = new StatShielding("Absorbant Shield", StatType.Energy, 0, 0.25f, false);
+        public static StatShielding Passive_ThermalShield = new StatShielding("Thermal Shield", StatType.Heat, 0.25f, 1);
+        public static StatShielding Passive_UnstableBarrier = new StatShielding("Unstable Barrier", StatType.Energy, 0.25f, 0.1f, true, false, true);
+        public static StatDamageBoost Passive_WeaponizedExhaust = new StatDamageBoost("Weaponized Exhaust", StatType.Heat, 0.1f, 0.1f);
+        public static StatDamageBoost Passive_Overkill = new StatDamageBoost("Overkill", StatType.Energy, 0.15f, 0, true, false, true);
+        public static StatDamageBoost Passive_DICE = new StatDamageBoost("DICE", StatType.Energy, 0, 0.1f, false);
+        public static StatRegenReroute Passive_Overcharger = new StatRegenReroute("Overcharger", StatType.Energy, StatType.Energy, 1f, SubStatType.Regen, true);
         /// <summary>
-        /// The next six passives all use an IDamagable target test. They differ only in which Stat
-        /// they affect: HeatGain, EnergyCost or ShieldDamage.
+        /// The ratio is stored negative: energy regen taken as cooling.
         /// </summary>
-        public static ConditionalDamageStat Passive_ThermalWarheads = new ConditionalDamageStat(delegate(Entity caster, Entity target)
-                                                                                                {
-                                                                                                    return target is IDamagable;
-                                                                                                }, Stat.HeatGain);
-        public static ConditionalDamageStat Passive_ThermalMineCores = new ConditionalDamageStat(delegate(Entity caster, Entity target)
-                                                                                                {
-                                                                                                    return target is IDamagable;
-                                                                                                }, Stat.HeatGain);
-        public static ConditionalDamageStat Passive_SappingWarheads = new ConditionalDamageStat(delegate(Entity caster, Entity target)
-                                                                                                {
-                                                                                                    return target is IDamagable;
-                                                                                                }, Stat.EnergyCost);
-        public static ConditionalDamageStat Passive_SappingMineCores = new ConditionalDamageStat(delegate(Entity caster, Entity target)
-                                                                                                    {
-                                                                                                        return target is IDamagable;
-                                                                                                    }, Stat.EnergyCost); 
-        public static ConditionalDamageStat Passive_ChargedWarheads = new ConditionalDamageStat(delegate(Entity caster, Entity target)
-                                                                                                 {
-                                                                                                     return target is IDamagable;
-                                                                                                 }, Stat.ShieldDamage); 
-        public static ConditionalDamageStat Passive_ChargedMineCores = new ConditionalDamageStat(delegate(Entity caster, Entity target)
-                                                                                                    {
-                                                                                                        return target is IDamagable;
-                                                                                                    }, Stat.ShieldDamage); 
-        public static ConditionalDamageStat Passive_FocusedBeams = new ConditionalDamageStat(Conditional.OnFireLaser, Stat.LaserDamage);
+        public static StatRegenReroute Passive_ThermalCircuits = new StatRegenReroute("Thermal Circuits", StatType.Energy, StatType.Heat, -0.25f);
+        /// <summary>
+        /// Sapping ratios are negative (energy taken), charged ratios positive (energy given).
+        /// </summary>
+        public static ConditionalDamageStat Passive_ThermalWarheads = new ConditionalDamageStat("Thermal Warheads", AbilityAlignment.Neutral, Conditional.OnFireProjectile, StatType.Heat, 0.2f);
+        public static ConditionalDamageStat Passive_ThermalMineCores = new ConditionalDamageStat("Thermal Mine Cores", AbilityAlignment.Neutral, Conditional.OnFireMine, StatType.Heat, 0.2f);
+        public static ConditionalDamageStat Passive_SappingWarheads = new ConditionalDamageStat("Sapping Warheads", AbilityAlignment.Neutral, Conditional.OnFireProjectile, StatType.Energy, -0.2f);
+        public static ConditionalDamageStat Passive_SappingMineCores = new ConditionalDamageStat("Sapping Mine Cores", AbilityAlignment.Neutral, Conditional.OnFireMine, StatType.Energy, -0.2f);
+        public static ConditionalDamageStat Passive_ChargedWarheads = new ConditionalDamageStat("Charged Warheads", AbilityAlignment.Neutral, Conditional.OnFireProjectile, StatType.Energy, 0.2f);
+        public static ConditionalDamageStat Passive_ChargedMineCores = new ConditionalDamageStat("Charged Mine Cores", AbilityAlignment.Neutral, Conditional.OnFireMine, StatType.Energy, 0.2f);
+        public static ConditionalDamageStat Passive_FocusedBeams = new ConditionalDamageStat("Focused Beams", AbilityAlignment.Neutral, Conditional.OnFireLaser, StatType.Heat, 0.1f);
 
         /// <summary>
-        /// Projectile enhancements pair a fire condition with a delegate. The delegate changes the
-        /// projectile directly, so the changes apply to the projectile being fired.
+        /// Projectile enhancements pair a fire condition with a hit effect and/or a delegate that
+        /// changes the projectile being fired.
         /// </summary>
-        public static ConditionalProjectileEnhancement Passive_EmpoweredWarheads = new ConditionalProjectileEnhancement(Conditional.OnFireProjectile,  delegate(Projectile projectile)
+        public static ConditionalProjectileEnhancement Passive_EmpoweredWarheads = new ConditionalProjectileEnhancement("Empowered Warheads", AbilityAlignment.Neutral, Conditional.OnFireProjectile, null, delegate(Projectile projectile)
                                                                                                                         {
                                                                                                                             // Mines are excluded even though the trigger fires
                                                                                                                             // on projectiles. The mine-only variants further
                                                                                                                             // down handle them instead.
-                                                                                                                            if (!projectile.IsAbility(AbilityType.Mine))
+                                                                                                                            if (!projectile.IsMine)
                                                                                                                             {
                                                                                                                                     // The damage > 0 guard keeps zero-damage and healing
                                                                                                                                     // projectiles from being scaled.
                                                                                                                                     if (projectile.Damage > 0)
                                                                                                                                         projectile.Damage = projectile.Damage * (1 + AbilityManager.EmpoweredWarheadsDamageRatio);
                                                                                                                             }
-                                                                                                                        });
-        public static ConditionalProjectileEnhancement Passive_AdvancedThermalWarheads = new ConditionalProjectileEnhancement(Conditional.OnFireProjectile, delegate(Projectile projectile)
-                                                                                                                              {
-                                                                                                                                  if (!projectile.IsAbility(AbilityType.Mine))
-                                                                                                                                  {
-                                                                                                                                      if (projectile.Damage > 0)
-                                                                                                                                          projectile.Heat = Conditional.OnHeatFlashFire(1);
-                                                                                                                                  }
-                                                                                                                              });
-        public static ConditionalProjectileEnhancement Passive_EmpoweredMineCores = new ConditionalProjectileEnhancement(Conditional.OnFireMine, delegate(Projectile projectile)
+                                                                                                                        }, null);
+        public static ConditionalProjectileEnhancement Passive_AdvancedThermalWarheads = new ConditionalProjectileEnhancement("Advanced Thermal Warheads", AbilityAlignment.Neutral, Conditional.OnFireProjectile, ThermalEnvelopeOnHit, null, null);
+        public static ConditionalProjectileEnhancement Passive_EmpoweredMineCores = new ConditionalProjectileEnhancement("Empowered Mine Cores", AbilityAlignment.Neutral, Conditional.OnFireMine, null, delegate(Projectile projectile)
                                                                                                                                 {
                                                                                                                                     // The trigger is OnFireMine, but the delegate checks
                                                                                                                                     // the mine type again. The enhancement therefore
                                                                                                                                     // only changes projectiles that are actually mines.
-                                                                                                                                    if (projectile.IsAbility(AbilityType.Mine))
+                                                                                                                                    if (projectile.IsMine)
                                                                                                                                     {
                                                                                                                                         if (projectile.Damage > 0)
                                                                                                                                             projectile.Damage = projectile.Damage * (1 + AbilityManager.EmpoweredMineCoresDamageRatio);
-
-                                                                                                                                        // This line sits outside the damage check. The
-                                                                                                                                        // energy cost is rescaled for every mine, including
-                                                                                                                                        // zero-damage ones.
-                                                                                                                                        projectile.EnergyCost = projectile.EnergyCost * (1 - AbilityManager.EmpoweredMineCoresEnergyRatio);
                                                                                                                                     }
-                                                                                                                                });
+                                                                                                                                }, null);
         /// <summary>
-        /// Mine counterpart of Passive_AdvancedThermalWarheads. It also replaces Heat rather than
-        /// adding to it.
+        /// The advanced variants add their hit effect at 1.5 times the base passive's ratio.
         /// </summary>
-        public static ConditionalProjectileEnhancement Passive_AdvancedThermalMineCores = new ConditionalProjectileEnhancement(Conditional.OnFireMine, delegate(Projectile projectile)
-                                                                                                                                      {
-                                                                                                                                          if (projectile.IsAbility(AbilityType.Mine))
-                                                                                                                                          {
-                                                                                                                                              if (projectile.Damage > 0)
-                                                                                                                                                  projectile.Heat = Conditional.OnHeatFlashFire(1f);
-                                                                                                                                          }
-                                                                                                                                      });
-        public static ConditionalProjectileEnhancement Passive_AdvancedSappingWarheads = new ConditionalProjectileEnhancement(Conditional.OnFireProjectile, delegate(Projectile projectile)
-                                                                                                                              {
-                                                                                                                                  if (!projectile.IsAbility(AbilityType.Mine))
-                                                                                                                                  {
-                                                                                                                                      if (projectile.Damage > 0)
-                                                                                                                                          projectile.EnergyCost = 1;
-                                                                                                                                  }
-                                                                                                                              });
-        public static ConditionalProjectileEnhancement Passive_AdvancedChargedWarheads = new ConditionalProjectileEnhancement(Conditional.OnFireProjectile, delegate(Projectile projectile)
-                                                                                                                              {
-                                                                                                                                  if (!projectile.IsAbility(AbilityType.Mine))
-                                                                                                                                  {
-                                                                                                                                      if (projectile.Damage > 0)
-                                                                                                                                          projectile.Charged = true;
-                                                                                                                                  }
-                                                                                                                              });
-        public static ConditionalProjectileEnhancement Passive_AdvancedSappingMineCores = new ConditionalProjectileEnhancement(Conditional.OnFireMine, delegate(Projectile projectile)
-                                                                                                                                      {
-                                                                                                                                          if (projectile.IsAbility(AbilityType.Mine))
-                                                                                                                                          {
-                                                                                                                                              if (projectile.Damage > 0)
-                                                                                                                                                  projectile.EnergyCost = 1;
-                                                                                                                                          }
-                                                                                                                                      });
-        public static ConditionalProjectileEnhancement Passive_AdvancedChargedMineCores = new ConditionalProjectileEnhancement(Conditional.OnFireMine, delegate(Projectile projectile)
-                                                                                                                                      {
-                                                                                                                                          if (projectile.IsAbility(AbilityType.Mine))
-                                                                                                                                          {
-                                                                                                                                              if (projectile.Damage > 0)
-                                                                                                                                                  projectile.Charged = true;
-                                                                                                                                          }
-                                                                                                                                      });
+        public static ConditionalProjectileEnhancement Passive_AdvancedThermalMineCores = new ConditionalProjectileEnhancement("Advanced Thermal Mine Cores", AbilityAlignment.Neutral, Conditional.OnFireMine, HeatCondenserOnHit, null, null);
+        public static ConditionalProjectileEnhancement Passive_AdvancedSappingWarheads = new ConditionalProjectileEnhancement("Advanced Sapping Warheads", AbilityAlignment.Neutral, Conditional.OnFireProjectile, EnergyRetardantsOnHit, null, null);
+        public static ConditionalProjectileEnhancement Passive_AdvancedChargedWarheads = new ConditionalProjectileEnhancement("Advanced Charged Warheads", AbilityAlignment.Neutral, Conditional.OnFireProjectile, EnergyAcceleratorsOnHit, null, null);
+        public static ConditionalProjectileEnhancement Passive_AdvancedSappingMineCores = new ConditionalProjectileEnhancement("Advanced Sapping Mine Cores", AbilityAlignment.Neutral, Conditional.OnFireMine, EnergyDampenersOnHit, null, null);
+        public static ConditionalProjectileEnhancement Passive_AdvancedChargedMineCores = new ConditionalProjectileEnhancement("Advanced Charged Mine Cores", AbilityAlignment.Neutral, Conditional.OnFireMine, EnergyConductorsOnHit, null, null);
         /// <summary>
-        /// Only non-mine projectiles are converted. For mines, Passive_SubtractionModule does the
-        /// flip with its own colour.
+        /// Heals the owner MendingPayloadHealAmount for every projectile fired by a payload ability.
         /// </summary>
-        public static ConditionalProjectileEnhancement Passive_MendingPayloads = new ConditionalProjectileEnhancement(Conditional.OnFireProjectile, delegate (Projectile projectile)
-        {
-            if (!projectile.IsAbility(AbilityType.Mine))
-            {
-                // Only small hits are converted into heals. A 4-damage shot becomes a 4-point
-                // heal. A 6-damage shot is left alone, because 6 is above MendingPayloadHealAmount
-                // (5). Zero and negative damage are skipped, so a shot that already heals is not
-                // flipped back.
-                if (projectile.Damage > 0 && projectile.Damage <= MendingPayloadHealAmount)
-                {
-                    // Healing is expressed as negative damage. The IsHealing flag and the beacon
-                    // colour below are set together with the sign, so all three stay consistent.
-                    projectile.Damage = projectile.Damage * -1;
-                    projectile.IsHealing = true;
-                    projectile.BeaconColor = Constants.MendingPayloadColor;
-                }
-            }
-        });
+        public static ConditionalProjectileEnhancement Passive_MendingPayloads = new ConditionalProjectileEnhancement("Mending Payloads", AbilityAlignment.Neutral, MultiplicationHealsValid, null, MultiplicationHealsOnProjectile, null);
         /// <summary>
-        /// The mine modules below have no mine-type check of their own. They rely entirely on the
-        /// OnFireMine condition.
+        /// The math modules act on the hits of caster math abilities: Addition adds
+        /// AdditionModuleDamage, Division siphons DivisionModuleSiphon energy, Subtraction heals
+        /// SubtractionModuleHeal and Multiplication splashes within MultiplicationModuleRange.
         /// </summary>
-        public static ConditionalProjectileEnhancement Passive_AdditionModule = new ConditionalProjectileEnhancement(Conditional.OnFireMine, delegate (Projectile projectile)
-         {
-             // Unconditional addition, so a zero-damage mine gains 30 damage. A -10 healing mine
-             // becomes +20.
-             projectile.Damage += AdditionModuleDamage;
-         });
-        public static ConditionalProjectileEnhancement Passive_DivisionModule = new ConditionalProjectileEnhancement(Conditional.OnFireMine, delegate (Projectile projectile)
-         {
-             // Mines with zero or negative damage get no extra energy cost.
-             if (projectile.Damage > 0)
-             {
-                 projectile.EnergyCost += DivisionModuleSiphon;
-             }
-         });
-
+        public static ConditionalProjectileEnhancement Passive_AdditionModule = new ConditionalProjectileEnhancement("Addition Module", AbilityAlignment.Neutral, EntropicHitscansValid, EntropicHitscansOnHit, null, null);
+        public static ConditionalProjectileEnhancement Passive_DivisionModule = new ConditionalProjectileEnhancement("Division Module", AbilityAlignment.Neutral, EntropicEnergySuckerValid, EntropicEnergySuckerOnHit, null, null);
+        public static ConditionalProjectileEnhancement Passive_SubtractionModule = new ConditionalProjectileEnhancement("Subtraction Module", AbilityAlignment.Neutral, EntropicBulletVampirismValid, EntropicBulletVampirismOnHit, null, null);
+        public static ConditionalProjectileEnhancement Passive_MultiplicationModule = new ConditionalProjectileEnhancement("Multiplication Module", AbilityAlignment.Neutral, EntropicMultiplicationValid, EntropicMultiplicationOnHit, null, null);
         /// <summary>
-        /// When several mine modules are active, the result depends on which one runs first. Take a
-        /// 20-damage mine. Addition then Subtraction gives -(20 + 30) = -50. Subtraction then
-        /// Addition gives -20 + 30 = 10. Division adds its cost only while damage is still
-        /// positive.
+        /// The chance to add a beacon is damage / threshold: every mine hit adds one.
         /// </summary>
-        public static ConditionalProjectileEnhancement Passive_SubtractionModule = new ConditionalProjectileEnhancement(Conditional.OnFireMine, delegate (Projectile projectile)
-        {
-            // Unlike Passive_MendingPayloads, there is no damage check here. The sign flips on
-            // every mine this applies to. A 20-damage mine becomes -20. If the damage is already
-            // negative it becomes positive again.
-            projectile.Damage = projectile.Damage * -1;
-            projectile.IsHealing = true;
-            projectile.BeaconColor = Constants.MendingMineColor;
-        });
-        public static ConditionalProjectileEnhancement Passive_MultiplicationModule = new ConditionalProjectileEnhancement(Conditional.OnFireMine, delegate (Projectile projectile)
-        {
-            // No lower bound is applied here. A BeaconEffectRange below 250 ends up negative after
-            // the subtraction.
-            projectile.BeaconEffectRange -= MultiplicationModuleRange;
-            // Scales whatever damage the mine has at this point. A healing (negative) mine keeps
-            // its sign and is halved in size.
-            projectile.Damage = projectile.Damage * MultiplicationModuleDamageRatio;
-        });
-        public static ConditionalBeaconOnDamage Passive_GeminiMineCores = new ConditionalBeaconOnDamage(Conditional.OnFireMine);
-        public static ConditionalBeaconOnDamage Passive_GeminiWarheads = new ConditionalBeaconOnDamage(Conditional.OnFireProjectile);
-        public static ConditionalBeaconOnDamage Passive_GeminiStrikes = new ConditionalBeaconOnDamage(delegate(Entity caster, Entity target)
+        public static ConditionalBeaconOnDamage Passive_GeminiMineCores = new ConditionalBeaconOnDamage("Gemini Mine Cores", AbilityAlignment.Neutral, Conditional.OnFireMine, 1);
+        public static ConditionalBeaconOnDamage Passive_GeminiWarheads = new ConditionalBeaconOnDamage("Gemini Warheads", AbilityAlignment.Neutral, Conditional.OnFireProjectile, 100);
+        public static ConditionalBeaconOnDamage Passive_GeminiStrikes = new ConditionalBeaconOnDamage("Gemini Strikes", AbilityAlignment.Neutral, delegate(Ability ability)
         {
             // Triggers on melee or laser fire. Projectiles and mines are covered by the two
             // instances above.
-            return Conditional.OnMelee(caster, target) || Conditional.OnFireLaser(caster, target);
-        });
+            return Conditional.OnMelee(ability) || Conditional.OnFireLaser(ability);
+        }, 100);
         /// <summary>
-        /// Deployable passives wrap a buff instance that is created once here and held by the
-        /// template.
+        /// Deployable passives apply their buffs to each deployable for its whole life.
         /// </summary>
-        public static DeployedEntityBuff Passive_QuickenDeployables = new DeployedEntityBuff(new Quicken(-1, true));
-        public static DeployedEntityBuff Passive_DeployableAvoidancePlating = new DeployedEntityBuff(new ProjectileAvoid(-1, true));
+        public static DeployedEntityBuff Passive_QuickenDeployables = new DeployedEntityBuff("Quicken Deployables", AbilityAlignment.Neutral, BuffManager.E_DeployHaste, float.MaxValue);
+        public static DeployedEntityBuff Passive_DeployableAvoidancePlating = new DeployedEntityBuff("Deployable Avoidance Plating", AbilityAlignment.Neutral, BuffManager.E_DeployableAvoidance, float.MaxValue);
+        public static DeployedEntityBuff Passive_AnchorDeployables = new DeployedEntityBuff("Anchor Deployables", AbilityAlignment.Neutral, float.MaxValue, 0, BuffManager.F_AnchorDeploy, BuffManager.S_AnchorMass, BuffManager.S_DamageRecievedReduction10);
+        public static ConditionalOnDamageBuff Passive_DisruptingWeaponry = new ConditionalOnDamageBuff("Disrupting Weaponry", AbilityAlignment.Neutral, Conditional.OnDealDamage, false, 1, 1, BuffManager.S_StealthRegenWeak);
         /// <summary>
-        /// Repulsion is built with Stat.NONE and a 0.5 factor.
+        /// Damage hooks: true for damage the owner deals, false for damage the owner takes.
         /// </summary>
-        public static DeployedEntityBuff Passive_AnchorDeployables = new DeployedEntityBuff(new Repulsion(-1, Stat.NONE, .5f));
-        public static ConditionalOnDamageBuff Passive_DisruptingWeaponry = new ConditionalOnDamageBuff(Conditional.OnDealDamage);
-        public static ConditionalOnModifyDamage Passive_AmpBeacons = new ConditionalOnModifyDamage(delegate(Entity caster, Entity target)
-        {
-            // Damage is modified only against Beacon or Sentinel targets.
-            return target is Beacon || target is Sentinel;
-        });
-        public static ConditionalOnModifyDamage Passive_CollisionPlating = new ConditionalOnModifyDamage(Conditional.OnCollision);
-        public static ConditionalOnModifyDamage Passive_InertialPlating = new ConditionalOnModifyDamage(Conditional.OnCollisionInbound);
-        public static ConditionalOnModifyDamage Passive_CrashPlating = new ConditionalOnModifyDamage(Conditional.OnCrash);
-        public static ConditionalOnModifyDamage Passive_PhasedPerlite = new ConditionalOnModifyDamage(Conditional.OnMove);
-        public static ConditionalOnModifyDamage Passive_Solitaire = new ConditionalOnModifyDamage(delegate(Entity caster, Entity target){
-                                                                                        // True only while the caster has no AttackingTarget.
-                                                                                        // The target argument is ignored.
-                                                                                        return caster.AttackingTarget == null;});
-        public static ConditionalOnModifyDamage Passive_Firebrand = new ConditionalOnModifyDamage(delegate(Entity caster, Entity target)
-                                                                                                   {
-                                                                                                       // The chance scales with the caster's health. It is
-                                                                                                       // Health / (2 * HealthMax), so 50% at full health
-                                                                                                       // and 25% at half health. A new random number is
-                                                                                                       // drawn on every evaluation, so the result can
-                                                                                                       // differ between calls for the same hit.
-                                                                                                       bool add = target is IDamagable && RandomHelper.NextDouble() < (caster.Health / (caster.HealthMax * 2.0));
-                                                                                                       return add;
-                                                                                                   });
-        public static ConditionalOnModifyDamage Passive_Hawk = new ConditionalOnModifyDamage(delegate(Entity caster, Entity target)
-                                                                                                   {
-                                                                                                       // Applies only while the caster is moving slower
-                                                                                                       // than half of BaseHull.RegularMaxSpeed, and only
-                                                                                                       // against IDamagable targets.
-                                                                                                       bool add = target is IDamagable && caster.Velocity.Length() < BaseHull.RegularMaxSpeed / 2.0;
-                                                                                                       return add;
-                                                                                                   });
-        public static ConditionalOnModifyDamage Passive_ReinforcedPlating = new ConditionalOnModifyDamage(delegate(Entity caster, Entity target){
-                                                                                          // Applies at or below 20% of maximum health. With
-                                                                                          // HealthMax 500 the threshold is 100.
-                                                                                          return caster.Health <= caster.HealthMax * 0.2f;});
-        
-        public static ConditionalOnModifyDamage Passive_CloakAndDagger = new ConditionalOnModifyDamage(delegate(Entity caster, Entity target)
-                                                                                                        {
-                                                                                                            // Non-Character casters never qualify, so entities
-                                                                                                            // without a cloak state always get false.
-                                                                                                            Character asChar = caster as Character;
-                                                                                                            if (asChar == null)
-                                                                                                                return false;
-                                                                                                            return asChar.Cloaked;
-                                                                                                        }); 
-        public static ConditionOnKill Passive_RIPPER = new ConditionOnKill(0,1);
+        public static ConditionalOnModifyDamage Passive_AmpBeacons = new ConditionalOnModifyDamage("Amp Beacons", AbilityAlignment.Neutral, AmplifierBeaconDamageModifier, true);
+        public static ConditionalOnModifyDamage Passive_CollisionPlating = new ConditionalOnModifyDamage("Collision Plating", AbilityAlignment.Neutral, CollisionPlatingDamageModifier, false);
+        public static ConditionalOnModifyDamage Passive_InertialPlating = new ConditionalOnModifyDamage("Inertial Plating", AbilityAlignment.Neutral, InertialPlatingDamageModifier, false);
+        public static ConditionalOnModifyDamage Passive_CrashPlating = new ConditionalOnModifyDamage("Crash Plating", AbilityAlignment.Neutral, CrashPlatingDamageModifier, false);
+        public static ConditionalOnModifyDamage Passive_PhasedPerlite = new ConditionalOnModifyDamage("Phased Perlite", AbilityAlignment.Neutral, PhasedPerliteDamageHook, false);
+        public static ConditionalOnModifyDamage Passive_Solitaire = new ConditionalOnModifyDamage("Solitaire", AbilityAlignment.Neutral, SolitaireDamageHook, true);
+        public static ConditionalOnModifyDamage Passive_Firebrand = new ConditionalOnModifyDamage("Firebrand", AbilityAlignment.Neutral, FirebrandDamageHook, true);
+        public static ConditionalOnModifyDamage Passive_Hawk = new ConditionalOnModifyDamage("Hawk", AbilityAlignment.Neutral, HawkDamageHook, true);
+        public static ConditionalOnModifyDamage Passive_ReinforcedPlating = new ConditionalOnModifyDamage("Reinforced Plating", AbilityAlignment.Neutral, ReinforcedPlatingDamageHook, false);
+        public static ConditionalOnModifyDamage Passive_CloakAndDagger = new ConditionalOnModifyDamage("Cloak And Dagger", AbilityAlignment.Neutral, CloakAndDaggerDamageHook, true);
+        public static ConditionOnKill Passive_RIPPER = new ConditionOnKill("RIPPER", AbilityAlignment.Neutral, DominanceProtocolsKillHook);
         /// <summary>
-        /// These six share SageEventType.OnMove and differ only by instance. Their tuning constants
-        /// are SwiftSoulMultiplier, SalvationHealAmount and so on, declared at the top of the
-        /// class.
+        /// Ability hooks. Chronodrive and Temporal Tuning answer anyone's Time Swell, friend or foe.
         /// </summary>
-        public static ConditionalOnAbility Passive_AvoidanceGyros = new ConditionalOnAbility(SageEventType.OnMove);
-        public static ConditionalOnAbility Passive_MendingManeuvers = new ConditionalOnAbility(SageEventType.OnMove);
-        public static ConditionalOnAbility Passive_Chronodrive = new ConditionalOnAbility(SageEventType.OnMove);
-        public static ConditionalOnAbility Passive_TempralTuning = new ConditionalOnAbility(SageEventType.OnMove);
-        public static ConditionalOnAbility Passive_SwiftSoul = new ConditionalOnAbility(SageEventType.OnMove);
-        public static ConditionalOnAbility Passive_Salvation = new ConditionalOnAbility(SageEventType.OnMove);
+        public static ConditionalOnAbility Passive_AvoidanceGyros = new ConditionalOnAbility("Avoidance Gyros", AbilityAlignment.Neutral, AvoidanceGyrosHook);
+        public static ConditionalOnAbility Passive_MendingManeuvers = new ConditionalOnAbility("Mending Maneuvers", AbilityAlignment.Neutral, MendingManeuverHook);
+        public static ConditionalOnAbility Passive_Chronodrive = new ConditionalOnAbility("Chronodrive", AbilityAlignment.Neutral, TimeSwellChronodriveHook, false);
+        public static ConditionalOnAbility Passive_TempralTuning = new ConditionalOnAbility("Temporal Tuning", AbilityAlignment.Neutral, TimeSwellTuningHook, false);
+        public static ConditionalOnAbility Passive_SwiftSoul = new ConditionalOnAbility("Swift Soul", AbilityAlignment.Neutral, SwiftSoulHook);
+        public static ConditionalOnAbility Passive_Salvation = new ConditionalOnAbility("Salvation", AbilityAlignment.Neutral, SalvationHook);
         /// <summary>
-        /// All of these trigger on spawn. Values such as GlassCannonBuff and EconomizerMod are
-        /// declared above.
+        /// All of these apply their buffs on spawn, for the whole life. Black Snake has none: other
+        /// code checks for it by ID.
         /// </summary>
-        public static ConditionalBuffOnSpawn Passive_FlyingFortress = new ConditionalBuffOnSpawn(Conditional.OnSpawn);
-        public static ConditionalBuffOnSpawn Passive_GlassCannon = new ConditionalBuffOnSpawn(Conditional.OnSpawn);
-        public static ConditionalBuffOnSpawn Passive_ShieldAmplifier = new ConditionalBuffOnSpawn(Conditional.OnSpawn);
-        public static ConditionalBuffOnSpawn Passive_BlackSnake = new ConditionalBuffOnSpawn(Conditional.OnSpawn);
-        public static ConditionalBuffOnSpawn Passive_Transcendence = new ConditionalBuffOnSpawn(Conditional.OnSpawn);
-        public static ConditionalBuffOnSpawn Passive_Economizer = new ConditionalBuffOnSpawn(Conditional.OnSpawn);
+        public static ConditionalBuffOnSpawn Passive_FlyingFortress = new ConditionalBuffOnSpawn("Flying Fortress", AbilityAlignment.Neutral, float.MaxValue, BuffManager.E_FlyingFortress);
+        public static ConditionalBuffOnSpawn Passive_GlassCannon = new ConditionalBuffOnSpawn("Glass Cannon", AbilityAlignment.Neutral, float.MaxValue, BuffManager.S_GlassCannon);
+        public static ConditionalBuffOnSpawn Passive_ShieldAmplifier = new ConditionalBuffOnSpawn("Shield Amplifier", AbilityAlignment.Neutral, float.MaxValue, BuffManager.E_ShieldAmp, BuffManager.S_ShieldAmp);
+        public static ConditionalBuffOnSpawn Passive_BlackSnake = new ConditionalBuffOnSpawn("Black Snake", AbilityAlignment.Neutral, float.MaxValue);
+        public static ConditionalBuffOnSpawn Passive_Transcendence = new ConditionalBuffOnSpawn("Transcendence", AbilityAlignment.Neutral, float.MaxValue, BuffManager.Gen_Transcendence);
+        public static ConditionalBuffOnSpawn Passive_Economizer = new ConditionalBuffOnSpawn("Economizer", AbilityAlignment.Neutral, float.MaxValue, BuffManager.E_Economizer, BuffManager.S_Economizer);
         /// <summary>
-        /// Each of these pairs OnStatChange with a second, more specific condition.
+        /// Buff hooks: each acts on the debuffs of the listed types applied to the owner by others,
+        /// except Entanglement, which acts on those the owner applies.
         /// </summary>
-        public static ConditionalOnBuff Passive_SlipPlating = new ConditionalOnBuff(Conditional.OnStatChange,Conditional.OnEvadeBuffed);
-        public static ConditionalOnBuff Passive_SteadfastThread = new ConditionalOnBuff(Conditional.OnStatChange, Conditional.OnResistHijackBuffed);
-        public static ConditionalOnBuff Passive_ReliableWeaponry = new ConditionalOnBuff(Conditional.OnStatChange, Conditional.OnResistCooldownBuffedDebuff);
-        public static ConditionalOnBuff Passive_FallbackShielding = new ConditionalOnBuff(Conditional.OnStatChange, Conditional.OnIncomingReceiveShield);
-        public static ConditionalOnBuff Passive_SecurityShielding = new ConditionalOnBuff(Conditional.OnStatChange, Conditional.OnKill);
-        public static ConditionalOnBuff Passive_Persistence =  new ConditionalOnBuff(Conditional.OnStatChange, Conditional.OnResistValueChange);
-        public static ConditionalOnBuff Passive_Entanglement = new ConditionalOnBuff(Conditional.OnStatChange, Conditional.OnHaveRootBuffDebuffRemoved);
-        public static ConditionalOnModHeal Passive_SelflessSupport = new ConditionalOnModHeal(TargetConditional.OnRepair);
-        public static ConditionalOnModHeal Passive_MendingPerlite = new ConditionalOnModHeal(TargetConditional.OnRepair);
-        /// <summary>
-        /// The removal condition comes before OnStatChange here. In Passive_MendingDrive,
-        /// OnStatChange comes last.
-        /// </summary>
-        public static ConditionalOnBeaconRemove Passive_MendingBeacons = new ConditionalOnBeaconRemove(Conditional.OnRemoveHealBeacon, Conditional.OnStatChange);
-        public static ConditionalOnBeaconAdd Passive_CorrosiveBeacons = new ConditionalOnBeaconAdd(Conditional.OnPlaceHealBeacon);
-        public static ConditionalHoT Passive_MendingDrive = new ConditionalHoT(Constants.MendingPayloadColor, Conditional.OnRepair, Conditional.OnStatChange);
-        public static OnDecoyPassive Passive_Healograms = new OnDecoyPassive(Conditional.OnDecoy);
+        public static ConditionalOnBuff Passive_SlipPlating = new ConditionalOnBuff("Slip Plating", AbilityAlignment.Neutral, ScaleBuffDurationSeventyPercent, true, true, true, BuffType.MoveImpare, BuffType.MoveSpeedDown, BuffType.Grapple, BuffType.Adrift);
+        public static ConditionalOnBuff Passive_SteadfastThread = new ConditionalOnBuff("Steadfast Thread", AbilityAlignment.Neutral, ScaleBuffDurationThreeQuarters, true, true, true, BuffType.Disable, BuffType.Disarm);
+        public static ConditionalOnBuff Passive_ReliableWeaponry = new ConditionalOnBuff("Reliable Weaponry", AbilityAlignment.Neutral, ScaleBuffDurationQuarter, true, true, true, BuffType.Disarm);
+        public static ConditionalOnBuff Passive_FallbackShielding = new ConditionalOnBuff("Fallback Shielding", AbilityAlignment.Neutral, FallbackVeerHook, true, true, true, BuffType.Disable, BuffType.Disarm);
+        public static ConditionalOnBuff Passive_SecurityShielding = new ConditionalOnBuff("Security Shielding", AbilityAlignment.Neutral, SecurityVeerHook, true, true, true, BuffType.Disable, BuffType.Disarm);
+        public static ConditionalOnBuff Passive_Persistence = new ConditionalOnBuff("Persistence", AbilityAlignment.Neutral, RcsVeerHook, true, true, true, BuffType.MoveImpare, BuffType.MoveSpeedDown);
+        public static ConditionalOnBuff Passive_Entanglement = new ConditionalOnBuff("Entanglement", AbilityAlignment.Neutral, EntanglementHook, false, true, true, BuffType.MoveImpare, BuffType.MoveSpeedDown, BuffType.Grapple);
+        public static ConditionalOnModHeal Passive_SelflessSupport = new ConditionalOnModHeal("Selfless Support", AbilityAlignment.Neutral, SelflessSupportReceiveHook, SelflessSupportDealHook, true, null, IsNotSameOrOwned);
+        public static ConditionalOnModHeal Passive_MendingPerlite = new ConditionalOnModHeal("Mending Perlite", AbilityAlignment.Neutral, MendingPerliteHealHook);
+        public static ConditionalOnBeaconRemove Passive_MendingBeacons = new ConditionalOnBeaconRemove("Mending Beacons", AbilityAlignment.Neutral, MendingBeaconRemovedHook);
+        public static ConditionalOnBeaconAdd Passive_CorrosiveBeacons = new ConditionalOnBeaconAdd("Corrosive Beacons", AbilityAlignment.Neutral, CorrosiveBeaconHitHook);
+        public static ConditionalHoT Passive_MendingDrive = new ConditionalHoT("Mending Drive", 0, 0.25f, NotAfterburningRatio);
+        public static OnDecoyPassive Passive_Healograms = new OnDecoyPassive("Healograms", AbilityAlignment.Neutral, ShrapnelCoverDecoyHook);
         
         #endregion
 
