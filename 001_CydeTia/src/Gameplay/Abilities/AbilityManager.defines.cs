@@ -477,24 +477,24 @@ namespace CydeTia.Gameplay.Abilities
 
         #region PassiveAbilities
         public static Salvage Passive_Salvage = new Salvage("Salvage", AbilityType.Passive, AbilityAlignment.Neutral, 0, 0, 0, 0, 0, 0, 0.1f, 1f);
-        public static DeadlyManuevers Passive_DeadlyManuevers = new DeadlyManuevers("Deadly Manuevers", AbilityType.Passive, AbilityAlignment.Neutral, 1.5f, 1000, 500, 1, 30, 20, "rocket", 0, 0, 0, 0, 0, 0);
+        public static DeadlyManuevers Passive_DeadlyManuevers = new DeadlyManuevers("Deadly Manuevers", AbilityType.Passive, AbilityAlignment.Neutral, 3, 0.5f, 6, 1, 30, 20, "rocket", 0, 0, 0, 0, 0, 0);
         public static DeadlyBeacons Passive_DeadlyBeacons = new DeadlyBeacons("Deadly Beacons", AbilityType.Passive, AbilityAlignment.Neutral, 0, 0, 0, 0, 0, 0, 25);
         public static TacticalWeaponsBoost Passive_TacticalWeaponsBoost = new TacticalWeaponsBoost("Tactical Weapons Boost", AbilityType.Passive, AbilityAlignment.Neutral, 0, 0, 0, 0, 0, 0, 3);
         public static FeignDeath Passive_FeignDeath = new FeignDeath("Feign Death", AbilityType.Passive, AbilityAlignment.Neutral, 60, 0, 0, 0, 0, 0);
-        public static MinorRepulsion Passive_MinorRepulsion = new MinorRepulsion("Minor Repulsion", AbilityType.Passive, AbilityAlignment.Neutral, 0, 0, 0, 0, 0, 0, 50);
+        public static MinorRepulsion Passive_MinorRepulsion = new MinorRepulsion("Minor Repulsion", AbilityType.Passive, AbilityAlignment.Neutral, 0, 0, 0, 0, 0, 0, 600);
         public static AuxiliaryShielding Passive_AuxiliaryShielding = new AuxiliaryShielding("Auxiliary Shielding", AbilityType.Passive, AbilityAlignment.Neutral, 20, 0, 0, 0, 0, 0, 0.25f, 5);
-        public static ImplosiveDeath Passive_ImplosiveDeath = new ImplosiveDeath("Implosive Death", AbilityType.Passive, AbilityAlignment.Neutral, 0, 0, 0, 0, 0, 0, 500, 3, 0.1f);
+        public static ImplosiveDeath Passive_ImplosiveDeath = new ImplosiveDeath("Implosive Death", AbilityType.Passive, AbilityAlignment.Neutral, 0, 0, 0, 0, 0, 0, 20000, 3, 0.1f);
         public static IgniteCore Passive_IgniteCore = new IgniteCore("Ignite Core", AbilityType.Passive, AbilityAlignment.Neutral, 0, 0, 0, 0, 0, 0, 3, 0.1f);
         public static HeatWave Passive_HeatWave = new HeatWave("Heat Wave", AbilityType.Passive, AbilityAlignment.Neutral, 10, 0, 0, 0, 0, 0, 500, 50, 25);
         public static EMP Passive_EMP = new EMP("EMP", AbilityType.Passive, AbilityAlignment.Neutral, 10, 0, 0, 0, 0, 0, 500, 50, 25);
         public static ArcingOverload Passive_ArcingOverload = new ArcingOverload("Arcing Overload", AbilityType.Passive, AbilityAlignment.Neutral, 0, 0, 0, 0, 0, 0, 500, 20, 10, 1, 0.5f);
         public static ShedBeacons Passive_ShedBeacons = new ShedBeacons("Shed Beacons", AbilityType.Passive, AbilityAlignment.Neutral, 5, 0, 0, 0, 0, 0);
-        public static DumpPayload Passive_DumpPayload = new DumpPayload("Dump Payload", AbilityType.Passive, AbilityAlignment.Neutral, 1.5f, 1000, 500, 1, 30, 20, "rocket", 0, 0, 0, 0, 0, 0, 0.1f);
+        public static DumpPayload Passive_DumpPayload = new DumpPayload("Dump Payload", AbilityType.Passive, AbilityAlignment.Neutral, 3, 0.5f, 6, 1, 30, 20, "rocket", 0, 0, 0, 0, 0, 0, 0.1f);
         public static MigrateBeacons Passive_MigrateBeacons = new MigrateBeacons("Migrate Beacons", AbilityType.Passive, AbilityAlignment.Neutral, 0, 0, 0, 0, 0, 0);
         public static PiercingBeacons Passive_PiercingBeacons = new PiercingBeacons("Piercing Beacons", AbilityType.Passive, AbilityAlignment.Neutral, 0, 0, 0, 0, 0, 0);
-        public static HarnessEnergy Passive_HarnessEnergy = new HarnessEnergy("Harness Energy", AbilityType.Passive, AbilityAlignment.Neutral, 10, 200, 300, 1, 0, 20, "orb", 0, 0, 0, 0, 0, 0);
-        public static MagneticAttraction Passive_MagneticAttraction = new MagneticAttraction("Magnetic Attraction", AbilityType.Passive, AbilityAlignment.Neutral, 0, 0, 0, 0, 0, 0, 50);
-        public static StationaryCloaking Passive_StationaryCloaking = new StationaryCloaking("Stationary Cloaking", AbilityAlignment.Neutral, 1, 1, 0, 5);
+        public static HarnessEnergy Passive_HarnessEnergy = new HarnessEnergy("Harness Energy", AbilityType.Passive, AbilityAlignment.Neutral, 10, 0.1f, 3, 1, 0, 20, "orb", 0, 0, 0, 0, 0, 0);
+        public static MagneticAttraction Passive_MagneticAttraction = new MagneticAttraction("Magnetic Attraction", AbilityType.Passive, AbilityAlignment.Neutral, 0, 0, 0, 0, 0, 0, 600);
+        public static StationaryCloaking Passive_StationaryCloaking = new StationaryCloaking("Stationary Cloaking", AbilityAlignment.Neutral, 1, 1, 0, 2);
         public static MinorDampeningField Passive_MinorDampeningField = new MinorDampeningField("Minor Dampening Field", AbilityType.Passive, AbilityAlignment.Neutral, 0, 0, 0, 0, 0, 0, 0.5f);
         public static CriticalTimeLoop Passive_CriticalTimeLoop = new CriticalTimeLoop("Critical Time Loop", AbilityType.Passive, AbilityAlignment.Neutral, 120, 0, 0, 0, 0, 0);
         /// <summary>
@@ -503,7 +503,7 @@ namespace CydeTia.Gameplay.Abilities
         public static CaptureEnergy Passive_DEAD = new CaptureEnergy("Capture Energy", AbilityType.Passive, AbilityAlignment.Neutral, 0, 0, 0, 0, 0, 0, 0.04f);
         public static ReflectedDecoy Passive_ReflectedDecoy = new ReflectedDecoy("Reflected Decoy", AbilityType.Passive, AbilityAlignment.Neutral, 0, 0, 0, 0, 0, 0, 3);
         public static ActiveLaserDefense Passive_ActiveLaserDefense = new ActiveLaserDefense("Active Laser Defense", AbilityType.Passive, AbilityAlignment.Neutral, 2, 0, 0, 0, 0, 0, 0.5f, 300);
-        public static ReplaySalvo Passive_ReplaySalvo = new ReplaySalvo("Replay Salvo", AbilityType.Passive, AbilityAlignment.Neutral, 1.5f, 1000, 500, 1, 30, 20, "rocket", 0, 0, 0, 0, 0, 0);
+        public static ReplaySalvo Passive_ReplaySalvo = new ReplaySalvo("Replay Salvo", AbilityType.Passive, AbilityAlignment.Neutral, 3, 0.5f, 6, 1, 30, 20, "rocket", 0, 0, 0, 0, 0, 0);
         public static ReactiveShielding Passive_ReactiveShielding = new ReactiveShielding("Reactive Shielding", AbilityType.Passive, AbilityAlignment.Neutral, 0, 0, 0, 0, 0, 0);
         public static ViolentImpulses Passive_ViolentImpulses = new ViolentImpulses("Violent Impulses", AbilityType.Passive, AbilityAlignment.Neutral, 0, 0, 0, 0, 0, 0, 0.01f);
         public static DeceptiveWarheads Passive_DeceptiveWarheads = new DeceptiveWarheads("Deceptive Warheads", AbilityType.Passive, AbilityAlignment.Neutral, 0, 0, 0, 0, 0, 0, 0.25f);
@@ -629,11 +629,11 @@ namespace CydeTia.Gameplay.Abilities
         /// <summary>
         /// The stat argument decides which statistic the speed-based regeneration feeds.
         /// </summary>
-        public static SpeedBasedStatRegen Passive_StellarWindFunnels = new SpeedBasedStatRegen("Stellar Wind Funnels", AbilityAlignment.Neutral, StatType.Energy, 0, 1, 100);
-        public static SpeedBasedStatRegen Passive_SteadfastShielding = new SpeedBasedStatRegen("Steadfast Shielding", AbilityAlignment.Neutral, StatType.Shield, 1, 0, 100);
-        public static SpeedBasedStatRegen Passive_VentilationSystem = new SpeedBasedStatRegen("Ventilation System", AbilityAlignment.Neutral, StatType.Heat, 0, 1, 100);
-        public static SpeedBasedStatRegen Passive_AgileShielding = new SpeedBasedStatRegen("Agile Shielding", AbilityAlignment.Neutral, StatType.Shield, 0, 1, 100);
-        public static SpeedBasedStatRegen Passive_StellarShielding = new SpeedBasedStatRegen("Stellar Shielding", AbilityAlignment.Neutral, StatType.Shield, 0.5f, 1, 100);
+        public static SpeedBasedStatRegen Passive_StellarWindFunnels = new SpeedBasedStatRegen("Stellar Wind Funnels", AbilityAlignment.Neutral, StatType.Energy, 0, 1, 10);
+        public static SpeedBasedStatRegen Passive_SteadfastShielding = new SpeedBasedStatRegen("Steadfast Shielding", AbilityAlignment.Neutral, StatType.Shield, 1, 0, 10);
+        public static SpeedBasedStatRegen Passive_VentilationSystem = new SpeedBasedStatRegen("Ventilation System", AbilityAlignment.Neutral, StatType.Heat, 0, 1, 10);
+        public static SpeedBasedStatRegen Passive_AgileShielding = new SpeedBasedStatRegen("Agile Shielding", AbilityAlignment.Neutral, StatType.Shield, 0, 1, 10);
+        public static SpeedBasedStatRegen Passive_StellarShielding = new SpeedBasedStatRegen("Stellar Shielding", AbilityAlignment.Neutral, StatType.Shield, 0.5f, 1, 10);
         /// <summary>
         /// The trailing comment and the 0.75 argument are both kept here as they stand.
         /// </summary>
@@ -777,7 +777,7 @@ namespace CydeTia.Gameplay.Abilities
         public static ConditionalOnModHeal Passive_MendingPerlite = new ConditionalOnModHeal("Mending Perlite", AbilityAlignment.Neutral, MendingPerliteHealHook);
         public static ConditionalOnBeaconRemove Passive_MendingBeacons = new ConditionalOnBeaconRemove("Mending Beacons", AbilityAlignment.Neutral, MendingBeaconRemovedHook);
         public static ConditionalOnBeaconAdd Passive_CorrosiveBeacons = new ConditionalOnBeaconAdd("Corrosive Beacons", AbilityAlignment.Neutral, CorrosiveBeaconHitHook);
-        public static ConditionalHoT Passive_MendingDrive = new ConditionalHoT("Mending Drive", 0, 0.25f, NotAfterburningRatio);
+        public static ConditionalHoT Passive_MendingDrive = new ConditionalHoT("Mending Drive", 0, 15, NotAfterburningRatio);
         public static OnDecoyPassive Passive_Healograms = new OnDecoyPassive("Healograms", AbilityAlignment.Neutral, ShrapnelCoverDecoyHook);
         
         #endregion
