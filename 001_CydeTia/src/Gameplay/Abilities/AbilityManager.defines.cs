@@ -83,29 +83,28 @@ namespace CydeTia.Gameplay.Abilities
         public const float ShieldScrambleAmount = .2f;
         public const float ShieldScrambleSiphon = .02f;
         /// <summary>
-        /// Upper bound of outgoing projectile damage that Passive_MendingPayloads turns into
-        /// healing. Shots with damage above this keep hurting as normal.
+        /// Heal Passive_MendingPayloads gives its owner for each payload projectile fired.
         /// </summary>
         public const float MendingPayloadHealAmount = 5;
         /// <summary>
-        /// Flat damage added to every mine fired while Passive_AdditionModule applies. It is added,
-        /// not multiplied: a 20-damage mine becomes 50.
+        /// Flat damage added to each hit of a caster math ability while Passive_AdditionModule
+        /// applies. It is added, not multiplied: a 20-damage hit becomes 50.
         /// </summary>
         private const float AdditionModuleDamage = 30;
         /// <summary>
-        /// Flat amount added to a mine's EnergyCost by Passive_DivisionModule. It applies only when
-        /// the mine's damage is positive.
+        /// Energy each hit of a caster math ability takes from the target while
+        /// Passive_DivisionModule applies; half of it goes to the dealer.
         /// </summary>
         private const float DivisionModuleSiphon = 25;
         private const float SubtractionModuleHeal = 10;
         /// <summary>
-        /// Amount subtracted from a mine's BeaconEffectRange by Passive_MultiplicationModule. It is
-        /// used together with the damage ratio below.
+        /// Radius around the target within which Passive_MultiplicationModule splashes damage. It
+        /// is used together with the damage ratio below.
         /// </summary>
         private const float MultiplicationModuleRange = 250;
         /// <summary>
-        /// Multiplier on mine damage for Passive_MultiplicationModule. At 0.5 a 40-damage mine
-        /// becomes 20.
+        /// Share of a hit's damage that Passive_MultiplicationModule deals to each enemy splashed.
+        /// At 0.5 a 40-damage hit splashes 20.
         /// </summary>
         private const float MultiplicationModuleDamageRatio = 0.5f;
         /// <summary>
@@ -638,12 +637,15 @@ namespace CydeTia.Gameplay.Abilities
         /// The trailing comment and the 0.75 argument are both kept here as they stand.
         /// </summary>
         public static StatBasedPeriodicBuff Passive_HeatFlash = new StatBasedPeriodicBuff("Heat Flash", StatType.Heat, 4, BuffManager.S_HeatFlash, .75f); //25% chance
-        public static StatShielding Passive_EnergyShield = new StatShielding("Energy Shield", StatType.Energy, 0.25f, 1);
+        /// <summary>
+        /// A negative conversion ratio spends the stat, a positive one adds to it.
+        /// </summary>
+        public static StatShielding Passive_EnergyShield = new StatShielding("Energy Shield", StatType.Energy, 0.25f, -1);
         public static StatShielding Passive_AbsorbantShield = new StatShielding("Absorbant Shield", StatType.Energy, 0, 0.25f, false);
-        public static StatShielding Passive_ThermalShield = new StatShielding("Thermal Shield", StatType.Heat, 0.25f, 1);
-        public static StatShielding Passive_UnstableBarrier = new StatShielding("Unstable Barrier", StatType.Energy, 0.25f, 0.1f, true, false, true);
-        public static StatDamageBoost Passive_WeaponizedExhaust = new StatDamageBoost("Weaponized Exhaust", StatType.Heat, 0.1f, 0.1f);
-        public static StatDamageBoost Passive_Overkill = new StatDamageBoost("Overkill", StatType.Energy, 0.15f, 0, true, false, true);
+        public static StatShielding Passive_ThermalShield = new StatShielding("Thermal Shield", StatType.Heat, 0.25f, -1);
+        public static StatShielding Passive_UnstableBarrier = new StatShielding("Unstable Barrier", StatType.Energy, 0.25f, -0.1f, true, false, true);
+        public static StatDamageBoost Passive_WeaponizedExhaust = new StatDamageBoost("Weaponized Exhaust", StatType.Heat, 0.1f, -0.1f);
+        public static StatDamageBoost Passive_Overkill = new StatDamageBoost("Overkill", StatType.Energy, 0.15f, -0.05f, true, false, true);
         public static StatDamageBoost Passive_DICE = new StatDamageBoost("DICE", StatType.Energy, 0, 0.1f, false);
         public static StatRegenReroute Passive_Overcharger = new StatRegenReroute("Overcharger", StatType.Energy, StatType.Energy, 1f, SubStatType.Regen, true);
         /// <summary>
