@@ -517,7 +517,7 @@ namespace CydeTia.Gameplay.Abilities
         /// </summary>
         public static SpiritLink Passive_SHARE = new SpiritLink("SHARE", 0.25f, 1000);
         public static AgileDeployment Passive_AgileDeployment = new AgileDeployment("Agile Deployment", AbilityAlignment.Neutral, BuffManager.S_AgileDeployment, 0.2f);
-        public static BattleHardenedDeployable Passive_BattleHardenedDeployables = new BattleHardenedDeployable("Battle Hardened Deployables", 0.25f, BuffManager.S_BHD1, BuffManager.S_BHD2, BuffManager.S_BHD3);
+        public static BattleHardenedDeployable Passive_BattleHardenedDeployables = new BattleHardenedDeployable("Battle Hardened Deployables", 0.1f, BuffManager.S_BHD1, BuffManager.S_BHD2, BuffManager.S_BHD3);
         public static DeployedEntityBuff Passive_DeployableAuxThrusters = new DeployedEntityBuff("Deployable Aux Thrusters", AbilityAlignment.Neutral, BuffManager.S_DeployableAuxThrusters, float.MaxValue);
         public static TopGun Passive_TopGun = new TopGun("Top Gun", BuffManager.E_TopGun1, BuffManager.E_TopGun2, BuffManager.E_TopGun3, BuffManager.E_TopGun4, BuffManager.E_TopGun5, BuffManager.E_TopGun6, BuffManager.E_TopGun7);
         public static ProximityPlating Passive_ProximityPlating = new ProximityPlating("Proximity Plating", AbilityAlignment.Neutral, 0.25f, 1000);
@@ -766,7 +766,7 @@ namespace CydeTia.Gameplay.Abilities
         public static ConditionalBuffOnSpawn Passive_Economizer = new ConditionalBuffOnSpawn("Economizer", AbilityAlignment.Neutral, float.MaxValue, BuffManager.E_Economizer, BuffManager.S_Economizer);
         /// <summary>
         /// Buff hooks: each acts on the debuffs of the listed types applied to the owner by others,
-        /// except Entanglement, which acts on those the owner applies.
+        /// except Entanglement, which acts on those the owner or its pets apply.
         /// </summary>
         public static ConditionalOnBuff Passive_SlipPlating = new ConditionalOnBuff("Slip Plating", AbilityAlignment.Neutral, ScaleBuffDurationSeventyPercent, true, true, true, BuffType.MoveImpare, BuffType.MoveSpeedDown, BuffType.Grapple, BuffType.Adrift);
         public static ConditionalOnBuff Passive_SteadfastThread = new ConditionalOnBuff("Steadfast Thread", AbilityAlignment.Neutral, ScaleBuffDurationThreeQuarters, true, true, true, BuffType.Disable, BuffType.Disarm);
@@ -774,7 +774,7 @@ namespace CydeTia.Gameplay.Abilities
         public static ConditionalOnBuff Passive_FallbackShielding = new ConditionalOnBuff("Fallback Shielding", AbilityAlignment.Neutral, FallbackVeerHook, true, true, true, BuffType.Disable, BuffType.Disarm);
         public static ConditionalOnBuff Passive_SecurityShielding = new ConditionalOnBuff("Security Shielding", AbilityAlignment.Neutral, SecurityVeerHook, true, true, true, BuffType.Disable, BuffType.Disarm);
         public static ConditionalOnBuff Passive_Persistence = new ConditionalOnBuff("Persistence", AbilityAlignment.Neutral, RcsVeerHook, true, true, true, BuffType.MoveImpare, BuffType.MoveSpeedDown);
-        public static ConditionalOnBuff Passive_Entanglement = new ConditionalOnBuff("Entanglement", AbilityAlignment.Neutral, EntanglementHook, false, true, true, BuffType.MoveImpare, BuffType.MoveSpeedDown, BuffType.Grapple);
+        public static ConditionalOnBuff Passive_Entanglement = new ConditionalOnBuff("Entanglement", AbilityAlignment.Neutral, EntanglementHook, false, true, true, BuffType.MoveImpare, BuffType.MoveSpeedDown, BuffType.Grapple) { ExtendToPets = true };
         public static ConditionalOnModHeal Passive_SelflessSupport = new ConditionalOnModHeal("Selfless Support", AbilityAlignment.Neutral, SelflessSupportReceiveHook, SelflessSupportDealHook, true, null, IsNotSameOrOwned);
         public static ConditionalOnModHeal Passive_MendingPerlite = new ConditionalOnModHeal("Mending Perlite", AbilityAlignment.Neutral, MendingPerliteHealHook);
         public static ConditionalOnBeaconRemove Passive_MendingBeacons = new ConditionalOnBeaconRemove("Mending Beacons", AbilityAlignment.Neutral, MendingBeaconRemovedHook);
