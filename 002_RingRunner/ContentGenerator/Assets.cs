@@ -1,0 +1,563 @@
+using System;
+using System.IO;
+using System.Text;
+
+namespace RingRunner.ContentGenerator
+{
+    /// <summary>
+    /// Blank placeholders for every asset the game loads by name: 1x1 textures, one-triangle
+    /// models, effects whose shaders draw nothing, and the game's own types written in the order
+    /// their readers in CydeTia.ContentReaders read them.
+    /// </summary>
+    public static class Assets
+    {
+        const string R = Xnb.Content;
+
+        // Folder, then the textures in it.
+        static readonly string[] Textures =
+        {
+            @"Models\Hulls\Asteroids: asteroids_c asteroids_e",
+            @"Models\Hulls\BigTop: color emissive",
+            @"Models\Hulls\City: signs_c signs_e spaceCity_c spaceCity_e",
+            @"Models\Hulls\Factory: factory_c factory_e",
+            @"Models\Hulls\MOBA: color emissive",
+            @"Models\Hulls\Management: color emissive",
+            @"Models\Hulls\Rostrum: rostrum_c rostrum_e",
+            @"Models\Hulls\Trailers: trailers_c trailers_e",
+            @"Models\Hulls\Trash: trash_c",
+            @"Models\Hulls\TrackSegments: raceTrack_c raceTrack_e",
+            @"Models\Hulls\TrenchSegments: trenchRun_c trenchRun_e",
+            @"Textures\Hanger: main",
+            @"Textures\Images: shopBackground shopProjection solid splash_3B splash_Control titleScreen brainJarFocus dvorakBoard hallwayRender initialSurgery neuron_c neuron_e qwertyBoard titleBack titleFront titleMid",
+            @"Textures\Shader: ShieldColor ShieldNormal",
+            @"Models\Hulls\Arena: kruegler_c kruegler_e",
+        };
+
+        static readonly string[] TextureCubes = { @"Textures\Hanger\envMap", @"Textures\Hanger\lumMap" };
+
+        static readonly string[] Effects =
+        {
+            "Cone", "DistortionParticleBatch", "GameModel", "Halo", "HangerModel", "LineBatch", "Map", "Nebula",
+            "ParticleBatch", "ParticleDepthBatch", "Planet", "Ring", "RostrumGrid", "Shield", "SimpleWireframe",
+            "SpaceSpeck3D", "Sprite3DBatch", "Sprite3DDepthBatch", "Sprite3DDistortionBatch", "Star", "StarField",
+            "StealthModel", "UIRect", "UITexture", "UIWireframe", "VertexStream",
+            @"PostProcesses\AlphaCombine", @"PostProcesses\BloomCombine", @"PostProcesses\BloomExtract",
+            @"PostProcesses\FullScreenTexture", @"PostProcesses\GaussianBlur", @"PostProcesses\GodRayCombine",
+            @"PostProcesses\GradientNoise", @"PostProcesses\LerpCombine", @"PostProcesses\RadialBlur",
+            @"PostProcesses\ScreenDistortion", @"PostProcesses\Threshold",
+            @"ProceduralTextures\AlphaCombinePoint", @"ProceduralTextures\AlphaGradient", @"ProceduralTextures\ColorSpot",
+            @"ProceduralTextures\Fluid2D", @"ProceduralTextures\FullScreenPoint", @"ProceduralTextures\Gradient",
+            @"ProceduralTextures\HQGaussianBlur", @"ProceduralTextures\HeightMapManipulator", @"ProceduralTextures\Math",
+            @"ProceduralTextures\MultipleProjectionBake", @"ProceduralTextures\PointLightBatch",
+            @"ProceduralTextures\RostrumTextures", @"ProceduralTextures\SimplexNoise",
+        };
+
+        // Every effect declares the union of the techniques and parameters the code names. The
+        // parameters the code sets with a float, int or vector are float4 vectors, which take each
+        // of those values; arrays hold ArrayLength elements.
+        const int ArrayLength = 64;
+        const string TechniqueNames = "Main Absolute Acceleration Add AddConstant Advection BlurHorizontal BlurVerticle Clamp Combine Constant ConstantVector Cosine Depth DepthZoomBlur Desaturate Divergence Double EMAccelerations EmissiveOnly EmissivePulse FBM Fresnel Full GodRayDepthScale Gradient GradientIncinerate GradientSubtract Grid Height HeightMap Horizontal Incinerate Invert Jacobi Lerp LightBlend Multiply MultiplyAlpha MultiplyConstant Noise Normal NormalShadow NormalizeTechnique Orb Outline Power PowerConstant PowerTechnique Ridge SetAlpha Shadow Simple Sine Single SinglePassLightingWithScale SinglePassLightingWithScaleAndEmissiveTint Smooth SmoothShadow Solid Sonar Spline Spring Stroke Subtract ThresholdTechnique TintTechnique TwoCombine Velocity Vertical Vorticity VorticityApply Windows WindowsDepth WindowsDistort Wrap ZoomBlur";
+        const string TextureParameters = "AdditiveTexture BloomMap ColorMap DecalMap DepthMask DistortionMap EmissiveMap EnvMap GradientMap HeightMap LerpFromTexture LerpToTexture LumMap MainTexture Map NormalMap OriginalMap ParticleMap PermutationMap PrimaryMap ProjectileMap ResolvedScene Scene SceneMap SecondTexture SecondaryMap SpecularMap StarMap TertiaryMap Texture TextureWithAlphaInfo";
+        const string MatrixParameters = "Rotation ScaleTransform Transform ViewProjection World";
+        const string MatrixArrayParameters = "Rotations";
+        const string VectorArrayParameters = "AlphaGradientStoppers EMCharges EMPositions GodRaySampleWeights GradientStoppers HitDirections Intensities LightColors LightPositions LightRadii PerpDirections SampleOffsets SampleWeights SpotDirections SpotPositions StopperLocations TexCoordData";
+        const string VectorParameters = "AdditiveTint Alpha AlphaMultiplier AlphaPower AlphaPulseRangeOffset AmbientColor Amplitude AspectRatio AtmosphereColor AtmosphereDensity BlindAlphaRange BlindAlphaRangeInverseMinusOne BlindAmount BlindSpeed BloomIntensity BloomSaturation BloomThresholdPower BlurAmount Bumpiness CameraForward CameraPosition CameraUp Center CenterPoint ColorAdjust ColorPower ColorRepeat ColorSpeed ConeAngle Density Direction DistanceOffset DxScale EdgeFadePower EmissiveTint EndConeAngle Epsilon FadeDistanceReciprocal FadePower FlowSpeed FocalDirection FocalLength FocalPoint ForceDirection ForceFocalPoint ForceFrequency ForceMultiplier Frequency Gain GridSizeReciprocal HalfGridSize HalfResolution HeightMapTexelHeight HeightMapTexelWidth HighColor HighTint InitNoiseRadiusMultiplier InitialAmplitude InitialFrequency Intensity Lacunarity LerpAmount LifetimeRemainingRatio LightColor LightDirection LightPosition LineThickness LowColor LowTint Magnitude MaxAlpha MaxScaleReciprocal MaxSpecularPower MaxSunIntensityV MidColor MinAlpha Multiplier NDotL NoiseAlphaRange NoiseAlphaRangeInverseMinusOne NoiseAmount NoiseOffset NoiseScale NoiseShiftSpeed NoiseYSpeed Normal NormalRepeat NormalSpeed NumAlphaStoppers NumColorStoppers NumEMForces NumLights NumStoppers Octaves Offset OutlineColor PermutationMapHalfTexelSize PermutationMapTexelSize PhaseShift PixelOffset PlanetRadius Position PositionOffset Power Radius RandX RandY ReciprocalBeta ReciprocalResolution ReciprocalViscosity RelativeRippleMagnitude Resolution SatellitePosition SatelliteRadius Scale SceneIntensity SceneSaturation ScreenSpaceOffset ScreenSpacePositionOffset SeaLevelMod ShadowMin Shift SolidColor SpecularColor SpecularPower StealthAmount SunIntensity TanConeAngle TexelOffset TextureDimensions TextureOffset Thickness Threshold ThresholdPower Time TimeSmoothMultiplier TimeStep Tint Translation UV Variable Vector VelocityRatio WaveAlphaRange WaveAlphaRangeInverseMinusOne WaveAmount WaveSpeed XAspectRatioCorrection XAxis YAspectRatioCorrection YAxis YMaxReciprocal";
+
+        // Folder under Models\Hulls, then the hull names in it. The City "city_" and MOBA "moba_"
+        // pieces are found by listing their folder, so one of each stands in for them.
+        static readonly string[] Hulls =
+        {
+            "Arsenal: bandolier bicar bulldog carion darkStorm dsd flashArsenal kaeron pipework squareCannon strata",
+            "Bases: largeBase largeBaseHub largeBaseRepulsor largeBaseShield outpost triBase triBaseHub",
+            "Carriers: gunBoat heavyCarrier heavyShield sleekCarrier sleekShield",
+            "BigTop: bigTop",
+            "Caster: arrowCaster lancer legacy manta squid superCaster tricaster varius yCaster zephyr",
+            "Drones: bull dronebee escapePod hapty hyperMessenger picoProbe saltShaker",
+            "Duo: helion hydralance montAzul umbrageist wolfAngel",
+            "Grappler: axe cube luciern quad scorpion snarl spider threeC viper wyveros",
+            "MOBA: attachNodes collisions core gatling path sam tower moba_1",
+            "Management: mBody mHead",
+            "Misc: lighthouse spawnatron",
+            "Rostrum: commandLevel launcher shield timeLevel",
+            "Spook: clawSail eggSpook ghostWing krang scarab shai star stinger wingedSaucer",
+            "Superiority: batwing eagle elise isosceles lupine mech mercury propeller rocket slideWing triHull trickTail",
+            "TrashHog: hogTurret trashHog",
+            "TrackSegments: platform cHardCorner cHardCornerBarrier cHook cNarrow cSimpleDiag cUBend cUBendNarrow sDiamond sDoubleBarrier sNarrow sSimple sSquare sStart sTri sUBend",
+            "Utility: droneBay gravector laserDefenseRelay megaTurret plexCapacitor powerPlant scanner",
+            "Turrets: caracol deluxe dual heavyTurret sleekTurret turret1 vortop",
+            "WObject: wObject",
+            "TrenchSegments: endPiece lWedge rWedge sSimple sTurret sTurret2 sTurret3 startPiece turret",
+            "Trash: trash10_mix trash11_mix trash12_mix trash1_race trash2_base trash3_mix trash4_mix trash5_mix trash6_mix trash7_mix trash8_mix trash9_mix trash_TD",
+            "City: tower city_1",
+            "Asteroids: dense1 dense2 dense3 dense4 dense5 dense6 dense7 dense8 dense9 hermit sparse1 sparse2 sparse3 sparse4 sparse5 sparse6 sparse7 sparse8 sparse9 sparse10 thornaAdd thornaMain topa uAst1 uAst2 uAst3 uAst4 uAst5 uAst6 uAst7 uAst8 uAst9 uAst10 uAst11 uAst12 uAst13 uAst14",
+            "Factory: dvorakMain factory1 factory2 factory3",
+            "Stores: 6r 6r2 7r muckees pupuseria saltines skwellBurger",
+            "Arena: arenaBase camera center dividers kingsBooth noSpikes spikes",
+            "Trailers: airstream clamHouseBlue clamHouseRed cluster1 cluster2 factoryCluster1 factoryCluster2 factoryCluster3 houseBlue houseBrown houseWithGarageBlue houseWithGarageYellow hub1 hub2 saturnWheel shopCluster1 shopCluster2 shopCluster3 smallHouseBeige smallHouseGreen starshiner tetherPole tetherPole2",
+        };
+
+        // Hull, then the name of the one attach node the code looks up on it.
+        static readonly string[] AttachNodes = { @"Bases\largeBase", "Hub", @"Bases\triBase", "hub" };
+
+        // The models the code loads by name. The equipment wireframe folder and the "coffin_",
+        // "tomb_", "shin_", "wall_" and "marq_" models are found by listing their folder, so one
+        // of each stands in for them; the first wireframe is the default.
+        const string SimpleModels = "aimCylinder bioRocket comet crossHair drill electricFlailRing grenade hammer heatCanister pBat powerUpRepair powerUpSpeed powerUpWeapons shield spikeFlail vault barrel bigAst1 bigAst2 bigAst3 coffin1 crate laserPod medAst1 medAst2 medAst3 smallAst1 smallAst2 swellCrate tomb1 trashCube tumbler wpBuoy coffin_1 tomb_1 shin_1 wall_1 marq_1 EquipWireframes\\default";
+
+        // Every sheet holds one one-frame animation for each key the code names (in lookups, its
+        // animation-name fields and arrays, and the UI themes), and the fonts' glyph sequences: one
+        // frame for each character from 32 to 126.
+        static readonly string[] SpriteSheets = { "SpriteSheet", "LineSheet", "UISheet", "PlanetDecalSheet" };
+        const string AnimationKeys = "PowerUpHull PowerUpPlex PowerUpReload PowerUpShield alienFire arrows atmosphere attract beamEmitterNode binary carC carE circle circleFilled clusterBombCapsule clusterBombRocket cooldownReduction cross crossHair crossStroke damage darkEnergyTri darkEnergyTriCenter darkMatterOrb dashedLine electrical falcon fireLance flare friction glitter gradiant gradiantInverse gradient grapplerVet haste inky lensStreakDiag longbow mineLayer_c mineLayer_e mineSphere_c mineSphere_e mitigation notch orb overload photonStreaks plex radialGrad radialLineBuffAccent radialLineBuffMain reloadReticleInside repair resupply ring ringAnim rocketTopDown ruebot sage sageCircle sliderKnob smoke smokeBand smokeThick smokeWispy solid sparkle square starBig starMedium starSmall subrostrumParticleAnim swarm thornLines thornLinesTwirl timeLock totalReload trash whirl wpRing";
+        const string FontKeys = "Tahoma_Normal_Normal_24 Tahoma_Normal_Normal_40";
+        const int GlyphCount = 126 - 32 + 1;
+
+        // Empty data files: each loader returns at once on an empty stream.
+        static readonly string[] DataFiles =
+        {
+            "abilityNames", "equipmentNames", "equipmentWireframes", "hullNames",
+            "BGSeeds", "MissionSeeds", "SelectedBGSeeds", "SelectedMissionSeeds",
+        };
+
+        // The legacy names of the player ships (the hulls loaded before the first turret). Each
+        // gets the "Tuned: Balance" template that DoOneTimeHullTemplateUnlocks looks up, with no
+        // equipment or abilities.
+        const string PlayerShips = "Mercury|Batwing|Elise|Isosceles|Lupine|Mech|Propeller|Rocket|Slide Wing|Trick Tail|Tri-Hull|Arrow|Lancer|Legacy|Manta|Squid|Super Caster|Tri|Varius|Y Caster|Zephyr|Bandolier|Bi-Car|Bulldog|Dark Storm|DSD|Flash|Kaeron|Pipework|Square Cannon|Strata|Claw Sail|Egg|Ghost|Krang|Scarab|Star|Stinger|Saucer|Shai|Eagle|Quad|Scorpion|Snarl|3c|Cube|Spider|Viper|Luciern|Wyveros|Axe|Carrion|Helion|Hydralance|Mont Azul|Wolf Angel|Umbrageist";
+
+        public static void WriteAll(string root)
+        {
+            foreach (string folder in Textures)
+            {
+                string[] names = folder.Split(' ');
+                for (int i = 1; i < names.Length; i++) Save(root, names[0].TrimEnd(':') + @"\" + names[i], x => Texture(x));
+            }
+            foreach (string name in TextureCubes) Save(root, name, TextureCube);
+            foreach (string name in Effects) Save(root, @"Shaders\" + name, x => Effect(x, name));
+            foreach (string folder in Hulls)
+            {
+                string[] names = folder.Split(' ');
+                for (int i = 1; i < names.Length; i++)
+                {
+                    string hull = names[0].TrimEnd(':') + @"\" + names[i];
+                    int node = Array.IndexOf(AttachNodes, hull);
+                    Save(root, @"Models\Hulls\" + hull, x => Hull(x, node < 0 ? null : AttachNodes[node + 1]));
+                }
+            }
+            foreach (string name in SimpleModels.Split(' ')) Save(root, @"Models\SimpleModels\" + name, SimpleModel);
+            Save(root, @"Models\Primitives\ShieldSphere", x => { Model(x); Shared(x); });
+            foreach (string sheet in SpriteSheets) Save(root, @"Textures\SpriteSheets\" + sheet, x => SpriteSheet(x, sheet));
+            foreach (string name in DataFiles) Save(root, @"Data\" + name, x => Data(x, new byte[0]));
+            Save(root, @"Data\hullTemplates", x => Data(x, HullTemplates()));
+        }
+
+        static void Save(string root, string asset, Action<Xnb> write)
+        {
+            Xnb xnb = new Xnb();
+            write(xnb);
+            xnb.Save(Path.Combine(root, asset.Replace('\\', Path.DirectorySeparatorChar) + ".xnb"));
+        }
+
+        /// <summary>
+        /// A 1x1 Color texture, fully transparent, with its reader index first.
+        /// </summary>
+        public static void Texture(Xnb x)
+        {
+            x.Object(R + "Texture2DReader");
+            // Format (0, Color), width, height, level count, then the level's size and pixel.
+            x.W.Write(0);
+            x.W.Write(1);
+            x.W.Write(1);
+            x.W.Write(1);
+            x.W.Write(4);
+            x.W.Write(0);
+        }
+
+        static void TextureCube(Xnb x)
+        {
+            x.Object(R + "TextureCubeReader");
+            // Format (0, Color), size, level count, then each face's size and pixel.
+            x.W.Write(0);
+            x.W.Write(1);
+            x.W.Write(1);
+            for (int face = 0; face < 6; face++)
+            {
+                x.W.Write(4);
+                x.W.Write(0);
+            }
+        }
+
+        /// <summary>
+        /// MonoGame's MGFX effect, version 10, OpenGL profile: one vertex and one pixel shader
+        /// that draw nothing, the parameters and techniques (two passes each) listed above.
+        /// </summary>
+        static void Effect(Xnb x, string name)
+        {
+            MemoryStream stream = new MemoryStream();
+            BinaryWriter e = new BinaryWriter(stream);
+            e.Write(Encoding.ASCII.GetBytes("MGFX"));
+            e.Write((byte)10);
+            e.Write((byte)0);
+            // The effect key names the effect in the device's effect cache, so each asset has its own.
+            int key = 17;
+            foreach (char c in name) key = key * 31 + c;
+            e.Write(key);
+            // No constant buffers; two shaders.
+            e.Write(0);
+            e.Write(2);
+            Shader(e, true, "void main() { gl_Position = vec4(0.0); }");
+            Shader(e, false, "void main() { discard; }");
+
+            string[] textures = TextureParameters.Split(' '), matrices = MatrixParameters.Split(' ');
+            string[] vectors = VectorParameters.Split(' '), vectorArrays = VectorArrayParameters.Split(' ');
+            string[] matrixArrays = MatrixArrayParameters.Split(' ');
+            e.Write(textures.Length + matrices.Length + vectors.Length + vectorArrays.Length + matrixArrays.Length);
+            foreach (string parameter in textures) Parameter(e, parameter, 3, 5, 0, 0, 0);
+            foreach (string parameter in matrices) Parameter(e, parameter, 2, 3, 4, 4, 0);
+            foreach (string parameter in vectors) Parameter(e, parameter, 1, 3, 1, 4, 0);
+            foreach (string parameter in vectorArrays) Parameter(e, parameter, 1, 3, 1, 4, ArrayLength);
+            foreach (string parameter in matrixArrays) Parameter(e, parameter, 2, 3, 4, 4, ArrayLength);
+
+            string[] techniques = TechniqueNames.Split(' ');
+            e.Write(techniques.Length);
+            foreach (string technique in techniques)
+            {
+                // Name, no annotations, two passes: name, no annotations, vertex and pixel shader.
+                e.Write(technique);
+                e.Write(0);
+                e.Write(2);
+                for (int pass = 0; pass < 2; pass++)
+                {
+                    e.Write("P" + pass);
+                    e.Write(0);
+                    e.Write(0);
+                    e.Write(1);
+                    // No blend, depth-stencil or rasterizer state.
+                    e.Write(false);
+                    e.Write(false);
+                    e.Write(false);
+                }
+            }
+            // The signature again closes the effect.
+            e.Write(Encoding.ASCII.GetBytes("MGFX"));
+
+            x.Object(R + "EffectReader");
+            x.W.Write((int)stream.Length);
+            x.W.Write(stream.ToArray());
+        }
+
+        static void Shader(BinaryWriter e, bool vertex, string glsl)
+        {
+            byte[] code = Encoding.ASCII.GetBytes(glsl);
+            e.Write(vertex);
+            e.Write(code.Length);
+            e.Write(code);
+            // No samplers, constant buffers or vertex attributes.
+            e.Write((byte)0);
+            e.Write((byte)0);
+            e.Write((byte)0);
+        }
+
+        /// <summary>
+        /// One parameter: class (1 vector, 2 matrix, 3 object), type (3 single, 5 texture), rows,
+        /// columns, then its elements, no struct members, and zeroed values when it has no elements.
+        /// </summary>
+        static void Parameter(BinaryWriter e, string name, byte parameterClass, byte type, byte rows, byte columns, int elements)
+        {
+            e.Write(parameterClass);
+            e.Write(type);
+            e.Write(name);
+            // No semantic, no annotations.
+            e.Write("");
+            e.Write(0);
+            e.Write(rows);
+            e.Write(columns);
+            e.Write(elements);
+            for (int i = 0; i < elements; i++)
+            {
+                Parameter(e, "", parameterClass, type, rows, columns, 0);
+            }
+            e.Write(0);
+            if (elements == 0 && type == 3)
+            {
+                e.Write(new byte[rows * columns * 4]);
+            }
+        }
+
+        /// <summary>
+        /// One bone, one mesh of one triangle; its vertex and index buffers are the file's shared
+        /// resources, and its parts have no effect.
+        /// </summary>
+        public static void Model(Xnb x)
+        {
+            x.Object(R + "ModelReader");
+            // Bones: count, name and transform, then no parent (bone references are 1-based
+            // bytes) and no children.
+            x.W.Write(1u);
+            String(x, "Root");
+            Matrix(x);
+            x.W.Write((byte)0);
+            x.W.Write(0u);
+
+            // Meshes: count, name, parent bone, bounding sphere, no tag, then its part count.
+            x.W.Write(1);
+            String(x, "Mesh");
+            x.W.Write((byte)1);
+            Floats(x, 0, 0, 0, 1);
+            x.W.Write7BitEncodedInt(0);
+            x.W.Write(1);
+            // Part: vertex offset and count, start index, primitive count, no tag, then the
+            // shared vertex and index buffers (1-based) and no effect.
+            x.W.Write(0);
+            x.W.Write(3);
+            x.W.Write(0);
+            x.W.Write(1);
+            x.W.Write7BitEncodedInt(0);
+            x.W.Write7BitEncodedInt(x.SharedCount + 1);
+            x.W.Write7BitEncodedInt(x.SharedCount + 2);
+            x.W.Write7BitEncodedInt(0);
+
+            // Root bone, no tag.
+            x.W.Write((byte)1);
+            x.W.Write7BitEncodedInt(0);
+
+            // The shared resources follow the primary object, so a model inside another asset
+            // queues its buffers to be written by Shared.
+            x.SharedCount += 2;
+            x.PendingShared.Add(Buffers);
+        }
+
+        static void Buffers(Xnb x)
+        {
+            x.Reader(R + "VertexDeclarationReader");
+            x.Object(R + "VertexBufferReader");
+            // Declaration: stride 12, one element at offset 0 (Vector3, format 2; Position, usage 0;
+            // index 0); then three vertices.
+            x.W.Write(12);
+            x.W.Write(1);
+            x.W.Write(0);
+            x.W.Write(2);
+            x.W.Write(0);
+            x.W.Write(0);
+            x.W.Write(3u);
+            Floats(x, 0, 0, 0, 1, 0, 0, 0, 0, 1);
+
+            x.Object(R + "IndexBufferReader");
+            // Sixteen-bit indices, their size in bytes, then the indices.
+            x.W.Write(true);
+            x.W.Write(6);
+            x.W.Write((short)0);
+            x.W.Write((short)1);
+            x.W.Write((short)2);
+        }
+
+        static void Matrix(Xnb x)
+        {
+            Floats(x, 1, 0, 0, 0, 0, 1, 0, 0, 0, 0, 1, 0, 0, 0, 0, 1);
+        }
+
+        static void Floats(Xnb x, params float[] values)
+        {
+            foreach (float value in values) x.W.Write(value);
+        }
+
+        static void String(Xnb x, string value)
+        {
+            x.Object(R + "StringReader");
+            x.W.Write(value);
+        }
+
+        static void Triangles(Xnb x)
+        {
+            x.Object(R + "ArrayReader`1[[CydeTia.Graphics.ThreeDimensional.Models.Primitives.Triangle" + Xnb.Game + "]]");
+            x.W.Write(1u);
+            x.Object("CydeTia.ContentReaders.TriangleReader" + Xnb.Game);
+            Floats(x, 0, 0, 0, 1, 0, 0, 0, 0, 1);
+        }
+
+        /// <summary>
+        /// SimpleModelReader: model, colour map, emissive map (none), specular power and colour,
+        /// triangles, rough volume and surface area.
+        /// </summary>
+        static void SimpleModel(Xnb x)
+        {
+            x.Object("CydeTia.ContentReaders.SimpleModelReader" + Xnb.Game);
+            Model(x);
+            Texture(x);
+            x.W.Write7BitEncodedInt(0);
+            // Specular power 1 and white specular colour.
+            Floats(x, 1);
+            x.W.Write(-1);
+            Triangles(x);
+            Floats(x, 1, 1);
+            Shared(x);
+        }
+
+        /// <summary>
+        /// GameModelReader: model, colour and emissive maps of the playable factions (CIR,
+        /// Runners, FreeLancers), specular power and colour, bounding sphere and box, triangles,
+        /// rough volume and surface area.
+        /// </summary>
+        static void GameModel(Xnb x)
+        {
+            x.Object("CydeTia.ContentReaders.GameModelReader" + Xnb.Game);
+            Model(x);
+            for (int map = 0; map < 2; map++)
+            {
+                string faction = "CydeTia.Gameplay.Factions.FactionType" + Xnb.Game;
+                x.Reader(R + "Int32Reader");
+                x.Reader(R + "EnumReader`1[[" + faction + "]]");
+                x.Object(R + "DictionaryReader`2[[" + faction + "],[Microsoft.Xna.Framework.Graphics.Texture" + Xnb.Xna + "]]");
+                // Each key is the faction's int value, each value a texture.
+                x.W.Write(3);
+                for (int key = 0; key < 3; key++)
+                {
+                    x.W.Write(key);
+                    Texture(x);
+                }
+            }
+            // Specular power 1 and white specular colour.
+            Floats(x, 1);
+            x.W.Write(-1);
+            x.Object(R + "BoundingSphereReader");
+            Floats(x, 0, 0, 0, 1);
+            x.Object(R + "BoundingBoxReader");
+            Floats(x, -1, -1, -1, 1, 1, 1);
+            Triangles(x);
+            Floats(x, 1, 1);
+        }
+
+        /// <summary>
+        /// HullReader: game model, emitter data (none), equip nodes, attach nodes (the named one,
+        /// if any), then the particle modifiers, maximum X rotation, mass and integrity.
+        /// </summary>
+        static void Hull(Xnb x, string attachNode)
+        {
+            x.Object("CydeTia.ContentReaders.HullReader" + Xnb.Game);
+            GameModel(x);
+            x.Object(R + "ArrayReader`1[[CydeTia.Graphics.ThreeDimensional.ParticleSystem.Emitters.Parts.EmitterData" + Xnb.Game + "]]");
+            x.W.Write(0u);
+            // EquipNodeReader: the seven basic slots (EquipTypeManager's ids 1 to 7, Engine to
+            // Weapons), capacity 1 each, in a row across the hangar's -1..1 layout.
+            x.Object(R + "ArrayReader`1[[CydeTia.Gameplay.Items.Equip.EquipNode" + Xnb.Game + "]]");
+            x.W.Write(7u);
+            for (int id = 1; id <= 7; id++)
+            {
+                x.Object("CydeTia.ContentReaders.EquipNodeReader" + Xnb.Game);
+                x.W.Write(id);
+                x.W.Write((byte)1);
+                x.Object(R + "Vector2Reader");
+                Floats(x, (id - 4) / 4f, 0);
+            }
+            x.Object(R + "ArrayReader`1[[CydeTia.Graphics.ThreeDimensional.Models.Hulls.AttachNode" + Xnb.Game + "]]");
+            x.W.Write(attachNode == null ? 0u : 1u);
+            if (attachNode != null)
+            {
+                // AttachNodeReader: position, rotation, radius, name, offset and spawn radius
+                // multipliers, draw depth, and no data pairs.
+                x.Object("CydeTia.ContentReaders.AttachNodeReader" + Xnb.Game);
+                Floats(x, 0, 0, 0, 0, 1);
+                x.W.Write(attachNode);
+                Floats(x, 1, 1);
+                x.W.Write(false);
+                x.W.Write((byte)0);
+            }
+            Floats(x, 1, 1, 1, 1, 1, 1, 0.5f, 1, 100);
+            Shared(x);
+        }
+
+        /// <summary>
+        /// SpriteSheetReader: name, texture, animation keys, then the animations as
+        /// AnimationData2DReader reads them.
+        /// </summary>
+        public static void SpriteSheet(Xnb x, string name)
+        {
+            string[] keys = (AnimationKeys + " " + FontKeys).Split(' ');
+            x.Object("CydeTia.ContentReaders.SpriteSheetReader" + Xnb.Game);
+            String(x, name);
+            Texture(x);
+            x.Object(R + "ArrayReader`1[[System.String]]");
+            x.W.Write((uint)keys.Length);
+            foreach (string key in keys) String(x, key);
+
+            x.Object(R + "ArrayReader`1[[CydeTia.Graphics.TwoDimensional.SpriteSheets.AnimationData2D" + Xnb.Game + "]]");
+            x.W.Write((uint)keys.Length);
+            foreach (string key in keys) Animation(x, Array.IndexOf(FontKeys.Split(' '), key) < 0 ? 1 : GlyphCount);
+        }
+
+        /// <summary>
+        /// Frames of the whole 1x1 texture: locations, sizes, cell size, pixel rectangles, then
+        /// lifetime, seconds per frame and count.
+        /// </summary>
+        static void Animation(Xnb x, int frames)
+        {
+            string vector2 = "Microsoft.Xna.Framework.Vector2" + Xnb.Xna;
+            x.Object("CydeTia.ContentReaders.AnimationData2DReader" + Xnb.Game);
+            x.Reader(R + "Vector2Reader");
+            x.Reader(R + "RectangleReader");
+            x.Object(R + "ArrayReader`1[[" + vector2 + "]]");
+            x.W.Write((uint)frames);
+            for (int i = 0; i < frames; i++) Floats(x, 0, 0);
+            x.Object(R + "ArrayReader`1[[" + vector2 + "]]");
+            x.W.Write((uint)frames);
+            for (int i = 0; i < frames; i++) Floats(x, 1, 1);
+            x.Object(R + "Vector2Reader");
+            Floats(x, 1, 1);
+            x.Object(R + "ArrayReader`1[[Microsoft.Xna.Framework.Rectangle" + Xnb.Xna + "]]");
+            x.W.Write((uint)frames);
+            for (int i = 0; i < frames; i++)
+            {
+                x.W.Write(0);
+                x.W.Write(0);
+                x.W.Write(1);
+                x.W.Write(1);
+            }
+            Floats(x, frames, 1);
+            x.W.Write(frames);
+        }
+
+        /// <summary>
+        /// BinaryReaderReader: the file's bytes as a byte array.
+        /// </summary>
+        public static void Data(Xnb x, byte[] data)
+        {
+            x.Object("CydeTia.ContentReaders.BinaryReaderReader" + Xnb.Game);
+            x.Reader(R + "ByteReader");
+            x.Object(R + "ArrayReader`1[[System.Byte]]");
+            x.W.Write((uint)data.Length);
+            x.W.Write(data);
+        }
+
+        /// <summary>
+        /// In the order HullManager.LoadHullTemplatesFromReader reads them: the count of hulls,
+        /// then for each its legacy name and its templates, each a name and the HullTemplateData
+        /// (hull legacy name, then counts of equipment, primary and secondary abilities).
+        /// </summary>
+        static byte[] HullTemplates()
+        {
+            MemoryStream stream = new MemoryStream();
+            BinaryWriter w = new BinaryWriter(stream);
+            string[] ships = PlayerShips.Split('|');
+            w.Write((ushort)ships.Length);
+            foreach (string ship in ships)
+            {
+                w.Write(ship);
+                w.Write((ushort)1);
+                w.Write("Tuned: Balance");
+                w.Write(ship);
+                w.Write((byte)0);
+                w.Write((byte)0);
+                w.Write((byte)0);
+            }
+            return stream.ToArray();
+        }
+
+        /// <summary>
+        /// Writes the shared resources queued by the models of this asset, after its primary object.
+        /// </summary>
+        public static void Shared(Xnb x)
+        {
+            foreach (Action<Xnb> resource in x.PendingShared) resource(x);
+            x.PendingShared.Clear();
+        }
+    }
+}
