@@ -42,6 +42,15 @@ using CydeTia.Gameplay.Abilities.SageAbilities;
 using CydeTia.Gameplay.Abilities.PassiveAbilities;
 using CydeTia.Gameplay.Abilities.PassiveAbilities.GenericPassives;
 using CydeTia.Gameplay.Abilities.RostrumAbilities;
+using CydeTia.Gameplay.Buffs;
+using CydeTia.Gameplay.Rostrum;
+using CydeTia.Graphics.ThreeDimensional.ParticleSystem;
+using CydeTia.Graphics.ThreeDimensional.ParticleSystem.Particles;
+using CydeTia.Graphics.ThreeDimensional.ParticleSystem.Emitters;
+using CydeTia.Graphics.ThreeDimensional.LineSystem;
+using CydeTia.Graphics.ThreeDimensional.ConeSystem;
+using CydeTia.Graphics.ThreeDimensional.ConeSystem.Cones;
+using CydeTia.Graphics.ThreeDimensional.Models.AttachedModels;
 namespace CydeTia.Gameplay.Abilities
 {
     public static partial class AbilityManager
@@ -158,152 +167,153 @@ namespace CydeTia.Gameplay.Abilities
         /// constants above are unaffected by that order, because const values are fixed at compile
         /// time.
         /// </summary>
-        public static FireDumbMine P_DumbMine = new FireDumbMine();
-        public static FireStealthMine P_StealthMine = new FireStealthMine();
-        public static FireNX180 P_NX180 = new FireNX180();
-        public static FireSwarmers P_Swarmers = new FireSwarmers();
-        public static FireLongbow P_Longbow = new FireLongbow();
+        public static FireDumbMine P_DumbMine = new FireDumbMine("Dumb Mine", AbilityType.Mine, AbilityAlignment.Hostile, 3f, 0.5f, 10f, 20f, 50f, 30, "DumbMine", "mineLight", 2f, 20f, 10f, 0f, 0f, 0, 0.05f, 1f, 4, 300f);
+        public static FireStealthMine P_StealthMine = new FireStealthMine("Stealth Mine", AbilityType.Mine, AbilityAlignment.Hostile, 3f, 0.5f, 10f, 20f, 50f, 30, "StealthMine", "mineLight", 2f, 20f, 10f, 0f, 0f, 0, 0.05f, 1f, 4, 300f);
+        public static FireNX180 P_NX180 = new FireNX180("NX180", AbilityType.Projectile, AbilityAlignment.Hostile, 3f, 0.5f, 10f, 20f, 50f, 30, "NX180", 2f, 20f, 10f, 0f, 0f, 0, 1f);
+        public static FireSwarmers P_Swarmers = new FireSwarmers("Swarmers", AbilityType.Projectile, AbilityAlignment.Hostile, 3f, 0.5f, 10f, 0.8f, 20f, 50f, 30, "Swarmers", 2f, 20f, 10f, 0f, 0f, 0, 5, 250f);
+        public static FireLongbow P_Longbow = new FireLongbow("Longbow", AbilityType.Projectile, AbilityAlignment.Hostile, 3f, 0.5f, 10f, 20f, 50f, 30, "Longbow", 2f, 20f, 10f, 0f, 0f, 0);
         /// <summary>
         /// Built the same way as P_Longbow. As a separate instance it can be configured apart from
         /// the normal Longbow.
         /// </summary>
-        public static FireLongbow P_InfiniteLongbow = new FireLongbow();
-        public static FireASPRocket P_ASPRocket = new FireASPRocket();
+        public static FireLongbow P_InfiniteLongbow = new FireLongbow("Infinite Longbow", AbilityType.Projectile, AbilityAlignment.Hostile, 3f, 0.5f, 10f, 20f, 50f, 30, "Longbow", 2f, 20f, 10f, 0f, 0f, 0);
+        public static FireASPRocket P_ASPRocket = new FireASPRocket("ASP Rocket", AbilityType.Projectile, AbilityAlignment.Hostile, 3f, 0.5f, 10f, 20f, 50f, 30, "ASPRocket", 2f, 20f, 10f, 0f, 0f, 0);
         /// <summary>
         /// Separate instance from P_ASPRocket with the same constructor.
         /// </summary>
-        public static FireASPRocket P_InfiniteASPRocket = new FireASPRocket();
-        public static FireAnathemosRelic P_AnathemosRelic = new FireAnathemosRelic();
-        public static FireGhostRocket P_GhostRocket = new FireGhostRocket();
-        public static FireStealthBomb P_StealthBomb = new FireStealthBomb();
+        public static FireASPRocket P_InfiniteASPRocket = new FireASPRocket("Infinite ASP Rocket", AbilityType.Projectile, AbilityAlignment.Hostile, 3f, 0.5f, 10f, 20f, 50f, 30, "ASPRocket", 2f, 20f, 10f, 0f, 0f, 0);
+        public static FireAnathemosRelic P_AnathemosRelic = new FireAnathemosRelic("Anathemos Relic", AbilityType.Projectile, AbilityAlignment.Hostile, 3f, 0.5f, 10f, 20f, 50f, 30, "AnathemosRelic", 2f, 20f, 10f, 0f, 0f, 0);
+        public static FireGhostRocket P_GhostRocket = new FireGhostRocket("Ghost Rocket", AbilityType.Projectile, AbilityAlignment.Hostile, 3f, 0.5f, 10f, 20f, 50f, 30, "GhostRocket", 2f, 20f, 10f, 0f, 0f, 0);
+        public static FireStealthBomb P_StealthBomb = new FireStealthBomb("Stealth Bomb", AbilityType.Projectile, AbilityAlignment.Hostile, 3f, 0.5f, 10f, 20f, 50f, 30, "StealthBomb", 2f, 20f, 10f, 0f, 0f, 0);
         /// <summary>
         /// Declared as the base ChargingAbility while holding a SuperSineShot. Code that reads this
         /// field sees only ChargingAbility members unless it casts.
         /// </summary>
-        public static ChargingAbility P_SuperSineShot = new SuperSineShot();
-        public static PlasmaTrail P_PlasmaTrail = new PlasmaTrail();
-        public static FireSentinelMine P_SentinelMine = new FireSentinelMine();
-        public static ChargingAbility P_Boomerang = new Boomerang();
-        public static FireRemoteMine P_RemoteMine = new FireRemoteMine();
-        public static FirePlasmaDisc P_PlasmaDisc = new FirePlasmaDisc();
-        public static FireWebRocket P_WebRocket = new FireWebRocket();
-        public static FireTriShot P_TriShot = new FireTriShot();
-        public static ChargingAbility P_Sparks = new SparkAbility();
-        public static FirePounceMine P_PounceMine = new FirePounceMine();
-        public static FireGeminiSeekerMissles P_GeminiSeekers = new FireGeminiSeekerMissles();
-        public static FireSmartRocket P_SmartRocket = new FireSmartRocket();
-        public static FireMissleSalvo P_MissleSalvo = new FireMissleSalvo();
-        public static FireBeamEmitter P_XBeamEmitter = new FireBeamEmitter();
+        public static ChargingAbility P_SuperSineShot = new ChargingAbility("Super Sine Shot", AbilityType.Projectile, AbilityAlignment.Hostile, 2f, 20f, 10f, 0f, 0f, 0, 1.5f, 0, 1, 0, new FireSuperSineShot("Super Sine Shot Release", AbilityType.Projectile, AbilityAlignment.Hostile, 3f, 0.5f, 10f, 20f, 50f, 30, "SuperSineShot", 2f, 20f, 10f, 0f, 0f, 0, 2, 50f), "chargeLoop", EmitterManager.S_PowerUp, TempEmitterDataManager.CasterCharge, Color.White, 1f, 1f, 1f, 1f, 0, BlendType.Additive, null);
+        public static PlasmaTrail P_PlasmaTrail = new PlasmaTrail("Plasma Trail", AbilityType.Projectile, AbilityAlignment.Hostile, 3f, 0.5f, 10f, 20f, 50f, 30, "PlasmaTrail", 2f, 20f, 10f, 0f, 0f, 0, 5f);
+        public static FireSentinelMine P_SentinelMine = new FireSentinelMine("Sentinel Mine", AbilityType.Mine, AbilityAlignment.Hostile, 3f, 0.5f, 10f, 20f, 50f, 30, "SentinelMine", "mineLight", 2f, 20f, 10f, 0f, 0f, 0, 1f, 1f, 0.05f);
+        public static ChargingAbility P_Boomerang = new ChargingAbility("Boomerang", AbilityType.Projectile, AbilityAlignment.Hostile, 2f, 20f, 10f, 0f, 0f, 0, 1.5f, 0, 1, 0, new FireBoomerang("Boomerang Release", AbilityType.Projectile, AbilityAlignment.Hostile, 3f, 0.5f, 10f, 20f, 50f, 30, "Boomerang", 2f, 20f, 10f, 0f, 0f, 0, 0.5f, 1.5f), "chargeLoop", EmitterManager.S_PowerUp, TempEmitterDataManager.CasterCharge, Color.White, 1f, 1f, 1f, 1f, 0, BlendType.Additive, null);
+        public static FireRemoteMine P_RemoteMine = new FireRemoteMine("Remote Mine", AbilityType.Mine, AbilityAlignment.Hostile, 3f, 0.5f, 10f, 20f, 50f, 30, "RemoteMine", "mineLight", 2f, 20f, 10f, 0f, 0f, 0, 0.05f, 1f);
+        public static FirePlasmaDisc P_PlasmaDisc = new FirePlasmaDisc("Plasma Disc", AbilityType.Projectile, AbilityAlignment.Hostile, 3f, 0.5f, 10f, 20f, 50f, 30, "PlasmaDisc", 2f, 20f, 10f, 0f, 0f, 0, 1f);
+        public static FireWebRocket P_WebRocket = new FireWebRocket("Web Rocket", AbilityType.Mine, AbilityAlignment.Hostile, 3f, 0.5f, 10f, 20f, 50f, 30, "WebRocket", 2f, 20f, 10f, 0f, 0f, 0, 1f, 5f);
+        public static FireTriShot P_TriShot = new FireTriShot("Tri-Shot", AbilityType.Projectile, AbilityAlignment.Hostile, 3f, 0.5f, 10f, 20f, 50f, 30, "TriShot", 2f, 20f, 10f, 0f, 0f, 0, 0.3f);
+        public static ChargingAbility P_Sparks = new ChargingAbility("Sparks", AbilityType.Projectile, AbilityAlignment.Hostile, 2f, 20f, 10f, 0f, 0f, 0, 1.5f, 0, 1, 0, new FireSparks("Sparks Release", AbilityType.Projectile, AbilityAlignment.Hostile, 3f, 0.5f, 10f, 20f, 50f, 30, "Sparks", 2f, 20f, 10f, 0f, 0f, 0, 4, 0.3f, 0.05f), "chargeLoop", EmitterManager.S_PowerUp, TempEmitterDataManager.CasterCharge, Color.White, 1f, 1f, 1f, 1f, 0, BlendType.Additive, null);
+        public static FirePounceMine P_PounceMine = new FirePounceMine("Pounce Mine", AbilityType.Mine, AbilityAlignment.Hostile, 3f, 0.5f, 10f, 20f, 50f, 30, "PounceMine", "mineLight", 2f, 20f, 10f, 0f, 0f, 0, 1f, 0.05f, 2f, 1f);
+        public static FireGeminiSeekerMissles P_GeminiSeekers = new FireGeminiSeekerMissles("Gemini Seekers", AbilityType.Projectile, AbilityAlignment.Hostile, 3f, 0.5f, 10f, 0.8f, 20f, 50f, 30, "GeminiSeekers", 2f, 20f, 10f, 0f, 0f, 0);
+        public static FireSmartRocket P_SmartRocket = new FireSmartRocket("Smart Rocket", AbilityType.Projectile, AbilityAlignment.Hostile, 3f, 0.5f, 10f, 0.8f, 20f, 50f, 30, "SmartRocket", 2f, 20f, 10f, 0f, 0f, 0, 5f);
+        public static FireMissleSalvo P_MissleSalvo = new FireMissleSalvo("Missle Salvo", AbilityType.Projectile, AbilityAlignment.Hostile, 3f, 0.5f, 10f, 20f, 50f, 30, "MissleSalvo", 2f, 20f, 10f, 0f, 0f, 0, 1f, 5);
+        public static FireBeamEmitter P_XBeamEmitter = new FireBeamEmitter("X-Beam Emitter", AbilityType.Mine, AbilityAlignment.Hostile, 3f, 0.5f, 10f, 20f, 50f, 30, "XBeamEmitter", 2f, 20f, 10f, 0f, 0f, 0, 800f, 4, 1f, 0.25f, 100f, 0.05f, 5f, 1f, false, 0f, false, false, 10f, LineDataManager.BeamEmitterLine1);
         /// <summary>
         /// Same type as P_XBeamEmitter; the constructor argument separates this variant from it.
         /// </summary>
-        public static FireBeamEmitter P_TriBeamShot = new FireBeamEmitter(-1);
+        public static FireBeamEmitter P_TriBeamShot = new FireBeamEmitter("Tri-Beam Shot", AbilityType.Mine, AbilityAlignment.Hostile, 3f, 0.5f, 10f, 20f, 50f, 30, "XBeamEmitter", 2f, 20f, 10f, 0f, 0f, 0, 800f, 3, 0f, 0.25f, 100f, 0.05f, 5f, 1f, false, 0f, false, false, 10f, LineDataManager.BeamEmitterLine1);
         /// <summary>
         /// Another FireBeamEmitter variant, chosen by its own constructor argument.
         /// </summary>
-        public static FireBeamEmitter P_EnergyBarrier = new FireBeamEmitter(-2);
-        public static FireHeatSeeker P_HeatSeeker = new FireHeatSeeker();
-        public static FireComet P_Comet = new FireComet();
-        public static PlasmaLauncher P_PlasmaLauncher = new PlasmaLauncher();
-        public static ChargingAbility P_ConvergingShot = new ConvergingPlasmaShot();
-        public static VaultFlail P_VaultFlail = new VaultFlail();
-        public static FirePlasmaWave P_PlasmaWave = new FirePlasmaWave();
-        public static GattlingLaserCannon P_GatlingLaserCannon = new GattlingLaserCannon();
+        public static FireBeamEmitter P_EnergyBarrier = new FireBeamEmitter("Energy Barrier", AbilityType.Mine, AbilityAlignment.Hostile, 3f, 0.5f, 10f, 20f, 50f, 30, "XBeamEmitter", 2f, 20f, 10f, 0f, 0f, 0, 800f, 2, 0f, 0.25f, 100f, 0.05f, 5f, 1f, false, 0f, true, false, 10f, LineDataManager.BeamEmitterLine2);
+        public static FireHeatSeeker P_HeatSeeker = new FireHeatSeeker("Heat Seeker", AbilityType.Projectile, AbilityAlignment.Hostile, 3f, 0.5f, 10f, 0.8f, 20f, 50f, 30, "HeatSeeker", 2f, 20f, 10f, 0f, 0f, 0, 5f);
+        public static FireComet P_Comet = new FireComet("Comet", AbilityType.Projectile, AbilityAlignment.Hostile, 3f, 0.5f, 10f, 20f, 50f, 30, "Comet", 2f, 20f, 10f, 0f, 0f, 0, 0.5f);
+        public static PlasmaLauncher P_PlasmaLauncher = new PlasmaLauncher("Plasma Launcher", AbilityType.Projectile, AbilityAlignment.Hostile, 3f, 0.5f, 10f, 20f, 50f, 30, "PlasmaLauncher", 2f, 20f, 10f, 0f, 0f, 0, 2f, 0.05f, 10f);
+        public static ChargingAbility P_ConvergingShot = new ChargingAbility("Converging Shot", AbilityType.Projectile, AbilityAlignment.Hostile, 2f, 20f, 10f, 0f, 0f, 0, 1.5f, 0, 1, 0, new FireConvergingShot("Converging Shot Release", AbilityType.Projectile, AbilityAlignment.Hostile, 3f, 0.5f, 10f, 20f, 50f, 30, "ConvergingShot", 2f, 20f, 10f, 0f, 0f, 0, 10f, 200f, 800f, 0.5f), "chargeLoop", EmitterManager.S_PowerUp, TempEmitterDataManager.CasterCharge, Color.White, 1f, 1f, 1f, 1f, 0, BlendType.Additive, null);
+        public static VaultFlail P_VaultFlail = new VaultFlail("Vault Flail", 2f, 20f, 10f, 5f, 1f);
+        public static FirePlasmaWave P_PlasmaWave = new FirePlasmaWave("Plasma Wave", AbilityType.Projectile, AbilityAlignment.Hostile, 3f, 0.5f, 10f, 20f, 50f, 30, "PlasmaWave", 2f, 20f, 10f, 0f, 0f, 0, 8, 0.5f, 0.05f, 2f);
+        public static GattlingLaserCannon P_GatlingLaserCannon = new GattlingLaserCannon("Gatling Laser Cannon", AbilityType.Projectile, AbilityAlignment.Hostile, 3f, 0.5f, 10f, 20f, 50f, 30, "GatlingLaserCannon", 2f, 20f, 10f, 0f, 0f, 0, 0.02f, 0.2f, 0.01f, 0.1f, 2, "laserShot", "laserShot", 2);
         /// <summary>
-        /// The object initializer sets HeavyGatlingCannon right after construction. This is the
-        /// only difference from P_GatlingLaserCannon shown here.
+        /// Heavy variant of P_GatlingLaserCannon: larger bolts with twice the damage, at half the
+        /// rate of fire.
         /// </summary>
-        public static GattlingLaserCannon P_HeavyGatlingLaserCannon = new GattlingLaserCannon() { HeavyGatlingCannon = true };
-        public static Shotgun P_Shotgun = new Shotgun();
+        public static GattlingLaserCannon P_HeavyGatlingLaserCannon = new GattlingLaserCannon("Heavy Gatling Laser Cannon", AbilityType.Projectile, AbilityAlignment.Hostile, 3f, 0.5f, 10f, 30f, 100f, 30, "GatlingLaserCannon", 4f, 20f, 10f, 0f, 0f, 0, 0.02f, 0.2f, 0.01f, 0.1f, 2, "laserShot", "laserShot", 2);
+        public static Shotgun P_Shotgun = new Shotgun("Shotgun", AbilityType.Projectile, AbilityAlignment.Hostile, 3f, 0.5f, 10f, 20f, 50f, 30, "Shotgun", 2f, 20f, 10f, 0f, 0f, 0, 0.2f, 2, "laserShot", "laserShot", 6, 0.2f);
         /// <summary>
-        /// Heavy variant, flagged through the object initializer.
+        /// Heavy variant of P_Shotgun: larger bolts with twice the damage, at half the rate of fire.
         /// </summary>
-        public static Shotgun P_HeavyShotgun = new Shotgun() { HeavyShotgun = true };
-        public static FireBlackNeedle P_BlackNeedle = new FireBlackNeedle();
-        public static FireHeatCanister P_HeatCanister = new FireHeatCanister();
-        public static ChargingAbility P_SpiralShot = new SpiralShot();
-        public static FireBlossomShot P_BlossomShot = new FireBlossomShot();
-        public static GrenadeLauncher P_GrenadeLauncher = new GrenadeLauncher();
-        public static ChargingAbility P_PlasmaOrb = new PlasmaOrb();
-        public static FireClusterBomb P_ClusterBomb = new FireClusterBomb();
-        public static FireTeleorb P_Teleorb = new FireTeleorb();
-        public static FireIlliadMissle P_IlliadMissle = new FireIlliadMissle();
-        public static GeminiTrail P_GeminiTrail = new GeminiTrail();
-        public static FireStealthSentinels P_StealthSentinels = new FireStealthSentinels();
-        public static ChargingAbility P_DarkMatterOrb = new DarkMatterOrb();
-        public static FireDualCannon P_DualCannon = new FireDualCannon();
+        public static Shotgun P_HeavyShotgun = new Shotgun("Heavy Shotgun", AbilityType.Projectile, AbilityAlignment.Hostile, 3f, 0.5f, 10f, 30f, 100f, 30, "Shotgun", 4f, 20f, 10f, 0f, 0f, 0, 0.2f, 2, "laserShot", "laserShot", 6, 0.2f);
+        public static FireBlackNeedle P_BlackNeedle = new FireBlackNeedle("Black Needle", AbilityType.Mine, AbilityAlignment.Hostile, 3f, 0.5f, 10f, 20f, 50f, 30, "BlackNeedle", 2f, 20f, 10f, 0f, 0f, 0, 1f, 1f, 0.05f);
+        public static FireHeatCanister P_HeatCanister = new FireHeatCanister("Heat Canister", AbilityType.Mine, AbilityAlignment.Hostile, 3f, 0.5f, 10f, 20f, 50f, 30, "HeatCanister", 2f, 20f, 10f, 0f, 0f, 0, 0.05f, 1f);
+        public static ChargingAbility P_SpiralShot = new ChargingAbility("Spiral Shot", AbilityType.Projectile, AbilityAlignment.Hostile, 2f, 20f, 10f, 0f, 0f, 0, 1.5f, 0, 1, 0, new FireSpiralShot("Spiral Shot Release", AbilityType.Projectile, AbilityAlignment.Hostile, 3f, 0.5f, 10f, 20f, 50f, 30, "SpiralShot", 2f, 20f, 10f, 0f, 0f, 0), "chargeLoop", EmitterManager.S_PowerUp, TempEmitterDataManager.CasterCharge, Color.White, 1f, 1f, 1f, 1f, 0, BlendType.Additive, null);
+        public static FireBlossomShot P_BlossomShot = new FireBlossomShot("Blossom Shot", AbilityType.Projectile, AbilityAlignment.Hostile, 3f, 0.5f, 10f, 20f, 50f, 30, "BlossomShot", 2f, 20f, 10f, 0f, 0f, 0);
+        public static GrenadeLauncher P_GrenadeLauncher = new GrenadeLauncher("Grenade Launcher", AbilityType.Projectile, AbilityAlignment.Hostile, 3f, 0.5f, 10f, 20f, 50f, 30, "GrenadeLauncher", 2f, 20f, 10f, 0f, 0f, 0, 10f, 0.05f);
+        public static ChargingAbility P_PlasmaOrb = new ChargingAbility("Plasma Orb", AbilityType.Projectile, AbilityAlignment.Hostile, 2f, 20f, 10f, 0f, 0f, 0, 1.5f, 0, 1, 0, new FirePlasmaOrb("Plasma Orb Release", AbilityType.Projectile, AbilityAlignment.Hostile, 3f, 0.5f, 10f, 20f, 50f, 30, "PlasmaOrb", 2f, 20f, 10f, 0f, 0f, 0, 0.25f, 4), "chargeLoop", EmitterManager.S_PowerUp, TempEmitterDataManager.CasterCharge, Color.White, 1f, 1f, 1f, 1f, 0, BlendType.Additive, null);
+        public static FireClusterBomb P_ClusterBomb = new FireClusterBomb("Cluster Bomb", AbilityType.Projectile, AbilityAlignment.Hostile, 3f, 0.5f, 10f, 20f, 50f, 30, "ClusterBomb", 2f, 20f, 10f, 0f, 0f, 0, 6);
+        public static FireTeleorb P_Teleorb = new FireTeleorb("Teleorb", AbilityType.Projectile, AbilityAlignment.Hostile, 3f, 0.5f, 10f, 20f, 50f, 30, "Teleorb", 2f, 20f, 10f, 0f, 0f, 0);
+        public static FireIlliadMissle P_IlliadMissle = new FireIlliadMissle("Illiad Missle", AbilityType.Projectile, AbilityAlignment.Hostile, 3f, 0.5f, 10f, 0.8f, 20f, 50f, 30, "IlliadMissle", 2f, 20f, 10f, 0f, 0f, 0, 5f);
+        public static GeminiTrail P_GeminiTrail = new GeminiTrail("Gemini Trail", AbilityType.Projectile, AbilityAlignment.Hostile, 3f, 0.5f, 10f, 20f, 50f, 30, "GeminiTrail", 2f, 20f, 10f, 0f, 0f, 0, 5f);
+        public static FireStealthSentinels P_StealthSentinels = new FireStealthSentinels("Stealth Sentinels", AbilityType.Projectile, AbilityAlignment.Hostile, 3f, 0.5f, 10f, 20f, 50f, 30, "StealthSentinels", 2f, 20f, 10f, 0f, 0f, 0, 1f, 3, 2f);
+        public static ChargingAbility P_DarkMatterOrb = new ChargingAbility("Dark Matter Orb", AbilityType.Projectile, AbilityAlignment.Hostile, 2f, 20f, 10f, 0f, 0f, 0, 1.5f, 0, 1, 0, new FireDarkMatterOrb("Dark Matter Orb Release", AbilityType.Projectile, AbilityAlignment.Hostile, 3f, 0.5f, 10f, 20f, 50f, 30, "DarkMatterOrb", 2f, 20f, 10f, 0f, 0f, 0, 50f, 5f, BuffManager.F_Medium), "chargeLoop", EmitterManager.S_PowerUp, TempEmitterDataManager.CasterCharge, Color.White, 1f, 1f, 1f, 1f, 0, BlendType.Additive, null);
+        public static FireDualCannon P_DualCannon = new FireDualCannon("Dual Cannon", AbilityType.Projectile, AbilityAlignment.Hostile, 3f, 0.5f, 10f, 20f, 50f, 30, "DualCannon", 2f, 20f, 10f, 0f, 0f, 0, "laserShot", "laserShot", 2, 10f, 0.5f);
         /// <summary>
-        /// MegaNode variant of the dual cannon, set through the initializer.
+        /// MegaNode variant of the dual cannon, a separate instance named after P_DualCannon once
+        /// names are loaded (OverrideLoadedAbilityNames).
         /// </summary>
-        public static FireDualCannon P_MN_DualCannon = new FireDualCannon() { MegaNode = true };
-        public static FireNanoCluster P_NanoCluster = new FireNanoCluster();
-        public static FirePhotonTorpedoes P_PhotonTorpedoes = new FirePhotonTorpedoes();
-        public static FirePhotonSalvo P_PhotonSalvo = new FirePhotonSalvo();
-        public static FireChemicalWarhead P_ChemicalWarhead = new FireChemicalWarhead();
-        public static ChargingAbility P_PulseCannon = new PulseCannon();
-        public static ChargingAbility P_NX180360 = new NX180360Charge();
-        public static ChargingAbility P_TimeBomb = new TimeBomb();
-        public static ChargedCasterCore P_ChargedCasterCore = new ChargedCasterCore();
-        public static SmartGatling P_SmartGatling = new SmartGatling();
-        public static ChargingAbility P_ScrapnelGun = new ScrapnelGun();
-        public static FireContraNova P_ContraNova = new FireContraNova();
+        public static FireDualCannon P_MN_DualCannon = new FireDualCannon("MegaNode Dual Cannon", AbilityType.Projectile, AbilityAlignment.Hostile, 3f, 0.5f, 10f, 20f, 50f, 30, "DualCannon", 2f, 20f, 10f, 0f, 0f, 0, "laserShot", "laserShot", 2, 10f, 0.5f);
+        public static FireNanoCluster P_NanoCluster = new FireNanoCluster("Nano Cluster", AbilityType.Projectile, AbilityAlignment.Hostile, 2f, 20f, 10f, 0f, 0f, 0, 6);
+        public static FirePhotonTorpedoes P_PhotonTorpedoes = new FirePhotonTorpedoes("Photon Torpedoes", AbilityType.Projectile, AbilityAlignment.Hostile, 3f, 0.5f, 10f, 20f, 50f, 30, "PhotonTorpedoes", 2f, 20f, 10f, 0f, 0f, 0);
+        public static FirePhotonSalvo P_PhotonSalvo = new FirePhotonSalvo("Photon Salvo", AbilityType.Projectile, AbilityAlignment.Hostile, 3f, 0.5f, 10f, 20f, 50f, 30, "PhotonSalvo", 2f, 20f, 10f, 0f, 0f, 0, 1f, 5);
+        public static FireChemicalWarhead P_ChemicalWarhead = new FireChemicalWarhead("Chemical Warhead", AbilityType.Projectile, AbilityAlignment.Hostile, 3f, 0.5f, 10f, 0.8f, 20f, 50f, 30, "ChemicalWarhead", 2f, 20f, 10f, 0f, 0f, 0, 5f);
+        public static ChargingAbility P_PulseCannon = new ChargingAbility("Pulse Cannon", AbilityType.Projectile, AbilityAlignment.Hostile, 2f, 20f, 10f, 0f, 0f, 0, 1.5f, 0, 1, 0, new FirePulseCannon("Pulse Cannon Release", AbilityType.Projectile, AbilityAlignment.Hostile, 3f, 0.5f, 10f, 20f, 50f, 30, "PulseCannon", 2f, 20f, 10f, 0f, 0f, 0), "chargeLoop", EmitterManager.S_PowerUp, TempEmitterDataManager.CasterCharge, Color.White, 1f, 1f, 1f, 1f, 0, BlendType.Additive, null);
+        public static ChargingAbility P_NX180360 = new ChargingAbility("NX180 360", AbilityType.Projectile, AbilityAlignment.Hostile, 2f, 20f, 10f, 0f, 0f, 0, 1.5f, 0, 1, 0, new FireNX180360("NX180 360 Release", AbilityType.Projectile, AbilityAlignment.Hostile, 3f, 0.5f, 10f, 20f, 50f, 30, "NX180360", 2f, 20f, 10f, 0f, 0f, 0, 1f, 4), "chargeLoop", EmitterManager.S_PowerUp, TempEmitterDataManager.CasterCharge, Color.White, 1f, 1f, 1f, 1f, 0, BlendType.Additive, null);
+        public static ChargingAbility P_TimeBomb = new ChargingAbility("Time Bomb", AbilityType.Mine, AbilityAlignment.Hostile, 2f, 20f, 10f, 0f, 0f, 0, 1.5f, 0, 1, 0, new FireTimeBomb("Time Bomb Release", 10f, "TimeBomb", "mineLight", 2f, 20f, 10f, 0, 10f, 30f, 1f, 3f, 50, 150, 10f, 50f), "chargeLoop", EmitterManager.S_PowerUp, TempEmitterDataManager.CasterCharge, Color.White, 1f, 1f, 1f, 1f, 0, BlendType.Additive, null);
+        public static ChargedCasterCore P_ChargedCasterCore = new ChargedCasterCore("Charged Caster Core", AbilityType.Projectile, AbilityAlignment.Hostile, 3f, 0.5f, 10f, 20f, 50f, 30, "ChargedCasterCore", 2f, 20f, 10f, 0f, 0f, 0, 0.1f, 8);
+        public static SmartGatling P_SmartGatling = new SmartGatling("Smart Gatling", AbilityType.Projectile, AbilityAlignment.Hostile, 3f, 0.5f, 10f, 20f, 50f, 30, "SmartGatling", 2f, 20f, 10f, 0f, 0f, 0, 0.02f, 0.2f, 0.01f, 0.1f, 2, "laserShot", "laserShot", 2);
+        public static ChargingAbility P_ScrapnelGun = new ChargingAbility("Scrapnel Gun", AbilityType.Projectile, AbilityAlignment.Hostile, 2f, 20f, 10f, 0f, 0f, 0, 1.5f, 0, 1, 0, new ScrapnelGun("Scrapnel Gun Release", AbilityType.Projectile, AbilityAlignment.Hostile, 3f, 0.5f, 10f, 20f, 50f, 30, "ScrapnelGun", 2f, 20f, 10f, 0f, 0f, 0, 50f, 6, 0.3f, 2, 0, new PersistentCone(300f, 0.5f, 0.5f, 1f, 0.25f, 0.5f, 0.25f, 1, 0, 0, 0, Vector4.One, false, false, ConeDataManager.Solid)), "chargeLoop", EmitterManager.S_PowerUp, TempEmitterDataManager.CasterCharge, Color.White, 1f, 1f, 1f, 1f, 0, BlendType.Additive, null);
+        public static FireContraNova P_ContraNova = new FireContraNova("Contra Nova", AbilityType.Projectile, AbilityAlignment.Hostile, 3f, 0.5f, 10f, 20f, 50f, 30, "ContraNova", 2f, 20f, 10f, 0f, 0f, 0, 6, 6.28f, 2f);
         #endregion
 
         #region ConeAbilities
-        public static ArcCutter C_EnergyLash = new ArcCutter();
-        public static ChargingAbility C_ShieldBash = new BashCharge();
-        public static ResonantLash C_ResonantLash = new ResonantLash();
-        public static MiningLaser C_MiningLaser = new MiningLaser();
-        public static GeminiLash C_GeminiLash = new GeminiLash();
-        public static GrowthRay C_GrowthRay = new GrowthRay();
-        public static NewtonianWaveGenerator C_NewtonianWave = new NewtonianWaveGenerator();
-        public static HardGrapple C_CargoLoader = new HardGrapple();
-        public static TractorBeam C_TractorBeam = new TractorBeam();
-        public static ChargingAbility C_PhotonBat = new PhotonBatCharge();
+        public static ArcCutter C_EnergyLash = new ArcCutter("Energy Lash", AbilityType.Melee, AbilityAlignment.Hostile, 2f, 20f, 10f, 0f, 0f, 0, new PersistentCone(300f, 0.5f, 0.5f, 1f, 0.25f, 0.5f, 0.25f, 1, 0, 0, 0, Vector4.One, false, false, ConeDataManager.Solid), 50f);
+        public static ChargingAbility C_ShieldBash = new ChargingAbility("Shield Bash", AbilityType.Melee, AbilityAlignment.Hostile, 2f, 20f, 10f, 0f, 0f, 0, 1.5f, 0, 1, 0, new ShieldBash("Shield Bash Release", AbilityType.Melee, AbilityAlignment.Hostile, 2f, 20f, 10f, 0f, 0f, 0, new PersistentCone(300f, 0.5f, 0.5f, 1f, 0.25f, 0.5f, 0.25f, 1, 0, 0, 0, Vector4.One, false, false, ConeDataManager.Solid), 50f, 50f), "chargeLoop", EmitterManager.S_PowerUp, TempEmitterDataManager.CasterCharge, Color.White, 1f, 1f, 1f, 1f, 0, BlendType.Additive, null);
+        public static ResonantLash C_ResonantLash = new ResonantLash("Resonant Lash", AbilityType.Melee, AbilityAlignment.Hostile, 2f, 20f, 10f, 0f, 0f, 0, new PersistentCone(300f, 0.5f, 0.5f, 1f, 0.25f, 0.5f, 0.25f, 1, 0, 0, 0, Vector4.One, false, false, ConeDataManager.Solid), 50f);
+        public static MiningLaser C_MiningLaser = new MiningLaser("Mining Laser", AbilityType.Melee, AbilityAlignment.Hostile, 2f, 20f, 10f, 0f, 0f, 0, new PersistentCone(300f, 0.5f, 0.5f, 1f, 0.25f, 0.5f, 0.25f, 1, 0, 0, 0, Vector4.One, false, false, ConeDataManager.Solid), 50f);
+        public static GeminiLash C_GeminiLash = new GeminiLash("Gemini Lash", AbilityType.Melee, AbilityAlignment.Hostile, 2f, 20f, 10f, 0f, 0f, 0, new PersistentCone(300f, 0.5f, 0.5f, 1f, 0.25f, 0.5f, 0.25f, 1, 0, 0, 0, Vector4.One, false, false, ConeDataManager.Solid), 50f);
+        public static GrowthRay C_GrowthRay = new GrowthRay("Growth Ray", AbilityType.Melee, AbilityAlignment.Friendly, 2f, 20f, 10f, 0f, 0f, 0, new PersistentCone(300f, 0.5f, 0.5f, 1f, 0.25f, 0.5f, 0.25f, 1, 0, 0, 0, Vector4.One, false, false, ConeDataManager.Solid), 5f, "");
+        public static NewtonianWaveGenerator C_NewtonianWave = new NewtonianWaveGenerator("Newtonian Wave", AbilityType.Melee, AbilityAlignment.Hostile, 2f, 20f, 10f, 0f, 0f, 0, 400f, 0.5f, 50f);
+        public static HardGrapple C_CargoLoader = new HardGrapple("Cargo Loader", AbilityType.Melee, AbilityAlignment.Hostile, 2f, 20f, 10f, 0f, 0f, 0, new PersistentCone(300f, 0.5f, 0.5f, 1f, 0.25f, 0.5f, 0.25f, 1, 0, 0, 0, Vector4.One, false, false, ConeDataManager.Solid), 2f, 50f, 1f);
+        public static TractorBeam C_TractorBeam = new TractorBeam("Tractor Beam", AbilityType.Melee, AbilityAlignment.Hostile, 2f, 20f, 10f, 0f, 0f, 0, new PersistentCone(300f, 0.5f, 0.5f, 1f, 0.25f, 0.5f, 0.25f, 1, 0, 0, 0, Vector4.One, false, false, ConeDataManager.Solid), 50f, 0.05f, "");
+        public static ChargingAbility C_PhotonBat = new ChargingAbility("Photon Bat", AbilityType.Melee, AbilityAlignment.Hostile, 2f, 20f, 10f, 0f, 0f, 0, 1.5f, 0, 1, 0, new PhotonBat("Photon Bat Release", AbilityType.Melee, AbilityAlignment.Hostile, 2f, 20f, 10f, 0f, 0f, 0, 50f, 400f, 0.5f, 50f), "chargeLoop", EmitterManager.S_PowerUp, TempEmitterDataManager.CasterCharge, Color.White, 1f, 1f, 1f, 1f, 0, BlendType.Additive, null);
         #endregion
 
         #region LaserAbilities
 
-        public static EnergyChain L_EnergyChain = new EnergyChain();
-        public static SteppingEnergy L_SteppingEnergy = new SteppingEnergy();
-        public static HeatLaser L_HeatLaser = new HeatLaser();
-        public static MoltenBeam L_MoltenBeam = new MoltenBeam();
-        public static GeminiLaser L_Gemini = new GeminiLaser();
-        public static MercurialBeam L_MercurialBeam = new MercurialBeam();
-        public static ChargingAbility L_BebopBeam = new BebopCharge();
-        public static SappingBeam L_SappingBeam = new SappingBeam();
-        public static OverchargeBeam L_OverchargeBeam = new OverchargeBeam();
-        public static FrictionBeam L_FrictionBeam = new FrictionBeam();
-        public static RedirectBeam L_RedirectBeam = new RedirectBeam();
-        public static RailGun L_RailGun = new RailGun();
-        public static SplitBeam L_SplitBeam = new SplitBeam();
-        public static DeathBlossom L_DeathBlossom = new DeathBlossom();
-        public static ChargingAbility L_AnchorCannon = new AnchorCharge();
-        public static GravectorBeam L_GravectorBeam = new GravectorBeam();
+        public static EnergyChain L_EnergyChain = new EnergyChain("Energy Chain", AbilityType.Laser, AbilityAlignment.Hostile, 400f, 10f, 2f, 20f, 10f, 0f, 0f, 0, 5f);
+        public static SteppingEnergy L_SteppingEnergy = new SteppingEnergy("Stepping Energy", AbilityType.Laser, AbilityAlignment.Hostile, 400f, 10f, 2f, 20f, 10f, 0f, 0f, 0, 1f, 50f, Color.White);
+        public static HeatLaser L_HeatLaser = new HeatLaser("Heat Laser", AbilityType.Laser, AbilityAlignment.Hostile, 400f, 10f, 1, 1, 0, 0, 0, 2f, 20f, 10f, 0f, 0f, 0, 1f);
+        public static MoltenBeam L_MoltenBeam = new MoltenBeam("Molten Beam", AbilityType.Laser, AbilityAlignment.Hostile, 400f, 10f, 1, 1, 0, 0, 0, 2f, 20f, 10f, 0f, 0f, 0, 1f);
+        public static GeminiLaser L_Gemini = new GeminiLaser("Gemini Laser", AbilityType.Laser, AbilityAlignment.Hostile, 400f, 10f, 1, 1, 0, 0, 0, 2f, 20f, 10f, 0f, 0f, 0, 50f);
+        public static MercurialBeam L_MercurialBeam = new MercurialBeam("Mercurial Beam", AbilityType.Laser, AbilityAlignment.Hostile, 400f, 10f, 1, 1, 0, 0, 0, 2f, 20f, 10f, 0f, 0f, 0, 50f);
+        public static ChargingAbility L_BebopBeam = new ChargingAbility("Bebop Beam", AbilityType.Laser, AbilityAlignment.Hostile, 2f, 20f, 10f, 0f, 0f, 0, 1.5f, 0, 1, 0, new BebopBeam("Bebop Beam Release", AbilityType.Laser, AbilityAlignment.Hostile, 400f, 10f, 1, 1, 0, 0, 0, 2f, 20f, 10f, 0f, 0f, 0, 50f, 5f, 0.25f, false), "chargeLoop", EmitterManager.S_PowerUp, TempEmitterDataManager.CasterCharge, Color.White, 1f, 1f, 1f, 1f, 0, BlendType.Additive, null);
+        public static SappingBeam L_SappingBeam = new SappingBeam("Sapping Beam", AbilityType.Laser, AbilityAlignment.Hostile, 400f, 10f, 1, 1, 0, 0, 0, 2f, 20f, 10f, 0f, 0f, 0, 10f, 50f);
+        public static OverchargeBeam L_OverchargeBeam = new OverchargeBeam("Overcharge Beam", AbilityType.Laser, AbilityAlignment.Hostile, 400f, 10f, 1, 1, 0, 0, 0, 2f, 20f, 10f, 0f, 0f, 0, 50f);
+        public static FrictionBeam L_FrictionBeam = new FrictionBeam("Friction Beam", AbilityType.Laser, AbilityAlignment.Hostile, 2f, 20f, 10f, 0f, 0f, 0, 250f, 5f);
+        public static RedirectBeam L_RedirectBeam = new RedirectBeam("Redirect Beam", AbilityType.Laser, AbilityAlignment.Hostile, 400f, 10f, 1, 1, 0, 0, 0, 2f, 20f, 10f, 0f, 0f, 0, 5f);
+        public static RailGun L_RailGun = new RailGun("Rail Gun", AbilityType.Laser, AbilityAlignment.Hostile, 400f, 10f, 1, 1, 0, 0, 0, 2f, 20f, 10f, 0f, 0f, 0, 50f);
+        public static SplitBeam L_SplitBeam = new SplitBeam("Split Beam", AbilityType.Laser, AbilityAlignment.Hostile, 2f, 20f, 10f, 0f, 0f, 0, 50f, 4, 200f, 400f, 1f, 10f, 0.5f, 1);
+        public static DeathBlossom L_DeathBlossom = new DeathBlossom("Death Blossom", AbilityType.Laser, AbilityAlignment.Hostile, 2f, 20f, 10f, 0f, 0f, 0, 250f, 5f, 10f);
+        public static ChargingAbility L_AnchorCannon = new ChargingAbility("Anchor Cannon", AbilityType.Laser, AbilityAlignment.Hostile, 2f, 20f, 10f, 0f, 0f, 0, 1.5f, 0, 1, 0, new AnchorCannon("Anchor Cannon Release", 2f, 0.5f, 400f, 10f, 30f, 20f, 0.5f, 10f, 0.25f), "chargeLoop", EmitterManager.S_PowerUp, TempEmitterDataManager.CasterCharge, Color.White, 1f, 1f, 1f, 1f, 0, BlendType.Additive, null);
+        public static GravectorBeam L_GravectorBeam = new GravectorBeam("Gravector Beam", AbilityType.Laser, AbilityAlignment.Hostile, 400f, 10f, 1, 1, 0, 0, 0, 2f, 20f, 10f, 0f, 0f, 0, 50f, 50f);
         #endregion
 
         #region Fields
 
-        public static SolarFlare F_SolarFlare = new SolarFlare();
-        public static GravityField F_GravityField = new GravityField();
-        public static RepulseField F_RepulseField = new RepulseField();
-        public static KirbyPortal F_KirbyPortal = new KirbyPortal();
-        public static EnergeticBurst F_EnergeticBurst = new EnergeticBurst();
-        public static ChargingAbility F_DistantIgnition = new DistantIgnition();
-        public static DampeningRing F_DampeningRing = new DampeningRing();
-        public static StaticDischarge F_StaticDischarge = new StaticDischarge();
+        public static SolarFlare F_SolarFlare = new SolarFlare("Solar Flare", AbilityType.Field, AbilityAlignment.Hostile, 250f, 5f, 50f, 2f, 20f, 10f, 0f, 0f, 0);
+        public static GravityField F_GravityField = new GravityField("Gravity Field", AbilityType.Field, AbilityAlignment.Hostile, 2f, 20f, 10f, 0f, 0f, 0, 5f, 100f);
+        public static RepulseField F_RepulseField = new RepulseField("Repulse Field", AbilityType.Field, AbilityAlignment.Hostile, 2f, 20f, 10f, 0f, 0f, 0, 5f, 100f);
+        public static KirbyPortal F_KirbyPortal = new KirbyPortal("Kirby Portal", AbilityType.Field, AbilityAlignment.Hostile, 2f, 20f, 10f, 0f, 0f, 0, 5f, 100f, 100f, 200f, 1f, 50f, 1f, 800f);
+        public static EnergeticBurst F_EnergeticBurst = new EnergeticBurst("Energetic Burst", AbilityType.Field, AbilityAlignment.Hostile, 250f, 50f, 2f, 20f, 10f, 0f, 0f, 0);
+        public static ChargingAbility F_DistantIgnition = new ChargingAbility("Distant Ignition", AbilityType.Field, AbilityAlignment.Hostile, 2f, 20f, 10f, 0f, 0f, 0, 1.5f, 0, 1, 0, new DistantIgnition("Distant Ignition Release", AbilityType.Field, AbilityAlignment.Hostile, 250f, 50f, 200f, 800f, 2f, 20f, 10f, 0f, 0f, 0), "chargeLoop", EmitterManager.S_PowerUp, TempEmitterDataManager.CasterCharge, Color.White, 1f, 1f, 1f, 1f, 0, BlendType.Additive, null);
+        public static DampeningRing F_DampeningRing = new DampeningRing("Dampening Ring", AbilityType.Field, AbilityAlignment.Hostile, 250f, 5f, 0.05f, 20f, 2f, 20f, 10f, 0f, 0f, 0);
+        public static StaticDischarge F_StaticDischarge = new StaticDischarge("Static Discharge", AbilityType.Field, AbilityAlignment.Hostile, 250f, 10f, 5, 5f, 2f, 20f, 10f, 0f, 0f, 0);
         /// <summary>
         /// Built the same way as F_StaticDischarge but is its own instance.
         /// </summary>
-        public static StaticDischarge F_MN_StaticDischarge = new StaticDischarge();
-        public static FragilityField F_FragilityField = new FragilityField();
-        public static CruiserStrike F_CruiserStrike = new CruiserStrike();
-        public static DetonateDecoys F_DetonateDecoys = new DetonateDecoys();
-        public static Combust F_Combust = new Combust();
-        public static MassGrapple F_MassGrapple = new MassGrapple();
-        public static StarDust F_StarDust = new StarDust();
-        public static WarpChaff F_WarpChaff = new WarpChaff();
-        public static ChargingAbility F_GammaHammer = new GammaHammer();
+        public static StaticDischarge F_MN_StaticDischarge = new StaticDischarge("MegaNode Static Discharge", AbilityType.Field, AbilityAlignment.Hostile, 250f, 10f, 5, 5f, 2f, 20f, 10f, 0f, 0f, 0);
+        public static FragilityField F_FragilityField = new FragilityField("Fragility Field", AbilityType.Field, AbilityAlignment.Hostile, 2f, 20f, 10f, 0f, 0f, 0, 5f, 250f);
+        public static CruiserStrike F_CruiserStrike = new CruiserStrike("Cruiser Strike", AbilityType.Field, AbilityAlignment.Hostile, 2f, 20f, 10f, 0f, 0f, 0, 800f, 250f, 5f, 10f, 0.5f, 1f);
+        public static DetonateDecoys F_DetonateDecoys = new DetonateDecoys("Detonate Decoys", AbilityType.Field, AbilityAlignment.Hostile, 2f, 20f, 10f, 0f, 0f, 0, 800f, 250f, 50f);
+        public static Combust F_Combust = new Combust("Combust", AbilityType.Field, AbilityAlignment.Hostile, 2f, 20f, 10f, 0f, 0f, 0, 250f, 50f);
+        public static MassGrapple F_MassGrapple = new MassGrapple("Mass Grapple", AbilityType.Field, AbilityAlignment.Hostile, 2f, 20f, 10f, 0f, 0f, 0, 250f, 5f);
+        public static StarDust F_StarDust = new StarDust("Star Dust", 2f, 20f, 10f, 5f, 5f, 250f, 0.05f);
+        public static WarpChaff F_WarpChaff = new WarpChaff("Warp Chaff", 2f, 20f, 10f, 5f, 5f, 250f);
+        public static ChargingAbility F_GammaHammer = new ChargingAbility("Gamma Hammer", AbilityType.Field, AbilityAlignment.Hostile, 2f, 20f, 10f, 0f, 0f, 0, 1.5f, 0, 1, 0, new GammaHammer("Gamma Hammer Release", 2f, 20f, 10f, 100f, 250f, 50f, 25f, 50f), "chargeLoop", EmitterManager.S_PowerUp, TempEmitterDataManager.CasterCharge, Color.White, 1f, 1f, 1f, 1f, 0, BlendType.Additive, null);
         #endregion
 
         #region MovementAbilities
@@ -311,161 +321,161 @@ namespace CydeTia.Gameplay.Abilities
         /// <summary>
         /// The 120 passed in is a float argument to Blink.
         /// </summary>
-        public static Blink M_Blink = new Blink(120f);
-        public static PowerToEngines M_PowerToEngines = new PowerToEngines();
-        public static Pounce M_Pounce = new Pounce();
-        public static Displace M_Displace = new Displace();
-        public static EnergyHooks M_EnergyHooks = new EnergyHooks();
-        public static SpookSwoop M_SpookSwoop = new SpookSwoop();
-        public static RecallBeacon M_RecallBeacon = new RecallBeacon();
-        public static ChargingAbility M_CasterCharge = new CasterBeamCharge();
-        public static SwapWithDeployed M_SwapWithDeployed = new SwapWithDeployed();
-        public static GatherDeployed M_GatherDeployed = new GatherDeployed();
-        public static AllStop M_AllStop = new AllStop();
-        public static Holoport M_Holoport = new Holoport();
-        public static ZeroStop M_ZeroStop = new ZeroStop();
-        public static TheRocket M_TheRocket = new TheRocket();
-        public static RocketOnARope M_RocketOnARope = new RocketOnARope();
-        public static GhostJoust M_GhostJoust = new GhostJoust();
-        public static XStrike M_XStrike = new XStrike();
-        public static PlasmaThruster M_PlasmaThruster = new PlasmaThruster();
-        public static ChargingAbility M_FalconDive = new FalconDive();
+        public static Blink M_Blink = new Blink("Blink", AbilityType.Movement, AbilityAlignment.Neutral, 2f, 20f, 10f, 0f, 0f, 0, 120f);
+        public static PowerToEngines M_PowerToEngines = new PowerToEngines("Power To Engines", AbilityType.Movement, AbilityAlignment.Neutral, 2f, 20f, 10f, 0f, 0f, 0, 5f);
+        public static Pounce M_Pounce = new Pounce("Pounce", AbilityType.Movement, AbilityAlignment.Hostile, 2f, 20f, 10f, 0f, 0f, 0, 5f, 1f, 50f);
+        public static Displace M_Displace = new Displace("Displace", AbilityType.Movement, AbilityAlignment.Neutral, 2f, 20f, 10f, 0f, 0f, 0, 800f);
+        public static EnergyHooks M_EnergyHooks = new EnergyHooks("Energy Hooks", AbilityType.Movement, AbilityAlignment.Neutral, 2f, 20f, 10f, 0f, 0f, 0, 0.5f, 400f);
+        public static SpookSwoop M_SpookSwoop = new SpookSwoop("Spook Swoop", AbilityType.Movement, AbilityAlignment.Neutral, 2f, 20f, 10f, 0f, 0f, 0, 800f);
+        public static RecallBeacon M_RecallBeacon = new RecallBeacon("Recall Beacon", AbilityType.Movement, AbilityAlignment.Neutral, 2f, 20f, 10f, 0f, 0f, 0, 1000f);
+        public static ChargingAbility M_CasterCharge = new ChargingAbility("Caster Charge", AbilityType.Movement, AbilityAlignment.Hostile, 2f, 20f, 10f, 0f, 0f, 0, 1.5f, 0, 1, 0, new CasterCharge("Caster Charge Release", AbilityType.Movement, AbilityAlignment.Hostile, 2f, 20f, 10f, 0f, 0f, 0, 50f, 150, 50f, 50f), "chargeLoop", EmitterManager.S_PowerUp, TempEmitterDataManager.CasterCharge, Color.White, 1f, 1f, 1f, 1f, 0, BlendType.Additive, null);
+        public static SwapWithDeployed M_SwapWithDeployed = new SwapWithDeployed("Swap With Deployed", AbilityType.Movement, AbilityAlignment.Neutral, 2f, 20f, 10f, 0f, 0f, 0, 800f);
+        public static GatherDeployed M_GatherDeployed = new GatherDeployed("Gather Deployed", AbilityType.Movement, AbilityAlignment.Neutral, 2f, 20f, 10f, 0f, 0f, 0, 800f, 5f);
+        public static AllStop M_AllStop = new AllStop("All Stop", AbilityType.Movement, AbilityAlignment.Neutral, 2f, 20f, 10f, 0f, 0f, 0);
+        public static Holoport M_Holoport = new Holoport("Holoport", AbilityType.Movement, AbilityAlignment.Neutral, 2f, 20f, 10f, 0f, 0f, 0, 800f);
+        public static ZeroStop M_ZeroStop = new ZeroStop("Zero Stop", AbilityType.Movement, AbilityAlignment.Neutral, 2f, 20f, 10f, 0f, 0f, 0, 5f);
+        public static TheRocket M_TheRocket = new TheRocket("The Rocket", AbilityType.Movement, AbilityAlignment.Hostile, 2f, 20f, 10f, 0f, 0f, 0, 5f, 250f, 50f);
+        public static RocketOnARope M_RocketOnARope = new RocketOnARope("Rocket On A Rope", 2f, 20f, 10f, 0, 5f);
+        public static GhostJoust M_GhostJoust = new GhostJoust("Ghost Joust", AbilityType.Movement, AbilityAlignment.Hostile, 2f, 20f, 10f, 0f, 0f, 0, 1f, 5f);
+        public static XStrike M_XStrike = new XStrike("X Strike", AbilityType.Movement, AbilityAlignment.Hostile, 2f, 20f, 10f, 0f, 0f, 0, 5f, 100f, 200f, 0.5f, 10f, 50f);
+        public static PlasmaThruster M_PlasmaThruster = new PlasmaThruster("Plasma Thruster", AbilityType.Movement, AbilityAlignment.Hostile, 3f, 0.5f, 10f, 20f, 50f, 30, "PlasmaThruster", 2f, 20f, 10f, 0f, 0f, 0, 2f, 0.05f, 5f, 0.1f);
+        public static ChargingAbility M_FalconDive = new ChargingAbility("Falcon Dive", AbilityType.Movement, AbilityAlignment.Hostile, 2f, 20f, 10f, 0f, 0f, 0, 1.5f, 0, 1, 0, new FalconDive("Falcon Dive Release", 2f, 10f, 20f, 50f, 250f, 50f, 1f), "chargeLoop", EmitterManager.S_PowerUp, TempEmitterDataManager.CasterCharge, Color.White, 1f, 1f, 1f, 1f, 0, BlendType.Additive, null);
         #endregion
 
         #region StealthAbilities
-        public static Vanish S_Vanish = new Vanish();
-        public static SwoopFeint S_SwoopFeint = new SwoopFeint();
-        public static StealthScanner S_Scanner = new StealthScanner();
-        public static ScannerBuoyCone S_MN_ScannerBuoyCone = new ScannerBuoyCone();
+        public static Vanish S_Vanish = new Vanish("Vanish", AbilityType.Cloaking, AbilityAlignment.Neutral, 2f, 20f, 10f, 0f, 0f, 0, 5f, 250f);
+        public static SwoopFeint S_SwoopFeint = new SwoopFeint("Swoop Feint", AbilityType.Cloaking, AbilityAlignment.Neutral, 2f, 20f, 10f, 0f, 0f, 0, 800f);
+        public static StealthScanner S_Scanner = new StealthScanner("Scanner", AbilityType.Cloaking, AbilityAlignment.Neutral, 2f, 20f, 10f, 0f, 0f, 0, new PersistentCone(300f, 0.5f, 0.5f, 1f, 0.25f, 0.5f, 0.25f, 1, 0, 0, 0, Vector4.One, false, false, ConeDataManager.Solid), "", 0.1f);
+        public static ScannerBuoyCone S_MN_ScannerBuoyCone = new ScannerBuoyCone("Scanner Buoy Cone", AbilityType.Cloaking, AbilityAlignment.Neutral, 2f, 20f, 10f, 0f, 0f, 0, new PersistentCone(300f, 0.5f, 0.5f, 1f, 0.25f, 0.5f, 0.25f, 1, 0, 0, 0, Vector4.One, false, false, ConeDataManager.Solid), "", 5f);
         /// <summary>
         /// The node type argument separates this cone from S_MN_ScannerBuoyCone.
         /// </summary>
-        public static ScannerBuoyCone S_MN_BaseScannerCone = new ScannerBuoyCone(NodeType.BaseHub);
-        public static MirroredDecoy S_MirroredDecoy = new MirroredDecoy();
+        public static ScannerBuoyCone S_MN_BaseScannerCone = new ScannerBuoyCone("Base Scanner Cone", AbilityType.Cloaking, AbilityAlignment.Neutral, 2f, 20f, 10f, 0f, 0f, 0, new PersistentCone(300f, 0.5f, 0.5f, 1f, 0.25f, 0.5f, 0.25f, 1, 0, 0, 0, Vector4.One, false, false, ConeDataManager.Solid), "", float.MaxValue);
+        public static MirroredDecoy S_MirroredDecoy = new MirroredDecoy("Mirrored Decoy", 5f, 2f, 20f, 10f, 0);
 
         #endregion
 
         #region GeminiConsumeAbilities
-        public static DampeningBeams G_DampeningBeams = new DampeningBeams();
-        public static DetonateBeacons G_DetonateBeacons = new DetonateBeacons();
-        public static SabotageShields G_SabotageShields = new SabotageShields();
-        public static Attract G_Attract = new Attract();
-        public static SabotageSystems G_SabotageSystems = new SabotageSystems();
-        public static SabotageWeapons G_SabotageWeapons = new SabotageWeapons();
-        public static SabotageHeatSink G_SabotageHeatSink = new SabotageHeatSink();
-        public static SiphonShields G_SiphonShields = new SiphonShields();
-        public static GeminiGrappleChain G_GrappleChain = new GeminiGrappleChain();
-        public static FractionalCannon G_FractionalCannon = new FractionalCannon();
+        public static DampeningBeams G_DampeningBeams = new DampeningBeams("Dampening Beams", AbilityType.GeminiConsume, AbilityAlignment.Hostile, 2f, 20f, 10f, 0f, 0f, 0, 800f, 1f);
+        public static DetonateBeacons G_DetonateBeacons = new DetonateBeacons("Detonate Beacons", AbilityType.GeminiConsume, AbilityAlignment.Hostile, 2f, 20f, 10f, 0f, 0f, 0, 800f, 25f, 50f);
+        public static SabotageShields G_SabotageShields = new SabotageShields("Sabotage Shields", AbilityType.GeminiConsume, AbilityAlignment.Hostile, 2f, 20f, 10f, 0f, 0f, 0, 800f, 1f);
+        public static Attract G_Attract = new Attract("Attract", AbilityType.GeminiConsume, AbilityAlignment.Hostile, 2f, 20f, 10f, 0f, 0f, 0, 800f, 5f, 50f);
+        public static SabotageSystems G_SabotageSystems = new SabotageSystems("Sabotage Systems", AbilityType.GeminiConsume, AbilityAlignment.Hostile, 2f, 20f, 10f, 0f, 0f, 0, 800f, 1f);
+        public static SabotageWeapons G_SabotageWeapons = new SabotageWeapons("Sabotage Weapons", AbilityType.GeminiConsume, AbilityAlignment.Hostile, 2f, 20f, 10f, 0f, 0f, 0, 800f, 1f);
+        public static SabotageHeatSink G_SabotageHeatSink = new SabotageHeatSink("Sabotage Heat Sink", AbilityType.GeminiConsume, AbilityAlignment.Hostile, 2f, 20f, 10f, 0f, 0f, 0, 800f, 1f);
+        public static SiphonShields G_SiphonShields = new SiphonShields("Siphon Shields", AbilityType.GeminiConsume, AbilityAlignment.Hostile, 2f, 20f, 10f, 0f, 0f, 0, 800f, 10f);
+        public static GeminiGrappleChain G_GrappleChain = new GeminiGrappleChain("Grapple Chain", AbilityType.GeminiConsume, AbilityAlignment.Hostile, 2f, 20f, 10f, 0f, 0f, 0, 800f, 1f, 1f);
+        public static FractionalCannon G_FractionalCannon = new FractionalCannon("Fractional Cannon", AbilityType.GeminiConsume, AbilityAlignment.Hostile, 2f, 20f, 10f, 0f, 0f, 0, 800f, 0.1f);
         #endregion
 
         #region DeployAbilities
-        public static ForkedPath D_ForkedPath = new ForkedPath();
-        public static DeployTetherBuoy D_TetherBuoy = new DeployTetherBuoy();
-        public static ExplosiveDecoy D_ExplosiveDecoy = new ExplosiveDecoy();
-        public static DeployLaserSnapBuoy D_LaserSnapBuoy = new DeployLaserSnapBuoy();
-        public static DeployStealthFieldGenerator D_StealthFieldGenerator = new DeployStealthFieldGenerator();
-        public static DeployShieldGenerator D_ShieldGenerator = new DeployShieldGenerator();
-        public static DeployLongbowTurret D_LongbowTurret = new DeployLongbowTurret();
-        public static DeployMercurialBeamTurret D_MercurialBeamTurret = new DeployMercurialBeamTurret();
-        public static DeployTriShotTurret D_TriShotTurret = new DeployTriShotTurret();
-        public static DeployGatlingTurret D_GatlingTurret = new DeployGatlingTurret();
-        public static DeployBaseDrone D_MN_BaseDrone = new DeployBaseDrone();
-        public static DeployAspTurret D_ASPTurret = new DeployAspTurret();
-        public static DeployTemplate D_ScannerBuoy = new DeployScanner();
-        public static DeployHealBuoy D_HealBuoy = new DeployHealBuoy();
-        public static DeploySnareBuoy D_SnareBuoy = new DeploySnareBuoy();
-        public static DeployEchoTurrets D_EchoTurrets = new DeployEchoTurrets();
-        public static DeployTemplate D_DecoyProjector = new DeployDecoyProjector();
-        public static DeployTemplate D_Dronebee = new DeployDronebee();
+        public static ForkedPath D_ForkedPath = new ForkedPath("Forked Path", AbilityType.Deploy, AbilityAlignment.Neutral, 2f, 20f, 10f, 0f, 0f, 0, 1f, 1, 10f);
+        public static DeployTetherBuoy D_TetherBuoy = new DeployTetherBuoy("Tether Buoy", AbilityType.Deploy, AbilityAlignment.Hostile, 2f, 20f, 10f, 0f, 0f, 0, 1f, 1f, 1, 5f);
+        public static ExplosiveDecoy D_ExplosiveDecoy = new ExplosiveDecoy("Explosive Decoy", AbilityType.Deploy, AbilityAlignment.Hostile, 2f, 20f, 10f, 0f, 0f, 0, 1f, 1, 5f, 250f, 50f);
+        public static DeployLaserSnapBuoy D_LaserSnapBuoy = new DeployLaserSnapBuoy("Laser Snap Buoy", AbilityType.Deploy, AbilityAlignment.Hostile, 2f, 20f, 10f, 0f, 0f, 0, 1f, 1f, 1, 5f, 50f, 2f);
+        public static DeployStealthFieldGenerator D_StealthFieldGenerator = new DeployStealthFieldGenerator("Stealth Field Generator", AbilityType.Deploy, AbilityAlignment.Friendly, 2f, 20f, 10f, 0f, 0f, 0, 1f, 1, 250f, 0.25f);
+        public static DeployShieldGenerator D_ShieldGenerator = new DeployShieldGenerator("Shield Generator", AbilityType.Deploy, AbilityAlignment.Friendly, 2f, 20f, 10f, 0f, 0f, 0, 1f, 1);
+        public static DeployLongbowTurret D_LongbowTurret = new DeployLongbowTurret("Longbow Turret", AbilityType.Deploy, AbilityAlignment.Hostile, 2f, 20f, 10f, 0f, 0f, 0, 1f, 1);
+        public static DeployMercurialBeamTurret D_MercurialBeamTurret = new DeployMercurialBeamTurret("Mercurial Beam Turret", AbilityType.Deploy, AbilityAlignment.Hostile, 2f, 20f, 10f, 0f, 0f, 0, 1f, 1);
+        public static DeployTriShotTurret D_TriShotTurret = new DeployTriShotTurret("Tri Shot Turret", AbilityType.Deploy, AbilityAlignment.Hostile, 2f, 20f, 10f, 0f, 0f, 0, 1f, 1);
+        public static DeployGatlingTurret D_GatlingTurret = new DeployGatlingTurret("Gatling Turret", AbilityType.Deploy, AbilityAlignment.Hostile, 2f, 20f, 10f, 0f, 0f, 0, 1f, 1);
+        public static DeployBaseDrone D_MN_BaseDrone = new DeployBaseDrone("Base Drone", AbilityType.Deploy, AbilityAlignment.Hostile, 2f, 20f, 10f, 0f, 0f, 0, 1f, 1);
+        public static DeployAspTurret D_ASPTurret = new DeployAspTurret("ASP Turret", AbilityType.Deploy, AbilityAlignment.Hostile, 2f, 20f, 10f, 0f, 0f, 0, 1f, 1);
+        public static DeployTemplate D_ScannerBuoy = new DeployTemplate("Scanner Buoy", AbilityType.Deploy, AbilityAlignment.Neutral, 2f, 20f, 10f, 0f, 0f, 0, 1f, 1f, 1, 250f, GetScannerBuoyHull, GetScannerBuoyAI) { AILogic = ScoreScannerBuoy };
+        public static DeployHealBuoy D_HealBuoy = new DeployHealBuoy("Heal Buoy", AbilityType.Deploy, AbilityAlignment.Friendly, 2f, 20f, 10f, 0f, 0f, 0, 1f, 1);
+        public static DeploySnareBuoy D_SnareBuoy = new DeploySnareBuoy("Snare Buoy", AbilityType.Deploy, AbilityAlignment.Hostile, 2f, 20f, 10f, 0f, 0f, 0, 1f, 1);
+        public static DeployEchoTurrets D_EchoTurrets = new DeployEchoTurrets("Echo Turrets", AbilityType.Deploy, AbilityAlignment.Hostile, 2f, 20f, 10f, 0f, 0f, 0, 1f, 1, 1f, 10f, 400f, 10f);
+        public static DeployTemplate D_DecoyProjector = new DeployTemplate("Decoy Projector", AbilityType.Deploy, AbilityAlignment.Neutral, 2f, 20f, 10f, 0f, 0f, 0, 1f, 1f, 1, 250f, GetDecoyProjectorHull, GetDecoyProjectorAI) { AILogic = ScoreDecoyProjector, SpecialCaseBuffLogic = OnDecoyProjectorDeployed };
+        public static DeployTemplate D_Dronebee = new DeployTemplate("Dronebee", AbilityType.Deploy, AbilityAlignment.Hostile, 2f, 20f, 10f, 0f, 0f, 0, 1f, 1f, 1, 250f, GetDronebeeHull, GetDronebeeAI);
         #endregion
 
         #region WorldObjectAbilities
-        public static TheDrill WO_Drill = new TheDrill();
+        public static TheDrill WO_Drill = new TheDrill("The Drill", 5f, 100f, 0.25f, 10f, 2f, 20f, 10f, 0);
         #endregion
 
         #region DefensiveAbilities
-        public static ShieldBoost Def_ShieldBoost = new ShieldBoost();
-        public static LaserDefenseSystem Def_LaserDefenseSystem = new LaserDefenseSystem();
-        public static AmpShields Def_AmpShields = new AmpShields();
-        public static RepelTethers Def_RepelTethers = new RepelTethers();
-        public static Repulse Def_Repulse = new Repulse();
-        public static BaseHubRepulse Def_BaseHubRepulse = new BaseHubRepulse();
-        public static RepulsorCone Def_RepulsorCone = new RepulsorCone();
-        public static RetaliationLaserSystem Def_RLS = new RetaliationLaserSystem();
-        public static ShieldTap Def_ShieldTap = new ShieldTap();
-        public static SolidifyShields Def_SolidifyShields = new SolidifyShields();
-        public static FractureTime Def_FractureTime = new FractureTime();
-        public static MaintenanceSystem Def_MaintenanceSystem = new MaintenanceSystem();
-        public static MaintenanceBeam Def_MaintenanceBeam = new MaintenanceBeam();
-        public static BaseHubResupply Def_BaseHubResupply = new BaseHubResupply();
-        public static FortifyStructures Def_FortifyStructures = new FortifyStructures();
-        public static HunkerDown Def_HunkerDown = new HunkerDown();
-        public static RechargeShields Def_RechargeShields = new RechargeShields();
+        public static ShieldBoost Def_ShieldBoost = new ShieldBoost("Shield Boost", AbilityType.Defensive, AbilityAlignment.Friendly, 2f, 20f, 10f, 0f, 0f, 0, 5f);
+        public static LaserDefenseSystem Def_LaserDefenseSystem = new LaserDefenseSystem("Laser Defense System", AbilityType.Defensive, AbilityAlignment.Hostile, 2f, 20f, 10f, 0f, 0f, 0, 250f, 5f, 0.5f);
+        public static AmpShields Def_AmpShields = new AmpShields("Amp Shields", AbilityType.Defensive, AbilityAlignment.Friendly, 2f, 20f, 10f, 0f, 0f, 0, 5f);
+        public static RepelTethers Def_RepelTethers = new RepelTethers("Repel Tethers", AbilityType.Defensive, AbilityAlignment.Hostile, 2f, 20f, 10f, 0f, 0f, 0, 400f, 5f);
+        public static Repulse Def_Repulse = new Repulse("Repulse", AbilityType.Defensive, AbilityAlignment.Hostile, 2f, 20f, 10f, 0f, 0f, 0, 250f, 50f);
+        public static BaseHubRepulse Def_BaseHubRepulse = new BaseHubRepulse("Base Hub Repulse", AbilityType.Defensive, AbilityAlignment.Hostile, 2f, 20f, 10f, 0f, 0f, 0, 250f, 50f);
+        public static RepulsorCone Def_RepulsorCone = new RepulsorCone("Repulsor Cone", AbilityType.Defensive, AbilityAlignment.Hostile, 2f, 20f, 10f, 0f, 0f, 0, 250f, 50f, 0.5f);
+        public static RetaliationLaserSystem Def_RLS = new RetaliationLaserSystem("Retaliation Laser System", AbilityType.Defensive, AbilityAlignment.Hostile, 2f, 20f, 10f, 0f, 0f, 0, 5f);
+        public static ShieldTap Def_ShieldTap = new ShieldTap("Shield Tap", AbilityType.Defensive, AbilityAlignment.Friendly, 2f, 20f, 10f, 0f, 0f, 0);
+        public static SolidifyShields Def_SolidifyShields = new SolidifyShields("Solidify Shields", AbilityType.Defensive, AbilityAlignment.Friendly, 2f, 20f, 10f, 0f, 0f, 0, 5f);
+        public static FractureTime Def_FractureTime = new FractureTime("Fracture Time", AbilityType.Defensive, AbilityAlignment.Friendly, 2f, 20f, 10f, 0f, 0f, 0, 5f);
+        public static MaintenanceSystem Def_MaintenanceSystem = new MaintenanceSystem("Maintenance System", AbilityType.Defensive, AbilityAlignment.Friendly, 2f, 20f, 10f, 0f, 0f, 0, 5f);
+        public static MaintenanceBeam Def_MaintenanceBeam = new MaintenanceBeam("Maintenance Beam", AbilityType.Defensive, AbilityAlignment.Friendly, 2f, 20f, 10f, 0f, 0f, 0, 250f, 50f);
+        public static BaseHubResupply Def_BaseHubResupply = new BaseHubResupply("Base Hub Resupply", AbilityType.Defensive, AbilityAlignment.Friendly, 0.5f, 0.5f, 2f, 20f, 10f, 0f, 0f, 0);
+        public static FortifyStructures Def_FortifyStructures = new FortifyStructures("Fortify Structures", AbilityType.Defensive, AbilityAlignment.Friendly, 2f, 20f, 10f, 0f, 0f, 0, 250f, 5f);
+        public static HunkerDown Def_HunkerDown = new HunkerDown("Hunker Down", AbilityType.Defensive, AbilityAlignment.Friendly, 2f, 20f, 10f, 0f, 0f, 0, 5f);
+        public static RechargeShields Def_RechargeShields = new RechargeShields("Recharge Shields", AbilityType.Defensive, AbilityAlignment.Friendly, 2f, 20f, 10f, 0f, 0f, 0, 1f, 0.5f);
         #endregion
 
         #region MiscAbilities
-        public static Reload Reload = new Reload();
-        public static DisperseHeat DisperseHeat = new DisperseHeat();
-        public static Restock Restock = new Restock();
-        public static ForcedVenting ForcedVent = new ForcedVenting();
+        public static Reload Reload = new Reload(2f);
+        public static DisperseHeat DisperseHeat = new DisperseHeat("Disperse Heat", AbilityType.Misc, AbilityAlignment.Friendly, 2f, 20f, 10f, 0f, 0f, 0, 5f);
+        public static Restock Restock = new Restock(2f, 1f);
+        public static ForcedVenting ForcedVent = new ForcedVenting("Forced Venting", AbilityType.Misc, AbilityAlignment.Friendly, 2f, 20f, 10f, 0f, 0f, 0);
         #endregion
 
         #region Archetype Abilities
         #region ShieldTanks'n'Guns (STNG)
-        public static Manuever A_EvasiveManuever = new Manuever();
-        public static GrappleTether A_GrappleTether = new GrappleTether();
-        public static Joust A_Joust = new Joust();
-        public static FireMissleTurret A_MissleTurret = new FireMissleTurret();
+        public static Manuever A_EvasiveManuever = new Manuever("Evasive Manuever", AbilityType.Archetype, AbilityAlignment.Hostile, 2f, 20f, 10f, 0f, 0f, 0, 50f, 50f, 50f);
+        public static GrappleTether A_GrappleTether = new GrappleTether("Grapple Tether", AbilityType.Archetype, AbilityAlignment.Hostile, 2f, 20f, 10f, 0f, 0f, 0, 400f, 5f);
+        public static Joust A_Joust = new Joust("Joust", AbilityType.Archetype, AbilityAlignment.Hostile, 2f, 20f, 10f, 0f, 0f, 0, 50f, 5f, 1f);
+        public static FireMissleTurret A_MissleTurret = new FireMissleTurret("Missle Turret", AbilityType.Archetype, AbilityAlignment.Hostile, 3f, 0.5f, 10f, 0.8f, 20f, 50f, 30, "MissleTurret", 2f, 20f, 10f, 0f, 0f, 0, 5f);
         #endregion
 
         #region Toolbox (TOOL)
-        public static DirectionalRepulse A_DirectionalRepulse = new DirectionalRepulse();
-        public static DecoyRing A_DecoyRing = new DecoyRing();
-        public static DecoyFeint A_DecoyFeint = new DecoyFeint();
-        public static ProjectDecoy A_ProjectDecoy = new ProjectDecoy();
-        public static FireTriMine A_TriMine = new FireTriMine();
+        public static DirectionalRepulse A_DirectionalRepulse = new DirectionalRepulse("Directional Repulse", AbilityType.Archetype, AbilityAlignment.Hostile, 2f, 20f, 10f, 0f, 0f, 0, 400f, 0.5f, 50f);
+        public static DecoyRing A_DecoyRing = new DecoyRing("Decoy Ring", AbilityType.Archetype, AbilityAlignment.Hostile, 2f, 20f, 10f, 0f, 0f, 0, 4, 250f, 5f);
+        public static DecoyFeint A_DecoyFeint = new DecoyFeint("Decoy Feint", AbilityType.Archetype, AbilityAlignment.Hostile, 2f, 20f, 10f, 0f, 0f, 0, 5f, 50f);
+        public static ProjectDecoy A_ProjectDecoy = new ProjectDecoy("Project Decoy", AbilityType.Archetype, AbilityAlignment.Hostile, 2f, 20f, 10f, 0f, 0f, 0, 5f, 10f, 50f);
+        public static FireTriMine A_TriMine = new FireTriMine("Tri Mine", AbilityType.Mine, AbilityAlignment.Hostile, 3f, 0.5f, 10f, 20f, 50f, 30, "TriMine", "mineLight", 2f, 20f, 10f, 0f, 0f, 0, 0.3f, 0.05f);
         #endregion
 
         #region Celestial Beings (CEL)
-        public static ShiftShields A_ShiftShields = new ShiftShields();
-        public static CasterPulse A_CasterPulse = new CasterPulse();
-        public static Telepotentiation A_Telepotentiaton = new Telepotentiation();
+        public static ShiftShields A_ShiftShields = new ShiftShields("Shift Shields", AbilityType.Archetype, AbilityAlignment.Friendly, 2f, 20f, 10f, 0f, 0f, 0);
+        public static CasterPulse A_CasterPulse = new CasterPulse("Caster Pulse", AbilityType.Archetype, AbilityAlignment.Hostile, 2f, 20f, 10f, 0f, 0f, 0, 50f, 150, 50f, 50f);
+        public static Telepotentiation A_Telepotentiaton = new Telepotentiation("Telepotentiation", AbilityType.Archetype, AbilityAlignment.Hostile, 2f, 20f, 10f, 0f, 0f, 0, 250f, 5f);
         #endregion
         
         #region Flail
-        public static FlickFlail A_FlickFlail = new FlickFlail();
-        public static ElectricFlail A_ElectricFlail = new ElectricFlail();
+        public static FlickFlail A_FlickFlail = new FlickFlail("Flick Flail", 2f, 20f, 10f, 5f);
+        public static ElectricFlail A_ElectricFlail = new ElectricFlail("Electric Flail", 2f, 20f, 10f, 5f, 50f, 250f, 0.25f, 10f);
         #endregion
 
         #region ThrusterSentinels (THST)
-        public static DirectionalBlink A_DirectionalBlink = new DirectionalBlink();
-        public static DirectionalThrusters A_DirectionalThrusters = new DirectionalThrusters();
-        public static MineLayer A_MineLayer = new MineLayer();
+        public static DirectionalBlink A_DirectionalBlink = new DirectionalBlink("Directional Blink", AbilityType.Archetype, AbilityAlignment.Hostile, 2f, 20f, 10f, 0f, 0f, 0);
+        public static DirectionalThrusters A_DirectionalThrusters = new DirectionalThrusters("Directional Thrusters", AbilityType.Archetype, AbilityAlignment.Hostile, 2f, 20f, 10f, 0f, 0f, 0, 50f);
+        public static MineLayer A_MineLayer = new MineLayer("Mine Layer", AbilityType.Mine, AbilityAlignment.Hostile, 3f, 0.5f, 10f, 20f, 50f, 30, "MineLayer", "mineLight", 2f, 20f, 10f, 0f, 0f, 0, 100f, 3f, 4, 0.05f);
         #endregion
 
         #region Heavy Weapons (HWEP)
-        public static HeatShift A_HeatShift = new HeatShift();
-        public static DisruptorCone A_DisruptorCone = new DisruptorCone();
-        public static FireHeavySaw A_HeavySaw = new FireHeavySaw();
+        public static HeatShift A_HeatShift = new HeatShift("Heat Shift", AbilityType.Archetype, AbilityAlignment.Hostile, 3f, 0.5f, 10f, 20f, 50f, 30, "HeatShift", 2f, 20f, 10f, 0f, 0f, 0, 5f, 50f);
+        public static DisruptorCone A_DisruptorCone = new DisruptorCone("Disruptor Cone", AbilityType.Archetype, AbilityAlignment.Hostile, 2f, 20f, 10f, 0f, 0f, 0, 400f, 0.5f, 5f);
+        public static FireHeavySaw A_HeavySaw = new FireHeavySaw("Heavy Saw", AbilityType.Archetype, AbilityAlignment.Hostile, 3f, 0.5f, 10f, 20f, 50f, 30, "HeavySaw", 2f, 20f, 10f, 0f, 0f, 0, 400f);
         #endregion
 
         #region Stealth Bomber (SBMB)
-        public static StealthBomberStrike A_StealthBomberStrike = new StealthBomberStrike();
-        public static TargetLock A_TargetLock = new TargetLock();
+        public static StealthBomberStrike A_StealthBomberStrike = new StealthBomberStrike("Stealth Bomber Strike", AbilityType.Archetype, AbilityAlignment.Hostile, 3f, 0.5f, 10f, 20f, 50f, 30, "StealthBomberStrike", 2f, 20f, 10f, 0f, 0f, 0, 800f, 2f, 200f, 0.2f);
+        public static TargetLock A_TargetLock = new TargetLock("Target Lock", AbilityType.Archetype, AbilityAlignment.Hostile, 2f, 20f, 10f, 0f, 0f, 0, 800f);
         #endregion
         #region Codebreaker
-        public static DirectionalFrictionBeam A_PIN = new DirectionalFrictionBeam();
+        public static DirectionalFrictionBeam A_PIN = new DirectionalFrictionBeam("PIN", AbilityType.Archetype, AbilityAlignment.Hostile, 2f, 20f, 10f, 0f, 0f, 0, 250f, 5f);
         #endregion
         #region SageAbilities
-        public static TimeSwell Sage_TimeSwell = new TimeSwell();
-        public static SageSurge Sage_SageSurge = new SageSurge();
-        public static SageCircle Sage_SageCircle = new SageCircle();
-        public static MartyrField Sage_MartyrField = new MartyrField();
-        public static SageBreak Sage_Break = new SageBreak();
-        public static SageSight Sage_Sight = new SageSight();
-        public static SageWave Sage_Wave = new SageWave();
-        public static SageNova Sage_Nova = new SageNova();
-        public static ChargingAbility Sage_Translocate = new SageTranslocateCharge();
+        public static TimeSwell Sage_TimeSwell = new TimeSwell("Time Swell", AbilityType.Sage, AbilityAlignment.Friendly, 2f, 20f, 10f, 0f, 0f, 0, 5f);
+        public static SageSurge Sage_SageSurge = new SageSurge("Sage Surge", AbilityType.Sage, AbilityAlignment.Friendly, 2f, 20f, 10f, 0f, 0f, 0, 5f);
+        public static SageCircle Sage_SageCircle = new SageCircle("Sage Circle", AbilityType.Sage, AbilityAlignment.Friendly, 2f, 20f, 10f, 0f, 0f, 0, 250f, 5f);
+        public static MartyrField Sage_MartyrField = new MartyrField("Martyr Field", AbilityType.Sage, AbilityAlignment.Friendly, 2f, 20f, 10f, 0f, 0f, 0, 5f, 0.5f, 250f);
+        public static SageBreak Sage_Break = new SageBreak("Sage Break", AbilityType.Sage, AbilityAlignment.Hostile, 2f, 20f, 10f, 0f, 0f, 0);
+        public static SageSight Sage_Sight = new SageSight("Sage Sight", AbilityType.Sage, AbilityAlignment.Hostile, 2f, 20f, 10f, 0f, 0f, 0, 250f, 5f);
+        public static SageWave Sage_Wave = new SageWave("Sage Wave", AbilityType.Sage, AbilityAlignment.Hostile, 2f, 20f, 10f, 0f, 0f, 0, 5f, 10f, 50f, 50f, 10f, 1f);
+        public static SageNova Sage_Nova = new SageNova("Sage Nova", AbilityType.Sage, AbilityAlignment.Hostile, 3f, 0.5f, 10f, 0.8f, 20f, 50f, 30, "SageNova", 2f, 20f, 10f, 0f, 0f, 0, 6);
+        public static ChargingAbility Sage_Translocate = new ChargingAbility("Translocate", AbilityType.Sage, AbilityAlignment.Hostile, 2f, 20f, 10f, 0f, 0f, 0, 1.5f, 0, 1, 0, new Translocate("Translocate Release", AbilityType.Sage, AbilityAlignment.Hostile, 2f, 20f, 10f, 0f, 0f, 0, 200f, 800f), "chargeLoop", EmitterManager.S_PowerUp, TempEmitterDataManager.CasterCharge, Color.White, 1f, 1f, 1f, 1f, 0, BlendType.Additive, null);
 
         #endregion
 
@@ -515,7 +525,7 @@ namespace CydeTia.Gameplay.Abilities
         public static SpiritLink Passive_SHARE = new SpiritLink();
         public static AgileDeployment Passive_AgileDeployment = new AgileDeployment();
         public static BattleHardenedDeployable Passive_BattleHardenedDeployables = new BattleHardenedDeployable();
-        public static DeployedEntityBuff Passive_DeployableAuxThrusters = new DeployedEntityBuff();
+        public static DeployedEntityBuff Passive_DeployableAuxThrusters = new DeployedEntityBuff("Deploy Agro Thrusters", AbilityAlignment.Friendly, BuffManager.S_DeployableAuxThrusters, 10f);
         public static TopGun Passive_TopGun = new TopGun();
         public static ProximityPlating Passive_ProximityPlating = new ProximityPlating();
         public static RecycleBeacons Passive_RecycleBeacons = new RecycleBeacons();
@@ -925,87 +935,87 @@ namespace CydeTia.Gameplay.Abilities
         #endregion
 
         #region Rostrum Abilities
-        public static ChargingAbility R_PositiveParticle = new RostrumPositiveCharge();
-        public static ChargingAbility R_NegativeParticle = new RostrumNegativeCharge();
-        public static ChargingAbility R_NeutralParticle = new RostrumNeutralCharge();
-        public static RostrumGrowthBeam R_GrowthBeam = new RostrumGrowthBeam();
-        public static RostrumAntiMatterLaser R_AntiMatterLaser = new RostrumAntiMatterLaser();
-        public static RostrumTimeParticleDeathBurst R_TimeParticleDeathBurst = new RostrumTimeParticleDeathBurst();
-        public static RostrumDarkEnergyFlick R_DarkEnergyFlick = new RostrumDarkEnergyFlick();
-        public static RostrumDarkEnergyStop R_DarkEnergyStop = new RostrumDarkEnergyStop();
-        public static RostrumTFreezeBeam R_TFreezeBeam = new RostrumTFreezeBeam();
-        public static RostrumTFreezeNova R_TFreezeNova = new RostrumTFreezeNova();
-        public static ChargingAbility R_ParticleLauncher = new RostrumParticleLauncher();
-        public static RostrumParticleLaunchLine R_ParticleLaunchLine = new RostrumParticleLaunchLine();
-        public static RostrumParticleSplit R_ParticleSplit = new RostrumParticleSplit();
-        public static RostrumPixelCannon R_PixelCannon = new RostrumPixelCannon();
-        public static RostrumLightToggle R_LightsOn = new RostrumLightToggle();
-        public static RostrumParticleDisperse R_ParticleDisperse = new RostrumParticleDisperse();
+        public static ChargingAbility R_PositiveParticle = new ChargingAbility("Positive Particle", AbilityType.Special, AbilityAlignment.Hostile, 2f, 20f, 10f, 0f, 0f, 0, 1.5f, 0, 1, 0, new RostrumParticleLauncher("Positive Particle Release", AbilityType.Special, AbilityAlignment.Hostile, 3f, 0.5f, 10f, 20f, 50f, 30, "PositiveParticle", 2f, 20f, 10f, 0f, 0f, 0, 2f, 4f, RostrumManager.PositiveColor), "chargeLoop", EmitterManager.S_PowerUp, TempEmitterDataManager.CasterCharge, Color.White, 1f, 1f, 1f, 1f, 0, BlendType.Additive, null);
+        public static ChargingAbility R_NegativeParticle = new ChargingAbility("Negative Particle", AbilityType.Special, AbilityAlignment.Hostile, 2f, 20f, 10f, 0f, 0f, 0, 1.5f, 0, 1, 0, new RostrumParticleLauncher("Negative Particle Release", AbilityType.Special, AbilityAlignment.Hostile, 3f, 0.5f, 10f, 20f, 50f, 30, "NegativeParticle", 2f, 20f, 10f, 0f, 0f, 0, 2f, 4f, RostrumManager.NegativeColor), "chargeLoop", EmitterManager.S_PowerUp, TempEmitterDataManager.CasterCharge, Color.White, 1f, 1f, 1f, 1f, 0, BlendType.Additive, null);
+        public static ChargingAbility R_NeutralParticle = new ChargingAbility("Neutral Particle", AbilityType.Special, AbilityAlignment.Hostile, 2f, 20f, 10f, 0f, 0f, 0, 1.5f, 0, 1, 0, new RostrumParticleLauncher("Neutral Particle Release", AbilityType.Special, AbilityAlignment.Hostile, 3f, 0.5f, 10f, 20f, 50f, 30, "NeutralParticle", 2f, 20f, 10f, 0f, 0f, 0, 2f, 4f, RostrumManager.NeutralColor), "chargeLoop", EmitterManager.S_PowerUp, TempEmitterDataManager.CasterCharge, Color.White, 1f, 1f, 1f, 1f, 0, BlendType.Additive, null);
+        public static RostrumGrowthBeam R_GrowthBeam = new RostrumGrowthBeam("Growth Beam", AbilityType.Special, AbilityAlignment.Friendly, 400f, 10f, 1, 1, 0, 0, 0, 2f, 20f, 10f, 0f, 0f, 0);
+        public static RostrumAntiMatterLaser R_AntiMatterLaser = new RostrumAntiMatterLaser("Anti Matter Laser", AbilityType.Special, AbilityAlignment.Hostile, 400f, 10f, 1, 1, 0, 0, 0, 2f, 20f, 10f, 0f, 0f, 0);
+        public static RostrumTimeParticleDeathBurst R_TimeParticleDeathBurst = new RostrumTimeParticleDeathBurst("Time Particle Death Burst", 3f, 0.5f, 10f, 0.8f, 20f, 50f, 30, "TimeParticleDeathBurst", 2f, 20f, 10f, 0f, 0f, 0);
+        public static RostrumDarkEnergyFlick R_DarkEnergyFlick = new RostrumDarkEnergyFlick("Dark Energy Flick", AbilityType.Special, AbilityAlignment.Hostile, 2f, 20f, 10f, 0f, 0f, 0);
+        public static RostrumDarkEnergyStop R_DarkEnergyStop = new RostrumDarkEnergyStop("Dark Energy Stop", AbilityType.Special, AbilityAlignment.Hostile, 2f, 20f, 10f, 0f, 0f, 0);
+        public static RostrumTFreezeBeam R_TFreezeBeam = new RostrumTFreezeBeam("T Freeze Beam", AbilityType.Special, AbilityAlignment.Hostile, 400f, 10f, 1, 1, 0, 0, 0, 2f, 20f, 10f, 0f, 0f, 0);
+        public static RostrumTFreezeNova R_TFreezeNova = new RostrumTFreezeNova("T Freeze Nova", AbilityType.Special, AbilityAlignment.Hostile, 250f, 2f, 20f, 10f, 0f, 0f, 0);
+        public static ChargingAbility R_ParticleLauncher = new ChargingAbility("Particle Launcher", AbilityType.Special, AbilityAlignment.Hostile, 2f, 20f, 10f, 0f, 0f, 0, 1.5f, 0, 1, 0, new RostrumParticleLauncher("Particle Launcher Release", AbilityType.Special, AbilityAlignment.Hostile, 3f, 0.5f, 10f, 20f, 50f, 30, "ParticleLauncher", 2f, 20f, 10f, 0f, 0f, 0, 2f, 4f, RostrumManager.NeutralColor), "chargeLoop", EmitterManager.S_PowerUp, TempEmitterDataManager.CasterCharge, Color.White, 1f, 1f, 1f, 1f, 0, BlendType.Additive, null);
+        public static RostrumParticleLaunchLine R_ParticleLaunchLine = new RostrumParticleLaunchLine("Particle Launch Line", AbilityType.Special, AbilityAlignment.Hostile, 3f, 0.5f, 10f, 20f, 50f, 30, "ParticleLaunchLine", 2f, 20f, 10f, 0f, 0f, 0, RostrumManager.NeutralColor, Vector2.Zero, Vector2.UnitX, 1f);
+        public static RostrumParticleSplit R_ParticleSplit = new RostrumParticleSplit("Particle Split", AbilityType.Special, AbilityAlignment.Hostile, 3f, 0.5f, 10f, 20f, 50f, 30, "ParticleSplit", 2f, 20f, 10f, 0f, 0f, 0, RostrumManager.NeutralColor, 1f, 3f, 1f, 0.5f);
+        public static RostrumPixelCannon R_PixelCannon = new RostrumPixelCannon("Pixel Cannon", AbilityType.Special, AbilityAlignment.Hostile, 3f, 0.5f, 10f, 20f, 50f, 30, "PixelCannon", 2f, 20f, 10f, 0f, 0f, 0);
+        public static RostrumLightToggle R_LightsOn = new RostrumLightToggle("Lights On", AbilityType.Special, AbilityAlignment.Hostile, 2f, 20f, 10f, 0f, 0f, 0);
+        public static RostrumParticleDisperse R_ParticleDisperse = new RostrumParticleDisperse("Particle Disperse", AbilityType.Special, AbilityAlignment.Hostile, 3f, 10f, 2f, 20f, 10f, 0f, 0f, 0, "RostrumParticle", 0f, 5f);
         #endregion
 
         #region Race Abilities
         /// <summary>
         /// The speed power-up is built with PowerUpType.Spreader. The names are kept as they stand.
         /// </summary>
-        public static RacePowerUp Race_SpeedPowerUp = new RacePowerUp(RacePowerUp.PowerUpType.Spreader);
-        public static RacePowerUp Race_WeaponsPowerUp = new RacePowerUp(RacePowerUp.PowerUpType.Weapons);
-        public static RacePowerUp Race_RepairPowerUp = new RacePowerUp(RacePowerUp.PowerUpType.Repair);
+        public static RacePowerUp Race_SpeedPowerUp = new RacePowerUp("Speed Power-Up", AbilityType.Special, AbilityAlignment.Friendly, 10f, 0f, 0f, 0f, 0f, 0, SimpleModelManager.PowerUpSpeed, 1f, Vector3.UnitY, Color.White, SBType.Ability, "powerUp", 5f, null, BuffManager.S_RaceSpeedPowerUp);
+        public static RacePowerUp Race_WeaponsPowerUp = new RacePowerUp("Weapons Power-Up", AbilityType.Special, AbilityAlignment.Friendly, 10f, 0f, 0f, 0f, 0f, 0, SimpleModelManager.PowerUpWeapons, 1f, Vector3.UnitY, Color.White, SBType.Ability, "powerUp", 5f, null, BuffManager.POW_DamageAmp);
+        public static RacePowerUp Race_RepairPowerUp = new RacePowerUp("Repair Power-Up", AbilityType.Special, AbilityAlignment.Friendly, 10f, 0f, 0f, 0f, 0f, 0, SimpleModelManager.PowerUpRepair, 1f, Vector3.UnitY, Color.White, SBType.Ability, "powerUp", 5f, null, BuffManager.POW_Repair);
         /// <summary>
         /// Same power-up type as Race_RepairPowerUp, with an extra argument of 4.
         /// </summary>
-        public static RacePowerUp GarageRepair = new RacePowerUp(RacePowerUp.PowerUpType.Repair, 4);
+        public static RacePowerUp GarageRepair = new RacePowerUp("Garage Repair", AbilityType.Special, AbilityAlignment.Friendly, 10f, 0f, 0f, 0f, 0f, 0, SimpleModelManager.PowerUpRepair, 1f, Vector3.UnitY, Color.White, SBType.Ability, "powerUp", 4f, null, BuffManager.POW_Repair);
         #endregion
 
-        public static TrenchExplosion Trench_Explosion = new TrenchExplosion();
+        public static TrenchExplosion Trench_Explosion = new TrenchExplosion("Trench Explosion", AbilityType.Special, AbilityAlignment.Hostile, 2f, 20f, 10f, 0f, 0f, 0, 5f, 50f, 50f, 0.25f, 0.5f, 1f);
    
                             
         #region MegaNodeAbilities
-        public static DeathExplosion MN_BarrelDeath = new DeathExplosion();
-        public static DeathExplosion MN_RocketOnARopeDeath = new DeathExplosion();
+        public static DeathExplosion MN_BarrelDeath = new DeathExplosion("Barrel Death", AbilityAlignment.Hostile, 250f, 100f, 50f, new ushort[0], 0f, SBType.Explosion, "explosion", Color.White, BurstDataManager.E_Fire);
+        public static DeathExplosion MN_RocketOnARopeDeath = new DeathExplosion("Rocket On A Rope Death", AbilityAlignment.Hostile, 250f, 100f, 50f, new ushort[0], 0f, SBType.Explosion, "explosion", Color.White, BurstDataManager.E_Fire);
         /// <summary>
         /// Uses the parameterless FireBeamEmitter constructor, like P_XBeamEmitter, but is a
         /// separate instance.
         /// </summary>
-        public static FireBeamEmitter MN_SLOD = new FireBeamEmitter();
-        public static DeployedEntityBuff MN_SO_DeployAgroThrusters = new DeployedEntityBuff();
-        public static DecoyProjector MN_DecoyProjector = new DecoyProjector();
+        public static FireBeamEmitter MN_SLOD = new FireBeamEmitter("SLOD", AbilityType.Special, AbilityAlignment.Hostile, 3f, 0.5f, 10f, 20f, 50f, 30, "XBeamEmitter", 2f, 20f, 10f, 0f, 0f, 0, 800f, 4, 2f, 0.25f, 100f, 0.05f, 5f, 1f, false, 0f, false, false, 10f, LineDataManager.BeamEmitterLine1);
+        public static DeployedEntityBuff MN_SO_DeployAgroThrusters = new DeployedEntityBuff("Deploy Agro Thrusters", AbilityAlignment.Friendly, BuffManager.S_DeployableAuxThrusters, 10f);
+        public static DecoyProjector MN_DecoyProjector = new DecoyProjector("Decoy Projector", AbilityType.Special, AbilityAlignment.Hostile, 2f, 20f, 10f, 0f, 0f, 0, 250f);
         
-        public static AttachAtmosphere MN_AttachAtmosphere = new AttachAtmosphere();
+        public static AttachAtmosphere MN_AttachAtmosphere = new AttachAtmosphere("Attach Atmosphere", AbilityType.Special, AbilityAlignment.Friendly, 2f, 20f, 10f, 0f, 0f, 0, 0.05f, Color.White);
         /// <summary>
         /// Passes a Type, not an instance; AttachField receives typeof(BaseHull.TrailingSmoke).
         /// </summary>
         public static AttachField MN_AttachSmoke = new AttachField(typeof(BaseHull.TrailingSmoke));
         
-        public static FirePoisonCoffin MN_PoisonCoffin = new FirePoisonCoffin();
-        public static FireCoffinNova MN_FireCoffinNova = new FireCoffinNova();
-        public static DeployTemplate MN_DeployAux1 = new DeployAux1();
-        public static DeployTemplate MN_DeployAux2 = new DeployAux2();
-        public static DeployTemplate MN_DeployAux3 = new DeployAux3();
-        public static DeployTemplate MN_DeployAux4 = new DeployAux4();
-        public static Fireworks MN_Fireworks = new Fireworks();
+        public static FirePoisonCoffin MN_PoisonCoffin = new FirePoisonCoffin("Poison Coffin", AbilityType.Special, AbilityAlignment.Hostile, 3f, 0.5f, 10f, 20f, 50f, 30, "PoisonCoffin", 2f, 20f, 10f, 0f, 0f, 0, 5f, 10f, 0.25f);
+        public static FireCoffinNova MN_FireCoffinNova = new FireCoffinNova("Coffin Nova", AbilityType.Special, AbilityAlignment.Hostile, 3f, 0.5f, 10f, 20f, 50f, 30, "CoffinNova", 2f, 20f, 10f, 0f, 0f, 0, 0.5f, 3);
+        public static DeployTemplate MN_DeployAux1 = new DeployTemplate("Aux Bay 1", AbilityType.Deploy, AbilityAlignment.Hostile, 2f, 0f, 0f, 0f, 0f, 0, 1f, 1f, 1, 250f, () => HullManager.AuxBays[0]);
+        public static DeployTemplate MN_DeployAux2 = new DeployTemplate("Aux Bay 2", AbilityType.Deploy, AbilityAlignment.Hostile, 2f, 0f, 0f, 0f, 0f, 0, 1f, 1f, 1, 250f, () => HullManager.AuxBays[1]);
+        public static DeployTemplate MN_DeployAux3 = new DeployTemplate("Aux Bay 3", AbilityType.Deploy, AbilityAlignment.Hostile, 2f, 0f, 0f, 0f, 0f, 0, 1f, 1f, 1, 250f, () => HullManager.AuxBays[2]);
+        public static DeployTemplate MN_DeployAux4 = new DeployTemplate("Aux Bay 4", AbilityType.Deploy, AbilityAlignment.Hostile, 2f, 0f, 0f, 0f, 0f, 0, 1f, 1f, 1, 250f, () => HullManager.AuxBays[3]);
+        public static Fireworks MN_Fireworks = new Fireworks("Fireworks", 1f, 2f, 0.2f, 0.5f, 5f, 10f, 10f, 30f, "Fireworks", 0.5f, 1.5f, 5f, 10f, -1f, 1f);
         #endregion
         #region Rainbow Oasis abilities
 
-        public static FireRainbowGun Rainbow_Gun = new FireRainbowGun();
-        public static FireRainbowVolley Rainbow_Volley = new FireRainbowVolley();
-        public static FireSageBlossom Rainbow_Blossom = new FireSageBlossom();
-        public static RainbowCharge Rainbow_Charge = new RainbowCharge();
-        public static RainbowStrike Rainbow_Strike = new RainbowStrike();
+        public static FireRainbowGun Rainbow_Gun = new FireRainbowGun("Rainbow Gun", AbilityType.Sage, AbilityAlignment.Hostile, 3f, 0.5f, 10f, 20f, 50f, 30, "RainbowGun", 2f, 20f, 10f, 0f, 0f, 0, 400f);
+        public static FireRainbowVolley Rainbow_Volley = new FireRainbowVolley("Rainbow Volley", AbilityType.Sage, AbilityAlignment.Hostile, 3f, 0.5f, 10f, 0.8f, 20f, 50f, 30, "RainbowVolley", 2f, 20f, 10f, 0f, 0f, 0, 1f, 5);
+        public static FireSageBlossom Rainbow_Blossom = new FireSageBlossom("Rainbow Blossom", AbilityType.Sage, AbilityAlignment.Hostile, 3f, 0.5f, 10f, 20f, 50f, 30, "RainbowBlossom", 2f, 20f, 10f, 0f, 0f, 0);
+        public static RainbowCharge Rainbow_Charge = new RainbowCharge("Rainbow Charge", AbilityType.Sage, AbilityAlignment.Hostile, 2f, 20f, 10f, 0f, 0f, 0, 50f, 5f, 1f);
+        public static RainbowStrike Rainbow_Strike = new RainbowStrike("Rainbow Strike", 2f, 50f, 800f, 0.5f, 5);
 
         #endregion
         #region BEVO Hub
-        public static ChargingAbility MN_BEVOCharge = new BEVOCharge();
-        public static StealthPulse MN_StealthPulse = new StealthPulse();
+        public static ChargingAbility MN_BEVOCharge = new ChargingAbility("BEVO Charge", AbilityType.Special, AbilityAlignment.Hostile, 2f, 20f, 10f, 0f, 0f, 0, 1.5f, 0, 1, 0, new Joust("BEVO Charge Release", AbilityType.Special, AbilityAlignment.Hostile, 2f, 20f, 10f, 0f, 0f, 0, 50f, 5f, 1f), "chargeLoop", EmitterManager.S_PowerUp, TempEmitterDataManager.CasterCharge, Color.White, 1f, 1f, 1f, 1f, 0, BlendType.Additive, null);
+        public static StealthPulse MN_StealthPulse = new StealthPulse("Stealth Pulse", 2f, 250f);
         #endregion
         #region Canyon Base
-        public static ChargingAbility MN_BebopNonPen = new BebopNonPen();
-        public static ChargingAbility MN_TowerLaser = new TowerLaser();    
+        public static ChargingAbility MN_BebopNonPen = new ChargingAbility("Bebop Non-Pen", AbilityType.Special, AbilityAlignment.Hostile, 2f, 20f, 10f, 0f, 0f, 0, 1.5f, 0, 1, 0, new BebopBeam("Bebop Non-Pen Release", AbilityType.Special, AbilityAlignment.Hostile, 400f, 10f, 1, 1, 0, 0, 0, 2f, 20f, 10f, 0f, 0f, 0, 50f, 5f, 0.25f, true), "chargeLoop", EmitterManager.S_PowerUp, TempEmitterDataManager.CasterCharge, Color.White, 1f, 1f, 1f, 1f, 0, BlendType.Additive, null);
+        public static ChargingAbility MN_TowerLaser = new ChargingAbility("Tower Laser", AbilityType.Special, AbilityAlignment.Hostile, 2f, 20f, 10f, 0f, 0f, 0, 1.5f, 0, 1, 0, new TowerLaser("Tower Laser Release", 250f, 5f, 50f, 1f, 2f), "chargeLoop", EmitterManager.S_PowerUp, TempEmitterDataManager.CasterCharge, Color.White, 1f, 1f, 1f, 1f, 0, BlendType.Additive, null);    
         #endregion
         #region Missle Room Base
         /// <summary>
         /// Integer division, so the range passed in is exactly 875.
         /// </summary>
-        public static FireMissleSalvo MN_MissleSalvoHalfRange = new FireMissleSalvo(1750 / 2);
+        public static FireMissleSalvo MN_MissleSalvoHalfRange = new FireMissleSalvo("Missle Salvo Half Range", AbilityType.Special, AbilityAlignment.Hostile, 3f, 0.5f, (1750 / 2) / (3f * 60f), 20f, 50f, 30, "MissleSalvo", 2f, 20f, 10f, 0f, 0f, 0, 1f, 5);
         #endregion
         #endregion
     }
