@@ -177,69 +177,69 @@ namespace CydeTia.Gameplay.Abilities
         /// the normal Longbow.
         /// </summary>
         public static FireLongbow P_InfiniteLongbow = new FireLongbow("Infinite Longbow", AbilityType.Projectile, AbilityAlignment.Hostile, 3f, 0.5f, 10f, 20f, 50f, 30, "Longbow", 2f, 20f, 10f, 0f, 0f, 0);
-        public static FireASPRocket P_ASPRocket = new FireASPRocket("ASP Rocket", AbilityType.Projectile, AbilityAlignment.Hostile, 3f, 0.5f, 10f, 20f, 50f, 30, "ASPRocket", 2f, 20f, 10f, 0f, 0f, 0);
+        public static FireASPRocket P_ASPRocket = new FireASPRocket("Asp Rocket", AbilityType.Projectile, AbilityAlignment.Hostile, 3f, 0.5f, 10f, 20f, 50f, 30, "ASPRocket", 2f, 20f, 10f, 0f, 0f, 0);
         /// <summary>
         /// Separate instance from P_ASPRocket with the same constructor.
         /// </summary>
-        public static FireASPRocket P_InfiniteASPRocket = new FireASPRocket("Infinite ASP Rocket", AbilityType.Projectile, AbilityAlignment.Hostile, 3f, 0.5f, 10f, 20f, 50f, 30, "ASPRocket", 2f, 20f, 10f, 0f, 0f, 0);
+        public static FireASPRocket P_InfiniteASPRocket = new FireASPRocket("Infinite Asp Rocket", AbilityType.Projectile, AbilityAlignment.Hostile, 3f, 0.5f, 10f, 20f, 50f, 30, "ASPRocket", 2f, 20f, 10f, 0f, 0f, 0);
         public static FireAnathemosRelic P_AnathemosRelic = new FireAnathemosRelic("Anathemos Relic", AbilityType.Projectile, AbilityAlignment.Hostile, 3f, 0.5f, 10f, 20f, 50f, 30, "AnathemosRelic", 2f, 20f, 10f, 0f, 0f, 0);
         public static FireGhostRocket P_GhostRocket = new FireGhostRocket("Ghost Rocket", AbilityType.Projectile, AbilityAlignment.Hostile, 3f, 0.5f, 10f, 20f, 50f, 30, "GhostRocket", 2f, 20f, 10f, 0f, 0f, 0);
         public static FireStealthBomb P_StealthBomb = new FireStealthBomb("Stealth Bomb", AbilityType.Projectile, AbilityAlignment.Hostile, 3f, 0.5f, 10f, 20f, 50f, 30, "StealthBomb", 2f, 20f, 10f, 0f, 0f, 0);
         /// <summary>
-        /// Declared as the base ChargingAbility while holding a SuperSineShot. Code that reads this
-        /// field sees only ChargingAbility members unless it casts.
+        /// Declared as the base ChargingAbility that wraps a FireSuperSineShot. Code that reads this
+        /// field sees only ChargingAbility members unless it casts its ModifiedAbility.
         /// </summary>
-        public static ChargingAbility P_SuperSineShot = new ChargingAbility("Super Sine Shot", AbilityType.Projectile, AbilityAlignment.Hostile, 2f, 20f, 10f, 0f, 0f, 0, 1.5f, 0, 1, 0, new FireSuperSineShot("Super Sine Shot Release", AbilityType.Projectile, AbilityAlignment.Hostile, 3f, 0.5f, 10f, 20f, 50f, 30, "SuperSineShot", 2f, 20f, 10f, 0f, 0f, 0, 2, 50f), "chargeLoop", EmitterManager.S_PowerUp, TempEmitterDataManager.CasterCharge, Color.White, 1f, 1f, 1f, 1f, 0, BlendType.Additive, null);
+        public static ChargingAbility P_SuperSineShot = new ChargingAbility("Super Sine Shot", AbilityType.Projectile, AbilityAlignment.Hostile, 2f, 20f, 10f, 0f, 0f, 0, 1.5f, 0, 1, 0, new FireSuperSineShot("Super Sine Shot Release", AbilityType.Projectile, AbilityAlignment.Hostile, 3f, 0.5f, 10f, 20f, 50f, 30, "SuperSineShot", 2f, 20f, 10f, 0f, 0f, 0, 2, 50f), "chargeLoop", EmitterManager.C_SineShotTrail, TempEmitterDataManager.SineShotTrail, Color.White, 1f, 1f, 1f, 1f, 0, BlendType.Additive, null);
         public static PlasmaTrail P_PlasmaTrail = new PlasmaTrail("Plasma Trail", AbilityType.Projectile, AbilityAlignment.Hostile, 3f, 0.5f, 10f, 20f, 50f, 30, "PlasmaTrail", 2f, 20f, 10f, 0f, 0f, 0, 5f);
         public static FireSentinelMine P_SentinelMine = new FireSentinelMine("Sentinel Mine", AbilityType.Mine, AbilityAlignment.Hostile, 3f, 0.5f, 10f, 20f, 50f, 30, "SentinelMine", "mineLight", 2f, 20f, 10f, 0f, 0f, 0, 1f, 1f, 0.05f);
         public static ChargingAbility P_Boomerang = new ChargingAbility("Boomerang", AbilityType.Projectile, AbilityAlignment.Hostile, 2f, 20f, 10f, 0f, 0f, 0, 1.5f, 0, 1, 0, new FireBoomerang("Boomerang Release", AbilityType.Projectile, AbilityAlignment.Hostile, 3f, 0.5f, 10f, 20f, 50f, 30, "Boomerang", 2f, 20f, 10f, 0f, 0f, 0, 0.5f, 1.5f), "chargeLoop", EmitterManager.S_PowerUp, TempEmitterDataManager.CasterCharge, Color.White, 1f, 1f, 1f, 1f, 0, BlendType.Additive, null);
         public static FireRemoteMine P_RemoteMine = new FireRemoteMine("Remote Mine", AbilityType.Mine, AbilityAlignment.Hostile, 3f, 0.5f, 10f, 20f, 50f, 30, "RemoteMine", "mineLight", 2f, 20f, 10f, 0f, 0f, 0, 0.05f, 1f);
         public static FirePlasmaDisc P_PlasmaDisc = new FirePlasmaDisc("Plasma Disc", AbilityType.Projectile, AbilityAlignment.Hostile, 3f, 0.5f, 10f, 20f, 50f, 30, "PlasmaDisc", 2f, 20f, 10f, 0f, 0f, 0, 1f);
         public static FireWebRocket P_WebRocket = new FireWebRocket("Web Rocket", AbilityType.Mine, AbilityAlignment.Hostile, 3f, 0.5f, 10f, 20f, 50f, 30, "WebRocket", 2f, 20f, 10f, 0f, 0f, 0, 1f, 5f);
-        public static FireTriShot P_TriShot = new FireTriShot("Tri-Shot", AbilityType.Projectile, AbilityAlignment.Hostile, 3f, 0.5f, 10f, 20f, 50f, 30, "TriShot", 2f, 20f, 10f, 0f, 0f, 0, 0.3f);
-        public static ChargingAbility P_Sparks = new ChargingAbility("Sparks", AbilityType.Projectile, AbilityAlignment.Hostile, 2f, 20f, 10f, 0f, 0f, 0, 1.5f, 0, 1, 0, new FireSparks("Sparks Release", AbilityType.Projectile, AbilityAlignment.Hostile, 3f, 0.5f, 10f, 20f, 50f, 30, "Sparks", 2f, 20f, 10f, 0f, 0f, 0, 4, 0.3f, 0.05f), "chargeLoop", EmitterManager.S_PowerUp, TempEmitterDataManager.CasterCharge, Color.White, 1f, 1f, 1f, 1f, 0, BlendType.Additive, null);
+        public static FireTriShot P_TriShot = new FireTriShot("Trident Cannon", AbilityType.Projectile, AbilityAlignment.Hostile, 3f, 0.5f, 10f, 20f, 50f, 30, "TriShot", 2f, 20f, 10f, 0f, 0f, 0, 0.3f);
+        public static ChargingAbility P_Sparks = new ChargingAbility("Sparks", AbilityType.Projectile, AbilityAlignment.Hostile, 2f, 20f, 10f, 0f, 0f, 0, 1.5f, 0, 1, 0, new FireSparks("Sparks Release", AbilityType.Projectile, AbilityAlignment.Hostile, 3f, 0.5f, 10f, 20f, 50f, 30, "Sparks", 2f, 20f, 10f, 0f, 0f, 0, 6, 0.3f, 0.05f), "chargeLoop", EmitterManager.S_PowerUp, TempEmitterDataManager.CasterCharge, Color.White, 1f, 1f, 1f, 1f, 0, BlendType.Additive, null);
         public static FirePounceMine P_PounceMine = new FirePounceMine("Pounce Mine", AbilityType.Mine, AbilityAlignment.Hostile, 3f, 0.5f, 10f, 20f, 50f, 30, "PounceMine", "mineLight", 2f, 20f, 10f, 0f, 0f, 0, 1f, 0.05f, 2f, 1f);
         public static FireGeminiSeekerMissles P_GeminiSeekers = new FireGeminiSeekerMissles("Gemini Seekers", AbilityType.Projectile, AbilityAlignment.Hostile, 3f, 0.5f, 10f, 0.8f, 20f, 50f, 30, "GeminiSeekers", 2f, 20f, 10f, 0f, 0f, 0);
         public static FireSmartRocket P_SmartRocket = new FireSmartRocket("Smart Rocket", AbilityType.Projectile, AbilityAlignment.Hostile, 3f, 0.5f, 10f, 0.8f, 20f, 50f, 30, "SmartRocket", 2f, 20f, 10f, 0f, 0f, 0, 5f);
         public static FireMissleSalvo P_MissleSalvo = new FireMissleSalvo("Missle Salvo", AbilityType.Projectile, AbilityAlignment.Hostile, 3f, 0.5f, 10f, 20f, 50f, 30, "MissleSalvo", 2f, 20f, 10f, 0f, 0f, 0, 1f, 5);
-        public static FireBeamEmitter P_XBeamEmitter = new FireBeamEmitter("X-Beam Emitter", AbilityType.Mine, AbilityAlignment.Hostile, 3f, 0.5f, 10f, 20f, 50f, 30, "XBeamEmitter", 2f, 20f, 10f, 0f, 0f, 0, 800f, 4, 1f, 0.25f, 100f, 0.05f, 5f, 1f, false, 0f, false, false, 10f, LineDataManager.BeamEmitterLine1);
+        public static FireBeamEmitter P_XBeamEmitter = new FireBeamEmitter("Cross-Beam Emitter", AbilityType.Mine, AbilityAlignment.Hostile, 3f, 0.5f, 10f, 20f, 50f, 30, "XBeamEmitter", 2f, 20f, 10f, 0f, 0f, 0, 800f, 4, 1f, 0.25f, 100f, 0.05f, 5f, 1f, false, 0f, false, false, 10f, LineDataManager.BeamEmitterLine1);
         /// <summary>
-        /// Same type as P_XBeamEmitter; the constructor argument separates this variant from it.
+        /// Same type as P_XBeamEmitter; three beams that do not revolve separate this variant from it.
         /// </summary>
         public static FireBeamEmitter P_TriBeamShot = new FireBeamEmitter("Tri-Beam Shot", AbilityType.Mine, AbilityAlignment.Hostile, 3f, 0.5f, 10f, 20f, 50f, 30, "XBeamEmitter", 2f, 20f, 10f, 0f, 0f, 0, 800f, 3, 0f, 0.25f, 100f, 0.05f, 5f, 1f, false, 0f, false, false, 10f, LineDataManager.BeamEmitterLine1);
         /// <summary>
-        /// Another FireBeamEmitter variant, chosen by its own constructor argument.
+        /// Another FireBeamEmitter variant: two still beams that destroy enemy projectiles.
         /// </summary>
-        public static FireBeamEmitter P_EnergyBarrier = new FireBeamEmitter("Energy Barrier", AbilityType.Mine, AbilityAlignment.Hostile, 3f, 0.5f, 10f, 20f, 50f, 30, "XBeamEmitter", 2f, 20f, 10f, 0f, 0f, 0, 800f, 2, 0f, 0.25f, 100f, 0.05f, 5f, 1f, false, 0f, true, false, 10f, LineDataManager.BeamEmitterLine2);
+        public static FireBeamEmitter P_EnergyBarrier = new FireBeamEmitter("High-Frequency Barrier", AbilityType.Mine, AbilityAlignment.Hostile, 3f, 0.5f, 10f, 20f, 50f, 30, "XBeamEmitter", 2f, 20f, 10f, 0f, 0f, 0, 800f, 2, 0f, 0.25f, 100f, 0.05f, 5f, 1f, false, 0f, true, false, 10f, LineDataManager.BeamEmitterLine2);
         public static FireHeatSeeker P_HeatSeeker = new FireHeatSeeker("Heat Seeker", AbilityType.Projectile, AbilityAlignment.Hostile, 3f, 0.5f, 10f, 0.8f, 20f, 50f, 30, "HeatSeeker", 2f, 20f, 10f, 0f, 0f, 0, 5f);
         public static FireComet P_Comet = new FireComet("Comet", AbilityType.Projectile, AbilityAlignment.Hostile, 3f, 0.5f, 10f, 20f, 50f, 30, "Comet", 2f, 20f, 10f, 0f, 0f, 0, 0.5f);
         public static PlasmaLauncher P_PlasmaLauncher = new PlasmaLauncher("Plasma Launcher", AbilityType.Projectile, AbilityAlignment.Hostile, 3f, 0.5f, 10f, 20f, 50f, 30, "PlasmaLauncher", 2f, 20f, 10f, 0f, 0f, 0, 2f, 0.05f, 10f);
-        public static ChargingAbility P_ConvergingShot = new ChargingAbility("Converging Shot", AbilityType.Projectile, AbilityAlignment.Hostile, 2f, 20f, 10f, 0f, 0f, 0, 1.5f, 0, 1, 0, new FireConvergingShot("Converging Shot Release", AbilityType.Projectile, AbilityAlignment.Hostile, 3f, 0.5f, 10f, 20f, 50f, 30, "ConvergingShot", 2f, 20f, 10f, 0f, 0f, 0, 10f, 200f, 800f, 0.5f), "chargeLoop", EmitterManager.S_PowerUp, TempEmitterDataManager.CasterCharge, Color.White, 1f, 1f, 1f, 1f, 0, BlendType.Additive, null);
+        public static ChargingAbility P_ConvergingShot = new ChargingAbility("Converging Shot", AbilityType.Projectile, AbilityAlignment.Hostile, 2f, 20f, 10f, 0f, 0f, 0, 1.5f, 0, 1, 0, new FireConvergingShot("Converging Shot Release", AbilityType.Projectile, AbilityAlignment.Hostile, 3f, 0.5f, 10f, 20f, 50f, 30, "ConvergingShot", 2f, 20f, 10f, 0f, 0f, 0, 5f, 200f, 600f, 0.5f), "chargeLoop", EmitterManager.S_PowerUp, TempEmitterDataManager.CasterCharge, Color.White, 1f, 1f, 1f, 1f, 0, BlendType.Additive, null);
         public static VaultFlail P_VaultFlail = new VaultFlail("Vault Flail", 2f, 20f, 10f, 5f, 1f);
         public static FirePlasmaWave P_PlasmaWave = new FirePlasmaWave("Plasma Wave", AbilityType.Projectile, AbilityAlignment.Hostile, 3f, 0.5f, 10f, 20f, 50f, 30, "PlasmaWave", 2f, 20f, 10f, 0f, 0f, 0, 8, 0.5f, 0.05f, 2f);
-        public static GattlingLaserCannon P_GatlingLaserCannon = new GattlingLaserCannon("Gatling Laser Cannon", AbilityType.Projectile, AbilityAlignment.Hostile, 3f, 0.5f, 10f, 20f, 50f, 30, "GatlingLaserCannon", 2f, 20f, 10f, 0f, 0f, 0, 0.02f, 0.2f, 0.01f, 0.1f, 2, "laserShot", "laserShot", 2);
+        public static GattlingLaserCannon P_GatlingLaserCannon = new GattlingLaserCannon("Repeating Photocaster", AbilityType.Projectile, AbilityAlignment.Hostile, 3f, 0.5f, 10f, 20f, 50f, 30, "GatlingLaserCannon", 0.1f, 20f, 10f, 0f, 0f, 0, 0.02f, 0.2f, 0.01f, 0.1f, 2, "laserShot", "laserShot", 2);
         /// <summary>
         /// Heavy variant of P_GatlingLaserCannon: larger bolts with twice the damage, at half the
         /// rate of fire.
         /// </summary>
-        public static GattlingLaserCannon P_HeavyGatlingLaserCannon = new GattlingLaserCannon("Heavy Gatling Laser Cannon", AbilityType.Projectile, AbilityAlignment.Hostile, 3f, 0.5f, 10f, 30f, 100f, 30, "GatlingLaserCannon", 4f, 20f, 10f, 0f, 0f, 0, 0.02f, 0.2f, 0.01f, 0.1f, 2, "laserShot", "laserShot", 2);
+        public static GattlingLaserCannon P_HeavyGatlingLaserCannon = new GattlingLaserCannon("Heavy Repeating Photocaster", AbilityType.Projectile, AbilityAlignment.Hostile, 3f, 0.5f, 10f, 30f, 100f, 30, "GatlingLaserCannon", 0.2f, 20f, 10f, 0f, 0f, 0, 0.02f, 0.2f, 0.01f, 0.1f, 2, "laserShot", "laserShot", 2);
         public static Shotgun P_Shotgun = new Shotgun("Shotgun", AbilityType.Projectile, AbilityAlignment.Hostile, 3f, 0.5f, 10f, 20f, 50f, 30, "Shotgun", 2f, 20f, 10f, 0f, 0f, 0, 0.2f, 2, "laserShot", "laserShot", 6, 0.2f);
         /// <summary>
         /// Heavy variant of P_Shotgun: larger bolts with twice the damage, at half the rate of fire.
         /// </summary>
         public static Shotgun P_HeavyShotgun = new Shotgun("Heavy Shotgun", AbilityType.Projectile, AbilityAlignment.Hostile, 3f, 0.5f, 10f, 30f, 100f, 30, "Shotgun", 4f, 20f, 10f, 0f, 0f, 0, 0.2f, 2, "laserShot", "laserShot", 6, 0.2f);
-        public static FireBlackNeedle P_BlackNeedle = new FireBlackNeedle("Black Needle", AbilityType.Mine, AbilityAlignment.Hostile, 3f, 0.5f, 10f, 20f, 50f, 30, "BlackNeedle", 2f, 20f, 10f, 0f, 0f, 0, 1f, 1f, 0.05f);
+        public static FireBlackNeedle P_BlackNeedle = new FireBlackNeedle("Blackthorn", AbilityType.Mine, AbilityAlignment.Hostile, 3f, 0.5f, 10f, 20f, 50f, 30, "BlackNeedle", 2f, 20f, 10f, 0f, 0f, 0, 1f, 1f, 0.05f);
         public static FireHeatCanister P_HeatCanister = new FireHeatCanister("Heat Canister", AbilityType.Mine, AbilityAlignment.Hostile, 3f, 0.5f, 10f, 20f, 50f, 30, "HeatCanister", 2f, 20f, 10f, 0f, 0f, 0, 0.05f, 1f);
-        public static ChargingAbility P_SpiralShot = new ChargingAbility("Spiral Shot", AbilityType.Projectile, AbilityAlignment.Hostile, 2f, 20f, 10f, 0f, 0f, 0, 1.5f, 0, 1, 0, new FireSpiralShot("Spiral Shot Release", AbilityType.Projectile, AbilityAlignment.Hostile, 3f, 0.5f, 10f, 20f, 50f, 30, "SpiralShot", 2f, 20f, 10f, 0f, 0f, 0), "chargeLoop", EmitterManager.S_PowerUp, TempEmitterDataManager.CasterCharge, Color.White, 1f, 1f, 1f, 1f, 0, BlendType.Additive, null);
-        public static FireBlossomShot P_BlossomShot = new FireBlossomShot("Blossom Shot", AbilityType.Projectile, AbilityAlignment.Hostile, 3f, 0.5f, 10f, 20f, 50f, 30, "BlossomShot", 2f, 20f, 10f, 0f, 0f, 0);
+        public static ChargingAbility P_SpiralShot = new ChargingAbility("Helicoid Barrage", AbilityType.Projectile, AbilityAlignment.Hostile, 2f, 20f, 10f, 0f, 0f, 0, 1.5f, 0, 1, 0, new FireSpiralShot("Helicoid Barrage Release", AbilityType.Projectile, AbilityAlignment.Hostile, 3f, 0.5f, 10f, 20f, 50f, 30, "SpiralShot", 2f, 20f, 10f, 0f, 0f, 0), "chargeLoop", EmitterManager.S_PowerUp, TempEmitterDataManager.SpiralCharge, Color.White, 1f, 1f, 1f, 1f, 0, BlendType.Additive, null);
+        public static FireBlossomShot P_BlossomShot = new FireBlossomShot("Rhodonea Field", AbilityType.Projectile, AbilityAlignment.Hostile, 3f, 0.5f, 10f, 20f, 50f, 30, "BlossomShot", 2f, 20f, 10f, 0f, 0f, 0);
         public static GrenadeLauncher P_GrenadeLauncher = new GrenadeLauncher("Grenade Launcher", AbilityType.Projectile, AbilityAlignment.Hostile, 3f, 0.5f, 10f, 20f, 50f, 30, "GrenadeLauncher", 2f, 20f, 10f, 0f, 0f, 0, 10f, 0.05f);
-        public static ChargingAbility P_PlasmaOrb = new ChargingAbility("Plasma Orb", AbilityType.Projectile, AbilityAlignment.Hostile, 2f, 20f, 10f, 0f, 0f, 0, 1.5f, 0, 1, 0, new FirePlasmaOrb("Plasma Orb Release", AbilityType.Projectile, AbilityAlignment.Hostile, 3f, 0.5f, 10f, 20f, 50f, 30, "PlasmaOrb", 2f, 20f, 10f, 0f, 0f, 0, 0.25f, 4), "chargeLoop", EmitterManager.S_PowerUp, TempEmitterDataManager.CasterCharge, Color.White, 1f, 1f, 1f, 1f, 0, BlendType.Additive, null);
+        public static ChargingAbility P_PlasmaOrb = new ChargingAbility("Personal Pulsar", AbilityType.Projectile, AbilityAlignment.Hostile, 2f, 20f, 10f, 0f, 0f, 0, 1.5f, 0, 1, 0, new FirePlasmaOrb("Personal Pulsar Release", AbilityType.Projectile, AbilityAlignment.Hostile, 3f, 0.5f, 10f, 20f, 50f, 30, "PlasmaOrb", 2f, 20f, 10f, 0f, 0f, 0, 0.25f, 8), "chargeLoop", EmitterManager.S_PowerUp, TempEmitterDataManager.CasterCharge, Color.White, 1f, 1f, 1f, 1f, 0, BlendType.Additive, null);
         public static FireClusterBomb P_ClusterBomb = new FireClusterBomb("Cluster Bomb", AbilityType.Projectile, AbilityAlignment.Hostile, 3f, 0.5f, 10f, 20f, 50f, 30, "ClusterBomb", 2f, 20f, 10f, 0f, 0f, 0, 6);
-        public static FireTeleorb P_Teleorb = new FireTeleorb("Teleorb", AbilityType.Projectile, AbilityAlignment.Hostile, 3f, 0.5f, 10f, 20f, 50f, 30, "Teleorb", 2f, 20f, 10f, 0f, 0f, 0);
+        public static FireTeleorb P_Teleorb = new FireTeleorb("Telepass Orb", AbilityType.Projectile, AbilityAlignment.Hostile, 3f, 0.5f, 10f, 20f, 50f, 30, "Teleorb", 2f, 20f, 10f, 0f, 0f, 0);
         public static FireIlliadMissle P_IlliadMissle = new FireIlliadMissle("Illiad Missle", AbilityType.Projectile, AbilityAlignment.Hostile, 3f, 0.5f, 10f, 0.8f, 20f, 50f, 30, "IlliadMissle", 2f, 20f, 10f, 0f, 0f, 0, 5f);
         public static GeminiTrail P_GeminiTrail = new GeminiTrail("Gemini Trail", AbilityType.Projectile, AbilityAlignment.Hostile, 3f, 0.5f, 10f, 20f, 50f, 30, "GeminiTrail", 2f, 20f, 10f, 0f, 0f, 0, 5f);
         public static FireStealthSentinels P_StealthSentinels = new FireStealthSentinels("Stealth Sentinels", AbilityType.Projectile, AbilityAlignment.Hostile, 3f, 0.5f, 10f, 20f, 50f, 30, "StealthSentinels", 2f, 20f, 10f, 0f, 0f, 0, 1f, 3, 2f);
-        public static ChargingAbility P_DarkMatterOrb = new ChargingAbility("Dark Matter Orb", AbilityType.Projectile, AbilityAlignment.Hostile, 2f, 20f, 10f, 0f, 0f, 0, 1.5f, 0, 1, 0, new FireDarkMatterOrb("Dark Matter Orb Release", AbilityType.Projectile, AbilityAlignment.Hostile, 3f, 0.5f, 10f, 20f, 50f, 30, "DarkMatterOrb", 2f, 20f, 10f, 0f, 0f, 0, 50f, 5f, BuffManager.F_Medium), "chargeLoop", EmitterManager.S_PowerUp, TempEmitterDataManager.CasterCharge, Color.White, 1f, 1f, 1f, 1f, 0, BlendType.Additive, null);
+        public static ChargingAbility P_DarkMatterOrb = new ChargingAbility("Dark Matter Orb", AbilityType.Projectile, AbilityAlignment.Hostile, 2f, 20f, 10f, 0f, 0f, 0, 1.5f, 0, 1, 0, new FireDarkMatterOrb("Dark Matter Orb Release", AbilityType.Projectile, AbilityAlignment.Hostile, 3f, 0.5f, 10f, 20f, 50f, 30, "DarkMatterOrb", 2f, 20f, 10f, 0f, 0f, 0, 50f, 5f, BuffManager.F_Medium), "chargeLoop", EmitterManager.C_DarkMatter, TempEmitterDataManager.DarkMatter, Color.White, 1f, 1f, 1f, 1f, 0, BlendType.Additive, null);
         public static FireDualCannon P_DualCannon = new FireDualCannon("Dual Cannon", AbilityType.Projectile, AbilityAlignment.Hostile, 3f, 0.5f, 10f, 20f, 50f, 30, "DualCannon", 2f, 20f, 10f, 0f, 0f, 0, "laserShot", "laserShot", 2, 10f, 0.5f);
         /// <summary>
         /// MegaNode variant of the dual cannon, a separate instance named after P_DualCannon once
@@ -248,28 +248,28 @@ namespace CydeTia.Gameplay.Abilities
         public static FireDualCannon P_MN_DualCannon = new FireDualCannon("MegaNode Dual Cannon", AbilityType.Projectile, AbilityAlignment.Hostile, 3f, 0.5f, 10f, 20f, 50f, 30, "DualCannon", 2f, 20f, 10f, 0f, 0f, 0, "laserShot", "laserShot", 2, 10f, 0.5f);
         public static FireNanoCluster P_NanoCluster = new FireNanoCluster("Nano Cluster", AbilityType.Projectile, AbilityAlignment.Hostile, 2f, 20f, 10f, 0f, 0f, 0, 6);
         public static FirePhotonTorpedoes P_PhotonTorpedoes = new FirePhotonTorpedoes("Photon Torpedoes", AbilityType.Projectile, AbilityAlignment.Hostile, 3f, 0.5f, 10f, 20f, 50f, 30, "PhotonTorpedoes", 2f, 20f, 10f, 0f, 0f, 0);
-        public static FirePhotonSalvo P_PhotonSalvo = new FirePhotonSalvo("Photon Salvo", AbilityType.Projectile, AbilityAlignment.Hostile, 3f, 0.5f, 10f, 20f, 50f, 30, "PhotonSalvo", 2f, 20f, 10f, 0f, 0f, 0, 1f, 5);
+        public static FirePhotonSalvo P_PhotonSalvo = new FirePhotonSalvo("Photon Salvo", AbilityType.Projectile, AbilityAlignment.Hostile, 3f, 0.5f, 10f, 20f, 50f, 30, "PhotonSalvo", 2f, 20f, 10f, 0f, 0f, 0, 1f, 3);
         public static FireChemicalWarhead P_ChemicalWarhead = new FireChemicalWarhead("Chemical Warhead", AbilityType.Projectile, AbilityAlignment.Hostile, 3f, 0.5f, 10f, 0.8f, 20f, 50f, 30, "ChemicalWarhead", 2f, 20f, 10f, 0f, 0f, 0, 5f);
         public static ChargingAbility P_PulseCannon = new ChargingAbility("Pulse Cannon", AbilityType.Projectile, AbilityAlignment.Hostile, 2f, 20f, 10f, 0f, 0f, 0, 1.5f, 0, 1, 0, new FirePulseCannon("Pulse Cannon Release", AbilityType.Projectile, AbilityAlignment.Hostile, 3f, 0.5f, 10f, 20f, 50f, 30, "PulseCannon", 2f, 20f, 10f, 0f, 0f, 0), "chargeLoop", EmitterManager.S_PowerUp, TempEmitterDataManager.CasterCharge, Color.White, 1f, 1f, 1f, 1f, 0, BlendType.Additive, null);
-        public static ChargingAbility P_NX180360 = new ChargingAbility("NX180 360", AbilityType.Projectile, AbilityAlignment.Hostile, 2f, 20f, 10f, 0f, 0f, 0, 1.5f, 0, 1, 0, new FireNX180360("NX180 360 Release", AbilityType.Projectile, AbilityAlignment.Hostile, 3f, 0.5f, 10f, 20f, 50f, 30, "NX180360", 2f, 20f, 10f, 0f, 0f, 0, 1f, 4), "chargeLoop", EmitterManager.S_PowerUp, TempEmitterDataManager.CasterCharge, Color.White, 1f, 1f, 1f, 1f, 0, BlendType.Additive, null);
-        public static ChargingAbility P_TimeBomb = new ChargingAbility("Time Bomb", AbilityType.Mine, AbilityAlignment.Hostile, 2f, 20f, 10f, 0f, 0f, 0, 1.5f, 0, 1, 0, new FireTimeBomb("Time Bomb Release", 10f, "TimeBomb", "mineLight", 2f, 20f, 10f, 0, 10f, 30f, 1f, 3f, 50, 150, 10f, 50f), "chargeLoop", EmitterManager.S_PowerUp, TempEmitterDataManager.CasterCharge, Color.White, 1f, 1f, 1f, 1f, 0, BlendType.Additive, null);
+        public static ChargingAbility P_NX180360 = new ChargingAbility("NX180 360", AbilityType.Projectile, AbilityAlignment.Hostile, 2f, 20f, 10f, 0f, 0f, 0, 2f, 0, 1, 0, new FireNX180360("NX180 360 Release", AbilityType.Projectile, AbilityAlignment.Hostile, 3f, 0.5f, 10f, 20f, 50f, 30, "NX180360", 2f, 20f, 10f, 0f, 0f, 0, 1f, 4), "chargeLoop", EmitterManager.S_PowerUp, TempEmitterDataManager.CasterCharge, Color.White, 1f, 1f, 1f, 1f, 0, BlendType.Additive, null);
+        public static ChargingAbility P_TimeBomb = new ChargingAbility("Time Bomb", AbilityType.Mine, AbilityAlignment.Hostile, 2f, 20f, 10f, 0f, 0f, 0, 1.5f, 0, 1, 0, new FireTimeBomb("Time Bomb Release", 10f, "TimeBomb", "mineLight", 2f, 20f, 10f, 0, 10f, 30f, 1f, 3f, 50, 150, 100f, 300f), "chargeLoop", EmitterManager.S_PowerUp, TempEmitterDataManager.CasterCharge, Color.White, 1f, 1f, 1f, 1f, 0, BlendType.Additive, null);
         public static ChargedCasterCore P_ChargedCasterCore = new ChargedCasterCore("Charged Caster Core", AbilityType.Projectile, AbilityAlignment.Hostile, 3f, 0.5f, 10f, 20f, 50f, 30, "ChargedCasterCore", 2f, 20f, 10f, 0f, 0f, 0, 0.1f, 8);
-        public static SmartGatling P_SmartGatling = new SmartGatling("Smart Gatling", AbilityType.Projectile, AbilityAlignment.Hostile, 3f, 0.5f, 10f, 20f, 50f, 30, "SmartGatling", 2f, 20f, 10f, 0f, 0f, 0, 0.02f, 0.2f, 0.01f, 0.1f, 2, "laserShot", "laserShot", 2);
-        public static ChargingAbility P_ScrapnelGun = new ChargingAbility("Scrapnel Gun", AbilityType.Projectile, AbilityAlignment.Hostile, 2f, 20f, 10f, 0f, 0f, 0, 1.5f, 0, 1, 0, new ScrapnelGun("Scrapnel Gun Release", AbilityType.Projectile, AbilityAlignment.Hostile, 3f, 0.5f, 10f, 20f, 50f, 30, "ScrapnelGun", 2f, 20f, 10f, 0f, 0f, 0, 50f, 6, 0.3f, 2, 0, new PersistentCone(300f, 0.5f, 0.5f, 1f, 0.25f, 0.5f, 0.25f, 1, 0, 0, 0, Vector4.One, false, false, ConeDataManager.Solid)), "chargeLoop", EmitterManager.S_PowerUp, TempEmitterDataManager.CasterCharge, Color.White, 1f, 1f, 1f, 1f, 0, BlendType.Additive, null);
+        public static SmartGatling P_SmartGatling = new SmartGatling("Smart Gatling", AbilityType.Projectile, AbilityAlignment.Hostile, 3f, 0.5f, 10f, 20f, 50f, 30, "SmartGatling", 0.1f, 20f, 10f, 0f, 0f, 0, 0.02f, 0.2f, 0.01f, 0.1f, 2, "laserShot", "laserShot", 2);
+        public static ChargingAbility P_ScrapnelGun = new ChargingAbility("Scrapnel Gun", AbilityType.Projectile, AbilityAlignment.Hostile, 2f, 20f, 10f, 0f, 0f, 0, 1.5f, 0, 1, 0, new ScrapnelGun("Scrapnel Gun Release", AbilityType.Projectile, AbilityAlignment.Hostile, 3f, 0.5f, 10f, 20f, 50f, 30, "ScrapnelGun", 2f, 20f, 10f, 0f, 0f, 0, 50f, 6, 0.3f, 2, 0, new PersistentCone(300f, 0.5f, 0.5f, 1f, 0.25f, 0.5f, 0.25f, 1, 0, 0, 0, Vector4.One, false, false, ConeDataManager.Sparks)), "chargeLoop", EmitterManager.S_PowerUp, TempEmitterDataManager.CasterCharge, Color.White, 1f, 1f, 1f, 1f, 0, BlendType.Additive, null);
         public static FireContraNova P_ContraNova = new FireContraNova("Contra Nova", AbilityType.Projectile, AbilityAlignment.Hostile, 3f, 0.5f, 10f, 20f, 50f, 30, "ContraNova", 2f, 20f, 10f, 0f, 0f, 0, 6, 6.28f, 2f);
         #endregion
 
         #region ConeAbilities
-        public static ArcCutter C_EnergyLash = new ArcCutter("Energy Lash", AbilityType.Melee, AbilityAlignment.Hostile, 2f, 20f, 10f, 0f, 0f, 0, new PersistentCone(300f, 0.5f, 0.5f, 1f, 0.25f, 0.5f, 0.25f, 1, 0, 0, 0, Vector4.One, false, false, ConeDataManager.Solid), 50f);
-        public static ChargingAbility C_ShieldBash = new ChargingAbility("Shield Bash", AbilityType.Melee, AbilityAlignment.Hostile, 2f, 20f, 10f, 0f, 0f, 0, 1.5f, 0, 1, 0, new ShieldBash("Shield Bash Release", AbilityType.Melee, AbilityAlignment.Hostile, 2f, 20f, 10f, 0f, 0f, 0, new PersistentCone(300f, 0.5f, 0.5f, 1f, 0.25f, 0.5f, 0.25f, 1, 0, 0, 0, Vector4.One, false, false, ConeDataManager.Solid), 50f, 50f), "chargeLoop", EmitterManager.S_PowerUp, TempEmitterDataManager.CasterCharge, Color.White, 1f, 1f, 1f, 1f, 0, BlendType.Additive, null);
-        public static ResonantLash C_ResonantLash = new ResonantLash("Resonant Lash", AbilityType.Melee, AbilityAlignment.Hostile, 2f, 20f, 10f, 0f, 0f, 0, new PersistentCone(300f, 0.5f, 0.5f, 1f, 0.25f, 0.5f, 0.25f, 1, 0, 0, 0, Vector4.One, false, false, ConeDataManager.Solid), 50f);
-        public static MiningLaser C_MiningLaser = new MiningLaser("Mining Laser", AbilityType.Melee, AbilityAlignment.Hostile, 2f, 20f, 10f, 0f, 0f, 0, new PersistentCone(300f, 0.5f, 0.5f, 1f, 0.25f, 0.5f, 0.25f, 1, 0, 0, 0, Vector4.One, false, false, ConeDataManager.Solid), 50f);
-        public static GeminiLash C_GeminiLash = new GeminiLash("Gemini Lash", AbilityType.Melee, AbilityAlignment.Hostile, 2f, 20f, 10f, 0f, 0f, 0, new PersistentCone(300f, 0.5f, 0.5f, 1f, 0.25f, 0.5f, 0.25f, 1, 0, 0, 0, Vector4.One, false, false, ConeDataManager.Solid), 50f);
-        public static GrowthRay C_GrowthRay = new GrowthRay("Growth Ray", AbilityType.Melee, AbilityAlignment.Friendly, 2f, 20f, 10f, 0f, 0f, 0, new PersistentCone(300f, 0.5f, 0.5f, 1f, 0.25f, 0.5f, 0.25f, 1, 0, 0, 0, Vector4.One, false, false, ConeDataManager.Solid), 5f, "");
+        public static ArcCutter C_EnergyLash = new ArcCutter("Asteroid Breaker", AbilityType.Melee, AbilityAlignment.Hostile, 2f, 20f, 10f, 0f, 0f, 0, new PersistentCone(300f, 0.8f, 0.8f, 1f, 0.25f, 0.5f, 0.25f, 1, 0, 0, 0, Vector4.One, false, false, ConeDataManager.EnergyLash), 50f);
+        public static ChargingAbility C_ShieldBash = new ChargingAbility("Shield Bash", AbilityType.Melee, AbilityAlignment.Hostile, 2f, 20f, 10f, 0f, 0f, 0, 1.5f, 0, 1, 0, new ShieldBash("Shield Bash Release", AbilityType.Melee, AbilityAlignment.Hostile, 2f, 20f, 10f, 0f, 0f, 0, new PersistentCone(200f, 1f, 1f, 1f, 0.25f, 0.5f, 0.25f, 1, 0, 0, 0, Vector4.One, false, false, ConeDataManager.Solid), 50f, 50f), "chargeLoop", EmitterManager.S_PowerUp, TempEmitterDataManager.CasterCharge, Color.White, 1f, 1f, 1f, 1f, 0, BlendType.Additive, null);
+        public static ResonantLash C_ResonantLash = new ResonantLash("Resonant Lash", AbilityType.Melee, AbilityAlignment.Hostile, 2f, 20f, 10f, 0f, 0f, 0, new PersistentCone(300f, 0.8f, 0.8f, 1f, 0.25f, 0.5f, 0.25f, 1, 0, 0, 0, Vector4.One, false, false, ConeDataManager.EnergyLash), 50f);
+        public static MiningLaser C_MiningLaser = new MiningLaser("Drilling Beam", AbilityType.Melee, AbilityAlignment.Hostile, 2f, 20f, 10f, 0f, 0f, 0, new PersistentCone(600f, 0.1f, 0.1f, 1f, 0.25f, 2f, 0.25f, 1, 0, 0, 0, Vector4.One, false, false, ConeDataManager.EnergyFlux), 50f);
+        public static GeminiLash C_GeminiLash = new GeminiLash("Gemini Lash", AbilityType.Melee, AbilityAlignment.Hostile, 2f, 20f, 10f, 0f, 0f, 0, new PersistentCone(300f, 0.8f, 0.8f, 1f, 0.25f, 0.5f, 0.25f, 1, 0, 0, 0, Vector4.One, false, false, ConeDataManager.GeminiLash), 50f);
+        public static GrowthRay C_GrowthRay = new GrowthRay("Growth Ray", AbilityType.Melee, AbilityAlignment.Friendly, 2f, 20f, 10f, 0f, 0f, 0, new PersistentCone(400f, 0.4f, 0.4f, 1f, 0.25f, 2f, 0.25f, 1, 0, 0, 0, Vector4.One, false, false, ConeDataManager.GrowthRay, ConeDataManager.GrowthRayDistort), 5f, "");
         public static NewtonianWaveGenerator C_NewtonianWave = new NewtonianWaveGenerator("Newtonian Wave", AbilityType.Melee, AbilityAlignment.Hostile, 2f, 20f, 10f, 0f, 0f, 0, 400f, 0.5f, 50f);
-        public static HardGrapple C_CargoLoader = new HardGrapple("Cargo Loader", AbilityType.Melee, AbilityAlignment.Hostile, 2f, 20f, 10f, 0f, 0f, 0, new PersistentCone(300f, 0.5f, 0.5f, 1f, 0.25f, 0.5f, 0.25f, 1, 0, 0, 0, Vector4.One, false, false, ConeDataManager.Solid), 2f, 50f, 1f);
-        public static TractorBeam C_TractorBeam = new TractorBeam("Tractor Beam", AbilityType.Melee, AbilityAlignment.Hostile, 2f, 20f, 10f, 0f, 0f, 0, new PersistentCone(300f, 0.5f, 0.5f, 1f, 0.25f, 0.5f, 0.25f, 1, 0, 0, 0, Vector4.One, false, false, ConeDataManager.Solid), 50f, 0.05f, "");
-        public static ChargingAbility C_PhotonBat = new ChargingAbility("Photon Bat", AbilityType.Melee, AbilityAlignment.Hostile, 2f, 20f, 10f, 0f, 0f, 0, 1.5f, 0, 1, 0, new PhotonBat("Photon Bat Release", AbilityType.Melee, AbilityAlignment.Hostile, 2f, 20f, 10f, 0f, 0f, 0, 50f, 400f, 0.5f, 50f), "chargeLoop", EmitterManager.S_PowerUp, TempEmitterDataManager.CasterCharge, Color.White, 1f, 1f, 1f, 1f, 0, BlendType.Additive, null);
+        public static HardGrapple C_CargoLoader = new HardGrapple("Cargo Loader", AbilityType.Melee, AbilityAlignment.Hostile, 2f, 20f, 10f, 0f, 0f, 0, new PersistentCone(250f, 0.8f, 0.8f, 1f, 0.25f, 0.5f, 0.25f, 1, 0, 0, 0, Vector4.One, false, false, ConeDataManager.CargoLoader), 2f, 50f, 1f);
+        public static TractorBeam C_TractorBeam = new TractorBeam("Tractor Beam", AbilityType.Melee, AbilityAlignment.Hostile, 2f, 20f, 10f, 0f, 0f, 0, new PersistentCone(600f, 0.2f, 0.2f, 1f, 0.25f, 3f, 0.25f, 1, 0, 0, 0, Vector4.One, false, false, ConeDataManager.TractorBeamRipple), 50f, 0.05f, "");
+        public static ChargingAbility C_PhotonBat = new ChargingAbility("Photon Bat", AbilityType.Melee, AbilityAlignment.Hostile, 2f, 20f, 10f, 0f, 0f, 0, 1.5f, 0, 1, 0, new PhotonBat("Photon Bat Release", AbilityType.Melee, AbilityAlignment.Hostile, 2f, 20f, 10f, 0f, 0f, 0, 50f, 400f, MathHelper.PiOver2, 50f), "chargeLoop", EmitterManager.S_PowerUp, TempEmitterDataManager.CasterCharge, Color.White, 1f, 1f, 1f, 1f, 0, BlendType.Additive, null);
         #endregion
 
         #region LaserAbilities
@@ -277,9 +277,9 @@ namespace CydeTia.Gameplay.Abilities
         public static EnergyChain L_EnergyChain = new EnergyChain("Energy Chain", AbilityType.Laser, AbilityAlignment.Hostile, 400f, 10f, 2f, 20f, 10f, 0f, 0f, 0, 5f);
         public static SteppingEnergy L_SteppingEnergy = new SteppingEnergy("Stepping Energy", AbilityType.Laser, AbilityAlignment.Hostile, 400f, 10f, 2f, 20f, 10f, 0f, 0f, 0, 1f, 50f, Color.White);
         public static HeatLaser L_HeatLaser = new HeatLaser("Heat Laser", AbilityType.Laser, AbilityAlignment.Hostile, 400f, 10f, 1, 1, 0, 0, 0, 2f, 20f, 10f, 0f, 0f, 0, 1f);
-        public static MoltenBeam L_MoltenBeam = new MoltenBeam("Molten Beam", AbilityType.Laser, AbilityAlignment.Hostile, 400f, 10f, 1, 1, 0, 0, 0, 2f, 20f, 10f, 0f, 0f, 0, 1f);
+        public static MoltenBeam L_MoltenBeam = new MoltenBeam("Molten Beam", AbilityType.Laser, AbilityAlignment.Hostile, 400f, 10f, 1, 1, 0, 0, 0, 2f, 20f, -75f, 0f, 0f, 0, 1f);
         public static GeminiLaser L_Gemini = new GeminiLaser("Gemini Laser", AbilityType.Laser, AbilityAlignment.Hostile, 400f, 10f, 1, 1, 0, 0, 0, 2f, 20f, 10f, 0f, 0f, 0, 50f);
-        public static MercurialBeam L_MercurialBeam = new MercurialBeam("Mercurial Beam", AbilityType.Laser, AbilityAlignment.Hostile, 400f, 10f, 1, 1, 0, 0, 0, 2f, 20f, 10f, 0f, 0f, 0, 50f);
+        public static MercurialBeam L_MercurialBeam = new MercurialBeam("Mercurial Beam Cannon", AbilityType.Laser, AbilityAlignment.Hostile, 400f, 10f, 1, 1, 0, 0, 0, 2f, 20f, 10f, 0f, 0f, 0, 50f);
         public static ChargingAbility L_BebopBeam = new ChargingAbility("Bebop Beam", AbilityType.Laser, AbilityAlignment.Hostile, 2f, 20f, 10f, 0f, 0f, 0, 1.5f, 0, 1, 0, new BebopBeam("Bebop Beam Release", AbilityType.Laser, AbilityAlignment.Hostile, 400f, 10f, 1, 1, 0, 0, 0, 2f, 20f, 10f, 0f, 0f, 0, 50f, 5f, 0.25f, false), "chargeLoop", EmitterManager.S_PowerUp, TempEmitterDataManager.CasterCharge, Color.White, 1f, 1f, 1f, 1f, 0, BlendType.Additive, null);
         public static SappingBeam L_SappingBeam = new SappingBeam("Sapping Beam", AbilityType.Laser, AbilityAlignment.Hostile, 400f, 10f, 1, 1, 0, 0, 0, 2f, 20f, 10f, 0f, 0f, 0, 10f, 50f);
         public static OverchargeBeam L_OverchargeBeam = new OverchargeBeam("Overcharge Beam", AbilityType.Laser, AbilityAlignment.Hostile, 400f, 10f, 1, 1, 0, 0, 0, 2f, 20f, 10f, 0f, 0f, 0, 50f);
@@ -319,17 +319,17 @@ namespace CydeTia.Gameplay.Abilities
         #region MovementAbilities
 
         /// <summary>
-        /// The 120 passed in is a float argument to Blink.
+        /// The 120 passed in is Blink's distance.
         /// </summary>
         public static Blink M_Blink = new Blink("Blink", AbilityType.Movement, AbilityAlignment.Neutral, 2f, 20f, 10f, 0f, 0f, 0, 120f);
         public static PowerToEngines M_PowerToEngines = new PowerToEngines("Power To Engines", AbilityType.Movement, AbilityAlignment.Neutral, 2f, 20f, 10f, 0f, 0f, 0, 5f);
         public static Pounce M_Pounce = new Pounce("Pounce", AbilityType.Movement, AbilityAlignment.Hostile, 2f, 20f, 10f, 0f, 0f, 0, 5f, 1f, 50f);
-        public static Displace M_Displace = new Displace("Displace", AbilityType.Movement, AbilityAlignment.Neutral, 2f, 20f, 10f, 0f, 0f, 0, 800f);
+        public static Displace M_Displace = new Displace("Displace", AbilityType.Movement, AbilityAlignment.Neutral, 2f, 20f, 10f, 0f, 0f, 0, 500f);
         public static EnergyHooks M_EnergyHooks = new EnergyHooks("Energy Hooks", AbilityType.Movement, AbilityAlignment.Neutral, 2f, 20f, 10f, 0f, 0f, 0, 0.5f, 400f);
         public static SpookSwoop M_SpookSwoop = new SpookSwoop("Spook Swoop", AbilityType.Movement, AbilityAlignment.Neutral, 2f, 20f, 10f, 0f, 0f, 0, 800f);
         public static RecallBeacon M_RecallBeacon = new RecallBeacon("Recall Beacon", AbilityType.Movement, AbilityAlignment.Neutral, 2f, 20f, 10f, 0f, 0f, 0, 1000f);
-        public static ChargingAbility M_CasterCharge = new ChargingAbility("Caster Charge", AbilityType.Movement, AbilityAlignment.Hostile, 2f, 20f, 10f, 0f, 0f, 0, 1.5f, 0, 1, 0, new CasterCharge("Caster Charge Release", AbilityType.Movement, AbilityAlignment.Hostile, 2f, 20f, 10f, 0f, 0f, 0, 50f, 150, 50f, 50f), "chargeLoop", EmitterManager.S_PowerUp, TempEmitterDataManager.CasterCharge, Color.White, 1f, 1f, 1f, 1f, 0, BlendType.Additive, null);
-        public static SwapWithDeployed M_SwapWithDeployed = new SwapWithDeployed("Swap With Deployed", AbilityType.Movement, AbilityAlignment.Neutral, 2f, 20f, 10f, 0f, 0f, 0, 800f);
+        public static ChargingAbility M_CasterCharge = new ChargingAbility("Caster Drive", AbilityType.Movement, AbilityAlignment.Hostile, 2f, 20f, 10f, 0f, 0f, 0, 1.5f, 0, 1, 0, new CasterCharge("Caster Drive Release", AbilityType.Movement, AbilityAlignment.Hostile, 2f, 20f, 10f, 0f, 0f, 0, 50f, 150, 50f, 50f), "chargeLoop", EmitterManager.S_PowerUp, TempEmitterDataManager.CasterCharge, Color.White, 1f, 1f, 1f, 1f, 0, BlendType.Additive, null);
+        public static SwapWithDeployed M_SwapWithDeployed = new SwapWithDeployed("Swap With Deployed", AbilityType.Movement, AbilityAlignment.Neutral, 2f, 20f, 10f, 0f, 0f, 0, 300f);
         public static GatherDeployed M_GatherDeployed = new GatherDeployed("Gather Deployed", AbilityType.Movement, AbilityAlignment.Neutral, 2f, 20f, 10f, 0f, 0f, 0, 800f, 5f);
         public static AllStop M_AllStop = new AllStop("All Stop", AbilityType.Movement, AbilityAlignment.Neutral, 2f, 20f, 10f, 0f, 0f, 0);
         public static Holoport M_Holoport = new Holoport("Holoport", AbilityType.Movement, AbilityAlignment.Neutral, 2f, 20f, 10f, 0f, 0f, 0, 800f);
@@ -345,12 +345,12 @@ namespace CydeTia.Gameplay.Abilities
         #region StealthAbilities
         public static Vanish S_Vanish = new Vanish("Vanish", AbilityType.Cloaking, AbilityAlignment.Neutral, 2f, 20f, 10f, 0f, 0f, 0, 5f, 250f);
         public static SwoopFeint S_SwoopFeint = new SwoopFeint("Swoop Feint", AbilityType.Cloaking, AbilityAlignment.Neutral, 2f, 20f, 10f, 0f, 0f, 0, 800f);
-        public static StealthScanner S_Scanner = new StealthScanner("Scanner", AbilityType.Cloaking, AbilityAlignment.Neutral, 2f, 20f, 10f, 0f, 0f, 0, new PersistentCone(300f, 0.5f, 0.5f, 1f, 0.25f, 0.5f, 0.25f, 1, 0, 0, 0, Vector4.One, false, false, ConeDataManager.Solid), "", 0.1f);
-        public static ScannerBuoyCone S_MN_ScannerBuoyCone = new ScannerBuoyCone("Scanner Buoy Cone", AbilityType.Cloaking, AbilityAlignment.Neutral, 2f, 20f, 10f, 0f, 0f, 0, new PersistentCone(300f, 0.5f, 0.5f, 1f, 0.25f, 0.5f, 0.25f, 1, 0, 0, 0, Vector4.One, false, false, ConeDataManager.Solid), "", 5f);
+        public static StealthScanner S_Scanner = new StealthScanner("Scanner", AbilityType.Cloaking, AbilityAlignment.Neutral, 2f, 20f, 10f, 0f, 0f, 0, new PersistentCone(800f, 0.4f, 0.4f, 1f, 0.25f, 2f, 0.25f, 1, 0, 0, 0, Vector4.One, false, false, ConeDataManager.StealthDetect), "", 0.1f);
+        public static ScannerBuoyCone S_MN_ScannerBuoyCone = new ScannerBuoyCone("Scanner Buoy Cone", AbilityType.Cloaking, AbilityAlignment.Neutral, 2f, 20f, 10f, 0f, 0f, 0, new PersistentCone(800f, 0.4f, 0.4f, 1f, 0.25f, 2f, 0.25f, 1, 0, 0, 0, Vector4.One, false, false, ConeDataManager.StealthDetect), "", 5f);
         /// <summary>
-        /// The node type argument separates this cone from S_MN_ScannerBuoyCone.
+        /// The base hub's cone reaches twice as far, which separates it from S_MN_ScannerBuoyCone.
         /// </summary>
-        public static ScannerBuoyCone S_MN_BaseScannerCone = new ScannerBuoyCone("Base Scanner Cone", AbilityType.Cloaking, AbilityAlignment.Neutral, 2f, 20f, 10f, 0f, 0f, 0, new PersistentCone(300f, 0.5f, 0.5f, 1f, 0.25f, 0.5f, 0.25f, 1, 0, 0, 0, Vector4.One, false, false, ConeDataManager.Solid), "", float.MaxValue);
+        public static ScannerBuoyCone S_MN_BaseScannerCone = new ScannerBuoyCone("Base Scanner Cone", AbilityType.Cloaking, AbilityAlignment.Neutral, 2f, 20f, 10f, 0f, 0f, 0, new PersistentCone(1600f, 0.4f, 0.4f, 1f, 0.25f, 2f, 0.25f, 1, 0, 0, 0, Vector4.One, false, false, ConeDataManager.StealthDetect), "", 5f);
         public static MirroredDecoy S_MirroredDecoy = new MirroredDecoy("Mirrored Decoy", 5f, 2f, 20f, 10f, 0);
 
         #endregion
@@ -363,13 +363,13 @@ namespace CydeTia.Gameplay.Abilities
         public static SabotageSystems G_SabotageSystems = new SabotageSystems("Sabotage Systems", AbilityType.GeminiConsume, AbilityAlignment.Hostile, 2f, 20f, 10f, 0f, 0f, 0, 800f, 1f);
         public static SabotageWeapons G_SabotageWeapons = new SabotageWeapons("Sabotage Weapons", AbilityType.GeminiConsume, AbilityAlignment.Hostile, 2f, 20f, 10f, 0f, 0f, 0, 800f, 1f);
         public static SabotageHeatSink G_SabotageHeatSink = new SabotageHeatSink("Sabotage Heat Sink", AbilityType.GeminiConsume, AbilityAlignment.Hostile, 2f, 20f, 10f, 0f, 0f, 0, 800f, 1f);
-        public static SiphonShields G_SiphonShields = new SiphonShields("Siphon Shields", AbilityType.GeminiConsume, AbilityAlignment.Hostile, 2f, 20f, 10f, 0f, 0f, 0, 800f, 10f);
+        public static SiphonShields G_SiphonShields = new SiphonShields("Lazarus Laser", AbilityType.GeminiConsume, AbilityAlignment.Hostile, 2f, 20f, 10f, 0f, 0f, 0, 800f, 10f);
         public static GeminiGrappleChain G_GrappleChain = new GeminiGrappleChain("Grapple Chain", AbilityType.GeminiConsume, AbilityAlignment.Hostile, 2f, 20f, 10f, 0f, 0f, 0, 800f, 1f, 1f);
         public static FractionalCannon G_FractionalCannon = new FractionalCannon("Fractional Cannon", AbilityType.GeminiConsume, AbilityAlignment.Hostile, 2f, 20f, 10f, 0f, 0f, 0, 800f, 0.1f);
         #endregion
 
         #region DeployAbilities
-        public static ForkedPath D_ForkedPath = new ForkedPath("Forked Path", AbilityType.Deploy, AbilityAlignment.Neutral, 2f, 20f, 10f, 0f, 0f, 0, 1f, 1, 10f);
+        public static ForkedPath D_ForkedPath = new ForkedPath("Forking Path Catalyst", AbilityType.Deploy, AbilityAlignment.Neutral, 2f, 20f, 10f, 0f, 0f, 0, 1f, 1, 10f);
         public static DeployTetherBuoy D_TetherBuoy = new DeployTetherBuoy("Tether Buoy", AbilityType.Deploy, AbilityAlignment.Hostile, 2f, 20f, 10f, 0f, 0f, 0, 1f, 1f, 1, 5f);
         public static ExplosiveDecoy D_ExplosiveDecoy = new ExplosiveDecoy("Explosive Decoy", AbilityType.Deploy, AbilityAlignment.Hostile, 2f, 20f, 10f, 0f, 0f, 0, 1f, 1, 5f, 250f, 50f);
         public static DeployLaserSnapBuoy D_LaserSnapBuoy = new DeployLaserSnapBuoy("Laser Snap Buoy", AbilityType.Deploy, AbilityAlignment.Hostile, 2f, 20f, 10f, 0f, 0f, 0, 1f, 1f, 1, 5f, 50f, 2f);
@@ -401,8 +401,8 @@ namespace CydeTia.Gameplay.Abilities
         public static Repulse Def_Repulse = new Repulse("Repulse", AbilityType.Defensive, AbilityAlignment.Hostile, 2f, 20f, 10f, 0f, 0f, 0, 250f, 50f);
         public static BaseHubRepulse Def_BaseHubRepulse = new BaseHubRepulse("Base Hub Repulse", AbilityType.Defensive, AbilityAlignment.Hostile, 2f, 20f, 10f, 0f, 0f, 0, 250f, 50f);
         public static RepulsorCone Def_RepulsorCone = new RepulsorCone("Repulsor Cone", AbilityType.Defensive, AbilityAlignment.Hostile, 2f, 20f, 10f, 0f, 0f, 0, 250f, 50f, 0.5f);
-        public static RetaliationLaserSystem Def_RLS = new RetaliationLaserSystem("Retaliation Laser System", AbilityType.Defensive, AbilityAlignment.Hostile, 2f, 20f, 10f, 0f, 0f, 0, 5f);
-        public static ShieldTap Def_ShieldTap = new ShieldTap("Shield Tap", AbilityType.Defensive, AbilityAlignment.Friendly, 2f, 20f, 10f, 0f, 0f, 0);
+        public static RetaliationLaserSystem Def_RLS = new RetaliationLaserSystem("Nemesis Retaliation Array", AbilityType.Defensive, AbilityAlignment.Hostile, 2f, 20f, 10f, 0f, 0f, 0, 5f);
+        public static ShieldTap Def_ShieldTap = new ShieldTap("Shield Tap", AbilityType.Defensive, AbilityAlignment.Friendly, 2f, 0f, 0f, 300f, 0f, 0);
         public static SolidifyShields Def_SolidifyShields = new SolidifyShields("Solidify Shields", AbilityType.Defensive, AbilityAlignment.Friendly, 2f, 20f, 10f, 0f, 0f, 0, 5f);
         public static FractureTime Def_FractureTime = new FractureTime("Fracture Time", AbilityType.Defensive, AbilityAlignment.Friendly, 2f, 20f, 10f, 0f, 0f, 0, 5f);
         public static MaintenanceSystem Def_MaintenanceSystem = new MaintenanceSystem("Maintenance System", AbilityType.Defensive, AbilityAlignment.Friendly, 2f, 20f, 10f, 0f, 0f, 0, 5f);
@@ -429,7 +429,7 @@ namespace CydeTia.Gameplay.Abilities
         #endregion
 
         #region Toolbox (TOOL)
-        public static DirectionalRepulse A_DirectionalRepulse = new DirectionalRepulse("Directional Repulse", AbilityType.Archetype, AbilityAlignment.Hostile, 2f, 20f, 10f, 0f, 0f, 0, 400f, 0.5f, 50f);
+        public static DirectionalRepulse A_DirectionalRepulse = new DirectionalRepulse("OmniShock Platform", AbilityType.Archetype, AbilityAlignment.Hostile, 2f, 20f, 10f, 0f, 0f, 0, 400f, 0.5f, 50f);
         public static DecoyRing A_DecoyRing = new DecoyRing("Decoy Ring", AbilityType.Archetype, AbilityAlignment.Hostile, 2f, 20f, 10f, 0f, 0f, 0, 4, 250f, 5f);
         public static DecoyFeint A_DecoyFeint = new DecoyFeint("Decoy Feint", AbilityType.Archetype, AbilityAlignment.Hostile, 2f, 20f, 10f, 0f, 0f, 0, 5f, 50f);
         public static ProjectDecoy A_ProjectDecoy = new ProjectDecoy("Project Decoy", AbilityType.Archetype, AbilityAlignment.Hostile, 2f, 20f, 10f, 0f, 0f, 0, 5f, 10f, 50f);
@@ -439,7 +439,7 @@ namespace CydeTia.Gameplay.Abilities
         #region Celestial Beings (CEL)
         public static ShiftShields A_ShiftShields = new ShiftShields("Shift Shields", AbilityType.Archetype, AbilityAlignment.Friendly, 2f, 20f, 10f, 0f, 0f, 0);
         public static CasterPulse A_CasterPulse = new CasterPulse("Caster Pulse", AbilityType.Archetype, AbilityAlignment.Hostile, 2f, 20f, 10f, 0f, 0f, 0, 50f, 150, 50f, 50f);
-        public static Telepotentiation A_Telepotentiaton = new Telepotentiation("Telepotentiation", AbilityType.Archetype, AbilityAlignment.Hostile, 2f, 20f, 10f, 0f, 0f, 0, 250f, 5f);
+        public static Telepotentiation A_Telepotentiaton = new Telepotentiation("Telepotentiation", AbilityType.Archetype, AbilityAlignment.Hostile, 2f, 20f, 10f, 0f, 0f, 0, 300f, 5f);
         #endregion
         
         #region Flail
@@ -450,17 +450,17 @@ namespace CydeTia.Gameplay.Abilities
         #region ThrusterSentinels (THST)
         public static DirectionalBlink A_DirectionalBlink = new DirectionalBlink("Directional Blink", AbilityType.Archetype, AbilityAlignment.Hostile, 2f, 20f, 10f, 0f, 0f, 0);
         public static DirectionalThrusters A_DirectionalThrusters = new DirectionalThrusters("Directional Thrusters", AbilityType.Archetype, AbilityAlignment.Hostile, 2f, 20f, 10f, 0f, 0f, 0, 50f);
-        public static MineLayer A_MineLayer = new MineLayer("Mine Layer", AbilityType.Mine, AbilityAlignment.Hostile, 3f, 0.5f, 10f, 20f, 50f, 30, "MineLayer", "mineLight", 2f, 20f, 10f, 0f, 0f, 0, 100f, 3f, 4, 0.05f);
+        public static MineLayer A_MineLayer = new MineLayer("Mine Layer", AbilityType.Mine, AbilityAlignment.Hostile, 3f, 0.5f, 10f, 20f, 50f, 30, "MineLayer", "mineLight", 2f, 20f, 10f, 0f, 0f, 0, 1200f, 3f, 4, 0.05f);
         #endregion
 
         #region Heavy Weapons (HWEP)
         public static HeatShift A_HeatShift = new HeatShift("Heat Shift", AbilityType.Archetype, AbilityAlignment.Hostile, 3f, 0.5f, 10f, 20f, 50f, 30, "HeatShift", 2f, 20f, 10f, 0f, 0f, 0, 5f, 50f);
         public static DisruptorCone A_DisruptorCone = new DisruptorCone("Disruptor Cone", AbilityType.Archetype, AbilityAlignment.Hostile, 2f, 20f, 10f, 0f, 0f, 0, 400f, 0.5f, 5f);
-        public static FireHeavySaw A_HeavySaw = new FireHeavySaw("Heavy Saw", AbilityType.Archetype, AbilityAlignment.Hostile, 3f, 0.5f, 10f, 20f, 50f, 30, "HeavySaw", 2f, 20f, 10f, 0f, 0f, 0, 400f);
+        public static FireHeavySaw A_HeavySaw = new FireHeavySaw("Heavy Saw", AbilityType.Archetype, AbilityAlignment.Hostile, 3f, 0.5f, 10f, 20f, 50f, 30, "HeavySaw", 2f, 20f, 10f, 0f, 0f, 0, 600f);
         #endregion
 
         #region Stealth Bomber (SBMB)
-        public static StealthBomberStrike A_StealthBomberStrike = new StealthBomberStrike("Stealth Bomber Strike", AbilityType.Archetype, AbilityAlignment.Hostile, 3f, 0.5f, 10f, 20f, 50f, 30, "StealthBomberStrike", 2f, 20f, 10f, 0f, 0f, 0, 800f, 2f, 200f, 0.2f);
+        public static StealthBomberStrike A_StealthBomberStrike = new StealthBomberStrike("Stealth Bomber Strike", AbilityType.Archetype, AbilityAlignment.Hostile, 3f, 0.5f, 10f, 20f, 50f, 30, "StealthBomberStrike", 2f, 20f, 10f, 0f, 0f, 0, 600f, 2f, 200f, 0.2f);
         public static TargetLock A_TargetLock = new TargetLock("Target Lock", AbilityType.Archetype, AbilityAlignment.Hostile, 2f, 20f, 10f, 0f, 0f, 0, 800f);
         #endregion
         #region Codebreaker
@@ -474,8 +474,8 @@ namespace CydeTia.Gameplay.Abilities
         public static SageBreak Sage_Break = new SageBreak("Sage Break", AbilityType.Sage, AbilityAlignment.Hostile, 2f, 20f, 10f, 0f, 0f, 0);
         public static SageSight Sage_Sight = new SageSight("Sage Sight", AbilityType.Sage, AbilityAlignment.Hostile, 2f, 20f, 10f, 0f, 0f, 0, 250f, 5f);
         public static SageWave Sage_Wave = new SageWave("Sage Wave", AbilityType.Sage, AbilityAlignment.Hostile, 2f, 20f, 10f, 0f, 0f, 0, 5f, 10f, 50f, 50f, 10f, 1f);
-        public static SageNova Sage_Nova = new SageNova("Sage Nova", AbilityType.Sage, AbilityAlignment.Hostile, 3f, 0.5f, 10f, 0.8f, 20f, 50f, 30, "SageNova", 2f, 20f, 10f, 0f, 0f, 0, 6);
-        public static ChargingAbility Sage_Translocate = new ChargingAbility("Translocate", AbilityType.Sage, AbilityAlignment.Hostile, 2f, 20f, 10f, 0f, 0f, 0, 1.5f, 0, 1, 0, new Translocate("Translocate Release", AbilityType.Sage, AbilityAlignment.Hostile, 2f, 20f, 10f, 0f, 0f, 0, 200f, 800f), "chargeLoop", EmitterManager.S_PowerUp, TempEmitterDataManager.CasterCharge, Color.White, 1f, 1f, 1f, 1f, 0, BlendType.Additive, null);
+        public static SageNova Sage_Nova = new SageNova("Sage Nova", AbilityType.Sage, AbilityAlignment.Hostile, 3f, 0.5f, 10f, 0.8f, 20f, 50f, 30, "Nova", 2f, 20f, 10f, 0f, 0f, 0, 6);
+        public static ChargingAbility Sage_Translocate = new ChargingAbility("Translocate", AbilityType.Sage, AbilityAlignment.Hostile, 2f, 20f, 10f, 0f, 0f, 0, 1.5f, 0, 1, 0, new Translocate("Translocate Release", AbilityType.Sage, AbilityAlignment.Hostile, 2f, 20f, 10f, 0f, 0f, 0, 200f, 800f), "chargeLoop", EmitterManager.C_SageSurge, TempEmitterDataManager.SageSurge, Color.White, 1f, 1f, 1f, 1f, 0, BlendType.Additive, null);
 
         #endregion
 
@@ -525,7 +525,7 @@ namespace CydeTia.Gameplay.Abilities
         public static SpiritLink Passive_SHARE = new SpiritLink();
         public static AgileDeployment Passive_AgileDeployment = new AgileDeployment();
         public static BattleHardenedDeployable Passive_BattleHardenedDeployables = new BattleHardenedDeployable();
-        public static DeployedEntityBuff Passive_DeployableAuxThrusters = new DeployedEntityBuff("Deploy Agro Thrusters", AbilityAlignment.Friendly, BuffManager.S_DeployableAuxThrusters, 10f);
+        public static DeployedEntityBuff Passive_DeployableAuxThrusters = new DeployedEntityBuff();
         public static TopGun Passive_TopGun = new TopGun();
         public static ProximityPlating Passive_ProximityPlating = new ProximityPlating();
         public static RecycleBeacons Passive_RecycleBeacons = new RecycleBeacons();
@@ -955,13 +955,13 @@ namespace CydeTia.Gameplay.Abilities
 
         #region Race Abilities
         /// <summary>
-        /// The speed power-up is built with PowerUpType.Spreader. The names are kept as they stand.
+        /// Each race power-up shows its own model and applies its own buff to the entity that picks it up.
         /// </summary>
         public static RacePowerUp Race_SpeedPowerUp = new RacePowerUp("Speed Power-Up", AbilityType.Special, AbilityAlignment.Friendly, 10f, 0f, 0f, 0f, 0f, 0, SimpleModelManager.PowerUpSpeed, 1f, Vector3.UnitY, Color.White, SBType.Ability, "powerUp", 5f, null, BuffManager.S_RaceSpeedPowerUp);
         public static RacePowerUp Race_WeaponsPowerUp = new RacePowerUp("Weapons Power-Up", AbilityType.Special, AbilityAlignment.Friendly, 10f, 0f, 0f, 0f, 0f, 0, SimpleModelManager.PowerUpWeapons, 1f, Vector3.UnitY, Color.White, SBType.Ability, "powerUp", 5f, null, BuffManager.POW_DamageAmp);
         public static RacePowerUp Race_RepairPowerUp = new RacePowerUp("Repair Power-Up", AbilityType.Special, AbilityAlignment.Friendly, 10f, 0f, 0f, 0f, 0f, 0, SimpleModelManager.PowerUpRepair, 1f, Vector3.UnitY, Color.White, SBType.Ability, "powerUp", 5f, null, BuffManager.POW_Repair);
         /// <summary>
-        /// Same power-up type as Race_RepairPowerUp, with an extra argument of 4.
+        /// Same repair buff as Race_RepairPowerUp, applied for 4 seconds.
         /// </summary>
         public static RacePowerUp GarageRepair = new RacePowerUp("Garage Repair", AbilityType.Special, AbilityAlignment.Friendly, 10f, 0f, 0f, 0f, 0f, 0, SimpleModelManager.PowerUpRepair, 1f, Vector3.UnitY, Color.White, SBType.Ability, "powerUp", 4f, null, BuffManager.POW_Repair);
         #endregion
@@ -973,12 +973,12 @@ namespace CydeTia.Gameplay.Abilities
         public static DeathExplosion MN_BarrelDeath = new DeathExplosion("Barrel Death", AbilityAlignment.Hostile, 250f, 100f, 50f, new ushort[0], 0f, SBType.Explosion, "explosion", Color.White, BurstDataManager.E_Fire);
         public static DeathExplosion MN_RocketOnARopeDeath = new DeathExplosion("Rocket On A Rope Death", AbilityAlignment.Hostile, 250f, 100f, 50f, new ushort[0], 0f, SBType.Explosion, "explosion", Color.White, BurstDataManager.E_Fire);
         /// <summary>
-        /// Uses the parameterless FireBeamEmitter constructor, like P_XBeamEmitter, but is a
-        /// separate instance.
+        /// A FireBeamEmitter like P_XBeamEmitter, as a separate instance whose beams revolve
+        /// twice.
         /// </summary>
         public static FireBeamEmitter MN_SLOD = new FireBeamEmitter("SLOD", AbilityType.Special, AbilityAlignment.Hostile, 3f, 0.5f, 10f, 20f, 50f, 30, "XBeamEmitter", 2f, 20f, 10f, 0f, 0f, 0, 800f, 4, 2f, 0.25f, 100f, 0.05f, 5f, 1f, false, 0f, false, false, 10f, LineDataManager.BeamEmitterLine1);
         public static DeployedEntityBuff MN_SO_DeployAgroThrusters = new DeployedEntityBuff("Deploy Agro Thrusters", AbilityAlignment.Friendly, BuffManager.S_DeployableAuxThrusters, 10f);
-        public static DecoyProjector MN_DecoyProjector = new DecoyProjector("Decoy Projector", AbilityType.Special, AbilityAlignment.Hostile, 2f, 20f, 10f, 0f, 0f, 0, 250f);
+        public static DecoyProjector MN_DecoyProjector = new DecoyProjector("MegaNode Decoy Projector", AbilityType.Special, AbilityAlignment.Hostile, 2f, 20f, 10f, 0f, 0f, 0, 250f);
         
         public static AttachAtmosphere MN_AttachAtmosphere = new AttachAtmosphere("Attach Atmosphere", AbilityType.Special, AbilityAlignment.Friendly, 2f, 20f, 10f, 0f, 0f, 0, 0.05f, Color.White);
         /// <summary>
@@ -987,7 +987,7 @@ namespace CydeTia.Gameplay.Abilities
         public static AttachField MN_AttachSmoke = new AttachField(typeof(BaseHull.TrailingSmoke));
         
         public static FirePoisonCoffin MN_PoisonCoffin = new FirePoisonCoffin("Poison Coffin", AbilityType.Special, AbilityAlignment.Hostile, 3f, 0.5f, 10f, 20f, 50f, 30, "PoisonCoffin", 2f, 20f, 10f, 0f, 0f, 0, 5f, 10f, 0.25f);
-        public static FireCoffinNova MN_FireCoffinNova = new FireCoffinNova("Coffin Nova", AbilityType.Special, AbilityAlignment.Hostile, 3f, 0.5f, 10f, 20f, 50f, 30, "CoffinNova", 2f, 20f, 10f, 0f, 0f, 0, 0.5f, 3);
+        public static FireCoffinNova MN_FireCoffinNova = new FireCoffinNova("Coffin Nova", AbilityType.Special, AbilityAlignment.Hostile, 3f, 0.5f, 10f, 20f, 50f, 30, "FireCoffinNova", 2f, 20f, 10f, 0f, 0f, 0, 0.5f, 3);
         public static DeployTemplate MN_DeployAux1 = new DeployTemplate("Aux Bay 1", AbilityType.Deploy, AbilityAlignment.Hostile, 2f, 0f, 0f, 0f, 0f, 0, 1f, 1f, 1, 250f, () => HullManager.AuxBays[0]);
         public static DeployTemplate MN_DeployAux2 = new DeployTemplate("Aux Bay 2", AbilityType.Deploy, AbilityAlignment.Hostile, 2f, 0f, 0f, 0f, 0f, 0, 1f, 1f, 1, 250f, () => HullManager.AuxBays[1]);
         public static DeployTemplate MN_DeployAux3 = new DeployTemplate("Aux Bay 3", AbilityType.Deploy, AbilityAlignment.Hostile, 2f, 0f, 0f, 0f, 0f, 0, 1f, 1f, 1, 250f, () => HullManager.AuxBays[2]);
@@ -996,9 +996,9 @@ namespace CydeTia.Gameplay.Abilities
         #endregion
         #region Rainbow Oasis abilities
 
-        public static FireRainbowGun Rainbow_Gun = new FireRainbowGun("Rainbow Gun", AbilityType.Sage, AbilityAlignment.Hostile, 3f, 0.5f, 10f, 20f, 50f, 30, "RainbowGun", 2f, 20f, 10f, 0f, 0f, 0, 400f);
-        public static FireRainbowVolley Rainbow_Volley = new FireRainbowVolley("Rainbow Volley", AbilityType.Sage, AbilityAlignment.Hostile, 3f, 0.5f, 10f, 0.8f, 20f, 50f, 30, "RainbowVolley", 2f, 20f, 10f, 0f, 0f, 0, 1f, 5);
-        public static FireSageBlossom Rainbow_Blossom = new FireSageBlossom("Rainbow Blossom", AbilityType.Sage, AbilityAlignment.Hostile, 3f, 0.5f, 10f, 20f, 50f, 30, "RainbowBlossom", 2f, 20f, 10f, 0f, 0f, 0);
+        public static FireRainbowGun Rainbow_Gun = new FireRainbowGun("Rainbow Gun", AbilityType.Sage, AbilityAlignment.Hostile, 3f, 0.5f, 10f, 20f, 50f, 30, "Gun", 2f, 20f, 10f, 0f, 0f, 0, 400f);
+        public static FireRainbowVolley Rainbow_Volley = new FireRainbowVolley("Rainbow Volley", AbilityType.Sage, AbilityAlignment.Hostile, 3f, 0.5f, 10f, 0.8f, 20f, 50f, 30, "Volley", 2f, 20f, 10f, 0f, 0f, 0, 1f, 5);
+        public static FireSageBlossom Rainbow_Blossom = new FireSageBlossom("Rainbow Blossom", AbilityType.Sage, AbilityAlignment.Hostile, 3f, 0.5f, 10f, 20f, 50f, 30, "Blossom", 2f, 20f, 10f, 0f, 0f, 0);
         public static RainbowCharge Rainbow_Charge = new RainbowCharge("Rainbow Charge", AbilityType.Sage, AbilityAlignment.Hostile, 2f, 20f, 10f, 0f, 0f, 0, 50f, 5f, 1f);
         public static RainbowStrike Rainbow_Strike = new RainbowStrike("Rainbow Strike", 2f, 50f, 800f, 0.5f, 5);
 
@@ -1013,9 +1013,9 @@ namespace CydeTia.Gameplay.Abilities
         #endregion
         #region Missle Room Base
         /// <summary>
-        /// Integer division, so the range passed in is exactly 875.
+        /// Half the lifetime of P_MissleSalvo's rockets, so half its range.
         /// </summary>
-        public static FireMissleSalvo MN_MissleSalvoHalfRange = new FireMissleSalvo("Missle Salvo Half Range", AbilityType.Special, AbilityAlignment.Hostile, 3f, 0.5f, (1750 / 2) / (3f * 60f), 20f, 50f, 30, "MissleSalvo", 2f, 20f, 10f, 0f, 0f, 0, 1f, 5);
+        public static FireMissleSalvo MN_MissleSalvoHalfRange = new FireMissleSalvo("Missle Salvo Half Range", AbilityType.Special, AbilityAlignment.Hostile, 1.5f, 0.5f, 10f, 20f, 50f, 30, "MissleSalvo", 2f, 20f, 10f, 0f, 0f, 0, 1f, 5);
         #endregion
         #endregion
     }
