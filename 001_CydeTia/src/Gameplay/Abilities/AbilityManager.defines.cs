@@ -202,15 +202,17 @@ namespace CydeTia.Gameplay.Abilities
         public static FireGeminiSeekerMissles P_GeminiSeekers = new FireGeminiSeekerMissles("Gemini Seekers", AbilityType.Projectile, AbilityAlignment.Hostile, 3f, 0.5f, 10f, 0.8f, 20f, 50f, 30, "GeminiSeekers", 2f, 20f, 10f, 0f, 0f, 0);
         public static FireSmartRocket P_SmartRocket = new FireSmartRocket("Smart Rocket", AbilityType.Projectile, AbilityAlignment.Hostile, 3f, 0.5f, 10f, 0.8f, 20f, 50f, 30, "SmartRocket", 2f, 20f, 10f, 0f, 0f, 0, 5f);
         public static FireMissleSalvo P_MissleSalvo = new FireMissleSalvo("Missle Salvo", AbilityType.Projectile, AbilityAlignment.Hostile, 3f, 0.5f, 10f, 20f, 50f, 30, "MissleSalvo", 2f, 20f, 10f, 0f, 0f, 0, 1f, 5);
-        public static FireBeamEmitter P_XBeamEmitter = new FireBeamEmitter("Cross-Beam Emitter", AbilityType.Mine, AbilityAlignment.Hostile, 3f, 0.5f, 10f, 20f, 50f, 30, "XBeamEmitter", 2f, 20f, 10f, 0f, 0f, 0, 800f, 4, 1f, 0.25f, 100f, 0.05f, 5f, 1f, false, 0f, false, false, 10f, LineDataManager.BeamEmitterLine1);
+        public static FireBeamEmitter P_XBeamEmitter = new FireBeamEmitter("Cross-Beam Emitter", AbilityType.Mine, AbilityAlignment.Hostile, 3f, 0.5f, 10f, 20f, 50f, 30, "XBeamEmitter", 2f, 20f, 10f, 0f, 0f, 0, 300f, 4, 1f, 0.25f, 100f, 0.05f, 0f, 1f, false, 0f, false, false, 10f, LineDataManager.BeamEmitterLine1);
         /// <summary>
-        /// Same type as P_XBeamEmitter; three beams that do not revolve separate this variant from it.
+        /// Same type as P_XBeamEmitter; three fast-revolving beams on a slow-moving emitter separate
+        /// this variant from it.
         /// </summary>
-        public static FireBeamEmitter P_TriBeamShot = new FireBeamEmitter("Tri-Beam Shot", AbilityType.Mine, AbilityAlignment.Hostile, 3f, 0.5f, 10f, 20f, 50f, 30, "XBeamEmitter", 2f, 20f, 10f, 0f, 0f, 0, 800f, 3, 0f, 0.25f, 100f, 0.05f, 5f, 1f, false, 0f, false, false, 10f, LineDataManager.BeamEmitterLine1);
+        public static FireBeamEmitter P_TriBeamShot = new FireBeamEmitter("Tri-Beam Shot", AbilityType.Mine, AbilityAlignment.Hostile, 3f, 0.5f, 10f, 20f, 50f, 30, "XBeamEmitter", 2f, 20f, 10f, 0f, 0f, 0, 200f, 3, 4f, 0.25f, 100f, 0.05f, 2f, 1f, false, 0f, false, false, 10f, LineDataManager.BeamEmitterLine1);
         /// <summary>
-        /// Another FireBeamEmitter variant: two still beams that destroy enemy projectiles.
+        /// Another FireBeamEmitter variant: two still beams across the facing direction that
+        /// destroy enemy projectiles.
         /// </summary>
-        public static FireBeamEmitter P_EnergyBarrier = new FireBeamEmitter("High-Frequency Barrier", AbilityType.Mine, AbilityAlignment.Hostile, 3f, 0.5f, 10f, 20f, 50f, 30, "XBeamEmitter", 2f, 20f, 10f, 0f, 0f, 0, 800f, 2, 0f, 0.25f, 100f, 0.05f, 5f, 1f, false, 0f, true, false, 10f, LineDataManager.BeamEmitterLine2);
+        public static FireBeamEmitter P_EnergyBarrier = new FireBeamEmitter("High-Frequency Barrier", AbilityType.Mine, AbilityAlignment.Hostile, 3f, 0.5f, 10f, 20f, 50f, 30, "XBeamEmitter", 2f, 20f, 10f, 0f, 0f, 0, 250f, 2, 0f, 0.25f, 100f, 0.05f, 0f, 1f, true, MathHelper.PiOver2, true, false, 10f, LineDataManager.BeamEmitterLine2);
         public static FireHeatSeeker P_HeatSeeker = new FireHeatSeeker("Heat Seeker", AbilityType.Projectile, AbilityAlignment.Hostile, 3f, 0.5f, 10f, 0.8f, 20f, 50f, 30, "HeatSeeker", 2f, 20f, 10f, 0f, 0f, 0, 5f);
         public static FireComet P_Comet = new FireComet("Comet", AbilityType.Projectile, AbilityAlignment.Hostile, 3f, 0.5f, 10f, 20f, 50f, 30, "Comet", 2f, 20f, 10f, 0f, 0f, 0, 0.5f);
         public static PlasmaLauncher P_PlasmaLauncher = new PlasmaLauncher("Plasma Launcher", AbilityType.Projectile, AbilityAlignment.Hostile, 3f, 0.5f, 10f, 20f, 50f, 30, "PlasmaLauncher", 2f, 20f, 10f, 0f, 0f, 0, 2f, 0.05f, 10f);
@@ -422,24 +424,24 @@ namespace CydeTia.Gameplay.Abilities
 
         #region Archetype Abilities
         #region ShieldTanks'n'Guns (STNG)
-        public static Manuever A_EvasiveManuever = new Manuever("Evasive Manuever", AbilityType.Archetype, AbilityAlignment.Hostile, 2f, 20f, 10f, 0f, 0f, 0, 50f, 50f, 50f);
-        public static GrappleTether A_GrappleTether = new GrappleTether("Grapple Tether", AbilityType.Archetype, AbilityAlignment.Hostile, 2f, 20f, 10f, 0f, 0f, 0, 400f, 5f);
+        public static Manuever A_EvasiveManuever = new Manuever("Evasive Manuever", AbilityType.Archetype, AbilityAlignment.Neutral, 2f, 20f, 10f, 0f, 0f, 0, 50f, 50f, 50f);
+        public static GrappleTether A_GrappleTether = new GrappleTether("Grapple Tether", AbilityType.Archetype, AbilityAlignment.Neutral, 2f, 20f, 10f, 0f, 0f, 0, 400f, 5f);
         public static Joust A_Joust = new Joust("Joust", AbilityType.Archetype, AbilityAlignment.Hostile, 2f, 20f, 10f, 0f, 0f, 0, 50f, 5f, 1f);
         public static FireMissleTurret A_MissleTurret = new FireMissleTurret("Missle Turret", AbilityType.Archetype, AbilityAlignment.Hostile, 3f, 0.5f, 10f, 0.8f, 20f, 50f, 30, "MissleTurret", 2f, 20f, 10f, 0f, 0f, 0, 5f);
         #endregion
 
         #region Toolbox (TOOL)
         public static DirectionalRepulse A_DirectionalRepulse = new DirectionalRepulse("OmniShock Platform", AbilityType.Archetype, AbilityAlignment.Hostile, 2f, 20f, 10f, 0f, 0f, 0, 400f, 0.5f, 50f);
-        public static DecoyRing A_DecoyRing = new DecoyRing("Decoy Ring", AbilityType.Archetype, AbilityAlignment.Hostile, 2f, 20f, 10f, 0f, 0f, 0, 4, 250f, 5f);
-        public static DecoyFeint A_DecoyFeint = new DecoyFeint("Decoy Feint", AbilityType.Archetype, AbilityAlignment.Hostile, 2f, 20f, 10f, 0f, 0f, 0, 5f, 50f);
-        public static ProjectDecoy A_ProjectDecoy = new ProjectDecoy("Project Decoy", AbilityType.Archetype, AbilityAlignment.Hostile, 2f, 20f, 10f, 0f, 0f, 0, 5f, 10f, 50f);
+        public static DecoyRing A_DecoyRing = new DecoyRing("Decoy Ring", AbilityType.Archetype, AbilityAlignment.Neutral, 2f, 20f, 10f, 0f, 0f, 0, 4, 250f, 5f);
+        public static DecoyFeint A_DecoyFeint = new DecoyFeint("Decoy Feint", AbilityType.Archetype, AbilityAlignment.Neutral, 2f, 20f, 10f, 0f, 0f, 0, 5f, 50f);
+        public static ProjectDecoy A_ProjectDecoy = new ProjectDecoy("Project Decoy", AbilityType.Archetype, AbilityAlignment.Neutral, 2f, 20f, 10f, 0f, 0f, 0, 5f, 10f, 50f);
         public static FireTriMine A_TriMine = new FireTriMine("Tri Mine", AbilityType.Mine, AbilityAlignment.Hostile, 3f, 0.5f, 10f, 20f, 50f, 30, "TriMine", "mineLight", 2f, 20f, 10f, 0f, 0f, 0, 0.3f, 0.05f);
         #endregion
 
         #region Celestial Beings (CEL)
         public static ShiftShields A_ShiftShields = new ShiftShields("Shift Shields", AbilityType.Archetype, AbilityAlignment.Friendly, 2f, 20f, 10f, 0f, 0f, 0);
         public static CasterPulse A_CasterPulse = new CasterPulse("Caster Pulse", AbilityType.Archetype, AbilityAlignment.Hostile, 2f, 20f, 10f, 0f, 0f, 0, 50f, 150, 50f, 50f);
-        public static Telepotentiation A_Telepotentiaton = new Telepotentiation("Telepotentiation", AbilityType.Archetype, AbilityAlignment.Hostile, 2f, 20f, 10f, 0f, 0f, 0, 300f, 5f);
+        public static Telepotentiation A_Telepotentiaton = new Telepotentiation("Telepotentiation", AbilityType.Archetype, AbilityAlignment.Neutral, 2f, 20f, 10f, 0f, 0f, 0, 300f, 5f);
         #endregion
         
         #region Flail
@@ -448,8 +450,8 @@ namespace CydeTia.Gameplay.Abilities
         #endregion
 
         #region ThrusterSentinels (THST)
-        public static DirectionalBlink A_DirectionalBlink = new DirectionalBlink("Directional Blink", AbilityType.Archetype, AbilityAlignment.Hostile, 2f, 20f, 10f, 0f, 0f, 0);
-        public static DirectionalThrusters A_DirectionalThrusters = new DirectionalThrusters("Directional Thrusters", AbilityType.Archetype, AbilityAlignment.Hostile, 2f, 20f, 10f, 0f, 0f, 0, 50f);
+        public static DirectionalBlink A_DirectionalBlink = new DirectionalBlink("Directional Blink", AbilityType.Archetype, AbilityAlignment.Neutral, 2f, 20f, 10f, 0f, 0f, 0);
+        public static DirectionalThrusters A_DirectionalThrusters = new DirectionalThrusters("Directional Thrusters", AbilityType.Archetype, AbilityAlignment.Neutral, 2f, 20f, 10f, 0f, 0f, 0, 50f);
         public static MineLayer A_MineLayer = new MineLayer("Mine Layer", AbilityType.Mine, AbilityAlignment.Hostile, 3f, 0.5f, 10f, 20f, 50f, 30, "MineLayer", "mineLight", 2f, 20f, 10f, 0f, 0f, 0, 1200f, 3f, 4, 0.05f);
         #endregion
 
@@ -472,10 +474,10 @@ namespace CydeTia.Gameplay.Abilities
         public static SageCircle Sage_SageCircle = new SageCircle("Sage Circle", AbilityType.Sage, AbilityAlignment.Friendly, 2f, 20f, 10f, 0f, 0f, 0, 250f, 5f);
         public static MartyrField Sage_MartyrField = new MartyrField("Martyr Field", AbilityType.Sage, AbilityAlignment.Friendly, 2f, 20f, 10f, 0f, 0f, 0, 5f, 0.5f, 250f);
         public static SageBreak Sage_Break = new SageBreak("Sage Break", AbilityType.Sage, AbilityAlignment.Hostile, 2f, 20f, 10f, 0f, 0f, 0);
-        public static SageSight Sage_Sight = new SageSight("Sage Sight", AbilityType.Sage, AbilityAlignment.Hostile, 2f, 20f, 10f, 0f, 0f, 0, 250f, 5f);
+        public static SageSight Sage_Sight = new SageSight("Sage Sight", AbilityType.Sage, AbilityAlignment.Neutral, 2f, 20f, 10f, 0f, 0f, 0, 250f, 5f);
         public static SageWave Sage_Wave = new SageWave("Sage Wave", AbilityType.Sage, AbilityAlignment.Hostile, 2f, 20f, 10f, 0f, 0f, 0, 5f, 10f, 50f, 50f, 10f, 1f);
         public static SageNova Sage_Nova = new SageNova("Sage Nova", AbilityType.Sage, AbilityAlignment.Hostile, 3f, 0.5f, 10f, 0.8f, 20f, 50f, 30, "Nova", 2f, 20f, 10f, 0f, 0f, 0, 6);
-        public static ChargingAbility Sage_Translocate = new ChargingAbility("Translocate", AbilityType.Sage, AbilityAlignment.Hostile, 2f, 20f, 10f, 0f, 0f, 0, 1.5f, 0, 1, 0, new Translocate("Translocate Release", AbilityType.Sage, AbilityAlignment.Hostile, 2f, 20f, 10f, 0f, 0f, 0, 200f, 800f), "chargeLoop", EmitterManager.C_SageSurge, TempEmitterDataManager.SageSurge, Color.White, 1f, 1f, 1f, 1f, 0, BlendType.Additive, null);
+        public static ChargingAbility Sage_Translocate = new ChargingAbility("Translocate", AbilityType.Sage, AbilityAlignment.Neutral, 2f, 20f, 10f, 0f, 0f, 0, 1.5f, 0, 1, 0, new Translocate("Translocate Release", AbilityType.Sage, AbilityAlignment.Neutral, 2f, 20f, 10f, 0f, 0f, 0, 200f, 800f), "chargeLoop", EmitterManager.C_SageSurge, TempEmitterDataManager.SageSurge, Color.White, 1f, 1f, 1f, 1f, 0, BlendType.Additive, null);
 
         #endregion
 
@@ -949,7 +951,7 @@ namespace CydeTia.Gameplay.Abilities
         public static RostrumParticleLaunchLine R_ParticleLaunchLine = new RostrumParticleLaunchLine("Particle Launch Line", AbilityType.Special, AbilityAlignment.Hostile, 3f, 0.5f, 10f, 20f, 50f, 30, "ParticleLaunchLine", 2f, 20f, 10f, 0f, 0f, 0, RostrumManager.NeutralColor, Vector2.Zero, Vector2.UnitX, 1f);
         public static RostrumParticleSplit R_ParticleSplit = new RostrumParticleSplit("Particle Split", AbilityType.Special, AbilityAlignment.Hostile, 3f, 0.5f, 10f, 20f, 50f, 30, "ParticleSplit", 2f, 20f, 10f, 0f, 0f, 0, RostrumManager.NeutralColor, 1f, 3f, 1f, 0.5f);
         public static RostrumPixelCannon R_PixelCannon = new RostrumPixelCannon("Pixel Cannon", AbilityType.Special, AbilityAlignment.Hostile, 3f, 0.5f, 10f, 20f, 50f, 30, "PixelCannon", 2f, 20f, 10f, 0f, 0f, 0);
-        public static RostrumLightToggle R_LightsOn = new RostrumLightToggle("Lights On", AbilityType.Special, AbilityAlignment.Hostile, 2f, 20f, 10f, 0f, 0f, 0);
+        public static RostrumLightToggle R_LightsOn = new RostrumLightToggle("Lights On", AbilityType.Special, AbilityAlignment.Neutral, 2f, 20f, 10f, 0f, 0f, 0);
         public static RostrumParticleDisperse R_ParticleDisperse = new RostrumParticleDisperse("Particle Disperse", AbilityType.Special, AbilityAlignment.Hostile, 3f, 10f, 2f, 20f, 10f, 0f, 0f, 0, "RostrumParticle", 0f, 5f);
         #endregion
 
