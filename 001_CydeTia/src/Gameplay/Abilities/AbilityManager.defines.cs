@@ -167,98 +167,98 @@ namespace CydeTia.Gameplay.Abilities
         /// constants above are unaffected by that order, because const values are fixed at compile
         /// time.
         /// </summary>
-        public static FireDumbMine P_DumbMine = new FireDumbMine("Dumb Mine", AbilityType.Mine, AbilityAlignment.Hostile, 3f, 0.5f, 10f, 20f, 50f, 30, "DumbMine", "mineLight", 2f, 20f, 10f, 0f, 0f, 0, 0.05f, 1f, 4, 300f);
-        public static FireStealthMine P_StealthMine = new FireStealthMine("Stealth Mine", AbilityType.Mine, AbilityAlignment.Hostile, 3f, 0.5f, 10f, 20f, 50f, 30, "StealthMine", "mineLight", 2f, 20f, 10f, 0f, 0f, 0, 0.05f, 1f, 4, 300f);
-        public static FireNX180 P_NX180 = new FireNX180("NX180", AbilityType.Projectile, AbilityAlignment.Hostile, 3f, 0.5f, 10f, 20f, 50f, 30, "NX180", 2f, 20f, 10f, 0f, 0f, 0, 1f);
-        public static FireSwarmers P_Swarmers = new FireSwarmers("Swarmers", AbilityType.Projectile, AbilityAlignment.Hostile, 3f, 0.5f, 10f, 0.8f, 20f, 50f, 30, "Swarmers", 2f, 20f, 10f, 0f, 0f, 0, 5, 250f);
-        public static FireLongbow P_Longbow = new FireLongbow("Longbow", AbilityType.Projectile, AbilityAlignment.Hostile, 3f, 0.5f, 10f, 20f, 50f, 30, "Longbow", 2f, 20f, 10f, 0f, 0f, 0);
+        public static FireDumbMine P_DumbMine = new FireDumbMine("Dumb Mine", AbilityType.Mine, AbilityAlignment.Hostile, 3f, 0.5f, 10f, 8f, 50f, 30, "DumbMine", "mineLight", 2f, 20f, 10f, 0f, 0f, 0, 0.05f, 1f, 4, 300f);
+        public static FireStealthMine P_StealthMine = new FireStealthMine("Stealth Mine", AbilityType.Mine, AbilityAlignment.Hostile, 3f, 0.5f, 10f, 8f, 50f, 30, "StealthMine", "mineLight", 2f, 20f, 10f, 0f, 0f, 0, 0.05f, 1f, 4, 300f);
+        public static FireNX180 P_NX180 = new FireNX180("NX180", AbilityType.Projectile, AbilityAlignment.Hostile, 3f, 0.5f, 10f, 8f, 50f, 30, "NX180", 2f, 20f, 10f, 0f, 0f, 0, 1f);
+        public static FireSwarmers P_Swarmers = new FireSwarmers("Swarmers", AbilityType.Projectile, AbilityAlignment.Hostile, 3f, 0.5f, 10f, 0.8f, 8f, 50f, 30, "Swarmers", 2f, 20f, 10f, 0f, 0f, 0, 5, 250f);
+        public static FireLongbow P_Longbow = new FireLongbow("Longbow", AbilityType.Projectile, AbilityAlignment.Hostile, 3f, 0.5f, 10f, 8f, 50f, 30, "Longbow", 2f, 20f, 10f, 0f, 0f, 0);
         /// <summary>
         /// Built the same way as P_Longbow. As a separate instance it can be configured apart from
         /// the normal Longbow.
         /// </summary>
-        public static FireLongbow P_InfiniteLongbow = new FireLongbow("Infinite Longbow", AbilityType.Projectile, AbilityAlignment.Hostile, 3f, 0.5f, 10f, 20f, 50f, 30, "Longbow", 2f, 20f, 10f, 0f, 0f, 0);
-        public static FireASPRocket P_ASPRocket = new FireASPRocket("Asp Rocket", AbilityType.Projectile, AbilityAlignment.Hostile, 3f, 0.5f, 10f, 20f, 50f, 30, "ASPRocket", 2f, 20f, 10f, 0f, 0f, 0);
+        public static FireLongbow P_InfiniteLongbow = new FireLongbow("Infinite Longbow", AbilityType.Projectile, AbilityAlignment.Hostile, 3f, 0.5f, 10f, 8f, 50f, 30, "Longbow", 2f, 20f, 10f, 0f, 0f, 0);
+        public static FireASPRocket P_ASPRocket = new FireASPRocket("Asp Rocket", AbilityType.Projectile, AbilityAlignment.Hostile, 3f, 0.5f, 10f, 8f, 50f, 30, "ASPRocket", 2f, 20f, 10f, 0f, 0f, 0);
         /// <summary>
         /// Separate instance from P_ASPRocket with the same constructor.
         /// </summary>
-        public static FireASPRocket P_InfiniteASPRocket = new FireASPRocket("Infinite Asp Rocket", AbilityType.Projectile, AbilityAlignment.Hostile, 3f, 0.5f, 10f, 20f, 50f, 30, "ASPRocket", 2f, 20f, 10f, 0f, 0f, 0);
-        public static FireAnathemosRelic P_AnathemosRelic = new FireAnathemosRelic("Anathemos Relic", AbilityType.Projectile, AbilityAlignment.Hostile, 3f, 0.5f, 10f, 20f, 50f, 30, "AnathemosRelic", 2f, 20f, 10f, 0f, 0f, 0);
-        public static FireGhostRocket P_GhostRocket = new FireGhostRocket("Ghost Rocket", AbilityType.Projectile, AbilityAlignment.Hostile, 3f, 0.5f, 10f, 20f, 50f, 30, "GhostRocket", 2f, 20f, 10f, 0f, 0f, 0);
-        public static FireStealthBomb P_StealthBomb = new FireStealthBomb("Stealth Bomb", AbilityType.Projectile, AbilityAlignment.Hostile, 3f, 0.5f, 10f, 20f, 50f, 30, "StealthBomb", 2f, 20f, 10f, 0f, 0f, 0);
+        public static FireASPRocket P_InfiniteASPRocket = new FireASPRocket("Infinite Asp Rocket", AbilityType.Projectile, AbilityAlignment.Hostile, 3f, 0.5f, 10f, 8f, 50f, 30, "ASPRocket", 2f, 20f, 10f, 0f, 0f, 0);
+        public static FireAnathemosRelic P_AnathemosRelic = new FireAnathemosRelic("Anathemos Relic", AbilityType.Projectile, AbilityAlignment.Hostile, 3f, 0.5f, 10f, 8f, 50f, 30, "AnathemosRelic", 2f, 20f, 10f, 0f, 0f, 0);
+        public static FireGhostRocket P_GhostRocket = new FireGhostRocket("Ghost Rocket", AbilityType.Projectile, AbilityAlignment.Hostile, 3f, 0.5f, 10f, 8f, 50f, 30, "GhostRocket", 2f, 20f, 10f, 0f, 0f, 0);
+        public static FireStealthBomb P_StealthBomb = new FireStealthBomb("Stealth Bomb", AbilityType.Projectile, AbilityAlignment.Hostile, 3f, 0.5f, 10f, 8f, 50f, 30, "StealthBomb", 2f, 20f, 10f, 0f, 0f, 0);
         /// <summary>
         /// Declared as the base ChargingAbility that wraps a FireSuperSineShot. Code that reads this
         /// field sees only ChargingAbility members unless it casts its ModifiedAbility.
         /// </summary>
-        public static ChargingAbility P_SuperSineShot = new ChargingAbility("Super Sine Shot", AbilityType.Projectile, AbilityAlignment.Hostile, 2f, 20f, 10f, 0f, 0f, 0, 1.5f, 0, 1, 0, new FireSuperSineShot("Super Sine Shot Release", AbilityType.Projectile, AbilityAlignment.Hostile, 3f, 0.5f, 10f, 20f, 50f, 30, "SuperSineShot", 2f, 20f, 10f, 0f, 0f, 0, 2, 50f), "chargeLoop", EmitterManager.C_SineShotTrail, TempEmitterDataManager.SineShotTrail, Color.White, 1f, 1f, 1f, 1f, 0, BlendType.Additive, null);
-        public static PlasmaTrail P_PlasmaTrail = new PlasmaTrail("Plasma Trail", AbilityType.Projectile, AbilityAlignment.Hostile, 3f, 0.5f, 10f, 20f, 50f, 30, "PlasmaTrail", 2f, 20f, 10f, 0f, 0f, 0, 5f);
-        public static FireSentinelMine P_SentinelMine = new FireSentinelMine("Sentinel Mine", AbilityType.Mine, AbilityAlignment.Hostile, 3f, 0.5f, 10f, 20f, 50f, 30, "SentinelMine", "mineLight", 2f, 20f, 10f, 0f, 0f, 0, 1f, 1f, 0.05f);
-        public static ChargingAbility P_Boomerang = new ChargingAbility("Boomerang", AbilityType.Projectile, AbilityAlignment.Hostile, 2f, 20f, 10f, 0f, 0f, 0, 1.5f, 0, 1, 0, new FireBoomerang("Boomerang Release", AbilityType.Projectile, AbilityAlignment.Hostile, 3f, 0.5f, 10f, 20f, 50f, 30, "Boomerang", 2f, 20f, 10f, 0f, 0f, 0, 0.5f, 1.5f), "chargeLoop", EmitterManager.S_PowerUp, TempEmitterDataManager.CasterCharge, Color.White, 1f, 1f, 1f, 1f, 0, BlendType.Additive, null);
-        public static FireRemoteMine P_RemoteMine = new FireRemoteMine("Remote Mine", AbilityType.Mine, AbilityAlignment.Hostile, 3f, 0.5f, 10f, 20f, 50f, 30, "RemoteMine", "mineLight", 2f, 20f, 10f, 0f, 0f, 0, 0.05f, 1f);
-        public static FirePlasmaDisc P_PlasmaDisc = new FirePlasmaDisc("Plasma Disc", AbilityType.Projectile, AbilityAlignment.Hostile, 3f, 0.5f, 10f, 20f, 50f, 30, "PlasmaDisc", 2f, 20f, 10f, 0f, 0f, 0, 1f);
-        public static FireWebRocket P_WebRocket = new FireWebRocket("Web Rocket", AbilityType.Mine, AbilityAlignment.Hostile, 3f, 0.5f, 10f, 20f, 50f, 30, "WebRocket", 2f, 20f, 10f, 0f, 0f, 0, 1f, 5f);
-        public static FireTriShot P_TriShot = new FireTriShot("Trident Cannon", AbilityType.Projectile, AbilityAlignment.Hostile, 3f, 0.5f, 10f, 20f, 50f, 30, "TriShot", 2f, 20f, 10f, 0f, 0f, 0, 0.3f);
-        public static ChargingAbility P_Sparks = new ChargingAbility("Sparks", AbilityType.Projectile, AbilityAlignment.Hostile, 2f, 20f, 10f, 0f, 0f, 0, 1.5f, 0, 1, 0, new FireSparks("Sparks Release", AbilityType.Projectile, AbilityAlignment.Hostile, 3f, 0.5f, 10f, 20f, 50f, 30, "Sparks", 2f, 20f, 10f, 0f, 0f, 0, 6, 0.3f, 0.05f), "chargeLoop", EmitterManager.S_PowerUp, TempEmitterDataManager.CasterCharge, Color.White, 1f, 1f, 1f, 1f, 0, BlendType.Additive, null);
-        public static FirePounceMine P_PounceMine = new FirePounceMine("Pounce Mine", AbilityType.Mine, AbilityAlignment.Hostile, 3f, 0.5f, 10f, 20f, 50f, 30, "PounceMine", "mineLight", 2f, 20f, 10f, 0f, 0f, 0, 1f, 0.05f, 2f, 1f);
-        public static FireGeminiSeekerMissles P_GeminiSeekers = new FireGeminiSeekerMissles("Gemini Seekers", AbilityType.Projectile, AbilityAlignment.Hostile, 3f, 0.5f, 10f, 0.8f, 20f, 50f, 30, "GeminiSeekers", 2f, 20f, 10f, 0f, 0f, 0);
-        public static FireSmartRocket P_SmartRocket = new FireSmartRocket("Smart Rocket", AbilityType.Projectile, AbilityAlignment.Hostile, 3f, 0.5f, 10f, 0.8f, 20f, 50f, 30, "SmartRocket", 2f, 20f, 10f, 0f, 0f, 0, 5f);
-        public static FireMissleSalvo P_MissleSalvo = new FireMissleSalvo("Missle Salvo", AbilityType.Projectile, AbilityAlignment.Hostile, 3f, 0.5f, 10f, 20f, 50f, 30, "MissleSalvo", 2f, 20f, 10f, 0f, 0f, 0, 1f, 5);
-        public static FireBeamEmitter P_XBeamEmitter = new FireBeamEmitter("Cross-Beam Emitter", AbilityType.Mine, AbilityAlignment.Hostile, 3f, 0.5f, 10f, 20f, 50f, 30, "XBeamEmitter", 2f, 20f, 10f, 0f, 0f, 0, 300f, 4, 1f, 0.25f, 100f, 0.05f, 0f, 1f, false, 0f, false, false, 10f, LineDataManager.BeamEmitterLine1);
+        public static ChargingAbility P_SuperSineShot = new ChargingAbility("Super Sine Shot", AbilityType.Projectile, AbilityAlignment.Hostile, 2f, 20f, 10f, 0f, 0f, 0, 1.5f, 0, 1, 0, new FireSuperSineShot("Super Sine Shot Release", AbilityType.Projectile, AbilityAlignment.Hostile, 3f, 0.5f, 10f, 8f, 50f, 30, "SuperSineShot", 2f, 20f, 10f, 0f, 0f, 0, 2, 50f), "chargeLoop", EmitterManager.C_SineShotTrail, TempEmitterDataManager.SineShotTrail, Color.White, 1f, 1f, 1f, 1f, 0, BlendType.Additive, null);
+        public static PlasmaTrail P_PlasmaTrail = new PlasmaTrail("Plasma Trail", AbilityType.Projectile, AbilityAlignment.Hostile, 3f, 0.5f, 10f, 8f, 50f, 30, "PlasmaTrail", 2f, 20f, 10f, 0f, 0f, 0, 5f);
+        public static FireSentinelMine P_SentinelMine = new FireSentinelMine("Sentinel Mine", AbilityType.Mine, AbilityAlignment.Hostile, 3f, 0.5f, 10f, 8f, 50f, 30, "SentinelMine", "mineLight", 2f, 20f, 10f, 0f, 0f, 0, 1f, 1f, 0.05f);
+        public static ChargingAbility P_Boomerang = new ChargingAbility("Boomerang", AbilityType.Projectile, AbilityAlignment.Hostile, 2f, 20f, 10f, 0f, 0f, 0, 1.5f, 0, 1, 0, new FireBoomerang("Boomerang Release", AbilityType.Projectile, AbilityAlignment.Hostile, 3f, 0.5f, 10f, 8f, 50f, 30, "Boomerang", 2f, 20f, 10f, 0f, 0f, 0, 0.5f, 1.5f), "chargeLoop", EmitterManager.S_PowerUp, TempEmitterDataManager.CasterCharge, Color.White, 1f, 1f, 1f, 1f, 0, BlendType.Additive, null);
+        public static FireRemoteMine P_RemoteMine = new FireRemoteMine("Remote Mine", AbilityType.Mine, AbilityAlignment.Hostile, 3f, 0.5f, 10f, 8f, 50f, 30, "RemoteMine", "mineLight", 2f, 20f, 10f, 0f, 0f, 0, 0.05f, 1f);
+        public static FirePlasmaDisc P_PlasmaDisc = new FirePlasmaDisc("Plasma Disc", AbilityType.Projectile, AbilityAlignment.Hostile, 3f, 0.5f, 10f, 8f, 50f, 30, "PlasmaDisc", 2f, 20f, 10f, 0f, 0f, 0, 1f);
+        public static FireWebRocket P_WebRocket = new FireWebRocket("Web Rocket", AbilityType.Mine, AbilityAlignment.Hostile, 3f, 0.5f, 10f, 8f, 50f, 30, "WebRocket", 2f, 20f, 10f, 0f, 0f, 0, 1f, 5f);
+        public static FireTriShot P_TriShot = new FireTriShot("Trident Cannon", AbilityType.Projectile, AbilityAlignment.Hostile, 3f, 0.5f, 10f, 8f, 50f, 30, "TriShot", 2f, 20f, 10f, 0f, 0f, 0, 0.3f);
+        public static ChargingAbility P_Sparks = new ChargingAbility("Sparks", AbilityType.Projectile, AbilityAlignment.Hostile, 2f, 20f, 10f, 0f, 0f, 0, 1.5f, 0, 1, 0, new FireSparks("Sparks Release", AbilityType.Projectile, AbilityAlignment.Hostile, 3f, 0.5f, 10f, 8f, 50f, 30, "Sparks", 2f, 20f, 10f, 0f, 0f, 0, 6, 0.3f, 0.05f), "chargeLoop", EmitterManager.S_PowerUp, TempEmitterDataManager.CasterCharge, Color.White, 1f, 1f, 1f, 1f, 0, BlendType.Additive, null);
+        public static FirePounceMine P_PounceMine = new FirePounceMine("Pounce Mine", AbilityType.Mine, AbilityAlignment.Hostile, 3f, 0.5f, 10f, 8f, 50f, 30, "PounceMine", "mineLight", 2f, 20f, 10f, 0f, 0f, 0, 1f, 0.05f, 2f, 1f);
+        public static FireGeminiSeekerMissles P_GeminiSeekers = new FireGeminiSeekerMissles("Gemini Seekers", AbilityType.Projectile, AbilityAlignment.Hostile, 3f, 0.5f, 10f, 0.8f, 8f, 50f, 30, "GeminiSeekers", 2f, 20f, 10f, 0f, 0f, 0);
+        public static FireSmartRocket P_SmartRocket = new FireSmartRocket("Smart Rocket", AbilityType.Projectile, AbilityAlignment.Hostile, 3f, 0.5f, 10f, 0.8f, 8f, 50f, 30, "SmartRocket", 2f, 20f, 10f, 0f, 0f, 0, 5f);
+        public static FireMissleSalvo P_MissleSalvo = new FireMissleSalvo("Missle Salvo", AbilityType.Projectile, AbilityAlignment.Hostile, 3f, 0.5f, 10f, 8f, 50f, 30, "MissleSalvo", 2f, 20f, 10f, 0f, 0f, 0, 1f, 5);
+        public static FireBeamEmitter P_XBeamEmitter = new FireBeamEmitter("Cross-Beam Emitter", AbilityType.Mine, AbilityAlignment.Hostile, 3f, 0.5f, 10f, 8f, 50f, 30, "XBeamEmitter", 2f, 20f, 10f, 0f, 0f, 0, 300f, 4, 1f, 0.25f, 100f, 0.05f, 0f, 1f, false, 0f, false, false, 10f, LineDataManager.BeamEmitterLine1);
         /// <summary>
         /// Same type as P_XBeamEmitter; three fast-revolving beams on a slow-moving emitter separate
         /// this variant from it.
         /// </summary>
-        public static FireBeamEmitter P_TriBeamShot = new FireBeamEmitter("Tri-Beam Shot", AbilityType.Mine, AbilityAlignment.Hostile, 3f, 0.5f, 10f, 20f, 50f, 30, "XBeamEmitter", 2f, 20f, 10f, 0f, 0f, 0, 200f, 3, 4f, 0.25f, 100f, 0.05f, 2f, 1f, false, 0f, false, false, 10f, LineDataManager.BeamEmitterLine1);
+        public static FireBeamEmitter P_TriBeamShot = new FireBeamEmitter("Tri-Beam Shot", AbilityType.Mine, AbilityAlignment.Hostile, 3f, 0.5f, 10f, 8f, 50f, 30, "XBeamEmitter", 2f, 20f, 10f, 0f, 0f, 0, 200f, 3, 4f, 0.25f, 100f, 0.05f, 2f, 1f, false, 0f, false, false, 10f, LineDataManager.BeamEmitterLine1);
         /// <summary>
         /// Another FireBeamEmitter variant: two still beams across the facing direction that
         /// destroy enemy projectiles.
         /// </summary>
-        public static FireBeamEmitter P_EnergyBarrier = new FireBeamEmitter("High-Frequency Barrier", AbilityType.Mine, AbilityAlignment.Hostile, 3f, 0.5f, 10f, 20f, 50f, 30, "XBeamEmitter", 2f, 20f, 10f, 0f, 0f, 0, 250f, 2, 0f, 0.25f, 100f, 0.05f, 0f, 1f, true, MathHelper.PiOver2, true, false, 10f, LineDataManager.BeamEmitterLine2);
-        public static FireHeatSeeker P_HeatSeeker = new FireHeatSeeker("Heat Seeker", AbilityType.Projectile, AbilityAlignment.Hostile, 3f, 0.5f, 10f, 0.8f, 20f, 50f, 30, "HeatSeeker", 2f, 20f, 10f, 0f, 0f, 0, 5f);
-        public static FireComet P_Comet = new FireComet("Comet", AbilityType.Projectile, AbilityAlignment.Hostile, 3f, 0.5f, 10f, 20f, 50f, 30, "Comet", 2f, 20f, 10f, 0f, 0f, 0, 0.5f);
-        public static PlasmaLauncher P_PlasmaLauncher = new PlasmaLauncher("Plasma Launcher", AbilityType.Projectile, AbilityAlignment.Hostile, 3f, 0.5f, 10f, 20f, 50f, 30, "PlasmaLauncher", 2f, 20f, 10f, 0f, 0f, 0, 2f, 0.05f, 10f);
-        public static ChargingAbility P_ConvergingShot = new ChargingAbility("Converging Shot", AbilityType.Projectile, AbilityAlignment.Hostile, 2f, 20f, 10f, 0f, 0f, 0, 1.5f, 0, 1, 0, new FireConvergingShot("Converging Shot Release", AbilityType.Projectile, AbilityAlignment.Hostile, 3f, 0.5f, 10f, 20f, 50f, 30, "ConvergingShot", 2f, 20f, 10f, 0f, 0f, 0, 5f, 200f, 600f, 0.5f), "chargeLoop", EmitterManager.S_PowerUp, TempEmitterDataManager.CasterCharge, Color.White, 1f, 1f, 1f, 1f, 0, BlendType.Additive, null);
+        public static FireBeamEmitter P_EnergyBarrier = new FireBeamEmitter("High-Frequency Barrier", AbilityType.Mine, AbilityAlignment.Hostile, 3f, 0.5f, 10f, 8f, 50f, 30, "XBeamEmitter", 2f, 20f, 10f, 0f, 0f, 0, 250f, 2, 0f, 0.25f, 100f, 0.05f, 0f, 1f, true, MathHelper.PiOver2, true, false, 10f, LineDataManager.BeamEmitterLine2);
+        public static FireHeatSeeker P_HeatSeeker = new FireHeatSeeker("Heat Seeker", AbilityType.Projectile, AbilityAlignment.Hostile, 3f, 0.5f, 10f, 0.8f, 8f, 50f, 30, "HeatSeeker", 2f, 20f, 10f, 0f, 0f, 0, 5f);
+        public static FireComet P_Comet = new FireComet("Comet", AbilityType.Projectile, AbilityAlignment.Hostile, 3f, 0.5f, 10f, 8f, 50f, 30, "Comet", 2f, 20f, 10f, 0f, 0f, 0, 0.5f);
+        public static PlasmaLauncher P_PlasmaLauncher = new PlasmaLauncher("Plasma Launcher", AbilityType.Projectile, AbilityAlignment.Hostile, 3f, 0.5f, 10f, 8f, 50f, 30, "PlasmaLauncher", 2f, 20f, 10f, 0f, 0f, 0, 2f, 0.05f, 10f);
+        public static ChargingAbility P_ConvergingShot = new ChargingAbility("Converging Shot", AbilityType.Projectile, AbilityAlignment.Hostile, 2f, 20f, 10f, 0f, 0f, 0, 1.5f, 0, 1, 0, new FireConvergingShot("Converging Shot Release", AbilityType.Projectile, AbilityAlignment.Hostile, 3f, 0.5f, 10f, 8f, 50f, 30, "ConvergingShot", 2f, 20f, 10f, 0f, 0f, 0, 5f, 200f, 600f, 0.5f), "chargeLoop", EmitterManager.S_PowerUp, TempEmitterDataManager.CasterCharge, Color.White, 1f, 1f, 1f, 1f, 0, BlendType.Additive, null);
         public static VaultFlail P_VaultFlail = new VaultFlail("Vault Flail", 2f, 20f, 10f, 5f, 1f);
-        public static FirePlasmaWave P_PlasmaWave = new FirePlasmaWave("Plasma Wave", AbilityType.Projectile, AbilityAlignment.Hostile, 3f, 0.5f, 10f, 20f, 50f, 30, "PlasmaWave", 2f, 20f, 10f, 0f, 0f, 0, 8, 0.5f, 0.05f, 2f);
-        public static GattlingLaserCannon P_GatlingLaserCannon = new GattlingLaserCannon("Repeating Photocaster", AbilityType.Projectile, AbilityAlignment.Hostile, 3f, 0.5f, 10f, 20f, 50f, 30, "GatlingLaserCannon", 0.1f, 20f, 10f, 0f, 0f, 0, 0.02f, 0.2f, 0.01f, 0.1f, 2, "laserShot", "laserShot", 2);
+        public static FirePlasmaWave P_PlasmaWave = new FirePlasmaWave("Plasma Wave", AbilityType.Projectile, AbilityAlignment.Hostile, 3f, 0.5f, 10f, 8f, 50f, 30, "PlasmaWave", 2f, 20f, 10f, 0f, 0f, 0, 8, 0.5f, 0.05f, 2f);
+        public static GattlingLaserCannon P_GatlingLaserCannon = new GattlingLaserCannon("Repeating Photocaster", AbilityType.Projectile, AbilityAlignment.Hostile, 3f, 0.5f, 10f, 8f, 50f, 30, "GatlingLaserCannon", 0.1f, 20f, 10f, 0f, 0f, 0, 0.02f, 0.2f, 0.01f, 0.1f, 2, "laserShot", "laserShot", 2);
         /// <summary>
         /// Heavy variant of P_GatlingLaserCannon: larger bolts with twice the damage, at half the
         /// rate of fire.
         /// </summary>
-        public static GattlingLaserCannon P_HeavyGatlingLaserCannon = new GattlingLaserCannon("Heavy Repeating Photocaster", AbilityType.Projectile, AbilityAlignment.Hostile, 3f, 0.5f, 10f, 30f, 100f, 30, "GatlingLaserCannon", 0.2f, 20f, 10f, 0f, 0f, 0, 0.02f, 0.2f, 0.01f, 0.1f, 2, "laserShot", "laserShot", 2);
-        public static Shotgun P_Shotgun = new Shotgun("Shotgun", AbilityType.Projectile, AbilityAlignment.Hostile, 3f, 0.5f, 10f, 20f, 50f, 30, "Shotgun", 2f, 20f, 10f, 0f, 0f, 0, 0.2f, 2, "laserShot", "laserShot", 6, 0.2f);
+        public static GattlingLaserCannon P_HeavyGatlingLaserCannon = new GattlingLaserCannon("Heavy Repeating Photocaster", AbilityType.Projectile, AbilityAlignment.Hostile, 3f, 0.5f, 10f, 12f, 100f, 30, "GatlingLaserCannon", 0.2f, 20f, 10f, 0f, 0f, 0, 0.02f, 0.2f, 0.01f, 0.1f, 2, "laserShot", "laserShot", 2);
+        public static Shotgun P_Shotgun = new Shotgun("Shotgun", AbilityType.Projectile, AbilityAlignment.Hostile, 3f, 0.5f, 10f, 8f, 50f, 30, "Shotgun", 2f, 20f, 10f, 0f, 0f, 0, 0.2f, 2, "laserShot", "laserShot", 6, 0.2f);
         /// <summary>
         /// Heavy variant of P_Shotgun: larger bolts with twice the damage, at half the rate of fire.
         /// </summary>
-        public static Shotgun P_HeavyShotgun = new Shotgun("Heavy Shotgun", AbilityType.Projectile, AbilityAlignment.Hostile, 3f, 0.5f, 10f, 30f, 100f, 30, "Shotgun", 4f, 20f, 10f, 0f, 0f, 0, 0.2f, 2, "laserShot", "laserShot", 6, 0.2f);
-        public static FireBlackNeedle P_BlackNeedle = new FireBlackNeedle("Blackthorn", AbilityType.Mine, AbilityAlignment.Hostile, 3f, 0.5f, 10f, 20f, 50f, 30, "BlackNeedle", 2f, 20f, 10f, 0f, 0f, 0, 1f, 1f, 0.05f);
-        public static FireHeatCanister P_HeatCanister = new FireHeatCanister("Heat Canister", AbilityType.Mine, AbilityAlignment.Hostile, 3f, 0.5f, 10f, 20f, 50f, 30, "HeatCanister", 2f, 20f, 10f, 0f, 0f, 0, 0.05f, 1f);
-        public static ChargingAbility P_SpiralShot = new ChargingAbility("Helicoid Barrage", AbilityType.Projectile, AbilityAlignment.Hostile, 2f, 20f, 10f, 0f, 0f, 0, 1.5f, 0, 1, 0, new FireSpiralShot("Helicoid Barrage Release", AbilityType.Projectile, AbilityAlignment.Hostile, 3f, 0.5f, 10f, 20f, 50f, 30, "SpiralShot", 2f, 20f, 10f, 0f, 0f, 0), "chargeLoop", EmitterManager.S_PowerUp, TempEmitterDataManager.SpiralCharge, Color.White, 1f, 1f, 1f, 1f, 0, BlendType.Additive, null);
-        public static FireBlossomShot P_BlossomShot = new FireBlossomShot("Rhodonea Field", AbilityType.Projectile, AbilityAlignment.Hostile, 3f, 0.5f, 10f, 20f, 50f, 30, "BlossomShot", 2f, 20f, 10f, 0f, 0f, 0);
-        public static GrenadeLauncher P_GrenadeLauncher = new GrenadeLauncher("Grenade Launcher", AbilityType.Projectile, AbilityAlignment.Hostile, 3f, 0.5f, 10f, 20f, 50f, 30, "GrenadeLauncher", 2f, 20f, 10f, 0f, 0f, 0, 10f, 0.05f);
-        public static ChargingAbility P_PlasmaOrb = new ChargingAbility("Personal Pulsar", AbilityType.Projectile, AbilityAlignment.Hostile, 2f, 20f, 10f, 0f, 0f, 0, 1.5f, 0, 1, 0, new FirePlasmaOrb("Personal Pulsar Release", AbilityType.Projectile, AbilityAlignment.Hostile, 3f, 0.5f, 10f, 20f, 50f, 30, "PlasmaOrb", 2f, 20f, 10f, 0f, 0f, 0, 0.25f, 8), "chargeLoop", EmitterManager.S_PowerUp, TempEmitterDataManager.CasterCharge, Color.White, 1f, 1f, 1f, 1f, 0, BlendType.Additive, null);
-        public static FireClusterBomb P_ClusterBomb = new FireClusterBomb("Cluster Bomb", AbilityType.Projectile, AbilityAlignment.Hostile, 3f, 0.5f, 10f, 20f, 50f, 30, "ClusterBomb", 2f, 20f, 10f, 0f, 0f, 0, 6);
-        public static FireTeleorb P_Teleorb = new FireTeleorb("Telepass Orb", AbilityType.Projectile, AbilityAlignment.Hostile, 3f, 0.5f, 10f, 20f, 50f, 30, "Teleorb", 2f, 20f, 10f, 0f, 0f, 0);
-        public static FireIlliadMissle P_IlliadMissle = new FireIlliadMissle("Illiad Missle", AbilityType.Projectile, AbilityAlignment.Hostile, 3f, 0.5f, 10f, 0.8f, 20f, 50f, 30, "IlliadMissle", 2f, 20f, 10f, 0f, 0f, 0, 5f);
-        public static GeminiTrail P_GeminiTrail = new GeminiTrail("Gemini Trail", AbilityType.Projectile, AbilityAlignment.Hostile, 3f, 0.5f, 10f, 20f, 50f, 30, "GeminiTrail", 2f, 20f, 10f, 0f, 0f, 0, 5f);
-        public static FireStealthSentinels P_StealthSentinels = new FireStealthSentinels("Stealth Sentinels", AbilityType.Projectile, AbilityAlignment.Hostile, 3f, 0.5f, 10f, 20f, 50f, 30, "StealthSentinels", 2f, 20f, 10f, 0f, 0f, 0, 1f, 3, 2f);
-        public static ChargingAbility P_DarkMatterOrb = new ChargingAbility("Dark Matter Orb", AbilityType.Projectile, AbilityAlignment.Hostile, 2f, 20f, 10f, 0f, 0f, 0, 1.5f, 0, 1, 0, new FireDarkMatterOrb("Dark Matter Orb Release", AbilityType.Projectile, AbilityAlignment.Hostile, 3f, 0.5f, 10f, 20f, 50f, 30, "DarkMatterOrb", 2f, 20f, 10f, 0f, 0f, 0, 50f, 5f, BuffManager.F_Medium), "chargeLoop", EmitterManager.C_DarkMatter, TempEmitterDataManager.DarkMatter, Color.White, 1f, 1f, 1f, 1f, 0, BlendType.Additive, null);
-        public static FireDualCannon P_DualCannon = new FireDualCannon("Dual Cannon", AbilityType.Projectile, AbilityAlignment.Hostile, 3f, 0.5f, 10f, 20f, 50f, 30, "DualCannon", 2f, 20f, 10f, 0f, 0f, 0, "laserShot", "laserShot", 2, 10f, 0.5f);
+        public static Shotgun P_HeavyShotgun = new Shotgun("Heavy Shotgun", AbilityType.Projectile, AbilityAlignment.Hostile, 3f, 0.5f, 10f, 12f, 100f, 30, "Shotgun", 4f, 20f, 10f, 0f, 0f, 0, 0.2f, 2, "laserShot", "laserShot", 6, 0.2f);
+        public static FireBlackNeedle P_BlackNeedle = new FireBlackNeedle("Blackthorn", AbilityType.Mine, AbilityAlignment.Hostile, 3f, 0.5f, 10f, 8f, 50f, 30, "BlackNeedle", 2f, 20f, 10f, 0f, 0f, 0, 1f, 1f, 0.05f);
+        public static FireHeatCanister P_HeatCanister = new FireHeatCanister("Heat Canister", AbilityType.Mine, AbilityAlignment.Hostile, 3f, 0.5f, 10f, 8f, 50f, 30, "HeatCanister", 2f, 20f, 10f, 0f, 0f, 0, 0.05f, 1f);
+        public static ChargingAbility P_SpiralShot = new ChargingAbility("Helicoid Barrage", AbilityType.Projectile, AbilityAlignment.Hostile, 2f, 20f, 10f, 0f, 0f, 0, 1.5f, 0, 1, 0, new FireSpiralShot("Helicoid Barrage Release", AbilityType.Projectile, AbilityAlignment.Hostile, 3f, 0.5f, 10f, 8f, 50f, 30, "SpiralShot", 2f, 20f, 10f, 0f, 0f, 0), "chargeLoop", EmitterManager.S_PowerUp, TempEmitterDataManager.SpiralCharge, Color.White, 1f, 1f, 1f, 1f, 0, BlendType.Additive, null);
+        public static FireBlossomShot P_BlossomShot = new FireBlossomShot("Rhodonea Field", AbilityType.Projectile, AbilityAlignment.Hostile, 3f, 0.5f, 10f, 8f, 50f, 30, "BlossomShot", 2f, 20f, 10f, 0f, 0f, 0);
+        public static GrenadeLauncher P_GrenadeLauncher = new GrenadeLauncher("Grenade Launcher", AbilityType.Projectile, AbilityAlignment.Hostile, 3f, 0.5f, 10f, 8f, 50f, 30, "GrenadeLauncher", 2f, 20f, 10f, 0f, 0f, 0, 10f, 0.05f);
+        public static ChargingAbility P_PlasmaOrb = new ChargingAbility("Personal Pulsar", AbilityType.Projectile, AbilityAlignment.Hostile, 2f, 20f, 10f, 0f, 0f, 0, 1.5f, 0, 1, 0, new FirePlasmaOrb("Personal Pulsar Release", AbilityType.Projectile, AbilityAlignment.Hostile, 3f, 0.5f, 10f, 8f, 50f, 30, "PlasmaOrb", 2f, 20f, 10f, 0f, 0f, 0, 0.25f, 8), "chargeLoop", EmitterManager.S_PowerUp, TempEmitterDataManager.CasterCharge, Color.White, 1f, 1f, 1f, 1f, 0, BlendType.Additive, null);
+        public static FireClusterBomb P_ClusterBomb = new FireClusterBomb("Cluster Bomb", AbilityType.Projectile, AbilityAlignment.Hostile, 3f, 0.5f, 10f, 8f, 50f, 30, "ClusterBomb", 2f, 20f, 10f, 0f, 0f, 0, 6);
+        public static FireTeleorb P_Teleorb = new FireTeleorb("Telepass Orb", AbilityType.Projectile, AbilityAlignment.Hostile, 3f, 0.5f, 10f, 8f, 50f, 30, "Teleorb", 2f, 20f, 10f, 0f, 0f, 0);
+        public static FireIlliadMissle P_IlliadMissle = new FireIlliadMissle("Illiad Missle", AbilityType.Projectile, AbilityAlignment.Hostile, 3f, 0.5f, 10f, 0.8f, 8f, 50f, 30, "IlliadMissle", 2f, 20f, 10f, 0f, 0f, 0, 5f);
+        public static GeminiTrail P_GeminiTrail = new GeminiTrail("Gemini Trail", AbilityType.Projectile, AbilityAlignment.Hostile, 3f, 0.5f, 10f, 8f, 50f, 30, "GeminiTrail", 2f, 20f, 10f, 0f, 0f, 0, 5f);
+        public static FireStealthSentinels P_StealthSentinels = new FireStealthSentinels("Stealth Sentinels", AbilityType.Projectile, AbilityAlignment.Hostile, 3f, 0.5f, 10f, 8f, 50f, 30, "StealthSentinels", 2f, 20f, 10f, 0f, 0f, 0, 1f, 3, 2f);
+        public static ChargingAbility P_DarkMatterOrb = new ChargingAbility("Dark Matter Orb", AbilityType.Projectile, AbilityAlignment.Hostile, 2f, 20f, 10f, 0f, 0f, 0, 1.5f, 0, 1, 0, new FireDarkMatterOrb("Dark Matter Orb Release", AbilityType.Projectile, AbilityAlignment.Hostile, 3f, 0.5f, 10f, 8f, 50f, 30, "DarkMatterOrb", 2f, 20f, 10f, 0f, 0f, 0, 50f, 5f, BuffManager.F_Medium), "chargeLoop", EmitterManager.C_DarkMatter, TempEmitterDataManager.DarkMatter, Color.White, 1f, 1f, 1f, 1f, 0, BlendType.Additive, null);
+        public static FireDualCannon P_DualCannon = new FireDualCannon("Dual Cannon", AbilityType.Projectile, AbilityAlignment.Hostile, 3f, 0.5f, 10f, 8f, 50f, 30, "DualCannon", 2f, 20f, 10f, 0f, 0f, 0, "laserShot", "laserShot", 2, 10f, 0.5f);
         /// <summary>
         /// MegaNode variant of the dual cannon, a separate instance named after P_DualCannon once
         /// names are loaded (OverrideLoadedAbilityNames).
         /// </summary>
-        public static FireDualCannon P_MN_DualCannon = new FireDualCannon("MegaNode Dual Cannon", AbilityType.Projectile, AbilityAlignment.Hostile, 3f, 0.5f, 10f, 20f, 50f, 30, "DualCannon", 2f, 20f, 10f, 0f, 0f, 0, "laserShot", "laserShot", 2, 10f, 0.5f);
+        public static FireDualCannon P_MN_DualCannon = new FireDualCannon("MegaNode Dual Cannon", AbilityType.Projectile, AbilityAlignment.Hostile, 3f, 0.5f, 10f, 8f, 50f, 30, "DualCannon", 2f, 20f, 10f, 0f, 0f, 0, "laserShot", "laserShot", 2, 10f, 0.5f);
         public static FireNanoCluster P_NanoCluster = new FireNanoCluster("Nano Cluster", AbilityType.Projectile, AbilityAlignment.Hostile, 2f, 20f, 10f, 0f, 0f, 0, 6);
-        public static FirePhotonTorpedoes P_PhotonTorpedoes = new FirePhotonTorpedoes("Photon Torpedoes", AbilityType.Projectile, AbilityAlignment.Hostile, 3f, 0.5f, 10f, 20f, 50f, 30, "PhotonTorpedoes", 2f, 20f, 10f, 0f, 0f, 0);
-        public static FirePhotonSalvo P_PhotonSalvo = new FirePhotonSalvo("Photon Salvo", AbilityType.Projectile, AbilityAlignment.Hostile, 3f, 0.5f, 10f, 20f, 50f, 30, "PhotonSalvo", 2f, 20f, 10f, 0f, 0f, 0, 1f, 3);
-        public static FireChemicalWarhead P_ChemicalWarhead = new FireChemicalWarhead("Chemical Warhead", AbilityType.Projectile, AbilityAlignment.Hostile, 3f, 0.5f, 10f, 0.8f, 20f, 50f, 30, "ChemicalWarhead", 2f, 20f, 10f, 0f, 0f, 0, 5f);
-        public static ChargingAbility P_PulseCannon = new ChargingAbility("Pulse Cannon", AbilityType.Projectile, AbilityAlignment.Hostile, 2f, 20f, 10f, 0f, 0f, 0, 1.5f, 0, 1, 0, new FirePulseCannon("Pulse Cannon Release", AbilityType.Projectile, AbilityAlignment.Hostile, 3f, 0.5f, 10f, 20f, 50f, 30, "PulseCannon", 2f, 20f, 10f, 0f, 0f, 0), "chargeLoop", EmitterManager.S_PowerUp, TempEmitterDataManager.CasterCharge, Color.White, 1f, 1f, 1f, 1f, 0, BlendType.Additive, null);
-        public static ChargingAbility P_NX180360 = new ChargingAbility("NX180 360", AbilityType.Projectile, AbilityAlignment.Hostile, 2f, 20f, 10f, 0f, 0f, 0, 2f, 0, 1, 0, new FireNX180360("NX180 360 Release", AbilityType.Projectile, AbilityAlignment.Hostile, 3f, 0.5f, 10f, 20f, 50f, 30, "NX180360", 2f, 20f, 10f, 0f, 0f, 0, 1f, 4), "chargeLoop", EmitterManager.S_PowerUp, TempEmitterDataManager.CasterCharge, Color.White, 1f, 1f, 1f, 1f, 0, BlendType.Additive, null);
+        public static FirePhotonTorpedoes P_PhotonTorpedoes = new FirePhotonTorpedoes("Photon Torpedoes", AbilityType.Projectile, AbilityAlignment.Hostile, 3f, 0.5f, 10f, 8f, 50f, 30, "PhotonTorpedoes", 2f, 20f, 10f, 0f, 0f, 0);
+        public static FirePhotonSalvo P_PhotonSalvo = new FirePhotonSalvo("Photon Salvo", AbilityType.Projectile, AbilityAlignment.Hostile, 3f, 0.5f, 10f, 8f, 50f, 30, "PhotonSalvo", 2f, 20f, 10f, 0f, 0f, 0, 1f, 3);
+        public static FireChemicalWarhead P_ChemicalWarhead = new FireChemicalWarhead("Chemical Warhead", AbilityType.Projectile, AbilityAlignment.Hostile, 3f, 0.5f, 10f, 0.8f, 8f, 50f, 30, "ChemicalWarhead", 2f, 20f, 10f, 0f, 0f, 0, 5f);
+        public static ChargingAbility P_PulseCannon = new ChargingAbility("Pulse Cannon", AbilityType.Projectile, AbilityAlignment.Hostile, 2f, 20f, 10f, 0f, 0f, 0, 1.5f, 0, 1, 0, new FirePulseCannon("Pulse Cannon Release", AbilityType.Projectile, AbilityAlignment.Hostile, 3f, 0.5f, 10f, 8f, 50f, 30, "PulseCannon", 2f, 20f, 10f, 0f, 0f, 0), "chargeLoop", EmitterManager.S_PowerUp, TempEmitterDataManager.CasterCharge, Color.White, 1f, 1f, 1f, 1f, 0, BlendType.Additive, null);
+        public static ChargingAbility P_NX180360 = new ChargingAbility("NX180 360", AbilityType.Projectile, AbilityAlignment.Hostile, 2f, 20f, 10f, 0f, 0f, 0, 2f, 0, 1, 0, new FireNX180360("NX180 360 Release", AbilityType.Projectile, AbilityAlignment.Hostile, 3f, 0.5f, 10f, 8f, 50f, 30, "NX180360", 2f, 20f, 10f, 0f, 0f, 0, 1f, 4), "chargeLoop", EmitterManager.S_PowerUp, TempEmitterDataManager.CasterCharge, Color.White, 1f, 1f, 1f, 1f, 0, BlendType.Additive, null);
         public static ChargingAbility P_TimeBomb = new ChargingAbility("Time Bomb", AbilityType.Mine, AbilityAlignment.Hostile, 2f, 20f, 10f, 0f, 0f, 0, 1.5f, 0, 1, 0, new FireTimeBomb("Time Bomb Release", 10f, "TimeBomb", "mineLight", 2f, 20f, 10f, 0, 10f, 30f, 1f, 3f, 50, 150, 100f, 300f), "chargeLoop", EmitterManager.S_PowerUp, TempEmitterDataManager.CasterCharge, Color.White, 1f, 1f, 1f, 1f, 0, BlendType.Additive, null);
-        public static ChargedCasterCore P_ChargedCasterCore = new ChargedCasterCore("Charged Caster Core", AbilityType.Projectile, AbilityAlignment.Hostile, 3f, 0.5f, 10f, 20f, 50f, 30, "ChargedCasterCore", 2f, 20f, 10f, 0f, 0f, 0, 0.1f, 8, BuffManager.V_CCC1, BuffManager.V_CCC2, BuffManager.V_CCC3, BuffManager.V_CCC4, BuffManager.V_CCC5);
-        public static SmartGatling P_SmartGatling = new SmartGatling("Smart Gatling", AbilityType.Projectile, AbilityAlignment.Hostile, 3f, 0.5f, 10f, 20f, 50f, 30, "SmartGatling", 0.1f, 20f, 10f, 0f, 0f, 0, 0.02f, 0.2f, 0.01f, 0.1f, 2, "laserShot", "laserShot", 2);
-        public static ChargingAbility P_ScrapnelGun = new ChargingAbility("Scrapnel Gun", AbilityType.Projectile, AbilityAlignment.Hostile, 2f, 20f, 10f, 0f, 0f, 0, 1.5f, 0, 1, 0, new ScrapnelGun("Scrapnel Gun Release", AbilityType.Projectile, AbilityAlignment.Hostile, 3f, 0.5f, 10f, 20f, 50f, 30, "ScrapnelGun", 2f, 20f, 10f, 0f, 0f, 0, 50f, 6, 0.3f, 2, 0, new PersistentCone(300f, 0.5f, 0.5f, 1f, 0.25f, 0.5f, 0.25f, 1, 0, 0, 0, Vector4.One, false, false, ConeDataManager.Sparks)), "chargeLoop", EmitterManager.S_PowerUp, TempEmitterDataManager.CasterCharge, Color.White, 1f, 1f, 1f, 1f, 0, BlendType.Additive, null);
-        public static FireContraNova P_ContraNova = new FireContraNova("Contra Nova", AbilityType.Projectile, AbilityAlignment.Hostile, 3f, 0.5f, 10f, 20f, 50f, 30, "ContraNova", 2f, 20f, 10f, 0f, 0f, 0, 6, 6.28f, 2f);
+        public static ChargedCasterCore P_ChargedCasterCore = new ChargedCasterCore("Charged Caster Core", AbilityType.Projectile, AbilityAlignment.Hostile, 3f, 0.5f, 10f, 8f, 50f, 30, "ChargedCasterCore", 2f, 20f, 10f, 0f, 0f, 0, 0.1f, 8, BuffManager.V_CCC1, BuffManager.V_CCC2, BuffManager.V_CCC3, BuffManager.V_CCC4, BuffManager.V_CCC5);
+        public static SmartGatling P_SmartGatling = new SmartGatling("Smart Gatling", AbilityType.Projectile, AbilityAlignment.Hostile, 3f, 0.5f, 10f, 8f, 50f, 30, "SmartGatling", 0.1f, 20f, 10f, 0f, 0f, 0, 0.02f, 0.2f, 0.01f, 0.1f, 2, "laserShot", "laserShot", 2);
+        public static ChargingAbility P_ScrapnelGun = new ChargingAbility("Scrapnel Gun", AbilityType.Projectile, AbilityAlignment.Hostile, 2f, 20f, 10f, 0f, 0f, 0, 1.5f, 0, 1, 0, new ScrapnelGun("Scrapnel Gun Release", AbilityType.Projectile, AbilityAlignment.Hostile, 3f, 0.5f, 10f, 8f, 50f, 30, "ScrapnelGun", 2f, 20f, 10f, 0f, 0f, 0, 50f, 6, 0.3f, 2, 0, new PersistentCone(300f, 0.5f, 0.5f, 1f, 0.25f, 0.5f, 0.25f, 1, 0, 0, 0, Vector4.One, false, false, ConeDataManager.Sparks)), "chargeLoop", EmitterManager.S_PowerUp, TempEmitterDataManager.CasterCharge, Color.White, 1f, 1f, 1f, 1f, 0, BlendType.Additive, null);
+        public static FireContraNova P_ContraNova = new FireContraNova("Contra Nova", AbilityType.Projectile, AbilityAlignment.Hostile, 3f, 0.5f, 10f, 8f, 50f, 30, "ContraNova", 2f, 20f, 10f, 0f, 0f, 0, 6, 6.28f, 2f);
         #endregion
 
         #region ConeAbilities
@@ -340,7 +340,7 @@ namespace CydeTia.Gameplay.Abilities
         public static RocketOnARope M_RocketOnARope = new RocketOnARope("Rocket On A Rope", 2f, 20f, 10f, 0, 5f);
         public static GhostJoust M_GhostJoust = new GhostJoust("Ghost Joust", AbilityType.Movement, AbilityAlignment.Hostile, 2f, 20f, 10f, 0f, 0f, 0, 1f, 5f);
         public static XStrike M_XStrike = new XStrike("X Strike", AbilityType.Movement, AbilityAlignment.Hostile, 2f, 20f, 10f, 0f, 0f, 0, 5f, 100f, 200f, 0.5f, 10f, 50f);
-        public static PlasmaThruster M_PlasmaThruster = new PlasmaThruster("Plasma Thruster", AbilityType.Movement, AbilityAlignment.Hostile, 3f, 0.5f, 10f, 20f, 50f, 30, "PlasmaThruster", 2f, 20f, 10f, 0f, 0f, 0, 2f, 0.05f, 5f, 0.1f);
+        public static PlasmaThruster M_PlasmaThruster = new PlasmaThruster("Plasma Thruster", AbilityType.Movement, AbilityAlignment.Hostile, 3f, 0.5f, 10f, 8f, 50f, 30, "PlasmaThruster", 2f, 20f, 10f, 0f, 0f, 0, 2f, 0.05f, 5f, 0.1f);
         public static ChargingAbility M_FalconDive = new ChargingAbility("Falcon Dive", AbilityType.Movement, AbilityAlignment.Hostile, 2f, 20f, 10f, 0f, 0f, 0, 1.5f, 0, 1, 0, new FalconDive("Falcon Dive Release", 2f, 10f, 20f, 50f, 250f, 50f, 1f), "chargeLoop", EmitterManager.S_PowerUp, TempEmitterDataManager.CasterCharge, Color.White, 1f, 1f, 1f, 1f, 0, BlendType.Additive, null);
         #endregion
 
@@ -427,7 +427,7 @@ namespace CydeTia.Gameplay.Abilities
         public static Manuever A_EvasiveManuever = new Manuever("Evasive Manuever", AbilityType.Archetype, AbilityAlignment.Neutral, 2f, 20f, 10f, 0f, 0f, 0, 50f, 50f, 50f);
         public static GrappleTether A_GrappleTether = new GrappleTether("Grapple Tether", AbilityType.Archetype, AbilityAlignment.Neutral, 2f, 20f, 10f, 0f, 0f, 0, 400f, 5f);
         public static Joust A_Joust = new Joust("Joust", AbilityType.Archetype, AbilityAlignment.Hostile, 2f, 20f, 10f, 0f, 0f, 0, 50f, 5f, 1f);
-        public static FireMissleTurret A_MissleTurret = new FireMissleTurret("Missle Turret", AbilityType.Archetype, AbilityAlignment.Hostile, 3f, 0.5f, 10f, 0.8f, 20f, 50f, 30, "MissleTurret", 2f, 20f, 10f, 0f, 0f, 0, 5f);
+        public static FireMissleTurret A_MissleTurret = new FireMissleTurret("Missle Turret", AbilityType.Archetype, AbilityAlignment.Hostile, 3f, 0.5f, 10f, 0.8f, 8f, 50f, 30, "MissleTurret", 2f, 20f, 10f, 0f, 0f, 0, 5f);
         #endregion
 
         #region Toolbox (TOOL)
@@ -435,7 +435,7 @@ namespace CydeTia.Gameplay.Abilities
         public static DecoyRing A_DecoyRing = new DecoyRing("Decoy Ring", AbilityType.Archetype, AbilityAlignment.Neutral, 2f, 20f, 10f, 0f, 0f, 0, 4, 250f, 5f);
         public static DecoyFeint A_DecoyFeint = new DecoyFeint("Decoy Feint", AbilityType.Archetype, AbilityAlignment.Neutral, 2f, 20f, 10f, 0f, 0f, 0, 5f, 50f);
         public static ProjectDecoy A_ProjectDecoy = new ProjectDecoy("Project Decoy", AbilityType.Archetype, AbilityAlignment.Neutral, 2f, 20f, 10f, 0f, 0f, 0, 5f, 10f, 50f);
-        public static FireTriMine A_TriMine = new FireTriMine("Tri Mine", AbilityType.Mine, AbilityAlignment.Hostile, 3f, 0.5f, 10f, 20f, 50f, 30, "TriMine", "mineLight", 2f, 20f, 10f, 0f, 0f, 0, 0.3f, 0.05f);
+        public static FireTriMine A_TriMine = new FireTriMine("Tri Mine", AbilityType.Mine, AbilityAlignment.Hostile, 3f, 0.5f, 10f, 8f, 50f, 30, "TriMine", "mineLight", 2f, 20f, 10f, 0f, 0f, 0, 0.3f, 0.05f);
         #endregion
 
         #region Celestial Beings (CEL)
@@ -452,17 +452,17 @@ namespace CydeTia.Gameplay.Abilities
         #region ThrusterSentinels (THST)
         public static DirectionalBlink A_DirectionalBlink = new DirectionalBlink("Directional Blink", AbilityType.Archetype, AbilityAlignment.Neutral, 2f, 20f, 10f, 0f, 0f, 0);
         public static DirectionalThrusters A_DirectionalThrusters = new DirectionalThrusters("Directional Thrusters", AbilityType.Archetype, AbilityAlignment.Neutral, 2f, 20f, 10f, 0f, 0f, 0, 50f);
-        public static MineLayer A_MineLayer = new MineLayer("Mine Layer", AbilityType.Mine, AbilityAlignment.Hostile, 3f, 0.5f, 10f, 20f, 50f, 30, "MineLayer", "mineLight", 2f, 20f, 10f, 0f, 0f, 0, 1200f, 3f, 4, 0.05f);
+        public static MineLayer A_MineLayer = new MineLayer("Mine Layer", AbilityType.Mine, AbilityAlignment.Hostile, 3f, 0.5f, 10f, 8f, 50f, 30, "MineLayer", "mineLight", 2f, 20f, 10f, 0f, 0f, 0, 1200f, 3f, 4, 0.05f);
         #endregion
 
         #region Heavy Weapons (HWEP)
-        public static HeatShift A_HeatShift = new HeatShift("Heat Shift", AbilityType.Archetype, AbilityAlignment.Hostile, 3f, 0.5f, 10f, 20f, 50f, 30, "HeatShift", 2f, 20f, 10f, 0f, 0f, 0, 5f, 50f);
+        public static HeatShift A_HeatShift = new HeatShift("Heat Shift", AbilityType.Archetype, AbilityAlignment.Hostile, 3f, 0.5f, 10f, 8f, 50f, 30, "HeatShift", 2f, 20f, 10f, 0f, 0f, 0, 5f, 50f);
         public static DisruptorCone A_DisruptorCone = new DisruptorCone("Disruptor Cone", AbilityType.Archetype, AbilityAlignment.Hostile, 2f, 20f, 10f, 0f, 0f, 0, 400f, 0.5f, 5f);
-        public static FireHeavySaw A_HeavySaw = new FireHeavySaw("Heavy Saw", AbilityType.Archetype, AbilityAlignment.Hostile, 3f, 0.5f, 10f, 20f, 50f, 30, "HeavySaw", 2f, 20f, 10f, 0f, 0f, 0, 600f);
+        public static FireHeavySaw A_HeavySaw = new FireHeavySaw("Heavy Saw", AbilityType.Archetype, AbilityAlignment.Hostile, 3f, 0.5f, 10f, 8f, 50f, 30, "HeavySaw", 2f, 20f, 10f, 0f, 0f, 0, 600f);
         #endregion
 
         #region Stealth Bomber (SBMB)
-        public static StealthBomberStrike A_StealthBomberStrike = new StealthBomberStrike("Stealth Bomber Strike", AbilityType.Archetype, AbilityAlignment.Hostile, 3f, 0.5f, 10f, 20f, 50f, 30, "StealthBomberStrike", 2f, 20f, 10f, 0f, 0f, 0, 600f, 2f, 200f, 0.2f);
+        public static StealthBomberStrike A_StealthBomberStrike = new StealthBomberStrike("Stealth Bomber Strike", AbilityType.Archetype, AbilityAlignment.Hostile, 3f, 0.5f, 10f, 8f, 50f, 30, "StealthBomberStrike", 2f, 20f, 10f, 0f, 0f, 0, 600f, 2f, 200f, 0.2f);
         public static TargetLock A_TargetLock = new TargetLock("Target Lock", AbilityType.Archetype, AbilityAlignment.Hostile, 2f, 20f, 10f, 0f, 0f, 0, 800f);
         #endregion
         #region Codebreaker
@@ -476,7 +476,7 @@ namespace CydeTia.Gameplay.Abilities
         public static SageBreak Sage_Break = new SageBreak("Sage Break", AbilityType.Sage, AbilityAlignment.Hostile, 2f, 20f, 10f, 0f, 0f, 0);
         public static SageSight Sage_Sight = new SageSight("Sage Sight", AbilityType.Sage, AbilityAlignment.Neutral, 2f, 20f, 10f, 0f, 0f, 0, 250f, 5f);
         public static SageWave Sage_Wave = new SageWave("Sage Wave", AbilityType.Sage, AbilityAlignment.Hostile, 2f, 20f, 10f, 0f, 0f, 0, 5f, 10f, 50f, 50f, 10f, 1f);
-        public static SageNova Sage_Nova = new SageNova("Sage Nova", AbilityType.Sage, AbilityAlignment.Hostile, 3f, 0.5f, 10f, 0.8f, 20f, 50f, 30, "Nova", 2f, 20f, 10f, 0f, 0f, 0, 6);
+        public static SageNova Sage_Nova = new SageNova("Sage Nova", AbilityType.Sage, AbilityAlignment.Hostile, 3f, 0.5f, 10f, 0.8f, 8f, 50f, 30, "Nova", 2f, 20f, 10f, 0f, 0f, 0, 6);
         public static ChargingAbility Sage_Translocate = new ChargingAbility("Translocate", AbilityType.Sage, AbilityAlignment.Neutral, 2f, 20f, 10f, 0f, 0f, 0, 1.5f, 0, 1, 0, new Translocate("Translocate Release", AbilityType.Sage, AbilityAlignment.Neutral, 2f, 20f, 10f, 0f, 0f, 0, 200f, 800f), "chargeLoop", EmitterManager.C_SageSurge, TempEmitterDataManager.SageSurge, Color.White, 1f, 1f, 1f, 1f, 0, BlendType.Additive, null);
 
         #endregion
@@ -937,20 +937,20 @@ namespace CydeTia.Gameplay.Abilities
         #endregion
 
         #region Rostrum Abilities
-        public static ChargingAbility R_PositiveParticle = new ChargingAbility("Positive Particle", AbilityType.Special, AbilityAlignment.Hostile, 2f, 20f, 10f, 0f, 0f, 0, 1.5f, 0, 1, 0, new RostrumParticleLauncher("Positive Particle Release", AbilityType.Special, AbilityAlignment.Hostile, 3f, 0.5f, 10f, 20f, 50f, 30, "PositiveParticle", 2f, 20f, 10f, 0f, 0f, 0, 2f, 4f, RostrumManager.PositiveColor), "chargeLoop", EmitterManager.S_PowerUp, TempEmitterDataManager.CasterCharge, Color.White, 1f, 1f, 1f, 1f, 0, BlendType.Additive, null);
-        public static ChargingAbility R_NegativeParticle = new ChargingAbility("Negative Particle", AbilityType.Special, AbilityAlignment.Hostile, 2f, 20f, 10f, 0f, 0f, 0, 1.5f, 0, 1, 0, new RostrumParticleLauncher("Negative Particle Release", AbilityType.Special, AbilityAlignment.Hostile, 3f, 0.5f, 10f, 20f, 50f, 30, "NegativeParticle", 2f, 20f, 10f, 0f, 0f, 0, 2f, 4f, RostrumManager.NegativeColor), "chargeLoop", EmitterManager.S_PowerUp, TempEmitterDataManager.CasterCharge, Color.White, 1f, 1f, 1f, 1f, 0, BlendType.Additive, null);
-        public static ChargingAbility R_NeutralParticle = new ChargingAbility("Neutral Particle", AbilityType.Special, AbilityAlignment.Hostile, 2f, 20f, 10f, 0f, 0f, 0, 1.5f, 0, 1, 0, new RostrumParticleLauncher("Neutral Particle Release", AbilityType.Special, AbilityAlignment.Hostile, 3f, 0.5f, 10f, 20f, 50f, 30, "NeutralParticle", 2f, 20f, 10f, 0f, 0f, 0, 2f, 4f, RostrumManager.NeutralColor), "chargeLoop", EmitterManager.S_PowerUp, TempEmitterDataManager.CasterCharge, Color.White, 1f, 1f, 1f, 1f, 0, BlendType.Additive, null);
+        public static ChargingAbility R_PositiveParticle = new ChargingAbility("Positive Particle", AbilityType.Special, AbilityAlignment.Hostile, 2f, 20f, 10f, 0f, 0f, 0, 1.5f, 0, 1, 0, new RostrumParticleLauncher("Positive Particle Release", AbilityType.Special, AbilityAlignment.Hostile, 3f, 0.5f, 10f, 8f, 50f, 30, "PositiveParticle", 2f, 20f, 10f, 0f, 0f, 0, 2f, 4f, RostrumManager.PositiveColor), "chargeLoop", EmitterManager.S_PowerUp, TempEmitterDataManager.CasterCharge, Color.White, 1f, 1f, 1f, 1f, 0, BlendType.Additive, null);
+        public static ChargingAbility R_NegativeParticle = new ChargingAbility("Negative Particle", AbilityType.Special, AbilityAlignment.Hostile, 2f, 20f, 10f, 0f, 0f, 0, 1.5f, 0, 1, 0, new RostrumParticleLauncher("Negative Particle Release", AbilityType.Special, AbilityAlignment.Hostile, 3f, 0.5f, 10f, 8f, 50f, 30, "NegativeParticle", 2f, 20f, 10f, 0f, 0f, 0, 2f, 4f, RostrumManager.NegativeColor), "chargeLoop", EmitterManager.S_PowerUp, TempEmitterDataManager.CasterCharge, Color.White, 1f, 1f, 1f, 1f, 0, BlendType.Additive, null);
+        public static ChargingAbility R_NeutralParticle = new ChargingAbility("Neutral Particle", AbilityType.Special, AbilityAlignment.Hostile, 2f, 20f, 10f, 0f, 0f, 0, 1.5f, 0, 1, 0, new RostrumParticleLauncher("Neutral Particle Release", AbilityType.Special, AbilityAlignment.Hostile, 3f, 0.5f, 10f, 8f, 50f, 30, "NeutralParticle", 2f, 20f, 10f, 0f, 0f, 0, 2f, 4f, RostrumManager.NeutralColor), "chargeLoop", EmitterManager.S_PowerUp, TempEmitterDataManager.CasterCharge, Color.White, 1f, 1f, 1f, 1f, 0, BlendType.Additive, null);
         public static RostrumGrowthBeam R_GrowthBeam = new RostrumGrowthBeam("Growth Beam", AbilityType.Special, AbilityAlignment.Friendly, 400f, 10f, 1, 1, 0, 0, 0, 2f, 20f, 10f, 0f, 0f, 0);
         public static RostrumAntiMatterLaser R_AntiMatterLaser = new RostrumAntiMatterLaser("Anti Matter Laser", AbilityType.Special, AbilityAlignment.Hostile, 400f, 10f, 1, 1, 0, 0, 0, 2f, 20f, 10f, 0f, 0f, 0);
-        public static RostrumTimeParticleDeathBurst R_TimeParticleDeathBurst = new RostrumTimeParticleDeathBurst("Time Particle Death Burst", 3f, 0.5f, 10f, 0.8f, 20f, 50f, 30, "TimeParticleDeathBurst", 2f, 20f, 10f, 0f, 0f, 0);
+        public static RostrumTimeParticleDeathBurst R_TimeParticleDeathBurst = new RostrumTimeParticleDeathBurst("Time Particle Death Burst", 3f, 0.5f, 10f, 0.8f, 8f, 50f, 30, "TimeParticleDeathBurst", 2f, 20f, 10f, 0f, 0f, 0);
         public static RostrumDarkEnergyFlick R_DarkEnergyFlick = new RostrumDarkEnergyFlick("Dark Energy Flick", AbilityType.Special, AbilityAlignment.Hostile, 2f, 20f, 10f, 0f, 0f, 0);
         public static RostrumDarkEnergyStop R_DarkEnergyStop = new RostrumDarkEnergyStop("Dark Energy Stop", AbilityType.Special, AbilityAlignment.Hostile, 2f, 20f, 10f, 0f, 0f, 0);
         public static RostrumTFreezeBeam R_TFreezeBeam = new RostrumTFreezeBeam("T Freeze Beam", AbilityType.Special, AbilityAlignment.Hostile, 400f, 10f, 1, 1, 0, 0, 0, 2f, 20f, 10f, 0f, 0f, 0);
         public static RostrumTFreezeNova R_TFreezeNova = new RostrumTFreezeNova("T Freeze Nova", AbilityType.Special, AbilityAlignment.Hostile, 250f, 2f, 20f, 10f, 0f, 0f, 0);
-        public static ChargingAbility R_ParticleLauncher = new ChargingAbility("Particle Launcher", AbilityType.Special, AbilityAlignment.Hostile, 2f, 20f, 10f, 0f, 0f, 0, 1.5f, 0, 1, 0, new RostrumParticleLauncher("Particle Launcher Release", AbilityType.Special, AbilityAlignment.Hostile, 3f, 0.5f, 10f, 20f, 50f, 30, "ParticleLauncher", 2f, 20f, 10f, 0f, 0f, 0, 2f, 4f, RostrumManager.NeutralColor), "chargeLoop", EmitterManager.S_PowerUp, TempEmitterDataManager.CasterCharge, Color.White, 1f, 1f, 1f, 1f, 0, BlendType.Additive, null);
-        public static RostrumParticleLaunchLine R_ParticleLaunchLine = new RostrumParticleLaunchLine("Particle Launch Line", AbilityType.Special, AbilityAlignment.Hostile, 3f, 0.5f, 10f, 20f, 50f, 30, "ParticleLaunchLine", 2f, 20f, 10f, 0f, 0f, 0, RostrumManager.NeutralColor, Vector2.Zero, Vector2.UnitX, 1f);
-        public static RostrumParticleSplit R_ParticleSplit = new RostrumParticleSplit("Particle Split", AbilityType.Special, AbilityAlignment.Hostile, 3f, 0.5f, 10f, 20f, 50f, 30, "ParticleSplit", 2f, 20f, 10f, 0f, 0f, 0, RostrumManager.NeutralColor, 1f, 3f, 1f, 0.5f);
-        public static RostrumPixelCannon R_PixelCannon = new RostrumPixelCannon("Pixel Cannon", AbilityType.Special, AbilityAlignment.Hostile, 3f, 0.5f, 10f, 20f, 50f, 30, "PixelCannon", 2f, 20f, 10f, 0f, 0f, 0);
+        public static ChargingAbility R_ParticleLauncher = new ChargingAbility("Particle Launcher", AbilityType.Special, AbilityAlignment.Hostile, 2f, 20f, 10f, 0f, 0f, 0, 1.5f, 0, 1, 0, new RostrumParticleLauncher("Particle Launcher Release", AbilityType.Special, AbilityAlignment.Hostile, 3f, 0.5f, 10f, 8f, 50f, 30, "ParticleLauncher", 2f, 20f, 10f, 0f, 0f, 0, 2f, 4f, RostrumManager.NeutralColor), "chargeLoop", EmitterManager.S_PowerUp, TempEmitterDataManager.CasterCharge, Color.White, 1f, 1f, 1f, 1f, 0, BlendType.Additive, null);
+        public static RostrumParticleLaunchLine R_ParticleLaunchLine = new RostrumParticleLaunchLine("Particle Launch Line", AbilityType.Special, AbilityAlignment.Hostile, 3f, 0.5f, 10f, 8f, 50f, 30, "ParticleLaunchLine", 2f, 20f, 10f, 0f, 0f, 0, RostrumManager.NeutralColor, Vector2.Zero, Vector2.UnitX, 1f);
+        public static RostrumParticleSplit R_ParticleSplit = new RostrumParticleSplit("Particle Split", AbilityType.Special, AbilityAlignment.Hostile, 3f, 0.5f, 10f, 8f, 50f, 30, "ParticleSplit", 2f, 20f, 10f, 0f, 0f, 0, RostrumManager.NeutralColor, 1f, 3f, 1f, 0.5f);
+        public static RostrumPixelCannon R_PixelCannon = new RostrumPixelCannon("Pixel Cannon", AbilityType.Special, AbilityAlignment.Hostile, 3f, 0.5f, 10f, 8f, 50f, 30, "PixelCannon", 2f, 20f, 10f, 0f, 0f, 0);
         public static RostrumLightToggle R_LightsOn = new RostrumLightToggle("Lights On", AbilityType.Special, AbilityAlignment.Neutral, 2f, 20f, 10f, 0f, 0f, 0);
         public static RostrumParticleDisperse R_ParticleDisperse = new RostrumParticleDisperse("Particle Disperse", AbilityType.Special, AbilityAlignment.Hostile, 3f, 10f, 2f, 20f, 10f, 0f, 0f, 0, "RostrumParticle", 0f, 5f);
         #endregion
@@ -978,7 +978,7 @@ namespace CydeTia.Gameplay.Abilities
         /// A FireBeamEmitter like P_XBeamEmitter, as a separate instance whose beams revolve
         /// twice.
         /// </summary>
-        public static FireBeamEmitter MN_SLOD = new FireBeamEmitter("SLOD", AbilityType.Special, AbilityAlignment.Hostile, 3f, 0.5f, 10f, 20f, 50f, 30, "XBeamEmitter", 2f, 20f, 10f, 0f, 0f, 0, 800f, 4, 2f, 0.25f, 100f, 0.05f, 5f, 1f, false, 0f, false, false, 10f, LineDataManager.BeamEmitterLine1);
+        public static FireBeamEmitter MN_SLOD = new FireBeamEmitter("SLOD", AbilityType.Special, AbilityAlignment.Hostile, 3f, 0.5f, 10f, 8f, 50f, 30, "XBeamEmitter", 2f, 20f, 10f, 0f, 0f, 0, 800f, 4, 2f, 0.25f, 100f, 0.05f, 5f, 1f, false, 0f, false, false, 10f, LineDataManager.BeamEmitterLine1);
         public static DeployedEntityBuff MN_SO_DeployAgroThrusters = new DeployedEntityBuff("Deploy Agro Thrusters", AbilityAlignment.Friendly, BuffManager.S_DeployableAuxThrusters, 10f);
         public static DecoyProjector MN_DecoyProjector = new DecoyProjector("MegaNode Decoy Projector", AbilityType.Special, AbilityAlignment.Hostile, 2f, 20f, 10f, 0f, 0f, 0, 250f);
         
@@ -988,8 +988,8 @@ namespace CydeTia.Gameplay.Abilities
         /// </summary>
         public static AttachField MN_AttachSmoke = new AttachField(typeof(BaseHull.TrailingSmoke));
         
-        public static FirePoisonCoffin MN_PoisonCoffin = new FirePoisonCoffin("Poison Coffin", AbilityType.Special, AbilityAlignment.Hostile, 3f, 0.5f, 10f, 20f, 50f, 30, "PoisonCoffin", 2f, 20f, 10f, 0f, 0f, 0, 5f, 10f, 0.25f);
-        public static FireCoffinNova MN_FireCoffinNova = new FireCoffinNova("Coffin Nova", AbilityType.Special, AbilityAlignment.Hostile, 3f, 0.5f, 10f, 20f, 50f, 30, "FireCoffinNova", 2f, 20f, 10f, 0f, 0f, 0, 0.5f, 3);
+        public static FirePoisonCoffin MN_PoisonCoffin = new FirePoisonCoffin("Poison Coffin", AbilityType.Special, AbilityAlignment.Hostile, 3f, 0.5f, 10f, 8f, 50f, 30, "PoisonCoffin", 2f, 20f, 10f, 0f, 0f, 0, 5f, 10f, 0.25f);
+        public static FireCoffinNova MN_FireCoffinNova = new FireCoffinNova("Coffin Nova", AbilityType.Special, AbilityAlignment.Hostile, 3f, 0.5f, 10f, 8f, 50f, 30, "FireCoffinNova", 2f, 20f, 10f, 0f, 0f, 0, 0.5f, 3);
         public static DeployTemplate MN_DeployAux1 = new DeployTemplate("Aux Bay 1", AbilityType.Deploy, AbilityAlignment.Hostile, 2f, 0f, 0f, 0f, 0f, 0, 1f, 1f, 1, 250f, () => HullManager.AuxBays[0]);
         public static DeployTemplate MN_DeployAux2 = new DeployTemplate("Aux Bay 2", AbilityType.Deploy, AbilityAlignment.Hostile, 2f, 0f, 0f, 0f, 0f, 0, 1f, 1f, 1, 250f, () => HullManager.AuxBays[1]);
         public static DeployTemplate MN_DeployAux3 = new DeployTemplate("Aux Bay 3", AbilityType.Deploy, AbilityAlignment.Hostile, 2f, 0f, 0f, 0f, 0f, 0, 1f, 1f, 1, 250f, () => HullManager.AuxBays[2]);
@@ -998,9 +998,9 @@ namespace CydeTia.Gameplay.Abilities
         #endregion
         #region Rainbow Oasis abilities
 
-        public static FireRainbowGun Rainbow_Gun = new FireRainbowGun("Rainbow Gun", AbilityType.Sage, AbilityAlignment.Hostile, 3f, 0.5f, 10f, 20f, 50f, 30, "Gun", 2f, 20f, 10f, 0f, 0f, 0, 400f);
-        public static FireRainbowVolley Rainbow_Volley = new FireRainbowVolley("Rainbow Volley", AbilityType.Sage, AbilityAlignment.Hostile, 3f, 0.5f, 10f, 0.8f, 20f, 50f, 30, "Volley", 2f, 20f, 10f, 0f, 0f, 0, 1f, 5);
-        public static FireSageBlossom Rainbow_Blossom = new FireSageBlossom("Rainbow Blossom", AbilityType.Sage, AbilityAlignment.Hostile, 3f, 0.5f, 10f, 20f, 50f, 30, "Blossom", 2f, 20f, 10f, 0f, 0f, 0);
+        public static FireRainbowGun Rainbow_Gun = new FireRainbowGun("Rainbow Gun", AbilityType.Sage, AbilityAlignment.Hostile, 3f, 0.5f, 10f, 8f, 50f, 30, "Gun", 2f, 20f, 10f, 0f, 0f, 0, 400f);
+        public static FireRainbowVolley Rainbow_Volley = new FireRainbowVolley("Rainbow Volley", AbilityType.Sage, AbilityAlignment.Hostile, 3f, 0.5f, 10f, 0.8f, 8f, 50f, 30, "Volley", 2f, 20f, 10f, 0f, 0f, 0, 1f, 5);
+        public static FireSageBlossom Rainbow_Blossom = new FireSageBlossom("Rainbow Blossom", AbilityType.Sage, AbilityAlignment.Hostile, 3f, 0.5f, 10f, 8f, 50f, 30, "Blossom", 2f, 20f, 10f, 0f, 0f, 0);
         public static RainbowCharge Rainbow_Charge = new RainbowCharge("Rainbow Charge", AbilityType.Sage, AbilityAlignment.Hostile, 2f, 20f, 10f, 0f, 0f, 0, 50f, 5f, 1f);
         public static RainbowStrike Rainbow_Strike = new RainbowStrike("Rainbow Strike", 2f, 50f, 800f, 0.5f, 5);
 
@@ -1017,7 +1017,7 @@ namespace CydeTia.Gameplay.Abilities
         /// <summary>
         /// Half the lifetime of P_MissleSalvo's rockets, so half its range.
         /// </summary>
-        public static FireMissleSalvo MN_MissleSalvoHalfRange = new FireMissleSalvo("Missle Salvo Half Range", AbilityType.Special, AbilityAlignment.Hostile, 1.5f, 0.5f, 10f, 20f, 50f, 30, "MissleSalvo", 2f, 20f, 10f, 0f, 0f, 0, 1f, 5);
+        public static FireMissleSalvo MN_MissleSalvoHalfRange = new FireMissleSalvo("Missle Salvo Half Range", AbilityType.Special, AbilityAlignment.Hostile, 1.5f, 0.5f, 10f, 8f, 50f, 30, "MissleSalvo", 2f, 20f, 10f, 0f, 0f, 0, 1f, 5);
         #endregion
         #endregion
     }
