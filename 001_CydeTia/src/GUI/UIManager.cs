@@ -598,7 +598,7 @@ namespace CydeTia.GUI
             float nearest = float.MaxValue;
             float dotThreshold = (float)Math.Cos(coneAngle);
 
-            var pos = (LastCursorOverControl == null || !LastCursorOverControl.DisplayRectangle.Intersects(Cursor.Position)) ? Cursor.Position : LastCursorOverControl.DisplayRectangle.GetPointOnRectClosestToRay(Cursor.Position, direction);
+            var pos = (LastCursorOverControl == null || !LastCursorOverControl.DisplayRectangle.Intersects(Cursor.Position)) ? Cursor.Position : LastCursorOverControl.DisplayRectangle.GetPointOnRectClosestToRay(Cursor.Position, direction, false);
 
             if (direction != Vector2.Zero)
             {
@@ -634,7 +634,7 @@ namespace CydeTia.GUI
 
             if (GameScreenManager.CanRecieveCursorInput(currentControl))
             {
-                if (currentControl.OwningScreen == null || currentControl.OwningScreen.TransitionState == TransitionState.On)
+                if (currentControl.OwningScreen == null || currentControl.OwningScreen.TransitionState == GameStateManagement.Enums.ScreenTransitionState.Active)
                 {
                     if (currentControl.AlphaMultiplier != 0 && currentControl.DisplayRectangle.Size.X > DPadXScaleThreshold && currentControl.DisplayRectangle.Size.Y > DPadYScaleThreshold)
                     {
@@ -962,7 +962,7 @@ namespace CydeTia.GUI
             return pixelRect;
         }
 
-        public static string RemoveInvalidGlyphs(string s)
+        public static string RemoveInvalidGlyphs(this string s)
         {
             var arr = s.ToCharArray();
             string final = "";

@@ -26,10 +26,10 @@ namespace CydeTia.GUI
             Standard = new UITheme(0.005f, 0.005f, 0.0125f, 0.5f, 0.01f, 0.2f, 0.0075f, 0.1f, 0.8f,
                 UIManager.BorderColor, UIManager.HightlightColor, UIManager.BorderColor, UIManager.HightlightColor,
                 UIManager.BackgroundColor,
-                new Color(UIManager.BorderColor.R, UIManager.BorderColor.G, UIManager.BorderColor.B, 175),
+                new Color(UIManager.BorderColor.R, UIManager.BorderColor.G, UIManager.BorderColor.B, (byte)175),
                 DrawUtil.Gold, DrawUtil.Gold,
-                new Color(UIManager.BorderColor.R, UIManager.BorderColor.G, UIManager.BorderColor.B, 60),
-                new Color(UIManager.HightlightColor.R, UIManager.HightlightColor.G, UIManager.HightlightColor.B, 60),
+                new Color(UIManager.BorderColor.R, UIManager.BorderColor.G, UIManager.BorderColor.B, (byte)60),
+                new Color(UIManager.HightlightColor.R, UIManager.HightlightColor.G, UIManager.HightlightColor.B, (byte)60),
                 "solid", "solid", "solid", "solid", "solid", "gradient", "arrows", "solid", "sliderKnob", "solid",
                 Fonts.Tahoma_24_Normal_Normal, Alignment.Center, UIManager.BorderColor, UIManager.HightlightColor,
                 0.1f, 0.1f, 0.0f, 0.0f);

@@ -494,7 +494,7 @@ namespace CydeTia.Graphics
 
             if (instanceCount > 0)
             {
-                BufferBindings[0] = meshBuffer;
+                BufferBindings[0] = new VertexBufferBinding(meshBuffer);
                 // Stream 1 advances once per instance and starts at the partition's offset. Stream
                 // 0 holds the shared mesh.
                 BufferBindings[1] = new VertexBufferBinding(Buffer, bufData.Position, 1);

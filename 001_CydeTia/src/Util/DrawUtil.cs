@@ -106,18 +106,18 @@ namespace CydeTia.Util
                             PlayerMessageTint = new Color(0, 255, 0, 255),
                             RunnerRed = new Color(255, 105, 96, 255),
                             BrightRunnerRed = new Color(255, 175, 170, 255),
-                            HalfTransparentRunnerRed = new Color(RunnerRed.R, RunnerRed.G, RunnerRed.B, 128);
+                            HalfTransparentRunnerRed = new Color(RunnerRed.R, RunnerRed.G, RunnerRed.B, (byte)128);
 
-        public static Color TransparentRunnerRed = new Color(RunnerRed.R, RunnerRed.G, RunnerRed.B, 0),
-                            TransparentBrightRunnerRed = new Color(BrightRunnerRed.R, BrightRunnerRed.G, BrightRunnerRed.B, 0),
+        public static Color TransparentRunnerRed = new Color(RunnerRed.R, RunnerRed.G, RunnerRed.B, (byte)0),
+                            TransparentBrightRunnerRed = new Color(BrightRunnerRed.R, BrightRunnerRed.G, BrightRunnerRed.B, (byte)0),
                             CIRBlue = new Color(70, 155, 250, 255),
                             BrightCIRBlue = new Color(190, 235, 255, 255),
-                            TransparentCIRBlue = new Color(CIRBlue.R, CIRBlue.G, CIRBlue.B, 0),
-                            TransparentBrightCIRBlue = new Color(BrightCIRBlue.R, BrightCIRBlue.G, BrightCIRBlue.B, 0),
+                            TransparentCIRBlue = new Color(CIRBlue.R, CIRBlue.G, CIRBlue.B, (byte)0),
+                            TransparentBrightCIRBlue = new Color(BrightCIRBlue.R, BrightCIRBlue.G, BrightCIRBlue.B, (byte)0),
                             FreeLancerOrange = new Color(235, 175, 90, 255),
                             BrightFreeLancerOrange = new Color(255, 190, 125, 255),
-                            TransparentFreeLancerOrange = new Color(FreeLancerOrange.R, FreeLancerOrange.G, FreeLancerOrange.B, 0),
-                            TransparentBrightFreeLancerOrange = new Color(BrightFreeLancerOrange.R, BrightFreeLancerOrange.G, BrightFreeLancerOrange.B, 0),
+                            TransparentFreeLancerOrange = new Color(FreeLancerOrange.R, FreeLancerOrange.G, FreeLancerOrange.B, (byte)0),
+                            TransparentBrightFreeLancerOrange = new Color(BrightFreeLancerOrange.R, BrightFreeLancerOrange.G, BrightFreeLancerOrange.B, (byte)0),
                             FreeLancerOwned = GetComplementeryColor(BrightFreeLancerOrange);
 
         public static Color BrightStartMin = new Color(240, 240, 240, 200),
@@ -285,7 +285,7 @@ namespace CydeTia.Util
             };
         }
 
-        public static Color MultiplyColors(Color colorA, Color colorB)
+        public static Color MultiplyColors(this Color colorA, Color colorB)
         {
             // Channels are multiplied as 0..1 values. For example 255 and 128 give about 0.502,
             // which maps back to 128.
@@ -436,7 +436,7 @@ namespace CydeTia.Util
             return v.X * 0.3f + v.Y * 0.59f + v.Z * 0.11f;
         }
 
-        public static Color SetAlpha(Color color, float alpha)
+        public static Color SetAlpha(this Color color, float alpha)
         {
             // Alpha is expected in 0..1 and is rounded to the nearest byte.
             return new Color((int)color.R, (int)color.G, (int)color.B, (int)(byte)(alpha * 255f + .5f));

@@ -78,6 +78,9 @@ namespace CydeTia.Util
         public const float PiOver12 = (float)(MathHelper.Pi / 12.0);
         public const float OneOver60 = 1.0f / 60.0f;
         public const float OneOver30 = 1.0f / 30.0f;
+        public const float OneOverTwo = 1.0f / 2.0f;
+        public const float OneOverFour = 1.0f / 4.0f;
+        public const float TwoPi = MathHelper.TwoPi;
         /// <summary>
         /// This is a sentinel position far outside any play area. It has the same magnitude as
         /// LargeNumber.
@@ -144,7 +147,7 @@ namespace CydeTia.Util
         /// min, and below 1 toward max: with power 2, a sample of 0.5 lerps at 0.25. It draws from
         /// the satellite manager's random source rather than the gameplay one.
         /// </summary>
-        public static float RandProceduralCreationFloat(float min, float max, float power)
+        public static float RandProceduralCreationFloat(float min, float max, float power = 1)
         {
             double power2 = Graphics.ThreeDimensional.Models.Satellites.SatelliteManager.Rand.NextDouble();
             power = (float)Math.Pow(power2, power);
@@ -154,7 +157,7 @@ namespace CydeTia.Util
         /// <summary>
         /// This is the same curve as RandProceduralCreationFloat, drawn from ClientManager.Rand.
         /// </summary>
-        public static float RandFloat(float min, float max, float power)
+        public static float RandFloat(float min, float max, float power = 1)
         {
             double power2 = Gameplay.ClientManager.Rand.NextDouble();
             power = (float)Math.Pow(power2, power);
@@ -2094,7 +2097,7 @@ namespace CydeTia.Util
             return oddNodes;
         }
 
-        public static Vector3 GenerateOrthonormalVectorFromDirection(Vector3 direction)
+        public static Vector3 GenerateOrthonormalVectorFromDirection(this Vector3 direction)
         {
             // This crosses with the axis the direction is least aligned with (Y when |Y| is
             // smallest) to avoid a near-zero result before normalising.
@@ -2184,7 +2187,7 @@ namespace CydeTia.Util
         /// The angle is negated so positive angles rotate clockwise in standard axes. This matches
         /// GetRotationFromDirection's atan2(-y, x) and the Z-down mapping of the game plane.
         /// </summary>
-        public static Vector2 RotateVector2(Vector2 vector, float angle)
+        public static Vector2 RotateVector2(this Vector2 vector, float angle)
         {
             float cos = (float)Math.Cos(angle);
             float sin = (float)Math.Sin(-angle);
@@ -2198,7 +2201,7 @@ namespace CydeTia.Util
         /// Here the caller supplies cos and sin directly, so the sign of sin decides the turn
         /// direction.
         /// </summary>
-        public static Vector2 RotateVector2(Vector2 vector, float cos, float sin)
+        public static Vector2 RotateVector2(this Vector2 vector, float cos, float sin)
         {
             Vector2 original = vector;
             vector.X = original.X * cos - original.Y * sin;
@@ -2225,7 +2228,7 @@ namespace CydeTia.Util
         /// <param name="dir"></param>
         /// <param name="pixelOffset"></param>
         /// <returns></returns>
-        public static Vector2 WorldSpaceOffsetEquivalentToTruePixelOffset(Vector2 dir, float pixelOffset)
+        public static Vector2 WorldSpaceOffsetEquivalentToTruePixelOffset(Vector2 dir, float pixelOffset = 1.0f)
         {
             // This is the ground distance that spans the full field of view at the camera's
             // height. It uses the full FieldOfView, unlike GetCameraGamePlaneIntersect which uses
@@ -3639,7 +3642,7 @@ namespace CydeTia.Util
             for (int i = 0; i < pathNodes.Count - 1; ++i)
             {
                 Graphics.ThreeDimensional.LineSystem.LineBatch.AddDoubleLine(pathNodes[i].Position, pathNodes[i + 1].Position,
-                                                                        width, duration, tint);
+                                                                        width, duration, tint, Graphics.ThreeDimensional.LineSystem.LineDataManager.Solid);
             }
         }
 
@@ -3852,7 +3855,7 @@ namespace CydeTia.Util
         /// This rounds half away from zero by adding plus or minus 0.5 before the truncating cast:
         /// 2.5 with multiple 1 gives 3, and -2.5 gives -3. Quotients beyond the int range overflow.
         /// </summary>
-        public static float RoundToNearestMultipleOf(float value, float multipleOf)
+        public static float RoundToNearestMultipleOf(this float value, float multipleOf)
         {
             return ((int)((value / multipleOf) + 0.5f * Math.Sign(value))) * multipleOf;
         }
@@ -4016,14 +4019,12 @@ namespace CydeTia.Util
         }
 
         /// <summary>
-        /// This rounds half up to an int and groups digits in threes from the right. Negative
-        /// inputs truncate toward zero after the +0.5, and the minus sign is grouped as a digit, so
-        /// -1000 comes out as "-,999" or similar.
+        /// This groups digits in threes from the right. The minus sign is grouped as a digit, so
+        /// -100 comes out as "-,100".
         /// </summary>
-        public static string AddCommasToNumber(float number)
+        public static string AddCommasToNumber(this int number)
         {
-            int rounded = (int)(number + 0.5f);
-            StringBuilder digits = new StringBuilder(rounded.ToString());
+            StringBuilder digits = new StringBuilder(number.ToString());
             StringBuilder result = new StringBuilder(digits.Length + (digits.Length - 1) / 3);
             while (digits.Length > 3)
             {
@@ -4071,7 +4072,7 @@ namespace CydeTia.Util
             return MathHelper.Lerp(min, max, lerpAmount);
         }
 
-        public static float LerpRand(float min, float max)
+        public static float LerpRand(this float min, float max)
         {
             return MathHelper.Lerp(min, max, Gameplay.ClientManager.Rand.NextFloat());
         }
@@ -4121,12 +4122,12 @@ namespace CydeTia.Util
             return str;
         }
 
-        public static Vector2 ToV2(Vector3 v3)
+        public static Vector2 ToV2(this Vector3 v3)
         {
             return new Vector2(v3.X, v3.Z);
         }
 
-        public static Vector3 ToV3(Vector2 v2)
+        public static Vector3 ToV3(this Vector2 v2)
         {
             return new Vector3(v2.X, 0.0f, v2.Y);
         }

@@ -14,7 +14,7 @@ namespace CydeTia.Util
         }
 
         //use whenever accuracy > performance
-        public static Vector2 AccurateNormalize(Vector2 v)
+        public static Vector2 AccurateNormalize(this Vector2 v)
         {
             float len = (float)Math.Sqrt(v.X * v.X + v.Y * v.Y);
             if (len > 0)

@@ -65,7 +65,7 @@ namespace CydeTia.GUI.Controls
         #region Constructors
 
         public UIBar(Alignment alignment, BlendType blend, string animation, Color tint, Color tintHighlight, 
-            float min, float max, float current, UIGameScreen owningScreen)
+            float min, float max, float current, UIGameScreen owningScreen = null)
         {
             Alignment = alignment;
             Blend = blend;
@@ -82,7 +82,7 @@ namespace CydeTia.GUI.Controls
 
             InitializeUIRectData(SpriteSheetManager.UISheet.Animations[animation]);
         }
-        public UIBar(Alignment alignment, BlendType blend, UITheme theme, float min, float max, float current, UIGameScreen owningScreen)
+        public UIBar(Alignment alignment, BlendType blend, UITheme theme, float min, float max, float current, UIGameScreen owningScreen = null)
             : this(alignment, blend, theme.Bar, theme.BorderTint, theme.BorderHighlight, min, max, current, owningScreen) { }
 
         #endregion

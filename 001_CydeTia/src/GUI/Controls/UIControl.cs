@@ -4,6 +4,7 @@ using CydeTia.Graphics;
 using CydeTia.Graphics.ThreeDimensional;
 using CydeTia.Graphics.ThreeDimensional.ParticleSystem.Particles;
 using CydeTia.GameStateManagement;
+using CydeTia.GameStateManagement.Enums;
 using CydeTia.GameStateManagement.Screens.UIScreens;
 using CydeTia.Gameplay;
 using CydeTia.Gameplay.EventSystem;
@@ -226,11 +227,11 @@ namespace CydeTia.GUI.Controls
             {
                   // Select and inspection fire only while the owning screen is fully active, so a
                   // press during a transition is ignored.
-                  if (UIController.Buttons.A.JustReleased == 1 && OwningScreen.TransitionState == TransitionState.Active)
+                  if (InputManager.UIController.Buttons.A.JustReleased == 1 && OwningScreen.TransitionState == ScreenTransitionState.Active)
                   {
                     OnSelect();
                   }
-                  if (UIController.Buttons.Y.JustReleased == 1 && OwningScreen.TransitionState == TransitionState.Active)
+                  if (InputManager.UIController.Buttons.Y.JustReleased == 1 && OwningScreen.TransitionState == ScreenTransitionState.Active)
                   {
                     OnInspection();
                   }

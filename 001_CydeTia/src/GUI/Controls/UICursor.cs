@@ -9,6 +9,7 @@ using CydeTia.Gameplay.Managers;
 using CydeTia.Util;
 using CydeTia.GUI;
 using CydeTia.GameStateManagement;
+using CydeTia.GameStateManagement.Enums;
 using CydeTia.Gameplay.Input;
 using CydeTia.GameStateManagement.Screens.UIScreens;
 
@@ -108,9 +109,9 @@ namespace CydeTia.GUI.Controls
 			ScrollIndicator = new UIGraphic(Alignment.Center, BlendType.Additive, "scrollIcon", centerTint, centerTint);
 			InfoIndicator = new UIGraphic(Alignment.Center, BlendType.Additive, "infoIcon", centerTint, centerTint);
 
-			ScrollTooltip = new UIShadowedLabel(BlendType.Alpha, UIThemes.Dialogue);
+			ScrollTooltip = new UIShadowedLabel(BlendType.Alpha, UIThemes.Dialogue, "");
 			ScrollTooltip.SetForegroundColor(DrawUtil.Gold);
-			InfoTooltip = new UIShadowedLabel(BlendType.Alpha, UIThemes.Dialogue);
+			InfoTooltip = new UIShadowedLabel(BlendType.Alpha, UIThemes.Dialogue, "");
 			InfoTooltip.SetForegroundColor(DrawUtil.Gold);
 		}
 
@@ -341,7 +342,7 @@ namespace CydeTia.GUI.Controls
 			}
 			// While a popup is fully active the cursor is confined to it. Otherwise it is kept
 			// just inside the main control, pulled in by Epsilon from each edge.
-			if (GameScreenManager.ActivePopUp == null || GameScreenManager.ActivePopUp.TransitionState != TransitionState.Active )
+			if (GameScreenManager.ActivePopUp == null || GameScreenManager.ActivePopUp.TransitionState != ScreenTransitionState.Active )
 			{
 				x = MathHelper.Clamp(x, UIManager.MainControl.DisplayRectangle.Left + MathUtil.Epsilon, UIManager.MainControl.DisplayRectangle.Right - MathUtil.Epsilon);
 				y = MathHelper.Clamp(y, UIManager.MainControl.DisplayRectangle.Bottom + MathUtil.Epsilon, UIManager.MainControl.DisplayRectangle.Top - MathUtil.Epsilon);

@@ -1,3 +1,4 @@
+using CydeTia.Gameplay;
 using CydeTia.Gameplay.Entities;
 using CydeTia.GameStateManagement;
 using CydeTia.GameStateManagement.Screens.UIScreens;
@@ -307,8 +308,8 @@ namespace CydeTia.GUI.Controls
 
       // Left trigger winds the model backward slower (0.15 per unit) than right trigger forward
       // (about 0.167).
-      Wireframe.CreationTime -= UIController.Triggers.Left * .15f;
-      Wireframe.CreationTime += UIController.Triggers.Right * (1.0f/6.0f);
+      Wireframe.CreationTime -= InputManager.UIController.Triggers.Left * .15f;
+      Wireframe.CreationTime += InputManager.UIController.Triggers.Right * (1.0f/6.0f);
 
       base.Update();
     }

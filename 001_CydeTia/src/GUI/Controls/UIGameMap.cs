@@ -18,6 +18,7 @@ using CydeTia.Gameplay.Missions;
 using CydeTia.Gameplay.Obstacles;
 using CydeTia.Gameplay.EventSystem;
 using CydeTia.Gameplay.Factions;
+using CydeTia.Util;
 
 namespace CydeTia.GUI.Controls {
     /// <summary>

@@ -19,7 +19,7 @@ namespace CydeTia.GUI.Controls
         protected float TextureSizeSlope;
         public bool FlipHorizontal;
 
-        public UIGraphic(Alignment alignment, BlendType blendType, string animation, Color tint, Color cursorOverTint, UIGameScreen owningScreen, bool flipHoriz = false)
+        public UIGraphic(Alignment alignment, BlendType blendType, string animation, Color tint, Color cursorOverTint, UIGameScreen owningScreen = null, bool flipHoriz = false)
         {
             this.Alignment = alignment;
             this.Blend = blendType;

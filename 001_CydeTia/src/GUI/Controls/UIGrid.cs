@@ -55,7 +55,7 @@ namespace CydeTia.GUI.Controls
 
 		#region Initialize / Load UI
 
-		public UIGrid(int numRows, int numColumns, UIGameScreen owningScreen)
+		public UIGrid(int numRows, int numColumns, UIGameScreen owningScreen = null)
 		{
 			OwningScreen = owningScreen;
 
@@ -88,7 +88,7 @@ namespace CydeTia.GUI.Controls
 			float centerBorderWidth, Color centerBorderTint, Color centerBorderTintCursorOver,
 			string borderAnimation, string borderCornerAnimation, string centerBorderAnimation, string intersectionAnimation,
 			string backgroundAnimation, Color backgroundColor,
-			UIGameScreen owningScreen, GridDefinition[] gridDefinitions)
+			UIGameScreen owningScreen, params GridDefinition[] gridDefinitions)
 		{
 			Blend = blendType;
 			BorderWidth = borderWidth;
@@ -161,7 +161,7 @@ namespace CydeTia.GUI.Controls
 				SpriteSheetManager.UISheet.Animations[backgroundAnimation], backgroundColor);
 		}
 		public UIGrid(
-			BlendType blendType, UITheme theme, int numRows, int numColumns, UIGameScreen owningScreen
+			BlendType blendType, UITheme theme, int numRows, int numColumns, UIGameScreen owningScreen = null
 			)
 			: this(blendType, theme.BorderWidth, theme.BorderTint, theme.BorderHighlight,
 			theme.CenterBorderWidth, theme.CenterBorderTint, theme.CenterBorderHighlight,

@@ -80,6 +80,7 @@ namespace CydeTia.GUI.Controls
                 new Color(128, 128, 128, 160),
                 new Color(128, 128, 128, 160),
                 0.0f,
+                1.0f,
                 1.0f);
 
             CooldownBack = new UIBar(
@@ -89,6 +90,7 @@ namespace CydeTia.GUI.Controls
                 cooldownTint,
                 cooldownTint,
                 0.0f,
+                1.0f,
                 1.0f);
             CooldownBar = new UIBar(
                 Alignment,
@@ -97,6 +99,7 @@ namespace CydeTia.GUI.Controls
                 cooldownTint,
                 cooldownTint,
                 0.0f,
+                1.0f,
                 1.0f);
         }
 

@@ -38,7 +38,7 @@ namespace CydeTia.GUI.Controls {
 
         #region Initialization
         public string Text;
-        public UILabel(Alignment alignment, BlendType blendType, UIFont font, Color tint, Color cursorOverTint, string text, bool isFontVertical, UIGameScreen owningScreen) {
+        public UILabel(Alignment alignment, BlendType blendType, UIFont font, Color tint, Color cursorOverTint, string text, bool isFontVertical = false, UIGameScreen owningScreen = null) {
             this.Alignment = alignment;
             this.Blend = blendType;
             this.IsFontVertical = isFontVertical;
@@ -53,7 +53,7 @@ namespace CydeTia.GUI.Controls {
             this.XMarginRatio = xMarginRatio;
             this.YMarginRatio = yMarginRatio;
         }
-        public UILabel(BlendType blendType, UITheme theme, string text, bool isFontVertical, UIGameScreen owningScreen) : this(theme.Alignment, blendType, theme.Font, theme.TextTint, theme.TextHighlight, text, isFontVertical, theme.LabelXMargin, theme.LabelYMargin, owningScreen) { }
+        public UILabel(BlendType blendType, UITheme theme, string text, bool isFontVertical = false, UIGameScreen owningScreen = null) : this(theme.Alignment, blendType, theme.Font, theme.TextTint, theme.TextHighlight, text, isFontVertical, theme.LabelXMargin, theme.LabelYMargin, owningScreen) { }
         public UILabel(string text, UIGameScreen owningScreen = null) :this(BlendType.Alpha, UIThemes.Standard, text, false, owningScreen) {}
 
         /// <summary>

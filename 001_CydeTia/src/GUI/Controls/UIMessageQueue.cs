@@ -72,7 +72,7 @@ namespace CydeTia.GUI.Controls
             float BarBorderWidth = UIThemes.Standard.BorderWidth * 0.6666f;
             var BarBorderColor = new Color(75, 75, 75);
             BarBorder = new UIGrid(BlendType.Alpha, BarBorderWidth, BarBorderColor, BarBorderColor, BarBorderWidth, BarBorderColor, BarBorderColor,
-                "solid", "solid", "solid", "solid", "solid", new Color(0, 0, 0, 100), null);
+                "solid", "solid", "solid", "solid", "solid", new Color(0, 0, 0, 100), null, 1, 1);
             Bar = new UIBar(Alignment.Left, BlendType.Alpha, "solid", Tint, Tint, 0, 1, 1, null);
             BarBorder.SetUIControls(Bar);
             BarBorder.Hide();

@@ -29,7 +29,7 @@ namespace CydeTia.GUI.Controls
 
 
         public UIShadowedLabel(Alignment alignment, BlendType blendType, UIFont font, Color tint, Color cursorOverTint,
-                               string text, bool isFontVertical, UIGameScreen owningScreen)
+                               string text, bool isFontVertical = false, UIGameScreen owningScreen = null)
         {
             OwningScreen = owningScreen;
 
@@ -63,7 +63,7 @@ namespace CydeTia.GUI.Controls
                     Label
                 };
         }
-        public UIShadowedLabel(BlendType blendType, UITheme theme, string text, bool isFontVertical, UIGameScreen owningScreen)
+        public UIShadowedLabel(BlendType blendType, UITheme theme, string text, bool isFontVertical = false, UIGameScreen owningScreen = null)
             : this(theme.Alignment,
                    blendType,
                    theme.Font,

@@ -1,6 +1,7 @@
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;
 using CydeTia.Gameplay;
+using CydeTia.Graphics.ThreeDimensional.ParticleSystem.Particles;
 
 namespace CydeTia.GUI.Controls
 {
@@ -23,7 +24,7 @@ namespace CydeTia.GUI.Controls
             {
                 // BlendState is chosen on every draw, since other controls may change the shared
                 // device.
-                ClientManager.Device.BlendState = Blend == BlendMode.AlphaBlend ? BlendState.NonPremultiplied : BlendState.Additive;
+                ClientManager.Device.BlendState = Blend == BlendType.Alpha ? BlendState.NonPremultiplied : BlendState.Additive;
                 ClientManager.Device.DepthStencilState = DepthStencilState.None;
                 ClientManager.Device.RasterizerState = RasterizerState.CullNone;
 

@@ -56,7 +56,7 @@ namespace CydeTia.GUI.Controls
             UIRectData[0].Length = ScreenRadii.X * 2.0f;
             // Height is taken from the negated Y radius so it comes out positive.
             UIRectData[0].Height = -ScreenRadii.Y * 2.0f;
-            UIRectData[0].Tint = new Color(255, 255, 255, RingAlpha);
+            UIRectData[0].Tint = new Color(255, 255, 255, (int)RingAlpha);
             UIRectData[0].ULength = 1.0f;
             UIRectData[0].UOffset = 0.0f;
             UIRectData[0].TexCoordLoc = animationData.Locations[0];

@@ -2308,7 +2308,7 @@ namespace CydeTia.Gameplay.Entities
 
         public void WriteCreationPacket(BinaryWriter writer)
         {
-            writer.Write((byte)NetMessageType.EntityCreation);
+            writer.Write((byte)PacketType.EntityCreation);
             NetManager.PrefixPacketSizeToWriterDynamic(() => { WriteCreationPacketWithoutHeader(writer); }, writer as PacketWriter);
         }
 
@@ -2316,7 +2316,7 @@ namespace CydeTia.Gameplay.Entities
         {
             if (NetManager.ShouldWritePackets == 1)
             {
-                writer.Write((byte)NetMessageType.PlayerDeath);
+                writer.Write((byte)PacketType.EntityDeath);
                 writer.Write(LastHitterUID);
                 writer.Write(UID);
             }
@@ -2326,7 +2326,7 @@ namespace CydeTia.Gameplay.Entities
         {
             if (NetManager.ShouldWritePackets == 1)
             {
-                NetManager.Writer.Write((byte)NetMessageType.PlayerSpawn);
+                NetManager.Writer.Write((byte)PacketType.EntitySpawn);
                 NetManager.Writer.Write(UID);
                 NetManager.Writer.Write(new Vector2(SimulationState.Position.X, SimulationState.Position.Z));
                 NetManager.Writer.Write((byte)Faction.Type);
@@ -3071,7 +3071,7 @@ namespace CydeTia.Gameplay.Entities
             KillActiveEntities(); //for removal
             if (calledLocally && NetManager.ShouldWritePackets == 1)
             {
-                writer.Write((byte)NetMessageType.EntityRemoval);
+                writer.Write((byte)PacketType.EntityRemoval);
                 writer.Write(UID);
             }
 

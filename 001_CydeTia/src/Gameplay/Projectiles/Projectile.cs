@@ -468,7 +468,7 @@ namespace CydeTia.Gameplay.Projectiles
                 {
                     // Collisions are collected only when no hit data was set before, for example
                     // by OnHit.
-                    ClientManager.GetProjectileCollisions(this);
+                    ClientManager.GetProjectileCollisions(this, 0);
                 }
 
                 // A hit packet is sent when something was hit, or when the death position must be
@@ -617,7 +617,7 @@ namespace CydeTia.Gameplay.Projectiles
             {
                 if (NetManager.ShouldWritePackets == 1)
                 {
-                    NetManager.Writer.Write(NetworkCode.HitInfo);
+                    NetManager.Writer.Write((byte)PacketType.ProjectileHit);
                     NetManager.Writer.Write(OwnerUID);
                     NetManager.Writer.Write(ID);
 
@@ -647,7 +647,7 @@ namespace CydeTia.Gameplay.Projectiles
             {
                 if (NetManager.ShouldWritePackets == 1 && ClientManager.EByID[OwnerUID].IsLocal == 1)
                 {
-                    NetManager.Writer.Write(NetworkCode.ProjectileUpdate);
+                    NetManager.Writer.Write((byte)PacketType.ProjectileUpdate);
                     NetManager.Writer.Write(OwnerUID);
                     NetManager.Writer.Write(ID);
                     NetManager.PrefixPacketSizeToWriterDynamic(WriteUniqueUpdatePacket, NetManager.Writer);
@@ -706,7 +706,7 @@ namespace CydeTia.Gameplay.Projectiles
             {
                 if (NetManager.ShouldWritePackets == 1)
                 {
-                    NetManager.Writer.Write(NetworkCode.ProjectileKill);
+                    NetManager.Writer.Write((byte)PacketType.ProjectileKill);
                     NetManager.Writer.Write(OwnerUID);
                     NetManager.Writer.Write(ID);
                     // A flag says whether a position follows, so the reader knows how much to
@@ -777,7 +777,7 @@ namespace CydeTia.Gameplay.Projectiles
                         // periods, so the request and its reply can both arrive before death.
                         if(LifetimeRemaining > NetManager.DurationThreshold + NetManager.DurationThreshold)
                         {
-                            NetManager.Writer.Write(NetworkCode.TryToSynch);
+                            NetManager.Writer.Write((byte)PacketType.ProjectileSynchReq);
                             NetManager.Writer.Write(OwnerUID);
                             NetManager.Writer.Write(ID);
                         }                        
@@ -798,7 +798,7 @@ namespace CydeTia.Gameplay.Projectiles
             {
                 if (NetManager.ShouldWritePackets == 1&& LifetimeRemaining > NetManager.DurationThreshold)
                 {
-                    NetManager.Writer.Write(NetworkCode.DoSynch);
+                    NetManager.Writer.Write((byte)PacketType.ProjectileSynch);
                     NetManager.Writer.Write(OwnerUID); 
                     NetManager.Writer.Write(ID);
 

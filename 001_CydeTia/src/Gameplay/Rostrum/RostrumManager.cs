@@ -750,7 +750,7 @@ namespace CydeTia.Gameplay.Rostrum
 					BreakOutPaddleField.DurationLeft = 0;
 				}
 
-				Triggers.TReg.Ping(TR_BreakOutPaddleHit, CurrentPaddleHits);
+				EventSystem.Triggers.TReg.Ping(TR_BreakOutPaddleHit, CurrentPaddleHits);
 			}
 
 			// The local ship dies on touching any charged entity.
@@ -808,7 +808,7 @@ namespace CydeTia.Gameplay.Rostrum
 				PostProcessManager.PlayTeleportFlash(.5f);
 				BreakOutCombo++;
 
-				Triggers.TReg.Ping(TR_BreakOutCombo, BreakOutCombo);
+				EventSystem.Triggers.TReg.Ping(TR_BreakOutCombo, BreakOutCombo);
 			}
 		}
 
@@ -823,7 +823,7 @@ namespace CydeTia.Gameplay.Rostrum
 					entity.Kill(false);
 					PostProcessManager.PlayTeleportFlash(.5f);
 					BreakOutBarrierKills++;
-					Triggers.TReg.Ping(TR_BreakOutBackBarrierKill, BreakOutBarrierKills);
+					EventSystem.Triggers.TReg.Ping(TR_BreakOutBackBarrierKill, BreakOutBarrierKills);
 				}
 				else
 				{
@@ -836,7 +836,7 @@ namespace CydeTia.Gameplay.Rostrum
 					}
 
 					CurrentBackBarrierHits++;
-					Triggers.TReg.Ping(TR_BreakOutBackBarrierHit, CurrentBackBarrierHits);
+					EventSystem.Triggers.TReg.Ping(TR_BreakOutBackBarrierHit, CurrentBackBarrierHits);
 
 
 					// The tint goes from green to red by hit ratio. For example, 2 of 4 hits is
@@ -1094,7 +1094,7 @@ namespace CydeTia.Gameplay.Rostrum
 				BuffManager.RostrumSurgeCharge.Apply(hitEnt.UID, hitEnt.UID, float.MaxValue, 0, 0);
 				BuffManager.F_VeryLight.Apply(hitEnt.UID, hitEnt.UID, 1, 0, 0);
 				BuffManager.F_VeryLight.Apply(entity.UID, entity.UID, 1, 0, 0);
-				Triggers.TReg.Ping("ParticleCollide", 1);
+				EventSystem.Triggers.TReg.Ping("ParticleCollide", 1);
 			}
 			else if (entity.Statistics.Charge.Max == 0
 				&& hitEnt != null && hitEnt.IsWObject && ((WObject)hitEnt).Data.ID == WObjectData.R_SurgeParticle.ID
@@ -1104,7 +1104,7 @@ namespace CydeTia.Gameplay.Rostrum
 				BuffManager.RostrumSurgeCharge.Apply(entity.UID, entity.UID, float.MaxValue, 0, 0);
 				BuffManager.F_VeryLight.Apply(entity.UID, entity.UID, 1, 0, 0);
 				BuffManager.F_VeryLight.Apply(hitEnt.UID, hitEnt.UID, 1, 0, 0);
-				Triggers.TReg.Ping("ParticleCollide", 1);
+				EventSystem.Triggers.TReg.Ping("ParticleCollide", 1);
 			}
 
 
@@ -1113,7 +1113,7 @@ namespace CydeTia.Gameplay.Rostrum
 			if (obstacle.Target != BreakOutPaddleField && obstacle.Target.GetUID() == 0 && entity.IsWObject && ((WObject)entity).Data.ID == WObjectData.R_SurgeParticle.ID)
 			{
 				entity.Kill(false);
-				Triggers.TReg.Ping("ParticlePassed", 1);
+				EventSystem.Triggers.TReg.Ping("ParticlePassed", 1);
 			}
 		}
 

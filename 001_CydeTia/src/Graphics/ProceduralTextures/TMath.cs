@@ -18,7 +18,7 @@ namespace CydeTia.Graphics.ProceduralTextures
     /// </summary>
     public static class TMath
     {
-        public static Texture2D Add(Texture2D source, Texture2D variable)
+        public static Texture2D Add(this Texture2D source, Texture2D variable)
         {
             // Technique names are looked up by string and must match the names in the effect.
             EffectManager.Math.CurrentTechnique = EffectManager.Math.Techniques["Add"];

@@ -18,12 +18,12 @@ namespace CydeTia.Util.SmartParams
             Type = ParamDeltaType.Ease;
         }
 
-        public PD_Ease(float startValue, float endValue, float inTime, float holdTime, float outTime, ParamDelta chainDelta = null, CydeTia.Gameplay.EventSystem.BoolDelegate holdDelegate = null, bool EGT = true, float easeDistanceDelta = DefaultEaseDistanceDelta)
-            : base(startValue, endValue, inTime, holdTime, outTime, chainDelta, holdDelegate, EGT)
+        public PD_Ease(float startValue, float endValue, float inTime, float holdTime, float outTime, ParamDelta chainDelta = null, CydeTia.Gameplay.EventSystem.BoolDelegate holdDelegate = null, bool egt = true, float easeFactor = DefaultEaseDistanceDelta)
+            : base(startValue, endValue, inTime, holdTime, outTime, chainDelta, holdDelegate, egt)
         {
             Type = ParamDeltaType.Ease;
 
-            EaseDistanceDelta = easeDistanceDelta;
+            EaseDistanceDelta = easeFactor;
 
             Initialize();
         }

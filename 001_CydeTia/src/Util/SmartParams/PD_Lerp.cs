@@ -13,7 +13,7 @@ namespace CydeTia.Util.SmartParams
         {
             this.Type = ParamDeltaType.Lerp;
         }
-        public PD_Lerp(float startValue, float endValue, float inTime, float holdTime, float outTime, ParamDelta chainDelta = null, BoolDelegate holdDelegate = null, bool EGT = true) : base(startValue, endValue, inTime, holdTime, outTime, chainDelta, holdDelegate, EGT)
+        public PD_Lerp(float startValue, float endValue, float inTime, float holdTime, float outTime, ParamDelta chainDelta = null, BoolDelegate holdDelegate = null, bool egt = true) : base(startValue, endValue, inTime, holdTime, outTime, chainDelta, holdDelegate, egt)
         {
             this.Type = ParamDeltaType.Lerp;
         }

@@ -11,8 +11,8 @@ namespace CydeTia.Util.SmartParams
             Type = ParamDeltaType.Spline;
         }
 
-        public PD_Spline(float startValue, float endValue, float inTime, float holdTime, float outTime, ParamDelta chainDelta = null, BoolDelegate holdDelegate = null, bool EGT = true)
-            : base(startValue, endValue, inTime, holdTime, outTime, chainDelta, holdDelegate, EGT)
+        public PD_Spline(float startValue, float endValue, float inTime, float holdTime, float outTime, ParamDelta chainDelta = null, BoolDelegate holdDelegate = null, bool egt = true)
+            : base(startValue, endValue, inTime, holdTime, outTime, chainDelta, holdDelegate, egt)
         {
             Type = ParamDeltaType.Spline;
         }

@@ -23,8 +23,8 @@ namespace CydeTia.Util.SmartParams
 
         public PD_Wave(float startValue, float endValue, float lifetime, float intervals, 
             float shiftRatio, float phase, 
-            ParamDelta chainDelta = null, BoolDelegate holdDelegate = null, bool EGT = true)
-            : base(startValue, endValue, lifetime, 0, 0, chainDelta, holdDelegate, EGT)
+            ParamDelta chainDelta = null, BoolDelegate holdDelegate = null, bool egt = true)
+            : base(startValue, endValue, lifetime, 0, 0, chainDelta, holdDelegate, egt)
         {
             Period = intervals * MathHelper.Pi;
             ShiftRatio = shiftRatio;

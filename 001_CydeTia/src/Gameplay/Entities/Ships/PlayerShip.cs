@@ -370,7 +370,7 @@ namespace CydeTia.Gameplay.Entities.Ships
 
             // Angle still to be covered while the current angular velocity eases out. Predicting
             // the heading from it keeps the ship from overshooting the requested direction.
-            float ang = Math.Sign(SimulationState.AngularVelocityRatio) * MathUtil.CalculateDistanceForEaseToCompleteInGivenTime2(AngularVelocityRatioEaseSpeed, SimulationState.AngularVelocityRatio);
+            float ang = Math.Sign(SimulationState.AngularVelocityRatio) * MathUtil.CalculateDistanceForEaseToCompleteInGivenTime2(AngularVelocityRatioEaseSpeed, SimulationState.AngularVelocityRatio, MathUtil.Epsilon);
             ang *= maxAngRad;
 
             Vector2 predict = MathUtil.RotateVector2(SimulationState.FaceDirection, -ang * 2f);
@@ -717,7 +717,7 @@ namespace CydeTia.Gameplay.Entities.Ships
             Vector2 interceptOffset = new Vector2();
             // Distance is measured to the predicted intercept point at this ship's top speed, not
             // to the current position.
-            interceptOffset = MathUtil.GetInterceptOffset(GetTopSpeed() + MathUtil.Epsilon, Position2D, target.Position2D, target.Velocity2D);
+            interceptOffset = MathUtil.GetInterceptOffset(GetTopSpeed() + MathUtil.Epsilon, Position2D, target.Position2D, target.Velocity2D, 180.0f);
 
             Vector2 disp = new Vector2();
             disp.X = target.Position2D.X + interceptOffset.X - Position2D.X;

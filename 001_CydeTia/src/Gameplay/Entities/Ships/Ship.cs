@@ -13,6 +13,7 @@ using Microsoft.Xna.Framework.Graphics.PackedVector;
 
 using CydeTia.Audio;
 using CydeTia.Util;
+using CydeTia.Util.DataStructures;
 using CydeTia.Interfaces;
 using CydeTia.Gameplay.Items.Equip;
 using CydeTia.Gameplay.EventSystem;
@@ -48,6 +49,10 @@ namespace CydeTia.Gameplay.Entities.Ships
     public abstract class Ship : Entity
     {
         public const float MinTimeBetweenNewMovementSound = 0.2f;
+        /// <summary>
+        /// The frame rate that per-frame speeds are tuned for.
+        /// </summary>
+        public const float IdealOperatingFramerate = 60f;
         protected const float AfterburnerShutdownTime = 2f;
         
         #region Public Members
@@ -803,7 +808,7 @@ namespace CydeTia.Gameplay.Entities.Ships
 
                 if (IsLocal == 1 && NetManager.ShouldWritePackets == 1)
                 {
-                    NetManager.Writer.Write((byte)PSType.Overload);
+                    NetManager.Writer.Write((byte)PacketType.Overload);
                     NetManager.Writer.Write(UID);
                 }
             }
@@ -843,7 +848,7 @@ namespace CydeTia.Gameplay.Entities.Ships
 
                 if (IsLocal == 1 && NetManager.ShouldWritePackets == 1)
                 {
-                    NetManager.Writer.Write((byte)PSType.Overheat);
+                    NetManager.Writer.Write((byte)PacketType.Overheat);
                     NetManager.Writer.Write(UID);
                 }
 
@@ -1008,20 +1013,20 @@ namespace CydeTia.Gameplay.Entities.Ships
             bool uniqueEquipped = false;
             bool componentEquipped = false;
 
-            IntIncrement indexIncr;
-            IntBool continuePredicate;
+            InstanceOut<int, int> indexIncr;
+            InstanceBool<int> continuePredicate;
             int startIndex;
             if (ClientManager.Rand.NextDouble() > 0.5)
             {
                 startIndex = 0;
-                indexIncr = new IntIncrement((int i) => { return i + 1; });
-                continuePredicate = new IntBool((int x) => { return x < Hull.EquipNodes.Length; });
+                indexIncr = new InstanceOut<int, int>((int i) => { return i + 1; });
+                continuePredicate = new InstanceBool<int>((int x) => { return x < Hull.EquipNodes.Length; });
             }
             else
             {
                 startIndex = Hull.EquipNodes.Length - 1;
-                indexIncr = new IntIncrement((int i) => { return i - 1; });
-                continuePredicate = new IntBool((int x) => { return x >= 0; });
+                indexIncr = new InstanceOut<int, int>((int i) => { return i - 1; });
+                continuePredicate = new InstanceBool<int>((int x) => { return x >= 0; });
             }
             #endregion
 

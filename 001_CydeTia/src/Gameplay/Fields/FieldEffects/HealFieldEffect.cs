@@ -32,7 +32,7 @@ namespace CydeTia.Gameplay.Fields.FieldEffects
 				// Heals only entities inside the circle, and only when the amount is positive.
 				if (circle.Intersected == 1 && Heal > 0f)
 				{
-					entity.Heal(ClientManager.EByID[OwnerUID].Abilities[AbilityID], Heal, OwnerUID, can_die: true, doMedia: true);
+					entity.Heal(ClientManager.EByID[OwnerUID].Abilities[AbilityID], Heal, OwnerUID, true, true);
 				}
 			}
 		}

@@ -94,18 +94,18 @@ namespace CydeTia.Gameplay.Items.Stat
             //Flags should be set regardless of whether regen is positive or negative.
             if (Current > _AbsoluteMax)
             {
-                ReachedMax = (int)IntBool.True;
+                ReachedMax = 1;
                 Current = _AbsoluteMax;
             }
             else if (Current < Min)
             {
-                ReachedMin = (int)IntBool.True;
+                ReachedMin = 1;
                 Current = Min;
             }
             else
             {
-                ReachedMin = (int)IntBool.False;
-                ReachedMax = (int)IntBool.False;
+                ReachedMin = 0;
+                ReachedMax = 0;
             }
             #endregion
 

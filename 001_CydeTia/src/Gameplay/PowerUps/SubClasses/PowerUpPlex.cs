@@ -22,7 +22,7 @@ namespace CydeTia.Gameplay.PowerUps.SubClasses
     public class PowerUpPlex : PowerUp
     {
         public const string AnimationName = "PowerUpPlex";
-        static readonly float AScale = (PowerUpPlex.AnimationMaxScale + 0.25f) * 0.5f;
+        static readonly float AScale = (AnimSpriteScale + 0.25f) * 0.5f;
         /// <summary>
         /// Weighted table: duplicate entries set odds; 5 of 15 give rank 1 and 1 of 15 gives rank
         /// 5.

@@ -44,8 +44,8 @@ namespace CydeTia.Gameplay.Projectiles.Homing
             // The hue is random from 0 to 360, with saturation 0.35 and value 1, which gives a
             // light pastel colour that differs per shot.
             TintColor = new Color(DrawUtil.HSVToRGB(new Vector3(ClientManager.Rand.NextFloat() * 360f, 0.35f, 1f)));
-            HitsFriendly = GBL.False;
-            HitsEnemy = GBL.True;
+            HitsFriendly = 0;
+            HitsEnemy = 1;
 
             //Physics data
             Mass = float.MaxValue; //Cannot be pushed by other bodies

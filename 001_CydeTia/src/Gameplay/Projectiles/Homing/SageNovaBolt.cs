@@ -53,8 +53,8 @@ namespace CydeTia.Gameplay.Projectiles.Homing
             TintColor = ClientManager.EByID[OwnerUID].Faction.BrightTint;
 
             //Only hits enemy entities
-            HitsFriendly = GBL.False;
-            HitsEnemy = GBL.True;
+            HitsFriendly = 0;
+            HitsEnemy = 1;
 
             //Angular velocity
             AngularVelocity = 0.4f;
@@ -88,7 +88,7 @@ namespace CydeTia.Gameplay.Projectiles.Homing
         public override int Update(float timeSmooth, bool isPredictionUpdate = false)
         {
             //Resync target every interval (Mostly so projectiles can avoid invalid targets)
-            if (ClientManager.EByID[OwnerUID].IsLocal == GBL.True)
+            if (ClientManager.EByID[OwnerUID].IsLocal == 1)
             {
                 // Only the local owner chooses a target, so all clients follow one choice that
                 // arrives through the update packet.

@@ -70,7 +70,7 @@ namespace CydeTia.Gameplay.Projectiles.Mines
             this.TintColor.A = (byte)(this.Model.EmissiveTint.W * 255f);
 			// A hotter canister gets a brighter trail and a smaller last argument: 4 at zero glow,
 			// 2.5 at full glow.
-			ParticleCreator.AddAttachedTempEmitter(EmitterManager.F_ShipBreaks_Generic, this.Lifetime, TempEmitterDataManager.Friction, new Color(255, 255, 255, (byte)(80 * this.Model.EmissiveTint.W)), this, this.Scale, 4f - this.Model.EmissiveTint.W * 1.5f);
+			ParticleCreator.AddAttachedTempEmitter(EmitterManager.F_ShipBreaks_Generic, this.Lifetime, TempEmitterDataManager.Friction, new Color(255, 255, 255, (int)(byte)(80 * this.Model.EmissiveTint.W)), this, this.Scale, 4f - this.Model.EmissiveTint.W * 1.5f);
         }
 
         public HeatCanister(ushort ownerUID, ref Vector2 position, ref Vector2 direction, ProjectileAbility ability, float friction, Vector2 initialVelocity, float heat)
@@ -81,7 +81,7 @@ namespace CydeTia.Gameplay.Projectiles.Mines
             this.Heat = heat;
             this.Model.EmissiveTint *= (heat / ClientManager.EByID[OwnerUID].Statistics.Heat.AbsoluteMax);
             this.TintColor.A = (byte)(this.Model.EmissiveTint.W * 255f);
-			ParticleCreator.AddAttachedTempEmitter(EmitterManager.F_ShipBreaks_Generic, this.Lifetime, TempEmitterDataManager.Friction, new Color(255, 255, 255, (byte)(80 * this.Model.EmissiveTint.W)), this, this.Scale, 4f - this.Model.EmissiveTint.W * 1.5f);
+			ParticleCreator.AddAttachedTempEmitter(EmitterManager.F_ShipBreaks_Generic, this.Lifetime, TempEmitterDataManager.Friction, new Color(255, 255, 255, (int)(byte)(80 * this.Model.EmissiveTint.W)), this, this.Scale, 4f - this.Model.EmissiveTint.W * 1.5f);
         }
 
         public HeatCanister(ushort ownerUID, ref Vector3 position, ref Vector2 direction, ProjectileAbility ability, float friction, Vector2 initialVelocity, float heat)
@@ -92,7 +92,7 @@ namespace CydeTia.Gameplay.Projectiles.Mines
             this.Heat = heat;
             this.Model.EmissiveTint *= (heat / ClientManager.EByID[OwnerUID].Statistics.Heat.AbsoluteMax);
             this.TintColor.A = (byte)(this.Model.EmissiveTint.W * 255f);
-			ParticleCreator.AddAttachedTempEmitter(EmitterManager.F_ShipBreaks_Generic, this.Lifetime, TempEmitterDataManager.Friction, new Color(255, 255, 255, (byte)(80 * this.Model.EmissiveTint.W)), this, this.Scale, 4f - this.Model.EmissiveTint.W * 1.5f);
+			ParticleCreator.AddAttachedTempEmitter(EmitterManager.F_ShipBreaks_Generic, this.Lifetime, TempEmitterDataManager.Friction, new Color(255, 255, 255, (int)(byte)(80 * this.Model.EmissiveTint.W)), this, this.Scale, 4f - this.Model.EmissiveTint.W * 1.5f);
         }
 
         #endregion
@@ -127,7 +127,7 @@ namespace CydeTia.Gameplay.Projectiles.Mines
                 this.Model.AlphaStart = 0f;
                 AudioManager.PlaySound3D(SBType.Ability, "heatCanisterHit", ref this.Position, 1f);
 
-                ParticleCreator.Burst(this.Position, Vector2.Zero, BurstDataManager.E_HeatWave , new Color(255, 255, 255, this.TintColor.A),
+                ParticleCreator.Burst(this.Position, Vector2.Zero, BurstDataManager.E_HeatWave , new Color(255, 255, 255, (int)this.TintColor.A),
                     (float)this.ImpactRadius, 1f, 0, UpdatePacketLifetimeRemainingCutOff, false);
 
 

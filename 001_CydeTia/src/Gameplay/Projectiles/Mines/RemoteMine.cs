@@ -72,7 +72,7 @@ namespace CydeTia.Gameplay.Projectiles.Mines {
             ParticleCreator.Burst(Position, Vector2.Zero, BurstDataManager.E_DistortImplodeRing, Color.White, ImpactRadius * 1.075f, 1, 0, 0.5f, false);
             ParticleCreator.Burst(Position, Vector2.Zero, BurstDataManager.E_SparkImplode, c, ImpactRadius * .09f, 1, 1, 0.5f);
             // One node at the blast point anchors all flash sprites, sized to the impact radius.
-            IANode headNode = ClientManager.AddIANode(Position, Vector2.Zero, Vector2.Zero, ImpactRadius);
+            IANode headNode = ClientManager.AddIANode(Position, Vector2.Zero, Vector2.Zero, ImpactRadius, 1f);
             ClientManager.AddAnimatedSprite("sageCircle", AnimationType.None, BlendType.Additive, c, byte.MaxValue, ref TDManager.Identity, 0, ref TDManager.AlphaZeroQuickRotate, 1, 0, 1, 1, 0, 0, 0, 0, 0, headNode);
             ClientManager.AddAnimatedSprite("lensStreakDiag", AnimationType.None, BlendType.Additive, c, byte.MaxValue, ref TDManager.Identity, 0, ref TDManager.AlphaZeroQuickRotate, 1, 0, 1, 1, 0, 0, 0, 0, 0, headNode);
             ClientManager.AddAnimatedSprite("lensStreakDiag", AnimationType.None, BlendType.Additive, c, byte.MaxValue, ref TDManager.Identity, 0, ref TDManager.AlphaZeroNegQuickRotate, 1, 0, 1, 1, 0, 0, 0, 0, 0, headNode);

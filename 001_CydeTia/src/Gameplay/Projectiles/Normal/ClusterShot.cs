@@ -141,7 +141,7 @@ namespace CydeTia.Gameplay.Projectiles.Normal
             AudioManager.PlaySound3D(SBType.Explosion, FireClusterBomb.ExplosionCueNames[Index], ref Position, 1f);
 
             //Notify launching client to spawn cluster shots if this is the dummy
-            if (Index == 0 && ClientManager.EByID[OwnerUID].IsLocal == GBL.True)
+            if (Index == 0 && ClientManager.EByID[OwnerUID].IsLocal == 1)
                 (ClientManager.EByID[OwnerUID].Abilities[AbilityID] as FireClusterBomb).ProjectileDeath(this);
         }
         #endregion

@@ -10,6 +10,7 @@ namespace CydeTia.Gameplay.Projectiles.Normal {
 	using CydeTia.Interfaces;
 	using CydeTia.Util;
 	using CydeTia.Graphics.ThreeDimensional.VertexStreams;
+	using CydeTia.Gameplay.Factions;
 
 	public class Firework : Projectile {
 		/// <summary>

@@ -50,7 +50,7 @@ namespace CydeTia.Gameplay.Projectiles.Normal
 			HitsEnemy = 1;
 			Mass = 8f;
 			float time = 0f;
-			ClientManager.AddAttachedModel(this, SimpleModelManager.Grenade, TintColor, BlendType.Alpha, Lifetime, Scale, Scale, 1f, 1f, 1f, 1f, MathUtil.RandFloat((float)(-System.Math.PI) / 4f, (float)System.Math.PI / 4f), 0f, MathUtil.RandFloat((float)(-System.Math.PI) / 4f, (float)System.Math.PI / 4f), MathUtil.RandFloat(0.095f, 0.145f), 0f, MathUtil.RandFloat(0.095f, 0.145f), 0.5f, darkTint: false, time);
+			ClientManager.AddAttachedModel(this, SimpleModelManager.Grenade, TintColor, BlendType.Alpha, Lifetime, Scale, Scale, 1f, 1f, 1f, 1f, MathUtil.RandFloat((float)(-System.Math.PI) / 4f, (float)System.Math.PI / 4f), 0f, MathUtil.RandFloat((float)(-System.Math.PI) / 4f, (float)System.Math.PI / 4f), MathUtil.RandFloat(0.095f, 0.145f), 0f, MathUtil.RandFloat(0.095f, 0.145f), 0.5f, false, time);
 			VStreamBatch.AddEmitter(Lifetime, 0.35f, "smokeWispy", BlendType.Additive, this, TintColor, TintColor, 0f, VStreamData.Engine, 1f, 1f, 1f, StealthAlphaMultiplier, 0f, 0f, -1f, 1f, 0f, 0f, 1f, 1f, 1f);
 			ClientManager.AddAnimatedSprite("lensStreakDiag", AnimationType.Loop, BlendType.Additive, TintColor, byte.MaxValue, ref TDManager.AlphaRotationZero, 0.2f, ref TDManager.ScaleAlphaRotationZero, 0f, Lifetime, 3f, 3f, 0f, 0f, 0f, 0f, MathUtil.LerpExtrema(-0.15f, 0.15f, ClientManager.Rand.NextFloat(), 20f), this);
 			ClientManager.AddAnimatedSprite("lensStreakDiag", AnimationType.Loop, BlendType.Additive, TintColor, byte.MaxValue, ref TDManager.AlphaRotationZero, 0.2f, ref TDManager.ScaleAlphaRotationZero, 0f, Lifetime, 5f, 5f, 0f, 0f, 0f, 0f, MathUtil.LerpExtrema(-0.125f, 0.125f, ClientManager.Rand.NextFloat(), 12f), this);

@@ -56,7 +56,7 @@ namespace CydeTia.Gameplay.Projectiles.Normal
 			BlendMode = BlendType.Additive;
             var owner = ClientManager.EByID[OwnerUID];
             TintColor = owner.Faction.BrightTint;
-            HitsEnemy = HitFactions.None;
+            HitsEnemy = 0;
             AngularVelocity = -.35f;
             // Maximum mass keeps collisions from pushing the disc off its orbit.
             Mass = float.MaxValue;

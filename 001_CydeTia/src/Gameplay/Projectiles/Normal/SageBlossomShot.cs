@@ -75,7 +75,7 @@ namespace CydeTia.Gameplay.Projectiles.Normal
         public override int Update(float timeSmooth, bool isPredictionUpdate = false)
         {
             Vector2 oldVelocity = Vector2.Zero;
-            if (this.LifetimeRemaining > this.KillLifetimeRemaining)
+            if (this.LifetimeRemaining > KillLifetimeRemaining)
             {
                 float currentLifetime = (Lifetime - LifetimeRemaining);
                 float angle = this.Frequency * currentLifetime;
@@ -91,7 +91,7 @@ namespace CydeTia.Gameplay.Projectiles.Normal
                 sinComponent = MathUtil.RotateVector2(sinComponent, currentLifetime * 8);
                 // Forward drift is Speed per ideal frame, converted to per-second by the
                 // framerate.
-                sinComponent += this.FaceDirection * FireSageBlossom.Speed * currentLifetime * BaseShip.IdealOperatingFramerate;
+                sinComponent += this.FaceDirection * FireSageBlossom.Speed * currentLifetime * Ship.IdealOperatingFramerate;
                 Position += sinComponent;
                 // Velocity is derived from the positional change, so it is valid only while alive;
                 // otherwise it stays zero.

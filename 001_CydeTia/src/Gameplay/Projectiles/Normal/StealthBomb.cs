@@ -59,8 +59,8 @@ namespace CydeTia.Gameplay.Projectiles.Normal
             // follows scene lighting more gently than a linear scale would.
             DrawUtil.MultiplyColorIntensity(ref TintColor, (float)Math.Pow(SatelliteManager.SpriteLightIntensityValue, .5));
             // Never damages its own side and is spent on the first enemy it hits.
-            HitsFriendly = BulletHitsFriendly.Never;
-            HitsEnemy = BulletHitsEnemy.First;
+            HitsFriendly = 0;
+            HitsEnemy = 1;
 
             RotateToFaceDirection();
             AudioManager.PlaySmartSound3D(SBType.Loop, "stealthBombLoop", this, 1);

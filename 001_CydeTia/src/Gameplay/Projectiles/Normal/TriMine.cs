@@ -77,8 +77,8 @@ namespace CydeTia.Gameplay.Projectiles.Normal
         protected override void Initialize()
         {
             TintColor = Color.White;
-            HitsFriendly = HitFactions.None;
-            HitsEnemy = HitFactions.All;
+            HitsFriendly = 0;
+            HitsEnemy = 1;
 
             RotateToFaceDirection();
 
@@ -116,7 +116,7 @@ namespace CydeTia.Gameplay.Projectiles.Normal
             ParticleCreator.Burst(Position, Vector2.Zero, BurstDataManager.E_SparkImplode, ownerBrightTint, ImpactRadius * .09f, 1, 1, StealthAlphaMultiplier);
             
             // A still anchor node holds the death sprites in place once the mine is gone.
-            var dummy = ClientManager.AddIANode(Position, Vector2.Zero, Vector2.Zero, (float)ImpactRadius);
+            var dummy = ClientManager.AddIANode(Position, Vector2.Zero, Vector2.Zero, (float)ImpactRadius, 1f);
 
             ClientManager.AddAnimatedSprite("sageCircle", 0, BlendType.Additive, ownerBrightTint, 255, ref TDManager.Identity, 0, ref TDManager.AlphaZeroQuickRotate, 1f, 0f, 1f, 1f, 0f, 0f, 0f, 0f, 0f, dummy);
             ClientManager.AddAnimatedSprite("lensStreakDiag", 0, BlendType.Additive, ownerBrightTint, 255, ref TDManager.Identity, 0, ref TDManager.AlphaZeroQuickRotate, 1f, 0f, 1f, 1f, 0f, 0f, 0f, 0f, 0f, dummy);

@@ -5,6 +5,7 @@ using CydeTia.Graphics.ThreeDimensional.ParticleSystem;
 using CydeTia.Graphics.ThreeDimensional.ParticleSystem.Emitters;
 using CydeTia.Graphics.ThreeDimensional.ParticleSystem.Particles;
 using CydeTia.Graphics.ThreeDimensional.ParticleSystem.Emitters.Pump;
+using CydeTia.Graphics.ThreeDimensional.Sprite3D;
 using CydeTia.Graphics.TwoDimensional.SpriteSheets;
 
 namespace CydeTia.Gameplay.Projectiles.Normal

@@ -49,8 +49,8 @@ namespace CydeTia.Gameplay.Projectiles.SpecialCases
             // The owner is looked up by OwnerUID, so the owning entity must still be present when
             // the projectile initializes.
             TintColor = ClientManager.EByID[OwnerUID].Abilities[AbilityID].GetTint();
-            HitsFriendly = false;
-            HitsEnemy = true;
+            HitsFriendly = 0;
+            HitsEnemy = 1;
             BlendMode = BlendType.Additive;
             Mass = 8f;
 

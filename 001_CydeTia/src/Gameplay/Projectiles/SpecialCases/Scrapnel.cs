@@ -32,8 +32,8 @@ namespace CydeTia.Gameplay.Projectiles.SpecialCases
             // Square root of the sprite light value dims the tint less than full satellite
             // lighting would, e.g. 0.25 becomes 0.5.
             DrawUtil.MultiplyColorIntensity(ref this.TintColor, (float)Math.Pow(SatelliteManager.SpriteLightIntensityValue, .5f));
-            this.HitsFriendly = ComraMask.None;
-            this.HitsEnemy = ComraMask.Strider;
+            this.HitsFriendly = 0;
+            this.HitsEnemy = 1;
             this.CanBeKilled = false;
             this.Mass = MassPerScale * this.Scale;
 
@@ -52,14 +52,14 @@ namespace CydeTia.Gameplay.Projectiles.SpecialCases
 
             // The trail emitter lives exactly as long as the projectile and follows it, so it must
             // be added after Lifetime is set.
-            VStreamBatch.AddEmitter(this.Lifetime, this.StealthAlphaMultiplier, "gradiant", BlendType.Alpha, this, c, c, 0,
+            VStreamBatch.AddEmitter(this.Lifetime, StealthAlphaMultiplier, "gradiant", BlendType.Alpha, this, c, c, 0,
                 VStreamData.EngineSpeedFade,
                 1, 0,
                 100, 0, 0,
                 0,
                 -1, 1,
                 -MathUtil.OneOverFour,
-                this.StealthAlphaMultiplier, MathUtil.OneOverTwo, 1, MathUtil.OneOverTwo,
+                StealthAlphaMultiplier, MathUtil.OneOverTwo, 1, MathUtil.OneOverTwo,
                 0, false, true);
 
             this.SpeedCap = 24;
@@ -70,7 +70,7 @@ namespace CydeTia.Gameplay.Projectiles.SpecialCases
             ParticleCreator.Burst(this.Position, this.Velocity, BurstDataManager.E_Scrapnel, Color.White, this.Scale * 2, .5f, 0, 1, false);
             // Faction-coloured hit burst is scaled a bit smaller than the white debris burst and
             // fades with stealth alpha.
-            ParticleCreator.Burst(this.Position, this.Velocity, BurstDataManager.E_LaserHit, ClientManager.EByID[this.OwnerUID].Faction.BrightTint, this.Scale * 1.75f, 1, 1, this.StealthAlphaMultiplier, false);
+            ParticleCreator.Burst(this.Position, this.Velocity, BurstDataManager.E_LaserHit, ClientManager.EByID[this.OwnerUID].Faction.BrightTint, this.Scale * 1.75f, 1, 1, StealthAlphaMultiplier, false);
 
             AudioManager.PlaySound3D(SBType.Explosion, "scrapnel", ref this.Position);
         }

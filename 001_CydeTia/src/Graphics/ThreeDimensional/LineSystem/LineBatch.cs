@@ -81,18 +81,18 @@ namespace CydeTia.Graphics.ThreeDimensional.LineSystem
                 BufferUsage.WriteOnly);
             IndexBuffer.SetData<int>(DrawUtil.QuadIndexInt);
 
-            // persistentLeftovers and the same PartitionKeys as ParticleBatch keep the blend-type
-            // lists in line with the CBuffer partitions built below.
-            DrawnLines = new PooledLinkedLists<BlendType, Line>(MAX_LINES, persistentLeftovers: true,
-                constructor: () => { return new Line(); }, initialization: Line.Initialize, cleanup: Line.Clean,
-                defaultKeys: ParticleBatch.PartitionKeys, equalityComparer: BlendTypeEqualityComparer.Default);
+            // The pool expands when empty, and the same PartitionKeys as ParticleBatch keep the
+            // blend-type lists in line with the CBuffer partitions built below.
+            DrawnLines = new PooledLinkedLists<BlendType, Line>(MAX_LINES, BlendTypeEqualityComparer.Default,
+                () => { return new Line(); }, true, Line.Initialize, null, null, Line.Clean,
+                ParticleBatch.PartitionKeys);
             // A validity test is given only for obstacle lines. Update runs UpdateValidity on this
             // pool because these lines never pass through CBuffer.
-            StaticObstacleLines = new PooledLinkedLists<int, Line>(MAX_LINES, persistentLeftovers: true,
-                constructor: () => { return new Line(); }, initialization: Line.Initialize, cleanup: Line.Clean,
-                validityTest: Line.NonDrawnValidityCheck, defaultKeys: new int[] { 0 });
+            StaticObstacleLines = new PooledLinkedLists<int, Line>(MAX_LINES, null,
+                () => { return new Line(); }, true, Line.Initialize, Line.NonDrawnValidityCheck, null, Line.Clean,
+                0);
 
-            CBuffer = new CircularBuffer<BlendType, VertexLine>(MAX_LINES, Redundancy, BlendTypeEqualityComparer.Default, defaultKeys: ParticleBatch.PartitionKeys);
+            CBuffer = new CircularBuffer<BlendType, VertexLine>(MAX_LINES, Redundancy, BlendTypeEqualityComparer.Default, null, ParticleBatch.PartitionKeys);
         }
 
         #region Adding Lines

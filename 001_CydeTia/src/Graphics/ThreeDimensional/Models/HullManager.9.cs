@@ -134,7 +134,7 @@ namespace CydeTia.Graphics.ThreeDimensional.Models
                 // clear variables first, perhaps in case of load failure
                 // [reinitialize]
                 HullTemplates.Clear();
-                AuxBays.Clear();
+                Array.Clear(AuxBays, 0, AuxBays.Length);
                 ActiveShip = null;
             };
 

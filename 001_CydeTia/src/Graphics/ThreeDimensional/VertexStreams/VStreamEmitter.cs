@@ -171,8 +171,8 @@ namespace CydeTia.Graphics.ThreeDimensional.VertexStreams
             Blend = blend;
             // Alphas are given as 0 to 1 and scaled to a byte, so 0.5 becomes 127; the RGB
             // channels are passed as 1 on the byte scale.
-            STint = new Color(1, 1, 1, (byte)(255f * startAlpha));
-            ETint = new Color(1, 1, 1, (byte)(255f * endAlpha));
+            STint = new Color(1, 1, 1, (int)(byte)(255f * startAlpha));
+            ETint = new Color(1, 1, 1, (int)(byte)(255f * endAlpha));
             Data = data;
             SegLife = segLife;
             AnimationName = animation;
@@ -324,7 +324,7 @@ namespace CydeTia.Graphics.ThreeDimensional.VertexStreams
             // Blends the per-frame direction push with the backwards pull from inertia;
             // InertiaMultiplier defaults to a negative value, so the pull points against the
             // motion.
-            return SVector3.Normalize(GetDirection() * Math.Max(1, Impulse) * MathUtil.OVER_SIXTY + InertiaMultiplier* Target.GetVelocity2D().ToV3());
+            return SVector3.Normalize(GetDirection() * Math.Max(1, Impulse) * MathUtil.OneOver60 + InertiaMultiplier* Target.GetVelocity2D().ToV3());
         }
         private Vector3 GetPosition()
         {

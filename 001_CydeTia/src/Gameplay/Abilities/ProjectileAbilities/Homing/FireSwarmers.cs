@@ -109,7 +109,7 @@ namespace CydeTia.Gameplay.Abilities.ProjectileAbilities.Homing
                 // Targets repeat in order. For example, 5 missiles and 2 enemies give A, B, A, B,
                 // A.
                 TargetUIDs[i] = HitEnemyEntityUIDs[i % HitEnemyEntityUIDs.Count];
-                LaunchAngles[i] = (float)ClientManager.Rand.NextDouble() * MathUtil.TWO_PI;
+                LaunchAngles[i] = (float)ClientManager.Rand.NextDouble() * MathUtil.TwoPi;
                 Swarmer missle = new Swarmer(OwnerUID, TargetUIDs[i], this, LaunchAngles[i], currLifetimeOffset);
                 missle.Velocity += addToVelocity;
                 ClientManager.AddProjectile(missle);

@@ -63,7 +63,7 @@ namespace CydeTia.Gameplay.Abilities.ProjectileAbilities.Normal
             float angle = 0;
             // Orbs are spaced evenly, so rank 3 gives three orbs 120 degrees apart. Y is negated
             // in both loops, so the local and remote spreads match.
-            float targetAngle = MathUtil.TWO_PI / NumOrbs;
+            float targetAngle = MathUtil.TwoPi / NumOrbs;
             for (int i = 0; i < NumOrbs; i++)
             {
                 this.ActivationDirection.X = (float)Math.Cos(angle);
@@ -85,7 +85,7 @@ namespace CydeTia.Gameplay.Abilities.ProjectileAbilities.Normal
         public override void ActivateRemote(float latency)
         {
             float angle = 0;
-            float targetAngle = MathUtil.TWO_PI / NumOrbs;
+            float targetAngle = MathUtil.TwoPi / NumOrbs;
             for (int i = 0; i < NumOrbs; i++)
             {
                 this.ActivationDirection.X = (float)Math.Cos(angle);

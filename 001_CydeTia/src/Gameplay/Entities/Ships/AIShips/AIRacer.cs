@@ -60,7 +60,7 @@ namespace CydeTia.Gameplay.Entities.Ships.AIShips {
             // A path is picked only once; after that the racer keeps it even when retargeting.
             if (Path == null) {
                 //check for best map path
-                List<Path> paths = ClientManager.Paths[Faction.Type];
+                List<WaypointSystem.Path> paths = ClientManager.Paths[Faction.Type];
                 for (int i = 0; i < paths.Count; i++) {
                     compare = paths[i].Priority;
                     // Strict comparison keeps the first path among equal priorities. If the

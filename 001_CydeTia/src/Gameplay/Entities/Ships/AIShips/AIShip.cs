@@ -860,7 +860,7 @@ namespace CydeTia.Gameplay.Entities.Ships.AIShips
             {
                 // Distance is measured to where the ship could intercept the target at top speed.
                 // Epsilon keeps the speed above zero for a stationary ship.
-                interceptOffset = MathUtil.GetInterceptOffset((GetTopSpeed() + MathUtil.Epsilon), Position2D, target.Position2D, target.Velocity2D);
+                interceptOffset = MathUtil.GetInterceptOffset((GetTopSpeed() + MathUtil.Epsilon), Position2D, target.Position2D, target.Velocity2D, 180.0f);
             }
 
             Vector2 addedOffset = new Vector2();

@@ -185,7 +185,7 @@ namespace CydeTia.Gameplay.Entities.Ships.PlayerShips
 
         protected override void UpdateAbilityLogic()
         {
-            if (IsLocal == LocalState.LOCAL)
+            if (IsLocal == 1)
             {
                 UpdatePrimaryAbilityLogic();
                 UpdateSecondaryAbilityLogic();
@@ -524,7 +524,7 @@ namespace CydeTia.Gameplay.Entities.Ships.PlayerShips
 
         public override void SlotSecondaryAbility(Ability ability, ButtonType buttonType)
         {
-            if (IsLocal == LocalState.LOCAL)
+            if (IsLocal == 1)
             {
                 if (SecondaryAbilityNodes[0] == null)
                 {
@@ -544,7 +544,7 @@ namespace CydeTia.Gameplay.Entities.Ships.PlayerShips
 
         public override void UnslotSecondaryAbility(ButtonType button)
         {
-            if (IsLocal == LocalState.LOCAL)
+            if (IsLocal == 1)
             {
                 // This only clears the binding; the ability stays in Abilities.
                 if (SecondaryAbilityNodes[(byte)button].Ability != null)
@@ -643,7 +643,7 @@ namespace CydeTia.Gameplay.Entities.Ships.PlayerShips
         public override void AddRumblePacket(float duration, float slowInit, float fastInit, float slowEnd, float fastEnd, int controllerIndex = 0)
         {
             RumblePacket rp = new RumblePacket(duration, slowInit, fastInit, slowEnd, fastEnd);
-            if (IsLocal == LocalState.LOCAL)
+            if (IsLocal == 1)
             {
                 // An index at or below One reaches the primary controller; None or anything above
                 // One reaches the second controller if one exists.
@@ -813,7 +813,7 @@ namespace CydeTia.Gameplay.Entities.Ships.PlayerShips
         {
             // The hull ID is read first from the creation stream, and the clone is made as
             // non-local.
-            return new PlayerShipDuo(HullManager.Hulls[reader.ReadUInt16()], LocalState.NONLOCAL, ID);
+            return new PlayerShipDuo(HullManager.Hulls[reader.ReadUInt16()], 0, ID);
         }
 
         public override Entity CloneAsLocal()

@@ -2,6 +2,7 @@ using System.Collections.Generic;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Content;
 using Microsoft.Xna.Framework.Graphics;
+using CydeTia.Gameplay;
 using CydeTia.Gameplay.Items;
 using CydeTia.GameStateManagement;
 using CydeTia.Util;

@@ -27,7 +27,7 @@ namespace CydeTia.Graphics.ThreeDimensional.Models.Satellites
 
         public static int Seed = 0;
 
-        public static List<Planet> Planets = new List<ThreeDimensional.Models.Satellites.Planet>();
+        public static List<Planet> Planets = new List<Planet>();
 
         public static Random Rand;
 

@@ -438,7 +438,7 @@ namespace CydeTia.Gameplay.Entities.Ships.AIShips.SuperEntities
             byte numSpawnPoints = reader.ReadByte();
             for (int i = 0; i < numSpawnPoints; i++)
             {
-                SpawnPoints.Add(new SpawnPoint(this, BuildAt.Anywhere, SpawnFlags.Default));
+                SpawnPoints.Add(new SpawnPoint(this));
                 ClientManager.AddSpawnPoint(SpawnPoints[SpawnPoints.Count - 1], Faction.Type);
             }
         }
@@ -518,7 +518,7 @@ namespace CydeTia.Gameplay.Entities.Ships.AIShips.SuperEntities
                 // Only nodes with a positive spawn radius multiplier become spawn points.
                 if (Hull.EntityAttachNodes[key].SpawnRadiusMultiplier > 0)
                 {
-                    SpawnPoints.Add(new SpawnPoint(Hull.EntityAttachNodes[key], BuildAt.Anywhere, SpawnFlags.Default));
+                    SpawnPoints.Add(new SpawnPoint(Hull.EntityAttachNodes[key]));
                 }
             }
         }
@@ -529,7 +529,7 @@ namespace CydeTia.Gameplay.Entities.Ships.AIShips.SuperEntities
         /// </summary>
         public void CreateDefaultSpawnPoint()
         {
-            SpawnPoint SP = new SpawnPoint(this, BuildAt.Anywhere, SpawnFlags.Default);
+            SpawnPoint SP = new SpawnPoint(this);
             SpawnPoints.Add(SP);
             ClientManager.AddSpawnPoint(SP, Faction.Type);
         }
