@@ -71,7 +71,7 @@ namespace CydeTia.Gameplay.Projectiles.SpecialCases
             // A null-type field bound to this projectile for its Lifetime, attributed to the owner
             // and the ability.
             ClientManager.ActiveFields.AddLast(new CydeTia.Gameplay.Fields.Field(Gameplay.Fields.FieldType.Null, false, false, OwnerUID,
-                AbilityID, Lifetime, 1, 1, this));
+                AbilityID, Lifetime, 1, 1, this, null, null, null, Color.White, ""));
 
             WritesPeriodicUpdatePacket = true;
             RotateToFaceDirection();
@@ -106,7 +106,7 @@ namespace CydeTia.Gameplay.Projectiles.SpecialCases
         protected override void OnDeathMedia()
         {
             Graphics.ThreeDimensional.ParticleSystem.ParticleCreator.Burst(Position, Vector2.Zero, Graphics.ThreeDimensional.ParticleSystem.Emitters.BurstDataManager.E_Fire,
-                Color.White, ImpactRadius, 1f, Graphics.ThreeDimensional.ParticleSystem.Particles.BlendType.Alpha, 1.5f, false);
+                Color.White, ImpactRadius, 1f, 0, 1.5f, false);
             AudioManager.PlaySound3D(SBType.Standard, "rocketOnARopeHit", ref Position);
         }
     }
