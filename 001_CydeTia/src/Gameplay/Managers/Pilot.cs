@@ -1293,6 +1293,21 @@ namespace CydeTia.Gameplay.Managers
             return (int)(ClientManager.LocalShip.PlexGathered * EventManager.GetDifficultyPlexMultiplier() + 0.5f);
         }
 
+        /// <summary>
+        /// Buys the hull for its full cost in plex, unlocks and owns it, and saves. Callers allow
+        /// the purchase on current plus pending plex, so during a mission the balance may fall
+        /// below zero until the mission's plex is banked.
+        /// </summary>
+        public static void Buy(ushort hullId)
+        {
+            Hull hull = HullManager.Hulls[hullId];
+            AdjustPlex(-hull.FullCost);
+            hull.Unlocked = true;
+            hull.Owned = true;
+            Save();
+            HullManager.SaveUnlockData();
+        }
+
         #endregion
 
         #region Debug
@@ -1309,7 +1324,7 @@ namespace CydeTia.Gameplay.Managers
                 text += "(" + (i + 1) + ") " + Achievements[i].LegacyName + " - " + Achievements[i].Description + "\r\r";
             }
             Directory.CreateDirectory(ClientManager.GetUserCrashLogDir());
-            FileStream stream = System.IO.File.Open(ClientManager.GetUserCrashLogDir() + "\\Achievements.txt", FileMode.Create);
+            FileStream stream = System.IO.File.Open(System.IO.Path.Combine(ClientManager.GetUserCrashLogDir(), "Achievements.txt"), FileMode.Create);
             BinaryWriter fstream = new BinaryWriter(stream);
 
             // BinaryWriter.Write(string) writes a length prefix before the text, so the file
