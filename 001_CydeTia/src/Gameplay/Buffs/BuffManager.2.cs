@@ -144,7 +144,7 @@ namespace CydeTia.Gameplay.Buffs {
         /// </summary>
         public static Buff DoValkarosPuppet(Entity e, Vector2 position) {
             Buff valkPuppet = V_ValkarosPuppet.Apply(e.UID, e.UID, float.MaxValue, 0, 0);
-            Sprite3D.IANode node = ClientManager.AddIANode(position, Vector2.Zero, Vector2.Zero, 1, float.MaxValue);
+            IANode node = ClientManager.AddIANode(position, Vector2.Zero, Vector2.Zero, 1, float.MaxValue);
             // Line radii scale with the entity's size. For a bounding radius of 30, the base is
             // 15, giving lines at about 10, 17.25 and 15.
             float radius = e.BoundingSphere.Radius * 0.5f;

@@ -164,7 +164,7 @@ namespace CydeTia.Gameplay.Buffs.BaseTypes
                                                                 Sprite.OutTransitionDuration, float.MaxValue, Sprite.CurrentTransition.Scale.X,
                                                                 Sprite.CurrentTransition.Scale.Y, Sprite.CurrentTransition.Offset.X,
                                                                 Sprite.CurrentTransition.Offset.Y, Sprite.YPosition, Sprite.Rotation,
-                                                                Sprite.LiveTransition.AngularVelocity, copyTo, hideBelow: 0);
+                                                                Sprite.LiveTransition.AngularVelocity, copyTo, 0);
                 // Stored so in and out transitions can be computed against the starting alpha.
                 copyTo.InitialSpriteAlpha = Sprite.Tint.A;
             }

@@ -22,10 +22,10 @@ namespace CydeTia.Graphics.ThreeDimensional.ParticleSystem.Emitters.Burst
         {
             // Colour ranges are written into shared ParticleCreator state, so they apply to every
             // particle created until the next burst changes them.
-            ParticleCreator.InitColorMin = burstData.InitColorMin.MultiplyColors(colorMultiplier);
-            ParticleCreator.InitColorMax = burstData.InitColorMax.MultiplyColors(colorMultiplier);
-            ParticleCreator.FinalColorMin = burstData.FinalColorMin.MultiplyColors(colorMultiplier);
-            ParticleCreator.FinalColorMax = burstData.FinalColorMax.MultiplyColors(colorMultiplier);
+            ParticleCreator.InitColorMin = DrawUtil.MultiplyColors(burstData.InitColorMin, colorMultiplier);
+            ParticleCreator.InitColorMax = DrawUtil.MultiplyColors(burstData.InitColorMax, colorMultiplier);
+            ParticleCreator.FinalColorMin = DrawUtil.MultiplyColors(burstData.FinalColorMin, colorMultiplier);
+            ParticleCreator.FinalColorMax = DrawUtil.MultiplyColors(burstData.FinalColorMax, colorMultiplier);
 
             // Random.Next excludes its upper bound, so AmountMax itself is never picked; a
             // multiplier that rounds the count to zero creates nothing.
@@ -37,7 +37,7 @@ namespace CydeTia.Graphics.ThreeDimensional.ParticleSystem.Emitters.Burst
             // The cylinder axis is the inertia direction, and xAxis and yAxis span the circle
             // around it.
             Vector3 initDirection = SVector3.Normalize(inertia);
-            Vector3 xAxis = initDirection.GenerateOrthonormalVectorFromDirection();
+            Vector3 xAxis = MathUtil.GenerateOrthonormalVectorFromDirection(initDirection);
             Vector3 yAxis = Vector3.Cross(initDirection, xAxis);
 
             float dist = 0;
