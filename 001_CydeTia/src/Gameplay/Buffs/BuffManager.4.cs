@@ -241,29 +241,31 @@ namespace CydeTia.Gameplay.Buffs
             #endregion
 
             #region Grapples
-            G_ElasticGrapple = Grapple(0.04f, 0f);
-            G_EnergyChain = Grapple(0.04f, 0f);
-            G_EnergyHooks = Grapple(0.04f, 0f);
-            G_RepelTether = Grapple(0.04f, 0f, 0, 1);
-            G_WebRocket = Grapple(0.04f, 0f);
-            G_Arachnid = Grapple(0.04f, 0f);
-            G_GatherDeployed = Grapple(0.04f, 0f, 1, 0);
-            G_GatherDeployedPullBack = Grapple(0.04f, 0f, 1, 0);
-            G_GrappleChain = Grapple(0.04f, 0f);
-            G_AutoPiton = Grapple(0.04f, 0f);
-            G_TetherBuoy = Grapple(0.04f, 0f);
+            // A negative friction makes the grapple hold at touching distance (SmartFriction); the
+            // repel tether pushes out to its offset.
+            G_ElasticGrapple = Grapple(0.04f, 0f, -1f);
+            G_EnergyChain = Grapple(0.04f, 0f, -1f);
+            G_EnergyHooks = Grapple(0.04f, 0f, -1f);
+            G_RepelTether = Grapple(0.04f, 300f, 1f, 0, 1);
+            G_WebRocket = Grapple(0.04f, 0f, -1f);
+            G_Arachnid = Grapple(0.04f, 0f, -1f);
+            G_GatherDeployed = Grapple(0.04f, 0f, -1f, 1, 0);
+            G_GatherDeployedPullBack = Grapple(0.04f, 0f, -1f, 1, 0);
+            G_GrappleChain = Grapple(0.04f, 0f, -1f);
+            G_AutoPiton = Grapple(0.04f, 0f, -1f);
+            G_TetherBuoy = Grapple(0.04f, 0f, -1f);
             G_HardGrapple = new SmartSpringGrappleBuff(null, null, null, null, Color.White, "", ScaleSpringGrappleToMass);
-            G_Legare = Grapple(0.04f, 0f);
-            G_Coffin = Grapple(0.04f, 0f);
-            G_TetherPole = Grapple(0.04f, 0f);
-            G_GrapplePiton = Grapple(0.04f, 0f);
-            G_Vault = Grapple(0.04f, 0f, 1, 0);
-            G_VaultToOwner = Grapple(0.04f, 0f, 1, 0);
-            G_Spike = Grapple(0.04f, 0f, 1, 0);
-            G_SpikeToOwner = Grapple(0.04f, 0f, 1, 0);
-            G_Rocket = Grapple(0.04f, 0f, 1, 0);
-            G_RocketToOwner = Grapple(0.04f, 0f, 1, 0);
-            G_ElectricFlail = Grapple(0.04f, 0f);
+            G_Legare = Grapple(0.04f, 0f, -1f);
+            G_Coffin = Grapple(0.04f, 0f, -1f);
+            G_TetherPole = Grapple(0.04f, 0f, -1f);
+            G_GrapplePiton = Grapple(0.04f, 0f, -1f);
+            G_Vault = Grapple(0.04f, 0f, -1f, 1, 0);
+            G_VaultToOwner = Grapple(0.04f, 0f, -1f, 1, 0);
+            G_Spike = Grapple(0.04f, 0f, -1f, 1, 0);
+            G_SpikeToOwner = Grapple(0.04f, 0f, -1f, 1, 0);
+            G_Rocket = Grapple(0.04f, 0f, -1f, 1, 0);
+            G_RocketToOwner = Grapple(0.04f, 0f, -1f, 1, 0);
+            G_ElectricFlail = Grapple(0.04f, 0f, -1f);
             #endregion
 
             #region Frictions
@@ -532,9 +534,9 @@ namespace CydeTia.Gameplay.Buffs
             return new StatModifier(stat, subStat, amount);
         }
 
-        private static SpringGrappleBuff Grapple(float springConstant, float springOffset, byte pulls = 1, byte pushes = 1)
+        private static SpringGrappleBuff Grapple(float springConstant, float springOffset, float friction, byte pulls = 1, byte pushes = 1)
         {
-            return new SpringGrappleBuff(null, null, null, null, Color.White, "", springConstant, springOffset, pulls, pushes);
+            return new SpringGrappleBuff(null, null, null, null, Color.White, "", springConstant, springOffset, pulls, pushes, true, false, friction);
         }
 
         private static FrictionBuff Friction(float friction)

@@ -86,7 +86,7 @@ namespace CydeTia.Graphics.ThreeDimensional.ParticleSystem.Emitters
             };
             E_SpiralShot = new BurstData[]
             {
-                new BurstData(BurstType.Cycloid, anims["starSmall"], BlendType.Additive, BurstDistribution.EqualAngleInterval, 12, 16, speedMin: 2f, speedMax: 3f),
+                new BurstData(BurstType.Circle, anims["starSmall"], BlendType.Additive, BurstDistribution.EqualAngleInterval, 12, 16, speedMin: 2f, speedMax: 3f),
                 new BurstData(BurstType.Circle, anims["ring"], BlendType.Additive, BurstDistribution.EqualAngleInterval, 8, 12, speedMin: 1f, speedMax: 2f)
             };
             E_EnergeticBurst = new BurstData[]
@@ -151,7 +151,7 @@ namespace CydeTia.Graphics.ThreeDimensional.ParticleSystem.Emitters
 
             C_RepulseCone = new BurstData[]
             {
-                new BurstData(BurstType.Cone, anims["ring"], BlendType.Additive, BurstDistribution.EqualAngleInterval, 12, 16, speedMin: 4f, speedMax: 6f, endSpeedRatio: 0.25f),
+                new BurstData(BurstType.Cone, anims["ring"], BlendType.Additive, BurstDistribution.EqualInterval, 12, 16, speedMin: 4f, speedMax: 6f, endSpeedRatio: 0.25f),
                 new BurstData(BurstType.Cone, anims["smoke"], BlendType.Distortion, BurstDistribution.Random, 10, 14, speedMin: 4f, speedMax: 6f, endSpeedRatio: 0.25f)
             };
             C_DisruptorCone = new BurstData[]
@@ -166,7 +166,7 @@ namespace CydeTia.Graphics.ThreeDimensional.ParticleSystem.Emitters
             };
             C_AllStop = new BurstData[]
             {
-                new BurstData(BurstType.Cone, anims["friction"], BlendType.Additive, BurstDistribution.EqualAngleInterval, 10, 14, speedMin: 2f, speedMax: 3f),
+                new BurstData(BurstType.Cone, anims["friction"], BlendType.Additive, BurstDistribution.EqualInterval, 10, 14, speedMin: 2f, speedMax: 3f),
                 new BurstData(BurstType.Cone, anims["smoke"], BlendType.Distortion, BurstDistribution.Random, 8, 12, speedMin: 2f, speedMax: 3f)
             };
             C_Sparks = new BurstData(BurstType.Cone, anims["sparkle"], BlendType.Additive, BurstDistribution.Random, 8, 12, speedMin: 3f, speedMax: 5f, lifetimeMin: 0.4f, lifetimeMax: 0.6f);
