@@ -56,10 +56,9 @@ namespace CydeTia.Gameplay.Missions
                 new ASpawnLocalPlayer(new Vector2(Boundaries.Right + 250, 0), FriendlyFaction,
                     1, 0, 1, true, null, MathHelper.Pi)));
             // The cinematic lock on the host lasts until a buff later in the mission overrides it.
-            // The level grid has to be built before the bound is taken from it.
             Events.Add(new GEvent(null, 0, 1, new TTime(0),
                 new ABuff(ETargets.Host, float.MaxValue, BuffManager.S_ActIIBuff, BuffManager.State_CinLock),
-                new AGen(() => Level.Init(columns, rows)),
+                new AGen(FocusLocalShip10),
                 new ABound(Level.GetGridRect(Boundaries, 4, 2, 0, rows))));
 
             //music
@@ -86,7 +85,7 @@ namespace CydeTia.Gameplay.Missions
                 new ASpawnProceduralEntity("wave", null, new Vector2(Boundaries.Right - 2750, 0),
                     EnemyFaction, true, 1, 2, 1, .5f, .5f, .5f, 1, 3, 125, 0, 5, 5, null, nonSpook),
                 new ABuff(ETargets.Wave, float.MaxValue, BuffManager.State_CinLock),
-                new ATGen(ETargets.Wave, o => o.Centroid = Level.GetTrailerNest(o))));
+                new ATGen(ETargets.Wave, NameTriviaThug)));
             // Triggered when the host comes within 500 units of the thug wave, which makes "thugs"
             // the starting signal for the trivia dialogue.
             Events.Add(new GEvent("thugs", 0, 1, new TBCircle(500, ETargets.Wave, ETargets.Host, 1, false, true, false),
@@ -136,14 +135,14 @@ namespace CydeTia.Gameplay.Missions
 
             //Wrong answer: fight
             Events.Add(new GEvent(null, 0, 1, new TChatF("incorrect"),
-                new ATGen(ETargets.Manned, OnTriviaIncorrect, false),
+                new ATGen(ETargets.Manned, ClearDebuffs7, false),
                 new APriorityAdjust(ETargets.Host, 2, 2, true),
                 new AMusic("talon"),
                 new AEvent(new GEvent("continue", 0, 1, new TKill(ETargets.Wave, 0, null, null)) { TriggerDelay = 3 })));
 
             //Right answer: the thugs leave
             Events.Add(new GEvent(null, 0, 1, new TChatF("correct"),
-                new ATGen(ETargets.Manned, OnTriviaCorrect, false),
+                new ATGen(ETargets.Manned, ClearDebuffs8, false),
                 new ABuff(ETargets.Manned, float.MaxValue, BuffManager.State_Disarm),
                 new APath(EFactions, 2, .5f, 1, true, new Vector2[] { new Vector2(Boundaries.Right + 1250, 0) }),
                 new AEvent(new GEvent("continue", 0, 1, new TTime(3)))));
@@ -221,7 +220,7 @@ namespace CydeTia.Gameplay.Missions
                     new ASpawnProceduralEntity("escort", ETargets.ArenaFrame, new Vector2(2000, 0),
                         EnemyFaction, true, 1, 2, 1, .65f, .5f, .5f, 1, 1, 0, 0, 5, 5, null, new Archetype[] { Archetype.Fighter }),
                     new ABuff(ETargets.Escort, float.MaxValue, BuffManager.State_Disarm),
-                    new ATGen(ETargets.Escort, SetupBusinessman, false),
+                    new ATGen(ETargets.Escort, NameLostBusinessman, false),
                     new APath(EFactions, 2, .5f, 1, true, new Vector2[] { Vector2.Zero }) { AttachTo = ETargets.Host },
                     new APriorityAdjust(ETargets.Host, 0, 0, true)))));
             // The greeting only plays if the host reaches the businessman before attacking him.
@@ -251,7 +250,7 @@ namespace CydeTia.Gameplay.Missions
             // encounter hostile. That also blocks the greeting and the departure above.
             Events.Add(new GEvent("attack", 0, 1, new TDamage(ETargets.Host, ETargets.Escort, null, 1, true),
                 new APriorityAdjust(ETargets.Host, 2, 2, true),
-                new ATGen(ETargets.Escort, OnBusinessmanAttacked, false)));
+                new ATGen(ETargets.Escort, RemoveDisarm2, false)));
             Events.Add(EntityRemoveLogic(ETargets.Escort, new Vector2(Boundaries.Right, 0), Vector2.UnitY, Boundaries.Size.Y, 125, 1, 1));
 
             //Mission end
@@ -399,9 +398,9 @@ namespace CydeTia.Gameplay.Missions
             Events.Add(new GEvent(null,
                 new ASpawnLocalPlayer(new Vector2(1250, 0), FriendlyFaction, 1, 2, 1, true, null, MathHelper.Pi)));
             Events.Add(new GEvent(null, 0, 1, new TTime(0),
-                new AGen(InitLudumPrimus, false),
+                new AGen(FocusLocalShip11, false),
                 new ABuff(ETargets.Host, float.MaxValue, BuffManager.S_GladiatorPlayer, BuffManager.S_DamageDealtEnhance100, BuffManager.S_DamageRecievedReduction15),
-                new ATGen(ETargets.Host, SetupLudumPrimusPlayer, false),
+                new ATGen(ETargets.Host, RecoverEntity, false),
                 new ABuff(ETargets.Host, 3, BuffManager.State_CinLock)));
             Events.Add(new GEvent(null, 0, 1, new TTime(0),
                 new ACreateArena(Vector2.Zero, true, false, true, false, "kruegler", 0, FactionType.FreeLancers, 1, "arena", 20, 40, 60, 12, true, false)));
@@ -425,27 +424,27 @@ namespace CydeTia.Gameplay.Missions
             Events.Add(new GEvent(null, 0, 1, new TEventF("start"),
                 new ASpawnProceduralEntity("wave", null, Vector2.Zero,
                     EnemyFaction, true, 1, 2, 1, .5f, .5f, .5f, 1, 1, 1250, MathHelper.PiOver2, 5, 5, null, new Archetype[0])
-                    { NumEntitiesLogic = LudumPrimusFirstWaveCount },
+                    { NumEntitiesLogic = CountCirPlayers },
                 new ABuff(ETargets.Wave, float.MaxValue, BuffManager.S_Gladiator),
-                new ATGen(ETargets.Wave, SetupLudumPrimusWave, false)));
+                new ATGen(ETargets.Wave, RecoverEntity2, false)));
             // Counts cleared waves up to waveCount, so the last firing of "waveComplete" marks the
             // end of the gauntlet. The events below that listen with TEventF react once this cap
             // is reached, while the TEventA listeners react to every clear.
             Events.Add(new GEvent("waveComplete", 0, waveCount, new TKill(ETargets.Wave, 0, null, null),
-                new AGen(OnLudumPrimusWaveComplete, false),
-                new AGen(OnLudumPrimusWaveCleared, true)));
+                new AGen(AnnounceOpponentDefeated, false),
+                new AGen(AdvanceWave, true)));
             // Repeats without limit, once for each failure or each cleared wave, and waits three
             // seconds before bringing back the fallen gladiators. The next-wave countdown keys off
             // this event, so a wave only follows after the respawn has run.
             Events.Add(new GEvent("respawn", 0, 0, new TSynch(1, new TEventF("fail"), new TEventA("waveComplete", 1, null)),
-                new ATGen(ETargets.CIRManned, RespawnLudumPrimusGladiators, false)) { TriggerDelay = 3 });
+                new ATGen(ETargets.CIRManned, RespawnAndRecover, false)) { TriggerDelay = 3 });
             Events.Add(new GEvent(null, 0, 0, new TSpawnEvent("wave", 1, null),
-                new ATGen(ETargets.CIRManned, SetupLudumPrimusGladiators, false)));
+                new ATGen(ETargets.CIRManned, RespawnAndRecover2, false)));
             // Fires at most waveCount - 1 times because the first wave is spawned from "start";
             // each respawn after a cleared wave queues a six-second countdown that then spawns the
             // next opponent. With ten waves, nine countdowns follow the opening wave.
             Events.Add(new GEvent(null, 0, (byte)(waveCount - 1), new TEventA("respawn", 1, null),
-                new AEvent(new GEvent("nextWave", 0, 1, new TTime(6, NextWaveCountdownText)))));
+                new AEvent(new GEvent("nextWave", 0, 1, new TTime(6, GetIncomingOpponentMessage)))));
             // Capped at waveCount - 1 to match the countdown above, so the opening wave plus these
             // spawns give exactly waveCount waves. The float.MinValue angle differs from the
             // PiOver2 of the first wave, and each spawn raises rank by .5 and piloting by
@@ -457,34 +456,34 @@ namespace CydeTia.Gameplay.Missions
                         RankDelta = .5f,
                         PilotingDelta = pilotingStep,
                         VeteranChance = .2f,
-                        NumEntitiesLogic = LudumPrimusWaveCount
+                        NumEntitiesLogic = CountCirPlayers2
                     }));
-            // LudumPrimusWaveBoostCount decides how many times the HP and damage boost pair is
+            // GetWaveNumber decides how many times the HP and damage boost pair is
             // stacked on each wave. The boosts are applied before the gladiator setup runs.
             Events.Add(new GEvent(null, 0, 0, new TSpawnEvent("wave", 1, null),
-                new ARepeat(LudumPrimusWaveBoostCount, new ABuff(ETargets.Wave, float.MaxValue, BuffManager.S_HPBoost20, BuffManager.S_DamageDealtEnhance7_5)),
+                new ARepeat(GetWaveNumber, new ABuff(ETargets.Wave, float.MaxValue, BuffManager.S_HPBoost20, BuffManager.S_DamageDealtEnhance7_5)),
                 new ABuff(ETargets.Wave, float.MaxValue, BuffManager.S_Gladiator, BuffManager.S_ShieldRegenMultiplier_Minus25),
-                new ATGen(ETargets.Wave, SetupLudumPrimusOpponent, false)));
+                new ATGen(ETargets.Wave, RecoverEntity3, false)));
             // The archetype-specific setup runs on every wave spawn, and each target selector only
             // catches the hulls of its own archetype.
             Events.Add(new GEvent(null, 0, 0, new TSpawnEvent("wave", 1, null),
-                new ATGen(ETargets.Fighter, SetupPrimusFighter, false),
-                new ATGen(ETargets.Grappler, SetupPrimusGrappler, false),
-                new ATGen(ETargets.Rogue, SetupPrimusRogue, false),
-                new ATGen(ETargets.Caster, SetupPrimusCaster, false),
-                new ATGen(ETargets.Arsenal, SetupPrimusArsenal, false)));
+                new ATGen(ETargets.Fighter, NameRetiarius, false),
+                new ATGen(ETargets.Grappler, NameProvocator, false),
+                new ATGen(ETargets.Rogue, NameSecutor, false),
+                new ATGen(ETargets.Caster, NameMurmillo, false),
+                new ATGen(ETargets.Arsenal, NameHoplomachus, false)));
             // Triggers once "spawnNextOpponent" has used up its waveCount - 1 firings, so only the
             // final wave gets the large HP and damage boosts. The delay of one sixtieth of a
             // second lets the spawn land before the wave is targeted.
             Events.Add(new GEvent(null, 0, 1, new TEventF("spawnNextOpponent"),
                 new ABuff(ETargets.Wave, float.MaxValue, BuffManager.S_HPBoost300, BuffManager.S_DamageDealtEnhance10),
-                new ATGen(ETargets.Wave, SetupLudumPrimusChampion, false)) { TriggerDelay = 1f / 60 });
+                new ATGen(ETargets.Wave, PreparePrimusPalus, false)) { TriggerDelay = 1f / 60 });
 
             //end
             Events.Add(new GEvent(null, 0, 1, new TEventF("waveComplete"),
                 new ABuff(ETargets.Host, float.MaxValue, BuffManager.E_Invulnerability)));
             Events.Add(new GEvent(null, 0, 1, new TEventF("waveComplete"),
-                new AEvent(new GEvent("end", 0, 1, new TTime(6, LudumPrimusEndCountdownText)))) { TriggerDelay = 3 });
+                new AEvent(new GEvent("end", 0, 1, new TTime(6, GetWinMessage)))) { TriggerDelay = 3 });
             Events.Add(new GEvent(null, 0, 1, new TEventF("end"),
                 new AChat(
                     new Chat("Unfurl the tapestries from the highest stanchions!", Personas.DD),
@@ -506,12 +505,12 @@ namespace CydeTia.Gameplay.Missions
             Events.Add(new GEvent(null, 0, 0, new TSpawnEvent("wave", 1, null),
                 new AEvent(true, new GEvent("suddenDeath", 0, 1, new TSynch(1, new TEventA("waveComplete", 1, null), new TTime(suddenDeathTime)),
                     new ABuff(ETargets.Manned, float.MaxValue, BuffManager.S_SuddenDeath),
-                    new AGen(StartSuddenDeath, false),
+                    new AGen(AnnounceSuddenDeath, false),
                     new ACue(SBType.Ability, "waypointArrive")))));
             // Refreshes the players both after a wave is cleared and when a new opponent spawns,
             // with no cap on repeats.
             Events.Add(new GEvent(null, 1, 0,
-                new ATGen(ETargets.Players, RefreshLudumPrimusPlayers, false),
+                new ATGen(ETargets.Players, RemoveSuddenDeath, false),
                 new TEventA("waveComplete", 1, null),
                 new TEventA("spawnNextOpponent", 1, null)));
 
@@ -539,7 +538,7 @@ namespace CydeTia.Gameplay.Missions
             Events.Add(new GEvent(null,
                 new ASpawnLocalPlayer(new Vector2(1250, 0), FriendlyFaction, 1, 2, 1, false, HullManager.DH(HullManager.G_Spider, "Bevo"), MathHelper.Pi)));
             Events.Add(new GEvent(null, 0, 1, new TTime(0),
-                new AGen(InitLudumVenatorium, false),
+                new AGen(FocusLocalShip12, false),
                 new AHangar(HullManager.G_Spider, FactionType.CIR)));
             Events.Add(new GEvent(null, 0, 1, new TTime(2),
                 new AChat(
@@ -575,12 +574,12 @@ namespace CydeTia.Gameplay.Missions
                 new AHangar(null, FactionType.Runners),
                 new ACreateArena(Vector2.Zero, true, true, false, false, "kruegler", 0, FactionType.FreeLancers, 1, "arena", 20, 40, 60, 12, true, false)));
             Events.Add(new GEvent(null, 0, 1, new TChatF("yes"),
-                new ATGen(ETargets.Host, SetupVenatoriumPlayer, false),
-                new AGen(StartVenatoriumFight, false),
+                new ATGen(ETargets.Host, SpawnEntityFully, false),
+                new AGen(ShowHudAndLoadTrash, false),
                 new ASpawnTemplateEntity("boss", null, new Vector2(-1250, 0), EnemyFaction, true, 1, 2, 1, 1, .5f, .5f, 1, 1, 0, 0, null,
                     new HullTemplateData[] { HullManager.DH(HullManager.D_Bull, "Toro") }),
                 new ABuff(ETargets.Host, float.MaxValue, BuffManager.S_LinkBuff, BuffManager.E_LinkHaste),
-                new ATGen(ETargets.Host, LinkVenatoriumPlayer, false),
+                new ATGen(ETargets.Host, RecoverEntity4, false),
                 new ABuff(ETargets.Boss, float.MaxValue,
                     BuffManager.S_DamageDealtEnhance100,
                     BuffManager.S_DamageDealtEnhance50,
@@ -593,7 +592,7 @@ namespace CydeTia.Gameplay.Missions
                     BuffManager.S_ShieldRegenMultiplier_Minus25,
                     BuffManager.State_Phase),
                 new ABuff(ETargets.Boss, float.MaxValue, BuffManager.DSP_VeryStrong_StrongSpread_WithFade) { Direction = new HalfVector2(1, 0) },
-                new ATGen(ETargets.Boss, SetupBevo, false),
+                new ATGen(ETargets.Boss, PrepareBev0, false),
                 new ABuff(ETargets.NonSuperEntity, 2, BuffManager.State_CinLock)));
             Events.Add(new GEvent(null, 0, 1, new TChatF("yes"),
                 new AMusic("extinguisher"),
@@ -607,7 +606,7 @@ namespace CydeTia.Gameplay.Missions
             Events.Add(new GEvent(null, 0, 0, new TAbilityActivation(ETargets.Boss, new EAbilities(new ushort[] { AbilityManager.MN_BEVOCharge.ID }), 1, null),
                 new ABuff(ETargets.Boss, MissionFadeInTime, BuffManager.F_HardNoGraphic)) { TriggerDelay = 1 });
             Events.Add(new GEvent(null, 0, 0, new TAbilityActivation(ETargets.Boss, new EAbilities(new ushort[] { AbilityManager.MN_BEVOCharge.ID }), 1, null),
-                new ATGen(ETargets.Boss, OnBevoCharge, false)));
+                new ATGen(ETargets.Boss, PlaySageSurgeEffect, false)));
 
             //crates
             Events.Add(new GEvent(null, 0, 1, new TChatF("yes"),
@@ -622,7 +621,7 @@ namespace CydeTia.Gameplay.Missions
 
             //end
             Events.Add(new GEvent(null, 0, 1, new TKill(ETargets.Boss, 1, null, null),
-                new ATGen(ETargets.Wave, OnBevoDefeated, false)));
+                new ATGen(ETargets.Wave, KillEntity, false)));
             Events.Add(new GEvent(null, 0, 1, new TKill(ETargets.Boss, 1, null, null),
                 new AChat(
                     new Chat("Bravo! Bravissimo! A magnificent show.", Personas.DD),

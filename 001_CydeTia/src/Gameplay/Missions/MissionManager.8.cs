@@ -54,7 +54,7 @@ namespace CydeTia.Gameplay.Missions
                 // within grid columns 0 to 5 until the "mission" chat.
                 Events.Add(new GEvent(null, new ASpawnLocalPlayer(new Vector2(Boundaries.Left - 250, 0), FriendlyFaction, 1, 2f, 1f, true, null, 0f)));
                 Events.Add(new GEvent(null, 0, 1, new TTime(0), new ABuff(ETargets.Host, float.MaxValue, BuffManager.S_ActIIBuff), new ABuff(ETargets.Host, 3, BuffManager.State_CinLock),
-                    new AGen(DolucreStreetSetup, false), new ABound(Level.GetGridRect(Boundaries, 0, 5, 0, rows), 0, 0)));
+                    new AGen(StygilModelSetup, false), new ABound(Level.GetGridRect(Boundaries, 0, 5, 0, rows), 0, 0)));
 
                 #region Spawn Dolucre
                 CreateDolucre(Events, new TTime(0), columns, rows, 1.75f, 2f);
@@ -101,7 +101,7 @@ namespace CydeTia.Gameplay.Missions
                     new ABuff(ETargets.Host, float.MaxValue, BuffManager.State_CinLock, BuffManager.F_Medium),
                     new ASpawnProceduralEntity("wave", ETargets.Host, new Vector2(750, 0), EnemyFaction, false, 1, 2, 1, 0.5f, 0.5f, 0.5f, 1, 3, 100, 0, 3, 3, null),
                     new ASpawnProceduralEntity("wave", ETargets.Host, new Vector2(0, 0), EnemyFaction, false, 1, 2, 1, 0.5f, 0.5f, 0.5f, 1, 2, 100, MathHelper.PiOver2, 3, 3, null),
-                    new ATGen(ETargets.Wave, new InstanceMethod<Entity>(AmbushWaveSetup), false),
+                    new ATGen(ETargets.Wave, new InstanceMethod<Entity>(PhrankName), false),
                     new ABuff(ETargets.Wave, float.MaxValue, BuffManager.State_CinLock, BuffManager.F_Medium),
                     new AParticleBurst(ETargets.Wave, Vector3.Zero, Vector3.Zero, BurstDataManager.E_DistortSphere, Color.White, 1, true, 1, 0, 1, 0, 1, 1, SBType.Ability, "stealth", false)));
                 #endregion
@@ -113,7 +113,7 @@ namespace CydeTia.Gameplay.Missions
                     new Chat("Oh? Maybe you haven't heard. Sages don't pay tolls.", Personas.You))
                     { Name = "toll" }) { TriggerDelay = 2 });
                 Events.Add(new GEvent(null, 0, 1, new TChatF("toll"),
-                    new ATGen(ETargets.Manned, new InstanceMethod<Entity>(TollMannedSetup), false),
+                    new ATGen(ETargets.Manned, new InstanceMethod<Entity>(PhrankStartup), false),
                     new AMusic("spaceCity"),
                     new ATask("Spook the Street Toughs."),
                     new ABuff(ETargets.Wave, 0.25f, BuffManager.State_CinLock)));
@@ -131,7 +131,7 @@ namespace CydeTia.Gameplay.Missions
                 Events.Add(new GEvent("clear", 0, 1, new TCameraFinish("nyrceff"),
                     new AMusic("nightOrDay"),
                     new ATask("Head to Dolucre Street."),
-                    new ATGen(ETargets.Host, new InstanceMethod<Entity>(NyrceffClearHostSetup), false)) { TriggerDelay = 1.25f });
+                    new ATGen(ETargets.Host, new InstanceMethod<Entity>(StygilStartup), false)) { TriggerDelay = 1.25f });
                 // The Dolucre Street greeting waits on this "head" event. It can only fire 3
                 // seconds after the Nyrceff camera pan has finished, so the street chat never
                 // starts during the cutscene.
@@ -206,16 +206,16 @@ namespace CydeTia.Gameplay.Missions
                     hullSelectType, null, null, null);
                 Events.Add(new GEvent(null, new ASpawnLocalPlayer(new Vector2(Boundaries.Left + 2500, -125), FriendlyFaction, 3, 4f, 1f, true, null, -MathHelper.PiOver2)));
                 Events.Add(new GEvent(null, 0, 1, new TTime(0), new ABuff(ETargets.Host, float.MaxValue, BuffManager.S_ActIIBuff, BuffManager.S_DamageRecievedAmplify20), new ABuff(ETargets.Host, 3, BuffManager.State_CinLock),
-                    new AGen(GettingMadeSetup, false),
+                    new AGen(StygilModelSetup, false),
                     new ACameraMove(null, 3, 0.25f, 550, 0.25f, "", true) { Position = new Vector2(Boundaries.Left + 2500, 0) }));
 
                 #region World Gen
                 // Asteroids are generated over only columns - 2 columns, so 8 of 10 here. The last
                 // two columns hold the spawnatron at Right - 2500 and become the play area bounded
                 // after the intro.
-                Events.Add(new GEvent(null, 0, 1, new TTime(0), new AGenLevel("asteroidLevel", 0, 0, 0, (ushort)(columns - 2), rows, GettingMadeLevelPrepare,
+                Events.Add(new GEvent(null, 0, 1, new TTime(0), new AGenLevel("asteroidLevel", 0, 0, 0, (ushort)(columns - 2), rows, Stygil10a,
                     new ConstructParam<AIShip>(Level.GetUninhabitedAsteroidPiece), new DoubleInstanceMethod<ASpawnSuperEntity, Dictionary<string, object>>(Level.GenericAsteroidAttachLogic),
-                    null, null, true, FactionType.FreeLancers, 1, 0), new AGen(GettingMadeGenAlert, false)));
+                    null, null, true, FactionType.FreeLancers, 1, 0), new AGen(ShatteredEarth0, false)));
                 // Only odd columns 1, 3, 5, 7 and 9 get asteroid clusters, placed at grid row 1.
                 for (ushort c = 1; c < columns; c += 2)
                 {
@@ -234,7 +234,7 @@ namespace CydeTia.Gameplay.Missions
                         new AWObject("asteroid", null, wayPoint, WObjectData.BigAsteroid, 2500, (byte)(8 * scale), (byte)(8 * scale))));
                 }
 
-                Events.Add(new GEvent(null, 0, 1, new TTime(0), new ATGen(ETargets.Asteroid, new InstanceMethod<Entity>(GettingMadeAsteroidSetup), false)));
+                Events.Add(new GEvent(null, 0, 1, new TTime(0), new ATGen(ETargets.Asteroid, new InstanceMethod<Entity>(EarthName), false)));
                 #endregion
 
                 #region Spawn
@@ -249,7 +249,7 @@ namespace CydeTia.Gameplay.Missions
                 #region Boss Spawn
                 Events.Add(new GEvent(null, 0, 1, new TTime(0), new ASpawnTemplateEntity("boss", ETargets.Host, new Vector2(0, 250), FriendlyFaction, true, 1, 0, 1, 0, 0.5f, 0.5f, 1, 1, 0, 0, null, new HullTemplateData[] { HullManager.DH(HullManager.Duo_Helion, "DRain") }),
                     new ABuff(ETargets.Boss, float.MaxValue, BuffManager.State_CinLock),
-                    new ATGen(ETargets.Boss, new InstanceMethod<Entity>(GettingMadeBossSetup), false)));
+                    new ATGen(ETargets.Boss, new InstanceMethod<Entity>(PhrankNamePS), false)));
                 #endregion
 
                 #region Intro
@@ -285,7 +285,7 @@ namespace CydeTia.Gameplay.Missions
                 Events.Add(new GEvent(null, 0, 1, new TSpawnEvent("wave", 1), new AComment(new Chat("Never trust a Centrian bit-playing a mobster.")),
                     new ATask("Defeat all waves without being defeated 3 times.")) { TriggerDelay = 5 });
                 Events.Add(new GEvent(null, 0, 0, new TSpawnEvent("wave", 1),
-                    new ATGen(ETargets.Wave, new InstanceMethod<Entity>(GettingMadeWaveSetup), false)));
+                    new ATGen(ETargets.Wave, new InstanceMethod<Entity>(AgentName), false)));
 
                 // Repeats after each wave is fully killed. NumSpawnDelta raises the spawn count on
                 // each repeat, starting from the first wave's settings.
@@ -331,15 +331,15 @@ namespace CydeTia.Gameplay.Missions
                     hullSelectType, null, null, null);
                 Events.Add(new GEvent(null, new ASpawnLocalPlayer(new Vector2(Boundaries.Left + 2500, Boundaries.Top - 1250), FriendlyFaction, 1, 2f, 1f, true, null, MathHelper.PiOver2)));
                 Events.Add(new GEvent(null, 0, 1, new TTime(0), new ABuff(ETargets.Host, float.MaxValue, BuffManager.S_ActIIBuff, BuffManager.State_CinLock),
-                    new AGen(SupplyAndDemandingSetup, false)));
+                    new AGen(FSEModelSetup, false)));
 
                 #region World Gen
                 // Two sets are layered here. The factory set fills only the first two grid
                 // columns, and the asteroid set spans the full width.
                 Events.Add(new GEvent(null, 0, 1, new TTime(0),
-                    new AGenLevel(null, 0, 0, 0, 2, rows, SupplyFactoryLevelPrepare, new ConstructParam<AIShip>(Level.GetTrailerFactory),
-                        new DoubleInstanceMethod<ASpawnSuperEntity, Dictionary<string, object>>(SupplyFactoryAttachLogic), null, null, true, FactionType.FreeLancers, 1, 0),
-                    new AGenLevel(null, 0, 0, 0, columns, rows, SupplyAsteroidLevelPrepare, new ConstructParam<AIShip>(Level.GetUninhabitedAsteroidPiece),
+                    new AGenLevel(null, 0, 0, 0, 2, rows, FSE_Load, new ConstructParam<AIShip>(Level.GetTrailerFactory),
+                        new DoubleInstanceMethod<ASpawnSuperEntity, Dictionary<string, object>>(FSE_Spawn0), null, null, true, FactionType.FreeLancers, 1, 0),
+                    new AGenLevel(null, 0, 0, 0, columns, rows, Badlands_Load, new ConstructParam<AIShip>(Level.GetUninhabitedAsteroidPiece),
                         new DoubleInstanceMethod<ASpawnSuperEntity, Dictionary<string, object>>(Level.GenericAsteroidAttachLogic), null, null, true, FactionType.FreeLancers, 1, 0)));
                 #endregion
 
@@ -356,7 +356,7 @@ namespace CydeTia.Gameplay.Missions
                     new ASetPath(ETargets.Scow, "carrier"),
                     new APath(EFactions, 5, 0, 1, true, new Vector2[] { Vector2.Zero }) { AttachTo = ETargets.Scow },
                     new ASpawnProceduralEntity("wave", ETargets.Scow, Vector2.Zero, EnemyFaction, true, 1, 2, 1, 0.5f, 0, 0, 1, 3, 0, 0, 3, 3, null, nonSpook),
-                    new ATGen(ETargets.Wave, new InstanceMethod<Entity>(SupplyWaveSetup), false)));
+                    new ATGen(ETargets.Wave, new InstanceMethod<Entity>(DarthNov), false)));
                 #endregion
 
                 #region Intro
@@ -388,7 +388,7 @@ namespace CydeTia.Gameplay.Missions
                     new AGen(CameraManager.CameraMoves.Clear, false),
                     new ATask("Destroy Stella Nostra caravan before it reaches warehouse."),
                     new AMusic("stareater"),
-                    new ATGen(ETargets.Host, new InstanceMethod<Entity>(SupplyHostSetup), false)) { TriggerDelay = 0 });
+                    new ATGen(ETargets.Host, new InstanceMethod<Entity>(NovStartup), false)) { TriggerDelay = 0 });
                 Events.Add(new GEvent(null, 0, 1, new TDamage(ETargets.Host, ETargets.Runners, null, 1, true),
                     new AComment(new Chat("You're either the bravest gabone in The Rings or too gutless for suicide...", Personas.NostraMuscle))) { TriggerDelay = 3 });
                 #endregion
@@ -417,14 +417,14 @@ namespace CydeTia.Gameplay.Missions
             rows = 4;
             {
                 InstanceBool<Equipment> eqRule =
-                    new InstanceBool<Equipment>(SendingAMessageEquipRule);
+                    new InstanceBool<Equipment>(Equipment_FilterRank2AbilityOnly);
                 HullSelectType hullSelectType = HullSelectType.Free;
-                SendingAMessage = new Mission("Sending a Message", 0, 0, Level.CreateBounds(columns, rows), FactionType.Hostile, null, 250f, true, false, false, null, true, eqRule,
+                SendingAMessage = new Mission("Sending a Message", 0, 0, Level.CreateBounds(columns, rows), FactionType.Runners, null, 250f, true, false, false, null, true, eqRule,
                     hullSelectType, null, null, null);
                 // Starts at the HQ position from Dolucre Street.
                 Events.Add(new GEvent(null, new ASpawnLocalPlayer(tinaPosition, FriendlyFaction, 1, 2f, 1f, true, null, 0f)));
                 Events.Add(new GEvent(null, 0, 1, new TTime(0), new ABuff(ETargets.Host, float.MaxValue, BuffManager.S_ActIIBuff, BuffManager.S_DamageDealtEnhance20, BuffManager.S_DamageDealtEnhance10),
-                    new ABuff(ETargets.Host, 3, BuffManager.State_CinLock), new AGen(SendingAMessageSetup, false)));
+                    new ABuff(ETargets.Host, 3, BuffManager.State_CinLock), new AGen(CaptureShipModelSetup, false)));
                 CreateDolucre(Events, new TTime(0), columns, rows, 1.75f, 10);
                 // Nyrceff take 25% more damage for the whole mission.
                 Events.Add(new GEvent(null, 0, 1, new TTime(0), new ABuff(ETargets.Nyrceff, float.MaxValue, BuffManager.S_DamageRecievedAmplify25)));
@@ -458,7 +458,7 @@ namespace CydeTia.Gameplay.Missions
                 }
                 Events.Add(new GEvent(null, 0, 1, new TTime(0),
                     new ABuff(ETargets.Wave, float.MaxValue, BuffManager.S_HPBoost200, BuffManager.S_DamageDealtEnhance20, BuffManager.S_DamageDealtEnhance10, BuffManager.State_CinLock),
-                    new ATGen(ETargets.Wave, new InstanceMethod<Entity>(SendingAMessageWaveSetup), false)));
+                    new ATGen(ETargets.Wave, new InstanceMethod<Entity>(DarthNythirn), false)));
                 #endregion
 
                 #region Nyrceff Patrols
@@ -471,20 +471,20 @@ namespace CydeTia.Gameplay.Missions
                     new TBCircle(500, ETargets.NearestNyrceff, ETargets.Host, 1, false, true, false),
                     new TDamage(ETargets.Host, ETargets.NonHost, null, 1, true)),
                     new APack(new AHostilityAdjust(ETargets.NearestNyrceff, 0, 0, true),
-                        new ATGen(ETargets.NearestNyrceff, new InstanceMethod<Entity>(NyrceffSpottedHost), false))));
+                        new ATGen(ETargets.NearestNyrceff, new InstanceMethod<Entity>(Olds_OnWin), false))));
                 // Handles a CIR ship that takes at least 50 damage from Nyrceff under the ability
                 // filter. It is paired with a 1 second timer trigger.
                 Events.Add(new GEvent(null, 0, 0,
                     new APack(new AHostilityAdjust(ETargets.CIRMannedLastHit, 0, 0, true),
-                        new ATGen(ETargets.CIRMannedLastHit, new InstanceMethod<Entity>(CIRLastHitSetup), false)),
-                    new TDamage(ETargets.Manned, ETargets.Nyrceff, new EAbilities(new InstanceBool<Ability>(NyrceffDamageAbilityFilter)), 50, true),
+                        new ATGen(ETargets.CIRMannedLastHit, new InstanceMethod<Entity>(YoungSOnWin), false)),
+                    new TDamage(ETargets.Manned, ETargets.Nyrceff, new EAbilities(new InstanceBool<Ability>(AllAbilities)), 50, true),
                     new TTime(1)));
                 // Killing any Nyrceff turns all Nyrceff hostile at once, not just the nearest one.
                 Events.Add(new GEvent(null, 0, 1, new TKill(ETargets.Nyrceff, 1),
                     new AHostilityAdjust(ETargets.Nyrceff, 0, 0, true),
-                    new ATGen(ETargets.Nyrceff, new InstanceMethod<Entity>(NyrceffKilledSetup), false)));
-                Events.Add(new GEvent(null, 0, 0, new TTime(0.5f), new ATGen(ETargets.WaveMediumRange, new InstanceMethod<Entity>(WaveMediumRangeSetup), false)));
-                Events.Add(new GEvent(null, 0, 0, new ATGen(ETargets.WaveLastHit, new InstanceMethod<Entity>(WaveLastHitSetup), false),
+                    new ATGen(ETargets.Nyrceff, new InstanceMethod<Entity>(FirstCapM2_Host), false)));
+                Events.Add(new GEvent(null, 0, 0, new TTime(0.5f), new ATGen(ETargets.WaveMediumRange, new InstanceMethod<Entity>(FirstCapM2_Young), false)));
+                Events.Add(new GEvent(null, 0, 0, new ATGen(ETargets.WaveLastHit, new InstanceMethod<Entity>(FirstCapM2_Olds), false),
                     new TTime(0.33f), new TDamage(ETargets.Manned, ETargets.Wave, null, 1, true)));
                 Events.Add(new GEvent(null, 0, 1, new TAbilityActivation(ETargets.Wave, null, 1, null),
                     new AComment(new Chat("I saw what you did to my friends!", Personas.NostraMuscle))) { TriggerDelay = 3 });
@@ -537,7 +537,7 @@ namespace CydeTia.Gameplay.Missions
                     Rank2E;
                 HullSelectType hullSelectType = HullSelectType.Free;
                 InstanceBool<Hull> ruleHull =
-                    new InstanceBool<Hull>(JavagabonesResponseHullRule);
+                    new InstanceBool<Hull>(Archetype_Rogue);
                 AChat briefing = new AChat(new Chat("Sage, I'm callin' in a favor.", Personas.Phrank),
                     new Chat("I don't owe you any favors.", Personas.You),
                     new Chat("Look, I'm trying to keep bit-playing a mob boss, but I'm actually really sad over here.", Personas.PhrankHigh),
@@ -546,18 +546,18 @@ namespace CydeTia.Gameplay.Missions
                     new Chat("Thank you! Oh and one more thing...", Personas.PhrankHigh),
                     new Chat("Put on your best perlite coat and take the back alleys.", Personas.Phrank),
                     new Chat("Can't let these Nyrceff suspect our association.", Personas.Phrank));
-                JavagabonesResponse = new Mission("Javagabone's Response", 0, 0, Level.CreateBounds(columns, rows), FactionType.Enemy, null, 250f, true, false, false, null, true, eqRule,
+                JavagabonesResponse = new Mission("Javagabone's Response", 0, 0, Level.CreateBounds(columns, rows), FactionType.Runners, null, 250f, true, false, false, null, true, eqRule,
                     hullSelectType, ruleHull, briefing, null);
                 // The player starts stealthed. Any hit from a CIR ability, or damage from a
                 // Nyrceff, counts as spotted.
                 Events.Add(new GEvent(null, new ASpawnLocalPlayer(new Vector2(Boundaries.Left - 250, 0), FriendlyFaction, 1, 0f, 1f, true, null, 0f)));
                 Events.Add(new GEvent(null, 0, 1, new TTime(0), new ABuff(ETargets.Host, float.MaxValue, BuffManager.S_ActIIBuff, BuffManager.State_Stealth),
-                    new AGen(JavagabonesResponseSetup, false)));
+                    new AGen(OldsShipModelSetup, false)));
                 CreateDolucre(Events, new TTime(0), columns, rows, 1.75f, 2f);
                 Events.Add(new GEvent(null, 0, 1, new TTime(0), new APriorityAdjust(ETargets.Scanner, 2, 2, true)));
                 AddScannerDifficultyLogic(ETargets.Scanner, new TTime(0));
                 Events.Add(new GEvent(null, 0, 1, new TTime(0), new ABindAbility(ETargets.Nyrceff, AbilityManager.S_Scanner),
-                    new ATGen(ETargets.Nyrceff, new InstanceMethod<Entity>(JavagabonesResponseNyrceffSetup), false)));
+                    new ATGen(ETargets.Nyrceff, new InstanceMethod<Entity>(OldsNew), false)));
 
                 Events.Add(new GEvent(null, 0, 1, new TTime(1),
                     new AMusic("oort"), new ATask("Reach Athena's Aegis HQ without being spotted."),
@@ -602,7 +602,7 @@ namespace CydeTia.Gameplay.Missions
 
                 #region Bonuses
                 // The bonus is voided if the host activates a filtered ability before arriving.
-                Events.Add(new GEvent(null, 0, 1, new TSynch(1, new TAbilityActivation(ETargets.Host, new EAbilities(new InstanceBool<Ability>(JavagabonesResponseAbilityFilter)), 1, null), new TEventF("arrive")),
+                Events.Add(new GEvent(null, 0, 1, new TSynch(1, new TAbilityActivation(ETargets.Host, new EAbilities(new InstanceBool<Ability>(OldResetAbilities_Filter)), 1, null), new TEventF("arrive")),
                     new ABonusPlex(ETargets.Host, "Clean Cugine", 2000, "Reach Athena's Aegis without using an ability.")));
                 // Arrival is only reachable without detection, because spotting fails the mission,
                 // so this always pays on arrival.
@@ -627,14 +627,14 @@ namespace CydeTia.Gameplay.Missions
                 // Keeps the player within grid columns 0 to 5 of 9, with the base placed at the
                 // origin.
                 Events.Add(new GEvent(null, 0, 1, new TTime(0), new ABuff(ETargets.Host, float.MaxValue, BuffManager.S_ActIIBuff, BuffManager.State_CinLock),
-                    new AGen(JavagaboneMustDieSetup, false), new ABound(Level.GetGridRect(Boundaries, 0, 6, 0, rows), 0, 0)));
+                    new AGen(YoungSModelSetup, false), new ABound(Level.GetGridRect(Boundaries, 0, 6, 0, rows), 0, 0)));
 
                 #region World Gen
                 // The base gets four mega turrets and is occupied right after spawning.
                 Events.Add(new GEvent(null, 0, 1, new TTime(0),
                     new ASpawnLargeBase(Vector2.Zero, 0, EnemyFaction, 1, UtilityStructureType.MegaTurret, UtilityStructureType.MegaTurret, UtilityStructureType.MegaTurret, UtilityStructureType.MegaTurret),
                     new AOccupy(ETargets.RunnerLargeBase)));
-                Events.Add(new GEvent(null, 0, 1, new TTime(0), new AGenLevel("asteroidLevel", 0, 0, 0, columns, rows, JavagaboneMustDieLevelPrepare,
+                Events.Add(new GEvent(null, 0, 1, new TTime(0), new AGenLevel("asteroidLevel", 0, 0, 0, columns, rows, YoungBadlands_Load,
                     new ConstructParam<AIShip>(Level.GetInhabitedAsteroidPiece), new DoubleInstanceMethod<ASpawnSuperEntity, Dictionary<string, object>>(Level.GenericAsteroidAttachLogic),
                     null, null, true, FactionType.FreeLancers, 1, 0)));
                 #endregion
@@ -648,7 +648,7 @@ namespace CydeTia.Gameplay.Missions
                 Events.Add(new GEvent(null, 0, 1, new TChatF("intro"),
                     new ATask("Destroy Stella Nostra's base of operations."),
                     new AMusic("spaceCity"),
-                    new ATGen(ETargets.Host, new InstanceMethod<Entity>(JavagaboneMustDieHostSetup), false)) { TriggerDelay = 1 });
+                    new ATGen(ETargets.Host, new InstanceMethod<Entity>(YoungAnxiety0_Enter), false)) { TriggerDelay = 1 });
                 Events.Add(new GEvent(null, 0, 1, new TBRect(Vector2.Zero, Vector2.UnitY, Boundaries.Size.Y * 2, 3250, ETargets.Host, 1, false, true),
                     new AChat(new Chat("Phrank sent you, didn't he?", Personas.Javagabone),
                     new Chat("Did he tell you I was part of the mob?", Personas.Javagabone),
@@ -668,25 +668,25 @@ namespace CydeTia.Gameplay.Missions
                 // dead.
                 Events.Add(new GEvent("spawn", 1, 0, new ANull(), new TChatF("gangster"), new TKill(ETargets.Wave, 0)));
                 // Each wave repeat uses NumSpawnDelta -1 and RankDelta +1, which make waves
-                // smaller but higher ranked. The buff is repeated WaveBuffRepeatCount times on
+                // smaller but higher ranked. The buff is repeated ServerWaveNumber times on
                 // each wave.
                 Events.Add(new GEvent("wave", 0, 5, new TEventA("spawn", 1, null),
                     new ASpawnProceduralEntity("wave", ETargets.RunnerLargeBaseHub, Vector2.Zero, EnemyFaction, true, 1, 2, 1, 0.5f, 0.5f, 0.5f, 1, 5, 125, 0, 1, 1, null) { NumSpawnDelta = -1, RankDelta = 1 },
-                    new ARepeat(WaveBuffRepeatCount, new ABuff(ETargets.Wave, float.MaxValue, BuffManager.S_HPBoost50, BuffManager.S_DamageDealtEnhance10)),
-                    new AGen(JavagaboneMustDieWaveSpawned, false)) { TriggerDelay = 3 });
+                    new ARepeat(ServerWaveNumber, new ABuff(ETargets.Wave, float.MaxValue, BuffManager.S_HPBoost50, BuffManager.S_DamageDealtEnhance10)),
+                    new AGen(IncServerWaveNumber, false)) { TriggerDelay = 3 });
                 // While the hub is alive, escorts spawn from it every 12 seconds, with
                 // MaxEntityClamp 8. The hub's death stops them.
                 Events.Add(new GEvent(null, 0, 1, new TSpawnEvent("wave", 1), new AEvent(new GEvent(null, 0, 0,
                     new TSynch(1, new TKill(ETargets.RunnerLargeBaseHub, 1), new TTime(12)),
                     new ASpawnProceduralEntity("escort", ETargets.RunnerLargeBaseHub, Vector2.Zero, EnemyFaction, true, 1, 2, 1, 0.5f, 0.5f, 0.5f, 1, 1, 0, 0, 1, 1, null, nonSpook) { ValidAutoEquip = Rank1E, MaxEntityClamp = 8 },
-                    new ATGen(ETargets.Escort, new InstanceMethod<Entity>(EscortSetup), false)))));
+                    new ATGen(ETargets.Escort, new InstanceMethod<Entity>(OldMostA), false)))));
                 // NumActionsPerTrigger = 1 applies only one of the five variant setups per wave.
                 Events.Add(new GEvent(null, 0, 1, new TSpawnEvent("wave", 1),
-                    new ATGen(ETargets.Wave, new InstanceMethod<Entity>(WaveVariantOne), false),
-                    new ATGen(ETargets.Wave, new InstanceMethod<Entity>(WaveVariantTwo), false),
-                    new ATGen(ETargets.Wave, new InstanceMethod<Entity>(WaveVariantThree), false),
-                    new ATGen(ETargets.Wave, new InstanceMethod<Entity>(WaveVariantFour), false),
-                    new ATGen(ETargets.Wave, new InstanceMethod<Entity>(WaveVariantFive), false)) { NumActionsPerTrigger = 1 });
+                    new ATGen(ETargets.Wave, new InstanceMethod<Entity>(OldMostA2), false),
+                    new ATGen(ETargets.Wave, new InstanceMethod<Entity>(OldMostB), false),
+                    new ATGen(ETargets.Wave, new InstanceMethod<Entity>(Olds_OldMostARespawn), false),
+                    new ATGen(ETargets.Wave, new InstanceMethod<Entity>(Olds_OldMostARespawn2), false),
+                    new ATGen(ETargets.Wave, new InstanceMethod<Entity>(Olds_OldMostARespawn3), false)) { NumActionsPerTrigger = 1 });
                 // Only one of the three comments plays for each wave spawn.
                 Events.Add(new GEvent(null, 0, 1, new TSpawnEvent("wave", 1),
                     new AComment(new Chat("Ice em'!", Personas.NostraMuscle)),
@@ -706,7 +706,7 @@ namespace CydeTia.Gameplay.Missions
                     new AMusic("extinguisher"),
                     new ASpawnTemplateEntity("boss", ETargets.RunnerLargeBase, Vector2.Zero, EnemyFaction, true, 1, 2, 1, 0.65f, 0.5f, 0.5f, 1, 1, 0, 0, null, new HullTemplateData[] { HullManager.DH(HullManager.Duo_Helion, "Java") }),
                     new ABuff(ETargets.Boss, float.MaxValue, BuffManager.S_HPBoost100, BuffManager.S_DamageDealtEnhance50),
-                    new ATGen(ETargets.Boss, new InstanceMethod<Entity>(JavagaboneBossSetup), false)));
+                    new ATGen(ETargets.Boss, new InstanceMethod<Entity>(OldMostB_Upgrades), false)));
                 Events.Add(new GEvent(null, 0, 1, new TKill(ETargets.Boss, 1),
                     new AComment(new Chat("Phraaaaaank!", Personas.Javagabone)),
                     new AMusic("solipso"),
@@ -714,10 +714,10 @@ namespace CydeTia.Gameplay.Missions
                 #endregion
 
                 #region Victory
-                // "clear" fires once no runner passes RunnerClearFilter, and only after the large
+                // "clear" fires once no runner passes OldMostA_Upgrades, and only after the large
                 // base itself is destroyed.
                 Events.Add(new GEvent(null, 0, 1, new TKill(ETargets.RunnerLargeBase, 1), new AEvent(new GEvent("clear", 0, 1,
-                    new TInverse(new TTGen(ETargets.Runners, new InstanceBool<Entity>(RunnerClearFilter), 1, false, null))))));
+                    new TInverse(new TTGen(ETargets.Runners, new InstanceBool<Entity>(OldMostA_Upgrades), 1, false, null))))));
                 Events.Add(new GEvent(null, 0, 1, new TEventF("clear"), new AChat(new Chat("Well done!", Personas.Phrank), new Chat("Didn't you say you were sending back up?", Personas.You), new Chat("I didn't want to cramp your style.", Personas.Phrank),
                     new Chat("...", Personas.You), new Chat("You, Sage, are one smooth operator. Ever considered gettin' into the mercenary business?", Personas.Phrank), new Chat("Aren't I already?", Personas.You),
                     new Chat("Hah. Guess so, and it's pay day... time for me to squeal like a newborn Mohmil.", Personas.Phrank),
