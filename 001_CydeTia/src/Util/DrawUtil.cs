@@ -155,12 +155,12 @@ namespace CydeTia.Util
 
         public static Dictionary<Archetype, Color> ArchetypeTints = new Dictionary<Archetype, Color>(CydeTia.Graphics.ThreeDimensional.Models.ArchetypeEqualityComparer.Default)
         {
-            { Archetype.Attack, new Color(175, 255, 175) },
-            { Archetype.Defense, new Color(255, 0, 0) },
-            { Archetype.Loot, new Color(60, 255, 255) },
-            { Archetype.Support, FortifyTint },
-            { Archetype.Utility, new Color(125, 125, 255) },
-            { Archetype.Special, new Color(200, 200, 200) }
+            { Archetype.Fighter, new Color(175, 255, 175) },
+            { Archetype.Grappler, new Color(255, 0, 0) },
+            { Archetype.Rogue, new Color(60, 255, 255) },
+            { Archetype.Caster, FortifyTint },
+            { Archetype.Arsenal, new Color(125, 125, 255) },
+            { Archetype.Duo, new Color(200, 200, 200) }
         };
         #endregion
         #region Collision Overlay

@@ -4019,12 +4019,14 @@ namespace CydeTia.Util
         }
 
         /// <summary>
-        /// This groups digits in threes from the right. The minus sign is grouped as a digit, so
-        /// -100 comes out as "-,100".
+        /// This rounds half up to an int and groups digits in threes from the right. Negative
+        /// inputs truncate toward zero after the +0.5, and the minus sign is grouped as a digit, so
+        /// -1000 comes out as "-,999" or similar.
         /// </summary>
-        public static string AddCommasToNumber(this int number)
+        public static string AddCommasToNumber(float number)
         {
-            StringBuilder digits = new StringBuilder(number.ToString());
+            int rounded = (int)(number + 0.5f);
+            StringBuilder digits = new StringBuilder(rounded.ToString());
             StringBuilder result = new StringBuilder(digits.Length + (digits.Length - 1) / 3);
             while (digits.Length > 3)
             {
@@ -4034,6 +4036,7 @@ namespace CydeTia.Util
             result.Insert(0, digits.ToString());
             return result.ToString();
         }
+        public static string AddCommasToNumber(this int number) { return AddCommasToNumber((float)number); }
 
         /// <summary>
         /// For over-representation of difference values (lowering one value lowers the other)

@@ -843,9 +843,9 @@ namespace CydeTia.Gameplay.Abilities
         
         public static AttachAtmosphere MN_AttachAtmosphere = new AttachAtmosphere("Attach Atmosphere", AbilityType.Special, AbilityAlignment.Friendly, 2f, 20f, 10f, 0f, 0f, 0, 0.05f, Color.White);
         /// <summary>
-        /// Passes a Type, not an instance; AttachField receives typeof(BaseHull.TrailingSmoke).
+        /// Attaches a field at every attach node whose name starts with "smoke".
         /// </summary>
-        public static AttachField MN_AttachSmoke = new AttachField(typeof(BaseHull.TrailingSmoke));
+        public static AttachField MN_AttachSmoke = new AttachField("Attach Smoke", IsSmokeName, CreateProjectionLatticeField);
         
         public static FirePoisonCoffin MN_PoisonCoffin = new FirePoisonCoffin("Poison Coffin", AbilityType.Special, AbilityAlignment.Hostile, 3f, 0.5f, 10f, 8f, 50f, 30, "PoisonCoffin", 2f, 20f, 10f, 0f, 0f, 0, 5f, 10f, 0.25f);
         public static FireCoffinNova MN_FireCoffinNova = new FireCoffinNova("Coffin Nova", AbilityType.Special, AbilityAlignment.Hostile, 3f, 0.5f, 10f, 8f, 50f, 30, "FireCoffinNova", 2f, 20f, 10f, 0f, 0f, 0, 0.5f, 3);

@@ -824,7 +824,7 @@ namespace CydeTia.Gameplay.Entities
                 {
                     if (playAudio)
                     {
-                        AudioManager.PlaySound3D(SBType.Vfx, "hullHit", ref DisplayState.Position).SetPowerRatio(percentDamage);
+                        AudioManager.PlaySound3D(SBType.Shot, "hullHit", ref DisplayState.Position).SetPowerRatio(percentDamage);
                     }
                     AddRumblePacket(percentDamage * 1.25f, percentDamage * 4, 0, 0, 0);
                 }
@@ -842,7 +842,7 @@ namespace CydeTia.Gameplay.Entities
                 {
                     if (playAudio)
                     {
-                        AudioManager.PlaySound3D(SBType.Vfx, "hullHit", ref DisplayState.Position).SetPowerRatio(percentDamage);
+                        AudioManager.PlaySound3D(SBType.Shot, "hullHit", ref DisplayState.Position).SetPowerRatio(percentDamage);
                     }
                 }
             }
@@ -960,7 +960,7 @@ namespace CydeTia.Gameplay.Entities
                 {
                     if (playAudio)
                     {
-                        AudioManager.PlaySound3D(SBType.Vfx, "hullHit", ref DisplayState.Position).SetPowerRatio(percentDamage);
+                        AudioManager.PlaySound3D(SBType.Shot, "hullHit", ref DisplayState.Position).SetPowerRatio(percentDamage);
                     }
                     AddRumblePacket(percentDamage * 1.25f, percentDamage * 4, 0, 0, 0);
                 }
@@ -978,7 +978,7 @@ namespace CydeTia.Gameplay.Entities
                 {
                     if (playAudio)
                     {
-                        AudioManager.PlaySound3D(SBType.Vfx,
+                        AudioManager.PlaySound3D(SBType.Shot,
                            "hullHit", ref DisplayState.Position).SetPowerRatio(percentDamage);
                     }
                 }

@@ -79,7 +79,7 @@ namespace CydeTia.Gameplay.EventSystem.Actions
                     TransTime, TransTime, new Vector2(-1f, 1f), new Vector2(-1f, 1f), new Vector2(2f, 2f), new Vector2(2f, 2f),
                     Color.White, Color.White, 0f, 1f);
                 // A gnoise shader highlight that masks in with a transition frame
-                tf.Main.AddUIControl(0, 0, 1f, 1f, new UITextureGNoise(BlendState.Additive, this.Highlight, Color.White, Frequency, Amplitude, ShiftSpeed, ColorPower, AlphaPower, Lacunarity, Gain, Technique, Octaves, Alignment.Center, autoAspect: true).SetColorStoppers(ColorStops).SetAlphaStoppers(AlphaStops));
+                tf.Main.AddUIControl(0, 0, 1f, 1f, new UITextureGNoise(BlendState.Additive, this.Highlight, Color.White, Frequency, Amplitude, ShiftSpeed, ColorPower, AlphaPower, Lacunarity, Gain, Technique, Octaves, Alignment.Center).SetColorStoppers(ColorStops).SetAlphaStoppers(AlphaStops));
 
                 ImageSequencer.AddImage(tf, this.Main);
             }

@@ -73,7 +73,7 @@ namespace CydeTia.Gameplay.Projectiles.Normal
 		{
 			ParticleCreator.Burst(Position, Vector2.Zero, BurstDataManager.DB_Grappler, ClientManager.EByID[OwnerUID].Faction.BrightTint, Scale * 0.34f, 1f, 1, 0.4f, false);
 			// Play Sound
-			AudioManager.PlaySound3D(SBType.Accel, "anathemosHit", ref Position, 1f);
+			AudioManager.PlaySound3D(SBType.Shot, "anathemosHit", ref Position, 1f);
 		}
 
 		#endregion Initialize

@@ -188,7 +188,7 @@ namespace CydeTia.Gameplay.Projectiles.Normal
         protected override void OnDeathMedia()
         {
             ParticleCreator.Burst(Position, Vector2.Zero, BurstDataManager.E_LaserHit, TintColor, Scale, 1f, 1, 1f, false);
-            AudioManager.PlaySound3D(SBType.NormalLooped, "starShotHit", ref Position, 1f);
+            AudioManager.PlaySound3D(SBType.Shot, "starShotHit", ref Position, 1f);
         }
 
         #endregion

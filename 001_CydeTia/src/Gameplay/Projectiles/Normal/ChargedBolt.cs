@@ -99,7 +99,7 @@ namespace CydeTia.Gameplay.Projectiles.Normal
             ParticleCreator.Burst(ref Position, ref Velocity, BurstDataManager.E_LaserHit, TintColor, Scale * 1.25f, 1f, 1, 1f, false);
             ParticleCreator.Burst(ref Position, ref Velocity, BurstDataManager.E_PlasmaHit, TintColor, Scale, 1f, 1, 1f, false);
             if (DoSoundLogic)
-                AudioManager.PlaySound3D(SBType.NonLoop_FullVolume, "starShotHit", ref Position, 1f);
+                AudioManager.PlaySound3D(SBType.Shot, "starShotHit", ref Position, 1f);
         }
 
         #endregion Method(s)

@@ -173,7 +173,7 @@ namespace CydeTia.Gameplay.Projectiles.Normal
                     0.4f,
                     false);
 
-            AudioManager.PlaySound3D(SBType.SFX, "starShotHit", ref Position, 1);
+            AudioManager.PlaySound3D(SBType.Shot, "starShotHit", ref Position, 1);
         }
     }
 }

@@ -138,7 +138,7 @@ namespace CydeTia.Gameplay.Projectiles.Normal
             // The burst is sized to the impact radius and takes the planar velocity on its X and Z
             // axes.
             ParticleCreator.Burst(Position, new Vector3(Velocity.X, 0, Velocity.Y), BurstDataManager.E_Luminade, TintColor, ImpactRadius * 0.9f, 1, 0, 0.6f);
-            AudioManager.PlaySound3D(SBType.Sound, "starShotHit", ref Position, 1.0f);
+            AudioManager.PlaySound3D(SBType.Shot, "starShotHit", ref Position, 1.0f);
         }
     }
 }

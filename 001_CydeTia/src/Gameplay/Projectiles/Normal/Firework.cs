@@ -73,7 +73,7 @@ namespace CydeTia.Gameplay.Projectiles.Normal {
 			ParticleCreator.Burst(ref Position, ref Velocity, Fireworks.DeathBursts[ClientManager.Rand.Next(Fireworks.DeathBursts.Length)],
 				TintColor, Scale * 7, 1f, 1, 1f, false);
 
-			AudioManager.PlaySound3D(SBType.Sfx, Fireworks.DeathCues[ClientManager.Rand.Next(Fireworks.DeathCues.Length)], ref Position);
+			AudioManager.PlaySound3D(SBType.Explosion, Fireworks.DeathCues[ClientManager.Rand.Next(Fireworks.DeathCues.Length)], ref Position);
 		}
 	}
 }

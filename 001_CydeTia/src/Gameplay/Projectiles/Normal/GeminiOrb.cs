@@ -53,7 +53,7 @@ namespace CydeTia.Gameplay.Projectiles.Normal
             ParticleCreator.Burst(ref Position, ref Velocity, BurstDataManager.E_DistortSphere, Color.White, Scale, 1f, 0,
                 StealthAlphaMultiplier);
             ParticleCreator.Burst(ref Position, ref Velocity, BurstDataManager.E_Sparks, TintColor, Scale, 1f, 1, 0.8f);
-            AudioManager.PlaySound3D(SBType.PROJECTILES, "starShotFizzle", ref Position, 1f);
+            AudioManager.PlaySound3D(SBType.Shot, "starShotFizzle", ref Position, 1f);
         }
         protected override void EnemyHitLogic(ushort enemyUID, Vector2 relativeHitPosition)
         {

@@ -101,7 +101,7 @@ namespace CydeTia.Gameplay.Projectiles.Normal
         {
             ParticleCreator.Burst(ref Position, ref Velocity, BurstDataManager.E_DistortSphere, Color.White, Scale, 1, 0, 0.65f);
             ParticleCreator.Burst(ref Position, ref Velocity, BurstDataManager.E_Electrical, TintColor, Scale, 1, 0, 0.8f);
-            AudioManager.PlaySound3D(SBType.Single, "fireHit", ref Position, 1);
+            AudioManager.PlaySound3D(SBType.Shot, "fireHit", ref Position, 1);
         }
 
         protected override void EnemyHitLogic(ushort enemyUID, Vector2 relativeHitPosition)

@@ -118,7 +118,7 @@ namespace CydeTia.Gameplay.Projectiles.Normal
         protected override void OnDeathMedia()
         {
             ParticleCreator.Burst(ref Position, ref Velocity, BurstDataManager.E_LaserHit, TintColor, Scale, 1f, 1);
-			AudioManager.PlaySound3D(SBType.Effect, "starShotHit", ref Position, 1f);
+			AudioManager.PlaySound3D(SBType.Shot, "starShotHit", ref Position, 1f);
         }
 
         public override void WriteCreationPacket(System.IO.BinaryWriter writer)

@@ -47,8 +47,8 @@ namespace CydeTia.Gameplay.Projectiles.Normal
 
             TintColor = ClientManager.EByID[OwnerUID].Faction.BrightTint;
 
-            HitsFriendly = Effects.FriendlinessPolicy.Independent;
-            HitsEnemy = Effects.FriendlinessPolicy.Independent;
+            HitsFriendly = 0;
+            HitsEnemy = 1;
 
             // Infinite mass means collisions never push it.
             Mass = float.MaxValue;

@@ -87,7 +87,7 @@ namespace CydeTia.Gameplay.Projectiles.Normal
 
         protected override void OnDeathMedia()
         {
-            AudioManager.PlaySound3D(SBType.Normal, "igniteCore", Position);
+            AudioManager.PlaySound3D(SBType.Ability, "igniteCore", Position);
 
             ParticleCreator.Burst(Position, Vector2.Zero, BurstDataManager.E_EnergeticBurst, DrawUtil.TargetReticleGreen, ImpactRadius, 1, 1, 1, false);
 

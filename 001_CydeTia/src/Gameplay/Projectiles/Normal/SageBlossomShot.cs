@@ -108,7 +108,7 @@ namespace CydeTia.Gameplay.Projectiles.Normal
         protected override void OnDeathMedia()
         {
             ParticleCreator.Burst(Position, Velocity * 0.333f, BurstDataManager.E_LaserHit, TintColor, Scale * 1.25f);
-            AudioManager.PlaySound3D(CydeTia.Audio.SBType.Projectile, "starShotHit", ref this.Position);
+            AudioManager.PlaySound3D(CydeTia.Audio.SBType.Shot, "starShotHit", ref this.Position);
         }
 
         public override void WriteCreationPacket(BinaryWriter writer)

@@ -116,7 +116,7 @@ namespace CydeTia.Gameplay.Projectiles.Normal {
         }
         protected override void OnDeathMedia() {
             ParticleCreator.Burst(Position, Vector2.Zero, BurstDataManager.E_LaserHit, TintColor, Scale * 1.5f, 1, 1, .4f, false);
-            AudioManager.PlaySound3D(SBType.Projectiles, "starShotHit", ref Position, 1);
+            AudioManager.PlaySound3D(SBType.Shot, "starShotHit", ref Position, 1);
         }
         #endregion
     }

@@ -100,7 +100,7 @@ namespace CydeTia.Gameplay.Projectiles.Normal
             // A larger laser burst and a plasma burst at normal scale are layered at the same
             // point for the impact.
             ParticleCreator.Burst(ref Position, ref Velocity, BurstDataManager.E_PlasmaHit, TintColor, Scale, 1, 1, 0.3333f);
-            AudioManager.PlaySound3D(SBType.Sound, "starShotHit", ref Position, 1.0f);
+            AudioManager.PlaySound3D(SBType.Shot, "starShotHit", ref Position, 1.0f);
         }
     }
 }

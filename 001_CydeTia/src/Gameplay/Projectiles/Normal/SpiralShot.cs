@@ -159,7 +159,7 @@ namespace CydeTia.Gameplay.Projectiles.Normal
         {
             ParticleCreator.Burst(Position, Vector2.Zero, BurstDataManager.E_SpiralShot, TintColor, (float)ImpactRadius, 1.0f,0, 1.0f, false);
             ParticleCreator.Burst(Position, Vector2.Zero, BurstDataManager.E_LaserHit, TintColor, Scale, 1.0f, 0, 1.0f, false);
-            AudioManager.PlaySound3D(SBType.Fire, "starShotHit", ref Position, 1.0f);
+            AudioManager.PlaySound3D(SBType.Shot, "starShotHit", ref Position, 1.0f);
         }
     }
 }

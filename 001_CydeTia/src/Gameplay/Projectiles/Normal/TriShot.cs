@@ -73,7 +73,7 @@ namespace CydeTia.Gameplay.Projectiles.Normal
             ParticleCreator.Burst(ref Position, ref Velocity, BurstDataManager.E_PlasmaHit,
                     TintColor, Scale, 1f, 1, 0.4f, false);
 
-            AudioManager.PlaySound3D(SBType.Positional, "starShotHit", ref Position, 1f);
+            AudioManager.PlaySound3D(SBType.Shot, "starShotHit", ref Position, 1f);
         }
         #endregion
 

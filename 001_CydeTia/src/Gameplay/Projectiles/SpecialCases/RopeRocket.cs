@@ -47,8 +47,8 @@ namespace CydeTia.Gameplay.Projectiles.SpecialCases
             CanBeKilled = true;
             TintColor = Color.White;
 
-            HitsFriendly = Effects.FriendlinessPolicy.Independent;
-            HitsEnemy = Effects.FriendlinessPolicy.Hit;
+            HitsFriendly = 0;
+            HitsEnemy = 1;
 
             AudioManager.PlaySmartSound3D(SBType.Loop, "rocketOnARopeLoop", this);
 
@@ -107,7 +107,7 @@ namespace CydeTia.Gameplay.Projectiles.SpecialCases
         {
             Graphics.ThreeDimensional.ParticleSystem.ParticleCreator.Burst(Position, Vector2.Zero, Graphics.ThreeDimensional.ParticleSystem.Emitters.BurstDataManager.E_Fire,
                 Color.White, ImpactRadius, 1f, 0, 1.5f, false);
-            AudioManager.PlaySound3D(SBType.Standard, "rocketOnARopeHit", ref Position);
+            AudioManager.PlaySound3D(SBType.Shot, "rocketOnARopeHit", ref Position);
         }
     }
 }

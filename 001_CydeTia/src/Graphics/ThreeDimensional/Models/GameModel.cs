@@ -56,7 +56,7 @@ namespace CydeTia.Graphics.ThreeDimensional.Models
             EmissiveMaps = new Dictionary<FactionType, Texture>(emissiveMaps, FactionTypeEqualityComparer.Default);
 
             // Entries that exist but are null get a 1x1 placeholder: white for Runners, red for
-            // Blockers, blue for every other faction, and black for any emissive map. Factions
+            // FreeLancers, blue for every other faction, and black for any emissive map. Factions
             // with no key at all stay absent.
             for (int i = 0; i < FactionManager.NumFactions; i++)
             {
@@ -66,7 +66,7 @@ namespace CydeTia.Graphics.ThreeDimensional.Models
                     {
                         if (i == (byte)FactionType.Runners)
                             ColorMaps[(FactionType)(byte)i] = TextureManager.White1x1;
-                        else if (i == (byte)FactionType.Blockers)
+                        else if (i == (byte)FactionType.FreeLancers)
                             ColorMaps[(FactionType)(byte)i] = TextureManager.Red1x1;
                         else
                             ColorMaps[(FactionType)(byte)i] = TextureManager.Blue1x1;
@@ -82,8 +82,8 @@ namespace CydeTia.Graphics.ThreeDimensional.Models
 
             // Add throws if the content already holds a None key, so the loaded dictionaries must
             // not contain one.
-            ColorMaps.Add(FactionType.None, ColorMaps[FactionType.Blockers]);
-            EmissiveMaps.Add(FactionType.None, EmissiveMaps[FactionType.Blockers]);
+            ColorMaps.Add(FactionType.None, ColorMaps[FactionType.FreeLancers]);
+            EmissiveMaps.Add(FactionType.None, EmissiveMaps[FactionType.FreeLancers]);
 
             // This runs after the null fallbacks, so every playable faction entry already holds a
             // texture whose size can be checked; it also assumes each playable faction has a key
@@ -202,8 +202,8 @@ namespace CydeTia.Graphics.ThreeDimensional.Models
                 EffectManager.GameModel.Parameters["EmissiveMap"].SetValue(EmissiveMaps[CurrentFaction]);
                 EffectManager.GameModel.Parameters["LightDirection"].SetValue(SatelliteManager.ActiveStar.EntityLightDirection);
                 EffectManager.GameModel.Parameters["LightColor"].SetValue(SatelliteManager.ActiveStar.EntityLightColor);
-                // The None faction reuses the Blockers textures, so drawing a model whose faction
-                // is None never misses a key; this needs Blockers to be present in both maps after
+                // The None faction reuses the FreeLancers textures, so drawing a model whose faction
+                // is None never misses a key; this needs FreeLancers to be present in both maps after
                 // the loop above.
                 EffectManager.GameModel.Parameters["AmbientColor"].SetValue(SatelliteManager.ActiveStar.EntityAmbientLight);
                 EffectManager.GameModel.Parameters["SpecularPower"].SetValue(SpecularPower);

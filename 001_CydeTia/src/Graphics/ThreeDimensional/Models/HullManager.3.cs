@@ -542,10 +542,10 @@ namespace CydeTia.Graphics.ThreeDimensional.Models
             PowerUpPlatform.Mass = 125f;
             PowerUpPlatform.Maneuverability = 0.025f;
             PowerUpPlatform.MaxXRotation = 0f;
-            // Only the EndlessNow entry is replaced with the track textures; other factions keep
+            // Only the FreeLancers entry is replaced with the track textures; other factions keep
             // the maps that came with the asset.
-            PowerUpPlatform.Model.ColorMaps[FactionType.EndlessNow] = TrackColor;
-            PowerUpPlatform.Model.EmissiveMaps[FactionType.EndlessNow] = TrackEmissive;
+            PowerUpPlatform.Model.ColorMaps[FactionType.FreeLancers] = TrackColor;
+            PowerUpPlatform.Model.EmissiveMaps[FactionType.FreeLancers] = TrackEmissive;
         }
 
         private static void LoadTrackSegment(string filename, List <Hull> trackTypeList,
@@ -567,8 +567,8 @@ namespace CydeTia.Graphics.ThreeDimensional.Models
             temp.MaxXRotation        = 0f;
             // The track textures must already be loaded into TrackColor and TrackEmissive before
             // this runs. The race track method loads them before any segment.
-            temp.Model.ColorMaps[FactionType.EndlessNow]    = TrackColor;
-            temp.Model.EmissiveMaps[FactionType.EndlessNow] = TrackEmissive;
+            temp.Model.ColorMaps[FactionType.FreeLancers]    = TrackColor;
+            temp.Model.EmissiveMaps[FactionType.FreeLancers] = TrackEmissive;
 
             // Each segment is added to its list this many times, so pieces whose difficulty is
             // close to raceDifficulty get picked more often. The count is defaultWeight * (1 -

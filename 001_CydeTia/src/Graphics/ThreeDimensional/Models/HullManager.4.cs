@@ -42,12 +42,12 @@ namespace CydeTia.Graphics.ThreeDimensional.Models
                 // asteroid, factory and store piece.
                 block.Maneuverability = 25 * (1.0f / 1000.0f);
                 block.MaxXRotation = 0f;
-                // Only the ABSOLOM and CERATOS maps are set here. Other factions keep whatever
+                // Only the FreeLancers maps are set here. Other factions keep whatever
                 // maps the loaded model already had.
-                block.Model.ColorMaps[FactionType.ABSOLOM] = TrenchColor;
-                block.Model.EmissiveMaps[FactionType.ABSOLOM] = TrenchEmissive;
-                block.Model.ColorMaps[FactionType.CERATOS] = TrenchColor;
-                block.Model.EmissiveMaps[FactionType.CERATOS] = TrenchEmissive;
+                block.Model.ColorMaps[FactionType.FreeLancers] = TrenchColor;
+                block.Model.EmissiveMaps[FactionType.FreeLancers] = TrenchEmissive;
+                block.Model.ColorMaps[FactionType.FreeLancers] = TrenchColor;
+                block.Model.EmissiveMaps[FactionType.FreeLancers] = TrenchEmissive;
 
                 // Weight adds the same Hull instance that many times, so a piece with weight 3 is
                 // three times as likely to be picked from the list as one with weight 1. A weight
@@ -143,9 +143,9 @@ namespace CydeTia.Graphics.ThreeDimensional.Models
                 block.Mass = 125;
                 block.Maneuverability = 25 * (1.0f / 1000.0f);
                 block.MaxXRotation = 0f;
-                // Trash sets only the NIRAX color map and no emissive map, unlike the city,
+                // Trash sets only the FreeLancers color map and no emissive map, unlike the city,
                 // asteroid and factory pieces.
-                block.Model.ColorMaps[FactionType.NIRAX] = TrashColor;
+                block.Model.ColorMaps[FactionType.FreeLancers] = TrashColor;
 
                 for (int i = 0; i < weight; i++)
                     lists.Add(block);
@@ -246,8 +246,8 @@ namespace CydeTia.Graphics.ThreeDimensional.Models
                 block.Mass = 125;
                 block.Maneuverability = 25 * (1.0f / 1000.0f);
                 block.MaxXRotation = 0f;
-                block.Model.ColorMaps[FactionType.NIRAX] = CityColor;
-                block.Model.EmissiveMaps[FactionType.NIRAX] = CityEmissive;
+                block.Model.ColorMaps[FactionType.FreeLancers] = CityColor;
+                block.Model.EmissiveMaps[FactionType.FreeLancers] = CityEmissive;
 
                 for (int i = 0; i < weight; i++)
                     lists.Add(block);
@@ -387,8 +387,8 @@ namespace CydeTia.Graphics.ThreeDimensional.Models
                 block.Mass = 125;
                 block.Maneuverability = 25 * (1.0f / 1000.0f);
                 block.MaxXRotation = 0f;
-                block.Model.ColorMaps[FactionType.NIRAX] = AsteroidColor;
-                block.Model.EmissiveMaps[FactionType.NIRAX] = AsteroidEmissive;
+                block.Model.ColorMaps[FactionType.FreeLancers] = AsteroidColor;
+                block.Model.EmissiveMaps[FactionType.FreeLancers] = AsteroidEmissive;
 
                 for (int i = 0; i < weight; i++)
                     lists.Add(block);
@@ -436,8 +436,8 @@ namespace CydeTia.Graphics.ThreeDimensional.Models
                 block.Mass = 125;
                 block.Maneuverability = 25 * (1.0f / 1000.0f);
                 block.MaxXRotation = 0f;
-                block.Model.ColorMaps[FactionType.NIRAX] = FactoryColor;
-                block.Model.EmissiveMaps[FactionType.NIRAX] = FactoryEmissive;
+                block.Model.ColorMaps[FactionType.FreeLancers] = FactoryColor;
+                block.Model.EmissiveMaps[FactionType.FreeLancers] = FactoryEmissive;
 
                 for (int i = 0; i < weight; i++)
                     lists.Add(block);
@@ -474,11 +474,11 @@ namespace CydeTia.Graphics.ThreeDimensional.Models
             {
                 LoadStore("6r");
                 LoadStore("6r2");
-                // 6r2 borrows the ABSOLOM color and emissive maps of 6r for every faction. Both
+                // 6r2 borrows the FreeLancers color and emissive maps of 6r for every faction. Both
                 // entries must already be in StoresByName or the indexer throws. If a map is not a
                 // Texture2D, the 'as' cast passes null.
-                StoresByName["6r2"].Model.SetAllColorMaps(StoresByName["6r"].Model.ColorMaps[FactionType.ABSOLOM] as Texture2D);
-                StoresByName["6r2"].Model.SetAllEmissiveMaps(StoresByName["6r"].Model.EmissiveMaps[FactionType.ABSOLOM] as Texture2D);
+                StoresByName["6r2"].Model.SetAllColorMaps(StoresByName["6r"].Model.ColorMaps[FactionType.FreeLancers] as Texture2D);
+                StoresByName["6r2"].Model.SetAllEmissiveMaps(StoresByName["6r"].Model.EmissiveMaps[FactionType.FreeLancers] as Texture2D);
             }
 
             private static void LoadStore(string filename)

@@ -173,10 +173,10 @@ namespace CydeTia.Graphics.ThreeDimensional.Models
         {
             hull.Model.SpecularColor = new Vector3(.15f, .1f, .075f); ;
             hull.Model.SpecularPower = 12f;
-            // Only the Neutral faction's maps are set here. HandleMissingMaps is left to fill in
+            // Only the FreeLancers maps are set here. HandleMissingMaps is left to fill in
             // the rest.
-            hull.Model.ColorMaps[FactionType.Neutral] = RostrumColor;
-            hull.Model.EmissiveMaps[FactionType.Neutral] = RostrumEmissive;
+            hull.Model.ColorMaps[FactionType.FreeLancers] = RostrumColor;
+            hull.Model.EmissiveMaps[FactionType.FreeLancers] = RostrumEmissive;
             hull.Model.HandleMissingMaps( );
         }
         #endregion
@@ -418,8 +418,8 @@ namespace CydeTia.Graphics.ThreeDimensional.Models
 
             // Only the Neutral maps are set, and unlike the Rostrum hulls, HandleMissingMaps is
             // never called here.
-            hull.Model.ColorMaps[FactionType.Neutral] = MobaColor;
-            hull.Model.EmissiveMaps[FactionType.Neutral] = MobaEmissive;
+            hull.Model.ColorMaps[FactionType.FreeLancers] = MobaColor;
+            hull.Model.EmissiveMaps[FactionType.FreeLancers] = MobaEmissive;
 
             for (int i = 0; i < weight; i++)
                 lists.Add(hull);

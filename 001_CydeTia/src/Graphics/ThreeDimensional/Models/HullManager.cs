@@ -405,6 +405,11 @@ namespace CydeTia.Graphics.ThreeDimensional.Models {
         /// </summary>
         public static int MaxDefaultHullCount = HullManager.DefaultHullCount + 2;
         /// <summary>
+        /// The count of built-in hulls before any are loaded; loading replaces MaxDefaultHullCount
+        /// with Hulls.Count.
+        /// </summary>
+        public static int DefaultHullCount;
+        /// <summary>
         /// Starts at zero and is changed only by code that assigns it.
         /// </summary>
         public static int PlayerShipCount = 0;

@@ -259,7 +259,7 @@ namespace CydeTia.Gameplay.Items.Equip.Specialized
 
             if (playAudio)
             {
-                AudioManager.PlaySound3D(SBType.Effect, "shieldHit", ref Owner.DisplayState.Position, 1f);
+                AudioManager.PlaySound3D(SBType.Shot, "shieldHit", ref Owner.DisplayState.Position, 1f);
             }
             Owner.AddRumblePacket(intensity * RigidityPower, 0f, intensity, 0f, 0f, 0);
 
