@@ -48,7 +48,7 @@ namespace CydeTia.Gameplay.Missions
 	        
 	        columns = 10;
 	        PickingPerlite = new Mission("Picking Perlite", 0, 0,
-		        Level.CreateBounds(columns, rows), default(FactionType), null, Rank: Rank1E) {
+		        Level.CreateBounds(columns, rows), default(FactionType), null, validAutoEquip: Rank1E) {
 			BGTypeOffset = 1f
 		};
 
@@ -64,7 +64,7 @@ namespace CydeTia.Gameplay.Missions
 	        // the hull is switched at the end of the "intro" chat.
 	        Events.Add(new GEvent(null, 0, 1, new TTime(0), new ABuff(ETargets.Host, float.MaxValue,
 					BuffManager.S_EnkiduBuff, BuffManager.State_Disable),
-		        new AGen(PerliteStartSetup, false)));
+		        new AGen(SetupScene316, false)));
 	        
 	        // Both the carrier and its structures get State_Disable for the whole mission. The
 	        // carrier is the drop-off target for the "cruiser" circle trigger later on.
@@ -110,7 +110,7 @@ namespace CydeTia.Gameplay.Missions
 
 	        Events.Add(new GEvent(null, 0, 1, new TTime(3f), new AChat(
 		        new Chat("Kruegler, wish his toe had a story.",
-			        Personas.PawPaw, OnPerliteIntroChat),
+			        Personas.PawPaw, PlayAutex316),
 		        new Chat("Me, I'm sober when I burrow the belt rain.", Personas.PawPaw),
 		        new Chat("I still have no idea what he's on about.", Personas.You),
 		        new Chat("Can't catch the flag?", Personas.PawPaw),
@@ -161,34 +161,20 @@ namespace CydeTia.Gameplay.Missions
 		        new Chat("Well, the first thing you might notice is that we're a lot more transparent than usual."),
 		        new Chat("That's the cloaking system."),
 		        new Chat("It makes us hard to spot, but not invisible, so don't rely on it."),
-		        new Chat(CloakingTipText),
+		        new Chat(DecoyHint315),
 		        new Chat("They'll create holographic projections that can confuse enemies in the thick of things."),
-		        new Chat(FeintGeneratorTipText)
+		        new Chat(GeminiLaserHint315)
 	        ) {Name = "shootTrash"}) {TriggerDelay = 3f});
 	        
-	        // Pre-selects the X_Bore equipment and presses Confirm on the player's AI, which
-	        // readies the laser for the "shoot" tutorial step.
-	        Events.Add(new GEvent(null, 0, 1, new TChatF("shootTrash"), new ATGen(ETargets.Host, (e) => {
-				var bUAi = e.GetUtilityAI();
-				bUAi.TargetEquipment = (int) bUAi.FindEquipmentIndex(EquipmentManager.X_Bore);
-				bUAi.WingmanActive = ButtonType.Confirm;
-	        }),
-		        new ATask(PerliteShootTaskText),
-		        new AGen(() => {
-			        // Adds one task event for each VexFingers name, run at the time this action
-			        // fires. Each event waits for a chat named "fire" followed by that name.
-			        foreach (String vexFinger in NetworkManager.VexFingers) {
-				        Events.Add(new GEvent(null, 0, 1, new TChatF("fire" + vexFinger),
-					        new ATask("Destroy a crate of perlite.")));
-			        }
-		        }, false)
+	        // Lifts the host's State_Disarm and lets only the Gemini Laser through, which readies
+	        // the laser for the "shoot" tutorial step.
+	        Events.Add(new GEvent(null, 0, 1, new TChatF("shootTrash"), new ATGen(ETargets.Host, RemoveDebuffs315),
+		        new ATask(ShootTrashHint),
+		        new AGen(AllowGeminiLaser315, false)
 		    ));
 	        
-	        // Fires once any object whose name is in VexFingers is targeted, which starts the
-	        // "shootAgain" step.
-	        Events.Add(new GEvent(null, 0, 1, new TTGen(ETargets.Object, (entity) => {
-		        	return NetworkManager.VexFingers.Contains(entity.Name);
-	        }, 1, true, null), new AChat(
+	        // Fires once any object carries a Gemini Beacon, which starts the "shootAgain" step.
+	        Events.Add(new GEvent(null, 0, 1, new TTGen(ETargets.Object, HasOneBeacon, 1, true, null), new AChat(
 		        new Chat("See that notch there on the target reticule?"),
 		        new Chat("It represents a Gemini Beacon."),
 		        new Chat("Shoot it again with the laser."))
@@ -196,22 +182,20 @@ namespace CydeTia.Gameplay.Missions
 		        Name = "shootAgain"
 	        }));
             
-	        Events.Add(new GEvent(null, 0, 1, new TChatF("shootAgain"), new ATask(ShootAgainTaskText)));
+	        Events.Add(new GEvent(null, 0, 1, new TChatF("shootAgain"), new ATask(SecondBeaconHint)));
             
 	        // Fires once any object carries at least 2 target beacons, matching the "two notches"
 	        // line in the chat.
-	        Events.Add(new GEvent(null, 0, 1, new TTGen(ETargets.Object, (entity) => {
-		        return entity.GetEntityVariables().TargetBeacons >= 2;
-	        }, 1, true, null), new AChat(
+	        Events.Add(new GEvent(null, 0, 1, new TTGen(ETargets.Object, HasTwoBeacons, 1, true, null), new AChat(
 		        new Chat(
 			        "Now there are two notches, which means there are two beacons."),
 		        new Chat("You can have up to four beacons at a time, spread across multiple targets."),
 		        new Chat("Once you have beacons on a target, you can use beacon-consuming abilities."),
-		        new Chat(BeaconAbilitiesTipText)
+		        new Chat(FireGeminiSalvoHint)
 	        ) {Name = "fireSalvo"}));
 	        
-	        Events.Add(new GEvent(null, 0, 1, new TChatF("fireSalvo"), new ATask(FireSalvoTaskText),
-		        new AGen(OnFireSalvoTask, false)));
+	        Events.Add(new GEvent(null, 0, 1, new TChatF("fireSalvo"), new ATask(ConsumeBeaconsHint),
+		        new AGen(AllowGeminiSeekers315, false)));
 	        
 	        // Fires on the first P_GeminiSeekers activation. This moves the tutorial on to
 	        // open-ended crate hunting.
@@ -220,10 +204,10 @@ namespace CydeTia.Gameplay.Missions
 		        new AChat(
 			        new Chat("You'll fire one of these fast-tracking rockets at every active beacon."),
 			        new Chat("And that's pretty much how Rogues work."),
-			        new Chat(SeekerBeaconTipText),
+			        new Chat(PhotocasterHint),
 			        new Chat("Now lets go get that perlite.")),
 		        new ATask("Search for and destroy crates with perlite in them. Look for crates with slight distortion."),
-		        new AGen(OnSeekersFired, false)) {TriggerDelay = 3f});
+		        new AGen(AllowAllAbilities, false)) {TriggerDelay = 3f});
 	        
 	        // Fires up to 255 times, each time the host kills an object. Each trigger spawns a
 	        // Kruegler wave near the host, and MaxEntityClamp = 2 caps how many spawn at once.
@@ -262,7 +246,7 @@ namespace CydeTia.Gameplay.Missions
 	        Events.Add(new GEvent("end", 0, 1, new TEventF("cruiser"), new AChat(
 		        new Chat("This relationship has already proven profitable.", Personas.SideMouth),
 		        new Chat("Now, as promised, The King will transmit the coordinates of your cruiser.", Personas.SideMouth),
-		        new Chat("Sage, plenty pups were trimmed for this waypoint.", Personas.PawPaw, OnPerliteEndChat),
+		        new Chat("Sage, plenty pups were trimmed for this waypoint.", Personas.PawPaw, PlayAutex317),
 		        new Chat("But you can chew diamonds, my wager is in your pouch.", Personas.PawPaw),
 		        new Chat("Be uberous.", Personas.PawPaw),
 		        new Chat("OK, thanks. You be uberous too.", Personas.You))
@@ -274,7 +258,7 @@ namespace CydeTia.Gameplay.Missions
 	        Events.Add(new GEvent(null, 0, 1, new TStat(ETargets.Host, StatType.Shield, 0.3f, true, false, true), new AChat(
 		        new Chat("Cloaking alone is not what gives Rogues their edge in battle."),
 		        new Chat("We are gonna have to use our hologram projecting abilities as well."),
-		        new Chat(DecoyTipText)
+		        new Chat(DecoyHint317)
 	        )));
 	        
 	        // The mission ends 1 second after the "end" chat finishes. The hull bonus at the
@@ -305,7 +289,7 @@ namespace CydeTia.Gameplay.Missions
 	        columns = 11;
 	        rows = 2;
 	        RestealingWhatsYours = new Mission("Restealing What's Yours", 0, 0,
-		        Level.CreateBounds(columns, rows), default(FactionType), null, Rank: Rank1E, CanLanding: false);
+		        Level.CreateBounds(columns, rows), default(FactionType), null, validAutoEquip: Rank1E);
 	        
 	        Events.Add(new GEvent(null, 0, 1, new ASpawnLocalPlayer(
 		        new Vector2(Boundaries.Right, 0),
@@ -313,23 +297,18 @@ namespace CydeTia.Gameplay.Missions
 		        2f, 1f, true,
 		        HullManager.DH(HullManager.R2_Vex, "Intro"), (float)Math.PI)));
 
-	        // Turns on every hard point and readies the decoy projector on the host's AI. This
-	        // runs at time 0, after the spawn event above.
+	        // Focuses the camera on the local ship and dims the lighting. This runs at time 0,
+	        // after the spawn event above.
 	        Events.Add(new GEvent(null, 0, 1, new TTime(), new ABuff(ETargets.Host, float.MaxValue,
 			        BuffManager.S_VexBuff, BuffManager.S_StealthRegenStrong),
-		        new AGen(() => {
-		        var bUAi = NetworkManager.HostPlayerEntity.GetUtilityAI();
-		        bUAi.SetAllHardPoints(true);
-		        bUAi.TargetEquipment = (int) bUAi.FindEquipmentIndex(EquipmentManager.D_DecoyProjector);
-		        bUAi.WingmanActive = ButtonType.Confirm;
-	        }, false)));
+		        new AGen(SetupScene318, false)));
 	        
 	        // Generates the trailer level over columns 2 through columns - 2, leaving the start
 	        // and carrier columns open. Both chances are float.MaxValue, so every slot gets a
 	        // tether and a trailer.
 	        Events.Add(new GEvent(null, 0, 1, new TTime(),
 		        new AGenLevel("level", 0f, 2, 0,
-			        (ushort) (columns - 2), rows, OnRestealingLevelGenerated, new ConstructParam<AIShip>(Level.GetTrailerSlum),
+			        (ushort) (columns - 2), rows, LoadTrashModels, new ConstructParam<AIShip>(Level.GetTrailerSlum),
 			        new DoubleInstanceMethod<ASpawnSuperEntity, Dictionary<string, object>>(Level.TrailerAttachLogic), null,
 			        new Dictionary<string, object>() {{"tetherChance", float.MaxValue}, {"trailerChance", float.MaxValue}}, true,
 			        FactionType.FreeLancers, 1, 0f)));
@@ -346,14 +325,12 @@ namespace CydeTia.Gameplay.Missions
 				        HullManager.DH(HullManager.T_Turret, "Scanner"))));
 	        }
 	        
-	        // Attaches scanners to every tether pole. SetSpeedBase(-1) together with State_Adrift
-	        // keeps them in place while they rotate slowly.
+	        // Attaches scanners to every tether pole. SetupScanner turns on each one's scanner
+	        // cone from a random facing; State_Adrift keeps them in place while they rotate slowly.
 	        Events.Add(new GEvent(null, 0, 1, new TTime(),
 		        new ASpawnTemplateEntity("turrets", ETargets.TetherPoles, Vector2.Zero,
 		        EnemyFaction, true, 1, 2f, 1f, 0f, 0.5f, 0.5f, 1f, 1, 0f, 0f, EntityManager.AI_Dummy, HullManager.DH(HullManager.T_Turret, "Scanner")),
-		        new ATGen(ETargets.Turrets, (e) => {
-			        e.SetSpeedBase(-1);
-		        }),
+		        new ATGen(ETargets.Turrets, SetupScanner),
 		        new ABuff(ETargets.Turrets, float.MaxValue, BuffManager.State_Adrift, BuffManager.Gen_ScannerBuoyRotateSlow)));
 	        
 	       // Adds the difficulty scaling for every entity tagged "turrets", including the loose
@@ -375,10 +352,7 @@ namespace CydeTia.Gameplay.Missions
 				        WObjectData.LaserPod, 0f, 1, 1)));
 	        }
 	        
-	        Events.Add(new GEvent(null, 0, 1, new TTime(), new ATGen(ETargets.MiningRigs, (e) => {
-		        var bUAi = e.GetUtilityAI();
-		        bUAi.TargetEquipment = (int) bUAi.FindEquipmentIndex(EquipmentManager.X_Seeker);
-	        })));
+	        Events.Add(new GEvent(null, 0, 1, new TTime(), new ATGen(ETargets.MiningRigs, FaceLeft318)));
 	        
 	        // A band 250 wide at Left + 3750 spanning the full height. Crossing it raises
 	        // "cruiserReached".
@@ -412,8 +386,7 @@ namespace CydeTia.Gameplay.Missions
 	        // camera tag is matched by TCameraArrive and TCameraFinish below.
 	        Events.Add(new GEvent(null, 0, 1, new TEventF("cruiserReached"), new ABuff(ETargets.Host, 10f,
 				        BuffManager.State_Disable, BuffManager.F_Hard),
-	        new AGen(() => {
-	        }, false),
+	        new AGen(AllowGeminiLaser318, false),
 	        new ACameraMove(ETargets.RunnerCarrier, 1f, 1f, 1800, 1.5f, "cruiser", true)));
 	        
 	        Events.Add(new GEvent(null, 0, 1, new TCameraArrive("cruiser"), new AChat(
@@ -430,11 +403,10 @@ namespace CydeTia.Gameplay.Missions
 	        new ATask("Place one gemini beacon on each of the four mining rigs.")));
 	        
 	        // Needs all 4 mining rigs to hold at least one beacon.
-	        Events.Add(new GEvent("beaconsPlaced", 0, 1, new TTGen(ETargets.MiningRigs, (entity) => ((Entity)entity).GetEntityVariables().TargetBeacons > 0, 4, false, null)));
+	        Events.Add(new GEvent("beaconsPlaced", 0, 1, new TTGen(ETargets.MiningRigs, HasBeacon, 4, false, null)));
 
 	        Events.Add(new GEvent(null, 0, 1, new TEventF("beaconsPlaced"),	        
-	        new AGen(() => {
-	        }, false)));
+	        new AGen(AllowNoAbilities, false)));
 	        
 	        Events.Add(new GEvent(null, 0, 1, new TEventF("beaconsPlaced"), new AChat(
 		        new Chat("Alright, now back out into firing position.")
@@ -453,45 +425,18 @@ namespace CydeTia.Gameplay.Missions
 				var bUAi = e.GetUtilityAI();
 				bUAi.TargetEquipment = (int) bUAi.FindEquipmentIndex(EquipmentManager.X_Seeker);
 				bUAi.WingmanActive = ButtonType.Confirm;
-	        }), new AChat(new Chat(RigsSpotPlayerText)) {Name = "fire"},
+	        }), new AChat(new Chat(LockedOnHint)) {Name = "fire"},
 		        new ABuff(ETargets.Host, float.MaxValue, BuffManager.S_DamageDealtEnhance200, BuffManager.S_DamageDealtEnhance200,
 					BuffManager.State_Adrift, BuffManager.F_Hard),
-		        new AGen(() => {
-			        var bUAi = NetworkManager.HostPlayerEntity.GetUtilityAI();
-			        bUAi.TargetEquipment = (int) bUAi.FindEquipmentIndex(EquipmentManager.X_Seeker);
-			        bUAi.FireRocket(ButtonType.Confirm);
-			        bUAi.FiringSalvo = true;
-			        var vars = NetworkManager.HostPlayerEntity.GetEntityVariables();
-
-			        // Removes rockets from the front of ActiveRockets, clearing their target and
-			        // destroying them. It stops at the first null or dead entry, so any rocket
-			        // after that one is left alone.
-			        while (vars.ActiveRockets.Count > 0 && vars.ActiveRockets[0] != null && vars.ActiveRockets[0].Alive) {
-				        vars.ActiveRockets[0].ObeyAI.ScriptObeyTarget = null;
-				        vars.ActiveRockets[0].Damage(99999, NetworkManager.HostPlayerEntity);
-				        vars.ActiveRockets.RemoveAt(0);
-			        }
-		        }, false)));
+		        new AGen(AllowGeminiSeekers318, false)));
 	        
-	        Events.Add(new GEvent(null, 0, 1, new TChatF("fire"), new ATask(FireTaskText)));
+	        Events.Add(new GEvent(null, 0, 1, new TChatF("fire"), new ATask(FireSalvoHint318)));
 
-	        Events.Add(new GEvent(null, 0, 1, new TCameraFinish("cruiser"), new ATGen(ETargets.Host, OnCruiserCameraFinished)));
+	        Events.Add(new GEvent(null, 0, 1, new TCameraFinish("cruiser"), new ATGen(ETargets.Host, RemoveDebuffs318)));
 
 	        // A count of 0 means the event fires once no mining rigs are left alive.
 	        Events.Add(new GEvent("miningRigsDead", 0, 1, new TKill(ETargets.MiningRigs, 0),
-		        new ATGen(ETargets.Host,
-			        (e) => {
-				        var vars = e.GetEntityVariables();
-				        // Points the host at the nearest structure among the carrier's friendly
-				        // factions and sets one beacon on it. If none is found, the host is left
-				        // unchanged.
-				        vars.TargetEntity = EntityManager.FindClosest(e.Position2, RunnerCarrier.FriendlyFactions,
-						        (entity, o, data) => entity.TFlags.HasFlag(TFlags.Structure), e);
-				        if (vars.TargetEntity != null) {
-					        vars.TargetEntity.GetEntityVariables().EnemyLockers++;
-					        vars.TargetBeacons = 1;
-				        }
-			        })));
+		        new ATGen(ETargets.Host, RemoveDebuffs318B)));
 	        
 	        Events.Add(new GEvent(null, 0, 1, new TEventF("miningRigsDead"), new AChat(
 		        new Chat("Now let's crash face-first into some PBCs!")
@@ -500,28 +445,22 @@ namespace CydeTia.Gameplay.Missions
 	        Events.Add(new GEvent(null, 0, 1, new TChatF("goToCruiser"), new ATask("Get into the cruiser."), new AEvent(
 		        new GEvent("end", 0, 1, new TBCircle(300f, ETargets.RunnerCarrier, ETargets.Host, 1, true, true, false)))));
 	        
-	        // Entering the cruiser hides the host with a blink burst and SetAlive(false). The
-	        // camera then follows the carrier as it paths 2500 units north.
+	        // Entering the cruiser hides the host with a blink burst and removes it. The camera
+	        // then follows the carrier as it paths 2500 units north.
 	        Events.Add(new GEvent(null, 0, 1, new TEventF("end"), new ATask(""),
 		        new AParticleBurst(ETargets.Host, Vector3.Zero, new Vector3(0, 1650, 0),
 			        BurstDataManager.L_ShipSpawn, DrawUtil.TargetReticleGreen, 1f, true, 1f, 0, 1f, 0f, 1f, 1, SBType.Ability, "blinkArrive", false),
-		        new ATGen(ETargets.Host, (e) => {
-			        e.SetAlive(false);
-		        }),
+		        new ATGen(ETargets.Host, RemoveEntity318),
 		        new ACameraMove(ETargets.RunnerCarrier, float.MaxValue, 0.25f, 1800, 3f, "", true),
 		        new APath(EFactions, float.MaxValue, 0.5f, 1f, true, new Vector2(0, -2500)) {Name = "carrier", AttachTo = ETargets.RunnerCarrier},
 		        new ASetPath(ETargets.RunnerCarrier, "carrier")));
 	        
-	        Events.Add(new GEvent("leave", 0, 1, new TEventF("end"), new ATGen(ETargets.RunnerCarrier, (e) => {
-				var bUAi = e.GetUtilityAI();
-				bUAi.TargetEquipment = (int) bUAi.FindEquipmentIndex(EquipmentManager.X_Seeker);
-				bUAi.WingmanActive = ButtonType.Confirm;
-	        })) {TriggerDelay = 3f});
+	        Events.Add(new GEvent("leave", 0, 1, new TEventF("end"), new ATGen(ETargets.RunnerCarrier, ClearDebuffsA)) {TriggerDelay = 3f});
 	        
 	        Events.Add(new GEvent(null, 0, 1,
 		        new TEventF("leave"), new AChat(
 			        new Chat("Excellent toiling, Sage. The way was constipated, but you passed clean.",
-				        Personas.PawPaw, OnRestealingEndChat),
+				        Personas.PawPaw, PlayAutexA),
 			        new Chat("Together we shall grow long in short time!", Personas.PawPaw),
 			        new Chat("So near the shacks of Kruegler's conscripts, the location of your boat is of much advantage.", Personas.PawPaw),
 			        new Chat("Let's crank the lever while it's wedged.", Personas.PawPaw)
@@ -559,15 +498,9 @@ namespace CydeTia.Gameplay.Missions
 	        // A 6 × 6 grid that uses CreateBounds directly. The shared columns and rows fields
 	        // keep the Restealing values.
 	        SpookTheNatives = new Mission("Spook the Natives", 0, 0,
-		        Level.CreateBounds(6, 6), default(FactionType), null, Rank: Rank1E, CanLanding: false);
+		        Level.CreateBounds(6, 6), default(FactionType), null, validAutoEquip: Rank1E);
 	        
-	        Events.Add(new GEvent(null, 0, 1, new TTime(), new AGen(()=> {
-		        var bUAi = NetworkManager.HostPlayerEntity.GetUtilityAI();
-		        bUAi.SetAllHardPoints(true);
-		        bUAi.TargetEquipment = (int) bUAi.FindEquipmentIndex(EquipmentManager.D_DecoyProjector);
-		        bUAi.WingmanActive = ButtonType.Confirm;
-		        bUAi.FiringPrimary = true;
-	        }, false)));
+	        Events.Add(new GEvent(null, 0, 1, new TTime(), new AGen(FocusLocalShipA, false)));
 	        
 	        // Uses the short GEvent form with no trigger. The spawn is 500 units past the right
 	        // edge and 900 below the top, facing west.
@@ -589,7 +522,7 @@ namespace CydeTia.Gameplay.Missions
 
 	        Events.Add(new GEvent(null, 0, 1, new TTime(3f), new AChat(
 		        new Chat("My hutch is depleted. We cannot allow Kruegler to harvest from the trailer-hood.",
-			        Personas.PawPaw, OnSpookIntroChat),
+			        Personas.PawPaw, PlayAutexB),
 		        new Chat("Sprinkle the projectors I've given you around the area.", Personas.PawPaw),
 		        new Chat("Bring the gloom to their doorsteps, that they may know the fight is here and not to where Kruegler noses.", Personas.PawPaw)
 	        ) {Name = "intro"}));
@@ -597,17 +530,17 @@ namespace CydeTia.Gameplay.Missions
 	        Events.Add(new GEvent(null, 0, 1, new TChatF("intro"), new AChat(
 		        new Chat("These little stealth projectors can create images of Rogues over large areas."),
 		        new Chat("Let's spread 'em out. I've laid out some waypoints for the most efficient arrangement."),
-		        new Chat(ProjectorDropTipText)
+		        new Chat(DecoyDeployHint)
 	        ) {Name = "intro2"}) {TriggerDelay = 5f});
 
 	        Events.Add(new GEvent(null, 0, 1, new TChatF("intro2"), new AComment(
-		        new Chat("Addendum: do not hesitate to kill a few Centrians.", Personas.PawPaw, OnSpookAddendumChat),
+		        new Chat("Addendum: do not hesitate to kill a few Centrians.", Personas.PawPaw, PlayAutexC),
 		        new Chat("It will make them more 'fraidy.", Personas.PawPaw)
 	        )) {TriggerDelay = 5f});
 
 	        Events.Add(new GEvent(null, 0, 1, new TChatF("intro"), new AMusic("saturnWheel")));
 
-	        Events.Add(new GEvent(null, 0, 1, new TChatF("intro2"), new ATask(ProjectorTaskText)));
+	        Events.Add(new GEvent(null, 0, 1, new TChatF("intro2"), new ATask(DecoyObjectiveText)));
 
 	        // Six drop sites. Each one gets a drop detector, a wave with a patrol circle, and a
 	        // "drop one" prompt.
@@ -693,15 +626,12 @@ namespace CydeTia.Gameplay.Missions
 
 	        #region Sabotage
 	        
-	        // A 12 × 2 map. The mission condition passes only when LethalKills is 0 at the time of
-	        // the check.
+	        // A 12 × 2 map. The mission's ability check lets only non-hostile abilities through.
 	        columns = 12;
 	        rows = 2;
-	        AbilityBoolDelegate condition = (state) => {
-		        return state.Player.GetEntityVariables().LethalKills == 0;
-	        };
+	        AbilityBoolDelegate condition = IsNonHostileAbilityA;
 	        Sabotage = new Mission("Sabotage", 0, 0,
-		        Level.CreateBounds(columns, rows), default(FactionType), condition, Rank: Rank1E, CanLanding: false);
+		        Level.CreateBounds(columns, rows), default(FactionType), condition, validAutoEquip: Rank1E);
 
 	        Events.Add(new GEvent(null, 0, 1,
 		        new ASpawnLocalPlayer(
@@ -713,21 +643,12 @@ namespace CydeTia.Gameplay.Missions
 	        Events.Add(new GEvent(null, 0, 1, new TTime(),
 		        new ABuff(ETargets.Host, float.MaxValue, BuffManager.S_VexBuff, BuffManager.S_StealthRegenStrong),
 		        new ABindAbility(ETargets.Host, AbilityManager.D_DecoyProjector),
-		        new AGen(() => {
-			        var bUAi = NetworkManager.HostPlayerEntity.GetUtilityAI();
-			        bUAi.TargetEquipment = (int) bUAi.FindEquipmentIndex(EquipmentManager.D_DecoyProjector);
-			        bUAi.WingmanActive = ButtonType.Confirm;
-			        bUAi.FiringPrimary = true;
-		        }, false),
-		        new AGen(()=> {
-			        // LethalKills is set to 1 at the start, so the condition fails until something
-			        // resets it.
-			        NetworkManager.HostPlayerEntity.GetEntityVariables().LethalKills = 1;
-		        }, false)));
+		        new AGen(FocusLocalShipB, false),
+		        new AGen(DimLightingIntro, false)));
 
 	        Events.Add(new GEvent(null, 0, 1, new TTime(),
 		        new AGenLevel("level", 0f, 2, 0,
-			        (ushort) (columns - 2), rows, OnSabotageLevelGenerated, new ConstructParam<AIShip>(Level.GetTrailerSlum),
+			        (ushort) (columns - 2), rows, LoadTrailersAndTrash, new ConstructParam<AIShip>(Level.GetTrailerSlum),
 			        new DoubleInstanceMethod<ASpawnSuperEntity, Dictionary<string, object>>(Level.TrailerAttachLogic), null,
 			        new Dictionary<string, object>() {{"tetherChance", float.MaxValue}, {"trailerChance", float.MaxValue}},
 			        true, FactionType.FreeLancers, 1, 0f)));
@@ -747,9 +668,7 @@ namespace CydeTia.Gameplay.Missions
 	        Events.Add(new GEvent(null, 0, 1, new TTime(),  
 		        new ASpawnTemplateEntity("turrets", ETargets.TetherPoles, Vector2.Zero,
 			        EnemyFaction, true, 1, 2f, 1f, 0f, 0.5f, 0.5f, 1f, 1, 0f, 0f, EntityManager.AI_Dummy, HullManager.DH(HullManager.T_Turret, "Scanner")),
-		        new ATGen(ETargets.Turrets, (e) => {
-			        e.SetSpeedBase(-1);
-		        }),
+		        new ATGen(ETargets.Turrets, SetupScannerBuoy),
 		        new ABuff(ETargets.Turrets, float.MaxValue, BuffManager.State_Adrift, BuffManager.Gen_ScannerBuoyRotateSlow)
 		     ));
 
@@ -761,7 +680,7 @@ namespace CydeTia.Gameplay.Missions
 
 	        Events.Add(new GEvent(null, 0, 1, new TTime(),
 		        new APriorityAdjust(ETargets.RunnerUtilityScanner, 20f, 20f, true),
-		        new ATGen(ETargets.RunnerUtilityScanner, OnOutpostScannerSetup),
+		        new ATGen(ETargets.RunnerUtilityScanner, NameTurretRelay),
 		        new ABuff(ETargets.RunnerUtilityScanner, float.MaxValue, BuffManager.S_ManueverHinder50)));
 
 	        Events.Add(new GEvent(null, 0, 1, new TTime(),
@@ -769,7 +688,7 @@ namespace CydeTia.Gameplay.Missions
 
 	        Events.Add(new GEvent(null, 0, 1, new TTime(3f), new AChat(
 		        new Chat("If you return from this next mission with your life, I will gift you another boat and enough plex to fill it.",
-			        Personas.PawPaw, OnSabotageIntroChat),
+			        Personas.PawPaw, PlayAutexD),
 		        new Chat("What's the mission?", Personas.You),
 		        new Chat("Kruegler is an old man that hasn't gone through intellectual puberty, but he has a Dicot.", Personas.PawPaw),
 		        new Chat("His name is P. Rizzo, a generic man with all the personality of a bathroom sign.", Personas.PawPaw),
@@ -787,7 +706,7 @@ namespace CydeTia.Gameplay.Missions
 
 	        // A hidden event with no action. It needs the host within 1 unit of the scanner twice,
 	        // plus "beaconsPlaced".
-	        Events.Add(new GEvent(null, 0, 1, new TChatF("reachedOutpost"), new ATask(OutpostTaskText),
+	        Events.Add(new GEvent(null, 0, 1, new TChatF("reachedOutpost"), new ATask(GeminiBeaconObjectiveText),
 		        new AEvent(new GEvent(null, 1, 1, new ANull(),
 			        new TBCircle(1f, ETargets.RunnerUtilityScanner, ETargets.Host, 2, true, true, false),
 			        new TEventF("beaconsPlaced")))));
@@ -806,9 +725,9 @@ namespace CydeTia.Gameplay.Missions
 		        new Chat("We've gotta plant four Gemini beacons on the Turret Relay without being spotted.")
 	        ) {Name = "reachedOutpost"}) {TriggerDelay = 0.5f});
 
-	        Events.Add(new GEvent(null, 0, 1, new TChatF("reachedOutpost"), new AGen(OnReachedOutpost, false)));
+	        Events.Add(new GEvent(null, 0, 1, new TChatF("reachedOutpost"), new AGen(SetGeminiAbilityCheck, false)));
 
-	        Events.Add(new GEvent("beaconsPlaced", 0, 1, new TTGen(ETargets.RunnerUtilityScanner, HasOutpostBeacons, 1, true, null),
+	        Events.Add(new GEvent("beaconsPlaced", 0, 1, new TTGen(ETargets.RunnerUtilityScanner, HasFourBeacons, 1, true, null),
 		        new AChat(
 			        new Chat("Good, now let's get out of here before anyone notices.")
 		        ) {Name = "leave"}) {TriggerDelay = 1f});
@@ -819,7 +738,7 @@ namespace CydeTia.Gameplay.Missions
 				        Boundaries.Size.Y, 100, ETargets.Host, 1, true, true)))));
 
 	        Events.Add(new GEvent(null, 0, 1, new TEventF("end"), new AChat(
-		        new Chat("Now to catch the Dicot in transit...", Personas.PawPaw, OnSabotageEndChat)
+		        new Chat("Now to catch the Dicot in transit...", Personas.PawPaw, PlayAutexE)
 	        ) {Name = "end"}) {TriggerDelay = 1f});
 
 	        // Either a buoy cone or a base scanner cone counts as being spotted. Each one first
@@ -853,11 +772,9 @@ namespace CydeTia.Gameplay.Missions
 	        // A 10 × 12 map, later clamped to grid columns 4 through columns - 4 by ABound.
 	        columns = 10;
 	        rows = 12;
-	        AbilityBoolDelegate rizzoCondition = (state) => {
-		        return state.Player.GetEntityVariables().LethalKills == 0;
-	        };
+	        AbilityBoolDelegate rizzoCondition = IsNonHostileAbilityB;
 	        KillPRizzo = new Mission("Kill P. Rizzo", 0, 0,
-		        Level.CreateBounds(columns, rows), default(FactionType), rizzoCondition, Rank: Rank1E);
+		        Level.CreateBounds(columns, rows), default(FactionType), rizzoCondition, validAutoEquip: Rank1E);
 
 	        Events.Add(new GEvent(null, 0, 1, new ASpawnLocalPlayer(
 		        new Vector2(Boundaries.Right - 12500, 5000),
@@ -870,12 +787,7 @@ namespace CydeTia.Gameplay.Missions
 			        BuffManager.S_VexBuff, BuffManager.S_StealthRegenStrong, BuffManager.S_DamageDealtEnhance100,
 			        BuffManager.S_PowerUpEnergy, BuffManager.S_PowerUpHeat),
 		        new ABindAbility(ETargets.Host, AbilityManager.D_DecoyProjector),
-		        new AGen(() => {
-			        var bUAi = NetworkManager.HostPlayerEntity.GetUtilityAI();
-			        bUAi.TargetEquipment = (int) bUAi.FindEquipmentIndex(EquipmentManager.D_DecoyProjector);
-			        bUAi.WingmanActive = ButtonType.Confirm;
-			        bUAi.FiringPrimary = true;
-		        }, false)));
+		        new AGen(FocusLocalShipArenaLightingA, false)));
 
 	        CreateKrueglerCapital(Events, new TTime(), true, 0.25f);
 	        
@@ -890,16 +802,14 @@ namespace CydeTia.Gameplay.Missions
 			        EFactions, float.MaxValue, 0.5f, 1f, true, Level.GetGridCenter(Boundaries, 7, 7)) {
 			        Name = "carrier"
 		        }, new ASetPath(ETargets.RunnerCarrier, "carrier"),
-		        new ATGen(ETargets.RunnerCarrier, (e) => {
-			        e.GetUtilityAI();
-		        })));
+		        new ATGen(ETargets.RunnerCarrier, DriftDown)));
 	        
 	        Events.Add(new GEvent("carrierArrived", 0, 1, new TFace(ETargets.RunnerCarrier, new Vector2(0, 1))
 	        , new ABuff(ETargets.RunnerCarrier, float.MaxValue, BuffManager.State_Disable,
 	        BuffManager.F_HardNoGraphic)));
 	        
 	        Events.Add(new GEvent(null, 0, 1, new TTime(3f), new AChat(
-		        new Chat("P. Rizzo attends a spectacle in the arena.", Personas.PawPaw, OnRizzoIntroChat),
+		        new Chat("P. Rizzo attends a spectacle in the arena.", Personas.PawPaw, PlayAutexF),
 		        new Chat("He despises these games, but Kruegler is forceful.", Personas.PawPaw),
 		        new Chat("It is perfectly seasoned that the spectacle he now watches is in honor of your recent death, which he ordered himself.", Personas.PawPaw),
 		        new Chat("Move into position between the arena and his cruiser.", Personas.PawPaw),
@@ -927,12 +837,8 @@ namespace CydeTia.Gameplay.Missions
 		        new ASpawnProceduralEntity("rizzo", ETargets.RunnerCarrier, new Vector2(250, -900), EnemyFaction,
 			        true, 1, 2f, 1f, 0.5f, 0.5f, 0.5f, 1f, 1, 0f, 0f, 4, 4, null,
 			        Archetype.Rogue),
-		        new ATGen(ETargets.Rizzo, (e) => {
-			        e.GetUtilityAI();
-		        }),
-		        new ATGen(ETargets.RunnersManned, (e) => {
-			        e.GetUtilityAI();
-		        }),
+		        new ATGen(ETargets.Rizzo, NameRizzo),
+		        new ATGen(ETargets.RunnersManned, FaceRunnerCarrier),
 		        new APath(EFactions, 1f, 0.5f, 1f, true, Vector2.Zero) {AttachTo = ETargets.RunnerCarrier}) {
 		        TriggerDelay = 5f});
 
@@ -942,12 +848,10 @@ namespace CydeTia.Gameplay.Missions
 			        new AParticleBurst(ETargets.Rizzo,
 				        Vector3.Zero, new Vector3(0, 1650, 0), BurstDataManager.L_ShipSpawn,
 				        DrawUtil.TargetReticleGreen, 1f, true, 1f, 0, 1f, 0f, 1f, 1, SBType.Ability, "blinkArrive", false),
-			        new ATGen(ETargets.Rizzo, (e) => {
-				        e.SetAlive(false);
-			        })))));
+			        new ATGen(ETargets.Rizzo, PrepareForRemovalA)))));
 	        
 	        Events.Add(new GEvent(null, 0, 1, new TCameraFinish("rizzo"), new AChat(
-		        new Chat("Now is the time sage.", Personas.PawPaw, OnRizzoAttackChat),
+		        new Chat("Now is the time sage.", Personas.PawPaw, PlayAutexG),
 		        new Chat("I will disable the Turret Relay when you expose yourself.", Personas.PawPaw),
 		        new Chat("Let's see what Rizzo calculates about being de-atomized."))
 	        {
@@ -955,8 +859,7 @@ namespace CydeTia.Gameplay.Missions
 	        }) {TriggerDelay = 2f});
 	        
 	        Events.Add(new GEvent(null, 0, 1, new TChatF("attack"),
-		        new ATGen(ETargets.Host, (e) => {
-	        }),
+		        new ATGen(ETargets.Host, ClearDebuffsB),
 		        new AGen(()=> {
 			        var bUAi = NetworkManager.HostPlayerEntity.GetUtilityAI();
 			        bUAi.SetSelectedHardPoint(ButtonType.Control, true);
@@ -977,15 +880,13 @@ namespace CydeTia.Gameplay.Missions
 			        AttachTo = ETargets.RunnerCarrier, Name = "cLeave"
 		        },
 		        new ASetPath(ETargets.RunnerCarrier, "cLeave"),
-		        new ATGen(ETargets.RunnerCarrier, (e) => {
-			        e.SetAlive(false);
-		        })) {TriggerDelay = 1f});
+		        new ATGen(ETargets.RunnerCarrier, ClearDebuffsC)) {TriggerDelay = 1f});
 	        
 	        // The first attack-type activation, or a scanner hit, turns off the free turrets, as
 	        // PawPaw promised.
 	        Events.Add(new GEvent(null, 0, 1, new TChatF("attack"), new AEvent(new GEvent("playerAttacked", 1, 1,
 		        new EventTrigger[] {
-			        new TAbilityActivation(ETargets.Host, new EAbilities(IsPlayerAttackAbility), 1, null),
+			        new TAbilityActivation(ETargets.Host, new EAbilities(IsHostileAbility), 1, null),
 			        new TAbilityHit(null, ETargets.Host, new EAbilities(new ushort[] {AbilityManager.S_MN_ScannerBuoyCone.ID}), 1, null)
 		        },
 		        new EventAction[] {
