@@ -42,18 +42,11 @@ namespace CydeTia.Gameplay.Missions
             }));
 
             //March Music
-            Events.Add(new GEvent(null, 0, 1, new TTime(0), new AGen(() =>
-            {
-                AudioManager.MarchSong.Play();
-            }, false)));
+            Events.Add(new GEvent(null, 0, 1, new TTime(0), new AGen(Waves_MoveCameraToLocalShip, false)));
 
             //Initial AI path
-            Events.Add(new GEvent(null, 0, 1, new TTime(1), new AEvent(new GEvent("start", 1, 1, new ATGen(ETargets.CIRManned, (x => x.AddAI(new APath(FFactions, 0.15f,
-                0.5f, 250, true, MathUtil.CreatePointsOnCircle(Vector2.Zero, Boundaries.Size.X * 0.5f, 4, 1))), false)),
-                new TTime(timeToInitialSpawn - 1, delegate(out string text)
-                {
-                    text = "start";
-                }), new TVote(VoteType.StartMatch, VoteState.Passed))
+            Events.Add(new GEvent(null, 0, 1, new TTime(1), new AEvent(new GEvent("start", 1, 1, new ATGen(ETargets.CIRManned, Waves_SpawnEntity, false),
+                new TTime(timeToInitialSpawn - 1, stageName), new TVote(VoteType.StartMatch, VoteState.Passed))
                 )));
 
             //Random environment
@@ -71,18 +64,19 @@ namespace CydeTia.Gameplay.Missions
                 // host as in single player.
                 Events.Add(new GEvent(null, 0, 0, new TSpawn(ETargets.CIRManned, 1),
                     new ABuff(ETargets.CIRMannedMostRecentlySpawned, float.MaxValue,
-                        BuffManager.S_WaveMode), new ATGen(ETargets.CIRMannedMostRecentlySpawned, (x => x.ToggleRemoteControlled()), true)));
+                        BuffManager.S_WaveMode), new ATGen(ETargets.CIRMannedMostRecentlySpawned, Waves_0_Intro_PanAcrossAndReset_AttemptBossFullRecover, true)));
 
                 AddStartMatchVoteLogic(Events);
                 AddPlayerEventDynamicDiffMessageLogic(Events, FriendlyFaction);
 
                 // In multiplayer, extra HP boosts are added on top of the single-player ones on
-                // every spawn: 200 for bosses, 100 for waves, 50 for swarms.
-                Events.Add(new GEvent(null, 0, 0, new TEventA("waveSpawned", 1), new ARepeat(f => f < 1,
+                // every spawn, once per player past the first: 200 for bosses, 100 for waves, 50
+                // for swarms.
+                Events.Add(new GEvent(null, 0, 0, new TEventA("waveSpawned", 1), new ARepeat(StygilPillar_PriorityBotScale,
                     new APack(new ABuff(ETargets.Boss, float.MaxValue,
                     BuffManager.S_HPBoost200), new ABuff(ETargets.Wave, float.MaxValue,
                     BuffManager.S_HPBoost100), new ABuff(ETargets.Swarm, float.MaxValue,
-                    BuffManager.S_HPBoost50), new ATGen(ETargets.RunnersManned, x => x.ToggleRemoteControlled(), false)))));
+                    BuffManager.S_HPBoost50), new ATGen(ETargets.RunnersManned, Waves_0_Intro_PanAcrossAndReset_FullRecover, false)))));
             }
 
             Events.Add(new GEvent(null, 0, 1, new TTime(0), new APath(FFactions, 0.15f, 0.5f, 250, true,
@@ -111,42 +105,35 @@ namespace CydeTia.Gameplay.Missions
             // A wave counts as complete only once the wave, swarm and boss targets have all been
             // killed down to zero. This event's name drives the respawn, music, bonus and victory
             // events further down.
-            Events.Add(new GEvent("waveComplete", 1, 0, new AGen(delegate() { ProgressionManager.CompleteWave((byte)(wave - 1)); },
+            Events.Add(new GEvent("waveComplete", 1, 0, new AGen(Waves_AnnounceWaveCleared,
             false),
                 new TKill(ETargets.Wave, 0, null, null),
                 new TKill(ETargets.Swarm, 0, null, null),
                 new TKill(ETargets.Boss, 0, null, null)));
 
-            // After each clear, the next wave's bookkeeping starts and the scan-line overlay is
-            // reset to a width of 5.
-            Events.Add(new GEvent(null, 1, 0, new AGen(delegate() { ProgressionManager.StartWave(); scanLinesX = 5; particle = GlobalParticleAnimationManager.CreateParticle("scanLines", GlobalParticleAnimation.ParticleAnimationLayer.Foreground); }, true),
+            // After each clear, the wave number moves on to the next wave.
+            Events.Add(new GEvent(null, 1, 0, new AGen(Waves_NextWave, true),
                 new TEventA("waveComplete", 1),
                 new TEventF("waveComplete")));
 
-            // Three seconds after each clear, players are moved back to the centre. The next-wave
-            // timer waits on this event, which adds its own 6 seconds.
+            // Three seconds after each clear, dead players respawn and living ones are fully
+            // recovered. The next-wave timer waits on this event, which adds its own 6 seconds.
             Events.Add(new GEvent("respawn", 0, 0, new TEventA("waveComplete", 1),
-                new ATGen(ETargets.CIRManned, x => { x.SetLocation(Vector2.Zero); })) { TriggerDelay = 3f });
+                new ATGen(ETargets.CIRManned, Waves_RespawnOrRecover)) { TriggerDelay = 3f });
 
             Events.Add(new GEvent(null, 0, 0, new TEventA("waveSpawned", 1),
-                new ATGen(ETargets.CIRManned, x =>
-                {
-                    // Widened to 25 once enemies are on screen.
-                    scanLinesX = 25;
-                    RemoveRadio();
-                    ProgressionManager.AddSpawn();
-                })));
+                new ATGen(ETargets.CIRManned, Waves_RespawnOrRecoverEnemy)));
 
             // Wave 1 is spawned separately from "start", so this repeats numWaves - 1 times. That
             // gives 29 further "nextWave" events and 30 waves in total.
             Events.Add(new GEvent(null, 0, (byte)(numWaves - 1), new TEventA("respawn", 1), new AEvent(new GEvent[]{
-                new GEvent("nextWave", 0, 1, new TTime(6, delegate(out string text) {text = null;}))
+                new GEvent("nextWave", 0, 1, new TTime(6, Waves_IncomingText))
             })));
 
-            // Branch order decides the wave type. Waves 5–13 spawn a boss. Waves 9–21 would spawn
-            // a swarm, but the boss branch is tested first, so swarms only appear on waves 14–21.
-            // Every other wave is a regular "wave" spawn.
-            Events.Add(new GEvent(null, 0, 0, new TEventA("nextWave", 1), new ABranch(delegate(Entity e) { return (wave >= (ushort)5) && (wave <= (ushort)13); },
+            // Branch order decides the wave type. Every fifth wave spawns a boss. Other even waves
+            // spawn a swarm, because the boss branch is tested first. Every other wave is a
+            // regular "wave" spawn.
+            Events.Add(new GEvent(null, 0, 0, new TEventA("nextWave", 1), new ABranch(Waves_IsBossWave,
                 new ASpawnProceduralEntity("boss", null, Vector2.Zero, EnemyFaction, true, 1, 2.0f, 1.0f, 0.5f, 0.5f, 0.5f,
                 1.0f, 1, spawnRadius, float.MinValue, 5, 5)
                 {
@@ -155,7 +142,7 @@ namespace CydeTia.Gameplay.Missions
                     PilotingDelta = 0.1f,
                     ValidAutoEquip = Rank3E
                 },
-                new ABranch(delegate(Entity e) { return (wave >= (ushort)9) && (wave < (ushort)22); },
+                new ABranch(Waves_IsEvenWave,
                 new ASpawnProceduralEntity("swarm", null, Vector2.Zero, EnemyFaction, true, 1, 2.0f, 1.0f, 0.4f, 0.5f, 0.5f,
                 1.0f, 9, spawnRadius, float.MinValue, 1, 1)
                 {
@@ -175,7 +162,7 @@ namespace CydeTia.Gameplay.Missions
 
             actions = new EventAction[]
             {
-                new ARepeat(f => f < 1, new ABuff(ETargets.Boss, float.MaxValue,
+                new ARepeat(Waves_EnemyScale, new ABuff(ETargets.Boss, float.MaxValue,
                 BuffManager.S_HPBoost200,
                 BuffManager.S_DamageRecievedReduction5,
                 BuffManager.S_DamageDealtEnhance5)),
@@ -183,32 +170,24 @@ namespace CydeTia.Gameplay.Missions
                 BuffManager.S_HeatRegenMult25,
                 BuffManager.S_EnergyRegenMult25,
                 BuffManager.S_ShieldRegenMultiplier_Minus25),
-                new ATGen(ETargets.Boss, x => x.AddEquippable(Item.CreateItem(5, 0, 0, null))),
-                new ARepeat(f => f < 1, new ABuff(ETargets.Wave, float.MaxValue,
+                new ATGen(ETargets.Boss, Waves_0_Intro_PanAcrossAndReset_InquryManager_PriorityHacks),
+                new ARepeat(Waves_0_Intro_PanAcrossAndReset_InquryManager_PriorityBotScale, new ABuff(ETargets.Wave, float.MaxValue,
                 BuffManager.S_HPBoost50)),
-                new ATGen(ETargets.Wave, x => x.AddEquippable(Item.CreateItem(3, 0, 0, null))),
-                new ATGen(ETargets.Swarm, x => x.AddEquippable(Item.CreateItem(4, 0, 0, null))),
+                new ATGen(ETargets.Wave, Waves_BossFullRecover),
+                new ATGen(ETargets.Swarm, Waves_MarkSwarmer),
                 new ABuff(ETargets.Swarm, float.MaxValue,
                 BuffManager.S_DamageDealtWeaken25, BuffManager.S_DamageRecievedAmplify25),
             };
 
-            // Applied on every spawn. Each ARepeat is limited by its counter condition, while the
-            // other buffs and item grants apply each time.
+            // Applied on every spawn. Each ARepeat runs as many times as its wave-scaled count,
+            // while the other buffs and recoveries apply once each time.
             Events.Add(new GEvent(null, 0, 0, new TEventA("waveSpawned", 1), actions));
 
-            // Fades back to the level song after clear 9 and clear 29. The playlist then switches
-            // on spawn 10 and spawn 30.
-            Events.Add(new GEvent(null, 0, 1, new TEventA("waveComplete", 9), new AGen(delegate()
-            {
-                CydeTia.Audio.AudioManager.FadeInSong(Level.Song);
+            // Limits auto-equip to rank 3 after clear 9, and again after clear 29. The playlist
+            // switches on spawn 10 and spawn 30.
+            Events.Add(new GEvent(null, 0, 1, new TEventA("waveComplete", 9), new AGen(Waves_LimitAutoEquip, true)));
 
-            }, true)));
-
-            Events.Add(new GEvent(null, 0, 1, new TEventA("waveComplete", (ushort)(numWaves - 1)), new AGen(delegate()
-            {
-                CydeTia.Audio.AudioManager.FadeInSong(Level.Song);
-
-            }, true)));
+            Events.Add(new GEvent(null, 0, 1, new TEventA("waveComplete", (ushort)(numWaves - 1)), new AGen(Waves_LimitAutoEquipOnRestart, true)));
 
             Events.Add(new GEvent(null, 0, 1, new TEventA("waveSpawned", 1), new AMusic(AudioManager.PList_Normal)));
             Events.Add(new GEvent(null, 0, 1, new TEventA("waveSpawned", 10), new AMusic(AudioManager.PList_NormalAndDifficult)));
@@ -216,19 +195,19 @@ namespace CydeTia.Gameplay.Missions
             Events.Add(new GEvent(null, 0, 1, new TEventA("waveSpawned", 30), new AMusic(AudioManager.PList_Boss)));
 
             // The shared wave counter must read 1 before the mission runs. The boss/swarm branches
-            // and CompleteWave(wave - 1) both depend on it.
-            Debug.Assert(wave == 1);
+            // and the wave texts all depend on it.
+            Debug.Assert(EventManager.WaveNumber == 1);
 
             Events.Add(new GEvent(null, 0, 1, new TEventF("start"), new AEvent(
-            new GEvent("end", 0, 1, new TInverse(new TTGen(ETargets.CIRManned, x => LocalNetworkGamer.IsActive(x)))))));
+            new GEvent("end", 0, 1, new TInverse(new TTGen(ETargets.CIRManned, Waves_IsAlive))))));
             Events.Add(new GEvent("ending", 0, 1, new TEventF("end"), new AEvent(
-            new GEvent("exitLose", 0, 1, new TTime(6.0f)))) { TriggerDelay = 3f });
+            new GEvent("exitLose", 0, 1, new TTime(6.0f, Waves_DefeatText)))) { TriggerDelay = 3f });
 
             // Victory needs numWaves completions. Defeat comes from "end", which fires once no
             // manned player is active. Both routes share the "ending" name, so the score write and
             // shop below run either way.
             Events.Add(new GEvent("ending", 0, 1, new TEventA("waveComplete", (ushort)(numWaves)), new AEvent(
-            new GEvent("exitWin", 0, 1, new TTime(6.0f)))) { TriggerDelay = 3f });
+            new GEvent("exitWin", 0, 1, new TTime(6.0f, Waves_VictoryText)))) { TriggerDelay = 3f });
             Events.Add(new GEvent(null, 0, 1, new TEventF("ending"), new AGen(NetManager.WriteScore, false)));
 
             int standardScore = 1000;

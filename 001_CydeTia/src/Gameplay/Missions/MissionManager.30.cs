@@ -56,11 +56,11 @@ namespace CydeTia.Gameplay.Missions
                     null,
                     0, 1,
                     new TTime(0),
-                    new AGen(ShowIntroMessage)
+                    new AGen(Opponents_MoveCameraToLocalShip)
                 ));
 
-            // The start event waits for both the countdown and a passed start vote; players stay
-            // invincible until their opponent appears.
+            // The start event waits for both the countdown and a passed start vote, then spawns
+            // the players.
             Events.Add(new GEvent
                 (
                     null,
@@ -71,15 +71,15 @@ namespace CydeTia.Gameplay.Missions
                             new GEvent("start",
                                 1, 1,
                                 new ATGen(ETargets.CIRManned
-                                    , e => { e.IsInvincible = true; })
-                                , new TTime(timeToInitialSpawn - 1, GladiatorCountdownText)
+                                    , Opponents_SpawnEntity)
+                                , new TTime(timeToInitialSpawn - 1, Opponents_StageName)
                                 , new TVote(VoteType.StartMatch, VoteState.Passed)
                             )
                         )
                 ));
 
             // Single player buffs the host when the match starts, while multiplayer instead buffs
-            // each player as they spawn and removes their invincibility.
+            // each player as they spawn and fully recovers them.
             if(singlePlayer)
             {
                 Events.Add(new GEvent
@@ -103,7 +103,7 @@ namespace CydeTia.Gameplay.Missions
                         , new EventAction[]
                             {
                                 new ABuff(ETargets.CIRMannedMostRecentlySpawned, float.MaxValue, BuffManager.S_GladiatorPlayer)
-                                , new ATGen(ETargets.CIRMannedMostRecentlySpawned, e=> { e.IsInvincible = false; }, true)
+                                , new ATGen(ETargets.CIRMannedMostRecentlySpawned, Waves_Intro_PanAcrossAndReset_AttemptBossFullRecover, true)
                             }
                     ));
             }
@@ -156,44 +156,43 @@ namespace CydeTia.Gameplay.Missions
 					           new ASpawnProceduralEntity("wave", null, Vector2.Zero, EnemyFaction
 					               , true, 1, 2, 1, 0.5f, 0.5f, 0.5f, 1, 1, 1250, MathHelper.PiOver2, 3, 3)
 					           {
-					               NumEntitiesLogic = GladiatorWaveSize
+					               NumEntitiesLogic = Waves_Intro_PanAcrossAndReset_PriorityBotScaleRunner
 					           }
 					           ,new ABuff(ETargets.Wave, float.MaxValue, BuffManager.S_Gladiator)
-					           ,new ATGen(ETargets.Wave, game => { game.IsInvincible = false; })
+					           ,new ATGen(ETargets.Wave, Waves_Intro_PanAcrossAndReset_FullRecover)
 					       }
                     ));
 
             // Fires once per wave kill up to numOpponents times, so its fire count is the number
-            // of opponents defeated and drives the milestone bonuses and the win check below. The
-            // time is first reset to zero, then set from the match clock, so a failed subtraction
-            // never leaves a stale value from the previous wave.
+            // of opponents defeated and drives the milestone bonuses and the win check below. Each
+            // kill is announced, then the wave number moves on to the next opponent.
             Events.Add(new GEvent("waveComplete",
                 (int)0,
                 		numOpponents,
                 new TKill(ETargets.Wave),
                 new EventAction[]
                 {
-                    new AGen(() => StatsOverlayScreen.TimeSpentInLastWaveOfGladiator = TimeSpan.Zero)
-                    , new AGen(() => StatsOverlayScreen.TimeSpentInLastWaveOfGladiator = Session.TimeInMatch.Subtract(StatsOverlayScreen.StartTimeForLastWaveOfGladiator), true)
+                    new AGen(Opponents_AnnounceOpponentDefeated)
+                    , new AGen(Opponents_NextOpponent, true)
                 }
                 ));
 
             // Respawns follow either the fail event or each wave completion, held back three
-            // seconds so the kill or defeat is visible first. WasLastRespawnInstant records
-            // whether a respawn was still queued at that moment.
+            // seconds so the kill or defeat is visible first. Dead players respawn, and every
+            // player is fully recovered.
             Events.Add(new GEvent("respawn",
                             0, 0,
                             new TSynch(1, new TEventF("fail")
                             , new TEventA("waveComplete", 1))
-                            , new ATGen(ETargets.CIRManned, game => game.WasLastRespawnInstant = !game.RespawnQueued, false)
+                            , new ATGen(ETargets.CIRManned, Opponents_RespawnAndRecover, false)
                      )
                             { TriggerDelay = 3});
 
-            // Players become invincible on each opponent spawn until the wave buffs are applied.
+            // Players are respawned if dead and fully recovered on each opponent spawn.
             Events.Add(new GEvent(null,
                             0, 0,
                             new TSpawnEvent("wave", 1)
-                            , new ATGen(ETargets.CIRManned, e => { e.IsInvincible = true; })
+                            , new ATGen(ETargets.CIRManned, Opponents_RespawnAndRecoverEnemy)
                      )
                     );
 
@@ -206,7 +205,7 @@ namespace CydeTia.Gameplay.Missions
                             new TEventA("respawn", 1)
                             , new AEvent
                                     (
-                                        new GEvent("nextWave", (int)0, 1, new TTime(6, GladiatorNextOpponentText), new EventAction[0])
+                                        new GEvent("nextWave", (int)0, 1, new TTime(6, Opponents_IncomingText), new EventAction[0])
                                     )
                             )
                     );
@@ -220,7 +219,7 @@ namespace CydeTia.Gameplay.Missions
                             , new ASpawnProceduralEntity("wave", null, Vector2.Zero, EnemyFaction
 					               , true, 1, 2, 1, 0.5f, 0.5f, 0.5f, 1, 1, 1250, float.MinValue, 4, 4)
 					           {
-					               NumEntitiesLogic = e => 1
+					               NumEntitiesLogic = Opponents_PlayerScale
 					               ,VeteranChance = 0.2f
 					               ,SageChanceDelta = 0.2f
 					               ,PilotingDelta = wavePilotingDelta
@@ -229,18 +228,18 @@ namespace CydeTia.Gameplay.Missions
                             )
                     );
 
-            // Every wave spawn applies the boost buffs GladiatorBoostRepeatCount times, so the
-            // stacked HP and damage bonuses scale with that count. Invincibility is lifted only
-            // after the buffs are applied.
+            // Every wave spawn applies the boost buffs once per wave number, so the stacked HP and
+            // damage bonuses grow with each opponent. The opponent is fully recovered after the
+            // buffs are applied.
             Events.Add(new GEvent(null,
                             0, 0,
                             new TSpawnEvent("wave", 1)
                             , new EventAction[]
 							{
-								new ARepeat(GladiatorBoostRepeatCount
+								new ARepeat(Opponents_OpponentScale
                                     , new ABuff(ETargets.Wave, float.MaxValue, BuffManager.S_HPBoost20, BuffManager.S_DamageDealtEnhance7_5))
 								, new ABuff(ETargets.Wave, float.MaxValue, BuffManager.S_Gladiator, BuffManager.S_ShieldRegenMultiplier_Minus25)
-								,new ATGen(ETargets.Wave, game => { game.IsInvincible = false; })
+								,new ATGen(ETargets.Wave, Opponents_FullRecover)
 							}
                             )
                     );
@@ -253,7 +252,7 @@ namespace CydeTia.Gameplay.Missions
                             new AEvent(new GEvent("fail",
                                 0, 1,
                                 new TInverse(new TTGen(ETargets.CIRManned
-                                    , e => (!e.IsDead), 1, false, null))
+                                    , Opponents_IsAlive, 1, false, null))
                                 ,new EventAction[0]))
                     )
             );
@@ -262,7 +261,7 @@ namespace CydeTia.Gameplay.Missions
                             new TEventF("fail"),
                             new AEvent(new GEvent(null,
                                             0, 1,
-                                            new TTime(6, GladiatorDefeatText),
+                                            new TTime(6, Opponents_DefeatText),
                                             new AMissionEnd(EnemyFaction, null, null, true))
                                     )
                     )
@@ -283,7 +282,7 @@ namespace CydeTia.Gameplay.Missions
                                 new TEventF("win"),
                                 new AEvent(new GEvent(null,
                                         0, 1,
-                                        new TTime(6, GladiatorVictoryText),
+                                        new TTime(6, Opponents_VictoryText),
                                             new AMissionEnd(FriendlyFaction, null, null, true))
                                           )
                                     )
@@ -339,16 +338,16 @@ namespace CydeTia.Gameplay.Missions
                                 0, 1,
                                 new TSynch(1, new TEventA("waveComplete", 1), new TTime(suddenDeathTime))
                                 , new ABuff(ETargets.Manned, float.MaxValue, BuffManager.S_SuddenDeath)
-                                , new AGen(()=>Session.IsInSuddenDeath = true, false)
+                                , new AGen(AnnounceSuddenDeath, false)
                                 , new ACue(SBType.Ability, "waypointArrive")
                             ))));
 
-            // Clears the instant-respawn flag whenever a wave completes or a new opponent spawns,
-            // so the flag only describes the current gap between waves.
+            // Clears sudden death from the players whenever a wave completes or a new opponent
+            // spawns.
             Events.Add(new GEvent(null,
                             1, 0,
                             new ATGen(ETargets.Players
-                                        , game => { game.WasLastRespawnInstant = false; }
+                                        , RemoveSuddenDeath
                                         , false
                                     ),
                         new TEventA("waveComplete", 1),
