@@ -39,54 +39,38 @@ namespace CydeTia.Gameplay.Missions
             zs.KillStreaksEnabled = true;
             zs.RemoteConsecutiveKillCueThreshold = 5;
             zs.DeathCameraEnabled = !singlePlayer;
-            // Local players are initialized here and again in a later time-zero event.
-            Events.Add(new GEvent(null, 0, 1, new AGen(() => LocalControlLogic.InitializeLocalPlayers(1), true), new EventTrigger[0]));
+            // Every player added from here on gets its sage ability.
+            Events.Add(new GEvent(null, 0, 1, new AGen(AddSageAbilityOnEntityAdded, true), new EventTrigger[0]));
             Events.Add(new GEvent(null, new EventAction[] { new ASpawnLocalPlayer(new Vector2(0, 0), FriendlyFaction, (byte)(singlePlayer ? 1 : 0), 2f, 1f, false, null, (float)Math.PI) }));
-            Events.Add(new GEvent(null, 0, 1, new TTime(0f, (string)null), new AGen(() =>
-            {
-            }, false)));
-            // The "start" event needs both the countdown timer and a passed StartMatch vote. Until
-            // then, manned ships have their shields, shooting and engines disabled.
+            Events.Add(new GEvent(null, 0, 1, new TTime(0f, (string)null), new AGen(Grappler_MoveCameraToLocalShip, false)));
+            // The "start" event needs both the countdown timer and a passed StartMatch vote. Then
+            // the manned ships are spawned.
             Events.Add(new GEvent(null, 0, 1, new TTime(1f, (string)null), new AEvent(new GEvent[] { new GEvent("start",1, 1,
-                new ATGen(ETargets.CIRManned, e =>
-                {
-                    e.ShieldsActive = false;
-                    e.CanShoot = false;
-                    e.EngineActive = false;
-                }), new EventTrigger[2]{
-                    new TTime(timeToBegin - 1f, s =>
-                    {
-                        s.ShowLargeMessage("Wave 1");
-                    }),
+                new ATGen(ETargets.CIRManned, Grappler_SpawnEntity), new EventTrigger[2]{
+                    new TTime(timeToBegin - 1f, Grappler_StageName),
                 new TVote(VoteType.StartMatch, VoteState.Passed)})})));
 
             if (singlePlayer)
             {
                 Events.Add(new GEvent(null, 0, 1, new TEventF("start"),
                     new ABuff(ETargets.Host, float.MaxValue, BuffManager.S_Gladiator),
-                    new ATGen(ETargets.Host, h => h.KeepWeaponsSheathed())));
+                    new ATGen(ETargets.Host, Grappler_FullRecover)));
             }
             else
             {
                 AddPlayerEventDynamicDiffMessageLogic(Events, FriendlyFaction);
                 AddStartMatchVoteLogic(Events);
-                // In multiplayer, each newly spawned manned CIR gets the player gladiator buff,
-                // and its shoot input is disabled.
+                // In multiplayer, each newly spawned manned CIR gets the player gladiator buff and
+                // is fully recovered.
                 Events.Add(new GEvent(null, 0, 0, new TSpawn(ETargets.CIRManned, 1),
                     new ABuff(ETargets.CIRMannedMostRecentlySpawned,
                         float.MaxValue, BuffManager.S_GladiatorPlayer),
-                    new ATGen(ETargets.CIRMannedMostRecentlySpawned, h =>
-                        {
-                            h.ShootInputDisable = true;
-                        }, true)));
-                // ARepeat with a predicate that always returns false keeps this pack applying to
-                // every later non-owned runner spawn in multiplayer.
-                Events.Add(new GEvent(null, 0, 0, new TSpawn(ETargets.RunnersNonOwnedRecent, 1), new ARepeat(d => false, new APack(
+                    new ATGen(ETargets.CIRMannedMostRecentlySpawned, Grappler_FullRecoverEnemy, true)));
+                // In multiplayer, every later non-owned runner spawn gets this pack once for each
+                // player past the first.
+                Events.Add(new GEvent(null, 0, 0, new TSpawn(ETargets.RunnersNonOwnedRecent, 1), new ARepeat(Waves_0_Intro_PanAcrossAndReset_PriorityBotScaleRunner, new APack(
                    new ABuff(ETargets.RunnersNonOwnedRecent, float.MaxValue, BuffManager.S_HPBoost50, BuffManager.S_DamageDealtEnhance10),
-                   new ATGen(ETargets.RunnersNonOwnedRecent, h =>
-                       {
-                           h.KeepWeaponsSheathed();
-                       })))));
+                   new ATGen(ETargets.RunnersNonOwnedRecent, Waves_0_Intro_PanAcrossAndReset_AttemptBossFullRecover_Larger)))));
                 // Friendly respawn is set to a single 60 second timer once the match starts.
                 Events.Add(new GEvent(null, 0, 1, new TEventF("start"), new AEvent(new GEvent(null, 0, 1, new ASetSpawnTimer(new UniqueSpawnTimer(FriendlyFaction, 60f))))));
             }
@@ -94,9 +78,7 @@ namespace CydeTia.Gameplay.Missions
             // The mission area is restricted to grid cells 1 to 4 inside the 6x6 bounds.
             Events.Add(new GEvent(null, 0, 1, new TTime(0, (string)null), new AGen(HullManager.LoadCoffins, true),
                 new ABound(Level.GetGridRect(Boundaries, 1, 4, 1, 4))
-                , new AGen(() =>
-                {
-                })));
+                , new AGen(Grappler_DimLighting)));
 
             // Half the arena width times the square root of two is half the square's diagonal, so
             // spawns can reach the corners. For example, a width of 100 gives a radius of about
@@ -160,12 +142,8 @@ namespace CydeTia.Gameplay.Missions
                     NumSpawnDelta = spawnGrowthRates,
                     SetEntityNameToTemplateName = true
                 }))));
-            // R3, R4, boss and dead-boss targets are forced to keep their weapons sheathed as they
-            // spawn or die.
-            Events.Add(new GEvent(null, 0, 0, new TSpawn(ETargets.R3Recent, 1), new ATGen(ETargets.R3Recent, h => 
-                        {
-                        h.KeepWeaponsSheathed();
-                })));
+            // R3 and R4 spawns are set to rank 3 and 4.
+            Events.Add(new GEvent(null, 0, 0, new TSpawn(ETargets.R3Recent, 1), new ATGen(ETargets.R3Recent, Waves_0_Intro_SetArchetype)));
 
             Events.Add(new GEvent(null, 0, 1, new TEventF("start"),
                     new AEvent(new GEvent(null, 0, 0, new TTime(80f, (string)null),
@@ -178,10 +156,7 @@ namespace CydeTia.Gameplay.Missions
                             NumSpawnDelta = spawnGrowthRates,
                             SetEntityNameToTemplateName = true
                         }))));
-            Events.Add(new GEvent(null, 0, 0, new TSpawn(ETargets.R4Recent, 1), new ATGen(ETargets.R4Recent, h =>
-            {
-                h.KeepWeaponsSheathed();
-            })));
+            Events.Add(new GEvent(null, 0, 0, new TSpawn(ETargets.R4Recent, 1), new ATGen(ETargets.R4Recent, Waves_0_Intro_SetArchetype_Run)));
 
             Events.Add(new GEvent(null, 0, 1, new TEventF("start"), new AEvent(new GEvent(null, 0, 0, new TTime(100f, (string)null),
                 new ASpawnTemplateEntity("R5", null, Vector2.Zero, EnemyFaction, true, 1, 2f, 1f, .5f, .5f, .5f, 1f, 1,
@@ -212,7 +187,7 @@ namespace CydeTia.Gameplay.Missions
 
             // Caretakers (BEVO) get heavy defense and damage buffs, offset by speed, maneuver and
             // shield-regen penalties. Both shield-regen penalties are applied together.
-            Events.Add(new GEvent(null, 0, 0, new TSpawn(ETargets.BEVORecent, 1), new AGen(() => { }, false),
+            Events.Add(new GEvent(null, 0, 0, new TSpawn(ETargets.BEVORecent, 1), new AGen(Waves_0_SWARM_Intro_Callout, false),
                 new ACue(SBType.Ability, "waypointArrive"), new ABuff(ETargets.BEVORecent, float.MaxValue,                    
                     BuffManager.S_DamageRecievedReduction50,
                     BuffManager.S_HPBoost300, 
@@ -222,13 +197,10 @@ namespace CydeTia.Gameplay.Missions
                     BuffManager.S_ManueverHinder50, 
                     BuffManager.S_ShieldRegenMultiplier_Minus50,
                     BuffManager.S_ShieldRegenMultiplier_Minus25),
-                new ATGen(ETargets.BEVORecent, h =>
-            {
-                h.KeepWeaponsSheathed();
-            })));
+                new ATGen(ETargets.BEVORecent, Waves_0_SWARM_Intro_PanAcrossAndReset_AttemptBossFullRecover)));
 
             // S_GrowthRayScale is listed twice on purpose, so the effect stacks on Hunters.
-            Events.Add(new GEvent(null, 0, 0, new TSpawn(ETargets.HunterRecent, 1), new AGen(() => { }, false),
+            Events.Add(new GEvent(null, 0, 0, new TSpawn(ETargets.HunterRecent, 1), new AGen(Waves_0_RUN_Intro_Callout, false),
                 new ACue(SBType.Ability, "waypointArrive"), new ABuff(ETargets.HunterRecent, float.MaxValue,
                     BuffManager.E_HunterAvoidance, 
                     BuffManager.S_DamageDealtEnhance50, 
@@ -236,36 +208,31 @@ namespace CydeTia.Gameplay.Missions
                     BuffManager.S_GrowthRayScale,
                     BuffManager.S_GrowthRayScale)));
 
-            Events.Add(new GEvent(null, 0, 0, new TSpawnEvent("boss", 1), new ATGen(ETargets.Boss, h =>
-                                {
-                                    h.KeepWeaponsSheathed();
-                })));
+            // A boss spawns at rank 0; a dead boss leaves a big sage power-up where it fell.
+            Events.Add(new GEvent(null, 0, 0, new TSpawnEvent("boss", 1), new ATGen(ETargets.Boss, Waves_1_SWARM_Intro_SetArchetype)));
 
             Events.Add(new GEvent(null, 0, 0, new TKill(ETargets.Boss, 1),
-                new ATGen(ETargets.BossRecentlyDead, h => h.KeepWeaponsSheathed())));
+                new ATGen(ETargets.BossRecentlyDead, Waves_1_SWARM_Intro_PanAcrossAndReset_PlaceCoreBigPowerUp)));
 
-            // Once "apoc" fires, every runner spawned from then on is buffed. The ARepeat
-            // predicate always returns false, so the buff never stops applying.
+            // Once "apoc" fires, every runner spawned from then on is buffed, as many times as the
+            // wave-scaled count gives (none until the kill count passes 150).
             Events.Add(new GEvent(null, 0, 1, new TEventA("apoc", 1), new AEvent(new GEvent(null, 0, 0, 
-                new TSpawn(ETargets.RunnersRecentlySpawned, 1), new ARepeat(d => false, new APack(
+                new TSpawn(ETargets.RunnersRecentlySpawned, 1), new ARepeat(Waves_1_RUN_Intro_PriorityBotScale, new APack(
                     new ABuff(ETargets.RunnersRecentlySpawned, float.MaxValue, BuffManager.S_DamageDealtEnhance20, BuffManager.S_HPBoost5),
-                    new ATGen(ETargets.RunnersRecentlySpawned, h => h.KeepWeaponsSheathed())))))));
+                    new ATGen(ETargets.RunnersRecentlySpawned, Grappler_FinalFullRecover)))))));
 
-            Events.Add(new GEvent(null, 0, 1, new TTime(0f, (string)null), new AGen(() =>
-            {
-            }, false), new AGen(() => LocalControlLogic.InitializeLocalPlayers(1), true)));
+            // The kill count starts from zero and counts every manned runner death.
+            Events.Add(new GEvent(null, 0, 1, new TTime(0f, (string)null), new AGen(KillCount_Reset, false), new AGen(KillCount_Track, true)));
 
-            // "end" fires once no manned CIR remains, that is, when the inverse of "any manned
-            // entity exists" becomes true. This is how a wipe-out of the players is detected.
+            // "end" fires once no manned CIR is alive, that is, when the inverse of "any manned
+            // entity is alive" becomes true. This is how a wipe-out of the players is detected.
             Events.Add(new GEvent(null, 0, 1, new TEventF("start"), new AEvent(new GEvent("end", 0, 1,
-                new TInverse(new TTGen(ETargets.CIRManned, h => true, 1, false, null))))));
+                new TInverse(new TTGen(ETargets.CIRManned, KillCount_IsAlive, 1, false, null))))));
             // After "end" there is a 3 second delay, then a 6 second timer, before "exit" fires.
             // That leaves roughly 9 seconds for the score write and the shop before the mission
             // closes.
             Events.Add(new GEvent(null, 0, 1, new TEventF("end"), new AEvent(new GEvent("exit", 0, 1,
-                new TTime(6f, s =>
-                {
-                }))))
+                new TTime(6f, KillCount_DefeatText))))
                 { TriggerDelay = 3f });
             // The score is written as soon as "end" fires, ahead of the delayed "exit" chain.
             Events.Add(new GEvent(null, 0, 1, new TEventF("end"), new AGen(NetManager.WriteScore, false)));
