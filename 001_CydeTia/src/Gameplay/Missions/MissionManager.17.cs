@@ -418,14 +418,9 @@ namespace CydeTia.Gameplay.Missions
 		        new AEvent(new GEvent("firePos", 0, 1,
 			        new TBCircle(150f, new Vector2(Boundaries.Left + 2750, 200), ETargets.Host, 1, true, true, false)))));
 	        
-	        // Does the scripted salvo. The rigs arm their seekers, the host gets double the
-	        // damage-enhance buff plus adrift and hard, and the host fires seekers with
-	        // FiringSalvo set.
-	        Events.Add(new GEvent(null, 0, 1, new TEventF("firePos"), new ATGen(ETargets.MiningRigs, (e) => {
-				var bUAi = e.GetUtilityAI();
-				bUAi.TargetEquipment = (int) bUAi.FindEquipmentIndex(EquipmentManager.X_Seeker);
-				bUAi.WingmanActive = ButtonType.Confirm;
-	        }), new AChat(new Chat(LockedOnHint)) {Name = "fire"},
+	        // Sets up the scripted salvo. The rigs are marked as locked on, the host gets double
+	        // the damage-enhance buff plus adrift and hard, and only Gemini Seekers may be fired.
+	        Events.Add(new GEvent(null, 0, 1, new TEventF("firePos"), new ATGen(ETargets.MiningRigs, AbilityFlourish), new AChat(new Chat(LockedOnHint)) {Name = "fire"},
 		        new ABuff(ETargets.Host, float.MaxValue, BuffManager.S_DamageDealtEnhance200, BuffManager.S_DamageDealtEnhance200,
 					BuffManager.State_Adrift, BuffManager.F_Hard),
 		        new AGen(AllowGeminiSeekers318, false)));
@@ -860,18 +855,8 @@ namespace CydeTia.Gameplay.Missions
 	        
 	        Events.Add(new GEvent(null, 0, 1, new TChatF("attack"),
 		        new ATGen(ETargets.Host, ClearDebuffsB),
-		        new AGen(()=> {
-			        var bUAi = NetworkManager.HostPlayerEntity.GetUtilityAI();
-			        bUAi.SetSelectedHardPoint(ButtonType.Control, true);
-			        var vars = NetworkManager.HostPlayerEntity.GetEntityVariables();
-			        // Adds every Centrian or Central victim within 5000 of the host to the host's
-			        // ThreatMap. Keys are assigned in order of the current count.
-			        foreach (var entity in EntityManager.SearchArea(NetworkManager.HostPlayerEntity.Position2, 5000f, 
-				        (flags) => flags.HasFlag(TFlags.EVictim), (entity, o, data) => 
-					        entity.Factions.HasFlag(FactionType.Centrians | FactionType.Centrals))) {
-				        vars.ThreatMap.Add(vars.ThreatMap.Count, entity);
-			        }
-		        }, false),
+		        // Lifts the mission's non-hostile ability filter, so the host can attack.
+		        new AGen(AllowAllAbilities, false),
 		        new AMusic("extinguisher"),
 		        new ATask("Destroy Rizzo's cruiser before it can escape.")));
 	        
