@@ -41,10 +41,10 @@ namespace CydeTia.Gameplay.Missions
                 new ASpawnLocalPlayer(Vector2.Zero, FriendlyFaction, singlePlayer ? (byte)1 : (byte)0, 2, 1, false, template)
             }));
 
-            //March Music
+            //Camera on the local ship
             Events.Add(new GEvent(null, 0, 1, new TTime(0), new AGen(Waves_MoveCameraToLocalShip, false)));
 
-            //Initial AI path
+            //Players spawn at start
             Events.Add(new GEvent(null, 0, 1, new TTime(1), new AEvent(new GEvent("start", 1, 1, new ATGen(ETargets.CIRManned, Waves_SpawnEntity, false),
                 new TTime(timeToInitialSpawn - 1, stageName), new TVote(VoteType.StartMatch, VoteState.Passed))
                 )));
