@@ -35,7 +35,7 @@ namespace CydeTia.Gameplay.Missions {
 
             //Tutorial
             RiseAndShine = new Mission("Rise and Shine", 0, 0, Level.CreateBounds(1, 1),
-                FactionType.PCM, null, 0, false, false, false, null, false, null,
+                FactionType.CIR, null, 0, false, false, false, null, false, null,
                 HullSelectType.NoChoice, null, null, null, false, false, Alignment.Center) {
                     IgnoreDifficulty = true,
                     Unlocked = true
@@ -261,7 +261,7 @@ namespace CydeTia.Gameplay.Missions {
             float len = 60000;
             float hLen = len * 0.5f;
             TrenchRun = new Mission("Trench Run", 0, 0, new RectangleF(len, 10000),
-                FactionType.PCM, null, 250, false, false, false, CameraManager.RaceCamera, false, Rank1E
+                FactionType.CIR, null, 250, false, false, false, CameraManager.RaceCamera, false, Rank1E
                 );
 
             Events.Add(
@@ -623,7 +623,7 @@ namespace CydeTia.Gameplay.Missions {
 
             #region Turret Field
 
-            TurretField = new Mission("Turret Field", 0, 0, new RectangleF(15000, 2500), FactionType.PCM,
+            TurretField = new Mission("Turret Field", 0, 0, new RectangleF(15000, 2500), FactionType.CIR,
                 null, 0, true, false, false, null, true, Rank1E
                 );
             // Name replaces the title passed to the constructor for display. The field stays
@@ -954,7 +954,7 @@ namespace CydeTia.Gameplay.Missions {
 
             // Equipment is limited to items unlocked at rank 1 or below and excludes stealth
             // abilities, so the pod's own cloaking stays the only stealth in this mission.
-            Waves = new Mission("Waves", 0, 0, new RectangleF(5000, 5000), FactionType.PCM,
+            Waves = new Mission("Waves", 0, 0, new RectangleF(5000, 5000), FactionType.CIR,
                 null, 0, true, false, false, null, true, new InstanceBool<Equipment>(
                     e => e.GetUnlockRank() <= 1 && (e.Ability == null || !e.Ability.IsStealthAbility)
                 )

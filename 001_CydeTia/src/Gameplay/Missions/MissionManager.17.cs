@@ -48,7 +48,7 @@ namespace CydeTia.Gameplay.Missions
 	        
 	        columns = 10;
 	        PickingPerlite = new Mission("Picking Perlite", 0, 0,
-		        Level.CreateBounds(columns, rows), default(FactionType), null, Rank: Rank1E) {
+		        Level.CreateBounds(columns, rows), default(FactionType), null, validAutoEquip: Rank1E) {
 			BGTypeOffset = 1f
 		};
 
@@ -305,7 +305,7 @@ namespace CydeTia.Gameplay.Missions
 	        columns = 11;
 	        rows = 2;
 	        RestealingWhatsYours = new Mission("Restealing What's Yours", 0, 0,
-		        Level.CreateBounds(columns, rows), default(FactionType), null, Rank: Rank1E, CanLanding: false);
+		        Level.CreateBounds(columns, rows), default(FactionType), null, validAutoEquip: Rank1E, CanLanding: false);
 	        
 	        Events.Add(new GEvent(null, 0, 1, new ASpawnLocalPlayer(
 		        new Vector2(Boundaries.Right, 0),
@@ -559,7 +559,7 @@ namespace CydeTia.Gameplay.Missions
 	        // A 6 × 6 grid that uses CreateBounds directly. The shared columns and rows fields
 	        // keep the Restealing values.
 	        SpookTheNatives = new Mission("Spook the Natives", 0, 0,
-		        Level.CreateBounds(6, 6), default(FactionType), null, Rank: Rank1E, CanLanding: false);
+		        Level.CreateBounds(6, 6), default(FactionType), null, validAutoEquip: Rank1E, CanLanding: false);
 	        
 	        Events.Add(new GEvent(null, 0, 1, new TTime(), new AGen(()=> {
 		        var bUAi = NetworkManager.HostPlayerEntity.GetUtilityAI();
@@ -701,7 +701,7 @@ namespace CydeTia.Gameplay.Missions
 		        return state.Player.GetEntityVariables().LethalKills == 0;
 	        };
 	        Sabotage = new Mission("Sabotage", 0, 0,
-		        Level.CreateBounds(columns, rows), default(FactionType), condition, Rank: Rank1E, CanLanding: false);
+		        Level.CreateBounds(columns, rows), default(FactionType), condition, validAutoEquip: Rank1E, CanLanding: false);
 
 	        Events.Add(new GEvent(null, 0, 1,
 		        new ASpawnLocalPlayer(
@@ -857,7 +857,7 @@ namespace CydeTia.Gameplay.Missions
 		        return state.Player.GetEntityVariables().LethalKills == 0;
 	        };
 	        KillPRizzo = new Mission("Kill P. Rizzo", 0, 0,
-		        Level.CreateBounds(columns, rows), default(FactionType), rizzoCondition, Rank: Rank1E);
+		        Level.CreateBounds(columns, rows), default(FactionType), rizzoCondition, validAutoEquip: Rank1E);
 
 	        Events.Add(new GEvent(null, 0, 1, new ASpawnLocalPlayer(
 		        new Vector2(Boundaries.Right - 12500, 5000),

@@ -35,9 +35,9 @@ namespace CydeTia.Gameplay.Missions
                                   new ASpawnLargeBase(
                                     Level.GetGridCenter(Boundaries, 1, 5),
                                     0f,
-                                    FactionType.PirateScum,
+                                    FactionType.FreeLancers,
                                     1f,
-                                    UtilityStructureType.Hangar,
+                                    UtilityStructureType.DroneBay,
                                     UtilityStructureType.MegaTurret,
                                     UtilityStructureType.PlexCapacitor,
                                     UtilityStructureType.Scanner)));                

@@ -71,8 +71,8 @@ namespace CydeTia.Gameplay.Missions
                                 MathHelper.Lerp(MissionFadeInTime, 0,
                                     (float)Math.Pow(Math.Abs(e.Position2D.X) /
                                         (CurrentMission.Boundaries.Size.X * 0.5f), 0.4)),
-                                startOffset: 0, linear: true, deviation: 165f,
-                                waypoints: MathUtil.CreatePointsOnCircle(Vector2.Zero, 500, 4, 1)));
+                                0, true, 165f,
+                                MathUtil.CreatePointsOnCircle(Vector2.Zero, 500, 4, 1)));
                         }, true)));
 
             // Every kill of a tower regenerates the circular path for each tower still alive,
@@ -86,8 +86,8 @@ namespace CydeTia.Gameplay.Missions
                                 MathHelper.Lerp(MissionFadeInTime, 0,
                                     (float)Math.Pow(Math.Abs(e.Position2D.X) /
                                         (CurrentMission.Boundaries.Size.X * 0.5f), 0.4)),
-                                startOffset: 0, linear: true, deviation: 165f,
-                                waypoints: MathUtil.CreatePointsOnCircle(Vector2.Zero, 500, 4, 1)));
+                                0, true, 165f,
+                                MathUtil.CreatePointsOnCircle(Vector2.Zero, 500, 4, 1)));
                     }, false)
                 ));
         }

@@ -30,11 +30,11 @@ namespace CydeTia.Gameplay.Missions
         {
             ushort width = 6;
             ushort depth = 6;
-            Mission zs = new Mission(name, (byte)0, (byte)0, Level.CreateBounds(depth, width), FactionType.Zombie, null, 250f,
-                visibilityEnabled: true, hullVisibility: true, transCameraEnabled: false, cam: null,
-                countdownEnabled: true, testingCIR: null, hullSelectionType: HullSelectType.Free,
-                defLoadout: null, banner: null, endBanner: null, matchUponStart: !singlePlayer,
-                loadToFinishOnBegin: false, bgTypes: Alignment.Center, bgTypeOffset: 1f);
+            Mission zs = new Mission(name, (byte)0, (byte)0, Level.CreateBounds(depth, width), FactionType.CIR, null, 250f,
+                true, true, false, null,
+                true, null, HullSelectType.Free,
+                null, null, null, !singlePlayer,
+                false, Alignment.Center, 1f);
             zs.BGTypeOffset = 0.5f;
             zs.KillStreaksEnabled = true;
             zs.RemoteConsecutiveKillCueThreshold = 5;

@@ -138,13 +138,11 @@ namespace CydeTia.Gameplay.Missions
         {
         pos = Level.GetGridPoint(Boundaries, column, 2);
         Events.Add(new GEvent(null, 0, 1, trigger.Clone(),
-              new ASpawnTemplateEntity("nyrceff", null, new Vector2(pos.X, -5000f), FactionType.CIR, true, amount: 1,
-                                         x: 0.25f, y: .65f, scatter: 1, scatterX: 1f, scatterY: 1f, degradeWeaponsAmount: 0.0f,
-                                         radiusDegradeWeapons: 0f, cloakValue: 1, hullTemplates: HullManager.DH(HullManager.F5_Onyx, "Nyrceff")),
+              new ASpawnTemplateEntity("nyrceff", null, new Vector2(pos.X, -5000f), FactionType.CIR, true, 1,
+                                         0.25f, 1f, .65f, 0.5f, 0.5f, 1f, 1, 0f, 0f, null, HullManager.DH(HullManager.F5_Onyx, "Nyrceff")),
 
-              new ASpawnTemplateEntity("nyrceff", null, new Vector2(pos.X, 5000f), FactionType.CIR, true, amount: 1,
-                                         x: 0.25f, y: .65f, scatter: 1, scatterX: 1f, scatterY: 1f, degradeWeaponsAmount: 0.0f,
-                                         radiusDegradeWeapons: 0f, cloakValue: 1, hullTemplates: HullManager.DH(HullManager.F5_Onyx, "Nyrceff")),
+              new ASpawnTemplateEntity("nyrceff", null, new Vector2(pos.X, 5000f), FactionType.CIR, true, 1,
+                                         0.25f, 1f, .65f, 0.5f, 0.5f, 1f, 1, 0f, 0f, null, HullManager.DH(HullManager.F5_Onyx, "Nyrceff")),
 
 
               new APath(FactionManager.OFactions[FactionType.CIR], nyrceffPathWeight, 1f, 300f, true,

@@ -224,19 +224,19 @@ namespace CydeTia.Gameplay.Missions
             SatelliteManager.MultiplyEntityLighting(1f / 8f);
         }
 
-        private static void _eSLIV(Entity e)
+        private static void BindStygilAbilities(Entity e)
         {
             e.LookDir(-Vector2.UnitX);
             e.Name = "Stygil";
             e.FullRecover(false);
         }
 
-        private static void _eSLV(Entity e)
+        private static void LocalPlayerScope(Entity e)
         {
             e.RemoveAllDebuffs();
         }
 
-        private static void _eSLVI(Entity e)
+        private static void AccelerantModeAction(Entity e)
         {
             e.Name = "CIR Navy Straggler";
         }
@@ -246,7 +246,7 @@ namespace CydeTia.Gameplay.Missions
         /// about half speed, and the spline ramps back over MissionFadeInTime. This has the same
         /// parameters as _eDI.
         /// </summary>
-        private static void _eSVII()
+        private static void DeathAnimation()
         {
             ClientManager.GameTimeMultiplier.AddDelta(
             new PD_Spline(0f, -0.5f, 0.1f,
@@ -258,29 +258,29 @@ namespace CydeTia.Gameplay.Missions
             CameraManager.ActiveCamera.MoveTo(ClientManager.LocalShip);
         }
 
-        private static void _eSLIX()
+        private static void OriginsSurgeryAction()
         {
             PostProcessManager.PlayVisionLoss(1f, 1f, true, false);
             PostProcessManager.PlayLargeExplosionFlash(null, 1f, true, false);
         }
 
-        private static void _eSVIIII()
+        private static void OriginsBeforeAction()
         {
             PostProcessManager.PlayVisionLoss(1f, 1f, true, false);
             PostProcessManager.PlayLargeExplosionFlash(null, 1f, true, false);
         }
 
-        private static void _eSVIIIII()
+        private static void OriginsTrenchAction()
         {
             PostProcessManager.PlayLargeExplosionFlash(null, 1f, true, false);
         }
 
-        private static void _eSVIIIIII(Entity e)
+        private static void OriginsTrenchHostAction(Entity e)
         {
             e.Spawn(true, false, false);
         }
 
-        private static void _eSLX(Entity e)
+        private static void OriginsTrenchHostSetup(Entity e)
         {
             // The radial blur is attached to e. Its spline starts at 1, eases to 0.125 and ends at
             // 0 over 4.5 seconds.
@@ -295,7 +295,7 @@ namespace CydeTia.Gameplay.Missions
             return Rank2E.Invoke(e) && (e.Ability == null || !e.Ability.RedirectsDamage);
         }
 
-        private static void _eSVIIIIIII(Entity e)
+        private static void OriginsWaveAction(Entity e)
         {
             e.SetRank(0);
         }
@@ -304,29 +304,29 @@ namespace CydeTia.Gameplay.Missions
         /// A slower and milder slow-motion than the fade-in. The multiplier dips by 0.25 and the
         /// spline recovers over 18 seconds.
         /// </summary>
-        private static void _eSLXI()
+        private static void OriginsAttackedAction()
         {
             ClientManager.GameTimeMultiplier.AddDelta(
             new PD_Spline(0f, -0.25f, 1f, 18f, 1f, null, null, true));
         }
 
-        private static void _eSLXII()
+        private static void OriginsAttackedDelayedAction()
         {
             PostProcessManager.FadeToBlack(2f, 0.5f, false, true);
         }
 
-        private static void _eSLXIII()
+        private static void OriginsEndAction()
         {
             PostProcessManager.PlayVisionLoss(1f, 1f, true, false);
             PostProcessManager.PlayLargeExplosionFlash(null, 1f, true, false);
         }
 
-        private static void _eSLXIV(Entity e)
+        private static void OriginsClearAllAction(Entity e)
         {
             e.PrepareEntityForRemoval(true, false, null);
         }
 
-        private static void _eSLXV()
+        private static void OriginsEndChatAction()
         {
             PostProcessManager.FadeToBlack(2f, 3f, false, true);
         }
@@ -335,7 +335,7 @@ namespace CydeTia.Gameplay.Missions
         /// Control cues are stopped before the completion logic so that no looping audio carries
         /// into the next mission. ContinueToNextMission comes last because it leaves this mission.
         /// </summary>
-        private static void _eDaVII()
+        private static void OriginsEndChatDelayedAction()
         {
             AudioManager.StopAllControlCues();
             DoCampaignMissionCompleteLogic();
@@ -366,37 +366,37 @@ namespace CydeTia.Gameplay.Missions
             MissionManager.MissionFadeInTime, 1f, null, null, true));
         }
 
-        private static void _eDII()
+        private static void SuddenTugSetup()
         {
             CameraManager.ActiveCamera.MoveTo(ClientManager.LocalShip);
             SatelliteManager.MultiplyEntityLighting(1f / 8f);
         }
 
-        private static void _eDIV(Entity e)
+        private static void BeginSolipsoCombat(Entity e)
         {
             e.Name = "Solipso";
             e.LookAt(ETargets.Host);
             e.SetRank(0);
         }
 
-        private static void _eDV()
+        private static void SigilScene_TetherStrike()
         {
             PostProcessManager.PlayLargeExplosionFlash(ClientManager.LocalShip, 1f, true, false);
             HudMainScreen.Show();
             HudMainScreen.SetObjective("Kill Solipso.");
         }
 
-        private static void _eDVI()
+        private static void SigilScene_ArmLock()
         {
             PostProcessManager.PlayVisionLoss(1f, 1f, true, false);
         }
 
-        private static void _eDVII()
+        private static void SigilScene_NeroCall()
         {
             PostProcessManager.PlayFeint(ClientManager.LocalShip, 1f, true, false);
         }
 
-        private static void _eDVIII(Entity e)
+        private static void TetherStrikeHost(Entity e)
         {
             // The returned value is handed straight to the post-process, which ties the screen
             // effect to this particular puppet application.
@@ -404,7 +404,7 @@ namespace CydeTia.Gameplay.Missions
             PostProcessManager.PlayValkarosPuppet(l);
         }
 
-        private static void _eDIX(Entity e)
+        private static void FireRainbowGun(Entity e)
         {
             e.ForceAbilityActivation(AbilityManager.Rainbow_Gun.ID, 1f, 0f, false);
             // Half-strength flash centred on e, played together with the forced Rainbow_Gun
@@ -412,18 +412,18 @@ namespace CydeTia.Gameplay.Missions
             PostProcessManager.PlayLargeExplosionFlash(e, 0.5f, true, true);
         }
 
-        private static void _eDX(Entity e)
+        private static void SolipsoStruck(Entity e)
         {
             e.Kill(false);
         }
 
-        private static void _eDXI()
+        private static void SigilScene_ProtocolEnd()
         {
             PostProcessManager.PlayLargeExplosionFlash(ClientManager.LocalShip, 1f, true, false);
             HudMainScreen.Hide();
         }
 
-        private static void _eDXII(Entity e)
+        private static void ReleaseHost(Entity e)
         {
             // The count of 99999 is used to remove every stack of the puppet buff.
             e.RemoveBuffsByID(BuffManager.V_ValkarosPuppet.ID, 99999, 0);

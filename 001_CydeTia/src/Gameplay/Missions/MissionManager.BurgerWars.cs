@@ -55,8 +55,8 @@ namespace CydeTia.Gameplay.Missions
             // The player spawns 250 units left of the level bounds.
             sec.Add(new GEvent(null,
                 new ASpawnLocalPlayer(
-                    position: new Vector2(x: Boundaries.Left - 250, y: 250),
-                    team: FriendlyFaction, numLives: 1, timeDelay: 0f, priorityMod: 1f, keepOld: true
+                    new Vector2(x: Boundaries.Left - 250, y: 250),
+                    FriendlyFaction, 1, 0f, 1f, true
                     )
             ));
 
@@ -370,8 +370,8 @@ namespace CydeTia.Gameplay.Missions
 
             sec.Add(new GEvent(null,
                 new ASpawnLocalPlayer(
-                    position: new Vector2(x: Boundaries.Left, y: 0),
-                    team: FriendlyFaction, numLives: 1, timeDelay: 0f, priorityMod: 1f, keepOld: true
+                    new Vector2(x: Boundaries.Left, y: 0),
+                    FriendlyFaction, 1, 0f, 1f, true
                     )
             ));
 
@@ -566,8 +566,8 @@ namespace CydeTia.Gameplay.Missions
             // The player spawns at the mission 2 headquarters point with a 2 second delay.
             sec.Add(new GEvent(null,
                 new ASpawnLocalPlayer(
-                    position: headquarters,
-                    team: FriendlyFaction, numLives: 1, timeDelay: 2f, priorityMod: 1f, keepOld: true
+                    headquarters,
+                    FriendlyFaction, 1, 2f, 1f, true
                     )
             ));
 
@@ -802,9 +802,8 @@ namespace CydeTia.Gameplay.Missions
             // with a 20 second delay.
             sec.Add(new GEvent(null,
                 new ASpawnLocalPlayer(
-                    position: new Vector2(x: Boundaries.Left + 1650 , y: 0),
-                    team: FriendlyFaction, numLives: 1, timeDelay: 20f, priorityMod: 1f, keepOld: true,
-                    data: HullManager.DH(HullManager.A_Bulldog, "Skwell"), randomness: 0
+                    new Vector2(x: Boundaries.Left + 1650 , y: 0),
+                    FriendlyFaction, 1, 20f, 1f, true, HullManager.DH(HullManager.A_Bulldog, "Skwell"), 0
                     )
             ));
 
@@ -975,9 +974,9 @@ namespace CydeTia.Gameplay.Missions
             sec = Events;
 
             sec.Add(new GEvent(null,
-                new ASpawnLocalPlayer(position: new Vector2(-75, 0),
-                team: FriendlyFaction, numLives: 1, timeDelay: 2,
-                priorityMod: 1f, keepOld: true)));
+                new ASpawnLocalPlayer(new Vector2(-75, 0),
+                FriendlyFaction, 1, 2,
+                1f, true)));
 
             sec.Add(new GEvent(null, 0, 1, new TTime(0),
                 new ABuff(ETargets.Host, float.MaxValue, new Buff[] { BuffManager.S_ActIIBuff, BuffManager.State_CinLock }),
