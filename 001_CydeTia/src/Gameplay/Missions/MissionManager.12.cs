@@ -49,7 +49,7 @@ namespace CydeTia.Gameplay.Missions {
                                       0,
                                       0,
                                       Level.CreateBounds(columns, rows),
-                                      FactionType.Solarian,
+                                      FactionType.Runners,
                                       null,
                                       250f,
                                       true,
@@ -118,7 +118,7 @@ namespace CydeTia.Gameplay.Missions {
                                   0,
                                   1,
                                   new TKill(ETargets.CIRTriBaseHub, 0, null),
-                                  new ATGen(ETargets.CIRLargeBaseStructures, AIShip.RemoveFromField, false)));
+                                  new ATGen(ETargets.CIRLargeBaseStructures, RemoveFromField, false)));
 
             // The "exposed" name is what starts the music change, the new task, and the proximity
             // warning armed below.
@@ -511,7 +511,7 @@ namespace CydeTia.Gameplay.Missions {
                                       0,
                                       0,
                                       Level.CreateBounds(columns, rows),
-                                      FactionType.Solarian,
+                                      FactionType.Runners,
                                       null,
                                       250f,
                                       true,

@@ -64,7 +64,7 @@ namespace CydeTia.Gameplay.Missions
 	        // the hull is switched at the end of the "intro" chat.
 	        Events.Add(new GEvent(null, 0, 1, new TTime(0), new ABuff(ETargets.Host, float.MaxValue,
 					BuffManager.S_EnkiduBuff, BuffManager.State_Disable),
-		        new AGen(PerliteStartSetup, false)));
+		        new AGen(SetupScene316, false)));
 	        
 	        // Both the carrier and its structures get State_Disable for the whole mission. The
 	        // carrier is the drop-off target for the "cruiser" circle trigger later on.
@@ -110,7 +110,7 @@ namespace CydeTia.Gameplay.Missions
 
 	        Events.Add(new GEvent(null, 0, 1, new TTime(3f), new AChat(
 		        new Chat("Kruegler, wish his toe had a story.",
-			        Personas.PawPaw, OnPerliteIntroChat),
+			        Personas.PawPaw, PlayAutex316),
 		        new Chat("Me, I'm sober when I burrow the belt rain.", Personas.PawPaw),
 		        new Chat("I still have no idea what he's on about.", Personas.You),
 		        new Chat("Can't catch the flag?", Personas.PawPaw),
@@ -161,9 +161,9 @@ namespace CydeTia.Gameplay.Missions
 		        new Chat("Well, the first thing you might notice is that we're a lot more transparent than usual."),
 		        new Chat("That's the cloaking system."),
 		        new Chat("It makes us hard to spot, but not invisible, so don't rely on it."),
-		        new Chat(CloakingTipText),
+		        new Chat(DecoyHint315),
 		        new Chat("They'll create holographic projections that can confuse enemies in the thick of things."),
-		        new Chat(FeintGeneratorTipText)
+		        new Chat(GeminiLaserHint315)
 	        ) {Name = "shootTrash"}) {TriggerDelay = 3f});
 	        
 	        // Pre-selects the X_Bore equipment and presses Confirm on the player's AI, which
@@ -173,7 +173,7 @@ namespace CydeTia.Gameplay.Missions
 				bUAi.TargetEquipment = (int) bUAi.FindEquipmentIndex(EquipmentManager.X_Bore);
 				bUAi.WingmanActive = ButtonType.Confirm;
 	        }),
-		        new ATask(PerliteShootTaskText),
+		        new ATask(ShootTrashHint),
 		        new AGen(() => {
 			        // Adds one task event for each VexFingers name, run at the time this action
 			        // fires. Each event waits for a chat named "fire" followed by that name.
@@ -184,11 +184,8 @@ namespace CydeTia.Gameplay.Missions
 		        }, false)
 		    ));
 	        
-	        // Fires once any object whose name is in VexFingers is targeted, which starts the
-	        // "shootAgain" step.
-	        Events.Add(new GEvent(null, 0, 1, new TTGen(ETargets.Object, (entity) => {
-		        	return NetworkManager.VexFingers.Contains(entity.Name);
-	        }, 1, true, null), new AChat(
+	        // Fires once any object carries a beacon, which starts the "shootAgain" step.
+	        Events.Add(new GEvent(null, 0, 1, new TTGen(ETargets.Object, HasOneBeacon, 1, true, null), new AChat(
 		        new Chat("See that notch there on the target reticule?"),
 		        new Chat("It represents a Gemini Beacon."),
 		        new Chat("Shoot it again with the laser."))
@@ -196,22 +193,20 @@ namespace CydeTia.Gameplay.Missions
 		        Name = "shootAgain"
 	        }));
             
-	        Events.Add(new GEvent(null, 0, 1, new TChatF("shootAgain"), new ATask(ShootAgainTaskText)));
+	        Events.Add(new GEvent(null, 0, 1, new TChatF("shootAgain"), new ATask(SecondBeaconHint)));
             
 	        // Fires once any object carries at least 2 target beacons, matching the "two notches"
 	        // line in the chat.
-	        Events.Add(new GEvent(null, 0, 1, new TTGen(ETargets.Object, (entity) => {
-		        return entity.GetEntityVariables().TargetBeacons >= 2;
-	        }, 1, true, null), new AChat(
+	        Events.Add(new GEvent(null, 0, 1, new TTGen(ETargets.Object, HasTwoBeacons, 1, true, null), new AChat(
 		        new Chat(
 			        "Now there are two notches, which means there are two beacons."),
 		        new Chat("You can have up to four beacons at a time, spread across multiple targets."),
 		        new Chat("Once you have beacons on a target, you can use beacon-consuming abilities."),
-		        new Chat(BeaconAbilitiesTipText)
+		        new Chat(FireGeminiSalvoHint)
 	        ) {Name = "fireSalvo"}));
 	        
-	        Events.Add(new GEvent(null, 0, 1, new TChatF("fireSalvo"), new ATask(FireSalvoTaskText),
-		        new AGen(OnFireSalvoTask, false)));
+	        Events.Add(new GEvent(null, 0, 1, new TChatF("fireSalvo"), new ATask(ConsumeBeaconsHint),
+		        new AGen(AllowGeminiSeekers315, false)));
 	        
 	        // Fires on the first P_GeminiSeekers activation. This moves the tutorial on to
 	        // open-ended crate hunting.
@@ -220,10 +215,10 @@ namespace CydeTia.Gameplay.Missions
 		        new AChat(
 			        new Chat("You'll fire one of these fast-tracking rockets at every active beacon."),
 			        new Chat("And that's pretty much how Rogues work."),
-			        new Chat(SeekerBeaconTipText),
+			        new Chat(PhotocasterHint),
 			        new Chat("Now lets go get that perlite.")),
 		        new ATask("Search for and destroy crates with perlite in them. Look for crates with slight distortion."),
-		        new AGen(OnSeekersFired, false)) {TriggerDelay = 3f});
+		        new AGen(AllowAllAbilities, false)) {TriggerDelay = 3f});
 	        
 	        // Fires up to 255 times, each time the host kills an object. Each trigger spawns a
 	        // Kruegler wave near the host, and MaxEntityClamp = 2 caps how many spawn at once.
@@ -262,7 +257,7 @@ namespace CydeTia.Gameplay.Missions
 	        Events.Add(new GEvent("end", 0, 1, new TEventF("cruiser"), new AChat(
 		        new Chat("This relationship has already proven profitable.", Personas.SideMouth),
 		        new Chat("Now, as promised, The King will transmit the coordinates of your cruiser.", Personas.SideMouth),
-		        new Chat("Sage, plenty pups were trimmed for this waypoint.", Personas.PawPaw, OnPerliteEndChat),
+		        new Chat("Sage, plenty pups were trimmed for this waypoint.", Personas.PawPaw, PlayAutex315),
 		        new Chat("But you can chew diamonds, my wager is in your pouch.", Personas.PawPaw),
 		        new Chat("Be uberous.", Personas.PawPaw),
 		        new Chat("OK, thanks. You be uberous too.", Personas.You))
@@ -274,7 +269,7 @@ namespace CydeTia.Gameplay.Missions
 	        Events.Add(new GEvent(null, 0, 1, new TStat(ETargets.Host, StatType.Shield, 0.3f, true, false, true), new AChat(
 		        new Chat("Cloaking alone is not what gives Rogues their edge in battle."),
 		        new Chat("We are gonna have to use our hologram projecting abilities as well."),
-		        new Chat(DecoyTipText)
+		        new Chat(DecoyHint317)
 	        )));
 	        
 	        // The mission ends 1 second after the "end" chat finishes. The hull bonus at the
@@ -329,7 +324,7 @@ namespace CydeTia.Gameplay.Missions
 	        // tether and a trailer.
 	        Events.Add(new GEvent(null, 0, 1, new TTime(),
 		        new AGenLevel("level", 0f, 2, 0,
-			        (ushort) (columns - 2), rows, OnRestealingLevelGenerated, new ConstructParam<AIShip>(Level.GetTrailerSlum),
+			        (ushort) (columns - 2), rows, LoadTrashModels, new ConstructParam<AIShip>(Level.GetTrailerSlum),
 			        new DoubleInstanceMethod<ASpawnSuperEntity, Dictionary<string, object>>(Level.TrailerAttachLogic), null,
 			        new Dictionary<string, object>() {{"tetherChance", float.MaxValue}, {"trailerChance", float.MaxValue}}, true,
 			        FactionType.FreeLancers, 1, 0f)));
@@ -430,7 +425,7 @@ namespace CydeTia.Gameplay.Missions
 	        new ATask("Place one gemini beacon on each of the four mining rigs.")));
 	        
 	        // Needs all 4 mining rigs to hold at least one beacon.
-	        Events.Add(new GEvent("beaconsPlaced", 0, 1, new TTGen(ETargets.MiningRigs, (entity) => ((Entity)entity).GetEntityVariables().TargetBeacons > 0, 4, false, null)));
+	        Events.Add(new GEvent("beaconsPlaced", 0, 1, new TTGen(ETargets.MiningRigs, HasBeacon, 4, false, null)));
 
 	        Events.Add(new GEvent(null, 0, 1, new TEventF("beaconsPlaced"),	        
 	        new AGen(() => {
@@ -453,7 +448,7 @@ namespace CydeTia.Gameplay.Missions
 				var bUAi = e.GetUtilityAI();
 				bUAi.TargetEquipment = (int) bUAi.FindEquipmentIndex(EquipmentManager.X_Seeker);
 				bUAi.WingmanActive = ButtonType.Confirm;
-	        }), new AChat(new Chat(RigsSpotPlayerText)) {Name = "fire"},
+	        }), new AChat(new Chat(LockedOnHint)) {Name = "fire"},
 		        new ABuff(ETargets.Host, float.MaxValue, BuffManager.S_DamageDealtEnhance200, BuffManager.S_DamageDealtEnhance200,
 					BuffManager.State_Adrift, BuffManager.F_Hard),
 		        new AGen(() => {
@@ -473,9 +468,9 @@ namespace CydeTia.Gameplay.Missions
 			        }
 		        }, false)));
 	        
-	        Events.Add(new GEvent(null, 0, 1, new TChatF("fire"), new ATask(FireTaskText)));
+	        Events.Add(new GEvent(null, 0, 1, new TChatF("fire"), new ATask(FireSalvoHint318)));
 
-	        Events.Add(new GEvent(null, 0, 1, new TCameraFinish("cruiser"), new ATGen(ETargets.Host, OnCruiserCameraFinished)));
+	        Events.Add(new GEvent(null, 0, 1, new TCameraFinish("cruiser"), new ATGen(ETargets.Host, RemoveDebuffs318)));
 
 	        // A count of 0 means the event fires once no mining rigs are left alive.
 	        Events.Add(new GEvent("miningRigsDead", 0, 1, new TKill(ETargets.MiningRigs, 0),
@@ -521,7 +516,7 @@ namespace CydeTia.Gameplay.Missions
 	        Events.Add(new GEvent(null, 0, 1,
 		        new TEventF("leave"), new AChat(
 			        new Chat("Excellent toiling, Sage. The way was constipated, but you passed clean.",
-				        Personas.PawPaw, OnRestealingEndChat),
+				        Personas.PawPaw, PlayAutexA),
 			        new Chat("Together we shall grow long in short time!", Personas.PawPaw),
 			        new Chat("So near the shacks of Kruegler's conscripts, the location of your boat is of much advantage.", Personas.PawPaw),
 			        new Chat("Let's crank the lever while it's wedged.", Personas.PawPaw)
@@ -589,7 +584,7 @@ namespace CydeTia.Gameplay.Missions
 
 	        Events.Add(new GEvent(null, 0, 1, new TTime(3f), new AChat(
 		        new Chat("My hutch is depleted. We cannot allow Kruegler to harvest from the trailer-hood.",
-			        Personas.PawPaw, OnSpookIntroChat),
+			        Personas.PawPaw, PlayAutexB),
 		        new Chat("Sprinkle the projectors I've given you around the area.", Personas.PawPaw),
 		        new Chat("Bring the gloom to their doorsteps, that they may know the fight is here and not to where Kruegler noses.", Personas.PawPaw)
 	        ) {Name = "intro"}));
@@ -597,17 +592,17 @@ namespace CydeTia.Gameplay.Missions
 	        Events.Add(new GEvent(null, 0, 1, new TChatF("intro"), new AChat(
 		        new Chat("These little stealth projectors can create images of Rogues over large areas."),
 		        new Chat("Let's spread 'em out. I've laid out some waypoints for the most efficient arrangement."),
-		        new Chat(ProjectorDropTipText)
+		        new Chat(DecoyDeployHint)
 	        ) {Name = "intro2"}) {TriggerDelay = 5f});
 
 	        Events.Add(new GEvent(null, 0, 1, new TChatF("intro2"), new AComment(
-		        new Chat("Addendum: do not hesitate to kill a few Centrians.", Personas.PawPaw, OnSpookAddendumChat),
+		        new Chat("Addendum: do not hesitate to kill a few Centrians.", Personas.PawPaw, PlayAutexC),
 		        new Chat("It will make them more 'fraidy.", Personas.PawPaw)
 	        )) {TriggerDelay = 5f});
 
 	        Events.Add(new GEvent(null, 0, 1, new TChatF("intro"), new AMusic("saturnWheel")));
 
-	        Events.Add(new GEvent(null, 0, 1, new TChatF("intro2"), new ATask(ProjectorTaskText)));
+	        Events.Add(new GEvent(null, 0, 1, new TChatF("intro2"), new ATask(DecoyObjectiveText)));
 
 	        // Six drop sites. Each one gets a drop detector, a wave with a patrol circle, and a
 	        // "drop one" prompt.
@@ -693,13 +688,10 @@ namespace CydeTia.Gameplay.Missions
 
 	        #region Sabotage
 	        
-	        // A 12 × 2 map. The mission condition passes only when LethalKills is 0 at the time of
-	        // the check.
+	        // A 12 × 2 map. The ability check lets only non-hostile abilities through.
 	        columns = 12;
 	        rows = 2;
-	        AbilityBoolDelegate condition = (state) => {
-		        return state.Player.GetEntityVariables().LethalKills == 0;
-	        };
+	        AbilityBoolDelegate condition = IsNonHostileAbilityA;
 	        Sabotage = new Mission("Sabotage", 0, 0,
 		        Level.CreateBounds(columns, rows), default(FactionType), condition, validAutoEquip: Rank1E, CanLanding: false);
 
@@ -727,7 +719,7 @@ namespace CydeTia.Gameplay.Missions
 
 	        Events.Add(new GEvent(null, 0, 1, new TTime(),
 		        new AGenLevel("level", 0f, 2, 0,
-			        (ushort) (columns - 2), rows, OnSabotageLevelGenerated, new ConstructParam<AIShip>(Level.GetTrailerSlum),
+			        (ushort) (columns - 2), rows, LoadTrailersAndTrash, new ConstructParam<AIShip>(Level.GetTrailerSlum),
 			        new DoubleInstanceMethod<ASpawnSuperEntity, Dictionary<string, object>>(Level.TrailerAttachLogic), null,
 			        new Dictionary<string, object>() {{"tetherChance", float.MaxValue}, {"trailerChance", float.MaxValue}},
 			        true, FactionType.FreeLancers, 1, 0f)));
@@ -761,7 +753,7 @@ namespace CydeTia.Gameplay.Missions
 
 	        Events.Add(new GEvent(null, 0, 1, new TTime(),
 		        new APriorityAdjust(ETargets.RunnerUtilityScanner, 20f, 20f, true),
-		        new ATGen(ETargets.RunnerUtilityScanner, OnOutpostScannerSetup),
+		        new ATGen(ETargets.RunnerUtilityScanner, SetupScannerBuoy),
 		        new ABuff(ETargets.RunnerUtilityScanner, float.MaxValue, BuffManager.S_ManueverHinder50)));
 
 	        Events.Add(new GEvent(null, 0, 1, new TTime(),
@@ -769,7 +761,7 @@ namespace CydeTia.Gameplay.Missions
 
 	        Events.Add(new GEvent(null, 0, 1, new TTime(3f), new AChat(
 		        new Chat("If you return from this next mission with your life, I will gift you another boat and enough plex to fill it.",
-			        Personas.PawPaw, OnSabotageIntroChat),
+			        Personas.PawPaw, PlayAutexD),
 		        new Chat("What's the mission?", Personas.You),
 		        new Chat("Kruegler is an old man that hasn't gone through intellectual puberty, but he has a Dicot.", Personas.PawPaw),
 		        new Chat("His name is P. Rizzo, a generic man with all the personality of a bathroom sign.", Personas.PawPaw),
@@ -787,7 +779,7 @@ namespace CydeTia.Gameplay.Missions
 
 	        // A hidden event with no action. It needs the host within 1 unit of the scanner twice,
 	        // plus "beaconsPlaced".
-	        Events.Add(new GEvent(null, 0, 1, new TChatF("reachedOutpost"), new ATask(OutpostTaskText),
+	        Events.Add(new GEvent(null, 0, 1, new TChatF("reachedOutpost"), new ATask(GeminiBeaconObjectiveText),
 		        new AEvent(new GEvent(null, 1, 1, new ANull(),
 			        new TBCircle(1f, ETargets.RunnerUtilityScanner, ETargets.Host, 2, true, true, false),
 			        new TEventF("beaconsPlaced")))));
@@ -806,9 +798,9 @@ namespace CydeTia.Gameplay.Missions
 		        new Chat("We've gotta plant four Gemini beacons on the Turret Relay without being spotted.")
 	        ) {Name = "reachedOutpost"}) {TriggerDelay = 0.5f});
 
-	        Events.Add(new GEvent(null, 0, 1, new TChatF("reachedOutpost"), new AGen(OnReachedOutpost, false)));
+	        Events.Add(new GEvent(null, 0, 1, new TChatF("reachedOutpost"), new AGen(SetGeminiAbilityCheck, false)));
 
-	        Events.Add(new GEvent("beaconsPlaced", 0, 1, new TTGen(ETargets.RunnerUtilityScanner, HasOutpostBeacons, 1, true, null),
+	        Events.Add(new GEvent("beaconsPlaced", 0, 1, new TTGen(ETargets.RunnerUtilityScanner, HasFourBeacons, 1, true, null),
 		        new AChat(
 			        new Chat("Good, now let's get out of here before anyone notices.")
 		        ) {Name = "leave"}) {TriggerDelay = 1f});
@@ -819,7 +811,7 @@ namespace CydeTia.Gameplay.Missions
 				        Boundaries.Size.Y, 100, ETargets.Host, 1, true, true)))));
 
 	        Events.Add(new GEvent(null, 0, 1, new TEventF("end"), new AChat(
-		        new Chat("Now to catch the Dicot in transit...", Personas.PawPaw, OnSabotageEndChat)
+		        new Chat("Now to catch the Dicot in transit...", Personas.PawPaw, PlayAutexE)
 	        ) {Name = "end"}) {TriggerDelay = 1f});
 
 	        // Either a buoy cone or a base scanner cone counts as being spotted. Each one first
@@ -853,9 +845,7 @@ namespace CydeTia.Gameplay.Missions
 	        // A 10 × 12 map, later clamped to grid columns 4 through columns - 4 by ABound.
 	        columns = 10;
 	        rows = 12;
-	        AbilityBoolDelegate rizzoCondition = (state) => {
-		        return state.Player.GetEntityVariables().LethalKills == 0;
-	        };
+	        AbilityBoolDelegate rizzoCondition = IsNonHostileAbilityB;
 	        KillPRizzo = new Mission("Kill P. Rizzo", 0, 0,
 		        Level.CreateBounds(columns, rows), default(FactionType), rizzoCondition, validAutoEquip: Rank1E);
 
@@ -899,7 +889,7 @@ namespace CydeTia.Gameplay.Missions
 	        BuffManager.F_HardNoGraphic)));
 	        
 	        Events.Add(new GEvent(null, 0, 1, new TTime(3f), new AChat(
-		        new Chat("P. Rizzo attends a spectacle in the arena.", Personas.PawPaw, OnRizzoIntroChat),
+		        new Chat("P. Rizzo attends a spectacle in the arena.", Personas.PawPaw, PlayAutexF),
 		        new Chat("He despises these games, but Kruegler is forceful.", Personas.PawPaw),
 		        new Chat("It is perfectly seasoned that the spectacle he now watches is in honor of your recent death, which he ordered himself.", Personas.PawPaw),
 		        new Chat("Move into position between the arena and his cruiser.", Personas.PawPaw),
@@ -947,7 +937,7 @@ namespace CydeTia.Gameplay.Missions
 			        })))));
 	        
 	        Events.Add(new GEvent(null, 0, 1, new TCameraFinish("rizzo"), new AChat(
-		        new Chat("Now is the time sage.", Personas.PawPaw, OnRizzoAttackChat),
+		        new Chat("Now is the time sage.", Personas.PawPaw, PlayAutexG),
 		        new Chat("I will disable the Turret Relay when you expose yourself.", Personas.PawPaw),
 		        new Chat("Let's see what Rizzo calculates about being de-atomized."))
 	        {
@@ -985,7 +975,7 @@ namespace CydeTia.Gameplay.Missions
 	        // PawPaw promised.
 	        Events.Add(new GEvent(null, 0, 1, new TChatF("attack"), new AEvent(new GEvent("playerAttacked", 1, 1,
 		        new EventTrigger[] {
-			        new TAbilityActivation(ETargets.Host, new EAbilities(IsPlayerAttackAbility), 1, null),
+			        new TAbilityActivation(ETargets.Host, new EAbilities(IsHostileAbility), 1, null),
 			        new TAbilityHit(null, ETargets.Host, new EAbilities(new ushort[] {AbilityManager.S_MN_ScannerBuoyCone.ID}), 1, null)
 		        },
 		        new EventAction[] {

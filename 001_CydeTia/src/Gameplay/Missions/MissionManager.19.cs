@@ -274,7 +274,7 @@ namespace CydeTia.Gameplay.Missions
             Events.Add(new GEvent(null, 0, 1, new TTime(0),
                 new AGen(() =>
                     {
-                        EventManager.ModifyDirectDamage += R1Null_OnModifyDirectDamage;
+                        EventManager.ModifyDirectDamage += ScaleNpcBaseDamage;
                     }, true)));
         }
     }

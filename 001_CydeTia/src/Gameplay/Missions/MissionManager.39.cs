@@ -52,7 +52,7 @@ namespace CydeTia.Gameplay.Missions
             Mission mission;
             // Uses a limited hull selection unless a template is supplied, in which case the hull
             // is predetermined; the same template is passed to the local player spawn below.
-            mission = new Mission(name, 0, 0, Level.CreateBounds(2, 2), FactionType.Centrian, null, 250f, true, true, false, null, true, Rank1E, template == null ? HullSelectType.Limited : HullSelectType.Predetermined);
+            mission = new Mission(name, 0, 0, Level.CreateBounds(2, 2), FactionType.CIR, null, 250f, true, true, false, null, true, Rank1E, template == null ? HullSelectType.Limited : HullSelectType.Predetermined);
             mission.KillStreaksEnabled = true;
 
             Events.Add(new GEvent(null, new ASpawnLocalPlayer(new Vector2(1250, 0), FriendlyFaction, 1, 2f, 1f, true, template, MathHelper.Pi)));

@@ -165,46 +165,46 @@ namespace CydeTia.Gameplay.Missions
         #endregion
         #region AND
 
-        private static void _eAI()
+        private static void RemoveCriteria()
         {
             SatelliteManager.MultiplyEntityLighting(1f / 8f);
         }
 
-        private static void _eAII()
+        private static void OutpostNineAsteroids()
         {
             HullManager.LoadAndInitAsteroidPieces(true, false, false, false, false, false);
         }
 
-        private static void _eDaV(Entity e)
+        private static void AddCriterion(Entity e)
         {
             e.LookDir(-Vector2.UnitX);
         }
 
-        private static void _eAIII(Entity e)
+        private static void WaveSpawned(Entity e)
         {
             e.SetRank(1);
             e.Name = "Mercenary";
         }
 
-        private static void _eAIV(Entity e)
+        private static void EscortSpawned(Entity e)
         {
             e.Name = "CIR Navy";
             e.SetRank(2);
         }
 
-        private static void _eAV(Entity e)
+        private static void TalonSpawned(Entity e)
         {
             e.Name = "Talon";
             e.FullRecover(false);
             e.SetRank(3);
         }
 
-        private static void _eAVI(Entity e)
+        private static void NewScope(Entity e)
         {
             CameraManager.ActiveCamera.MoveTo(e);
         }
 
-        private static void _eAVII(Entity e)
+        private static void RemoveFromField(Entity e)
         {
             // The count of 99999 is used to remove every stack of the buff.
             e.RemoveBuffsByID(BuffManager.E_FortifyWithLine.ID, 99999, 0);
@@ -343,14 +343,14 @@ namespace CydeTia.Gameplay.Missions
         }
 
         /// <summary>
-        /// True while e carries at least one RostrumLightsOn buff. _vSLXVII holds the same test.
+        /// True while e carries at least one RostrumLightsOn buff. BlackWormPatternCheck holds the same test.
         /// </summary>
-        private static bool _vSLXVI(Entity e)
+        private static bool BlackWormBottomCheck(Entity e)
         {
             return e.GetNumberOfBuffsByID(BuffManager.RostrumLightsOn.ID, 0) > 0;
         }
 
-        private static bool _vSLXVII(Entity e)
+        private static bool BlackWormPatternCheck(Entity e)
         {
             return e.GetNumberOfBuffsByID(BuffManager.RostrumLightsOn.ID, 0) > 0;
         }

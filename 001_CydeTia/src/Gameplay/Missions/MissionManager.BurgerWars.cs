@@ -208,8 +208,8 @@ namespace CydeTia.Gameplay.Missions
                 {
                     new GEvent("order", 0, 1,
                         new TSynch(1, new TEventF("attack"), new EventTrigger[] { new TTime(10) }),
-                        new ATGen(ETargets.Host, HostOrdered, false),
-                        new ATGen(ETargets.NonHostManned, DinerOrdered, false),
+                        new ATGen(ETargets.Host, ResetPlayerTarget, false),
+                        new ATGen(ETargets.NonHostManned, RemoveEntity3, false),
                         new AParticleBurst(ETargets.NonHostManned, Vector3.Zero, new Vector3(0, 1650, 0),
                             BurstDataManager.L_ShipSpawn,
                             DrawUtil.TargetReticleGreen, 1f, true, 1f, 0, 1, 0, 1, 1,
@@ -299,7 +299,7 @@ namespace CydeTia.Gameplay.Missions
                 }) { Name = "ahh" }));
 
             // This is armed by "patient" only. Patrons leave through the same right-edge strip the
-            // host uses for "exit", and PatronExited runs for each one that crosses it. In the
+            // host uses for "exit", and RemoveEntity3 runs for each one that crosses it. In the
             // violent route this never happens.
             sec.Add(new GEvent(null, 0, 1, new TEventF("patient"),
                 new AEvent(new[]
@@ -311,7 +311,7 @@ namespace CydeTia.Gameplay.Missions
                             DrawUtil.TargetReticleGreen, 1f, true, 1f, 0, 1, 0, 1, 1,
                             SBType.Ability,
                             null, false),
-                        new ATGen(ETargets.NonHostManned, PatronExited, false))
+                        new ATGen(ETargets.NonHostManned, RemoveEntity3, false))
                 })));
 
             // Ending the mission needs the host to cross the right-edge strip. That strip is only
@@ -480,7 +480,7 @@ namespace CydeTia.Gameplay.Missions
             // second delay lets the invulnerability above take hold first.
             sec.Add(new GEvent(null, 0, 1, new TEventF("win"),
                 new ACameraMove(ETargets.Escort, 2, 2, 750, 2, "win", true),
-                new AGen(CorporateWin, false),
+                new AGen(NameEscortKewbwich, false),
                 new ABuff(ETargets.Escort, 4, new Buff[] { BuffManager.F_Medium, BuffManager.State_CinLock }))
                 { TriggerDelay = 3 });
 
@@ -826,7 +826,7 @@ namespace CydeTia.Gameplay.Missions
                     new ACreateTrenchRun(new Vector2(Boundaries.Right + 5000,    -500), -Vector2.UnitX, Boundaries.Size.X+2500 , 1, 5, 4.5f, FactionType.CIR),
                     new ACreateTrenchRun(new Vector2(Boundaries.Right + 5000, +500), -Vector2.UnitX, Boundaries.Size.X+2500 , 1, 5, 4.5f, FactionType.CIR),
                     new ABuff(ETargets.TrenchPiece, float.MaxValue, new Buff[] { BuffManager.State_CinLock }),
-                    new ATGen(ETargets.TrenchStart, TrenchStartSpawned, false)
+                    new ATGen(ETargets.TrenchStart, RemoveEntity4, false)
                     ));
 
             sec.Add(new GEvent(null, 0, 1, new TTime(3),
@@ -1051,7 +1051,7 @@ namespace CydeTia.Gameplay.Missions
                 new ASpawnProceduralEntity("wave", ETargets.Host, Vector2.Zero,
                     EnemyFaction, true, 1, 2f, 1f, 0.5f, 0.5f, 0.5f, 1f, 4, 750f, 0f, 5, 5, null, nonSpook),
                 new ABuff(ETargets.Wave, 3, new Buff[] { BuffManager.State_CinLock }),
-                new ATGen(ETargets.Wave, MarauderWaveSpawned, false)
+                new ATGen(ETargets.Wave, FaceHost, false)
             ));
 
             sec.Add(new GEvent(null, 0, 1, new TSpawnEvent("wave", 1),
@@ -1087,7 +1087,7 @@ namespace CydeTia.Gameplay.Missions
 
             sec.Add(new GEvent(null, 0, 1, new TEventF("reinforce"),
                 new ACue(SBType.Ability, "waypointArrive"),
-                new AGen(KewbwichArrives, false)));
+                new AGen(AnnounceReinforcements, false)));
 
             sec.Add(new GEvent(null, 0, 1, new TEventF("reinforce"),
                 new AComment(new[]
@@ -1114,8 +1114,8 @@ namespace CydeTia.Gameplay.Missions
                 new ASpawnProceduralEntity("escort", ETargets.Skali, new Vector2(0, Boundaries.Size.Y),
                     FriendlyFaction, true, 1, 0f, 1f, 1f, 0.5f, 0.5f, 1f, 8, 0f, 0f, 4, 4, null, new Archetype[] { Archetype.Grappler }),
                 new ABuff(ETargets.Escort, float.MaxValue, new Buff[] { BuffManager.S_HPBoost100, BuffManager.S_DamageRecievedReduction50 }),
-                new ATGen(ETargets.Escort, KewbwichEscortSpawned, false),
-                new AGen(ReinforcementsArrived, false)));
+                new ATGen(ETargets.Escort, PrepareSwellBurgerRep, false),
+                new AGen(NameEscortKewbwich2, false)));
 
             // The ending requires "reinforce" first. Clearing every wave before the 240 seconds
             // are up does not end the mission.
@@ -1164,11 +1164,11 @@ namespace CydeTia.Gameplay.Missions
             sec.Add(new GEvent(null, 0, 1, new TChatF("end"),
                 new ABonusHull(ETargets.Host, null, HullManager.A_Bulldog.ID, null)));
 
-            // The cancel trigger counts manned runners for which IsMarauderActive holds. The
+            // The cancel trigger counts manned runners for which IsOnFirstLife holds. The
             // threshold 11 matches the subtitle "more than 10 active at once".
             sec.Add(new GEvent(null, 0, 1,
                 new TSynch(1,
-                    new TTGen(ETargets.RunnersManned, IsMarauderActive, 11, false, null),
+                    new TTGen(ETargets.RunnersManned, IsOnFirstLife, 11, false, null),
                     new EventTrigger[] { new TChatF("end") }),
                 new ABonusPlex(
                 recipients: ETargets.Host,
