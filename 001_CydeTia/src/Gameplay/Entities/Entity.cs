@@ -1912,6 +1912,16 @@ namespace CydeTia.Gameplay.Entities
             return removed;
         }
 
+        /// <summary>
+        /// True while the entity carries the invulnerability buff. Setting it applies that buff
+        /// with no end, or removes every stack of it.
+        /// </summary>
+        public bool IsInvincible
+        {
+            get { return GetNumberOfBuffsByID(BuffManager.E_Invulnerability.ID) > 0; }
+            set { if (value) BuffManager.E_Invulnerability.Apply(UID, UID, float.MaxValue); else RemoveBuffsByID(BuffManager.E_Invulnerability.ID); }
+        }
+
         public int GetNumberOfBuffsByID(ushort ID, ushort ownerUID = 0)
         {
             int counted = 0;

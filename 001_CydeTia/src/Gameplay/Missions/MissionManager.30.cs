@@ -156,7 +156,7 @@ namespace CydeTia.Gameplay.Missions
 					           new ASpawnProceduralEntity("wave", null, Vector2.Zero, EnemyFaction
 					               , true, 1, 2, 1, 0.5f, 0.5f, 0.5f, 1, 1, 1250, MathHelper.PiOver2, 3, 3)
 					           {
-					               NumEntitiesLogic = GladiatorWaveSize
+					               NumEntitiesLogic = CountCirPlayers
 					           }
 					           ,new ABuff(ETargets.Wave, float.MaxValue, BuffManager.S_Gladiator)
 					           ,new ATGen(ETargets.Wave, game => { game.IsInvincible = false; })
@@ -206,7 +206,7 @@ namespace CydeTia.Gameplay.Missions
                             new TEventA("respawn", 1)
                             , new AEvent
                                     (
-                                        new GEvent("nextWave", (int)0, 1, new TTime(6, GladiatorNextOpponentText), new EventAction[0])
+                                        new GEvent("nextWave", (int)0, 1, new TTime(6, GetIncomingOpponentMessage), new EventAction[0])
                                     )
                             )
                     );
@@ -220,7 +220,7 @@ namespace CydeTia.Gameplay.Missions
                             , new ASpawnProceduralEntity("wave", null, Vector2.Zero, EnemyFaction
 					               , true, 1, 2, 1, 0.5f, 0.5f, 0.5f, 1, 1, 1250, float.MinValue, 4, 4)
 					           {
-					               NumEntitiesLogic = e => 1
+					               NumEntitiesLogic = () => 1
 					               ,VeteranChance = 0.2f
 					               ,SageChanceDelta = 0.2f
 					               ,PilotingDelta = wavePilotingDelta
@@ -229,7 +229,7 @@ namespace CydeTia.Gameplay.Missions
                             )
                     );
 
-            // Every wave spawn applies the boost buffs GladiatorBoostRepeatCount times, so the
+            // Every wave spawn applies the boost buffs GetWaveNumber times, so the
             // stacked HP and damage bonuses scale with that count. Invincibility is lifted only
             // after the buffs are applied.
             Events.Add(new GEvent(null,
@@ -237,7 +237,7 @@ namespace CydeTia.Gameplay.Missions
                             new TSpawnEvent("wave", 1)
                             , new EventAction[]
 							{
-								new ARepeat(GladiatorBoostRepeatCount
+								new ARepeat(GetWaveNumber
                                     , new ABuff(ETargets.Wave, float.MaxValue, BuffManager.S_HPBoost20, BuffManager.S_DamageDealtEnhance7_5))
 								, new ABuff(ETargets.Wave, float.MaxValue, BuffManager.S_Gladiator, BuffManager.S_ShieldRegenMultiplier_Minus25)
 								,new ATGen(ETargets.Wave, game => { game.IsInvincible = false; })
@@ -253,7 +253,7 @@ namespace CydeTia.Gameplay.Missions
                             new AEvent(new GEvent("fail",
                                 0, 1,
                                 new TInverse(new TTGen(ETargets.CIRManned
-                                    , e => (!e.IsDead), 1, false, null))
+                                    , e => e.Live == 1, 1, false, null))
                                 ,new EventAction[0]))
                     )
             );
@@ -283,7 +283,7 @@ namespace CydeTia.Gameplay.Missions
                                 new TEventF("win"),
                                 new AEvent(new GEvent(null,
                                         0, 1,
-                                        new TTime(6, GladiatorVictoryText),
+                                        new TTime(6, GetWinMessage),
                                             new AMissionEnd(FriendlyFaction, null, null, true))
                                           )
                                     )

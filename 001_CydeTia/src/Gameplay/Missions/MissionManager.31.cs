@@ -54,10 +54,7 @@ namespace CydeTia.Gameplay.Missions
                     e.CanShoot = false;
                     e.EngineActive = false;
                 }), new EventTrigger[2]{
-                    new TTime(timeToBegin - 1f, s =>
-                    {
-                        s.ShowLargeMessage("Wave 1");
-                    }),
+                    new TTime(timeToBegin - 1f, "Wave 1"),
                 new TVote(VoteType.StartMatch, VoteState.Passed)})})));
 
             if (singlePlayer)
@@ -263,9 +260,7 @@ namespace CydeTia.Gameplay.Missions
             // That leaves roughly 9 seconds for the score write and the shop before the mission
             // closes.
             Events.Add(new GEvent(null, 0, 1, new TEventF("end"), new AEvent(new GEvent("exit", 0, 1,
-                new TTime(6f, s =>
-                {
-                }))))
+                new TTime(6f, (string)null))))
                 { TriggerDelay = 3f });
             // The score is written as soon as "end" fires, ahead of the delayed "exit" chain.
             Events.Add(new GEvent(null, 0, 1, new TEventF("end"), new AGen(NetManager.WriteScore, false)));

@@ -65,7 +65,7 @@ namespace CydeTia.Gameplay.Missions
 
         #region H_Training
 
-        private static void _eHI()
+        private static void TheSmilingOrbStart()
         {
             CameraManager.ActiveCamera.MoveTo(ClientManager.LocalShip);
             // MultiplyEntityLighting scales the current lighting rather than setting it. Running
@@ -73,12 +73,12 @@ namespace CydeTia.Gameplay.Missions
             SatelliteManager.MultiplyEntityLighting(1f / 4f);
         }
 
-        private static void _eHII()
+        private static void TheSmilingOrbLevelGenerated()
         {
             HullManager.LoadAndInitAsteroidPieces(true, false, false, false, false, false);
         }
 
-        private static void _eHIII(Entity e)
+        private static void TheSmilingOrbHaptySetup(Entity e)
         {
             e.SetRank(0);
             e.LookDir(-Vector2.UnitY);
@@ -89,7 +89,7 @@ namespace CydeTia.Gameplay.Missions
             e.ResolveTeleport();
         }
 
-        private static void _eHIV(Entity e)
+        private static void TheSmilingOrbStygilSetup(Entity e)
         {
             e.LookDir(-Vector2.UnitY);
             ClientManager.PlayAnchorJump(e, -Vector2.UnitY, 20000, true);
@@ -99,17 +99,17 @@ namespace CydeTia.Gameplay.Missions
             e.ResolveTeleport();
         }
 
-        private static void _eHVI(Entity e)
+        private static void TheSmilingOrbStygilAttack(Entity e)
         {
             e.ForceAbilityActivation(AbilityManager.Sage_TimeSwell.ID, 1.0f, 0, false);
         }
 
-        private static void _eHVII(Entity e)
+        private static void TheSmilingOrbStygilFire(Entity e)
         {
             e.ForceAbilityActivation(AbilityManager.L_AnchorCannon.ID, 1.0f, 0, false);
         }
 
-        private static void _eHVIII(Entity e)
+        private static void TheSmilingOrbHaptyShot(Entity e)
         {
             e.Kill(false);
         }
@@ -117,7 +117,7 @@ namespace CydeTia.Gameplay.Missions
         #endregion
         #region NIN
 
-        private static void _eNI(Entity e)
+        private static void TheSmilingOrbAsteroidShot(Entity e)
         {
             // The burst is spawned before removal because it is anchored to e and uses e's
             // position.
@@ -125,12 +125,12 @@ namespace CydeTia.Gameplay.Missions
             e.PrepareEntityForRemoval(true, false, null);
         }
 
-        private static void _eNII()
+        private static void TheEndOfRunningLevelGenerated()
         {
             HullManager.LoadAndInitAsteroidPieces(true, false, false, false, false, false);
         }
 
-        private static void _eNIII()
+        private static void TheEndOfRunningStart()
         {
             CameraManager.ActiveCamera.MoveTo(ClientManager.LocalShip);
             SatelliteManager.MultiplyEntityLighting(1f / 8f);
@@ -139,25 +139,25 @@ namespace CydeTia.Gameplay.Missions
         #endregion
         #region VAL
 
-        private static void _eVII(Entity e)
+        private static void TheEndOfRunningRunnersSetup(Entity e)
         {
             e.RemoveAllDebuffs();
         }
 
-        private static void _eVIII(Entity e)
+        private static void TheEndOfRunningTalonSpawned(Entity e)
         {
             e.Name = "Talon";
             e.FullRecover(false);
             e.SetRank(3);
         }
 
-        private static void _eVIIII(Entity e)
+        private static void TheEndOfRunningWaveSpawned(Entity e)
         {
             e.Name = "CIR Navy";
             e.SetRank(2);
         }
 
-        private static float _vVIIII(Entity e)
+        private static float TheEndOfRunningKillCount(Entity e)
         {
             return e.KillCount;
         }
@@ -433,33 +433,33 @@ namespace CydeTia.Gameplay.Missions
 
         #region Valkaros
 
-        private static void _eVIIIIIII()
+        private static void PartingWaysStart()
         {
             CameraManager.ActiveCamera.MoveTo(ClientManager.LocalShip);
             SatelliteManager.MultiplyEntityLighting(1f / 4f);
         }
 
-        private static void _eVIIIIIIII()
+        private static void PartingWaysLevelGenerated()
         {
             HullManager.LoadAndInitAsteroidPieces(true, false, false, false, false, false);
         }
 
-        private static void _eVIIIIIIIII(Entity e)
+        private static void PartingWaysTalonSpawned(Entity e)
         {
             e.Name = "CIR Navy";
         }
 
-        private static void _eVIIIIIIIIII(Entity e)
+        private static void PartingWaysWaveSpawned(Entity e)
         {
             e.SetVelocity(new Vector3(5, 0, 0));
         }
 
-        private static void _eVIIIIIIIIIII(Entity e)
+        private static void PartingWaysEscortSpawned(Entity e)
         {
             e.RemoveAllDebuffs();
         }
 
-        private static float _vVIIIIIIIIIII(Entity e)
+        private static float PartingWaysKillCount(Entity e)
         {
             // Objective counter: kills and destroyed structures both count toward the total.
             return e.KillCount + e.StructuresDestroyed;
