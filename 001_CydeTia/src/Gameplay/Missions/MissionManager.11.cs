@@ -633,7 +633,7 @@ namespace CydeTia.Gameplay.Missions {
 
 			Events.Add(new GEvent(null, 0, 1, new TTime(0),
 				new ABuff(ETargets.Host, float.MaxValue, BuffManager.S_ActIIBuff),
-				new AGen(DeathLongGunStart, false)
+				new AGen(RingerWinShipModelSetup, false)
 			));
 
 			// Every anchor shot places Stygil at this Y value, beside the lane, facing -Y. The
@@ -647,7 +647,7 @@ namespace CydeTia.Gameplay.Missions {
 			// The asteroid field stops short of the last 2 columns, which leaves open space near
 			// the right end where the "arrive" circle sits.
 			Events.Add(new GEvent(null, 0, 1, new TTime(0),
-				new AGenLevel("asteroidLevel", 0f, 0, 0, (ushort)(columns - 2), rows, DeathLongGunLevelGenerated,
+				new AGenLevel("asteroidLevel", 0f, 0, 0, (ushort)(columns - 2), rows, Talonite_Load,
 					new ConstructParam<AIShip>(Level.GetUninhabitedAsteroidPiece),
 					null, null, null, true, FactionType.FreeLancers, 1, 0f)
 			));
@@ -671,7 +671,7 @@ namespace CydeTia.Gameplay.Missions {
 			));
 
 			Events.Add(new GEvent(null, 0, 1, new TTime(0),
-				new ATGen(ETargets.Stygil, DeathLongGunStygilSetup, false)
+				new ATGen(ETargets.Stygil, Patriarch_AbilityStart, false)
 			));
 
 			DoSolipsoLogic(Events, new TTime(0));
@@ -731,8 +731,8 @@ namespace CydeTia.Gameplay.Missions {
 			// Fires whenever "Anchor" is registered, meaning each cannon shot, and applies the
 			// blast effects to the asteroid pieces.
 			Events.Add(new GEvent(null, 0, 0, new TReg("Anchor", 1f),
-				new AGen(DeathLongGunAnchorFired, false),
-				new ATGen(ETargets.AsteroidLevelPiece, DeathLongGunAnchorAsteroid, false)
+				new AGen(Shatter_Act, false),
+				new ATGen(ETargets.AsteroidLevelPiece, Shatter_Hit, false)
 			));
 
 			// Relays each "trigger" crossing into an "anchor" firing, without limit, so the firing
@@ -792,8 +792,8 @@ namespace CydeTia.Gameplay.Missions {
 			// The action order inside this event sets the order of the jump steps. Hapty's jump
 			// end comes after both other ships have jumped.
 			Events.Add(new GEvent("jump", 0, 1, new TChatF("end"),
-				new ATGen(ETargets.Hapty, DeathLongGunHaptyJump, false),
-				new ATGen(ETargets.Host, DeathLongGunHostJump, false),
+				new ATGen(ETargets.Hapty, Patriarch_AbilityEnd, false),
+				new ATGen(ETargets.Host, Patriarch_AbilityEnd2, false),
 				new ATGen(ETargets.Solipso, DeathLongGunSolipsoJump, false),
 				new ATGen(ETargets.Hapty, DeathLongGunHaptyJumpEnd, false),
 				new ABuff(ETargets.Runners, float.MaxValue, BuffManager.State_Stealth, BuffManager.S_StealthRegenStrong)

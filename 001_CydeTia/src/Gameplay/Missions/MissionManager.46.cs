@@ -235,7 +235,7 @@ namespace CydeTia.Gameplay.Missions
         private static float Ironova_KillCount(Entity e) { return e.KillCount; }
 
         //Level Start
-        private static void NyrceffShipModelSetup()
+        private static void DeliveryStart()
         {
             CameraManager.ActiveCamera.MoveTo(ClientManager.LocalShip);
         }
@@ -243,102 +243,102 @@ namespace CydeTia.Gameplay.Missions
         /// <summary>
         /// Faces -Y, unlike the Hunted Avenger orientations, which face -X.
         /// </summary>
-        private static void NyrceffOrient(Entity e) { e.LookDir(-Vector2.UnitY); }
-        private static void HuntedAvengerOrient(Entity e) { e.LookDir(-Vector2.UnitX); }
-        private static void HuntedAvengerOrient2(Entity e) { e.LookDir(-Vector2.UnitX); }
-        private static void HuntedAvengerOrient3(Entity e) { e.LookDir(-Vector2.UnitX); }
+        private static void DeliveryHaptySetup(Entity e) { e.LookDir(-Vector2.UnitY); }
+        private static void DeliveryMavenboltSetup(Entity e) { e.LookDir(-Vector2.UnitX); }
+        private static void DeliverySolipsoSetup(Entity e) { e.LookDir(-Vector2.UnitX); }
+        private static void DeliveryYelosSetup(Entity e) { e.LookDir(-Vector2.UnitX); }
 
         /// <summary>
         /// Switches the entity to the Runners faction and sets it drifting along +X once the
         /// structures are destroyed.
         /// </summary>
-        private static void Atilat_StructuresDestroyed(Entity e) { e.Faction = FactionManager.Runners; e.SetVelocity(new Vector3(1, 0, 0)); }
+        private static void DeliveryCrateSetup(Entity e) { e.Faction = FactionManager.Runners; e.SetVelocity(new Vector3(1, 0, 0)); }
         /// <summary>
         /// Queues the entity for removal instead of removing it immediately.
         /// </summary>
-        private static void Atilat_LostFast(Entity e) { e.PrepareEntityForRemoval(true); }
-        private static void Atilat_LostEnd(Entity e) { e.LookDir(-Vector2.UnitY); e.ForceAbilityActivation(AbilityManager.L_AnchorCannon.ID); }
-        private static void Atilat_LostStart(Entity e) { e.ForceAbilityActivation(AbilityManager.Sage_TimeSwell.ID); }
+        private static void DeliveryCrateArrived(Entity e) { e.PrepareEntityForRemoval(true); }
+        private static void DeliveryStygilSetup(Entity e) { e.LookDir(-Vector2.UnitY); e.ForceAbilityActivation(AbilityManager.L_AnchorCannon.ID); }
+        private static void DeliveryMavenboltSlow(Entity e) { e.ForceAbilityActivation(AbilityManager.Sage_TimeSwell.ID); }
         /// <summary>
         /// Slows game time through a spline multiplier added to the global game-time multiplier.
         /// Each call stacks another multiplier, so this should run once per warning.
         /// </summary>
-        private static void Atilat_SageWarningStart() { ClientManager.GameTimeMultiplier.AddMultiplier(new PD_Spline(1, 0.2f, 0.25f, 0, 2)); }
+        private static void DeliverySlowTime() { ClientManager.GameTimeMultiplier.AddMultiplier(new PD_Spline(1, 0.2f, 0.25f, 0, 2)); }
         /// <summary>
         /// The bubble radius follows the Martyr Field radius plus 50, so a change to that ability's
         /// radius resizes this effect with it.
         /// </summary>
-        private static void Atilat_VisionLoss(Entity e) { ClientManager.PlayInfraBubble(e, AbilityManager.Sage_MartyrField.Radius + 50, 0.4f); }
+        private static void DeliveryMavenboltAnchorShot(Entity e) { ClientManager.PlayInfraBubble(e, AbilityManager.Sage_MartyrField.Radius + 50, 0.4f); }
         /// <summary>
         /// Order matters here. The infra-verse and vision-loss effects are queued while the screen
         /// fades in from black, then particle buffers are released when the intro leaves.
         /// </summary>
-        private static void NyrceffIntro_Exit() { PostProcessManager.PlayInfraVerse(7, 2); PostProcessManager.FadeFromBlack(1); PostProcessManager.PlayVisionLoss(2, 1); ParticleBatch.SafeUnload(); }
+        private static void DeliveryInfraStart() { PostProcessManager.PlayInfraVerse(7, 2); PostProcessManager.FadeFromBlack(1); PostProcessManager.PlayVisionLoss(2, 1); ParticleBatch.SafeUnload(); }
 
-        private static void NyrceffVictory_Load() { HullManager.LoadAndInitAsteroidPieces(true); }
+        private static void DeliveryLevelGenerated() { HullManager.LoadAndInitAsteroidPieces(true); }
 
-        private static void Atilat_Victory(Entity e)
+        private static void DeliveryRunnersInfra(Entity e)
         {
             // Shifts the stored position 2500 units along +X, then ResolveTeleport applies the
             // jump. Without that call the entity is only moved in its simulation state.
             e.SimulationState.Position += new Vector3(2500, 0, 0);
             e.ResolveTeleport();
         }
-        private static void Atilat_VictoryCamera(Entity e) { CameraManager.ActiveCamera.MoveTo(e); }
+        private static void DeliveryHostInfra(Entity e) { CameraManager.ActiveCamera.MoveTo(e); }
 
-        private static void NyrMartyrOn(Entity e) { e.ForceAbilityActivation(AbilityManager.Sage_MartyrField.ID); }
+        private static void DeliveryMavenboltInfra(Entity e) { e.ForceAbilityActivation(AbilityManager.Sage_MartyrField.ID); }
         /// <summary>
         /// The line from e to owner lasts exactly as long as the Martyr Field, so it disappears
         /// when the field ends.
         /// </summary>
-        private static void NyrceffMartyrField(Entity owner, Entity e) { LineBatch.AddAttachedLine(e, owner, 5, AbilityManager.Sage_MartyrField.Duration, DrawUtil.TargetReticleGreen, LineDataManager.SineForward, 1, 1, 1, true); }
-        private static void NyrceffMartyr_Exit() { PostProcessManager.PlayFlashWhite(0.25f); }
-        private static void NyrceffMartyr_Entity(Entity e) { ParticleCreator.Burst(e, Vector3.Zero, BurstDataManager.SB_BuildingDeath, 3.5f, Color.White, 32, 12, 0, 250, false); }
-        private static void NyrceffEnd_NyrceffRemove(Entity e) { e.PrepareEntityForRemoval(true); }
-        private static void NyrceffEnd_BarrentRemove(Entity e) { e.PrepareEntityForRemoval(true); }
-        private static void NyrceffEnd_WarheadRemove(Entity e) { e.PrepareEntityForRemoval(true); }
+        private static void DeliveryMavenboltPullRunner(Entity owner, Entity e) { LineBatch.AddAttachedLine(e, owner, 5, AbilityManager.Sage_MartyrField.Duration, DrawUtil.TargetReticleGreen, LineDataManager.SineForward, 1, 1, 1, true); }
+        private static void DeliveryAnchorAftermath() { PostProcessManager.PlayFlashWhite(0.25f); }
+        private static void DeliveryNearestSuperEntityAftermath(Entity e) { ParticleCreator.Burst(e, Vector3.Zero, BurstDataManager.SB_BuildingDeath, 3.5f, Color.White, 32, 12, 0, 250, false); }
+        private static void DeliverySuperEntityAftermath(Entity e) { e.PrepareEntityForRemoval(true); }
+        private static void DeliverySuperEntityLeave(Entity e) { e.PrepareEntityForRemoval(true); }
+        private static void DeliveryObjectLeave(Entity e) { e.PrepareEntityForRemoval(true); }
         /// <summary>
         /// Frees particle buffers once the ending finishes.
         /// </summary>
-        private static void NyrceffEnd_Unload() { ParticleBatch.SafeUnload(); }
+        private static void DeliveryLeaveFirst() { ParticleBatch.SafeUnload(); }
 
-        private static void Nyrceff_NovaRelease()
+        private static void DeliveryLeaveSecond()
         {
             // Centres the garbage burst on the origin. Its spread is the mission boundary size, X
             // by Y, with 1500 of height, scaled by 1.25 so debris lands past the edges. For
             // example, a 40000 x 30000 boundary spreads over 50000 x 1875 x 37500.
             ParticleCreator.Burst(Vector3.Zero, new Vector3(CurrentMission.Boundaries.Size.X, 1500, CurrentMission.Boundaries.Size.Y) * 1.25f, BurstDataManager.E_GarbageSpread, Color.White, 0.75f, 1, 0, 80, true);
         }
-        private static void Nyrceff_GarbageDestroyed()
+        private static void DeliveryLeaveThird()
         {
             PostProcessManager.PlayVisionLoss(1, 1);
             // Centres the explosion flash on the first valid Solipso target.
             PostProcessManager.PlayLargeExplosionFlash(ETargets.Solipso.GetFirstValidTarget(false), 1, true, true);
         }
 
-        private static void _SterileAll(Entity e)
+        private static void DeliveryYelosEscape(Entity e)
         {
             e.RemoveAllDebuffs();
         }
-        private static void _SterileAll2(Entity e) { e.RemoveAllDebuffs(); }
-        private static void _SterileAll3(Entity e) { e.RemoveAllDebuffs(); }
-        private static void _Martyr_ApplyFinalNova(Entity e) { e.ForceAbilityActivation(AbilityManager.Sage_TimeSwell.ID); }
-        private static void _RemoveSelf(Entity e) { e.PrepareEntityForRemoval(true); }
-        private static void _Nova(Entity e) { e.ForceAbilityActivation(AbilityManager.Sage_Nova.ID); }
+        private static void DeliveryMavenboltEscape(Entity e) { e.RemoveAllDebuffs(); }
+        private static void DeliverySolipsoEscapeStart(Entity e) { e.RemoveAllDebuffs(); }
+        private static void DeliverySolipsoRage(Entity e) { e.ForceAbilityActivation(AbilityManager.Sage_TimeSwell.ID); }
+        private static void DeliveryStygilEscape(Entity e) { e.PrepareEntityForRemoval(true); }
+        private static void DeliverySolipsoRageDelayed(Entity e) { e.ForceAbilityActivation(AbilityManager.Sage_Nova.ID); }
 
         /// <summary>
         /// Shows the HUD and enables the map flag together so the map stays consistent with what is
         /// on screen.
         /// </summary>
-        private static void _ShowMap() { HudMainScreen.Show(); CurrentMission.MapEnabled = true; }
+        private static void DeliveryFightStart() { HudMainScreen.Show(); CurrentMission.MapEnabled = true; }
         /// <summary>
         /// Clears invulnerability first, then all debuffs, so the entity becomes damageable and
         /// free to act at once.
         /// </summary>
-        private static void _Momentum_RemoveInvincibility(Entity e) { e.RemoveBuffsByID(BuffManager.E_Invulnerability.ID, 99999, 0); e.RemoveAllDebuffs(); }
-        private static void _Talon(Entity e) { e.Name = "Talon"; }
-        private static void _Nyrceff(Entity e) { e.Name = "Nyrceff"; }
-        private static void _NovaEngines(Entity e) { e.ForceAbilityActivation(AbilityManager.M_PowerToEngines.ID); }
+        private static void DeliveryRunnersFight(Entity e) { e.RemoveBuffsByID(BuffManager.E_Invulnerability.ID, 99999, 0); e.RemoveAllDebuffs(); }
+        private static void DeliveryTalonSpawned(Entity e) { e.Name = "Talon"; }
+        private static void DeliveryNyrceffSpawned(Entity e) { e.Name = "Nyrceff"; }
+        private static void DeliverySolipsoFlee(Entity e) { e.ForceAbilityActivation(AbilityManager.M_PowerToEngines.ID); }
         private static void _IAncil_Model() { CameraManager.ActiveCamera.MoveTo(ClientManager.LocalShip); SatelliteManager.MultiplyEntityLighting(0.175f); }
         private static void _IAncil_Load() { HullManager.LoadAndInitAsteroidPieces(false, false, true); }
         /// <summary>
@@ -363,7 +363,7 @@ namespace CydeTia.Gameplay.Missions
         /// from the "as" cast throws here.
         /// </summary>
         private static void Patriarch_AbilityStart(Entity e) { ((e.Abilities[AbilityManager.L_AnchorCannon.ID] as ChargingAbility).ModifiedAbility).Cooldown = 0.1f; }
-        private static void Shatter_Act(Entity e) { PostProcessManager.PlayFlashWhite(3); }
+        private static void Shatter_Act() { PostProcessManager.PlayFlashWhite(3); }
         /// <summary>
         /// Only entities within 2500 units on X of the first valid Stygil target are shattered.
         /// Each one gets an asteroid-death burst and is queued for removal. Entities farther out

@@ -35,19 +35,19 @@ namespace CydeTia.Gameplay.Missions
 
         #region Anchor Arrival
 
-        private static void _eArI(Entity e)
+        private static void DeathLongGunSolipsoJump(Entity e)
         {
             bool showFlash = false;
             // Unlike the other anchor jumps in this file, this one plays without the screen flash.
             ClientManager.PlayAnchorJump(e, -Vector2.UnitY, 25000f, showFlash);
         }
 
-        private static void _eArII(Entity e)
+        private static void DeathLongGunHaptyJumpEnd(Entity e)
         {
             e.PrepareEntityForRemoval(true, false, null);
         }
 
-        private static void _eArIII(Entity e)
+        private static void DeathLongGunStygilJump(Entity e)
         {
             e.SimulationState.Position.Z = 1250f;
             // Places the ship 250 units to the right of the rightmost runner target. This
