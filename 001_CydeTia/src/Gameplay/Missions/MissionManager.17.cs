@@ -166,22 +166,11 @@ namespace CydeTia.Gameplay.Missions
 		        new Chat(GeminiLaserHint315)
 	        ) {Name = "shootTrash"}) {TriggerDelay = 3f});
 	        
-	        // Pre-selects the X_Bore equipment and presses Confirm on the player's AI, which
-	        // readies the laser for the "shoot" tutorial step.
-	        Events.Add(new GEvent(null, 0, 1, new TChatF("shootTrash"), new ATGen(ETargets.Host, (e) => {
-				var bUAi = e.GetUtilityAI();
-				bUAi.TargetEquipment = (int) bUAi.FindEquipmentIndex(EquipmentManager.X_Bore);
-				bUAi.WingmanActive = ButtonType.Confirm;
-	        }),
+	        // Clears the host's disarm and lets only the Gemini Laser through, which readies the
+	        // laser for the "shoot" tutorial step.
+	        Events.Add(new GEvent(null, 0, 1, new TChatF("shootTrash"), new ATGen(ETargets.Host, RemoveDebuffs315),
 		        new ATask(ShootTrashHint),
-		        new AGen(() => {
-			        // Adds one task event for each VexFingers name, run at the time this action
-			        // fires. Each event waits for a chat named "fire" followed by that name.
-			        foreach (String vexFinger in NetworkManager.VexFingers) {
-				        Events.Add(new GEvent(null, 0, 1, new TChatF("fire" + vexFinger),
-					        new ATask("Destroy a crate of perlite.")));
-			        }
-		        }, false)
+		        new AGen(AllowGeminiLaser315, false)
 		    ));
 	        
 	        // Fires once any object carries a beacon, which starts the "shootAgain" step.
@@ -308,16 +297,11 @@ namespace CydeTia.Gameplay.Missions
 		        2f, 1f, true,
 		        HullManager.DH(HullManager.R2_Vex, "Intro"), (float)Math.PI)));
 
-	        // Turns on every hard point and readies the decoy projector on the host's AI. This
-	        // runs at time 0, after the spawn event above.
+	        // Focuses the camera on the host and dims the lighting. This runs at time 0, after
+	        // the spawn event above.
 	        Events.Add(new GEvent(null, 0, 1, new TTime(), new ABuff(ETargets.Host, float.MaxValue,
 			        BuffManager.S_VexBuff, BuffManager.S_StealthRegenStrong),
-		        new AGen(() => {
-		        var bUAi = NetworkManager.HostPlayerEntity.GetUtilityAI();
-		        bUAi.SetAllHardPoints(true);
-		        bUAi.TargetEquipment = (int) bUAi.FindEquipmentIndex(EquipmentManager.D_DecoyProjector);
-		        bUAi.WingmanActive = ButtonType.Confirm;
-	        }, false)));
+		        new AGen(SetupScene318, false)));
 	        
 	        // Generates the trailer level over columns 2 through columns - 2, leaving the start
 	        // and carrier columns open. Both chances are float.MaxValue, so every slot gets a
@@ -341,14 +325,12 @@ namespace CydeTia.Gameplay.Missions
 				        HullManager.DH(HullManager.T_Turret, "Scanner"))));
 	        }
 	        
-	        // Attaches scanners to every tether pole. SetSpeedBase(-1) together with State_Adrift
-	        // keeps them in place while they rotate slowly.
+	        // Attaches scanners to every tether pole. Each gets a random facing and its scanner
+	        // cone; State_Adrift keeps them in place while they rotate slowly.
 	        Events.Add(new GEvent(null, 0, 1, new TTime(),
 		        new ASpawnTemplateEntity("turrets", ETargets.TetherPoles, Vector2.Zero,
 		        EnemyFaction, true, 1, 2f, 1f, 0f, 0.5f, 0.5f, 1f, 1, 0f, 0f, EntityManager.AI_Dummy, HullManager.DH(HullManager.T_Turret, "Scanner")),
-		        new ATGen(ETargets.Turrets, (e) => {
-			        e.SetSpeedBase(-1);
-		        }),
+		        new ATGen(ETargets.Turrets, SetupScanner),
 		        new ABuff(ETargets.Turrets, float.MaxValue, BuffManager.State_Adrift, BuffManager.Gen_ScannerBuoyRotateSlow)));
 	        
 	       // Adds the difficulty scaling for every entity tagged "turrets", including the loose
@@ -370,10 +352,7 @@ namespace CydeTia.Gameplay.Missions
 				        WObjectData.LaserPod, 0f, 1, 1)));
 	        }
 	        
-	        Events.Add(new GEvent(null, 0, 1, new TTime(), new ATGen(ETargets.MiningRigs, (e) => {
-		        var bUAi = e.GetUtilityAI();
-		        bUAi.TargetEquipment = (int) bUAi.FindEquipmentIndex(EquipmentManager.X_Seeker);
-	        })));
+	        Events.Add(new GEvent(null, 0, 1, new TTime(), new ATGen(ETargets.MiningRigs, FaceLeft318)));
 	        
 	        // A band 250 wide at Left + 3750 spanning the full height. Crossing it raises
 	        // "cruiserReached".
@@ -441,9 +420,9 @@ namespace CydeTia.Gameplay.Missions
 		        new AEvent(new GEvent("firePos", 0, 1,
 			        new TBCircle(150f, new Vector2(Boundaries.Left + 2750, 200), ETargets.Host, 1, true, true, false)))));
 	        
-	        // Does the scripted salvo. The rigs arm their seekers, the host gets double the
-	        // damage-enhance buff plus adrift and hard, and the host fires seekers with
-	        // FiringSalvo set.
+	        // Readies the salvo. The rigs arm their seekers, the host gets double the
+	        // damage-enhance buff plus adrift and hard, and only Gemini Seekers pass the ability
+	        // check.
 	        Events.Add(new GEvent(null, 0, 1, new TEventF("firePos"), new ATGen(ETargets.MiningRigs, (e) => {
 				var bUAi = e.GetUtilityAI();
 				bUAi.TargetEquipment = (int) bUAi.FindEquipmentIndex(EquipmentManager.X_Seeker);
@@ -451,22 +430,7 @@ namespace CydeTia.Gameplay.Missions
 	        }), new AChat(new Chat(LockedOnHint)) {Name = "fire"},
 		        new ABuff(ETargets.Host, float.MaxValue, BuffManager.S_DamageDealtEnhance200, BuffManager.S_DamageDealtEnhance200,
 					BuffManager.State_Adrift, BuffManager.F_Hard),
-		        new AGen(() => {
-			        var bUAi = NetworkManager.HostPlayerEntity.GetUtilityAI();
-			        bUAi.TargetEquipment = (int) bUAi.FindEquipmentIndex(EquipmentManager.X_Seeker);
-			        bUAi.FireRocket(ButtonType.Confirm);
-			        bUAi.FiringSalvo = true;
-			        var vars = NetworkManager.HostPlayerEntity.GetEntityVariables();
-
-			        // Removes rockets from the front of ActiveRockets, clearing their target and
-			        // destroying them. It stops at the first null or dead entry, so any rocket
-			        // after that one is left alone.
-			        while (vars.ActiveRockets.Count > 0 && vars.ActiveRockets[0] != null && vars.ActiveRockets[0].Alive) {
-				        vars.ActiveRockets[0].ObeyAI.ScriptObeyTarget = null;
-				        vars.ActiveRockets[0].Damage(99999, NetworkManager.HostPlayerEntity);
-				        vars.ActiveRockets.RemoveAt(0);
-			        }
-		        }, false)));
+		        new AGen(AllowGeminiSeekers318, false)));
 	        
 	        Events.Add(new GEvent(null, 0, 1, new TChatF("fire"), new ATask(FireSalvoHint318)));
 
@@ -474,19 +438,7 @@ namespace CydeTia.Gameplay.Missions
 
 	        // A count of 0 means the event fires once no mining rigs are left alive.
 	        Events.Add(new GEvent("miningRigsDead", 0, 1, new TKill(ETargets.MiningRigs, 0),
-		        new ATGen(ETargets.Host,
-			        (e) => {
-				        var vars = e.GetEntityVariables();
-				        // Points the host at the nearest structure among the carrier's friendly
-				        // factions and sets one beacon on it. If none is found, the host is left
-				        // unchanged.
-				        vars.TargetEntity = EntityManager.FindClosest(e.Position2, RunnerCarrier.FriendlyFactions,
-						        (entity, o, data) => entity.TFlags.HasFlag(TFlags.Structure), e);
-				        if (vars.TargetEntity != null) {
-					        vars.TargetEntity.GetEntityVariables().EnemyLockers++;
-					        vars.TargetBeacons = 1;
-				        }
-			        })));
+		        new ATGen(ETargets.Host, RemoveDebuffs318B)));
 	        
 	        Events.Add(new GEvent(null, 0, 1, new TEventF("miningRigsDead"), new AChat(
 		        new Chat("Now let's crash face-first into some PBCs!")
@@ -495,23 +447,17 @@ namespace CydeTia.Gameplay.Missions
 	        Events.Add(new GEvent(null, 0, 1, new TChatF("goToCruiser"), new ATask("Get into the cruiser."), new AEvent(
 		        new GEvent("end", 0, 1, new TBCircle(300f, ETargets.RunnerCarrier, ETargets.Host, 1, true, true, false)))));
 	        
-	        // Entering the cruiser hides the host with a blink burst and SetAlive(false). The
-	        // camera then follows the carrier as it paths 2500 units north.
+	        // Entering the cruiser removes the host with a blink burst. The camera then follows
+	        // the carrier as it paths 2500 units north.
 	        Events.Add(new GEvent(null, 0, 1, new TEventF("end"), new ATask(""),
 		        new AParticleBurst(ETargets.Host, Vector3.Zero, new Vector3(0, 1650, 0),
 			        BurstDataManager.L_ShipSpawn, DrawUtil.TargetReticleGreen, 1f, true, 1f, 0, 1f, 0f, 1f, 1, SBType.Ability, "blinkArrive", false),
-		        new ATGen(ETargets.Host, (e) => {
-			        e.SetAlive(false);
-		        }),
+		        new ATGen(ETargets.Host, RemoveEntity318),
 		        new ACameraMove(ETargets.RunnerCarrier, float.MaxValue, 0.25f, 1800, 3f, "", true),
 		        new APath(EFactions, float.MaxValue, 0.5f, 1f, true, new Vector2(0, -2500)) {Name = "carrier", AttachTo = ETargets.RunnerCarrier},
 		        new ASetPath(ETargets.RunnerCarrier, "carrier")));
 	        
-	        Events.Add(new GEvent("leave", 0, 1, new TEventF("end"), new ATGen(ETargets.RunnerCarrier, (e) => {
-				var bUAi = e.GetUtilityAI();
-				bUAi.TargetEquipment = (int) bUAi.FindEquipmentIndex(EquipmentManager.X_Seeker);
-				bUAi.WingmanActive = ButtonType.Confirm;
-	        })) {TriggerDelay = 3f});
+	        Events.Add(new GEvent("leave", 0, 1, new TEventF("end"), new ATGen(ETargets.RunnerCarrier, ClearDebuffsA)) {TriggerDelay = 3f});
 	        
 	        Events.Add(new GEvent(null, 0, 1,
 		        new TEventF("leave"), new AChat(
@@ -556,13 +502,7 @@ namespace CydeTia.Gameplay.Missions
 	        SpookTheNatives = new Mission("Spook the Natives", 0, 0,
 		        Level.CreateBounds(6, 6), default(FactionType), null, validAutoEquip: Rank1E, CanLanding: false);
 	        
-	        Events.Add(new GEvent(null, 0, 1, new TTime(), new AGen(()=> {
-		        var bUAi = NetworkManager.HostPlayerEntity.GetUtilityAI();
-		        bUAi.SetAllHardPoints(true);
-		        bUAi.TargetEquipment = (int) bUAi.FindEquipmentIndex(EquipmentManager.D_DecoyProjector);
-		        bUAi.WingmanActive = ButtonType.Confirm;
-		        bUAi.FiringPrimary = true;
-	        }, false)));
+	        Events.Add(new GEvent(null, 0, 1, new TTime(), new AGen(FocusLocalShipA, false)));
 	        
 	        // Uses the short GEvent form with no trigger. The spawn is 500 units past the right
 	        // edge and 900 below the top, facing west.
@@ -705,17 +645,8 @@ namespace CydeTia.Gameplay.Missions
 	        Events.Add(new GEvent(null, 0, 1, new TTime(),
 		        new ABuff(ETargets.Host, float.MaxValue, BuffManager.S_VexBuff, BuffManager.S_StealthRegenStrong),
 		        new ABindAbility(ETargets.Host, AbilityManager.D_DecoyProjector),
-		        new AGen(() => {
-			        var bUAi = NetworkManager.HostPlayerEntity.GetUtilityAI();
-			        bUAi.TargetEquipment = (int) bUAi.FindEquipmentIndex(EquipmentManager.D_DecoyProjector);
-			        bUAi.WingmanActive = ButtonType.Confirm;
-			        bUAi.FiringPrimary = true;
-		        }, false),
-		        new AGen(()=> {
-			        // LethalKills is set to 1 at the start, so the condition fails until something
-			        // resets it.
-			        NetworkManager.HostPlayerEntity.GetEntityVariables().LethalKills = 1;
-		        }, false)));
+		        new AGen(FocusLocalShipB, false),
+		        new AGen(DimLightingIntro, false)));
 
 	        Events.Add(new GEvent(null, 0, 1, new TTime(),
 		        new AGenLevel("level", 0f, 2, 0,
@@ -860,12 +791,7 @@ namespace CydeTia.Gameplay.Missions
 			        BuffManager.S_VexBuff, BuffManager.S_StealthRegenStrong, BuffManager.S_DamageDealtEnhance100,
 			        BuffManager.S_PowerUpEnergy, BuffManager.S_PowerUpHeat),
 		        new ABindAbility(ETargets.Host, AbilityManager.D_DecoyProjector),
-		        new AGen(() => {
-			        var bUAi = NetworkManager.HostPlayerEntity.GetUtilityAI();
-			        bUAi.TargetEquipment = (int) bUAi.FindEquipmentIndex(EquipmentManager.D_DecoyProjector);
-			        bUAi.WingmanActive = ButtonType.Confirm;
-			        bUAi.FiringPrimary = true;
-		        }, false)));
+		        new AGen(FocusLocalShipArenaLightingA, false)));
 
 	        CreateKrueglerCapital(Events, new TTime(), true, 0.25f);
 	        
@@ -880,9 +806,7 @@ namespace CydeTia.Gameplay.Missions
 			        EFactions, float.MaxValue, 0.5f, 1f, true, Level.GetGridCenter(Boundaries, 7, 7)) {
 			        Name = "carrier"
 		        }, new ASetPath(ETargets.RunnerCarrier, "carrier"),
-		        new ATGen(ETargets.RunnerCarrier, (e) => {
-			        e.GetUtilityAI();
-		        })));
+		        new ATGen(ETargets.RunnerCarrier, DriftDown)));
 	        
 	        Events.Add(new GEvent("carrierArrived", 0, 1, new TFace(ETargets.RunnerCarrier, new Vector2(0, 1))
 	        , new ABuff(ETargets.RunnerCarrier, float.MaxValue, BuffManager.State_Disable,
@@ -917,12 +841,8 @@ namespace CydeTia.Gameplay.Missions
 		        new ASpawnProceduralEntity("rizzo", ETargets.RunnerCarrier, new Vector2(250, -900), EnemyFaction,
 			        true, 1, 2f, 1f, 0.5f, 0.5f, 0.5f, 1f, 1, 0f, 0f, 4, 4, null,
 			        Archetype.Rogue),
-		        new ATGen(ETargets.Rizzo, (e) => {
-			        e.GetUtilityAI();
-		        }),
-		        new ATGen(ETargets.RunnersManned, (e) => {
-			        e.GetUtilityAI();
-		        }),
+		        new ATGen(ETargets.Rizzo, NameRizzo),
+		        new ATGen(ETargets.RunnersManned, FaceRunnerCarrier),
 		        new APath(EFactions, 1f, 0.5f, 1f, true, Vector2.Zero) {AttachTo = ETargets.RunnerCarrier}) {
 		        TriggerDelay = 5f});
 
@@ -932,9 +852,7 @@ namespace CydeTia.Gameplay.Missions
 			        new AParticleBurst(ETargets.Rizzo,
 				        Vector3.Zero, new Vector3(0, 1650, 0), BurstDataManager.L_ShipSpawn,
 				        DrawUtil.TargetReticleGreen, 1f, true, 1f, 0, 1f, 0f, 1f, 1, SBType.Ability, "blinkArrive", false),
-			        new ATGen(ETargets.Rizzo, (e) => {
-				        e.SetAlive(false);
-			        })))));
+			        new ATGen(ETargets.Rizzo, PrepareForRemovalA)))));
 	        
 	        Events.Add(new GEvent(null, 0, 1, new TCameraFinish("rizzo"), new AChat(
 		        new Chat("Now is the time sage.", Personas.PawPaw, PlayAutexG),
@@ -967,9 +885,7 @@ namespace CydeTia.Gameplay.Missions
 			        AttachTo = ETargets.RunnerCarrier, Name = "cLeave"
 		        },
 		        new ASetPath(ETargets.RunnerCarrier, "cLeave"),
-		        new ATGen(ETargets.RunnerCarrier, (e) => {
-			        e.SetAlive(false);
-		        })) {TriggerDelay = 1f});
+		        new ATGen(ETargets.RunnerCarrier, ClearDebuffsC)) {TriggerDelay = 1f});
 	        
 	        // The first attack-type activation, or a scanner hit, turns off the free turrets, as
 	        // PawPaw promised.
