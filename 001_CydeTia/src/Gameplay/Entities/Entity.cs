@@ -1922,6 +1922,15 @@ namespace CydeTia.Gameplay.Entities
             set { if (value) BuffManager.E_Invulnerability.Apply(UID, UID, float.MaxValue); else RemoveBuffsByID(BuffManager.E_Invulnerability.ID); }
         }
 
+        /// <summary>
+        /// Keeps the entity from firing for the rest of its life: applies the disarm state with no
+        /// end.
+        /// </summary>
+        public void KeepWeaponsSheathed()
+        {
+            BuffManager.State_Disarm.Apply(UID, UID, float.MaxValue);
+        }
+
         public int GetNumberOfBuffsByID(ushort ID, ushort ownerUID = 0)
         {
             int counted = 0;

@@ -72,7 +72,7 @@ namespace CydeTia.Gameplay.Missions
                                 1, 1,
                                 new ATGen(ETargets.CIRManned
                                     , e => { e.IsInvincible = true; })
-                                , new TTime(timeToInitialSpawn - 1, GladiatorCountdownText)
+                                , new TTime(timeToInitialSpawn - 1, MissionStartingTextA)
                                 , new TVote(VoteType.StartMatch, VoteState.Passed)
                             )
                         )
@@ -165,27 +165,25 @@ namespace CydeTia.Gameplay.Missions
 
             // Fires once per wave kill up to numOpponents times, so its fire count is the number
             // of opponents defeated and drives the milestone bonuses and the win check below. The
-            // time is first reset to zero, then set from the match clock, so a failed subtraction
-            // never leaves a stale value from the previous wave.
+            // defeat is announced before the wave number is advanced.
             Events.Add(new GEvent("waveComplete",
                 (int)0,
                 		numOpponents,
                 new TKill(ETargets.Wave),
                 new EventAction[]
                 {
-                    new AGen(() => StatsOverlayScreen.TimeSpentInLastWaveOfGladiator = TimeSpan.Zero)
-                    , new AGen(() => StatsOverlayScreen.TimeSpentInLastWaveOfGladiator = Session.TimeInMatch.Subtract(StatsOverlayScreen.StartTimeForLastWaveOfGladiator), true)
+                    new AGen(AnnounceOpponentDefeated)
+                    , new AGen(AdvanceWave, true)
                 }
                 ));
 
             // Respawns follow either the fail event or each wave completion, held back three
-            // seconds so the kill or defeat is visible first. WasLastRespawnInstant records
-            // whether a respawn was still queued at that moment.
+            // seconds so the kill or defeat is visible first.
             Events.Add(new GEvent("respawn",
                             0, 0,
                             new TSynch(1, new TEventF("fail")
                             , new TEventA("waveComplete", 1))
-                            , new ATGen(ETargets.CIRManned, game => game.WasLastRespawnInstant = !game.RespawnQueued, false)
+                            , new ATGen(ETargets.CIRManned, RespawnAndRecover, false)
                      )
                             { TriggerDelay = 3});
 
@@ -339,16 +337,16 @@ namespace CydeTia.Gameplay.Missions
                                 0, 1,
                                 new TSynch(1, new TEventA("waveComplete", 1), new TTime(suddenDeathTime))
                                 , new ABuff(ETargets.Manned, float.MaxValue, BuffManager.S_SuddenDeath)
-                                , new AGen(()=>Session.IsInSuddenDeath = true, false)
+                                , new AGen(AnnounceSuddenDeath, false)
                                 , new ACue(SBType.Ability, "waypointArrive")
                             ))));
 
-            // Clears the instant-respawn flag whenever a wave completes or a new opponent spawns,
-            // so the flag only describes the current gap between waves.
+            // Clears sudden death from the players whenever a wave completes or a new opponent
+            // spawns, so it only lasts for the wave it was raised in.
             Events.Add(new GEvent(null,
                             1, 0,
                             new ATGen(ETargets.Players
-                                        , game => { game.WasLastRespawnInstant = false; }
+                                        , RemoveSuddenDeath
                                         , false
                                     ),
                         new TEventA("waveComplete", 1),
