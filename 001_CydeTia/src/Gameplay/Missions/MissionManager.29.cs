@@ -50,10 +50,7 @@ namespace CydeTia.Gameplay.Missions
             //Initial AI path
             Events.Add(new GEvent(null, 0, 1, new TTime(1), new AEvent(new GEvent("start", 1, 1, new ATGen(ETargets.CIRManned, (x => x.AddAI(new APath(FFactions, 0.15f,
                 0.5f, 250, true, MathUtil.CreatePointsOnCircle(Vector2.Zero, Boundaries.Size.X * 0.5f, 4, 1))), false)),
-                new TTime(timeToInitialSpawn - 1, delegate(out string text)
-                {
-                    text = "start";
-                }), new TVote(VoteType.StartMatch, VoteState.Passed))
+                new TTime(timeToInitialSpawn - 1, "start"), new TVote(VoteType.StartMatch, VoteState.Passed))
                 )));
 
             //Random environment
@@ -126,7 +123,7 @@ namespace CydeTia.Gameplay.Missions
             // Three seconds after each clear, players are moved back to the centre. The next-wave
             // timer waits on this event, which adds its own 6 seconds.
             Events.Add(new GEvent("respawn", 0, 0, new TEventA("waveComplete", 1),
-                new ATGen(ETargets.CIRManned, x => { x.SetLocation(Vector2.Zero); })) { TriggerDelay = 3f });
+                new ATGen(ETargets.CIRManned, x => { x.SimulationState.Position = Vector3.Zero; x.ResolveTeleport(); })) { TriggerDelay = 3f });
 
             Events.Add(new GEvent(null, 0, 0, new TEventA("waveSpawned", 1),
                 new ATGen(ETargets.CIRManned, x =>
@@ -140,7 +137,7 @@ namespace CydeTia.Gameplay.Missions
             // Wave 1 is spawned separately from "start", so this repeats numWaves - 1 times. That
             // gives 29 further "nextWave" events and 30 waves in total.
             Events.Add(new GEvent(null, 0, (byte)(numWaves - 1), new TEventA("respawn", 1), new AEvent(new GEvent[]{
-                new GEvent("nextWave", 0, 1, new TTime(6, delegate(out string text) {text = null;}))
+                new GEvent("nextWave", 0, 1, new TTime(6, (string)null))
             })));
 
             // Branch order decides the wave type. Waves 5–13 spawn a boss. Waves 9–21 would spawn
@@ -220,7 +217,7 @@ namespace CydeTia.Gameplay.Missions
             Debug.Assert(wave == 1);
 
             Events.Add(new GEvent(null, 0, 1, new TEventF("start"), new AEvent(
-            new GEvent("end", 0, 1, new TInverse(new TTGen(ETargets.CIRManned, x => LocalNetworkGamer.IsActive(x)))))));
+            new GEvent("end", 0, 1, new TInverse(new TTGen(ETargets.CIRManned, x => x.Live == 1))))));
             Events.Add(new GEvent("ending", 0, 1, new TEventF("end"), new AEvent(
             new GEvent("exitLose", 0, 1, new TTime(6.0f)))) { TriggerDelay = 3f });
 
