@@ -108,7 +108,7 @@ namespace CydeTia.Gameplay.Missions
             // A wave counts as complete only once the wave, swarm and boss targets have all been
             // killed down to zero. This event's name drives the respawn, music, bonus and victory
             // events further down.
-            Events.Add(new GEvent("waveComplete", 1, 0, new AGen(delegate() { ProgressionManager.CompleteWave((byte)(wave - 1)); },
+            Events.Add(new GEvent("waveComplete", 1, 0, new AGen(delegate() { ProgressionManager.CompleteWave((byte)(EventManager.WaveNumber - 1)); },
             false),
                 new TKill(ETargets.Wave, 0, null, null),
                 new TKill(ETargets.Swarm, 0, null, null),
@@ -143,7 +143,7 @@ namespace CydeTia.Gameplay.Missions
             // Branch order decides the wave type. Waves 5–13 spawn a boss. Waves 9–21 would spawn
             // a swarm, but the boss branch is tested first, so swarms only appear on waves 14–21.
             // Every other wave is a regular "wave" spawn.
-            Events.Add(new GEvent(null, 0, 0, new TEventA("nextWave", 1), new ABranch(delegate(Entity e) { return (wave >= (ushort)5) && (wave <= (ushort)13); },
+            Events.Add(new GEvent(null, 0, 0, new TEventA("nextWave", 1), new ABranch(delegate { return (EventManager.WaveNumber >= (ushort)5) && (EventManager.WaveNumber <= (ushort)13); },
                 new ASpawnProceduralEntity("boss", null, Vector2.Zero, EnemyFaction, true, 1, 2.0f, 1.0f, 0.5f, 0.5f, 0.5f,
                 1.0f, 1, spawnRadius, float.MinValue, 5, 5)
                 {
@@ -152,7 +152,7 @@ namespace CydeTia.Gameplay.Missions
                     PilotingDelta = 0.1f,
                     ValidAutoEquip = Rank3E
                 },
-                new ABranch(delegate(Entity e) { return (wave >= (ushort)9) && (wave < (ushort)22); },
+                new ABranch(delegate { return (EventManager.WaveNumber >= (ushort)9) && (EventManager.WaveNumber < (ushort)22); },
                 new ASpawnProceduralEntity("swarm", null, Vector2.Zero, EnemyFaction, true, 1, 2.0f, 1.0f, 0.4f, 0.5f, 0.5f,
                 1.0f, 9, spawnRadius, float.MinValue, 1, 1)
                 {
@@ -213,8 +213,8 @@ namespace CydeTia.Gameplay.Missions
             Events.Add(new GEvent(null, 0, 1, new TEventA("waveSpawned", 30), new AMusic(AudioManager.PList_Boss)));
 
             // The shared wave counter must read 1 before the mission runs. The boss/swarm branches
-            // and CompleteWave(wave - 1) both depend on it.
-            Debug.Assert(wave == 1);
+            // and CompleteWave(WaveNumber - 1) both depend on it.
+            Debug.Assert(EventManager.WaveNumber == 1);
 
             Events.Add(new GEvent(null, 0, 1, new TEventF("start"), new AEvent(
             new GEvent("end", 0, 1, new TInverse(new TTGen(ETargets.CIRManned, x => x.Live == 1))))));
