@@ -339,15 +339,15 @@ namespace CydeTia.Gameplay.Missions
         private static void DeliveryTalonSpawned(Entity e) { e.Name = "Talon"; }
         private static void DeliveryNyrceffSpawned(Entity e) { e.Name = "Nyrceff"; }
         private static void DeliverySolipsoFlee(Entity e) { e.ForceAbilityActivation(AbilityManager.M_PowerToEngines.ID); }
-        private static void _IAncil_Model() { CameraManager.ActiveCamera.MoveTo(ClientManager.LocalShip); SatelliteManager.MultiplyEntityLighting(0.175f); }
-        private static void _IAncil_Load() { HullManager.LoadAndInitAsteroidPieces(false, false, true); }
+        private static void PartingWaysStart() { CameraManager.ActiveCamera.MoveTo(ClientManager.LocalShip); SatelliteManager.MultiplyEntityLighting(0.175f); }
+        private static void PartingWaysLevelGenerated() { HullManager.LoadAndInitAsteroidPieces(false, false, true); }
         /// <summary>
         /// Restores full health before setting rank 3, so the entity re-enters at full strength.
         /// </summary>
-        private static void HbarasuVictory(Entity e) { e.Name = "Talon"; e.FullRecover(false); e.SetRank(3); }
-        private static void CnavyKill(Entity e) { e.Name = "CIR Navy"; e.SetRank(2); }
-        private static void SeventhRingerHelp(Entity e) { e.Name = "Seventh Ringer"; }
-        private static float HShipKillCount(Entity e) { return e.KillCount; }
+        private static void PartingWaysTalonSpawned(Entity e) { e.Name = "Talon"; e.FullRecover(false); e.SetRank(3); }
+        private static void PartingWaysWaveSpawned(Entity e) { e.Name = "CIR Navy"; e.SetRank(2); }
+        private static void PartingWaysEscortSpawned(Entity e) { e.Name = "Seventh Ringer"; }
+        private static float PartingWaysKillCount(Entity e) { return e.KillCount; }
         private static void RingerWinShipModelSetup()
         {
             CameraManager.ActiveCamera.MoveTo(ClientManager.LocalShip);

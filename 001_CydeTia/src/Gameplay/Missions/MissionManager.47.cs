@@ -433,33 +433,33 @@ namespace CydeTia.Gameplay.Missions
 
         #region Valkaros
 
-        private static void PartingWaysStart()
+        private static void _eVIIIIIII()
         {
             CameraManager.ActiveCamera.MoveTo(ClientManager.LocalShip);
             SatelliteManager.MultiplyEntityLighting(1f / 4f);
         }
 
-        private static void PartingWaysLevelGenerated()
+        private static void _eVIIIIIIII()
         {
             HullManager.LoadAndInitAsteroidPieces(true, false, false, false, false, false);
         }
 
-        private static void PartingWaysTalonSpawned(Entity e)
+        private static void _eVIIIIIIIII(Entity e)
         {
             e.Name = "CIR Navy";
         }
 
-        private static void PartingWaysWaveSpawned(Entity e)
+        private static void _eVIIIIIIIIII(Entity e)
         {
             e.SetVelocity(new Vector3(5, 0, 0));
         }
 
-        private static void PartingWaysEscortSpawned(Entity e)
+        private static void _eVIIIIIIIIIII(Entity e)
         {
             e.RemoveAllDebuffs();
         }
 
-        private static float PartingWaysKillCount(Entity e)
+        private static float _vVIIIIIIIIIII(Entity e)
         {
             // Objective counter: kills and destroyed structures both count toward the total.
             return e.KillCount + e.StructuresDestroyed;
