@@ -56,7 +56,7 @@ namespace CydeTia.Gameplay.Missions
                     null,
                     0, 1,
                     new TTime(0),
-                    new AGen(ShowIntroMessage)
+                    new AGen(FocusLocalShip11)
                 ));
 
             // The start event waits for both the countdown and a passed start vote; players stay
