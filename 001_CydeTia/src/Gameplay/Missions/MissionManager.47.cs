@@ -35,19 +35,19 @@ namespace CydeTia.Gameplay.Missions
 
         #region Anchor Arrival
 
-        private static void _eArI(Entity e)
+        private static void DeathLongGunSolipsoJump(Entity e)
         {
             bool showFlash = false;
             // Unlike the other anchor jumps in this file, this one plays without the screen flash.
             ClientManager.PlayAnchorJump(e, -Vector2.UnitY, 25000f, showFlash);
         }
 
-        private static void _eArII(Entity e)
+        private static void DeathLongGunHaptyJumpEnd(Entity e)
         {
             e.PrepareEntityForRemoval(true, false, null);
         }
 
-        private static void _eArIII(Entity e)
+        private static void DeathLongGunStygilJump(Entity e)
         {
             e.SimulationState.Position.Z = 1250f;
             // Places the ship 250 units to the right of the rightmost runner target. This
@@ -65,7 +65,7 @@ namespace CydeTia.Gameplay.Missions
 
         #region H_Training
 
-        private static void _eHI()
+        private static void TheSmilingOrbStart()
         {
             CameraManager.ActiveCamera.MoveTo(ClientManager.LocalShip);
             // MultiplyEntityLighting scales the current lighting rather than setting it. Running
@@ -73,12 +73,12 @@ namespace CydeTia.Gameplay.Missions
             SatelliteManager.MultiplyEntityLighting(1f / 4f);
         }
 
-        private static void _eHII()
+        private static void TheSmilingOrbLevelGenerated()
         {
             HullManager.LoadAndInitAsteroidPieces(true, false, false, false, false, false);
         }
 
-        private static void _eHIII(Entity e)
+        private static void TheSmilingOrbHaptySetup(Entity e)
         {
             e.SetRank(0);
             e.LookDir(-Vector2.UnitY);
@@ -89,7 +89,7 @@ namespace CydeTia.Gameplay.Missions
             e.ResolveTeleport();
         }
 
-        private static void _eHIV(Entity e)
+        private static void TheSmilingOrbStygilSetup(Entity e)
         {
             e.LookDir(-Vector2.UnitY);
             ClientManager.PlayAnchorJump(e, -Vector2.UnitY, 20000, true);
@@ -99,17 +99,17 @@ namespace CydeTia.Gameplay.Missions
             e.ResolveTeleport();
         }
 
-        private static void _eHVI(Entity e)
+        private static void TheSmilingOrbStygilAttack(Entity e)
         {
             e.ForceAbilityActivation(AbilityManager.Sage_TimeSwell.ID, 1.0f, 0, false);
         }
 
-        private static void _eHVII(Entity e)
+        private static void TheSmilingOrbStygilFire(Entity e)
         {
             e.ForceAbilityActivation(AbilityManager.L_AnchorCannon.ID, 1.0f, 0, false);
         }
 
-        private static void _eHVIII(Entity e)
+        private static void TheSmilingOrbHaptyShot(Entity e)
         {
             e.Kill(false);
         }
@@ -117,7 +117,7 @@ namespace CydeTia.Gameplay.Missions
         #endregion
         #region NIN
 
-        private static void _eNI(Entity e)
+        private static void TheSmilingOrbAsteroidShot(Entity e)
         {
             // The burst is spawned before removal because it is anchored to e and uses e's
             // position.
@@ -125,12 +125,12 @@ namespace CydeTia.Gameplay.Missions
             e.PrepareEntityForRemoval(true, false, null);
         }
 
-        private static void _eNII()
+        private static void TheEndOfRunningLevelGenerated()
         {
             HullManager.LoadAndInitAsteroidPieces(true, false, false, false, false, false);
         }
 
-        private static void _eNIII()
+        private static void TheEndOfRunningStart()
         {
             CameraManager.ActiveCamera.MoveTo(ClientManager.LocalShip);
             SatelliteManager.MultiplyEntityLighting(1f / 8f);
@@ -139,25 +139,25 @@ namespace CydeTia.Gameplay.Missions
         #endregion
         #region VAL
 
-        private static void _eVII(Entity e)
+        private static void TheEndOfRunningRunnersSetup(Entity e)
         {
             e.RemoveAllDebuffs();
         }
 
-        private static void _eVIII(Entity e)
+        private static void TheEndOfRunningTalonSpawned(Entity e)
         {
             e.Name = "Talon";
             e.FullRecover(false);
             e.SetRank(3);
         }
 
-        private static void _eVIIII(Entity e)
+        private static void TheEndOfRunningWaveSpawned(Entity e)
         {
             e.Name = "CIR Navy";
             e.SetRank(2);
         }
 
-        private static float _vVIIII(Entity e)
+        private static float TheEndOfRunningKillCount(Entity e)
         {
             return e.KillCount;
         }
@@ -165,46 +165,46 @@ namespace CydeTia.Gameplay.Missions
         #endregion
         #region AND
 
-        private static void _eAI()
+        private static void RemoveCriteria()
         {
             SatelliteManager.MultiplyEntityLighting(1f / 8f);
         }
 
-        private static void _eAII()
+        private static void OutpostNineAsteroids()
         {
             HullManager.LoadAndInitAsteroidPieces(true, false, false, false, false, false);
         }
 
-        private static void _eDaV(Entity e)
+        private static void AddCriterion(Entity e)
         {
             e.LookDir(-Vector2.UnitX);
         }
 
-        private static void _eAIII(Entity e)
+        private static void WaveSpawned(Entity e)
         {
             e.SetRank(1);
             e.Name = "Mercenary";
         }
 
-        private static void _eAIV(Entity e)
+        private static void EscortSpawned(Entity e)
         {
             e.Name = "CIR Navy";
             e.SetRank(2);
         }
 
-        private static void _eAV(Entity e)
+        private static void TalonSpawned(Entity e)
         {
             e.Name = "Talon";
             e.FullRecover(false);
             e.SetRank(3);
         }
 
-        private static void _eAVI(Entity e)
+        private static void NewScope(Entity e)
         {
             CameraManager.ActiveCamera.MoveTo(e);
         }
 
-        private static void _eAVII(Entity e)
+        private static void RemoveFromField(Entity e)
         {
             // The count of 99999 is used to remove every stack of the buff.
             e.RemoveBuffsByID(BuffManager.E_FortifyWithLine.ID, 99999, 0);
@@ -224,19 +224,19 @@ namespace CydeTia.Gameplay.Missions
             SatelliteManager.MultiplyEntityLighting(1f / 8f);
         }
 
-        private static void _eSLIV(Entity e)
+        private static void BindStygilAbilities(Entity e)
         {
             e.LookDir(-Vector2.UnitX);
             e.Name = "Stygil";
             e.FullRecover(false);
         }
 
-        private static void _eSLV(Entity e)
+        private static void LocalPlayerScope(Entity e)
         {
             e.RemoveAllDebuffs();
         }
 
-        private static void _eSLVI(Entity e)
+        private static void AccelerantModeAction(Entity e)
         {
             e.Name = "CIR Navy Straggler";
         }
@@ -246,7 +246,7 @@ namespace CydeTia.Gameplay.Missions
         /// about half speed, and the spline ramps back over MissionFadeInTime. This has the same
         /// parameters as _eDI.
         /// </summary>
-        private static void _eSVII()
+        private static void DeathAnimation()
         {
             ClientManager.GameTimeMultiplier.AddDelta(
             new PD_Spline(0f, -0.5f, 0.1f,
@@ -258,29 +258,29 @@ namespace CydeTia.Gameplay.Missions
             CameraManager.ActiveCamera.MoveTo(ClientManager.LocalShip);
         }
 
-        private static void _eSLIX()
+        private static void OriginsSurgeryAction()
         {
             PostProcessManager.PlayVisionLoss(1f, 1f, true, false);
             PostProcessManager.PlayLargeExplosionFlash(null, 1f, true, false);
         }
 
-        private static void _eSVIIII()
+        private static void OriginsBeforeAction()
         {
             PostProcessManager.PlayVisionLoss(1f, 1f, true, false);
             PostProcessManager.PlayLargeExplosionFlash(null, 1f, true, false);
         }
 
-        private static void _eSVIIIII()
+        private static void OriginsTrenchAction()
         {
             PostProcessManager.PlayLargeExplosionFlash(null, 1f, true, false);
         }
 
-        private static void _eSVIIIIII(Entity e)
+        private static void OriginsTrenchHostAction(Entity e)
         {
             e.Spawn(true, false, false);
         }
 
-        private static void _eSLX(Entity e)
+        private static void OriginsTrenchHostSetup(Entity e)
         {
             // The radial blur is attached to e. Its spline starts at 1, eases to 0.125 and ends at
             // 0 over 4.5 seconds.
@@ -295,7 +295,7 @@ namespace CydeTia.Gameplay.Missions
             return Rank2E.Invoke(e) && (e.Ability == null || !e.Ability.RedirectsDamage);
         }
 
-        private static void _eSVIIIIIII(Entity e)
+        private static void OriginsWaveAction(Entity e)
         {
             e.SetRank(0);
         }
@@ -304,29 +304,29 @@ namespace CydeTia.Gameplay.Missions
         /// A slower and milder slow-motion than the fade-in. The multiplier dips by 0.25 and the
         /// spline recovers over 18 seconds.
         /// </summary>
-        private static void _eSLXI()
+        private static void OriginsAttackedAction()
         {
             ClientManager.GameTimeMultiplier.AddDelta(
             new PD_Spline(0f, -0.25f, 1f, 18f, 1f, null, null, true));
         }
 
-        private static void _eSLXII()
+        private static void OriginsAttackedDelayedAction()
         {
             PostProcessManager.FadeToBlack(2f, 0.5f, false, true);
         }
 
-        private static void _eSLXIII()
+        private static void OriginsEndAction()
         {
             PostProcessManager.PlayVisionLoss(1f, 1f, true, false);
             PostProcessManager.PlayLargeExplosionFlash(null, 1f, true, false);
         }
 
-        private static void _eSLXIV(Entity e)
+        private static void OriginsClearAllAction(Entity e)
         {
             e.PrepareEntityForRemoval(true, false, null);
         }
 
-        private static void _eSLXV()
+        private static void OriginsEndChatAction()
         {
             PostProcessManager.FadeToBlack(2f, 3f, false, true);
         }
@@ -335,7 +335,7 @@ namespace CydeTia.Gameplay.Missions
         /// Control cues are stopped before the completion logic so that no looping audio carries
         /// into the next mission. ContinueToNextMission comes last because it leaves this mission.
         /// </summary>
-        private static void _eDaVII()
+        private static void OriginsEndChatDelayedAction()
         {
             AudioManager.StopAllControlCues();
             DoCampaignMissionCompleteLogic();
@@ -343,14 +343,14 @@ namespace CydeTia.Gameplay.Missions
         }
 
         /// <summary>
-        /// True while e carries at least one RostrumLightsOn buff. _vSLXVII holds the same test.
+        /// True while e carries at least one RostrumLightsOn buff. BlackWormPatternCheck holds the same test.
         /// </summary>
-        private static bool _vSLXVI(Entity e)
+        private static bool BlackWormBottomCheck(Entity e)
         {
             return e.GetNumberOfBuffsByID(BuffManager.RostrumLightsOn.ID, 0) > 0;
         }
 
-        private static bool _vSLXVII(Entity e)
+        private static bool BlackWormPatternCheck(Entity e)
         {
             return e.GetNumberOfBuffsByID(BuffManager.RostrumLightsOn.ID, 0) > 0;
         }
@@ -366,37 +366,37 @@ namespace CydeTia.Gameplay.Missions
             MissionManager.MissionFadeInTime, 1f, null, null, true));
         }
 
-        private static void _eDII()
+        private static void SuddenTugSetup()
         {
             CameraManager.ActiveCamera.MoveTo(ClientManager.LocalShip);
             SatelliteManager.MultiplyEntityLighting(1f / 8f);
         }
 
-        private static void _eDIV(Entity e)
+        private static void BeginSolipsoCombat(Entity e)
         {
             e.Name = "Solipso";
             e.LookAt(ETargets.Host);
             e.SetRank(0);
         }
 
-        private static void _eDV()
+        private static void SigilScene_TetherStrike()
         {
             PostProcessManager.PlayLargeExplosionFlash(ClientManager.LocalShip, 1f, true, false);
             HudMainScreen.Show();
             HudMainScreen.SetObjective("Kill Solipso.");
         }
 
-        private static void _eDVI()
+        private static void SigilScene_ArmLock()
         {
             PostProcessManager.PlayVisionLoss(1f, 1f, true, false);
         }
 
-        private static void _eDVII()
+        private static void SigilScene_NeroCall()
         {
             PostProcessManager.PlayFeint(ClientManager.LocalShip, 1f, true, false);
         }
 
-        private static void _eDVIII(Entity e)
+        private static void TetherStrikeHost(Entity e)
         {
             // The returned value is handed straight to the post-process, which ties the screen
             // effect to this particular puppet application.
@@ -404,7 +404,7 @@ namespace CydeTia.Gameplay.Missions
             PostProcessManager.PlayValkarosPuppet(l);
         }
 
-        private static void _eDIX(Entity e)
+        private static void FireRainbowGun(Entity e)
         {
             e.ForceAbilityActivation(AbilityManager.Rainbow_Gun.ID, 1f, 0f, false);
             // Half-strength flash centred on e, played together with the forced Rainbow_Gun
@@ -412,18 +412,18 @@ namespace CydeTia.Gameplay.Missions
             PostProcessManager.PlayLargeExplosionFlash(e, 0.5f, true, true);
         }
 
-        private static void _eDX(Entity e)
+        private static void SolipsoStruck(Entity e)
         {
             e.Kill(false);
         }
 
-        private static void _eDXI()
+        private static void SigilScene_ProtocolEnd()
         {
             PostProcessManager.PlayLargeExplosionFlash(ClientManager.LocalShip, 1f, true, false);
             HudMainScreen.Hide();
         }
 
-        private static void _eDXII(Entity e)
+        private static void ReleaseHost(Entity e)
         {
             // The count of 99999 is used to remove every stack of the puppet buff.
             e.RemoveBuffsByID(BuffManager.V_ValkarosPuppet.ID, 99999, 0);
