@@ -446,7 +446,7 @@ namespace CydeTia.Gameplay.Missions {
                                 "runners", new ETargets(true),
                                 new Vector2(2500f, 0f), EnemyFaction, true,
                                 1, 10, 1f, 0.45f, 0.5f, 0.5f, 1f, 2, 625f, MathHelper.PiOver2, 2, 2,
-                                null, ixtanixArchetypes
+                                null, allArchetype
                             )
                         ),
                         new GEvent("runnersSpotted", 0, 1,
@@ -1005,7 +1005,7 @@ namespace CydeTia.Gameplay.Missions {
                         new ETargets(true), new Vector2(-3000, 0), EnemyFaction, true,
                         1, 2, 1, 0.45f, 0.5f, 0.5f, 1f,
                         1, 0, 0, 1, 1,
-                        null, ixtanixArchetypes
+                        null, allArchetype
                     )
                 )
             );

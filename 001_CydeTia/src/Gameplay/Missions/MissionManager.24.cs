@@ -127,7 +127,7 @@ namespace CydeTia.Gameplay.Missions {
 			// base on the left.
 			Events.Add(new GEvent(null, 0, 1, new TTime(0),
 								  new ASpawnLargeBase(new Vector2(Boundaries.Right - 2500f, 0), MathHelper.Pi,
-								  						   EnemyFaction, 1f, UtilityStructureType.SpireWeakspot)));
+								  						   EnemyFaction, 1f, UtilityStructureType.PowerPlant)));
 
             Entity entityType = EntityManager.AI_MOBA;
 
@@ -141,7 +141,7 @@ namespace CydeTia.Gameplay.Missions {
 
 			Events.Add(new GEvent(null, 0, 1, new TTime(0),
 								  new ASpawnLargeBase(new Vector2(Boundaries.Left + 2500f, 0), 0, 
-								                           FriendlyFaction, 1f, UtilityStructureType.SpireWeakspot)));
+								                           FriendlyFaction, 1f, UtilityStructureType.PowerPlant)));
 
             // In single player the friendly wing uses piloting 1 instead of the given value and
             // passes 3 rather than 4 in the byte slot, unlike the enemy spawner.

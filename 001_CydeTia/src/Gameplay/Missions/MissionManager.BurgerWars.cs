@@ -1194,5 +1194,29 @@ namespace CydeTia.Gameplay.Missions
 
             #endregion
         }
+
+        /// <summary>
+        /// The host takes its place in the patrons' line, facing the way they face.
+        /// </summary>
+        private static void HostInLine(Entity e)
+        {
+            FacePatronDirection(e);
+        }
+
+        /// <summary>
+        /// Once the corporate intro's camera is done, the host's player target is cleared.
+        /// </summary>
+        private static void CorporateIntroFinished(Entity e)
+        {
+            ResetPlayerTarget(e);
+        }
+
+        /// <summary>
+        /// When the hold starts, the manned ships drop their player targets.
+        /// </summary>
+        private static void HoldStarted(Entity e)
+        {
+            ResetPlayerTarget(e);
+        }
     }
 }
