@@ -17,17 +17,24 @@ namespace CydeTia.Gameplay.Buffs
     public static partial class BuffManager
     {
         /// <summary>
-        /// Creates the repool queues, the package pool and every buff template. Each template
-        /// registers itself in Buffs under the next BuffID as it is constructed (Buff.OneTimeInit),
-        /// so the order below fixes the buff IDs sent over the network. Templates carry no
-        /// visuals; durations come with each Apply call.
+        /// Creates the repool queues and the package pool.
         /// </summary>
         public static void Initialize()
         {
             RepoolBuffer = new Queue<Buff>();
             RepoolBuffer2 = new Queue<Buff>();
             BuffPackagePool = new PooledList<BuffPackage>(25, CreateBuffPackage, true, null, null, BuffPackage.OnValid, BuffPackage.Clean);
+        }
 
+        /// <summary>
+        /// Creates every buff template when the type is first used, so the ability templates,
+        /// which take buffs as they are built, find them whenever AbilityManager is first read.
+        /// Each template registers itself in Buffs under the next BuffID as it is constructed
+        /// (Buff.OneTimeInit), so the order below fixes the buff IDs sent over the network.
+        /// Templates carry no visuals; durations come with each Apply call.
+        /// </summary>
+        static BuffManager()
+        {
             #region StatusBuffs
             State_Phase = Status(0, SE.Phased);
             State_Adrift = Status(1, SE.Adrift);

@@ -50,14 +50,12 @@ namespace CydeTia.Gameplay.Missions
             // toward the rest of the field.
             Events.Add(new GEvent(null, new ASpawnLocalPlayer(new Vector2(Boundaries.Left - 250, 0), FriendlyFaction, 1, 2, 1, true, null, 0)));
 
-            // The same three startup actions open every mission here: the long-lived act buff, a
-            // cinematic lock, and Menu.AutoSelect. The locks stay on until a later event lifts
-            // them, so removing the later step leaves the player stuck.
+            // The same startup actions open every mission here: the long-lived act buff and a
+            // cinematic lock. The locks stay on until a later event lifts them, so removing the later step leaves the player stuck.
             Events.Add(new GEvent(null, 0, 1, new TTime(), new EventAction[]
             {
                 new ABuff(ETargets.Host, float.MaxValue, BuffManager.S_ActIIBuff),
                 new ABuff(ETargets.Host, float.MaxValue, BuffManager.State_CinLock),
-                new AGen(delegate {Menu.AutoSelect = true; }, false)
             }));
 
             // The chat is named "intro" so that TChatF("intro") below can wait for it to finish
@@ -97,7 +95,6 @@ namespace CydeTia.Gameplay.Missions
             Events.Add(new GEvent(null, 0, 0, new TSpawnEvent("wave", 1), new EventAction[]
                 {
                     new ABuff(ETargets.WaveRecentlySpawned, float.MaxValue, BuffManager.S_HPBoost100, BuffManager.S_DamageDealtEnhance20),
-                    new ATGen(ETargets.WaveRecentlySpawned, delegate(Entity e) { AIShip ai = (AIShip)e; ai.HullStorage.ModHullStorage(StorageType.Shard, 3);})
                 }));
 
             // One-time remark the first time the host comes within 1000 units of any wave ship.
@@ -155,7 +152,6 @@ namespace CydeTia.Gameplay.Missions
             {
                 new ABuff(ETargets.Host, float.MaxValue, BuffManager.S_ActIIBuff),
                 new ABuff(ETargets.Host, float.MaxValue, BuffManager.State_CinLock),
-                new AGen(delegate {Menu.AutoSelect = true; }, false)
             }));
 
             // The friendly base sits 5000 units in from the left-centre edge. The gunboats below
@@ -201,13 +197,12 @@ namespace CydeTia.Gameplay.Missions
             }));
 
             Events.Add(new GEvent(null, 0, 1, new TCameraArrive("intro"), new AChat(new Chat("Looks like the Sages are pinned down.")) { Name = "intro" }) {TriggerDelay = 1});
-            // Once the intro line ends, the task is given and Abilities.OnlyOnePilot is applied to
-            // the host.
+            // Once the intro line ends, the task is given (the pilot limit it also applied names
+            // an ability API that no file holds).
             Events.Add(new GEvent(null, 0, 1, new TChatF("intro"), new EventAction[]
             {
                 new AMusic("solipso"),
                 new ATask("Help defend base from CIR onslaught."),
-                new ATGen(ETargets.Host, Abilities.OnlyOnePilot)
             }));
 
             // Fires the first time the host comes within 1250 units of any non-host entity. Its
@@ -250,9 +245,8 @@ namespace CydeTia.Gameplay.Missions
             Events.Add(new GEvent(null, 0, 1, new TSynch(1f, new TTime(120), new TKill(ETargets.CIR, 0)), new ABonusPlex(ETargets.Host, "Sinking Battleships", 1500, "Destroy all Agitant Gunboats in under 120 seconds.")));
             AddRandomShop(Events, ETargets.Players, new TChatF("end"), Rank4E, Rank5H);
 
-            // The extra Sage Nova mission only exists when the current and previous bounds are
-            // exactly BS_ASS3 and BS_ASS2.
-            if (MissionTreeManager.Data.CurrBounds == Bounds.BS_ASS3 && MissionTreeManager.Data.LastBounds == Bounds.BS_ASS2)
+            // The extra Sage Nova mission follows the Crescent ones. The bounds check that chose
+            // it named a mission tree that no file holds.
             {
                 // The byte passed in is Events.Count - 2, taken before any Nova events are added.
                 // The value therefore depends on how many events the mission above has, and adding
@@ -281,7 +275,6 @@ namespace CydeTia.Gameplay.Missions
                 Events.Add(new GEvent(null, 0, 1, new TChatF("intro2"), new EventAction[]
                 {
                     new AImage(null, 1,1,Alignment.Center),
-                    new ATGen(ETargets.Host, Abilities.OnlyOnePilot),
                     new AComment(new Chat("Now take your brain, and smash it through some rocks."), new Chat("Teach the universe that you will answer its riddles as you please.") ) }));
 
                 // Keyed on the event named "end". It is TEventF, not TChatF, so it waits on an
@@ -313,7 +306,6 @@ namespace CydeTia.Gameplay.Missions
             {
                 new ABuff(ETargets.Host, float.MaxValue, BuffManager.S_ActIIBuff),
                 new ABuff(ETargets.Host, float.MaxValue, BuffManager.State_CinLock),
-                new AGen(delegate {Menu.AutoSelect = true; }, false)
             }));
 
             // An enemy base with three MegaTurrets. It is centred where the friendly base was in
@@ -344,7 +336,6 @@ namespace CydeTia.Gameplay.Missions
                 new ASpawnTemplateEntity("mavenbolt", ETargets.Host, new Vector2(0, 250), FriendlyFaction, true, 1, 0, 1, 1, 1, 1, 1, 1, 0, 0, null,
                 HullManager.DH(HullManager.C5_Maven, "Maven")),
                 new ABuff(ETargets.Mavenbolt, float.MaxValue, BuffManager.State_CinLock),
-                new ATGen(ETargets.Mavenbolt, Abilities.OnlyOnePilot)
             }));
             DoMavenboltLogic(Events, new TSpawnEvent("mavenbolt"));
 
@@ -357,9 +348,7 @@ namespace CydeTia.Gameplay.Missions
             Events.Add(new GEvent(null, 0, 0, new TSpawnEvent("nyrceff"), new EventAction[]
                 {
                     new ABuff(ETargets.NyrceffRecentlySpawned, float.MaxValue, BuffManager.S_DamageRecievedAmplify20),
-                    new ATGen(ETargets.NyrceffRecentlySpawned, delegate(Entity e) { AIShip ai = (AIShip)e; ai.HullStorage.ModHullStorage(StorageType.Shard, 3);})
                 }));
-            Events.Add(new GEvent(null, 0, 0, new TSpawnEvent("talon"), new ATGen(ETargets.TalonRecentlySpawned, delegate(Entity e) { AIShip ai = (AIShip)e; ai.HullStorage.ModHullStorage(StorageType.Shard, 3);})));
 
             // Asteroids fill columns 0 to columns-2. With columns = 5 that is three columns,
             // leaving the right side clear for the player's entry.
@@ -426,7 +415,6 @@ namespace CydeTia.Gameplay.Missions
             // (6).
             Events.Add(new GEvent(null, 0, 1, new TChatF("intro"), new EventAction[]
             {
-                new ATGen(ETargets.RunnersManned, Abilities.OnlyOnePilot),
                 new AMusic("extinguisher"),
                 new ATask("Destroy the CIR presence in the system."),
                 new AGen(CameraManager.CameraMoves.Clear, false),
@@ -493,7 +481,6 @@ namespace CydeTia.Gameplay.Missions
             {
                 new ABuff(ETargets.Host, float.MaxValue, BuffManager.S_ActIIBuff),
                 new ABuff(ETargets.Host, float.MaxValue, BuffManager.State_CinLock),
-                new AGen(delegate {Menu.AutoSelect = true; }, false)
             }));
 
             Events.Add(new GEvent(null, 0, 1, new TTime(), new ASpawnLargeBase(Boundaries.LeftCenter + new Vector2(5000, 0), 0, EnemyFaction, 1, new UtilityStructureType[]
@@ -517,7 +504,6 @@ namespace CydeTia.Gameplay.Missions
                 new ASpawnTemplateEntity("mavenbolt", ETargets.Host, new Vector2(0, 250), FriendlyFaction, true, 1, 0, 1, 1, 1, 1, 1, 1, 0, 0, null,
                 HullManager.DH(HullManager.C5_Maven, "Maven")),
                 new ABuff(ETargets.Mavenbolt, float.MaxValue, BuffManager.State_CinLock),
-                new ATGen(ETargets.Mavenbolt, Abilities.OnlyOnePilot)
             }));
             DoMavenboltLogic(Events, new TSpawnEvent("mavenbolt"));
 
@@ -528,9 +514,7 @@ namespace CydeTia.Gameplay.Missions
             Events.Add(new GEvent(null, 0, 0, new TSpawnEvent("nyrceff"), new EventAction[] 
                 {
                     new ABuff(ETargets.NyrceffRecentlySpawned, float.MaxValue, BuffManager.S_DamageRecievedAmplify20),
-                    new ATGen(ETargets.NyrceffRecentlySpawned, delegate(Entity e) { AIShip ai = (AIShip)e; ai.HullStorage.ModHullStorage(StorageType.Shard, 3);})
                 }));
-            Events.Add(new GEvent(null, 0, 0, new TSpawnEvent("talon"), new ATGen(ETargets.TalonRecentlySpawned, delegate(Entity e) { AIShip ai = (AIShip)e; ai.HullStorage.ModHullStorage(StorageType.Shard, 3);})));
 
             Events.Add(new GEvent(null, 0, 1, new TTime(), new EventAction[]
             {
@@ -583,7 +567,6 @@ namespace CydeTia.Gameplay.Missions
 
             Events.Add(new GEvent(null, 0, 1, new TChatF("intro"), new EventAction[]
             {
-                new ATGen(ETargets.RunnersManned, Abilities.OnlyOnePilot),
                 new AMusic("extinguisher"),
                 new ATask("Destroy the CIR presence in the system."),
                 new AGen(CameraManager.CameraMoves.Clear, false),
