@@ -1,6 +1,8 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Text;
+using System.Text.RegularExpressions;
 
 namespace RingRunner.ContentGenerator
 {
@@ -105,8 +107,9 @@ namespace RingRunner.ContentGenerator
         const string SimpleModels = "aimCylinder bioRocket comet crossHair drill electricFlailRing grenade hammer heatCanister pBat powerUpRepair powerUpSpeed powerUpWeapons shield spikeFlail vault barrel bigAst1 bigAst2 bigAst3 coffin1 crate laserPod medAst1 medAst2 medAst3 smallAst1 smallAst2 swellCrate tomb1 trashCube tumbler wpBuoy coffin_1 tomb_1 shin_1 wall_1 marq_1 EquipWireframes\\default";
 
         // Every sheet holds one one-frame animation for each key the code names (in lookups, its
-        // animation-name fields and arrays, and the UI themes), and the fonts' glyph sequences: one
-        // frame for each character from 32 to 126.
+        // animation-name fields and arrays, and the UI themes), each identifier-like string literal
+        // in the source folders given to WriteAll (so the keys passed straight to a control are
+        // there too), and the fonts' glyph sequences: one frame for each character from 32 to 126.
         static readonly string[] SpriteSheets = { "SpriteSheet", "LineSheet", "UISheet", "PlanetDecalSheet" };
         const string AnimationKeys = "PowerUpHull PowerUpPlex PowerUpReload PowerUpShield alienFire arrows atmosphere attract beamEmitterNode binary carC carE circle circleFilled clusterBombCapsule clusterBombRocket cooldownReduction cross crossHair crossStroke damage darkEnergyTri darkEnergyTriCenter darkMatterOrb dashedLine electrical falcon fireLance flare friction glitter gradiant gradiantInverse gradient grapplerVet haste inky lensStreakDiag longbow mineLayer_c mineLayer_e mineSphere_c mineSphere_e mitigation notch orb overload photonStreaks plex radialGrad radialLineBuffAccent radialLineBuffMain reloadReticleInside repair resupply ring ringAnim rocketTopDown ruebot sage sageCircle sliderKnob smoke smokeBand smokeThick smokeWispy solid sparkle square starBig starMedium starSmall subrostrumParticleAnim swarm thornLines thornLinesTwirl timeLock totalReload trash whirl wpRing";
         const string FontKeys = "Tahoma_Normal_Normal_24 Tahoma_Normal_Normal_40";
@@ -124,8 +127,19 @@ namespace RingRunner.ContentGenerator
         // equipment or abilities.
         const string PlayerShips = "Mercury|Batwing|Elise|Isosceles|Lupine|Mech|Propeller|Rocket|Slide Wing|Trick Tail|Tri-Hull|Arrow|Lancer|Legacy|Manta|Squid|Super Caster|Tri|Varius|Y Caster|Zephyr|Bandolier|Bi-Car|Bulldog|Dark Storm|DSD|Flash|Kaeron|Pipework|Square Cannon|Strata|Claw Sail|Egg|Ghost|Krang|Scarab|Star|Stinger|Saucer|Shai|Eagle|Quad|Scorpion|Snarl|3c|Cube|Spider|Viper|Luciern|Wyveros|Axe|Carrion|Helion|Hydralance|Mont Azul|Wolf Angel|Umbrageist";
 
-        public static void WriteAll(string root)
+        public static void WriteAll(string root, params string[] sourceFolders)
         {
+            SortedSet<string> keys = new SortedSet<string>(AnimationKeys.Split(' '), StringComparer.Ordinal);
+            Regex literal = new Regex("\"([A-Za-z][A-Za-z0-9_]*)\"");
+            foreach (string folder in sourceFolders)
+            {
+                foreach (string file in Directory.EnumerateFiles(folder, "*.cs", SearchOption.AllDirectories))
+                {
+                    foreach (Match match in literal.Matches(File.ReadAllText(file))) keys.Add(match.Groups[1].Value);
+                }
+            }
+            keys.UnionWith(FontKeys.Split(' '));
+
             foreach (string folder in Textures)
             {
                 string[] names = folder.Split(' ');
@@ -145,7 +159,7 @@ namespace RingRunner.ContentGenerator
             }
             foreach (string name in SimpleModels.Split(' ')) Save(root, @"Models\SimpleModels\" + name, SimpleModel);
             Save(root, @"Models\Primitives\ShieldSphere", x => { Model(x); Shared(x); });
-            foreach (string sheet in SpriteSheets) Save(root, @"Textures\SpriteSheets\" + sheet, x => SpriteSheet(x, sheet));
+            foreach (string sheet in SpriteSheets) Save(root, @"Textures\SpriteSheets\" + sheet, x => SpriteSheet(x, sheet, keys));
             foreach (string name in DataFiles) Save(root, @"Data\" + name, x => Data(x, new byte[0]));
             Save(root, @"Data\hullTemplates", x => Data(x, HullTemplates()));
         }
@@ -394,7 +408,7 @@ namespace RingRunner.ContentGenerator
 
         /// <summary>
         /// GameModelReader: model, colour and emissive maps of the playable factions (CIR,
-        /// Runners, FreeLancers), specular power and colour, bounding sphere and box, triangles,
+        /// Runners, FreeLancers, Spectator: FactionManager.PlayableFactions), specular power and colour, bounding sphere and box, triangles,
         /// rough volume and surface area.
         /// </summary>
         static void GameModel(Xnb x)
@@ -408,8 +422,8 @@ namespace RingRunner.ContentGenerator
                 x.Reader(R + "EnumReader`1[[" + faction + "]]");
                 x.Object(R + "DictionaryReader`2[[" + faction + "],[Microsoft.Xna.Framework.Graphics.Texture" + Xnb.Xna + "]]");
                 // Each key is the faction's int value, each value a texture.
-                x.W.Write(3);
-                for (int key = 0; key < 3; key++)
+                x.W.Write(4);
+                for (int key = 0; key < 4; key++)
                 {
                     x.W.Write(key);
                     Texture(x);
@@ -469,18 +483,17 @@ namespace RingRunner.ContentGenerator
         /// SpriteSheetReader: name, texture, animation keys, then the animations as
         /// AnimationData2DReader reads them.
         /// </summary>
-        public static void SpriteSheet(Xnb x, string name)
+        public static void SpriteSheet(Xnb x, string name, ICollection<string> keys)
         {
-            string[] keys = (AnimationKeys + " " + FontKeys).Split(' ');
             x.Object("CydeTia.ContentReaders.SpriteSheetReader" + Xnb.Game);
             String(x, name);
             Texture(x);
             x.Object(R + "ArrayReader`1[[System.String]]");
-            x.W.Write((uint)keys.Length);
+            x.W.Write((uint)keys.Count);
             foreach (string key in keys) String(x, key);
 
             x.Object(R + "ArrayReader`1[[CydeTia.Graphics.TwoDimensional.SpriteSheets.AnimationData2D" + Xnb.Game + "]]");
-            x.W.Write((uint)keys.Length);
+            x.W.Write((uint)keys.Count);
             foreach (string key in keys) Animation(x, Array.IndexOf(FontKeys.Split(' '), key) < 0 ? 1 : GlyphCount);
         }
 
