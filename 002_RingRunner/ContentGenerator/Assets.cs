@@ -129,15 +129,14 @@ namespace RingRunner.ContentGenerator
 
         public static void WriteAll(string root, params string[] sourceFolders)
         {
-            SortedSet<string> keys = new SortedSet<string>(AnimationKeys.Split(' '), StringComparer.Ordinal);
-            Regex literal = new Regex("\"([A-Za-z][A-Za-z0-9_]*)\"");
+            StringBuilder source = new StringBuilder();
             foreach (string folder in sourceFolders)
             {
-                foreach (string file in Directory.EnumerateFiles(folder, "*.cs", SearchOption.AllDirectories))
-                {
-                    foreach (Match match in literal.Matches(File.ReadAllText(file))) keys.Add(match.Groups[1].Value);
-                }
+                foreach (string file in Directory.EnumerateFiles(folder, "*.cs", SearchOption.AllDirectories)) source.Append(File.ReadAllText(file));
             }
+            string code = source.ToString();
+            SortedSet<string> keys = new SortedSet<string>(AnimationKeys.Split(' '), StringComparer.Ordinal);
+            foreach (Match match in Regex.Matches(code, "\"([A-Za-z][A-Za-z0-9_]*)\"")) keys.Add(match.Groups[1].Value);
             keys.UnionWith(FontKeys.Split(' '));
 
             foreach (string folder in Textures)
@@ -161,7 +160,7 @@ namespace RingRunner.ContentGenerator
             Save(root, @"Models\Primitives\ShieldSphere", x => { Model(x); Shared(x); });
             foreach (string sheet in SpriteSheets) Save(root, @"Textures\SpriteSheets\" + sheet, x => SpriteSheet(x, sheet, keys));
             foreach (string name in DataFiles) Save(root, @"Data\" + name, x => Data(x, new byte[0]));
-            Save(root, @"Data\hullTemplates", x => Data(x, HullTemplates()));
+            Save(root, @"Data\hullTemplates", x => Data(x, HullTemplates(code)));
         }
 
         static void Save(string root, string asset, Action<Xnb> write)
@@ -543,23 +542,48 @@ namespace RingRunner.ContentGenerator
         /// <summary>
         /// In the order HullManager.LoadHullTemplatesFromReader reads them: the count of hulls,
         /// then for each its legacy name and its templates, each a name and the HullTemplateData
-        /// (hull legacy name, then counts of equipment, primary and secondary abilities).
+        /// (hull legacy name, then counts of equipment, primary and secondary abilities). The
+        /// templates are the player ships' "Tuned: Balance" and those the code looks up on a hull
+        /// by name (DH, DevHullTemplates, AddPrebuilt's "MOBA" default), the hull's legacy name
+        /// being the first Name the code gives it.
         /// </summary>
-        static byte[] HullTemplates()
+        static byte[] HullTemplates(string code)
         {
+            Dictionary<string, string> legacyNames = new Dictionary<string, string>();
+            foreach (Match match in Regex.Matches(code, "(\\w+)\\.Name\\s*=\\s*\"([^\"]*)\"")) legacyNames.TryAdd(match.Groups[1].Value, match.Groups[2].Value);
+            SortedDictionary<string, SortedSet<string>> templates = new SortedDictionary<string, SortedSet<string>>(StringComparer.Ordinal);
+            foreach (string ship in PlayerShips.Split('|')) templates[ship] = new SortedSet<string>(StringComparer.Ordinal) { "Tuned: Balance" };
+            string[] lookups =
+            {
+                "DH\\(\\s*(?:HullManager\\.)?(\\w+)\\s*,\\s*\"([^\"]*)\"\\s*\\)",
+                "DevHullTemplates\\[\\s*(?:HullManager\\.)?(\\w+)\\.ID\\s*\\]\\s*\\[\\s*\"([^\"]*)\"\\s*\\]",
+                "AddPrebuilt\\((\\w+),\\s*\"[^\"]*\"\\s*,\\s*\"[^\"]*\"\\s*(?:,\\s*\"([^\"]*)\")?\\)",
+            };
+            foreach (string lookup in lookups)
+            {
+                foreach (Match match in Regex.Matches(code, lookup))
+                {
+                    string hull = legacyNames[match.Groups[1].Value];
+                    if (!templates.ContainsKey(hull)) templates[hull] = new SortedSet<string>(StringComparer.Ordinal);
+                    templates[hull].Add(match.Groups[2].Success ? match.Groups[2].Value : "MOBA");
+                }
+            }
+
             MemoryStream stream = new MemoryStream();
             BinaryWriter w = new BinaryWriter(stream);
-            string[] ships = PlayerShips.Split('|');
-            w.Write((ushort)ships.Length);
-            foreach (string ship in ships)
+            w.Write((ushort)templates.Count);
+            foreach (KeyValuePair<string, SortedSet<string>> hull in templates)
             {
-                w.Write(ship);
-                w.Write((ushort)1);
-                w.Write("Tuned: Balance");
-                w.Write(ship);
-                w.Write((byte)0);
-                w.Write((byte)0);
-                w.Write((byte)0);
+                w.Write(hull.Key);
+                w.Write((ushort)hull.Value.Count);
+                foreach (string template in hull.Value)
+                {
+                    w.Write(template);
+                    w.Write(hull.Key);
+                    w.Write((byte)0);
+                    w.Write((byte)0);
+                    w.Write((byte)0);
+                }
             }
             return stream.ToArray();
         }
