@@ -115,10 +115,11 @@ namespace RingRunner.ContentGenerator
         const string FontKeys = "Tahoma_Normal_Normal_24 Tahoma_Normal_Normal_40";
         const int GlyphCount = 126 - 32 + 1;
 
-        // Empty data files: each loader returns at once on an empty stream.
+        // Empty data files: each loader returns at once on an empty stream. The equipment names are
+        // written from the code.
         static readonly string[] DataFiles =
         {
-            "abilityNames", "equipmentNames", "equipmentWireframes", "hullNames",
+            "abilityNames", "equipmentWireframes", "hullNames",
             "BGSeeds", "MissionSeeds", "SelectedBGSeeds", "SelectedMissionSeeds",
         };
 
@@ -161,6 +162,7 @@ namespace RingRunner.ContentGenerator
             foreach (string sheet in SpriteSheets) Save(root, @"Textures\SpriteSheets\" + sheet, x => SpriteSheet(x, sheet, keys));
             foreach (string name in DataFiles) Save(root, @"Data\" + name, x => Data(x, new byte[0]));
             Save(root, @"Data\hullTemplates", x => Data(x, HullTemplates(code)));
+            Save(root, @"Data\equipmentNames", x => Data(x, EquipmentNames(code)));
         }
 
         static void Save(string root, string asset, Action<Xnb> write)
@@ -584,6 +586,26 @@ namespace RingRunner.ContentGenerator
                     w.Write((byte)0);
                     w.Write((byte)0);
                 }
+            }
+            return stream.ToArray();
+        }
+
+        /// <summary>
+        /// In the order EquipmentManager.LoadEquipmentNames reads them: the count, then each
+        /// equipment's legacy name (the first argument of "new Equipment") and its display name,
+        /// which starts with a prefix word that Equipment.GetPrettyName drops: here the slot's
+        /// EquipType in brackets.
+        /// </summary>
+        static byte[] EquipmentNames(string code)
+        {
+            MatchCollection equipment = Regex.Matches(code, "new Equipment\\(\\s*\"([^\"]*)\"\\s*,\\s*EquipType\\.(\\w+)");
+            MemoryStream stream = new MemoryStream();
+            BinaryWriter w = new BinaryWriter(stream);
+            w.Write((ushort)equipment.Count);
+            foreach (Match match in equipment)
+            {
+                w.Write(match.Groups[1].Value);
+                w.Write("[" + match.Groups[2].Value + "] " + match.Groups[1].Value);
             }
             return stream.ToArray();
         }
