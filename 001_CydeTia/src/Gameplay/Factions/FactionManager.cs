@@ -66,7 +66,12 @@ namespace CydeTia.Gameplay.Factions
             Spectators = new Faction(FactionType.Spectator, new FactionType[] { },
                new FactionType[] { }, Color.White, Color.White, new Color(255, 255, 255, 0), new Color(255, 255, 255, 0), Color.White);
 
-            // Filled from the Factions list, so this must run after the four factions above are
+            // The null faction, last in Factions as in the enum: missions and entities that take
+            // no side use it, and it fights the three sides.
+            new Faction(FactionType.None, new FactionType[] { FactionType.CIR, FactionType.Runners, FactionType.FreeLancers },
+               new FactionType[] { }, Color.White, Color.White, new Color(255, 255, 255, 0), new Color(255, 255, 255, 0), Color.White);
+
+            // Filled from the Factions list, so this must run after the five factions above are
             // built. A faction not in that list gets no entry, and a repeated type throws.
             FactionEnemies = new Dictionary<FactionType, FactionType[]>(FactionTypeEqualityComparer.Default);
             for (int i = 0; i < Factions.Count; i++)
