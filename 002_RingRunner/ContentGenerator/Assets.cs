@@ -109,7 +109,8 @@ namespace RingRunner.ContentGenerator
         // Every sheet holds one one-frame animation for each key the code names (in lookups, its
         // animation-name fields and arrays, and the UI themes), each identifier-like string literal
         // in the source folders given to WriteAll (so the keys passed straight to a control are
-        // there too), and the fonts' glyph sequences: one frame for each character from 32 to 126.
+        // there too), each enum member name there (LoadScreen shows AbilityType names as icons),
+        // and the fonts' glyph sequences: one frame for each character from 32 to 126.
         static readonly string[] SpriteSheets = { "SpriteSheet", "LineSheet", "UISheet", "PlanetDecalSheet" };
         const string AnimationKeys = "PowerUpHull PowerUpPlex PowerUpReload PowerUpShield alienFire arrows atmosphere attract beamEmitterNode binary carC carE circle circleFilled clusterBombCapsule clusterBombRocket cooldownReduction cross crossHair crossStroke damage darkEnergyTri darkEnergyTriCenter darkMatterOrb dashedLine electrical falcon fireLance flare friction glitter gradiant gradiantInverse gradient grapplerVet haste inky lensStreakDiag longbow mineLayer_c mineLayer_e mineSphere_c mineSphere_e mitigation notch orb overload photonStreaks plex radialGrad radialLineBuffAccent radialLineBuffMain reloadReticleInside repair resupply ring ringAnim rocketTopDown ruebot sage sageCircle sliderKnob smoke smokeBand smokeThick smokeWispy solid sparkle square starBig starMedium starSmall subrostrumParticleAnim swarm thornLines thornLinesTwirl timeLock totalReload trash whirl wpRing";
         const string FontKeys = "Tahoma_Normal_Normal_24 Tahoma_Normal_Normal_40";
@@ -138,6 +139,11 @@ namespace RingRunner.ContentGenerator
             string code = source.ToString();
             SortedSet<string> keys = new SortedSet<string>(AnimationKeys.Split(' '), StringComparer.Ordinal);
             foreach (Match match in Regex.Matches(code, "\"([A-Za-z][A-Za-z0-9_]*)\"")) keys.Add(match.Groups[1].Value);
+            foreach (Match match in Regex.Matches(code, "enum\\s+\\w+\\s*(?::\\s*\\w+\\s*)?\\{([^}]*)\\}"))
+            {
+                string members = Regex.Replace(match.Groups[1].Value, "//[^\\n]*|/\\*.*?\\*/|\\[[^\\]]*\\]", "", RegexOptions.Singleline);
+                foreach (Match member in Regex.Matches(members, "([A-Za-z_]\\w*)\\s*(?:=[^,]*)?(?:,|$)")) keys.Add(member.Groups[1].Value);
+            }
             keys.UnionWith(FontKeys.Split(' '));
 
             foreach (string folder in Textures)
