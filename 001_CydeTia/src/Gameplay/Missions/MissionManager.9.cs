@@ -51,7 +51,8 @@ namespace CydeTia.Gameplay.Missions
             Events.Add(new GEvent(null, new ASpawnLocalPlayer(new Vector2(Boundaries.Left - 250, 0), FriendlyFaction, 1, 2, 1, true, null, 0)));
 
             // The same startup actions open every mission here: the long-lived act buff and a
-            // cinematic lock. The locks stay on until a later event lifts them, so removing the later step leaves the player stuck.
+            // cinematic lock. The locks stay on until a later event lifts them, so removing the
+            // later step leaves the player stuck.
             Events.Add(new GEvent(null, 0, 1, new TTime(), new EventAction[]
             {
                 new ABuff(ETargets.Host, float.MaxValue, BuffManager.S_ActIIBuff),

@@ -46,8 +46,6 @@ namespace CydeTia.Graphics.ThreeDimensional.Models
                 // maps the loaded model already had.
                 block.Model.ColorMaps[FactionType.FreeLancers] = TrenchColor;
                 block.Model.EmissiveMaps[FactionType.FreeLancers] = TrenchEmissive;
-                block.Model.ColorMaps[FactionType.FreeLancers] = TrenchColor;
-                block.Model.EmissiveMaps[FactionType.FreeLancers] = TrenchEmissive;
 
                 // Weight adds the same Hull instance that many times, so a piece with weight 3 is
                 // three times as likely to be picked from the list as one with weight 1. A weight
