@@ -88,7 +88,7 @@ namespace CydeTia.GameStateManagement {
 
 					confirm.Buttons["Okay"].OnSelectLogic = new UIEvent(() => {
 						try {
-							Process.Start(url);
+							Process.Start(new ProcessStartInfo(url) { UseShellExecute = true });
 						}
 						catch (Exception) {
 							GameScreenManager.CreatePopUp(confirm, new UILabel("Failed to launch default browser.", null), 0.25f, true, confirm.Buttons["Okay"], UIManager.SafeArea.ScaleFromCenter(0.5f, 0.25f));

@@ -126,7 +126,7 @@ namespace CydeTia.Gameplay
             }
             else
             {
-                System.Diagnostics.Process.Start(url);
+                System.Diagnostics.Process.Start(new System.Diagnostics.ProcessStartInfo(url) { UseShellExecute = true });
             }
         }
 
