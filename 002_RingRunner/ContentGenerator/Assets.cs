@@ -54,11 +54,13 @@ namespace RingRunner.ContentGenerator
             @"ProceduralTextures\RostrumTextures", @"ProceduralTextures\SimplexNoise",
         };
 
-        // Every effect declares the union of the techniques and parameters the code names. The
+        // Every effect declares the union of the techniques and parameters the code names, the
+        // technique names that reach Techniques[...] through parameters, fields and defaults too
+        // (UIDynamicWireframe's, the SimplexNoise, Fluid2D, Cone and Nebula callers'). The
         // parameters the code sets with a float, int or vector are float4 vectors, which take each
         // of those values; arrays hold ArrayLength elements.
         const int ArrayLength = 64;
-        const string TechniqueNames = "Main Absolute Acceleration Add AddConstant Advection BlurHorizontal BlurVerticle Clamp Combine Constant ConstantVector Cosine Depth DepthZoomBlur Desaturate Divergence Double EMAccelerations EmissiveOnly EmissivePulse FBM Fresnel Full GodRayDepthScale Gradient GradientIncinerate GradientSubtract Grid Height HeightMap Horizontal Incinerate Invert Jacobi Lerp LightBlend Multiply MultiplyAlpha MultiplyConstant Noise Normal NormalShadow NormalizeTechnique Orb Outline Power PowerConstant PowerTechnique Ridge SetAlpha Shadow Simple Sine Single SinglePassLightingWithScale SinglePassLightingWithScaleAndEmissiveTint Smooth SmoothShadow Solid Sonar Spline Spring Stroke Subtract ThresholdTechnique TintTechnique TwoCombine Velocity Vertical Vorticity VorticityApply Windows WindowsDepth WindowsDistort Wrap ZoomBlur";
+        const string TechniqueNames = "Main Absolute Acceleration Add AddConstant Advection BlurHorizontal BlurVerticle Clamp CloudHeight Combine Constant ConstantVector Cosine Depth DepthZoomBlur Desaturate Divergence Double DoubleWave EMAccelerations EmissiveOnly EmissivePulse Explosion FBM Fresnel Full GaseousForce GodRay GodRayDepthScale Gradient GradientIncinerate GradientSubtract Grid Height HeightMap Horizontal Incinerate Invert Jacobi Lerp LightBlend MicroGravity Multiply MultiplyAlpha MultiplyConstant Noise Normal NormalShadow NormalizeTechnique Orb Outline Power PowerConstant PowerTechnique Ridge Rift SeaHeight SetAlpha Shadow Simple Sine Single SinglePassLightingWithScale SinglePassLightingWithScaleAndEmissiveTint Smooth SmoothShadow Solid Sonar Spline Spring Stroke Subtract Swirl TerraHeight ThresholdTechnique TintTechnique Turbulence TwoCombine Velocity Vertical Vorticity VorticityApply Wave Wavy Windows WindowsDepth WindowsDistort Wireframe Wrap ZoomBlur";
         const string TextureParameters = "AdditiveTexture BloomMap ColorMap DecalMap DepthMask DistortionMap EmissiveMap EnvMap GradientMap HeightMap LerpFromTexture LerpToTexture LumMap MainTexture Map NormalMap OriginalMap ParticleMap PermutationMap PrimaryMap ProjectileMap ResolvedScene Scene SceneMap SecondTexture SecondaryMap SpecularMap StarMap TertiaryMap Texture TextureWithAlphaInfo";
         const string MatrixParameters = "Rotation ScaleTransform Transform ViewProjection World";
         const string MatrixArrayParameters = "Rotations";
