@@ -1328,8 +1328,10 @@ namespace CydeTia.Gameplay.Items
             AddStatCost(StatType.Energy, SubStatType.Max, 500f, 0f);
             AddStatCost(StatType.Energy, SubStatType.Regen, 0.5f, 0f);
             AddStatCost(StatType.Energy, SubStatType.OverMax, 250f, 0f);
+            // Heat regenerates through AbsoluteRegen, as CustomizeStatScreen, Statistics and
+            // Forced Venting read it.
             AddStatCost(StatType.Heat, SubStatType.Max, 500f, 0f);
-            AddStatCost(StatType.Heat, SubStatType.Regen, 0.5f, 0f);
+            AddStatCost(StatType.Heat, SubStatType.AbsoluteRegen, 0.5f, 0f);
             AddStatCost(StatType.Heat, SubStatType.OverMax, 250f, 0f);
             AddStatCost(StatType.Speed, SubStatType.Max, 3f, 0f);
             AddStatCost(StatType.RotationSpeed, SubStatType.Max, 0.05f, 0f);
@@ -1418,7 +1420,7 @@ namespace CydeTia.Gameplay.Items
             PH_UberHub = new PowerHub("Uber Hub", EquipType.PowerHub, 1f, 1, 3f, 0.5f, 3f, 1f, 0f, 0f, true);
             PH_EnergyMaxModule = new Equipment("Energy Max Module", EquipType.PowerHub, 1f, 1, null, false, new StatModifier(StatType.Energy, SubStatType.Max, 0.5f), new StatModifier(StatType.ReloadTime, SubStatType.Max, 0.5f));
             PH_EnergyRegenModule = new Equipment("Energy Regen Module", EquipType.PowerHub, 1f, 1, null, false, new StatModifier(StatType.Energy, SubStatType.Regen, 0.5f), new StatModifier(StatType.ReloadTime, SubStatType.Max, 0.5f));
-            PH_ThermalEnergyRegenModule = new Equipment("Thermal Energy Regen Module", EquipType.PowerHub, 1f, 1, null, false, new StatModifier(StatType.Energy, SubStatType.Regen, 1f), new StatModifier(StatType.ReloadTime, SubStatType.Max, 0.5f), new StatModifier(StatType.Heat, SubStatType.Regen, -0.25f));
+            PH_ThermalEnergyRegenModule = new Equipment("Thermal Energy Regen Module", EquipType.PowerHub, 1f, 1, null, false, new StatModifier(StatType.Energy, SubStatType.Regen, 1f), new StatModifier(StatType.ReloadTime, SubStatType.Max, 0.5f), new StatModifier(StatType.Heat, SubStatType.AbsoluteRegen, -0.25f));
             PH_ReloadSpeedModule = new Equipment("Reload Speed Module", EquipType.PowerHub, 1f, 1, null, false, new StatModifier(StatType.ReloadTime, SubStatType.Max, -0.25f));
             PH_OverclockedReloadModule = new Equipment("Overclocked Reload Module", EquipType.PowerHub, 1f, 1, null, false, new StatModifier(StatType.ReloadTime, SubStatType.Max, -0.75f), new StatModifier(StatType.Energy, SubStatType.Regen, -0.25f));
             PH_OvercapacityModule = new Equipment("Overcapacity Module", EquipType.PowerHub, 1f, 1, null, false, new StatModifier(StatType.Energy, SubStatType.OverMax, 3f));
@@ -1442,25 +1444,25 @@ namespace CydeTia.Gameplay.Items
             S_MaxModule = new Equipment("Shield Max Module", EquipType.Shield, 1f, 1, null, false, new StatModifier(StatType.Shield, SubStatType.Max, 0.5f));
             S_RegenModule = new Equipment("Regen Module", EquipType.Shield, 1f, 1, null, false, new StatModifier(StatType.Shield, SubStatType.Regen, 0.5f));
             S_ChargedRegenModule = new Equipment("Charged Regen Module", EquipType.Shield, 1f, 1, null, false, new StatModifier(StatType.Shield, SubStatType.Regen, 1f), new StatModifier(StatType.Energy, SubStatType.Regen, -0.25f));
-            S_ThermalRegenModule = new Equipment("Thermal Regen Module", EquipType.Shield, 1f, 1, null, false, new StatModifier(StatType.Shield, SubStatType.Regen, 1f), new StatModifier(StatType.Heat, SubStatType.Regen, -0.25f));
+            S_ThermalRegenModule = new Equipment("Thermal Regen Module", EquipType.Shield, 1f, 1, null, false, new StatModifier(StatType.Shield, SubStatType.Regen, 1f), new StatModifier(StatType.Heat, SubStatType.AbsoluteRegen, -0.25f));
             S_SteadfastShielding = new Equipment("Steadfast Shielding", EquipType.Shield, 1f, 1, AbilityManager.Passive_SteadfastShielding, false);
-            HS_BasicHeatSink = new Equipment("Basic Heat Sink", EquipType.HeatSink, 1f, 1, AbilityManager.DisperseHeat, true, new StatModifier(StatType.Heat, SubStatType.Max, 1f), new StatModifier(StatType.Heat, SubStatType.Regen, 1f), new StatModifier(StatType.Heat, SubStatType.OverMax, 1f));
-            HS_DualCoilHeatSink = new Equipment("Dual Coil Heat Sink", EquipType.HeatSink, 1f, 1, AbilityManager.DisperseHeat, true, new StatModifier(StatType.Heat, SubStatType.Max, 1f), new StatModifier(StatType.Heat, SubStatType.Regen, 0.5f), new StatModifier(StatType.Heat, SubStatType.OverMax, 2f));
-            HS_AdvancedHeatSink = new Equipment("Advanced Heat Sink", EquipType.HeatSink, 1f, 1, AbilityManager.DisperseHeat, true, new StatModifier(StatType.Heat, SubStatType.Max, 1f), new StatModifier(StatType.Heat, SubStatType.Regen, 1f), new StatModifier(StatType.Heat, SubStatType.OverMax, 1f));
-            HS_HyperVentilatedHeatSink = new Equipment("Hyper Ventilated Heat Sink", EquipType.HeatSink, 1f, 1, AbilityManager.DisperseHeat, true, new StatModifier(StatType.Heat, SubStatType.Max, 0.5f), new StatModifier(StatType.Heat, SubStatType.Regen, 2f), new StatModifier(StatType.Heat, SubStatType.OverMax, 1f));
-            HS_PlasmaCoilHeatSink = new Equipment("Plasma Coil Heat Sink", EquipType.HeatSink, 1f, 1, AbilityManager.DisperseHeat, true, new StatModifier(StatType.Heat, SubStatType.Max, 1f), new StatModifier(StatType.Heat, SubStatType.Regen, 0.5f), new StatModifier(StatType.Heat, SubStatType.OverMax, 2f));
-            HS_OmniCoilHeatSink = new Equipment("Omni Coil Heat Sink", EquipType.HeatSink, 1f, 1, AbilityManager.DisperseHeat, true, new StatModifier(StatType.Heat, SubStatType.Max, 1f), new StatModifier(StatType.Heat, SubStatType.Regen, 1f), new StatModifier(StatType.Heat, SubStatType.OverMax, 1f), new StatModifier(StatType.Speed, SubStatType.Max, -0.25f), new StatModifier(StatType.Mass, SubStatType.Max, 1f));
-            HS_AssassinHeatSink = new Equipment("Assassin Heat Sink", EquipType.HeatSink, 1f, 1, AbilityManager.DisperseHeat, true, new StatModifier(StatType.Heat, SubStatType.Max, 0.5f), new StatModifier(StatType.Heat, SubStatType.Regen, 2f), new StatModifier(StatType.Heat, SubStatType.OverMax, 1f));
-            HS_CoolingModule = new Equipment("Heatsink Cooling Module", EquipType.HeatSink, 1f, 1, null, false, new StatModifier(StatType.Heat, SubStatType.Regen, 0.5f));
-            HS_ChargedCoolingModule = new Equipment("Charged Cooling Module", EquipType.HeatSink, 1f, 1, null, false, new StatModifier(StatType.Heat, SubStatType.Regen, 1f), new StatModifier(StatType.Energy, SubStatType.Regen, -0.125f));
+            HS_BasicHeatSink = new Equipment("Basic Heat Sink", EquipType.HeatSink, 1f, 1, AbilityManager.DisperseHeat, true, new StatModifier(StatType.Heat, SubStatType.Max, 1f), new StatModifier(StatType.Heat, SubStatType.AbsoluteRegen, 1f), new StatModifier(StatType.Heat, SubStatType.OverMax, 1f));
+            HS_DualCoilHeatSink = new Equipment("Dual Coil Heat Sink", EquipType.HeatSink, 1f, 1, AbilityManager.DisperseHeat, true, new StatModifier(StatType.Heat, SubStatType.Max, 1f), new StatModifier(StatType.Heat, SubStatType.AbsoluteRegen, 0.5f), new StatModifier(StatType.Heat, SubStatType.OverMax, 2f));
+            HS_AdvancedHeatSink = new Equipment("Advanced Heat Sink", EquipType.HeatSink, 1f, 1, AbilityManager.DisperseHeat, true, new StatModifier(StatType.Heat, SubStatType.Max, 1f), new StatModifier(StatType.Heat, SubStatType.AbsoluteRegen, 1f), new StatModifier(StatType.Heat, SubStatType.OverMax, 1f));
+            HS_HyperVentilatedHeatSink = new Equipment("Hyper Ventilated Heat Sink", EquipType.HeatSink, 1f, 1, AbilityManager.DisperseHeat, true, new StatModifier(StatType.Heat, SubStatType.Max, 0.5f), new StatModifier(StatType.Heat, SubStatType.AbsoluteRegen, 2f), new StatModifier(StatType.Heat, SubStatType.OverMax, 1f));
+            HS_PlasmaCoilHeatSink = new Equipment("Plasma Coil Heat Sink", EquipType.HeatSink, 1f, 1, AbilityManager.DisperseHeat, true, new StatModifier(StatType.Heat, SubStatType.Max, 1f), new StatModifier(StatType.Heat, SubStatType.AbsoluteRegen, 0.5f), new StatModifier(StatType.Heat, SubStatType.OverMax, 2f));
+            HS_OmniCoilHeatSink = new Equipment("Omni Coil Heat Sink", EquipType.HeatSink, 1f, 1, AbilityManager.DisperseHeat, true, new StatModifier(StatType.Heat, SubStatType.Max, 1f), new StatModifier(StatType.Heat, SubStatType.AbsoluteRegen, 1f), new StatModifier(StatType.Heat, SubStatType.OverMax, 1f), new StatModifier(StatType.Speed, SubStatType.Max, -0.25f), new StatModifier(StatType.Mass, SubStatType.Max, 1f));
+            HS_AssassinHeatSink = new Equipment("Assassin Heat Sink", EquipType.HeatSink, 1f, 1, AbilityManager.DisperseHeat, true, new StatModifier(StatType.Heat, SubStatType.Max, 0.5f), new StatModifier(StatType.Heat, SubStatType.AbsoluteRegen, 2f), new StatModifier(StatType.Heat, SubStatType.OverMax, 1f));
+            HS_CoolingModule = new Equipment("Heatsink Cooling Module", EquipType.HeatSink, 1f, 1, null, false, new StatModifier(StatType.Heat, SubStatType.AbsoluteRegen, 0.5f));
+            HS_ChargedCoolingModule = new Equipment("Charged Cooling Module", EquipType.HeatSink, 1f, 1, null, false, new StatModifier(StatType.Heat, SubStatType.AbsoluteRegen, 1f), new StatModifier(StatType.Energy, SubStatType.Regen, -0.125f));
             HS_MaxModule = new Equipment("Heatsink Max Module", EquipType.HeatSink, 1f, 1, null, false, new StatModifier(StatType.Heat, SubStatType.Max, 1f));
             HS_OverheatCapacityModule = new Equipment("Overheat Capacity Module", EquipType.HeatSink, 1f, 1, null, false, new StatModifier(StatType.Heat, SubStatType.OverMax, 3f));
             HS_OverheatRecoveryModule = new Equipment("Overheat Recovery Module", EquipType.HeatSink, 1f, 1, null, false, new StatModifier(StatType.OverheatDuration, SubStatType.Max, -0.25f));
-            HS_CatalyticCoolant = new Equipment("Catalytic Coolant", EquipType.HeatSink, 1f, 1, null, false, new StatModifier(StatType.OverheatDuration, SubStatType.Max, -0.75f), new StatModifier(StatType.Heat, SubStatType.Regen, -0.125f));
+            HS_CatalyticCoolant = new Equipment("Catalytic Coolant", EquipType.HeatSink, 1f, 1, null, false, new StatModifier(StatType.OverheatDuration, SubStatType.Max, -0.75f), new StatModifier(StatType.Heat, SubStatType.AbsoluteRegen, -0.125f));
             U_MaintenanceSystem = new Equipment("Maintenance System", EquipType.Utility, 1f, 1, AbilityManager.Def_MaintenanceSystem, false, new StatModifier(StatType.Hull, SubStatType.Regen, 1f));
             U_StationaryCloakingDevice = new Equipment("Stationary Cloaking Device", EquipType.Utility, 1f, 1, AbilityManager.Passive_StationaryCloaking, false);
             U_AuxiliaryHeatCoil = new Equipment("Auxiliary Heat Coil", EquipType.Utility, 1f, 1, null, false, new StatModifier(StatType.Heat, SubStatType.Max, 1f));
-            U_AuxiliaryCoolant = new Equipment("Auxiliary Coolant", EquipType.Utility, 1f, 1, null, false, new StatModifier(StatType.Heat, SubStatType.Regen, 1f));
+            U_AuxiliaryCoolant = new Equipment("Auxiliary Coolant", EquipType.Utility, 1f, 1, null, false, new StatModifier(StatType.Heat, SubStatType.AbsoluteRegen, 1f));
             U_AuxiliaryEnergyTank = new Equipment("Auxiliary Energy Tank", EquipType.Utility, 1f, 1, null, false, new StatModifier(StatType.Energy, SubStatType.Max, 1f));
             U_AuxiliaryGenerator = new Equipment("Auxiliary Generator", EquipType.Utility, 1f, 1, null, false, new StatModifier(StatType.Energy, SubStatType.Regen, 1f));
             U_BalancingGyro = new Equipment("Balancing Gyro", EquipType.Utility, 1f, 1, null, false, new StatModifier(StatType.RotationSpeed, SubStatType.Max, 1f), new StatModifier(StatType.Mass, SubStatType.Max, 1f));
@@ -1519,7 +1521,7 @@ namespace CydeTia.Gameplay.Items
             W_SpareEnergyTank = new Equipment("Spare Energy Tank", EquipType.Weapons, 1f, 1, null, false, new StatModifier(StatType.Energy, SubStatType.Max, 0.5f));
             W_SpareEnergyGenerator = new Equipment("Spare Energy Generator", EquipType.Weapons, 1f, 1, null, false, new StatModifier(StatType.Energy, SubStatType.Regen, 0.5f));
             W_SpareHeatCoil = new Equipment("Spare Heat Coil", EquipType.Weapons, 1f, 1, null, false, new StatModifier(StatType.Heat, SubStatType.Max, 0.5f));
-            W_SpareCoolantTank = new Equipment("Spare Coolant Tank", EquipType.Weapons, 1f, 1, null, false, new StatModifier(StatType.Heat, SubStatType.Regen, 0.5f));
+            W_SpareCoolantTank = new Equipment("Spare Coolant Tank", EquipType.Weapons, 1f, 1, null, false, new StatModifier(StatType.Heat, SubStatType.AbsoluteRegen, 0.5f));
             W_ShieldStabilizer = new Equipment("Shield Stabilizer", EquipType.Weapons, 1f, 1, null, false, new StatModifier(StatType.Shield, SubStatType.Max, 0.5f));
             W_ShieldBattery = new Equipment("Shield Battery", EquipType.Weapons, 1f, 1, null, false, new StatModifier(StatType.Shield, SubStatType.Regen, 0.5f));
             W_EnergyBuffer = new Equipment("Energy Buffer", EquipType.Weapons, 1f, 1, null, false, new StatModifier(StatType.Energy, SubStatType.OverMax, 0.5f));
@@ -1877,7 +1879,7 @@ namespace CydeTia.Gameplay.Items
             MN_ManueverabilityNerfLight = new Equipment("Manueverability Nerf Light", EquipType.MasterNode, 1f, 1, null, false, new StatModifier(StatType.Manueverability, SubStatType.Max, -0.5f));
             MN_ManueverabilityNerfMedium = new Equipment("Manueverability Nerf Medium", EquipType.MasterNode, 1f, 1, null, false, new StatModifier(StatType.Manueverability, SubStatType.Max, -0.75f));
             MN_HeatMax5 = new Equipment("Heat Max 5", EquipType.MasterNode, 5f, 1, null, false, new StatModifier(StatType.Heat, SubStatType.Max, 1f));
-            MN_HeatRegen5 = new Equipment("Heat Regen 5", EquipType.MasterNode, 5f, 1, null, false, new StatModifier(StatType.Heat, SubStatType.Regen, 1f));
+            MN_HeatRegen5 = new Equipment("Heat Regen 5", EquipType.MasterNode, 5f, 1, null, false, new StatModifier(StatType.Heat, SubStatType.AbsoluteRegen, 1f));
             MN_ShieldMax5 = new Equipment("Shield Max 5", EquipType.MasterNode, 5f, 1, null, false, new StatModifier(StatType.Shield, SubStatType.Max, 1f));
             MN_ShieldRegen5 = new Equipment("Shield Regen 5", EquipType.MasterNode, 5f, 1, null, false, new StatModifier(StatType.Shield, SubStatType.Regen, 1f));
             MN_ScannerRelay = new Equipment("Scanner Relay", EquipType.MasterNode, 1f, 1, AbilityManager.S_MN_BaseScannerCone, false);
