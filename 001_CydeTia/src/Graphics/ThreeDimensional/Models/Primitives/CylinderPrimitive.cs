@@ -133,7 +133,7 @@ namespace CydeTia.Graphics.ThreeDimensional.Models.Primitives
             }
           
             // Set the index buffer...
-            IndexBuffer = new IndexBuffer(ClientManager.Device, typeof(int), IndexData.Length, BufferUsage.WriteOnly);
+            IndexBuffer = new IndexBuffer(ClientManager.Device, IndexElementSize.ThirtyTwoBits, IndexData.Length, BufferUsage.WriteOnly);
             IndexBuffer.SetData<int>(IndexData);
 
             VertexBuffer = new VertexBuffer(ClientManager.Device, VertexPositionNormalTexture.VertexDeclaration, VertexCount, BufferUsage.WriteOnly);
@@ -207,7 +207,7 @@ namespace CydeTia.Graphics.ThreeDimensional.Models.Primitives
             }
 
             // Set the index buffer...
-            IndexBuffer = new IndexBuffer(ClientManager.Device, typeof(int), IndexData.Length, BufferUsage.WriteOnly);
+            IndexBuffer = new IndexBuffer(ClientManager.Device, IndexElementSize.ThirtyTwoBits, IndexData.Length, BufferUsage.WriteOnly);
             IndexBuffer.SetData<int>(IndexData);
 
             VertexBuffer = new VertexBuffer(ClientManager.Device, VertexPositionNormalTexture.VertexDeclaration, VertexCount, BufferUsage.WriteOnly);
@@ -314,7 +314,7 @@ namespace CydeTia.Graphics.ThreeDimensional.Models.Primitives
             }
           
             // Set the index buffer...
-            IndexBuffer = new IndexBuffer(ClientManager.Device, typeof(int), IndexData.Length, BufferUsage.WriteOnly);
+            IndexBuffer = new IndexBuffer(ClientManager.Device, IndexElementSize.ThirtyTwoBits, IndexData.Length, BufferUsage.WriteOnly);
             IndexBuffer.SetData<int>(IndexData);
 
             VertexBuffer = new VertexBuffer(ClientManager.Device, VertexPositionNormalTexture.VertexDeclaration, VertexCount, BufferUsage.WriteOnly);

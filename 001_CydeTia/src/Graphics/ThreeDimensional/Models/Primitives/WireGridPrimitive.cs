@@ -115,7 +115,7 @@ namespace CydeTia.Graphics.ThreeDimensional.Models.Primitives
             VertexBuffer.SetData<VertexPositionNormalTexture>(VertexData);
 
             // Load the array into the IndexBuffer
-            IndexBuffer = new IndexBuffer(ClientManager.Device, typeof(int), IndexData.Length, BufferUsage.WriteOnly);
+            IndexBuffer = new IndexBuffer(ClientManager.Device, IndexElementSize.ThirtyTwoBits, IndexData.Length, BufferUsage.WriteOnly);
             IndexBuffer.SetData<int>(IndexData);
         } // End constructor                
     }
