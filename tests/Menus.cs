@@ -1,0 +1,86 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+
+using CydeTia.GameStateManagement;
+using CydeTia.GameStateManagement.Enums;
+using CydeTia.GameStateManagement.Screens.UIScreens;
+using CydeTia.GUI;
+using CydeTia.GUI.Controls;
+
+using Microsoft.Xna.Framework;
+
+using Xunit;
+
+namespace CydeTia.Tests
+{
+    /// <summary>
+    /// Goes through the menus as a player does: selects the control under a label's centre (the
+    /// smallest one with select logic that the cursor may reach) once its screen is active, and
+    /// runs frames meanwhile.
+    /// </summary>
+    public static class Menus
+    {
+        public static void RunUntil(Game game, Func<bool> done)
+        {
+            DateTime end = DateTime.Now.AddMinutes(1);
+            while (!done())
+            {
+                Assert.True(DateTime.Now < end, "the game did not get there");
+                game.RunOneFrame();
+            }
+        }
+
+        public static void Select(Game game, string text)
+        {
+            UIControl control = null;
+            RunUntil(game, () =>
+            {
+                UILabel label = Controls().OfType<UILabel>().LastOrDefault(l => l.IsActive && l.Text == text);
+                if (label == null)
+                {
+                    return false;
+                }
+                // The control that takes the click there, as UIControl.CheckCursorCollision picks it.
+                Vector2 at = new Vector2(label.DisplayRectangle.CenterX, label.DisplayRectangle.CenterY);
+                control = Controls().Where(c => c.IsActive && c.OnSelectLogic != null && c.DisplayRectangle.Intersects(at)
+                        && GameScreenManager.CanRecieveCursorInput(c) && c.OwningScreen.TransitionState == ScreenTransitionState.Active)
+                    .OrderBy(c => c.DisplayRectangle.Size.X * c.DisplayRectangle.Size.Y).FirstOrDefault();
+                return control != null;
+            });
+            control.OnSelect();
+            game.RunOneFrame();
+        }
+
+        private static IEnumerable<UIControl> Controls()
+        {
+            return UIManager.AlphaControls.Values.Concat(UIManager.AdditiveControls.Values).SelectMany(l => l).ToList();
+        }
+
+        /// <summary>
+        /// Backs out of the topmost active screen, as the back key does, until a T is active.
+        /// </summary>
+        public static void BackTo<T>(Game game) where T : GameScreen
+        {
+            RunUntil(game, () =>
+            {
+                if (GameScreenManager.Screens.Any(s => s is T && s.TransitionState == ScreenTransitionState.Active))
+                {
+                    return true;
+                }
+                UIGameScreen top = GameScreenManager.Screens.LastOrDefault() as UIGameScreen;
+                if (top != null && top.TransitionState == ScreenTransitionState.Active)
+                {
+                    top.Back();
+                }
+                game.RunOneFrame();
+                return false;
+            });
+        }
+
+        public static void RunUntilActive<T>(Game game) where T : GameScreen
+        {
+            RunUntil(game, () => GameScreenManager.Screens.Any(s => s is T && s.TransitionState == ScreenTransitionState.Active));
+        }
+    }
+}
