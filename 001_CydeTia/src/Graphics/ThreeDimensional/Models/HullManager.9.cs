@@ -147,8 +147,12 @@ namespace CydeTia.Graphics.ThreeDimensional.Models
         {
             if (StorageManager.DeviceConnected)
             {
+                // With no file yet, each player ship still gets its default template.
                 if (!StorageManager.Container.OpenFileRead(HullDataFileName, FileMode.Open, FileAccess.Read, FileShare.Read))
+                {
+                    ApplyDefaultHullTemplates();
                     return;
+                }
 
                 var reader = StorageManager.Container.Reader;
                 HullTemplates.Clear();
@@ -202,17 +206,21 @@ namespace CydeTia.Graphics.ThreeDimensional.Models
 
                 StorageManager.Container.Close(true);
 
-                // make sure default hulls apply over the template just loaded
-                for (int i = 0; i < PlayerShipCount; i++)
-                {
-                    var currShip = PlayerShips[i];
-                    if (!HullTemplates.ContainsKey(currShip.Hull.ID))
-                        HullTemplates.Add(currShip.Hull.ID, new Dictionary<string, HullTemplateData>());
-                    if (HullTemplates[currShip.Hull.ID].ContainsKey(DefaultHull))
-                        HullTemplates[currShip.Hull.ID][DefaultHull].ApplyDataToPlayerShip(currShip);
-                    else
-                        HullTemplates[currShip.Hull.ID].Add(DefaultHull, new HullTemplateData(DefaultHull, currShip));
-                }
+                ApplyDefaultHullTemplates();
+            }
+        }
+        static void ApplyDefaultHullTemplates()
+        {
+            // make sure default hulls apply over the template just loaded
+            for (int i = 0; i < PlayerShipCount; i++)
+            {
+                var currShip = PlayerShips[i];
+                if (!HullTemplates.ContainsKey(currShip.Hull.ID))
+                    HullTemplates.Add(currShip.Hull.ID, new Dictionary<string, HullTemplateData>());
+                if (HullTemplates[currShip.Hull.ID].ContainsKey(DefaultHull))
+                    HullTemplates[currShip.Hull.ID][DefaultHull].ApplyDataToPlayerShip(currShip);
+                else
+                    HullTemplates[currShip.Hull.ID].Add(DefaultHull, new HullTemplateData(DefaultHull, currShip));
             }
         }
         public static void LoadDevHullTemplates()
