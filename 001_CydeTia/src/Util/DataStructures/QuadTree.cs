@@ -36,14 +36,14 @@ namespace CydeTia.Util.DataStructures
 
         /// <summary>
         /// Cells are as close to desiredGrainSize on a side as fits the bounds a whole number of
-        /// times.
+        /// times; a desiredGrainSize of 0 makes one cell.
         /// </summary>
         public QuadTree(RectangleF bounds, float desiredGrainSize, InstanceBool<T> filterLogic = null)
         {
             Bounds = bounds;
             FilterLogic = filterLogic;
-            Columns = Math.Max(1, (int)Math.Round(bounds.Size.X / desiredGrainSize));
-            Rows = Math.Max(1, (int)Math.Round(bounds.Size.Y / desiredGrainSize));
+            Columns = desiredGrainSize > 0 ? Math.Max(1, (int)Math.Round(bounds.Size.X / desiredGrainSize)) : 1;
+            Rows = desiredGrainSize > 0 ? Math.Max(1, (int)Math.Round(bounds.Size.Y / desiredGrainSize)) : 1;
             CellSize = new Vector2(bounds.Size.X / Columns, bounds.Size.Y / Rows);
             Partitions = new List<T>[Columns, Rows];
             for (int x = 0; x < Columns; x++)
