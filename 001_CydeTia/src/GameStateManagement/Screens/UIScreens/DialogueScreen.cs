@@ -256,8 +256,9 @@ namespace CydeTia.GameStateManagement.Screens.UIScreens
                 // speed.
                 AudioManager.SoundEffectVolume.AddMultiplier(new PD_Spline(1f, 0f, ToBackgroundDuration, 0f, ToForegroundDuration, null, () => UIManager.ActiveDialogue != null));
                 AudioManager.MusicVolume.AddMultiplier(new PD_Spline(1f, 0.3333f, ToBackgroundDuration, 0f, ToForegroundDuration, null, () => UIManager.ActiveDialogue != null));
-                // Game time drops to zero, which pauses gameplay while the dialogue is shown.
-                ClientManager.GameTimeMultiplier.AddMultiplier(new PD_Spline(1f, 0f, ToBackgroundDuration, 0f, ToForegroundDuration, null, () => UIManager.ActiveDialogue != null));
+                // Game time drops to zero, which pauses gameplay while the dialogue is shown. The
+                // ramp runs on real time (egt false), as game time stops under it.
+                ClientManager.GameTimeMultiplier.AddMultiplier(new PD_Spline(1f, 0f, ToBackgroundDuration, 0f, ToForegroundDuration, null, () => UIManager.ActiveDialogue != null, false));
             }
         }
 
