@@ -307,9 +307,10 @@ namespace CydeTia.Gameplay.Items.Equip
             //Subtract the ability if there is one
             if (positiveModifiers > 0 && Ability != null && Ability.Value > 0)
             {
-                float totalWorth = Size * addons;
-                // Ability value is taken from the multiplier, which is kept at zero or above, so
-                // the stats shrink to leave room for the ability.
+                // The multiplier scales each positive amount, so the ability's value is spread
+                // over their sum: the stats shrink to leave room for the ability, and the item's
+                // worth stays its capacity times potency. The multiplier is kept at zero or above.
+                float totalWorth = Size * positiveModifiers;
                 AutoBalanceMultiplier -= Ability.Value / totalWorth;
                 AutoBalanceMultiplier = Math.Max(0, AutoBalanceMultiplier);
             }
