@@ -579,6 +579,10 @@ namespace RingRunner.ContentGenerator
                 }
             }
 
+            // Each template carries the plain fit the code gives its own ships (EntityManager's
+            // turret templates) as far as the placeholder hull's one-capacity nodes take it:
+            // shield, heat sink, power hub and engine, so a ship spawned from a template can fly.
+            string[] fit = { "Shield", "Basic Heat Sink", "Basic Hub", "Basic Engine" };
             MemoryStream stream = new MemoryStream();
             BinaryWriter w = new BinaryWriter(stream);
             w.Write((ushort)templates.Count);
@@ -590,7 +594,8 @@ namespace RingRunner.ContentGenerator
                 {
                     w.Write(template);
                     w.Write(hull.Key);
-                    w.Write((byte)0);
+                    w.Write((byte)fit.Length);
+                    foreach (string equipment in fit) w.Write(equipment);
                     w.Write((byte)0);
                     w.Write((byte)0);
                 }
