@@ -552,10 +552,10 @@ namespace RingRunner.ContentGenerator
         /// <summary>
         /// In the order HullManager.LoadHullTemplatesFromReader reads them: the count of hulls,
         /// then for each its legacy name and its templates, each a name and the HullTemplateData
-        /// (hull legacy name, then counts of equipment, primary and secondary abilities). The
-        /// templates are the player ships' "Tuned: Balance" and those the code looks up on a hull
-        /// by name (DH, DevHullTemplates, AddPrebuilt's "MOBA" default), the hull's legacy name
-        /// being the first Name the code gives it.
+        /// (hull legacy name, the count and names of its equipment, then counts of primary and
+        /// secondary abilities). The templates are the player ships' "Tuned: Balance" and those
+        /// the code looks up on a hull by name (DH, DevHullTemplates, AddPrebuilt's "MOBA"
+        /// default), the hull's legacy name being the first Name the code gives it.
         /// </summary>
         static byte[] HullTemplates(string code)
         {
