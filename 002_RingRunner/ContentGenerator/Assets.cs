@@ -100,9 +100,6 @@ namespace RingRunner.ContentGenerator
             "Trailers: airstream clamHouseBlue clamHouseRed cluster1 cluster2 factoryCluster1 factoryCluster2 factoryCluster3 houseBlue houseBrown houseWithGarageBlue houseWithGarageYellow hub1 hub2 saturnWheel shopCluster1 shopCluster2 shopCluster3 smallHouseBeige smallHouseGreen starshiner tetherPole tetherPole2",
         };
 
-        // Hull, then the name of the one attach node the code looks up on it.
-        static readonly string[] AttachNodes = { @"Bases\largeBase", "Hub", @"Bases\triBase", "hub" };
-
         // The models the code loads by name. The equipment wireframe folder and the "coffin_",
         // "tomb_", "shin_", "wall_" and "marq_" models are found by listing their folder, so one
         // of each stands in for them; the first wireframe is the default.
@@ -147,6 +144,12 @@ namespace RingRunner.ContentGenerator
                 foreach (Match member in Regex.Matches(members, "([A-Za-z_]\\w*)\\s*(?:=[^,]*)?(?:,|$)")) keys.Add(member.Groups[1].Value);
             }
             keys.UnionWith(FontKeys.Split(' '));
+            // Every hull has one attach node for each name the code looks up on a hull (the
+            // bases' hubs, the nodes the spawn actions' Init calls attach turrets to, the node a
+            // mission attaches the player to), so that the code that takes a hull's nodes as they
+            // come (CityTower's traffic levels) finds them too.
+            SortedSet<string> attachNodes = new SortedSet<string>(StringComparer.Ordinal);
+            foreach (Match match in Regex.Matches(code, "(?:EntityAttachNodes\\[|\\bInit\\w*\\(\\s*|new AAttachEntity\\([^;]*?)\"(\\w+)\"")) attachNodes.Add(match.Groups[1].Value);
 
             foreach (string folder in Textures)
             {
@@ -160,9 +163,7 @@ namespace RingRunner.ContentGenerator
                 string[] names = folder.Split(' ');
                 for (int i = 1; i < names.Length; i++)
                 {
-                    string hull = names[0].TrimEnd(':') + @"\" + names[i];
-                    int node = Array.IndexOf(AttachNodes, hull);
-                    Save(root, @"Models\Hulls\" + hull, x => Hull(x, node < 0 ? null : AttachNodes[node + 1]));
+                    Save(root, @"Models\Hulls\" + names[0].TrimEnd(':') + @"\" + names[i], x => Hull(x, attachNodes));
                 }
             }
             foreach (string name in SimpleModels.Split(' ')) Save(root, @"Models\SimpleModels\" + name, SimpleModel);
@@ -450,10 +451,10 @@ namespace RingRunner.ContentGenerator
         }
 
         /// <summary>
-        /// HullReader: game model, emitter data (none), equip nodes, attach nodes (the named one,
-        /// if any), then the particle modifiers, maximum X rotation, mass and integrity.
+        /// HullReader: game model, emitter data (none), equip nodes, attach nodes (one of each
+        /// name), then the particle modifiers, maximum X rotation, mass and integrity.
         /// </summary>
-        static void Hull(Xnb x, string attachNode)
+        static void Hull(Xnb x, ICollection<string> attachNodes)
         {
             x.Object("CydeTia.ContentReaders.HullReader" + Xnb.Game);
             GameModel(x);
@@ -472,15 +473,16 @@ namespace RingRunner.ContentGenerator
                 Floats(x, (id - 4) / 4f, 0);
             }
             x.Object(R + "ArrayReader`1[[CydeTia.Graphics.ThreeDimensional.Models.Hulls.AttachNode" + Xnb.Game + "]]");
-            x.W.Write(attachNode == null ? 0u : 1u);
-            if (attachNode != null)
+            x.W.Write((uint)attachNodes.Count);
+            foreach (string attachNode in attachNodes)
             {
                 // AttachNodeReader: position, rotation, radius, name, offset and spawn radius
-                // multipliers, draw depth, and no data pairs.
+                // multipliers (0: not a spawn point, so no super entity gains spawn points), draw
+                // depth, and no data pairs.
                 x.Object("CydeTia.ContentReaders.AttachNodeReader" + Xnb.Game);
                 Floats(x, 0, 0, 0, 0, 1);
                 x.W.Write(attachNode);
-                Floats(x, 1, 1);
+                Floats(x, 1, 0);
                 x.W.Write(false);
                 x.W.Write((byte)0);
             }
