@@ -13,6 +13,7 @@ using CydeTia.Gameplay.Abilities;
 using CydeTia.Gameplay.Buffs;
 using CydeTia.Gameplay.Items;
 using CydeTia.Gameplay.Items.Equip;
+using CydeTia.Gameplay.Items.Equip.Specialized;
 using CydeTia.Gameplay.Managers;
 using CydeTia.Gameplay.Entities;
 using CydeTia.Gameplay.Entities.Ships;
@@ -194,6 +195,8 @@ namespace RingRunner
             LineDataManager.Initialize();
             BuffManager.Initialize();
             AbilityManager.Initialize();
+            // The shields' hit sectors come from the Shield effect, before any shield is made.
+            Shield.Initialize();
             EquipmentManager.Initialize();
         }
 
