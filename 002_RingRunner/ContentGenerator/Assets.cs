@@ -461,14 +461,15 @@ namespace RingRunner.ContentGenerator
             x.Object(R + "ArrayReader`1[[CydeTia.Graphics.ThreeDimensional.ParticleSystem.Emitters.Parts.EmitterData" + Xnb.Game + "]]");
             x.W.Write(0u);
             // EquipNodeReader: the seven basic slots (EquipTypeManager's ids 1 to 7, Engine to
-            // Weapons), capacity 1 each, in a row across the hangar's -1..1 layout.
+            // Weapons), capacity 1 each (2 for the auxiliary drive, id 2: a drive is an afterburner
+            // and a space brake, size 2), in a row across the hangar's -1..1 layout.
             x.Object(R + "ArrayReader`1[[CydeTia.Gameplay.Items.Equip.EquipNode" + Xnb.Game + "]]");
             x.W.Write(7u);
             for (int id = 1; id <= 7; id++)
             {
                 x.Object("CydeTia.ContentReaders.EquipNodeReader" + Xnb.Game);
                 x.W.Write(id);
-                x.W.Write((byte)1);
+                x.W.Write((byte)(id == 2 ? 2 : 1));
                 x.Object(R + "Vector2Reader");
                 Floats(x, (id - 4) / 4f, 0);
             }
