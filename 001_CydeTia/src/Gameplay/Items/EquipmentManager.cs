@@ -1354,9 +1354,6 @@ namespace CydeTia.Gameplay.Items
             AddStatCost(StatType.OverloadHullDamage, SubStatType.Max, 1f, 0f);
             AddStatCost(StatType.OverheatDuration, SubStatType.Max, 10f, 0f);
 
-            // Shield's sectors, mesh and maps come from the loaded effect and textures; the ship's
-            // shields are cloned from S_Shield and the others, and a hit reads those sectors.
-            Shield.Initialize();
             InitPrefixDictionary();
             CreateEquipment();
             // The delegates and descriptions are set on the templates made above.
