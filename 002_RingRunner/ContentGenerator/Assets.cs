@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using System.Text;
 using System.Text.RegularExpressions;
 
@@ -163,7 +164,17 @@ namespace RingRunner.ContentGenerator
                 string[] names = folder.Split(' ');
                 for (int i = 1; i < names.Length; i++)
                 {
-                    Save(root, @"Models\Hulls\" + names[0].TrimEnd(':') + @"\" + names[i], x => Hull(x, attachNodes));
+                    // ACreateTrenchRun fits a turret on each "tur" node of a trench segment: only the
+                    // turret segments (sTurret, sTurret2, sTurret3) carry one, on the trench's side.
+                    ICollection<string> nodes = attachNodes;
+                    float side = 0;
+                    if (names[0] == "TrenchSegments:")
+                    {
+                        nodes = attachNodes.Where(n => !n.StartsWith("tur", StringComparison.OrdinalIgnoreCase)).ToList();
+                        if (names[i].StartsWith("sTurret")) nodes.Add("turret0");
+                        side = 0.8f;
+                    }
+                    Save(root, @"Models\Hulls\" + names[0].TrimEnd(':') + @"\" + names[i], x => Hull(x, nodes, side));
                 }
             }
             foreach (string name in SimpleModels.Split(' ')) Save(root, @"Models\SimpleModels\" + name, SimpleModel);
@@ -454,7 +465,7 @@ namespace RingRunner.ContentGenerator
         /// HullReader: game model, emitter data (none), equip nodes, attach nodes (one of each
         /// name), then the particle modifiers, maximum X rotation, mass and integrity.
         /// </summary>
-        static void Hull(Xnb x, ICollection<string> attachNodes)
+        static void Hull(Xnb x, ICollection<string> attachNodes, float side)
         {
             x.Object("CydeTia.ContentReaders.HullReader" + Xnb.Game);
             GameModel(x);
@@ -462,9 +473,11 @@ namespace RingRunner.ContentGenerator
             x.W.Write(0u);
             // EquipNodeReader: the seven basic slots (EquipTypeManager's ids 1 to 7, Engine to
             // Weapons), capacity 1 each (2 for the auxiliary drive, id 2: a drive is an afterburner
-            // and a space brake, size 2), in a row across the hangar's -1..1 layout.
+            // and a space brake, size 2), in a row across the hangar's -1..1 layout, then a master
+            // node (id 30, every slot type) for the MasterNode items that enemies, turrets and
+            // trench segments are fitted with.
             x.Object(R + "ArrayReader`1[[CydeTia.Gameplay.Items.Equip.EquipNode" + Xnb.Game + "]]");
-            x.W.Write(7u);
+            x.W.Write(8u);
             for (int id = 1; id <= 7; id++)
             {
                 x.Object("CydeTia.ContentReaders.EquipNodeReader" + Xnb.Game);
@@ -473,6 +486,11 @@ namespace RingRunner.ContentGenerator
                 x.Object(R + "Vector2Reader");
                 Floats(x, (id - 4) / 4f, 0);
             }
+            x.Object("CydeTia.ContentReaders.EquipNodeReader" + Xnb.Game);
+            x.W.Write(30);
+            x.W.Write((byte)8);
+            x.Object(R + "Vector2Reader");
+            Floats(x, 0, -0.5f);
             x.Object(R + "ArrayReader`1[[CydeTia.Graphics.ThreeDimensional.Models.Hulls.AttachNode" + Xnb.Game + "]]");
             x.W.Write((uint)attachNodes.Count);
             foreach (string attachNode in attachNodes)
@@ -481,7 +499,7 @@ namespace RingRunner.ContentGenerator
                 // multipliers (0: not a spawn point, so no super entity gains spawn points), draw
                 // depth, and no data pairs.
                 x.Object("CydeTia.ContentReaders.AttachNodeReader" + Xnb.Game);
-                Floats(x, 0, 0, 0, 0, 1);
+                Floats(x, 0, 0, attachNode.StartsWith("tur") ? side : 0, 0, 1);
                 x.W.Write(attachNode);
                 Floats(x, 1, 0);
                 x.W.Write(false);
