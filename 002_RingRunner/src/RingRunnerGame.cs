@@ -135,6 +135,11 @@ namespace RingRunner
             ConeDataManager.Initialize();
             LineBatch.Initialize(this);
             VStreamBatch.Initialize(this);
+            // The ability templates take emitters, temp emitter data and line data as they are
+            // built, which is when UIManager first reads AbilityManager.
+            TempEmitterDataManager.Initialize();
+            EmitterManager.Initialize();
+            LineDataManager.Initialize();
             UIManager.Initialize(this);
             PrimitiveManager.Initialize(this);
             EffectManager.Initialize(this);
@@ -190,9 +195,6 @@ namespace RingRunner
             FactionManager.Initialize();
             EventManager.Initialize();
             SimpleModelManager.Initialize(this);
-            TempEmitterDataManager.Initialize();
-            EmitterManager.Initialize();
-            LineDataManager.Initialize();
             BuffManager.Initialize();
             AbilityManager.Initialize();
             // The shields' hit sectors come from the Shield effect, before any shield is made.
