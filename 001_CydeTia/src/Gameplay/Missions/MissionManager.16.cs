@@ -927,10 +927,11 @@ namespace CydeTia.Gameplay.Missions {
                 )
             );
 
-            // Die if killed
+            // Die if killed. TKill's "none left" count never comes for the local ship, which is
+            // never pending removal, so the lives are counted as in the other missions.
             Events.Add(
                 new GEvent(null, 0, 1,
-                    new TKill(0, null, new ETargets(true), null),
+                    new TLivesDepleted(new ETargets(true), 1, null),
                     new AEvent(
                         new GEvent(null, 0, 1,
                             new TTime(3),
