@@ -115,6 +115,12 @@ namespace CydeTia.Graphics.ThreeDimensional.ParticleSystem
 			// Each frame releases exactly one pass. If the previous pass is still running, the
 			// game thread blocks here instead of starting a second pass on top of it.
 			_DoneHandle.WaitOne();//until the last set of updates is done, dont try updating
+			// The buffer is committed here, between passes, on the game thread: MonoGame's OpenGL
+			// device takes SetData from another thread only through the game thread, which this
+			// wait would block. A commit happens only after every partition has been filled, so
+			// the drawn data always comes from one complete round.
+			if (ParticleBatch.CBuffer.AllPartitionsAdded())
+				ParticleBatch.CBuffer.CommitChanges();
 			_ReadyHandle.Set();//trigger the other thread
 			//this is the main thread now.  the other one is spending its time doing updates
 			//but will delay its next loop until this one returns here after one loop

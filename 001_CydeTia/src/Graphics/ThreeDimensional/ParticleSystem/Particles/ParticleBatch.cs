@@ -218,12 +218,6 @@ namespace CydeTia.Graphics.ThreeDimensional.ParticleSystem.Particles {
         /// </summary>
         public static void ThreadedUpdate()
         {
-            // A commit happens only after every partition has been filled, so the drawn data
-            // always comes from one complete round.
-            if (CBuffer.AllPartitionsAdded())
-            {
-                CBuffer.CommitChanges();
-            }
             // Post-increment plus modulo cycles the partitions Alpha, Additive, Distortion, Alpha,
             // and so on.
             CBuffer.Add(ParticlePool, PartitionKeys[PartitionIndex++]);
