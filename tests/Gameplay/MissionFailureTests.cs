@@ -1,0 +1,89 @@
+using System.Linq;
+
+using CydeTia.GameStateManagement;
+using CydeTia.GameStateManagement.Enums;
+using CydeTia.GameStateManagement.Screens.GameplayScreens;
+using CydeTia.GameStateManagement.Screens.UIScreens;
+using CydeTia.GameStateManagement.Screens.UIScreens.TitleScreens;
+using CydeTia.Gameplay;
+using CydeTia.Gameplay.Abilities;
+using CydeTia.Gameplay.Abilities.ChargedAbilities;
+using CydeTia.Gameplay.Entities;
+using CydeTia.Gameplay.Items;
+using CydeTia.Gameplay.Missions;
+
+using Xunit;
+
+namespace CydeTia.Tests.Gameplay
+{
+    [Collection("Game")]
+    public class MissionFailureTests
+    {
+        private readonly GameFixture game;
+
+        public MissionFailureTests(GameFixture game)
+        {
+            this.game = game;
+        }
+
+        /// <summary>
+        /// Losing a mission: the player's ship dies in the Turret Field (picked on the Universe
+        /// Map once Rise and Shine and Trench Run are complete) and the failure screen comes up.
+        /// </summary>
+        [Fact]
+        public void DyingInTheTurretFieldShowsTheMissionFailureScreen()
+        {
+            foreach (Mission done in new[] { MissionManager.RiseAndShine, MissionManager.TrenchRun })
+            {
+                MissionManager.CurrentMission = done;
+                MissionManager.DoCampaignMissionCompleteLogic();
+            }
+            TitleMainScreen title = GameScreenManager.Screens.OfType<TitleMainScreen>().Single();
+            title.MapScreen.NodeToOpenOnTransitionComplete = MapManager.MissionNodes[MapManager.IntroName];
+
+            Menus.Select(game.Game, "Single Player");
+            Menus.Select(game.Game, "Mission Select");
+            Menus.Select(game.Game, "Universe Map");
+            Menus.Select(game.Game, MissionManager.TurretField.Name);
+            Menus.Select(game.Game, "Confirm");
+            Menus.RunUntilActive<GameplayScreen>(game.Game);
+            Menus.RunUntil(game.Game, () => ClientManager.LocalShip != null && ClientManager.LocalShip.Live == 1);
+            ClientManager.LocalShip.Kill();
+            // The intro's dialogue holds game time until it is skipped, as holding E does.
+            Menus.RunUntil(game.Game, () =>
+            {
+                foreach (DialogueScreen dialogue in GameScreenManager.Screens.OfType<DialogueScreen>().ToList())
+                {
+                    while (dialogue.DisplayNextDialogue()) { }
+                }
+                return GameScreenManager.Screens.Any(s => s is MissionFailureScreen && s.TransitionState == ScreenTransitionState.Active);
+            });
+            string lost = MissionManager.CurrentMission.Name;
+            // Main Menu > Confirm.
+            GameScreenManager.ActiveGameplayScreen.RemoveAndTransitionTo(new TitleMainScreen(null, null));
+            Menus.RunUntilActive<TitleMainScreen>(game.Game);
+
+            Assert.Equal(MissionManager.TurretField.Name, lost);
+        }
+
+        /// <summary>
+        /// The Turret Field's longbow turret is fitted with Infinite Longbows, a master node item:
+        /// its hull has a node that takes it.
+        /// </summary>
+        [Fact]
+        public void TheLongbowTurretsHullTakesItsMasterNodeWeapon()
+        {
+            Assert.Contains(EntityManager.AI_TurretFieldLongbow.Hull.Clone().EquipNodes, n => n.CanEquip(EquipmentManager.W_M_InfiniteLongbows));
+        }
+
+        /// <summary>
+        /// The ability templates are built when UIManager first reads AbilityManager: the charging
+        /// abilities take their charge emitter then, which a ship charging one draws.
+        /// </summary>
+        [Fact]
+        public void EveryChargingAbilityHasItsChargeEmitter()
+        {
+            Assert.All(AbilityManager.Abilities.OfType<ChargingAbility>(), a => Assert.NotNull(a.ChargeEmitter));
+        }
+    }
+}
