@@ -68,6 +68,9 @@ namespace RingRunner.ContentGenerator
         const string VectorArrayParameters = "AlphaGradientStoppers EMCharges EMPositions GodRaySampleWeights GradientStoppers HitDirections Intensities LightColors LightPositions LightRadii PerpDirections SampleOffsets SampleWeights SpotDirections SpotPositions StopperLocations TexCoordData";
         const string VectorParameters = "AdditiveTint Alpha AlphaMultiplier AlphaPower AlphaPulseRangeOffset AmbientColor Amplitude AspectRatio AtmosphereColor AtmosphereDensity BlindAlphaRange BlindAlphaRangeInverseMinusOne BlindAmount BlindSpeed BloomIntensity BloomSaturation BloomThresholdPower BlurAmount Bumpiness CameraForward CameraPosition CameraUp Center CenterPoint ColorAdjust ColorPower ColorRepeat ColorSpeed ConeAngle Density Direction DistanceOffset DxScale EdgeFadePower EmissiveTint EndConeAngle Epsilon FadeDistanceReciprocal FadePower FlowSpeed FocalDirection FocalLength FocalPoint ForceDirection ForceFocalPoint ForceFrequency ForceMultiplier Frequency Gain GridSizeReciprocal HalfGridSize HalfResolution HeightMapTexelHeight HeightMapTexelWidth HighColor HighTint InitNoiseRadiusMultiplier InitialAmplitude InitialFrequency Intensity Lacunarity LerpAmount LifetimeRemainingRatio LightColor LightDirection LightPosition LineThickness LowColor LowTint Magnitude MaxAlpha MaxScaleReciprocal MaxSpecularPower MaxSunIntensityV MidColor MinAlpha Multiplier NDotL NoiseAlphaRange NoiseAlphaRangeInverseMinusOne NoiseAmount NoiseOffset NoiseScale NoiseShiftSpeed NoiseYSpeed Normal NormalRepeat NormalSpeed NumAlphaStoppers NumColorStoppers NumEMForces NumLights NumStoppers Octaves Offset OutlineColor PermutationMapHalfTexelSize PermutationMapTexelSize PhaseShift PixelOffset PlanetRadius Position PositionOffset Power Radius RandX RandY ReciprocalBeta ReciprocalResolution ReciprocalViscosity RelativeRippleMagnitude Resolution SatellitePosition SatelliteRadius Scale SceneIntensity SceneSaturation ScreenSpaceOffset ScreenSpacePositionOffset SeaLevelMod ShadowMin Shift SolidColor SpecularColor SpecularPower StealthAmount SunIntensity TanConeAngle TexelOffset TextureDimensions TextureOffset Thickness Threshold ThresholdPower Time TimeSmoothMultiplier TimeStep Tint Translation UV Variable Vector VelocityRatio WaveAlphaRange WaveAlphaRangeInverseMinusOne WaveAmount WaveSpeed XAspectRatioCorrection XAxis YAspectRatioCorrection YAxis YMaxReciprocal";
 
+        // The folders of the player ships' hulls, which AutoEquip fills node by node.
+        static readonly string[] PlayerShipFolders = { "Arsenal:", "Caster:", "Duo:", "Grappler:", "Spook:", "Superiority:" };
+
         // Folder under Models\Hulls, then the hull names in it. The City "city_" and MOBA "moba_"
         // pieces are found by listing their folder, so one of each stands in for them.
         static readonly string[] Hulls =
@@ -174,7 +177,8 @@ namespace RingRunner.ContentGenerator
                         if (names[i].StartsWith("sTurret")) nodes.Add("turret0");
                         side = 0.8f;
                     }
-                    Save(root, @"Models\Hulls\" + names[0].TrimEnd(':') + @"\" + names[i], x => Hull(x, nodes, side));
+                    bool masterNode = !PlayerShipFolders.Contains(names[0]);
+                    Save(root, @"Models\Hulls\" + names[0].TrimEnd(':') + @"\" + names[i], x => Hull(x, nodes, side, masterNode));
                 }
             }
             foreach (string name in SimpleModels.Split(' ')) Save(root, @"Models\SimpleModels\" + name, SimpleModel);
@@ -465,7 +469,7 @@ namespace RingRunner.ContentGenerator
         /// HullReader: game model, emitter data (none), equip nodes, attach nodes (one of each
         /// name), then the particle modifiers, maximum X rotation, mass and integrity.
         /// </summary>
-        static void Hull(Xnb x, ICollection<string> attachNodes, float side)
+        static void Hull(Xnb x, ICollection<string> attachNodes, float side, bool masterNode)
         {
             x.Object("CydeTia.ContentReaders.HullReader" + Xnb.Game);
             GameModel(x);
@@ -473,11 +477,11 @@ namespace RingRunner.ContentGenerator
             x.W.Write(0u);
             // EquipNodeReader: the seven basic slots (EquipTypeManager's ids 1 to 7, Engine to
             // Weapons), capacity 1 each (2 for the auxiliary drive, id 2: a drive is an afterburner
-            // and a space brake, size 2), in a row across the hangar's -1..1 layout, then a master
-            // node (id 30, every slot type) for the MasterNode items that enemies, turrets and
-            // trench segments are fitted with.
+            // and a space brake, size 2), in a row across the hangar's -1..1 layout, then, but on
+            // the player ships, a master node (id 30, every slot type) for the MasterNode items
+            // that turrets, bases, carriers and trench segments are fitted with.
             x.Object(R + "ArrayReader`1[[CydeTia.Gameplay.Items.Equip.EquipNode" + Xnb.Game + "]]");
-            x.W.Write(8u);
+            x.W.Write(masterNode ? 8u : 7u);
             for (int id = 1; id <= 7; id++)
             {
                 x.Object("CydeTia.ContentReaders.EquipNodeReader" + Xnb.Game);
@@ -486,11 +490,14 @@ namespace RingRunner.ContentGenerator
                 x.Object(R + "Vector2Reader");
                 Floats(x, (id - 4) / 4f, 0);
             }
-            x.Object("CydeTia.ContentReaders.EquipNodeReader" + Xnb.Game);
-            x.W.Write(30);
-            x.W.Write((byte)8);
-            x.Object(R + "Vector2Reader");
-            Floats(x, 0, -0.5f);
+            if (masterNode)
+            {
+                x.Object("CydeTia.ContentReaders.EquipNodeReader" + Xnb.Game);
+                x.W.Write(30);
+                x.W.Write((byte)8);
+                x.Object(R + "Vector2Reader");
+                Floats(x, 0, -0.5f);
+            }
             x.Object(R + "ArrayReader`1[[CydeTia.Graphics.ThreeDimensional.Models.Hulls.AttachNode" + Xnb.Game + "]]");
             x.W.Write((uint)attachNodes.Count);
             foreach (string attachNode in attachNodes)
