@@ -4,7 +4,10 @@ using System.Linq;
 
 using CydeTia.GameStateManagement;
 using CydeTia.GameStateManagement.Enums;
+using CydeTia.GameStateManagement.Screens.GameplayScreens;
 using CydeTia.GameStateManagement.Screens.UIScreens;
+using CydeTia.GameStateManagement.Screens.UIScreens.TitleScreens;
+using CydeTia.Gameplay.Missions;
 using CydeTia.GUI;
 using CydeTia.GUI.Controls;
 
@@ -64,7 +67,7 @@ namespace CydeTia.Tests
         {
             RunUntil(game, () =>
             {
-                if (GameScreenManager.Screens.Any(s => s is T && s.TransitionState == ScreenTransitionState.Active))
+                if (IsActive<T>())
                 {
                     return true;
                 }
@@ -78,9 +81,39 @@ namespace CydeTia.Tests
             });
         }
 
+        public static bool IsActive<T>() where T : GameScreen
+        {
+            return GameScreenManager.Screens.Any(s => s is T && s.TransitionState == ScreenTransitionState.Active);
+        }
+
         public static void RunUntilActive<T>(Game game) where T : GameScreen
         {
-            RunUntil(game, () => GameScreenManager.Screens.Any(s => s is T && s.TransitionState == ScreenTransitionState.Active));
+            RunUntil(game, IsActive<T>);
+        }
+
+        /// <summary>
+        /// Single Player > Mission Select > Universe Map, opened on the Litter Glitter Galaxy: the
+        /// mission picked there, confirmed, until its gameplay screen is active.
+        /// </summary>
+        public static void PlayFromUniverseMap(Game game, string mission)
+        {
+            TitleMainScreen title = GameScreenManager.Screens.OfType<TitleMainScreen>().Single();
+            title.MapScreen.NodeToOpenOnTransitionComplete = MapManager.MissionNodes[MapManager.IntroName];
+            Select(game, "Single Player");
+            Select(game, "Mission Select");
+            Select(game, "Universe Map");
+            Select(game, mission);
+            Select(game, "Confirm");
+            RunUntilActive<GameplayScreen>(game);
+        }
+
+        /// <summary>
+        /// Leaves the mission for the title menu, as Main Menu > Confirm does.
+        /// </summary>
+        public static void QuitToTitle(Game game)
+        {
+            GameScreenManager.ActiveGameplayScreen.RemoveAndTransitionTo(new TitleMainScreen(null, null));
+            RunUntilActive<TitleMainScreen>(game);
         }
     }
 }

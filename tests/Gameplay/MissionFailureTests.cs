@@ -1,10 +1,7 @@
 using System.Linq;
 
 using CydeTia.GameStateManagement;
-using CydeTia.GameStateManagement.Enums;
-using CydeTia.GameStateManagement.Screens.GameplayScreens;
 using CydeTia.GameStateManagement.Screens.UIScreens;
-using CydeTia.GameStateManagement.Screens.UIScreens.TitleScreens;
 using CydeTia.Gameplay;
 using CydeTia.Gameplay.Abilities;
 using CydeTia.Gameplay.Abilities.ChargedAbilities;
@@ -38,15 +35,7 @@ namespace CydeTia.Tests.Gameplay
                 MissionManager.CurrentMission = done;
                 MissionManager.DoCampaignMissionCompleteLogic();
             }
-            TitleMainScreen title = GameScreenManager.Screens.OfType<TitleMainScreen>().Single();
-            title.MapScreen.NodeToOpenOnTransitionComplete = MapManager.MissionNodes[MapManager.IntroName];
-
-            Menus.Select(game.Game, "Single Player");
-            Menus.Select(game.Game, "Mission Select");
-            Menus.Select(game.Game, "Universe Map");
-            Menus.Select(game.Game, MissionManager.TurretField.Name);
-            Menus.Select(game.Game, "Confirm");
-            Menus.RunUntilActive<GameplayScreen>(game.Game);
+            Menus.PlayFromUniverseMap(game.Game, MissionManager.TurretField.Name);
             Menus.RunUntil(game.Game, () => ClientManager.LocalShip != null && ClientManager.LocalShip.Live == 1);
             ClientManager.LocalShip.Kill();
             // The intro's dialogue holds game time until it is skipped, as holding E does.
@@ -56,12 +45,10 @@ namespace CydeTia.Tests.Gameplay
                 {
                     while (dialogue.DisplayNextDialogue()) { }
                 }
-                return GameScreenManager.Screens.Any(s => s is MissionFailureScreen && s.TransitionState == ScreenTransitionState.Active);
+                return Menus.IsActive<MissionFailureScreen>();
             });
             string lost = MissionManager.CurrentMission.Name;
-            // Main Menu > Confirm.
-            GameScreenManager.ActiveGameplayScreen.RemoveAndTransitionTo(new TitleMainScreen(null, null));
-            Menus.RunUntilActive<TitleMainScreen>(game.Game);
+            Menus.QuitToTitle(game.Game);
 
             Assert.Equal(MissionManager.TurretField.Name, lost);
         }

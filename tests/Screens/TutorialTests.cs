@@ -1,7 +1,5 @@
 using System.Linq;
 
-using CydeTia.GameStateManagement;
-using CydeTia.GameStateManagement.Screens.UIScreens.TitleScreens;
 using CydeTia.Gameplay;
 using CydeTia.Gameplay.Entities.Ships.AIShips.SuperEntities;
 using CydeTia.Gameplay.Missions;
@@ -32,9 +30,7 @@ namespace CydeTia.Tests.Screens
             Menus.Select(game.Game, "Confirm");
             Menus.RunUntil(game.Game, () => ClientManager.EByID.Values.OfType<CityTower>().Any());
             string played = MissionManager.CurrentMission.Name;
-            // Pause > Main Menu > Confirm.
-            GameScreenManager.ActiveGameplayScreen.RemoveAndTransitionTo(new TitleMainScreen(null, null));
-            Menus.RunUntilActive<TitleMainScreen>(game.Game);
+            Menus.QuitToTitle(game.Game);
 
             Assert.Equal(MissionManager.Tutorial.Name, played);
         }

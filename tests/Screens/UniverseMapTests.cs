@@ -1,8 +1,3 @@
-using System.Linq;
-
-using CydeTia.GameStateManagement;
-using CydeTia.GameStateManagement.Screens.GameplayScreens;
-using CydeTia.GameStateManagement.Screens.UIScreens.TitleScreens;
 using CydeTia.Gameplay.Managers;
 using CydeTia.Gameplay.Missions;
 
@@ -30,19 +25,9 @@ namespace CydeTia.Tests.Screens
             MissionManager.CurrentMission = MissionManager.RiseAndShine;
             MissionManager.DoCampaignMissionCompleteLogic();
             Mission next = MissionManager.RiseAndShine.GetMissionNode().GetNextMission(MissionManager.RiseAndShine.ID);
-            TitleMainScreen title = GameScreenManager.Screens.OfType<TitleMainScreen>().Single();
-            title.MapScreen.NodeToOpenOnTransitionComplete = MapManager.MissionNodes[MapManager.IntroName];
-
-            Menus.Select(game.Game, "Single Player");
-            Menus.Select(game.Game, "Mission Select");
-            Menus.Select(game.Game, "Universe Map");
-            Menus.Select(game.Game, next.Name);
-            Menus.Select(game.Game, "Confirm");
-            Menus.RunUntilActive<GameplayScreen>(game.Game);
+            Menus.PlayFromUniverseMap(game.Game, next.Name);
             string played = MissionManager.CurrentMission.Name;
-            // Pause > Main Menu > Confirm.
-            GameScreenManager.ActiveGameplayScreen.RemoveAndTransitionTo(new TitleMainScreen(null, null));
-            Menus.RunUntilActive<TitleMainScreen>(game.Game);
+            Menus.QuitToTitle(game.Game);
 
             Assert.Equal(next.Name, played);
             Assert.Equal(MapManager.IntroName, Pilot.Strings[Pilot.S_LastMissionNode]);
