@@ -379,9 +379,10 @@ namespace CydeTia.GameStateManagement.Screens.GameplayScreens
 			AudioManager.SoundEffectVolume.AddMultiplier(new PD_Lerp(1, 0, ToBackgroundDuration, 0, ToForegroundDuration, null, getVis));
 
 			// Game time slows to a stop only with no room. In an online session the simulation
-			// keeps running while the screen is backgrounded.
+			// keeps running while the screen is backgrounded. The ramp runs on real time: game
+			// time is the clock it stops.
 			if (NetManager.Room == null)
-				ClientManager.GameTimeMultiplier.AddMultiplier(new PD_Lerp(1, 0, ToBackgroundDuration, 0, ToForegroundDuration, null, getVis));
+				ClientManager.GameTimeMultiplier.AddMultiplier(new PD_Lerp(1, 0, ToBackgroundDuration, 0, ToForegroundDuration, null, getVis, false));
 
 			InputManager.RequestFocus(this);
 
