@@ -169,155 +169,155 @@ namespace CydeTia.Gameplay.Abilities
         /// constants above are unaffected by that order, because const values are fixed at compile
         /// time.
         /// </summary>
-        public static FireDumbMine P_DumbMine = new FireDumbMine("Dumb Mine", AbilityType.Mine, AbilityAlignment.Hostile, 3f, 0.5f, 10f, 8f, 50f, 30, "DumbMine", "mineLight", 2f, 20f, 10f, 0f, 0f, 0, 0.05f, 1f, 4, 300f);
-        public static FireStealthMine P_StealthMine = new FireStealthMine("Stealth Mine", AbilityType.Mine, AbilityAlignment.Hostile, 3f, 0.5f, 10f, 8f, 50f, 30, "StealthMine", "mineLight", 2f, 20f, 10f, 0f, 0f, 0, 0.05f, 1f, 4, 300f);
-        public static FireNX180 P_NX180 = new FireNX180("NX180", AbilityType.Projectile, AbilityAlignment.Hostile, 3f, 0.5f, 10f, 8f, 50f, 30, "NX180", 2f, 20f, 10f, 0f, 0f, 0, 1f);
-        public static FireSwarmers P_Swarmers = new FireSwarmers("Swarmers", AbilityType.Projectile, AbilityAlignment.Hostile, 3f, 0.5f, 10f, 0.8f, 8f, 50f, 30, "Swarmers", 2f, 20f, 10f, 0f, 0f, 0, 5, 250f);
-        public static FireLongbow P_Longbow = new FireLongbow("Longbow", AbilityType.Projectile, AbilityAlignment.Hostile, 3f, 0.5f, 10f, 8f, 50f, 30, "Longbow", 2f, 20f, 10f, 0f, 0f, 0);
+        public static FireDumbMine P_DumbMine = new FireDumbMine("Dumb Mine", AbilityType.Mine, AbilityAlignment.Hostile, 3f, 0.5f, 10f, 8f, 50f, 30, "DumbMine", "mineLight", 2f, 20f, -10f, 0f, 0f, 0, 0.05f, 1f, 4, 300f);
+        public static FireStealthMine P_StealthMine = new FireStealthMine("Stealth Mine", AbilityType.Mine, AbilityAlignment.Hostile, 3f, 0.5f, 10f, 8f, 50f, 30, "StealthMine", "mineLight", 2f, 20f, -10f, 0f, 0f, 0, 0.05f, 1f, 4, 300f);
+        public static FireNX180 P_NX180 = new FireNX180("NX180", AbilityType.Projectile, AbilityAlignment.Hostile, 3f, 0.5f, 10f, 8f, 50f, 30, "NX180", 2f, 20f, -10f, 0f, 0f, 0, 1f);
+        public static FireSwarmers P_Swarmers = new FireSwarmers("Swarmers", AbilityType.Projectile, AbilityAlignment.Hostile, 3f, 0.5f, 10f, 0.8f, 8f, 50f, 30, "Swarmers", 2f, 20f, -10f, 0f, 0f, 0, 5, 250f);
+        public static FireLongbow P_Longbow = new FireLongbow("Longbow", AbilityType.Projectile, AbilityAlignment.Hostile, 3f, 0.5f, 10f, 8f, 50f, 30, "Longbow", 2f, 20f, -10f, 0f, 0f, 0);
         /// <summary>
         /// Built the same way as P_Longbow. As a separate instance it can be configured apart from
         /// the normal Longbow.
         /// </summary>
-        public static FireLongbow P_InfiniteLongbow = new FireLongbow("Infinite Longbow", AbilityType.Projectile, AbilityAlignment.Hostile, 3f, 0.5f, 10f, 8f, 50f, 30, "Longbow", 2f, 20f, 10f, 0f, 0f, 0);
-        public static FireASPRocket P_ASPRocket = new FireASPRocket("Asp Rocket", AbilityType.Projectile, AbilityAlignment.Hostile, 3f, 0.5f, 10f, 8f, 50f, 30, "ASPRocket", 2f, 20f, 10f, 0f, 0f, 0);
+        public static FireLongbow P_InfiniteLongbow = new FireLongbow("Infinite Longbow", AbilityType.Projectile, AbilityAlignment.Hostile, 3f, 0.5f, 10f, 8f, 50f, 30, "Longbow", 2f, 20f, -10f, 0f, 0f, 0);
+        public static FireASPRocket P_ASPRocket = new FireASPRocket("Asp Rocket", AbilityType.Projectile, AbilityAlignment.Hostile, 3f, 0.5f, 10f, 8f, 50f, 30, "ASPRocket", 2f, 20f, -10f, 0f, 0f, 0);
         /// <summary>
         /// Separate instance from P_ASPRocket with the same constructor.
         /// </summary>
-        public static FireASPRocket P_InfiniteASPRocket = new FireASPRocket("Infinite Asp Rocket", AbilityType.Projectile, AbilityAlignment.Hostile, 3f, 0.5f, 10f, 8f, 50f, 30, "ASPRocket", 2f, 20f, 10f, 0f, 0f, 0);
-        public static FireAnathemosRelic P_AnathemosRelic = new FireAnathemosRelic("Anathemos Relic", AbilityType.Projectile, AbilityAlignment.Hostile, 3f, 0.5f, 10f, 8f, 50f, 30, "AnathemosRelic", 2f, 20f, 10f, 0f, 0f, 0);
-        public static FireGhostRocket P_GhostRocket = new FireGhostRocket("Ghost Rocket", AbilityType.Projectile, AbilityAlignment.Hostile, 3f, 0.5f, 10f, 8f, 50f, 30, "GhostRocket", 2f, 20f, 10f, 0f, 0f, 0);
-        public static FireStealthBomb P_StealthBomb = new FireStealthBomb("Stealth Bomb", AbilityType.Projectile, AbilityAlignment.Hostile, 3f, 0.5f, 10f, 8f, 50f, 30, "StealthBomb", 2f, 20f, 10f, 0f, 0f, 0);
+        public static FireASPRocket P_InfiniteASPRocket = new FireASPRocket("Infinite Asp Rocket", AbilityType.Projectile, AbilityAlignment.Hostile, 3f, 0.5f, 10f, 8f, 50f, 30, "ASPRocket", 2f, 20f, -10f, 0f, 0f, 0);
+        public static FireAnathemosRelic P_AnathemosRelic = new FireAnathemosRelic("Anathemos Relic", AbilityType.Projectile, AbilityAlignment.Hostile, 3f, 0.5f, 10f, 8f, 50f, 30, "AnathemosRelic", 2f, 20f, -10f, 0f, 0f, 0);
+        public static FireGhostRocket P_GhostRocket = new FireGhostRocket("Ghost Rocket", AbilityType.Projectile, AbilityAlignment.Hostile, 3f, 0.5f, 10f, 8f, 50f, 30, "GhostRocket", 2f, 20f, -10f, 0f, 0f, 0);
+        public static FireStealthBomb P_StealthBomb = new FireStealthBomb("Stealth Bomb", AbilityType.Projectile, AbilityAlignment.Hostile, 3f, 0.5f, 10f, 8f, 50f, 30, "StealthBomb", 2f, 20f, -10f, 0f, 0f, 0);
         /// <summary>
         /// Declared as the base ChargingAbility that wraps a FireSuperSineShot. Code that reads this
         /// field sees only ChargingAbility members unless it casts its ModifiedAbility.
         /// </summary>
-        public static ChargingAbility P_SuperSineShot = new ChargingAbility("Super Sine Shot", AbilityType.Projectile, AbilityAlignment.Hostile, 2f, 20f, 10f, 0f, 0f, 0, 1.5f, 0, 1, 0, new FireSuperSineShot("Super Sine Shot Release", AbilityType.Projectile, AbilityAlignment.Hostile, 3f, 0.5f, 10f, 8f, 50f, 30, "SuperSineShot", 2f, 20f, 10f, 0f, 0f, 0, 2, 50f), "chargeLoop", EmitterManager.C_SineShotTrail, TempEmitterDataManager.SineShotTrail, Color.White, 1f, 1f, 1f, 1f, 0, BlendType.Additive, null);
+        public static ChargingAbility P_SuperSineShot = new ChargingAbility("Super Sine Shot", AbilityType.Projectile, AbilityAlignment.Hostile, 2f, 20f, -10f, 0f, 0f, 0, 1.5f, 0, 1, 0, new FireSuperSineShot("Super Sine Shot Release", AbilityType.Projectile, AbilityAlignment.Hostile, 3f, 0.5f, 10f, 8f, 50f, 30, "SuperSineShot", 2f, 20f, -10f, 0f, 0f, 0, 2, 50f), "chargeLoop", EmitterManager.C_SineShotTrail, TempEmitterDataManager.SineShotTrail, Color.White, 1f, 1f, 1f, 1f, 0, BlendType.Additive, null);
         public static PlasmaTrail P_PlasmaTrail = new PlasmaTrail("Plasma Trail", AbilityType.Projectile, AbilityAlignment.Hostile, 3f, 0.5f, 10f, 8f, 50f, 30, "PlasmaTrail", 2f, 20f, 10f, 0f, 0f, 0, 5f);
-        public static FireSentinelMine P_SentinelMine = new FireSentinelMine("Sentinel Mine", AbilityType.Mine, AbilityAlignment.Hostile, 3f, 0.5f, 10f, 8f, 50f, 30, "SentinelMine", "mineLight", 2f, 20f, 10f, 0f, 0f, 0, 1f, 1f, 0.05f);
-        public static ChargingAbility P_Boomerang = new ChargingAbility("Boomerang", AbilityType.Projectile, AbilityAlignment.Hostile, 2f, 20f, 10f, 0f, 0f, 0, 1.5f, 0, 1, 0, new FireBoomerang("Boomerang Release", AbilityType.Projectile, AbilityAlignment.Hostile, 3f, 0.5f, 10f, 8f, 50f, 30, "Boomerang", 2f, 20f, 10f, 0f, 0f, 0, 0.5f, 1.5f), "chargeLoop", EmitterManager.S_PowerUp, TempEmitterDataManager.CasterCharge, Color.White, 1f, 1f, 1f, 1f, 0, BlendType.Additive, null);
-        public static FireRemoteMine P_RemoteMine = new FireRemoteMine("Remote Mine", AbilityType.Mine, AbilityAlignment.Hostile, 3f, 0.5f, 10f, 8f, 50f, 30, "RemoteMine", "mineLight", 2f, 20f, 10f, 0f, 0f, 0, 0.05f, 1f);
-        public static FirePlasmaDisc P_PlasmaDisc = new FirePlasmaDisc("Plasma Disc", AbilityType.Projectile, AbilityAlignment.Hostile, 3f, 0.5f, 10f, 8f, 50f, 30, "PlasmaDisc", 2f, 20f, 10f, 0f, 0f, 0, 1f);
-        public static FireWebRocket P_WebRocket = new FireWebRocket("Web Rocket", AbilityType.Mine, AbilityAlignment.Hostile, 3f, 0.5f, 10f, 8f, 50f, 30, "WebRocket", 2f, 20f, 10f, 0f, 0f, 0, 1f, 5f);
-        public static FireTriShot P_TriShot = new FireTriShot("Trident Cannon", AbilityType.Projectile, AbilityAlignment.Hostile, 3f, 0.5f, 10f, 8f, 50f, 30, "TriShot", 2f, 20f, 10f, 0f, 0f, 0, 0.3f);
-        public static ChargingAbility P_Sparks = new ChargingAbility("Sparks", AbilityType.Projectile, AbilityAlignment.Hostile, 2f, 20f, 10f, 0f, 0f, 0, 1.5f, 0, 1, 0, new FireSparks("Sparks Release", AbilityType.Projectile, AbilityAlignment.Hostile, 3f, 0.5f, 10f, 8f, 50f, 30, "Sparks", 2f, 20f, 10f, 0f, 0f, 0, 6, 0.3f, 0.05f), "chargeLoop", EmitterManager.S_PowerUp, TempEmitterDataManager.CasterCharge, Color.White, 1f, 1f, 1f, 1f, 0, BlendType.Additive, null);
-        public static FirePounceMine P_PounceMine = new FirePounceMine("Pounce Mine", AbilityType.Mine, AbilityAlignment.Hostile, 3f, 0.5f, 10f, 8f, 50f, 30, "PounceMine", "mineLight", 2f, 20f, 10f, 0f, 0f, 0, 1f, 0.05f, 2f, 1f);
-        public static FireGeminiSeekerMissles P_GeminiSeekers = new FireGeminiSeekerMissles("Gemini Seekers", AbilityType.Projectile, AbilityAlignment.Hostile, 3f, 0.5f, 10f, 0.8f, 8f, 50f, 30, "GeminiSeekers", 2f, 20f, 10f, 0f, 0f, 0);
-        public static FireSmartRocket P_SmartRocket = new FireSmartRocket("Smart Rocket", AbilityType.Projectile, AbilityAlignment.Hostile, 3f, 0.5f, 10f, 0.8f, 8f, 50f, 30, "SmartRocket", 2f, 20f, 10f, 0f, 0f, 0, 5f);
-        public static FireMissleSalvo P_MissleSalvo = new FireMissleSalvo("Missle Salvo", AbilityType.Projectile, AbilityAlignment.Hostile, 3f, 0.5f, 10f, 8f, 50f, 30, "MissleSalvo", 2f, 20f, 10f, 0f, 0f, 0, 1f, 5);
-        public static FireBeamEmitter P_XBeamEmitter = new FireBeamEmitter("Cross-Beam Emitter", AbilityType.Mine, AbilityAlignment.Hostile, 3f, 0.5f, 10f, 8f, 50f, 30, "XBeamEmitter", 2f, 20f, 10f, 0f, 0f, 0, 300f, 4, 1f, 0.25f, 100f, 0.05f, 0f, 1f, false, 0f, false, false, 10f, LineDataManager.BeamEmitterLine1);
+        public static FireSentinelMine P_SentinelMine = new FireSentinelMine("Sentinel Mine", AbilityType.Mine, AbilityAlignment.Hostile, 3f, 0.5f, 10f, 8f, 50f, 30, "SentinelMine", "mineLight", 2f, 20f, -10f, 0f, 0f, 0, 1f, 1f, 0.05f);
+        public static ChargingAbility P_Boomerang = new ChargingAbility("Boomerang", AbilityType.Projectile, AbilityAlignment.Hostile, 2f, 20f, -10f, 0f, 0f, 0, 1.5f, 0, 1, 0, new FireBoomerang("Boomerang Release", AbilityType.Projectile, AbilityAlignment.Hostile, 3f, 0.5f, 10f, 8f, 50f, 30, "Boomerang", 2f, 20f, -10f, 0f, 0f, 0, 0.5f, 1.5f), "chargeLoop", EmitterManager.S_PowerUp, TempEmitterDataManager.CasterCharge, Color.White, 1f, 1f, 1f, 1f, 0, BlendType.Additive, null);
+        public static FireRemoteMine P_RemoteMine = new FireRemoteMine("Remote Mine", AbilityType.Mine, AbilityAlignment.Hostile, 3f, 0.5f, 10f, 8f, 50f, 30, "RemoteMine", "mineLight", 2f, 20f, -10f, 0f, 0f, 0, 0.05f, 1f);
+        public static FirePlasmaDisc P_PlasmaDisc = new FirePlasmaDisc("Plasma Disc", AbilityType.Projectile, AbilityAlignment.Hostile, 3f, 0.5f, 10f, 8f, 50f, 30, "PlasmaDisc", 2f, 20f, -10f, 0f, 0f, 0, 1f);
+        public static FireWebRocket P_WebRocket = new FireWebRocket("Web Rocket", AbilityType.Mine, AbilityAlignment.Hostile, 3f, 0.5f, 10f, 8f, 50f, 30, "WebRocket", 2f, 20f, -10f, 0f, 0f, 0, 1f, 5f);
+        public static FireTriShot P_TriShot = new FireTriShot("Trident Cannon", AbilityType.Projectile, AbilityAlignment.Hostile, 3f, 0.5f, 10f, 8f, 50f, 30, "TriShot", 2f, 20f, -10f, 0f, 0f, 0, 0.3f);
+        public static ChargingAbility P_Sparks = new ChargingAbility("Sparks", AbilityType.Projectile, AbilityAlignment.Hostile, 2f, 20f, -10f, 0f, 0f, 0, 1.5f, 0, 1, 0, new FireSparks("Sparks Release", AbilityType.Projectile, AbilityAlignment.Hostile, 3f, 0.5f, 10f, 8f, 50f, 30, "Sparks", 2f, 20f, -10f, 0f, 0f, 0, 6, 0.3f, 0.05f), "chargeLoop", EmitterManager.S_PowerUp, TempEmitterDataManager.CasterCharge, Color.White, 1f, 1f, 1f, 1f, 0, BlendType.Additive, null);
+        public static FirePounceMine P_PounceMine = new FirePounceMine("Pounce Mine", AbilityType.Mine, AbilityAlignment.Hostile, 3f, 0.5f, 10f, 8f, 50f, 30, "PounceMine", "mineLight", 2f, 20f, -10f, 0f, 0f, 0, 1f, 0.05f, 2f, 1f);
+        public static FireGeminiSeekerMissles P_GeminiSeekers = new FireGeminiSeekerMissles("Gemini Seekers", AbilityType.Projectile, AbilityAlignment.Hostile, 3f, 0.5f, 10f, 0.8f, 8f, 50f, 30, "GeminiSeekers", 2f, 20f, -10f, 0f, 0f, 0);
+        public static FireSmartRocket P_SmartRocket = new FireSmartRocket("Smart Rocket", AbilityType.Projectile, AbilityAlignment.Hostile, 3f, 0.5f, 10f, 0.8f, 8f, 50f, 30, "SmartRocket", 2f, 20f, -10f, 0f, 0f, 0, 5f);
+        public static FireMissleSalvo P_MissleSalvo = new FireMissleSalvo("Missle Salvo", AbilityType.Projectile, AbilityAlignment.Hostile, 3f, 0.5f, 10f, 8f, 50f, 30, "MissleSalvo", 2f, 20f, -10f, 0f, 0f, 0, 1f, 5);
+        public static FireBeamEmitter P_XBeamEmitter = new FireBeamEmitter("Cross-Beam Emitter", AbilityType.Mine, AbilityAlignment.Hostile, 3f, 0.5f, 10f, 8f, 50f, 30, "XBeamEmitter", 2f, 20f, -10f, 0f, 0f, 0, 300f, 4, 1f, 0.25f, 100f, 0.05f, 0f, 1f, false, 0f, false, false, 10f, LineDataManager.BeamEmitterLine1);
         /// <summary>
         /// Same type as P_XBeamEmitter; three fast-revolving beams on a slow-moving emitter separate
         /// this variant from it.
         /// </summary>
-        public static FireBeamEmitter P_TriBeamShot = new FireBeamEmitter("Tri-Beam Shot", AbilityType.Mine, AbilityAlignment.Hostile, 3f, 0.5f, 10f, 8f, 50f, 30, "XBeamEmitter", 2f, 20f, 10f, 0f, 0f, 0, 200f, 3, 4f, 0.25f, 100f, 0.05f, 2f, 1f, false, 0f, false, false, 10f, LineDataManager.BeamEmitterLine1);
+        public static FireBeamEmitter P_TriBeamShot = new FireBeamEmitter("Tri-Beam Shot", AbilityType.Mine, AbilityAlignment.Hostile, 3f, 0.5f, 10f, 8f, 50f, 30, "XBeamEmitter", 2f, 20f, -10f, 0f, 0f, 0, 200f, 3, 4f, 0.25f, 100f, 0.05f, 2f, 1f, false, 0f, false, false, 10f, LineDataManager.BeamEmitterLine1);
         /// <summary>
         /// Another FireBeamEmitter variant: two still beams across the facing direction that
         /// destroy enemy projectiles.
         /// </summary>
-        public static FireBeamEmitter P_EnergyBarrier = new FireBeamEmitter("High-Frequency Barrier", AbilityType.Mine, AbilityAlignment.Hostile, 3f, 0.5f, 10f, 8f, 50f, 30, "XBeamEmitter", 2f, 20f, 10f, 0f, 0f, 0, 250f, 2, 0f, 0.25f, 100f, 0.05f, 0f, 1f, true, MathHelper.PiOver2, true, false, 10f, LineDataManager.BeamEmitterLine2);
-        public static FireHeatSeeker P_HeatSeeker = new FireHeatSeeker("Heat Seeker", AbilityType.Projectile, AbilityAlignment.Hostile, 3f, 0.5f, 10f, 0.8f, 8f, 50f, 30, "HeatSeeker", 2f, 20f, 10f, 0f, 0f, 0, 5f);
-        public static FireComet P_Comet = new FireComet("Comet", AbilityType.Projectile, AbilityAlignment.Hostile, 3f, 0.5f, 10f, 8f, 50f, 30, "Comet", 2f, 20f, 10f, 0f, 0f, 0, 0.5f);
-        public static PlasmaLauncher P_PlasmaLauncher = new PlasmaLauncher("Plasma Launcher", AbilityType.Projectile, AbilityAlignment.Hostile, 3f, 0.5f, 10f, 8f, 50f, 30, "PlasmaLauncher", 2f, 20f, 10f, 0f, 0f, 0, 2f, 0.05f, 10f);
-        public static ChargingAbility P_ConvergingShot = new ChargingAbility("Converging Shot", AbilityType.Projectile, AbilityAlignment.Hostile, 2f, 20f, 10f, 0f, 0f, 0, 1.5f, 0, 1, 0, new FireConvergingShot("Converging Shot Release", AbilityType.Projectile, AbilityAlignment.Hostile, 3f, 0.5f, 10f, 8f, 50f, 30, "ConvergingShot", 2f, 20f, 10f, 0f, 0f, 0, 5f, 200f, 600f, 0.5f), "chargeLoop", EmitterManager.S_PowerUp, TempEmitterDataManager.CasterCharge, Color.White, 1f, 1f, 1f, 1f, 0, BlendType.Additive, null);
-        public static VaultFlail P_VaultFlail = new VaultFlail("Vault Flail", 2f, 20f, 10f, 5f, 1f);
-        public static FirePlasmaWave P_PlasmaWave = new FirePlasmaWave("Plasma Wave", AbilityType.Projectile, AbilityAlignment.Hostile, 3f, 0.5f, 10f, 8f, 50f, 30, "PlasmaWave", 2f, 20f, 10f, 0f, 0f, 0, 8, 0.5f, 0.05f, 2f);
-        public static GattlingLaserCannon P_GatlingLaserCannon = new GattlingLaserCannon("Repeating Photocaster", AbilityType.Projectile, AbilityAlignment.Hostile, 3f, 0.5f, 10f, 8f, 50f, 30, "GatlingLaserCannon", 0.1f, 20f, 10f, 0f, 0f, 0, 0.02f, 0.2f, 0.01f, 0.1f, 2, "laserShot", "laserShot", 2);
+        public static FireBeamEmitter P_EnergyBarrier = new FireBeamEmitter("High-Frequency Barrier", AbilityType.Mine, AbilityAlignment.Hostile, 3f, 0.5f, 10f, 8f, 50f, 30, "XBeamEmitter", 2f, 20f, -10f, 0f, 0f, 0, 250f, 2, 0f, 0.25f, 100f, 0.05f, 0f, 1f, true, MathHelper.PiOver2, true, false, 10f, LineDataManager.BeamEmitterLine2);
+        public static FireHeatSeeker P_HeatSeeker = new FireHeatSeeker("Heat Seeker", AbilityType.Projectile, AbilityAlignment.Hostile, 3f, 0.5f, 10f, 0.8f, 8f, 50f, 30, "HeatSeeker", 2f, 20f, -10f, 0f, 0f, 0, 5f);
+        public static FireComet P_Comet = new FireComet("Comet", AbilityType.Projectile, AbilityAlignment.Hostile, 3f, 0.5f, 10f, 8f, 50f, 30, "Comet", 2f, 20f, -10f, 0f, 0f, 0, 0.5f);
+        public static PlasmaLauncher P_PlasmaLauncher = new PlasmaLauncher("Plasma Launcher", AbilityType.Projectile, AbilityAlignment.Hostile, 3f, 0.5f, 10f, 8f, 50f, 30, "PlasmaLauncher", 2f, 20f, -10f, 0f, 0f, 0, 2f, 0.05f, 10f);
+        public static ChargingAbility P_ConvergingShot = new ChargingAbility("Converging Shot", AbilityType.Projectile, AbilityAlignment.Hostile, 2f, 20f, -10f, 0f, 0f, 0, 1.5f, 0, 1, 0, new FireConvergingShot("Converging Shot Release", AbilityType.Projectile, AbilityAlignment.Hostile, 3f, 0.5f, 10f, 8f, 50f, 30, "ConvergingShot", 2f, 20f, -10f, 0f, 0f, 0, 5f, 200f, 600f, 0.5f), "chargeLoop", EmitterManager.S_PowerUp, TempEmitterDataManager.CasterCharge, Color.White, 1f, 1f, 1f, 1f, 0, BlendType.Additive, null);
+        public static VaultFlail P_VaultFlail = new VaultFlail("Vault Flail", 2f, 20f, -10f, 5f, 1f);
+        public static FirePlasmaWave P_PlasmaWave = new FirePlasmaWave("Plasma Wave", AbilityType.Projectile, AbilityAlignment.Hostile, 3f, 0.5f, 10f, 8f, 50f, 30, "PlasmaWave", 2f, 20f, -10f, 0f, 0f, 0, 8, 0.5f, 0.05f, 2f);
+        public static GattlingLaserCannon P_GatlingLaserCannon = new GattlingLaserCannon("Repeating Photocaster", AbilityType.Projectile, AbilityAlignment.Hostile, 3f, 0.5f, 10f, 8f, 50f, 30, "GatlingLaserCannon", 0.1f, 20f, -10f, 0f, 0f, 0, 0.02f, 0.2f, 0.01f, 0.1f, 2, "laserShot", "laserShot", 2);
         /// <summary>
         /// Heavy variant of P_GatlingLaserCannon: larger bolts with twice the damage, at half the
         /// rate of fire.
         /// </summary>
-        public static GattlingLaserCannon P_HeavyGatlingLaserCannon = new GattlingLaserCannon("Heavy Repeating Photocaster", AbilityType.Projectile, AbilityAlignment.Hostile, 3f, 0.5f, 10f, 12f, 100f, 30, "GatlingLaserCannon", 0.2f, 20f, 10f, 0f, 0f, 0, 0.02f, 0.2f, 0.01f, 0.1f, 2, "laserShot", "laserShot", 2);
-        public static Shotgun P_Shotgun = new Shotgun("Shotgun", AbilityType.Projectile, AbilityAlignment.Hostile, 3f, 0.5f, 10f, 8f, 50f, 30, "Shotgun", 2f, 20f, 10f, 0f, 0f, 0, 0.2f, 2, "laserShot", "laserShot", 6, 0.2f);
+        public static GattlingLaserCannon P_HeavyGatlingLaserCannon = new GattlingLaserCannon("Heavy Repeating Photocaster", AbilityType.Projectile, AbilityAlignment.Hostile, 3f, 0.5f, 10f, 12f, 100f, 30, "GatlingLaserCannon", 0.2f, 20f, -10f, 0f, 0f, 0, 0.02f, 0.2f, 0.01f, 0.1f, 2, "laserShot", "laserShot", 2);
+        public static Shotgun P_Shotgun = new Shotgun("Shotgun", AbilityType.Projectile, AbilityAlignment.Hostile, 3f, 0.5f, 10f, 8f, 50f, 30, "Shotgun", 2f, 20f, -10f, 0f, 0f, 0, 0.2f, 2, "laserShot", "laserShot", 6, 0.2f);
         /// <summary>
         /// Heavy variant of P_Shotgun: larger bolts with twice the damage, at half the rate of fire.
         /// </summary>
-        public static Shotgun P_HeavyShotgun = new Shotgun("Heavy Shotgun", AbilityType.Projectile, AbilityAlignment.Hostile, 3f, 0.5f, 10f, 12f, 100f, 30, "Shotgun", 4f, 20f, 10f, 0f, 0f, 0, 0.2f, 2, "laserShot", "laserShot", 6, 0.2f);
-        public static FireBlackNeedle P_BlackNeedle = new FireBlackNeedle("Blackthorn", AbilityType.Mine, AbilityAlignment.Hostile, 3f, 0.5f, 10f, 8f, 50f, 30, "BlackNeedle", 2f, 20f, 10f, 0f, 0f, 0, 1f, 1f, 0.05f);
+        public static Shotgun P_HeavyShotgun = new Shotgun("Heavy Shotgun", AbilityType.Projectile, AbilityAlignment.Hostile, 3f, 0.5f, 10f, 12f, 100f, 30, "Shotgun", 4f, 20f, -10f, 0f, 0f, 0, 0.2f, 2, "laserShot", "laserShot", 6, 0.2f);
+        public static FireBlackNeedle P_BlackNeedle = new FireBlackNeedle("Blackthorn", AbilityType.Mine, AbilityAlignment.Hostile, 3f, 0.5f, 10f, 8f, 50f, 30, "BlackNeedle", 2f, 20f, -10f, 0f, 0f, 0, 1f, 1f, 0.05f);
         public static FireHeatCanister P_HeatCanister = new FireHeatCanister("Heat Canister", AbilityType.Mine, AbilityAlignment.Hostile, 3f, 0.5f, 10f, 8f, 50f, 30, "HeatCanister", 2f, 20f, 10f, 0f, 0f, 0, 0.05f, 1f);
-        public static ChargingAbility P_SpiralShot = new ChargingAbility("Helicoid Barrage", AbilityType.Projectile, AbilityAlignment.Hostile, 2f, 20f, 10f, 0f, 0f, 0, 1.5f, 0, 1, 0, new FireSpiralShot("Helicoid Barrage Release", AbilityType.Projectile, AbilityAlignment.Hostile, 3f, 0.5f, 10f, 8f, 50f, 30, "SpiralShot", 2f, 20f, 10f, 0f, 0f, 0), "chargeLoop", EmitterManager.S_PowerUp, TempEmitterDataManager.SpiralCharge, Color.White, 1f, 1f, 1f, 1f, 0, BlendType.Additive, null);
-        public static FireBlossomShot P_BlossomShot = new FireBlossomShot("Rhodonea Field", AbilityType.Projectile, AbilityAlignment.Hostile, 3f, 0.5f, 10f, 8f, 50f, 30, "BlossomShot", 2f, 20f, 10f, 0f, 0f, 0);
-        public static GrenadeLauncher P_GrenadeLauncher = new GrenadeLauncher("Grenade Launcher", AbilityType.Projectile, AbilityAlignment.Hostile, 3f, 0.5f, 10f, 8f, 50f, 30, "GrenadeLauncher", 2f, 20f, 10f, 0f, 0f, 0, 10f, 0.05f);
-        public static ChargingAbility P_PlasmaOrb = new ChargingAbility("Personal Pulsar", AbilityType.Projectile, AbilityAlignment.Hostile, 2f, 20f, 10f, 0f, 0f, 0, 1.5f, 0, 1, 0, new FirePlasmaOrb("Personal Pulsar Release", AbilityType.Projectile, AbilityAlignment.Hostile, 3f, 0.5f, 10f, 8f, 50f, 30, "PlasmaOrb", 2f, 20f, 10f, 0f, 0f, 0, 0.25f, 8), "chargeLoop", EmitterManager.S_PowerUp, TempEmitterDataManager.CasterCharge, Color.White, 1f, 1f, 1f, 1f, 0, BlendType.Additive, null);
-        public static FireClusterBomb P_ClusterBomb = new FireClusterBomb("Cluster Bomb", AbilityType.Projectile, AbilityAlignment.Hostile, 3f, 0.5f, 10f, 8f, 50f, 30, "ClusterBomb", 2f, 20f, 10f, 0f, 0f, 0, 6);
-        public static FireTeleorb P_Teleorb = new FireTeleorb("Telepass Orb", AbilityType.Projectile, AbilityAlignment.Hostile, 3f, 0.5f, 10f, 8f, 50f, 30, "Teleorb", 2f, 20f, 10f, 0f, 0f, 0);
-        public static FireIlliadMissle P_IlliadMissle = new FireIlliadMissle("Illiad Missle", AbilityType.Projectile, AbilityAlignment.Hostile, 3f, 0.5f, 10f, 0.8f, 8f, 50f, 30, "IlliadMissle", 2f, 20f, 10f, 0f, 0f, 0, 5f);
-        public static GeminiTrail P_GeminiTrail = new GeminiTrail("Gemini Trail", AbilityType.Projectile, AbilityAlignment.Hostile, 3f, 0.5f, 10f, 8f, 50f, 30, "GeminiTrail", 2f, 20f, 10f, 0f, 0f, 0, 5f);
-        public static FireStealthSentinels P_StealthSentinels = new FireStealthSentinels("Stealth Sentinels", AbilityType.Projectile, AbilityAlignment.Hostile, 3f, 0.5f, 10f, 8f, 50f, 30, "StealthSentinels", 2f, 20f, 10f, 0f, 0f, 0, 1f, 3, 2f);
-        public static ChargingAbility P_DarkMatterOrb = new ChargingAbility("Dark Matter Orb", AbilityType.Projectile, AbilityAlignment.Hostile, 2f, 20f, 10f, 0f, 0f, 0, 1.5f, 0, 1, 0, new FireDarkMatterOrb("Dark Matter Orb Release", AbilityType.Projectile, AbilityAlignment.Hostile, 3f, 0.5f, 10f, 8f, 50f, 30, "DarkMatterOrb", 2f, 20f, 10f, 0f, 0f, 0, 50f, 5f, BuffManager.F_Medium), "chargeLoop", EmitterManager.C_DarkMatter, TempEmitterDataManager.DarkMatter, Color.White, 1f, 1f, 1f, 1f, 0, BlendType.Additive, null);
-        public static FireDualCannon P_DualCannon = new FireDualCannon("Dual Cannon", AbilityType.Projectile, AbilityAlignment.Hostile, 3f, 0.5f, 10f, 8f, 50f, 30, "DualCannon", 2f, 20f, 10f, 0f, 0f, 0, "laserShot", "laserShot", 2, 10f, 0.5f);
+        public static ChargingAbility P_SpiralShot = new ChargingAbility("Helicoid Barrage", AbilityType.Projectile, AbilityAlignment.Hostile, 2f, 20f, -10f, 0f, 0f, 0, 1.5f, 0, 1, 0, new FireSpiralShot("Helicoid Barrage Release", AbilityType.Projectile, AbilityAlignment.Hostile, 3f, 0.5f, 10f, 8f, 50f, 30, "SpiralShot", 2f, 20f, -10f, 0f, 0f, 0), "chargeLoop", EmitterManager.S_PowerUp, TempEmitterDataManager.SpiralCharge, Color.White, 1f, 1f, 1f, 1f, 0, BlendType.Additive, null);
+        public static FireBlossomShot P_BlossomShot = new FireBlossomShot("Rhodonea Field", AbilityType.Projectile, AbilityAlignment.Hostile, 3f, 0.5f, 10f, 8f, 50f, 30, "BlossomShot", 2f, 20f, -10f, 0f, 0f, 0);
+        public static GrenadeLauncher P_GrenadeLauncher = new GrenadeLauncher("Grenade Launcher", AbilityType.Projectile, AbilityAlignment.Hostile, 3f, 0.5f, 10f, 8f, 50f, 30, "GrenadeLauncher", 2f, 20f, -10f, 0f, 0f, 0, 10f, 0.05f);
+        public static ChargingAbility P_PlasmaOrb = new ChargingAbility("Personal Pulsar", AbilityType.Projectile, AbilityAlignment.Hostile, 2f, 20f, -10f, 0f, 0f, 0, 1.5f, 0, 1, 0, new FirePlasmaOrb("Personal Pulsar Release", AbilityType.Projectile, AbilityAlignment.Hostile, 3f, 0.5f, 10f, 8f, 50f, 30, "PlasmaOrb", 2f, 20f, -10f, 0f, 0f, 0, 0.25f, 8), "chargeLoop", EmitterManager.S_PowerUp, TempEmitterDataManager.CasterCharge, Color.White, 1f, 1f, 1f, 1f, 0, BlendType.Additive, null);
+        public static FireClusterBomb P_ClusterBomb = new FireClusterBomb("Cluster Bomb", AbilityType.Projectile, AbilityAlignment.Hostile, 3f, 0.5f, 10f, 8f, 50f, 30, "ClusterBomb", 2f, 20f, -10f, 0f, 0f, 0, 6);
+        public static FireTeleorb P_Teleorb = new FireTeleorb("Telepass Orb", AbilityType.Projectile, AbilityAlignment.Hostile, 3f, 0.5f, 10f, 8f, 50f, 30, "Teleorb", 2f, 20f, -10f, 0f, 0f, 0);
+        public static FireIlliadMissle P_IlliadMissle = new FireIlliadMissle("Illiad Missle", AbilityType.Projectile, AbilityAlignment.Hostile, 3f, 0.5f, 10f, 0.8f, 8f, 50f, 30, "IlliadMissle", 2f, 20f, -10f, 0f, 0f, 0, 5f);
+        public static GeminiTrail P_GeminiTrail = new GeminiTrail("Gemini Trail", AbilityType.Projectile, AbilityAlignment.Hostile, 3f, 0.5f, 10f, 8f, 50f, 30, "GeminiTrail", 2f, 20f, -10f, 0f, 0f, 0, 5f);
+        public static FireStealthSentinels P_StealthSentinels = new FireStealthSentinels("Stealth Sentinels", AbilityType.Projectile, AbilityAlignment.Hostile, 3f, 0.5f, 10f, 8f, 50f, 30, "StealthSentinels", 2f, 20f, -10f, 0f, 0f, 0, 1f, 3, 2f);
+        public static ChargingAbility P_DarkMatterOrb = new ChargingAbility("Dark Matter Orb", AbilityType.Projectile, AbilityAlignment.Hostile, 2f, 20f, -10f, 0f, 0f, 0, 1.5f, 0, 1, 0, new FireDarkMatterOrb("Dark Matter Orb Release", AbilityType.Projectile, AbilityAlignment.Hostile, 3f, 0.5f, 10f, 8f, 50f, 30, "DarkMatterOrb", 2f, 20f, -10f, 0f, 0f, 0, 50f, 5f, BuffManager.F_Medium), "chargeLoop", EmitterManager.C_DarkMatter, TempEmitterDataManager.DarkMatter, Color.White, 1f, 1f, 1f, 1f, 0, BlendType.Additive, null);
+        public static FireDualCannon P_DualCannon = new FireDualCannon("Dual Cannon", AbilityType.Projectile, AbilityAlignment.Hostile, 3f, 0.5f, 10f, 8f, 50f, 30, "DualCannon", 2f, 20f, -10f, 0f, 0f, 0, "laserShot", "laserShot", 2, 10f, 0.5f);
         /// <summary>
         /// MegaNode variant of the dual cannon, a separate instance named after P_DualCannon once
         /// names are loaded (OverrideLoadedAbilityNames).
         /// </summary>
-        public static FireDualCannon P_MN_DualCannon = new FireDualCannon("MegaNode Dual Cannon", AbilityType.Projectile, AbilityAlignment.Hostile, 3f, 0.5f, 10f, 8f, 50f, 30, "DualCannon", 2f, 20f, 10f, 0f, 0f, 0, "laserShot", "laserShot", 2, 10f, 0.5f);
-        public static FireNanoCluster P_NanoCluster = new FireNanoCluster("Nano Cluster", AbilityType.Projectile, AbilityAlignment.Hostile, 2f, 20f, 10f, 0f, 0f, 0, 6);
-        public static FirePhotonTorpedoes P_PhotonTorpedoes = new FirePhotonTorpedoes("Photon Torpedoes", AbilityType.Projectile, AbilityAlignment.Hostile, 3f, 0.5f, 10f, 8f, 50f, 30, "PhotonTorpedoes", 2f, 20f, 10f, 0f, 0f, 0);
-        public static FirePhotonSalvo P_PhotonSalvo = new FirePhotonSalvo("Photon Salvo", AbilityType.Projectile, AbilityAlignment.Hostile, 3f, 0.5f, 10f, 8f, 50f, 30, "PhotonSalvo", 2f, 20f, 10f, 0f, 0f, 0, 1f, 3);
-        public static FireChemicalWarhead P_ChemicalWarhead = new FireChemicalWarhead("Chemical Warhead", AbilityType.Projectile, AbilityAlignment.Hostile, 3f, 0.5f, 10f, 0.8f, 8f, 50f, 30, "ChemicalWarhead", 2f, 20f, 10f, 0f, 0f, 0, 5f);
-        public static ChargingAbility P_PulseCannon = new ChargingAbility("Pulse Cannon", AbilityType.Projectile, AbilityAlignment.Hostile, 2f, 20f, 10f, 0f, 0f, 0, 1.5f, 0, 1, 0, new FirePulseCannon("Pulse Cannon Release", AbilityType.Projectile, AbilityAlignment.Hostile, 3f, 0.5f, 10f, 8f, 50f, 30, "PulseCannon", 2f, 20f, 10f, 0f, 0f, 0), "chargeLoop", EmitterManager.S_PowerUp, TempEmitterDataManager.CasterCharge, Color.White, 1f, 1f, 1f, 1f, 0, BlendType.Additive, null);
-        public static ChargingAbility P_NX180360 = new ChargingAbility("NX180 360", AbilityType.Projectile, AbilityAlignment.Hostile, 2f, 20f, 10f, 0f, 0f, 0, 2f, 0, 1, 0, new FireNX180360("NX180 360 Release", AbilityType.Projectile, AbilityAlignment.Hostile, 3f, 0.5f, 10f, 8f, 50f, 30, "NX180360", 2f, 20f, 10f, 0f, 0f, 0, 1f, 4), "chargeLoop", EmitterManager.S_PowerUp, TempEmitterDataManager.CasterCharge, Color.White, 1f, 1f, 1f, 1f, 0, BlendType.Additive, null);
-        public static ChargingAbility P_TimeBomb = new ChargingAbility("Time Bomb", AbilityType.Mine, AbilityAlignment.Hostile, 2f, 20f, 10f, 0f, 0f, 0, 1.5f, 0, 1, 0, new FireTimeBomb("Time Bomb Release", 10f, "TimeBomb", "mineLight", 2f, 20f, 10f, 0, 10f, 30f, 1f, 3f, 50, 150, 100f, 300f), "chargeLoop", EmitterManager.S_PowerUp, TempEmitterDataManager.CasterCharge, Color.White, 1f, 1f, 1f, 1f, 0, BlendType.Additive, null);
-        public static ChargedCasterCore P_ChargedCasterCore = new ChargedCasterCore("Charged Caster Core", AbilityType.Projectile, AbilityAlignment.Hostile, 3f, 0.5f, 10f, 8f, 50f, 30, "ChargedCasterCore", 2f, 20f, 10f, 0f, 0f, 0, 0.1f, 8, BuffManager.V_CCC1, BuffManager.V_CCC2, BuffManager.V_CCC3, BuffManager.V_CCC4, BuffManager.V_CCC5);
-        public static SmartGatling P_SmartGatling = new SmartGatling("Smart Gatling", AbilityType.Projectile, AbilityAlignment.Hostile, 3f, 0.5f, 10f, 8f, 50f, 30, "SmartGatling", 0.1f, 20f, 10f, 0f, 0f, 0, 0.02f, 0.2f, 0.01f, 0.1f, 2, "laserShot", "laserShot", 2);
-        public static ChargingAbility P_ScrapnelGun = new ChargingAbility("Scrapnel Gun", AbilityType.Projectile, AbilityAlignment.Hostile, 2f, 20f, 10f, 0f, 0f, 0, 1.5f, 0, 1, 0, new ScrapnelGun("Scrapnel Gun Release", AbilityType.Projectile, AbilityAlignment.Hostile, 3f, 0.5f, 10f, 8f, 50f, 30, "ScrapnelGun", 2f, 20f, 10f, 0f, 0f, 0, 50f, 6, 0.3f, 2, 0, new PersistentCone(300f, 0.5f, 0.5f, 1f, 0.25f, 0.5f, 0.25f, 1, 0, 0, 0, Vector4.One, false, false, ConeDataManager.Sparks)), "chargeLoop", EmitterManager.S_PowerUp, TempEmitterDataManager.CasterCharge, Color.White, 1f, 1f, 1f, 1f, 0, BlendType.Additive, null);
-        public static FireContraNova P_ContraNova = new FireContraNova("Contra Nova", AbilityType.Projectile, AbilityAlignment.Hostile, 3f, 0.5f, 10f, 8f, 50f, 30, "ContraNova", 2f, 20f, 10f, 0f, 0f, 0, 6, 6.28f, 2f);
+        public static FireDualCannon P_MN_DualCannon = new FireDualCannon("MegaNode Dual Cannon", AbilityType.Projectile, AbilityAlignment.Hostile, 3f, 0.5f, 10f, 8f, 50f, 30, "DualCannon", 2f, 20f, -10f, 0f, 0f, 0, "laserShot", "laserShot", 2, 10f, 0.5f);
+        public static FireNanoCluster P_NanoCluster = new FireNanoCluster("Nano Cluster", AbilityType.Projectile, AbilityAlignment.Hostile, 2f, 20f, -10f, 0f, 0f, 0, 6);
+        public static FirePhotonTorpedoes P_PhotonTorpedoes = new FirePhotonTorpedoes("Photon Torpedoes", AbilityType.Projectile, AbilityAlignment.Hostile, 3f, 0.5f, 10f, 8f, 50f, 30, "PhotonTorpedoes", 2f, 20f, -10f, 0f, 0f, 0);
+        public static FirePhotonSalvo P_PhotonSalvo = new FirePhotonSalvo("Photon Salvo", AbilityType.Projectile, AbilityAlignment.Hostile, 3f, 0.5f, 10f, 8f, 50f, 30, "PhotonSalvo", 2f, 20f, -10f, 0f, 0f, 0, 1f, 3);
+        public static FireChemicalWarhead P_ChemicalWarhead = new FireChemicalWarhead("Chemical Warhead", AbilityType.Projectile, AbilityAlignment.Hostile, 3f, 0.5f, 10f, 0.8f, 8f, 50f, 30, "ChemicalWarhead", 2f, 20f, -10f, 0f, 0f, 0, 5f);
+        public static ChargingAbility P_PulseCannon = new ChargingAbility("Pulse Cannon", AbilityType.Projectile, AbilityAlignment.Hostile, 2f, 20f, -10f, 0f, 0f, 0, 1.5f, 0, 1, 0, new FirePulseCannon("Pulse Cannon Release", AbilityType.Projectile, AbilityAlignment.Hostile, 3f, 0.5f, 10f, 8f, 50f, 30, "PulseCannon", 2f, 20f, -10f, 0f, 0f, 0), "chargeLoop", EmitterManager.S_PowerUp, TempEmitterDataManager.CasterCharge, Color.White, 1f, 1f, 1f, 1f, 0, BlendType.Additive, null);
+        public static ChargingAbility P_NX180360 = new ChargingAbility("NX180 360", AbilityType.Projectile, AbilityAlignment.Hostile, 2f, 20f, -10f, 0f, 0f, 0, 2f, 0, 1, 0, new FireNX180360("NX180 360 Release", AbilityType.Projectile, AbilityAlignment.Hostile, 3f, 0.5f, 10f, 8f, 50f, 30, "NX180360", 2f, 20f, -10f, 0f, 0f, 0, 1f, 4), "chargeLoop", EmitterManager.S_PowerUp, TempEmitterDataManager.CasterCharge, Color.White, 1f, 1f, 1f, 1f, 0, BlendType.Additive, null);
+        public static ChargingAbility P_TimeBomb = new ChargingAbility("Time Bomb", AbilityType.Mine, AbilityAlignment.Hostile, 2f, 20f, -10f, 0f, 0f, 0, 1.5f, 0, 1, 0, new FireTimeBomb("Time Bomb Release", 10f, "TimeBomb", "mineLight", 2f, 20f, -10f, 0, 10f, 30f, 1f, 3f, 50, 150, 100f, 300f), "chargeLoop", EmitterManager.S_PowerUp, TempEmitterDataManager.CasterCharge, Color.White, 1f, 1f, 1f, 1f, 0, BlendType.Additive, null);
+        public static ChargedCasterCore P_ChargedCasterCore = new ChargedCasterCore("Charged Caster Core", AbilityType.Projectile, AbilityAlignment.Hostile, 3f, 0.5f, 10f, 8f, 50f, 30, "ChargedCasterCore", 2f, 20f, -10f, 0f, 0f, 0, 0.1f, 8, BuffManager.V_CCC1, BuffManager.V_CCC2, BuffManager.V_CCC3, BuffManager.V_CCC4, BuffManager.V_CCC5);
+        public static SmartGatling P_SmartGatling = new SmartGatling("Smart Gatling", AbilityType.Projectile, AbilityAlignment.Hostile, 3f, 0.5f, 10f, 8f, 50f, 30, "SmartGatling", 0.1f, 20f, -10f, 0f, 0f, 0, 0.02f, 0.2f, 0.01f, 0.1f, 2, "laserShot", "laserShot", 2);
+        public static ChargingAbility P_ScrapnelGun = new ChargingAbility("Scrapnel Gun", AbilityType.Projectile, AbilityAlignment.Hostile, 2f, 20f, -10f, 0f, 0f, 0, 1.5f, 0, 1, 0, new ScrapnelGun("Scrapnel Gun Release", AbilityType.Projectile, AbilityAlignment.Hostile, 3f, 0.5f, 10f, 8f, 50f, 30, "ScrapnelGun", 2f, 20f, -10f, 0f, 0f, 0, 50f, 6, 0.3f, 2, 0, new PersistentCone(300f, 0.5f, 0.5f, 1f, 0.25f, 0.5f, 0.25f, 1, 0, 0, 0, Vector4.One, false, false, ConeDataManager.Sparks)), "chargeLoop", EmitterManager.S_PowerUp, TempEmitterDataManager.CasterCharge, Color.White, 1f, 1f, 1f, 1f, 0, BlendType.Additive, null);
+        public static FireContraNova P_ContraNova = new FireContraNova("Contra Nova", AbilityType.Projectile, AbilityAlignment.Hostile, 3f, 0.5f, 10f, 8f, 50f, 30, "ContraNova", 2f, 20f, -10f, 0f, 0f, 0, 6, 6.28f, 2f);
         #endregion
 
         #region ConeAbilities
-        public static ArcCutter C_EnergyLash = new ArcCutter("Asteroid Breaker", AbilityType.Melee, AbilityAlignment.Hostile, 2f, 20f, 10f, 0f, 0f, 0, new PersistentCone(300f, 0.8f, 0.8f, 1f, 0.25f, 0.5f, 0.25f, 1, 0, 0, 0, Vector4.One, false, false, ConeDataManager.EnergyLash), 50f);
-        public static ChargingAbility C_ShieldBash = new ChargingAbility("Shield Bash", AbilityType.Melee, AbilityAlignment.Hostile, 2f, 20f, 10f, 0f, 0f, 0, 1.5f, 0, 1, 0, new ShieldBash("Shield Bash Release", AbilityType.Melee, AbilityAlignment.Hostile, 2f, 20f, 10f, 0f, 0f, 0, new PersistentCone(200f, 1f, 1f, 1f, 0.25f, 0.5f, 0.25f, 1, 0, 0, 0, Vector4.One, false, false, ConeDataManager.Solid), 50f, 50f), "chargeLoop", EmitterManager.S_PowerUp, TempEmitterDataManager.CasterCharge, Color.White, 1f, 1f, 1f, 1f, 0, BlendType.Additive, null);
-        public static ResonantLash C_ResonantLash = new ResonantLash("Resonant Lash", AbilityType.Melee, AbilityAlignment.Hostile, 2f, 20f, 10f, 0f, 0f, 0, new PersistentCone(300f, 0.8f, 0.8f, 1f, 0.25f, 0.5f, 0.25f, 1, 0, 0, 0, Vector4.One, false, false, ConeDataManager.EnergyLash), 50f);
-        public static MiningLaser C_MiningLaser = new MiningLaser("Drilling Beam", AbilityType.Melee, AbilityAlignment.Hostile, 2f, 20f, 10f, 0f, 0f, 0, new PersistentCone(600f, 0.1f, 0.1f, 1f, 0.25f, 2f, 0.25f, 1, 0, 0, 0, Vector4.One, false, false, ConeDataManager.EnergyFlux), 50f);
-        public static GeminiLash C_GeminiLash = new GeminiLash("Gemini Lash", AbilityType.Melee, AbilityAlignment.Hostile, 2f, 20f, 10f, 0f, 0f, 0, new PersistentCone(300f, 0.8f, 0.8f, 1f, 0.25f, 0.5f, 0.25f, 1, 0, 0, 0, Vector4.One, false, false, ConeDataManager.GeminiLash), 50f);
-        public static GrowthRay C_GrowthRay = new GrowthRay("Growth Ray", AbilityType.Melee, AbilityAlignment.Hostile, 2f, 20f, 10f, 0f, 0f, 0, new PersistentCone(400f, 0.4f, 0.4f, 1f, 0.25f, 2f, 0.25f, 1, 0, 0, 0, Vector4.One, false, false, ConeDataManager.GrowthRay, ConeDataManager.GrowthRayDistort), 5f, "");
-        public static NewtonianWaveGenerator C_NewtonianWave = new NewtonianWaveGenerator("Newtonian Wave", AbilityType.Melee, AbilityAlignment.Hostile, 2f, 20f, 10f, 0f, 0f, 0, 400f, 0.5f, 50f);
-        public static HardGrapple C_CargoLoader = new HardGrapple("Cargo Loader", AbilityType.Melee, AbilityAlignment.Hostile, 2f, 20f, 10f, 0f, 0f, 0, new PersistentCone(250f, 0.8f, 0.8f, 1f, 0.25f, 0.5f, 0.25f, 1, 0, 0, 0, Vector4.One, false, false, ConeDataManager.CargoLoader), 2f, 50f, 1f);
-        public static TractorBeam C_TractorBeam = new TractorBeam("Tractor Beam", AbilityType.Melee, AbilityAlignment.Hostile, 2f, 20f, 10f, 0f, 0f, 0, new PersistentCone(600f, 0.2f, 0.2f, 1f, 0.25f, 3f, 0.25f, 1, 0, 0, 0, Vector4.One, false, false, ConeDataManager.TractorBeamRipple), 50f, 0.05f, "");
-        public static ChargingAbility C_PhotonBat = new ChargingAbility("Photon Bat", AbilityType.Melee, AbilityAlignment.Hostile, 2f, 20f, 10f, 0f, 0f, 0, 1.5f, 0, 1, 0, new PhotonBat("Photon Bat Release", AbilityType.Melee, AbilityAlignment.Hostile, 2f, 20f, 10f, 0f, 0f, 0, 50f, 250f, MathHelper.PiOver2, 50f), "chargeLoop", EmitterManager.S_PowerUp, TempEmitterDataManager.CasterCharge, Color.White, 1f, 1f, 1f, 1f, 0, BlendType.Additive, null);
+        public static ArcCutter C_EnergyLash = new ArcCutter("Asteroid Breaker", AbilityType.Melee, AbilityAlignment.Hostile, 2f, 20f, -10f, 0f, 0f, 0, new PersistentCone(300f, 0.8f, 0.8f, 1f, 0.25f, 0.5f, 0.25f, 1, 0, 0, 0, Vector4.One, false, false, ConeDataManager.EnergyLash), 50f);
+        public static ChargingAbility C_ShieldBash = new ChargingAbility("Shield Bash", AbilityType.Melee, AbilityAlignment.Hostile, 2f, 20f, -10f, 0f, 0f, 0, 1.5f, 0, 1, 0, new ShieldBash("Shield Bash Release", AbilityType.Melee, AbilityAlignment.Hostile, 2f, 20f, -10f, 0f, 0f, 0, new PersistentCone(200f, 1f, 1f, 1f, 0.25f, 0.5f, 0.25f, 1, 0, 0, 0, Vector4.One, false, false, ConeDataManager.Solid), 50f, 50f), "chargeLoop", EmitterManager.S_PowerUp, TempEmitterDataManager.CasterCharge, Color.White, 1f, 1f, 1f, 1f, 0, BlendType.Additive, null);
+        public static ResonantLash C_ResonantLash = new ResonantLash("Resonant Lash", AbilityType.Melee, AbilityAlignment.Hostile, 2f, 20f, -10f, 0f, 0f, 0, new PersistentCone(300f, 0.8f, 0.8f, 1f, 0.25f, 0.5f, 0.25f, 1, 0, 0, 0, Vector4.One, false, false, ConeDataManager.EnergyLash), 50f);
+        public static MiningLaser C_MiningLaser = new MiningLaser("Drilling Beam", AbilityType.Melee, AbilityAlignment.Hostile, 2f, 20f, -10f, 0f, 0f, 0, new PersistentCone(600f, 0.1f, 0.1f, 1f, 0.25f, 2f, 0.25f, 1, 0, 0, 0, Vector4.One, false, false, ConeDataManager.EnergyFlux), 50f);
+        public static GeminiLash C_GeminiLash = new GeminiLash("Gemini Lash", AbilityType.Melee, AbilityAlignment.Hostile, 2f, 20f, -10f, 0f, 0f, 0, new PersistentCone(300f, 0.8f, 0.8f, 1f, 0.25f, 0.5f, 0.25f, 1, 0, 0, 0, Vector4.One, false, false, ConeDataManager.GeminiLash), 50f);
+        public static GrowthRay C_GrowthRay = new GrowthRay("Growth Ray", AbilityType.Melee, AbilityAlignment.Hostile, 2f, 20f, -10f, 0f, 0f, 0, new PersistentCone(400f, 0.4f, 0.4f, 1f, 0.25f, 2f, 0.25f, 1, 0, 0, 0, Vector4.One, false, false, ConeDataManager.GrowthRay, ConeDataManager.GrowthRayDistort), 5f, "");
+        public static NewtonianWaveGenerator C_NewtonianWave = new NewtonianWaveGenerator("Newtonian Wave", AbilityType.Melee, AbilityAlignment.Hostile, 2f, 20f, -10f, 0f, 0f, 0, 400f, 0.5f, 50f);
+        public static HardGrapple C_CargoLoader = new HardGrapple("Cargo Loader", AbilityType.Melee, AbilityAlignment.Hostile, 2f, 20f, -10f, 0f, 0f, 0, new PersistentCone(250f, 0.8f, 0.8f, 1f, 0.25f, 0.5f, 0.25f, 1, 0, 0, 0, Vector4.One, false, false, ConeDataManager.CargoLoader), 2f, 50f, 1f);
+        public static TractorBeam C_TractorBeam = new TractorBeam("Tractor Beam", AbilityType.Melee, AbilityAlignment.Hostile, 2f, 20f, -10f, 0f, 0f, 0, new PersistentCone(600f, 0.2f, 0.2f, 1f, 0.25f, 3f, 0.25f, 1, 0, 0, 0, Vector4.One, false, false, ConeDataManager.TractorBeamRipple), 50f, 0.05f, "");
+        public static ChargingAbility C_PhotonBat = new ChargingAbility("Photon Bat", AbilityType.Melee, AbilityAlignment.Hostile, 2f, 20f, -10f, 0f, 0f, 0, 1.5f, 0, 1, 0, new PhotonBat("Photon Bat Release", AbilityType.Melee, AbilityAlignment.Hostile, 2f, 20f, -10f, 0f, 0f, 0, 50f, 250f, MathHelper.PiOver2, 50f), "chargeLoop", EmitterManager.S_PowerUp, TempEmitterDataManager.CasterCharge, Color.White, 1f, 1f, 1f, 1f, 0, BlendType.Additive, null);
         #endregion
 
         #region LaserAbilities
 
-        public static EnergyChain L_EnergyChain = new EnergyChain("Energy Chain", AbilityType.Laser, AbilityAlignment.Hostile, 400f, 10f, 2f, 20f, 10f, 0f, 0f, 0, 5f);
-        public static SteppingEnergy L_SteppingEnergy = new SteppingEnergy("Stepping Energy", AbilityType.Laser, AbilityAlignment.Hostile, 400f, 10f, 2f, 20f, 10f, 0f, 0f, 0, 1f, 50f, Color.White);
-        public static HeatLaser L_HeatLaser = new HeatLaser("Heat Laser", AbilityType.Laser, AbilityAlignment.Hostile, 400f, 10f, 1, 1, 0, 0, 0, 2f, 20f, 10f, 0f, 0f, 0, 50f);
-        public static MoltenBeam L_MoltenBeam = new MoltenBeam("Molten Beam", AbilityType.Laser, AbilityAlignment.Hostile, 400f, 10f, 1, 1, 0, 0, 0, 2f, 20f, -75f, 0f, 0f, 0, 50f);
-        public static GeminiLaser L_Gemini = new GeminiLaser("Gemini Laser", AbilityType.Laser, AbilityAlignment.Hostile, 400f, 10f, 1, 1, 0, 0, 0, 2f, 20f, 10f, 0f, 0f, 0, 50f);
-        public static MercurialBeam L_MercurialBeam = new MercurialBeam("Mercurial Beam Cannon", AbilityType.Laser, AbilityAlignment.Hostile, 400f, 10f, 1, 1, 0, 0, 0, 2f, 20f, 10f, 0f, 0f, 0, 50f);
-        public static ChargingAbility L_BebopBeam = new ChargingAbility("Bebop Beam", AbilityType.Laser, AbilityAlignment.Hostile, 2f, 20f, 10f, 0f, 0f, 0, 1.5f, 0, 1, 0, new BebopBeam("Bebop Beam Release", AbilityType.Laser, AbilityAlignment.Hostile, 400f, 10f, 1, 1, 0, 0, 0, 2f, 20f, 10f, 0f, 0f, 0, 50f, 5f, 0.25f, false), "chargeLoop", EmitterManager.S_PowerUp, TempEmitterDataManager.CasterCharge, Color.White, 1f, 1f, 1f, 1f, 0, BlendType.Additive, null);
-        public static SappingBeam L_SappingBeam = new SappingBeam("Sapping Beam", AbilityType.Laser, AbilityAlignment.Hostile, 400f, 10f, 1, 1, 0, 0, 0, 2f, 20f, 10f, 0f, 0f, 0, 10f, 50f);
-        public static OverchargeBeam L_OverchargeBeam = new OverchargeBeam("Overcharge Beam", AbilityType.Laser, AbilityAlignment.Hostile, 400f, 10f, 1, 1, 0, 0, 0, 2f, 20f, 10f, 0f, 0f, 0, 50f);
-        public static FrictionBeam L_FrictionBeam = new FrictionBeam("Friction Beam", AbilityType.Laser, AbilityAlignment.Hostile, 2f, 20f, 10f, 0f, 0f, 0, 250f, 5f);
-        public static RedirectBeam L_RedirectBeam = new RedirectBeam("Redirect Beam", AbilityType.Laser, AbilityAlignment.Hostile, 400f, 10f, 1, 1, 0, 0, 0, 2f, 20f, 10f, 0f, 0f, 0, 5f);
-        public static RailGun L_RailGun = new RailGun("Rail Gun", AbilityType.Laser, AbilityAlignment.Hostile, 400f, 10f, 1, 1, 0, 0, 0, 2f, 20f, 10f, 0f, 0f, 0, 50f);
-        public static SplitBeam L_SplitBeam = new SplitBeam("Split Beam", AbilityType.Laser, AbilityAlignment.Hostile, 2f, 20f, 10f, 0f, 0f, 0, 50f, 4, 200f, 400f, 1f, 10f, 0.5f, 1);
-        public static DeathBlossom L_DeathBlossom = new DeathBlossom("Death Blossom", AbilityType.Laser, AbilityAlignment.Hostile, 2f, 20f, 10f, 0f, 0f, 0, 250f, 5f, 10f);
-        public static ChargingAbility L_AnchorCannon = new ChargingAbility("Anchor Cannon", AbilityType.Laser, AbilityAlignment.Hostile, 2f, 20f, 10f, 0f, 0f, 0, 1.5f, 0, 1, 0, new AnchorCannon("Anchor Cannon Release", 2f, 0.5f, 400f, 10f, 30f, 20f, 0.5f, 10f, 0.25f), "chargeLoop", EmitterManager.S_PowerUp, TempEmitterDataManager.CasterCharge, Color.White, 1f, 1f, 1f, 1f, 0, BlendType.Additive, null);
-        public static GravectorBeam L_GravectorBeam = new GravectorBeam("Gravector Beam", AbilityType.Laser, AbilityAlignment.Hostile, 400f, 10f, 1, 1, 0, 0, 0, 2f, 20f, 10f, 0f, 0f, 0, 50f, 50f);
+        public static EnergyChain L_EnergyChain = new EnergyChain("Energy Chain", AbilityType.Laser, AbilityAlignment.Hostile, 400f, 10f, 2f, 20f, -10f, 0f, 0f, 0, 5f);
+        public static SteppingEnergy L_SteppingEnergy = new SteppingEnergy("Stepping Energy", AbilityType.Laser, AbilityAlignment.Hostile, 400f, 10f, 2f, 20f, -10f, 0f, 0f, 0, 1f, 50f, Color.White);
+        public static HeatLaser L_HeatLaser = new HeatLaser("Heat Laser", AbilityType.Laser, AbilityAlignment.Hostile, 400f, 10f, 1, 1, 0, 0, 0, 2f, 20f, -10f, 0f, 0f, 0, 50f);
+        public static MoltenBeam L_MoltenBeam = new MoltenBeam("Molten Beam", AbilityType.Laser, AbilityAlignment.Hostile, 400f, 10f, 1, 1, 0, 0, 0, 2f, 20f, 0f, 0f, 0f, 0, 50f);
+        public static GeminiLaser L_Gemini = new GeminiLaser("Gemini Laser", AbilityType.Laser, AbilityAlignment.Hostile, 400f, 10f, 1, 1, 0, 0, 0, 2f, 20f, -10f, 0f, 0f, 0, 50f);
+        public static MercurialBeam L_MercurialBeam = new MercurialBeam("Mercurial Beam Cannon", AbilityType.Laser, AbilityAlignment.Hostile, 400f, 10f, 1, 1, 0, 0, 0, 2f, 20f, -10f, 0f, 0f, 0, 50f);
+        public static ChargingAbility L_BebopBeam = new ChargingAbility("Bebop Beam", AbilityType.Laser, AbilityAlignment.Hostile, 2f, 20f, -10f, 0f, 0f, 0, 1.5f, 0, 1, 0, new BebopBeam("Bebop Beam Release", AbilityType.Laser, AbilityAlignment.Hostile, 400f, 10f, 1, 1, 0, 0, 0, 2f, 20f, -10f, 0f, 0f, 0, 50f, 5f, 0.25f, false), "chargeLoop", EmitterManager.S_PowerUp, TempEmitterDataManager.CasterCharge, Color.White, 1f, 1f, 1f, 1f, 0, BlendType.Additive, null);
+        public static SappingBeam L_SappingBeam = new SappingBeam("Sapping Beam", AbilityType.Laser, AbilityAlignment.Hostile, 400f, 10f, 1, 1, 0, 0, 0, 2f, 20f, -10f, 0f, 0f, 0, 10f, 50f);
+        public static OverchargeBeam L_OverchargeBeam = new OverchargeBeam("Overcharge Beam", AbilityType.Laser, AbilityAlignment.Hostile, 400f, 10f, 1, 1, 0, 0, 0, 2f, 20f, -10f, 0f, 0f, 0, 50f);
+        public static FrictionBeam L_FrictionBeam = new FrictionBeam("Friction Beam", AbilityType.Laser, AbilityAlignment.Hostile, 2f, 20f, -10f, 0f, 0f, 0, 250f, 5f);
+        public static RedirectBeam L_RedirectBeam = new RedirectBeam("Redirect Beam", AbilityType.Laser, AbilityAlignment.Hostile, 400f, 10f, 1, 1, 0, 0, 0, 2f, 20f, -10f, 0f, 0f, 0, 5f);
+        public static RailGun L_RailGun = new RailGun("Rail Gun", AbilityType.Laser, AbilityAlignment.Hostile, 400f, 10f, 1, 1, 0, 0, 0, 2f, 20f, -10f, 0f, 0f, 0, 50f);
+        public static SplitBeam L_SplitBeam = new SplitBeam("Split Beam", AbilityType.Laser, AbilityAlignment.Hostile, 2f, 20f, -10f, 0f, 0f, 0, 50f, 4, 200f, 400f, 1f, 10f, 0.5f, 1);
+        public static DeathBlossom L_DeathBlossom = new DeathBlossom("Death Blossom", AbilityType.Laser, AbilityAlignment.Hostile, 2f, 20f, -10f, 0f, 0f, 0, 250f, 5f, 10f);
+        public static ChargingAbility L_AnchorCannon = new ChargingAbility("Anchor Cannon", AbilityType.Laser, AbilityAlignment.Hostile, 2f, 20f, -10f, 0f, 0f, 0, 1.5f, 0, 1, 0, new AnchorCannon("Anchor Cannon Release", 2f, 0.5f, 400f, 10f, 30f, 20f, 0.5f, 10f, 0.25f), "chargeLoop", EmitterManager.S_PowerUp, TempEmitterDataManager.CasterCharge, Color.White, 1f, 1f, 1f, 1f, 0, BlendType.Additive, null);
+        public static GravectorBeam L_GravectorBeam = new GravectorBeam("Gravector Beam", AbilityType.Laser, AbilityAlignment.Hostile, 400f, 10f, 1, 1, 0, 0, 0, 2f, 20f, -10f, 0f, 0f, 0, 50f, 50f);
         #endregion
 
         #region Fields
 
-        public static SolarFlare F_SolarFlare = new SolarFlare("Solar Flare", AbilityType.Field, AbilityAlignment.Hostile, 250f, 5f, 50f, 2f, 20f, 10f, 0f, 0f, 0);
-        public static GravityField F_GravityField = new GravityField("Gravity Field", AbilityType.Field, AbilityAlignment.Hostile, 2f, 20f, 10f, 0f, 0f, 0, 5f, 100f);
-        public static RepulseField F_RepulseField = new RepulseField("Repulse Field", AbilityType.Field, AbilityAlignment.Hostile, 2f, 20f, 10f, 0f, 0f, 0, 5f, 100f);
-        public static KirbyPortal F_KirbyPortal = new KirbyPortal("Kirby Portal", AbilityType.Field, AbilityAlignment.Hostile, 2f, 20f, 10f, 0f, 0f, 0, 5f, 100f, 100f, 200f, 1f, 50f, 1f, 800f);
-        public static EnergeticBurst F_EnergeticBurst = new EnergeticBurst("Energetic Burst", AbilityType.Field, AbilityAlignment.Hostile, 250f, 50f, 2f, 20f, 10f, 0f, 0f, 0);
-        public static ChargingAbility F_DistantIgnition = new ChargingAbility("Distant Ignition", AbilityType.Field, AbilityAlignment.Hostile, 2f, 20f, 10f, 0f, 0f, 0, 1.5f, 0, 1, 0, new DistantIgnition("Distant Ignition Release", AbilityType.Field, AbilityAlignment.Hostile, 250f, 50f, 200f, 800f, 2f, 20f, 10f, 0f, 0f, 0), "chargeLoop", EmitterManager.S_PowerUp, TempEmitterDataManager.CasterCharge, Color.White, 1f, 1f, 1f, 1f, 0, BlendType.Additive, null);
-        public static DampeningRing F_DampeningRing = new DampeningRing("Dampening Ring", AbilityType.Field, AbilityAlignment.Hostile, 250f, 5f, 0.05f, 20f, 2f, 20f, 10f, 0f, 0f, 0);
-        public static StaticDischarge F_StaticDischarge = new StaticDischarge("Static Discharge", AbilityType.Field, AbilityAlignment.Hostile, 250f, 10f, 5, 5f, 2f, 20f, 10f, 0f, 0f, 0);
+        public static SolarFlare F_SolarFlare = new SolarFlare("Solar Flare", AbilityType.Field, AbilityAlignment.Hostile, 250f, 5f, 50f, 2f, 20f, -10f, 0f, 0f, 0);
+        public static GravityField F_GravityField = new GravityField("Gravity Field", AbilityType.Field, AbilityAlignment.Hostile, 2f, 20f, -10f, 0f, 0f, 0, 5f, 100f);
+        public static RepulseField F_RepulseField = new RepulseField("Repulse Field", AbilityType.Field, AbilityAlignment.Hostile, 2f, 20f, -10f, 0f, 0f, 0, 5f, 100f);
+        public static KirbyPortal F_KirbyPortal = new KirbyPortal("Kirby Portal", AbilityType.Field, AbilityAlignment.Hostile, 2f, 20f, -10f, 0f, 0f, 0, 5f, 100f, 100f, 200f, 1f, 50f, 1f, 800f);
+        public static EnergeticBurst F_EnergeticBurst = new EnergeticBurst("Energetic Burst", AbilityType.Field, AbilityAlignment.Hostile, 250f, 50f, 2f, 20f, -10f, 0f, 0f, 0);
+        public static ChargingAbility F_DistantIgnition = new ChargingAbility("Distant Ignition", AbilityType.Field, AbilityAlignment.Hostile, 2f, 20f, -10f, 0f, 0f, 0, 1.5f, 0, 1, 0, new DistantIgnition("Distant Ignition Release", AbilityType.Field, AbilityAlignment.Hostile, 250f, 50f, 200f, 800f, 2f, 20f, -10f, 0f, 0f, 0), "chargeLoop", EmitterManager.S_PowerUp, TempEmitterDataManager.CasterCharge, Color.White, 1f, 1f, 1f, 1f, 0, BlendType.Additive, null);
+        public static DampeningRing F_DampeningRing = new DampeningRing("Dampening Ring", AbilityType.Field, AbilityAlignment.Hostile, 250f, 5f, 0.05f, 20f, 2f, 20f, -10f, 0f, 0f, 0);
+        public static StaticDischarge F_StaticDischarge = new StaticDischarge("Static Discharge", AbilityType.Field, AbilityAlignment.Hostile, 250f, 10f, 5, 5f, 2f, 20f, -10f, 0f, 0f, 0);
         /// <summary>
         /// Built the same way as F_StaticDischarge but is its own instance.
         /// </summary>
-        public static StaticDischarge F_MN_StaticDischarge = new StaticDischarge("MegaNode Static Discharge", AbilityType.Field, AbilityAlignment.Hostile, 250f, 10f, 5, 5f, 2f, 20f, 10f, 0f, 0f, 0);
-        public static FragilityField F_FragilityField = new FragilityField("Fragility Field", AbilityType.Field, AbilityAlignment.Hostile, 2f, 20f, 10f, 0f, 0f, 0, 5f, 250f);
-        public static CruiserStrike F_CruiserStrike = new CruiserStrike("Cruiser Strike", AbilityType.Field, AbilityAlignment.Hostile, 2f, 20f, 10f, 0f, 0f, 0, 800f, 250f, 5f, 10f, 0.5f, 1f);
-        public static DetonateDecoys F_DetonateDecoys = new DetonateDecoys("Detonate Decoys", AbilityType.Field, AbilityAlignment.Hostile, 2f, 20f, 10f, 0f, 0f, 0, 800f, 250f, 50f);
-        public static Combust F_Combust = new Combust("Combust", AbilityType.Field, AbilityAlignment.Hostile, 2f, 20f, 10f, 0f, 0f, 0, 250f, 50f);
-        public static MassGrapple F_MassGrapple = new MassGrapple("Mass Grapple", AbilityType.Field, AbilityAlignment.Hostile, 2f, 20f, 10f, 0f, 0f, 0, 250f, 5f);
-        public static StarDust F_StarDust = new StarDust("Star Dust", 2f, 20f, 10f, 5f, 5f, 250f, 0.05f);
-        public static WarpChaff F_WarpChaff = new WarpChaff("Warp Chaff", 2f, 20f, 10f, 5f, 5f, 250f);
-        public static ChargingAbility F_GammaHammer = new ChargingAbility("Gamma Hammer", AbilityType.Field, AbilityAlignment.Hostile, 2f, 20f, 10f, 0f, 0f, 0, 1.5f, 0, 1, 0, new GammaHammer("Gamma Hammer Release", 2f, 20f, 10f, 100f, 250f, 50f, 25f, 50f), "chargeLoop", EmitterManager.S_PowerUp, TempEmitterDataManager.CasterCharge, Color.White, 1f, 1f, 1f, 1f, 0, BlendType.Additive, null);
+        public static StaticDischarge F_MN_StaticDischarge = new StaticDischarge("MegaNode Static Discharge", AbilityType.Field, AbilityAlignment.Hostile, 250f, 10f, 5, 5f, 2f, 20f, -10f, 0f, 0f, 0);
+        public static FragilityField F_FragilityField = new FragilityField("Fragility Field", AbilityType.Field, AbilityAlignment.Hostile, 2f, 20f, -10f, 0f, 0f, 0, 5f, 250f);
+        public static CruiserStrike F_CruiserStrike = new CruiserStrike("Cruiser Strike", AbilityType.Field, AbilityAlignment.Hostile, 2f, 20f, -10f, 0f, 0f, 0, 800f, 250f, 5f, 10f, 0.5f, 1f);
+        public static DetonateDecoys F_DetonateDecoys = new DetonateDecoys("Detonate Decoys", AbilityType.Field, AbilityAlignment.Hostile, 2f, 20f, -10f, 0f, 0f, 0, 800f, 250f, 50f);
+        public static Combust F_Combust = new Combust("Combust", AbilityType.Field, AbilityAlignment.Hostile, 2f, 20f, -10f, 0f, 0f, 0, 250f, 50f);
+        public static MassGrapple F_MassGrapple = new MassGrapple("Mass Grapple", AbilityType.Field, AbilityAlignment.Hostile, 2f, 20f, -10f, 0f, 0f, 0, 250f, 5f);
+        public static StarDust F_StarDust = new StarDust("Star Dust", 2f, 20f, -10f, 5f, 5f, 250f, 0.05f);
+        public static WarpChaff F_WarpChaff = new WarpChaff("Warp Chaff", 2f, 20f, -10f, 5f, 5f, 250f);
+        public static ChargingAbility F_GammaHammer = new ChargingAbility("Gamma Hammer", AbilityType.Field, AbilityAlignment.Hostile, 2f, 20f, -10f, 0f, 0f, 0, 1.5f, 0, 1, 0, new GammaHammer("Gamma Hammer Release", 2f, 20f, -10f, 100f, 250f, 50f, 25f, 50f), "chargeLoop", EmitterManager.S_PowerUp, TempEmitterDataManager.CasterCharge, Color.White, 1f, 1f, 1f, 1f, 0, BlendType.Additive, null);
         #endregion
 
         #region MovementAbilities
@@ -325,96 +325,96 @@ namespace CydeTia.Gameplay.Abilities
         /// <summary>
         /// The 120 passed in is Blink's distance.
         /// </summary>
-        public static Blink M_Blink = new Blink("Blink", AbilityType.Movement, AbilityAlignment.Neutral, 2f, 20f, 10f, 0f, 0f, 0, 120f);
-        public static PowerToEngines M_PowerToEngines = new PowerToEngines("Power To Engines", AbilityType.Movement, AbilityAlignment.Neutral, 2f, 20f, 10f, 0f, 0f, 0, 5f);
+        public static Blink M_Blink = new Blink("Blink", AbilityType.Movement, AbilityAlignment.Neutral, 2f, 20f, -10f, 0f, 0f, 0, 120f);
+        public static PowerToEngines M_PowerToEngines = new PowerToEngines("Power To Engines", AbilityType.Movement, AbilityAlignment.Neutral, 2f, 20f, -10f, 0f, 0f, 0, 5f);
         public static Pounce M_Pounce = new Pounce("Pounce", AbilityType.Movement, AbilityAlignment.Hostile, 2f, 20f, 10f, 0f, 0f, 0, 5f, 1f, 50f);
-        public static Displace M_Displace = new Displace("Displace", AbilityType.Movement, AbilityAlignment.Neutral, 2f, 20f, 10f, 0f, 0f, 0, 500f);
-        public static EnergyHooks M_EnergyHooks = new EnergyHooks("Energy Hooks", AbilityType.Movement, AbilityAlignment.Neutral, 2f, 20f, 10f, 0f, 0f, 0, 0.5f, 400f);
-        public static SpookSwoop M_SpookSwoop = new SpookSwoop("Spook Swoop", AbilityType.Movement, AbilityAlignment.Neutral, 2f, 20f, 10f, 0f, 0f, 0, 800f);
-        public static RecallBeacon M_RecallBeacon = new RecallBeacon("Recall Beacon", AbilityType.Movement, AbilityAlignment.Neutral, 2f, 20f, 10f, 0f, 0f, 0, 1000f);
-        public static ChargingAbility M_CasterCharge = new ChargingAbility("Caster Drive", AbilityType.Movement, AbilityAlignment.Hostile, 2f, 20f, 10f, 0f, 0f, 0, 1.5f, 0, 1, 0, new CasterCharge("Caster Drive Release", AbilityType.Movement, AbilityAlignment.Hostile, 2f, 20f, 10f, 0f, 0f, 0, 50f, 150, 50f, 50f), "chargeLoop", EmitterManager.S_PowerUp, TempEmitterDataManager.CasterCharge, Color.White, 1f, 1f, 1f, 1f, 0, BlendType.Additive, null);
-        public static SwapWithDeployed M_SwapWithDeployed = new SwapWithDeployed("Swap With Deployed", AbilityType.Movement, AbilityAlignment.Neutral, 2f, 20f, 10f, 0f, 0f, 0, 300f);
-        public static GatherDeployed M_GatherDeployed = new GatherDeployed("Gather Deployed", AbilityType.Movement, AbilityAlignment.Neutral, 2f, 20f, 10f, 0f, 0f, 0, 800f, 5f);
-        public static AllStop M_AllStop = new AllStop("All Stop", AbilityType.Movement, AbilityAlignment.Neutral, 2f, 20f, 10f, 0f, 0f, 0);
-        public static Holoport M_Holoport = new Holoport("Holoport", AbilityType.Movement, AbilityAlignment.Neutral, 2f, 20f, 10f, 0f, 0f, 0, 800f);
-        public static ZeroStop M_ZeroStop = new ZeroStop("Zero Stop", AbilityType.Movement, AbilityAlignment.Neutral, 2f, 20f, 10f, 0f, 0f, 0, 5f);
-        public static TheRocket M_TheRocket = new TheRocket("The Rocket", AbilityType.Movement, AbilityAlignment.Hostile, 2f, 20f, 10f, 0f, 0f, 0, 5f, 250f, 50f);
-        public static RocketOnARope M_RocketOnARope = new RocketOnARope("Rocket On A Rope", 2f, 20f, 10f, 0, 5f);
-        public static GhostJoust M_GhostJoust = new GhostJoust("Ghost Joust", AbilityType.Movement, AbilityAlignment.Hostile, 2f, 20f, 10f, 0f, 0f, 0, 1f, 5f);
-        public static XStrike M_XStrike = new XStrike("X Strike", AbilityType.Movement, AbilityAlignment.Hostile, 2f, 20f, 10f, 0f, 0f, 0, 5f, 100f, 200f, 0.5f, 10f, 50f);
-        public static PlasmaThruster M_PlasmaThruster = new PlasmaThruster("Plasma Thruster", AbilityType.Movement, AbilityAlignment.Hostile, 3f, 0.5f, 10f, 8f, 50f, 30, "PlasmaThruster", 2f, 20f, 10f, 0f, 0f, 0, 2f, 0.05f, 5f, 0.1f);
-        public static ChargingAbility M_FalconDive = new ChargingAbility("Falcon Dive", AbilityType.Movement, AbilityAlignment.Hostile, 2f, 20f, 10f, 0f, 0f, 0, 1.5f, 0, 1, 0, new FalconDive("Falcon Dive Release", 2f, 10f, 20f, 50f, 250f, 50f, 1f), "chargeLoop", EmitterManager.S_PowerUp, TempEmitterDataManager.CasterCharge, Color.White, 1f, 1f, 1f, 1f, 0, BlendType.Additive, null);
+        public static Displace M_Displace = new Displace("Displace", AbilityType.Movement, AbilityAlignment.Neutral, 2f, 20f, -10f, 0f, 0f, 0, 500f);
+        public static EnergyHooks M_EnergyHooks = new EnergyHooks("Energy Hooks", AbilityType.Movement, AbilityAlignment.Neutral, 2f, 20f, -10f, 0f, 0f, 0, 0.5f, 400f);
+        public static SpookSwoop M_SpookSwoop = new SpookSwoop("Spook Swoop", AbilityType.Movement, AbilityAlignment.Neutral, 2f, 20f, -10f, 0f, 0f, 0, 800f);
+        public static RecallBeacon M_RecallBeacon = new RecallBeacon("Recall Beacon", AbilityType.Movement, AbilityAlignment.Neutral, 2f, 20f, -10f, 0f, 0f, 0, 1000f);
+        public static ChargingAbility M_CasterCharge = new ChargingAbility("Caster Drive", AbilityType.Movement, AbilityAlignment.Hostile, 2f, 20f, -10f, 0f, 0f, 0, 1.5f, 0, 1, 0, new CasterCharge("Caster Drive Release", AbilityType.Movement, AbilityAlignment.Hostile, 2f, 20f, -10f, 0f, 0f, 0, 50f, 150, 50f, 50f), "chargeLoop", EmitterManager.S_PowerUp, TempEmitterDataManager.CasterCharge, Color.White, 1f, 1f, 1f, 1f, 0, BlendType.Additive, null);
+        public static SwapWithDeployed M_SwapWithDeployed = new SwapWithDeployed("Swap With Deployed", AbilityType.Movement, AbilityAlignment.Neutral, 2f, 20f, -10f, 0f, 0f, 0, 300f);
+        public static GatherDeployed M_GatherDeployed = new GatherDeployed("Gather Deployed", AbilityType.Movement, AbilityAlignment.Neutral, 2f, 20f, -10f, 0f, 0f, 0, 800f, 5f);
+        public static AllStop M_AllStop = new AllStop("All Stop", AbilityType.Movement, AbilityAlignment.Neutral, 2f, 20f, -10f, 0f, 0f, 0);
+        public static Holoport M_Holoport = new Holoport("Holoport", AbilityType.Movement, AbilityAlignment.Neutral, 2f, 20f, -10f, 0f, 0f, 0, 800f);
+        public static ZeroStop M_ZeroStop = new ZeroStop("Zero Stop", AbilityType.Movement, AbilityAlignment.Neutral, 2f, 20f, -10f, 0f, 0f, 0, 5f);
+        public static TheRocket M_TheRocket = new TheRocket("The Rocket", AbilityType.Movement, AbilityAlignment.Hostile, 2f, 20f, -10f, 0f, 0f, 0, 5f, 250f, 50f);
+        public static RocketOnARope M_RocketOnARope = new RocketOnARope("Rocket On A Rope", 2f, 20f, -10f, 0, 5f);
+        public static GhostJoust M_GhostJoust = new GhostJoust("Ghost Joust", AbilityType.Movement, AbilityAlignment.Hostile, 2f, 20f, -10f, 0f, 0f, 0, 1f, 5f);
+        public static XStrike M_XStrike = new XStrike("X Strike", AbilityType.Movement, AbilityAlignment.Hostile, 2f, 20f, -10f, 0f, 0f, 0, 5f, 100f, 200f, 0.5f, 10f, 50f);
+        public static PlasmaThruster M_PlasmaThruster = new PlasmaThruster("Plasma Thruster", AbilityType.Movement, AbilityAlignment.Hostile, 3f, 0.5f, 10f, 8f, 50f, 30, "PlasmaThruster", 2f, 20f, -10f, 0f, 0f, 0, 2f, 0.05f, 5f, 0.1f);
+        public static ChargingAbility M_FalconDive = new ChargingAbility("Falcon Dive", AbilityType.Movement, AbilityAlignment.Hostile, 2f, 20f, -10f, 0f, 0f, 0, 1.5f, 0, 1, 0, new FalconDive("Falcon Dive Release", 2f, -10f, 20f, 50f, 250f, 50f, 1f), "chargeLoop", EmitterManager.S_PowerUp, TempEmitterDataManager.CasterCharge, Color.White, 1f, 1f, 1f, 1f, 0, BlendType.Additive, null);
         #endregion
 
         #region StealthAbilities
-        public static Vanish S_Vanish = new Vanish("Vanish", AbilityType.Cloaking, AbilityAlignment.Neutral, 2f, 20f, 10f, 0f, 0f, 0, 5f, 250f);
-        public static SwoopFeint S_SwoopFeint = new SwoopFeint("Swoop Feint", AbilityType.Cloaking, AbilityAlignment.Neutral, 2f, 20f, 10f, 0f, 0f, 0, 800f);
-        public static StealthScanner S_Scanner = new StealthScanner("Scanner", AbilityType.Cloaking, AbilityAlignment.Neutral, 2f, 20f, 10f, 0f, 0f, 0, new PersistentCone(800f, 0.4f, 0.4f, 1f, 0.25f, 2f, 0.25f, 1, 0, 0, 0, Vector4.One, false, false, ConeDataManager.StealthDetect), "", 0.1f);
-        public static ScannerBuoyCone S_MN_ScannerBuoyCone = new ScannerBuoyCone("Scanner Buoy Cone", AbilityType.Cloaking, AbilityAlignment.Neutral, 2f, 20f, 10f, 0f, 0f, 0, new PersistentCone(800f, 0.4f, 0.4f, 1f, 0.25f, 2f, 0.25f, 1, 0, 0, 0, Vector4.One, false, false, ConeDataManager.StealthDetect), "", 5f);
+        public static Vanish S_Vanish = new Vanish("Vanish", AbilityType.Cloaking, AbilityAlignment.Neutral, 2f, 20f, -10f, 0f, 0f, 0, 5f, 250f);
+        public static SwoopFeint S_SwoopFeint = new SwoopFeint("Swoop Feint", AbilityType.Cloaking, AbilityAlignment.Neutral, 2f, 20f, -10f, 0f, 0f, 0, 800f);
+        public static StealthScanner S_Scanner = new StealthScanner("Scanner", AbilityType.Cloaking, AbilityAlignment.Neutral, 2f, 20f, -10f, 0f, 0f, 0, new PersistentCone(800f, 0.4f, 0.4f, 1f, 0.25f, 2f, 0.25f, 1, 0, 0, 0, Vector4.One, false, false, ConeDataManager.StealthDetect), "", 0.1f);
+        public static ScannerBuoyCone S_MN_ScannerBuoyCone = new ScannerBuoyCone("Scanner Buoy Cone", AbilityType.Cloaking, AbilityAlignment.Neutral, 2f, 20f, -10f, 0f, 0f, 0, new PersistentCone(800f, 0.4f, 0.4f, 1f, 0.25f, 2f, 0.25f, 1, 0, 0, 0, Vector4.One, false, false, ConeDataManager.StealthDetect), "", 5f);
         /// <summary>
         /// The base hub's cone reaches twice as far, which separates it from S_MN_ScannerBuoyCone.
         /// </summary>
-        public static ScannerBuoyCone S_MN_BaseScannerCone = new ScannerBuoyCone("Base Scanner Cone", AbilityType.Cloaking, AbilityAlignment.Neutral, 2f, 20f, 10f, 0f, 0f, 0, new PersistentCone(1600f, 0.4f, 0.4f, 1f, 0.25f, 2f, 0.25f, 1, 0, 0, 0, Vector4.One, false, false, ConeDataManager.StealthDetect), "", 5f);
-        public static MirroredDecoy S_MirroredDecoy = new MirroredDecoy("Mirrored Decoy", 5f, 2f, 20f, 10f, 0);
+        public static ScannerBuoyCone S_MN_BaseScannerCone = new ScannerBuoyCone("Base Scanner Cone", AbilityType.Cloaking, AbilityAlignment.Neutral, 2f, 20f, -10f, 0f, 0f, 0, new PersistentCone(1600f, 0.4f, 0.4f, 1f, 0.25f, 2f, 0.25f, 1, 0, 0, 0, Vector4.One, false, false, ConeDataManager.StealthDetect), "", 5f);
+        public static MirroredDecoy S_MirroredDecoy = new MirroredDecoy("Mirrored Decoy", 5f, 2f, 20f, -10f, 0);
 
         #endregion
 
         #region GeminiConsumeAbilities
-        public static DampeningBeams G_DampeningBeams = new DampeningBeams("Dampening Beams", AbilityType.GeminiConsume, AbilityAlignment.Hostile, 2f, 20f, 10f, 0f, 0f, 0, 800f, 1f);
-        public static DetonateBeacons G_DetonateBeacons = new DetonateBeacons("Detonate Beacons", AbilityType.GeminiConsume, AbilityAlignment.Hostile, 2f, 20f, 10f, 0f, 0f, 0, 800f, 25f, 50f);
-        public static SabotageShields G_SabotageShields = new SabotageShields("Sabotage Shields", AbilityType.GeminiConsume, AbilityAlignment.Hostile, 2f, 20f, 10f, 0f, 0f, 0, 800f, 1f);
-        public static Attract G_Attract = new Attract("Attract", AbilityType.GeminiConsume, AbilityAlignment.Hostile, 2f, 20f, 10f, 0f, 0f, 0, 800f, 5f, 50f);
-        public static SabotageSystems G_SabotageSystems = new SabotageSystems("Sabotage Systems", AbilityType.GeminiConsume, AbilityAlignment.Hostile, 2f, 20f, 10f, 0f, 0f, 0, 800f, 1f);
-        public static SabotageWeapons G_SabotageWeapons = new SabotageWeapons("Sabotage Weapons", AbilityType.GeminiConsume, AbilityAlignment.Hostile, 2f, 20f, 10f, 0f, 0f, 0, 800f, 1f);
-        public static SabotageHeatSink G_SabotageHeatSink = new SabotageHeatSink("Sabotage Heat Sink", AbilityType.GeminiConsume, AbilityAlignment.Hostile, 2f, 20f, 10f, 0f, 0f, 0, 800f, 1f);
-        public static SiphonShields G_SiphonShields = new SiphonShields("Lazarus Laser", AbilityType.GeminiConsume, AbilityAlignment.Hostile, 2f, 20f, 10f, 0f, 0f, 0, 800f, 10f);
-        public static GeminiGrappleChain G_GrappleChain = new GeminiGrappleChain("Grapple Chain", AbilityType.GeminiConsume, AbilityAlignment.Hostile, 2f, 20f, 10f, 0f, 0f, 0, 800f, 1f, 1f);
-        public static FractionalCannon G_FractionalCannon = new FractionalCannon("Fractional Cannon", AbilityType.GeminiConsume, AbilityAlignment.Hostile, 2f, 20f, 10f, 0f, 0f, 0, 800f, 0.1f);
+        public static DampeningBeams G_DampeningBeams = new DampeningBeams("Dampening Beams", AbilityType.GeminiConsume, AbilityAlignment.Hostile, 2f, 20f, -10f, 0f, 0f, 0, 800f, 1f);
+        public static DetonateBeacons G_DetonateBeacons = new DetonateBeacons("Detonate Beacons", AbilityType.GeminiConsume, AbilityAlignment.Hostile, 2f, 20f, -10f, 0f, 0f, 0, 800f, 25f, 50f);
+        public static SabotageShields G_SabotageShields = new SabotageShields("Sabotage Shields", AbilityType.GeminiConsume, AbilityAlignment.Hostile, 2f, 20f, -10f, 0f, 0f, 0, 800f, 1f);
+        public static Attract G_Attract = new Attract("Attract", AbilityType.GeminiConsume, AbilityAlignment.Hostile, 2f, 20f, -10f, 0f, 0f, 0, 800f, 5f, 50f);
+        public static SabotageSystems G_SabotageSystems = new SabotageSystems("Sabotage Systems", AbilityType.GeminiConsume, AbilityAlignment.Hostile, 2f, 20f, -10f, 0f, 0f, 0, 800f, 1f);
+        public static SabotageWeapons G_SabotageWeapons = new SabotageWeapons("Sabotage Weapons", AbilityType.GeminiConsume, AbilityAlignment.Hostile, 2f, 20f, -10f, 0f, 0f, 0, 800f, 1f);
+        public static SabotageHeatSink G_SabotageHeatSink = new SabotageHeatSink("Sabotage Heat Sink", AbilityType.GeminiConsume, AbilityAlignment.Hostile, 2f, 20f, -10f, 0f, 0f, 0, 800f, 1f);
+        public static SiphonShields G_SiphonShields = new SiphonShields("Lazarus Laser", AbilityType.GeminiConsume, AbilityAlignment.Hostile, 2f, 20f, -10f, 0f, 0f, 0, 800f, 10f);
+        public static GeminiGrappleChain G_GrappleChain = new GeminiGrappleChain("Grapple Chain", AbilityType.GeminiConsume, AbilityAlignment.Hostile, 2f, 20f, -10f, 0f, 0f, 0, 800f, 1f, 1f);
+        public static FractionalCannon G_FractionalCannon = new FractionalCannon("Fractional Cannon", AbilityType.GeminiConsume, AbilityAlignment.Hostile, 2f, 20f, -10f, 0f, 0f, 0, 800f, 0.1f);
         #endregion
 
         #region DeployAbilities
-        public static ForkedPath D_ForkedPath = new ForkedPath("Forking Path Catalyst", AbilityType.Deploy, AbilityAlignment.Neutral, 2f, 20f, 10f, 0f, 0f, 0, 1f, 1, 10f);
-        public static DeployTetherBuoy D_TetherBuoy = new DeployTetherBuoy("Tether Buoy", AbilityType.Deploy, AbilityAlignment.Hostile, 2f, 20f, 10f, 0f, 0f, 0, 1f, 1f, 1, 5f);
-        public static ExplosiveDecoy D_ExplosiveDecoy = new ExplosiveDecoy("Explosive Decoy", AbilityType.Deploy, AbilityAlignment.Hostile, 2f, 20f, 10f, 0f, 0f, 0, 1f, 1, 5f, 250f, 50f);
-        public static DeployLaserSnapBuoy D_LaserSnapBuoy = new DeployLaserSnapBuoy("Laser Snap Buoy", AbilityType.Deploy, AbilityAlignment.Hostile, 2f, 20f, 10f, 0f, 0f, 0, 1f, 1f, 1, 5f, 50f, 2f);
-        public static DeployStealthFieldGenerator D_StealthFieldGenerator = new DeployStealthFieldGenerator("Stealth Field Generator", AbilityType.Deploy, AbilityAlignment.Friendly, 2f, 20f, 10f, 0f, 0f, 0, 1f, 1, 250f, 0.25f);
-        public static DeployShieldGenerator D_ShieldGenerator = new DeployShieldGenerator("Shield Generator", AbilityType.Deploy, AbilityAlignment.Friendly, 2f, 20f, 10f, 0f, 0f, 0, 1f, 1);
-        public static DeployLongbowTurret D_LongbowTurret = new DeployLongbowTurret("Longbow Turret", AbilityType.Deploy, AbilityAlignment.Hostile, 2f, 20f, 10f, 0f, 0f, 0, 1f, 1);
-        public static DeployMercurialBeamTurret D_MercurialBeamTurret = new DeployMercurialBeamTurret("Mercurial Beam Turret", AbilityType.Deploy, AbilityAlignment.Hostile, 2f, 20f, 10f, 0f, 0f, 0, 1f, 1);
-        public static DeployTriShotTurret D_TriShotTurret = new DeployTriShotTurret("Tri Shot Turret", AbilityType.Deploy, AbilityAlignment.Hostile, 2f, 20f, 10f, 0f, 0f, 0, 1f, 1);
-        public static DeployGatlingTurret D_GatlingTurret = new DeployGatlingTurret("Gatling Turret", AbilityType.Deploy, AbilityAlignment.Hostile, 2f, 20f, 10f, 0f, 0f, 0, 1f, 1);
-        public static DeployBaseDrone D_MN_BaseDrone = new DeployBaseDrone("Base Drone", AbilityType.Deploy, AbilityAlignment.Hostile, 2f, 20f, 10f, 0f, 0f, 0, 1f, 1);
-        public static DeployAspTurret D_ASPTurret = new DeployAspTurret("ASP Turret", AbilityType.Deploy, AbilityAlignment.Hostile, 2f, 20f, 10f, 0f, 0f, 0, 1f, 1);
-        public static DeployTemplate D_ScannerBuoy = new DeployTemplate("Scanner Buoy", AbilityType.Deploy, AbilityAlignment.Neutral, 2f, 20f, 10f, 0f, 0f, 0, 1f, 1f, 1, 250f, GetScannerBuoyHull, GetScannerBuoyAI) { AILogic = ScoreScannerBuoy };
-        public static DeployHealBuoy D_HealBuoy = new DeployHealBuoy("Heal Buoy", AbilityType.Deploy, AbilityAlignment.Friendly, 2f, 20f, 10f, 0f, 0f, 0, 1f, 1);
-        public static DeploySnareBuoy D_SnareBuoy = new DeploySnareBuoy("Snare Buoy", AbilityType.Deploy, AbilityAlignment.Hostile, 2f, 20f, 10f, 0f, 0f, 0, 1f, 1);
-        public static DeployEchoTurrets D_EchoTurrets = new DeployEchoTurrets("Echo Turrets", AbilityType.Deploy, AbilityAlignment.Hostile, 2f, 20f, 10f, 0f, 0f, 0, 1f, 1, 1f, 10f, 400f, 10f);
-        public static DeployTemplate D_DecoyProjector = new DeployTemplate("Decoy Projector", AbilityType.Deploy, AbilityAlignment.Neutral, 2f, 20f, 10f, 0f, 0f, 0, 1f, 1f, 1, 250f, GetDecoyProjectorHull, GetDecoyProjectorAI) { AILogic = ScoreDecoyProjector, SpecialCaseBuffLogic = OnDecoyProjectorDeployed };
-        public static DeployTemplate D_Dronebee = new DeployTemplate("Dronebee", AbilityType.Deploy, AbilityAlignment.Hostile, 2f, 20f, 10f, 0f, 0f, 0, 1f, 1f, 1, 250f, GetDronebeeHull, GetDronebeeAI);
+        public static ForkedPath D_ForkedPath = new ForkedPath("Forking Path Catalyst", AbilityType.Deploy, AbilityAlignment.Neutral, 2f, 20f, -10f, 0f, 0f, 0, 1f, 1, 10f);
+        public static DeployTetherBuoy D_TetherBuoy = new DeployTetherBuoy("Tether Buoy", AbilityType.Deploy, AbilityAlignment.Hostile, 2f, 20f, -10f, 0f, 0f, 0, 1f, 1f, 1, 5f);
+        public static ExplosiveDecoy D_ExplosiveDecoy = new ExplosiveDecoy("Explosive Decoy", AbilityType.Deploy, AbilityAlignment.Hostile, 2f, 20f, -10f, 0f, 0f, 0, 1f, 1, 5f, 250f, 50f);
+        public static DeployLaserSnapBuoy D_LaserSnapBuoy = new DeployLaserSnapBuoy("Laser Snap Buoy", AbilityType.Deploy, AbilityAlignment.Hostile, 2f, 20f, -10f, 0f, 0f, 0, 1f, 1f, 1, 5f, 50f, 2f);
+        public static DeployStealthFieldGenerator D_StealthFieldGenerator = new DeployStealthFieldGenerator("Stealth Field Generator", AbilityType.Deploy, AbilityAlignment.Friendly, 2f, 20f, -10f, 0f, 0f, 0, 1f, 1, 250f, 0.25f);
+        public static DeployShieldGenerator D_ShieldGenerator = new DeployShieldGenerator("Shield Generator", AbilityType.Deploy, AbilityAlignment.Friendly, 2f, 20f, -10f, 0f, 0f, 0, 1f, 1);
+        public static DeployLongbowTurret D_LongbowTurret = new DeployLongbowTurret("Longbow Turret", AbilityType.Deploy, AbilityAlignment.Hostile, 2f, 20f, -10f, 0f, 0f, 0, 1f, 1);
+        public static DeployMercurialBeamTurret D_MercurialBeamTurret = new DeployMercurialBeamTurret("Mercurial Beam Turret", AbilityType.Deploy, AbilityAlignment.Hostile, 2f, 20f, -10f, 0f, 0f, 0, 1f, 1);
+        public static DeployTriShotTurret D_TriShotTurret = new DeployTriShotTurret("Tri Shot Turret", AbilityType.Deploy, AbilityAlignment.Hostile, 2f, 20f, -10f, 0f, 0f, 0, 1f, 1);
+        public static DeployGatlingTurret D_GatlingTurret = new DeployGatlingTurret("Gatling Turret", AbilityType.Deploy, AbilityAlignment.Hostile, 2f, 20f, -10f, 0f, 0f, 0, 1f, 1);
+        public static DeployBaseDrone D_MN_BaseDrone = new DeployBaseDrone("Base Drone", AbilityType.Deploy, AbilityAlignment.Hostile, 2f, 20f, -10f, 0f, 0f, 0, 1f, 1);
+        public static DeployAspTurret D_ASPTurret = new DeployAspTurret("ASP Turret", AbilityType.Deploy, AbilityAlignment.Hostile, 2f, 20f, -10f, 0f, 0f, 0, 1f, 1);
+        public static DeployTemplate D_ScannerBuoy = new DeployTemplate("Scanner Buoy", AbilityType.Deploy, AbilityAlignment.Neutral, 2f, 20f, -10f, 0f, 0f, 0, 1f, 1f, 1, 250f, GetScannerBuoyHull, GetScannerBuoyAI) { AILogic = ScoreScannerBuoy };
+        public static DeployHealBuoy D_HealBuoy = new DeployHealBuoy("Heal Buoy", AbilityType.Deploy, AbilityAlignment.Friendly, 2f, 20f, -10f, 0f, 0f, 0, 1f, 1);
+        public static DeploySnareBuoy D_SnareBuoy = new DeploySnareBuoy("Snare Buoy", AbilityType.Deploy, AbilityAlignment.Hostile, 2f, 20f, -10f, 0f, 0f, 0, 1f, 1);
+        public static DeployEchoTurrets D_EchoTurrets = new DeployEchoTurrets("Echo Turrets", AbilityType.Deploy, AbilityAlignment.Hostile, 2f, 20f, -10f, 0f, 0f, 0, 1f, 1, 1f, 10f, 400f, 10f);
+        public static DeployTemplate D_DecoyProjector = new DeployTemplate("Decoy Projector", AbilityType.Deploy, AbilityAlignment.Neutral, 2f, 20f, -10f, 0f, 0f, 0, 1f, 1f, 1, 250f, GetDecoyProjectorHull, GetDecoyProjectorAI) { AILogic = ScoreDecoyProjector, SpecialCaseBuffLogic = OnDecoyProjectorDeployed };
+        public static DeployTemplate D_Dronebee = new DeployTemplate("Dronebee", AbilityType.Deploy, AbilityAlignment.Hostile, 2f, 20f, -10f, 0f, 0f, 0, 1f, 1f, 1, 250f, GetDronebeeHull, GetDronebeeAI);
         #endregion
 
         #region WorldObjectAbilities
-        public static TheDrill WO_Drill = new TheDrill("The Drill", 5f, 100f, 0.25f, 10f, 2f, 20f, 10f, 0);
+        public static TheDrill WO_Drill = new TheDrill("The Drill", 5f, 100f, 0.25f, 10f, 2f, 20f, -10f, 0);
         #endregion
 
         #region DefensiveAbilities
-        public static ShieldBoost Def_ShieldBoost = new ShieldBoost("Shield Boost", AbilityType.Defensive, AbilityAlignment.Friendly, 2f, 20f, 10f, 0f, 0f, 0, 5f);
-        public static LaserDefenseSystem Def_LaserDefenseSystem = new LaserDefenseSystem("Laser Defense System", AbilityType.Defensive, AbilityAlignment.Hostile, 2f, 20f, 10f, 0f, 0f, 0, 250f, 5f, 0.5f);
-        public static AmpShields Def_AmpShields = new AmpShields("Amp Shields", AbilityType.Defensive, AbilityAlignment.Friendly, 2f, 20f, 10f, 0f, 0f, 0, 5f);
-        public static RepelTethers Def_RepelTethers = new RepelTethers("Repel Tethers", AbilityType.Defensive, AbilityAlignment.Hostile, 2f, 20f, 10f, 0f, 0f, 0, 400f, 5f);
-        public static Repulse Def_Repulse = new Repulse("Repulse", AbilityType.Defensive, AbilityAlignment.Hostile, 2f, 20f, 10f, 0f, 0f, 0, 250f, 50f);
-        public static BaseHubRepulse Def_BaseHubRepulse = new BaseHubRepulse("Base Hub Repulse", AbilityType.Defensive, AbilityAlignment.Hostile, 2f, 20f, 10f, 0f, 0f, 0, 250f, 50f);
-        public static RepulsorCone Def_RepulsorCone = new RepulsorCone("Repulsor Cone", AbilityType.Defensive, AbilityAlignment.Hostile, 2f, 20f, 10f, 0f, 0f, 0, 250f, 50f, 0.5f);
-        public static RetaliationLaserSystem Def_RLS = new RetaliationLaserSystem("Nemesis Retaliation Array", AbilityType.Defensive, AbilityAlignment.Hostile, 2f, 20f, 10f, 0f, 0f, 0, 5f);
+        public static ShieldBoost Def_ShieldBoost = new ShieldBoost("Shield Boost", AbilityType.Defensive, AbilityAlignment.Friendly, 2f, 20f, -10f, 0f, 0f, 0, 5f);
+        public static LaserDefenseSystem Def_LaserDefenseSystem = new LaserDefenseSystem("Laser Defense System", AbilityType.Defensive, AbilityAlignment.Hostile, 2f, 20f, -10f, 0f, 0f, 0, 250f, 5f, 0.5f);
+        public static AmpShields Def_AmpShields = new AmpShields("Amp Shields", AbilityType.Defensive, AbilityAlignment.Friendly, 2f, 20f, -10f, 0f, 0f, 0, 5f);
+        public static RepelTethers Def_RepelTethers = new RepelTethers("Repel Tethers", AbilityType.Defensive, AbilityAlignment.Hostile, 2f, 20f, -10f, 0f, 0f, 0, 400f, 5f);
+        public static Repulse Def_Repulse = new Repulse("Repulse", AbilityType.Defensive, AbilityAlignment.Hostile, 2f, 20f, -10f, 0f, 0f, 0, 250f, 50f);
+        public static BaseHubRepulse Def_BaseHubRepulse = new BaseHubRepulse("Base Hub Repulse", AbilityType.Defensive, AbilityAlignment.Hostile, 2f, 20f, -10f, 0f, 0f, 0, 250f, 50f);
+        public static RepulsorCone Def_RepulsorCone = new RepulsorCone("Repulsor Cone", AbilityType.Defensive, AbilityAlignment.Hostile, 2f, 20f, -10f, 0f, 0f, 0, 250f, 50f, 0.5f);
+        public static RetaliationLaserSystem Def_RLS = new RetaliationLaserSystem("Nemesis Retaliation Array", AbilityType.Defensive, AbilityAlignment.Hostile, 2f, 20f, -10f, 0f, 0f, 0, 5f);
         public static ShieldTap Def_ShieldTap = new ShieldTap("Shield Tap", AbilityType.Defensive, AbilityAlignment.Friendly, 2f, 0f, 0f, 300f, 0f, 0);
-        public static SolidifyShields Def_SolidifyShields = new SolidifyShields("Solidify Shields", AbilityType.Defensive, AbilityAlignment.Friendly, 2f, 20f, 10f, 0f, 0f, 0, 5f);
-        public static FractureTime Def_FractureTime = new FractureTime("Fracture Time", AbilityType.Defensive, AbilityAlignment.Friendly, 2f, 20f, 10f, 0f, 0f, 0, 5f);
-        public static MaintenanceSystem Def_MaintenanceSystem = new MaintenanceSystem("Maintenance System", AbilityType.Defensive, AbilityAlignment.Friendly, 2f, 20f, 10f, 0f, 0f, 0, 5f);
-        public static MaintenanceBeam Def_MaintenanceBeam = new MaintenanceBeam("Maintenance Beam", AbilityType.Defensive, AbilityAlignment.Friendly, 2f, 20f, 10f, 0f, 0f, 0, 250f, 50f);
-        public static BaseHubResupply Def_BaseHubResupply = new BaseHubResupply("Base Hub Resupply", AbilityType.Defensive, AbilityAlignment.Friendly, 0.5f, 0.5f, 2f, 20f, 10f, 0f, 0f, 0);
-        public static FortifyStructures Def_FortifyStructures = new FortifyStructures("Fortify Structures", AbilityType.Defensive, AbilityAlignment.Friendly, 2f, 20f, 10f, 0f, 0f, 0, 250f, 5f);
-        public static HunkerDown Def_HunkerDown = new HunkerDown("Hunker Down", AbilityType.Defensive, AbilityAlignment.Friendly, 2f, 20f, 10f, 0f, 0f, 0, 5f);
-        public static RechargeShields Def_RechargeShields = new RechargeShields("Recharge Shields", AbilityType.Defensive, AbilityAlignment.Friendly, 2f, 20f, 10f, 0f, 0f, 0, 1f, 0.5f);
+        public static SolidifyShields Def_SolidifyShields = new SolidifyShields("Solidify Shields", AbilityType.Defensive, AbilityAlignment.Friendly, 2f, 20f, -10f, 0f, 0f, 0, 5f);
+        public static FractureTime Def_FractureTime = new FractureTime("Fracture Time", AbilityType.Defensive, AbilityAlignment.Friendly, 2f, 20f, -10f, 0f, 0f, 0, 5f);
+        public static MaintenanceSystem Def_MaintenanceSystem = new MaintenanceSystem("Maintenance System", AbilityType.Defensive, AbilityAlignment.Friendly, 2f, 20f, -10f, 0f, 0f, 0, 5f);
+        public static MaintenanceBeam Def_MaintenanceBeam = new MaintenanceBeam("Maintenance Beam", AbilityType.Defensive, AbilityAlignment.Friendly, 2f, 20f, -10f, 0f, 0f, 0, 250f, 50f);
+        public static BaseHubResupply Def_BaseHubResupply = new BaseHubResupply("Base Hub Resupply", AbilityType.Defensive, AbilityAlignment.Friendly, 0.5f, 0.5f, 2f, 20f, -10f, 0f, 0f, 0);
+        public static FortifyStructures Def_FortifyStructures = new FortifyStructures("Fortify Structures", AbilityType.Defensive, AbilityAlignment.Friendly, 2f, 20f, -10f, 0f, 0f, 0, 250f, 5f);
+        public static HunkerDown Def_HunkerDown = new HunkerDown("Hunker Down", AbilityType.Defensive, AbilityAlignment.Friendly, 2f, 20f, -10f, 0f, 0f, 0, 5f);
+        public static RechargeShields Def_RechargeShields = new RechargeShields("Recharge Shields", AbilityType.Defensive, AbilityAlignment.Friendly, 2f, 20f, -10f, 0f, 0f, 0, 1f, 0.5f);
         #endregion
 
         #region MiscAbilities
@@ -426,60 +426,60 @@ namespace CydeTia.Gameplay.Abilities
 
         #region Archetype Abilities
         #region ShieldTanks'n'Guns (STNG)
-        public static Manuever A_EvasiveManuever = new Manuever("Evasive Manuever", AbilityType.Archetype, AbilityAlignment.Neutral, 2f, 20f, 10f, 0f, 0f, 0, 50f, 50f, 50f);
-        public static GrappleTether A_GrappleTether = new GrappleTether("Grapple Tether", AbilityType.Archetype, AbilityAlignment.Neutral, 2f, 20f, 10f, 0f, 0f, 0, 400f, 5f);
-        public static Joust A_Joust = new Joust("Joust", AbilityType.Archetype, AbilityAlignment.Hostile, 2f, 20f, 10f, 0f, 0f, 0, 50f, 5f, 1f);
-        public static FireMissleTurret A_MissleTurret = new FireMissleTurret("Missle Turret", AbilityType.Archetype, AbilityAlignment.Hostile, 3f, 0.5f, 10f, 0.8f, 8f, 50f, 30, "MissleTurret", 2f, 20f, 10f, 0f, 0f, 0, 5f);
+        public static Manuever A_EvasiveManuever = new Manuever("Evasive Manuever", AbilityType.Archetype, AbilityAlignment.Neutral, 2f, 20f, -10f, 0f, 0f, 0, 50f, 50f, 50f);
+        public static GrappleTether A_GrappleTether = new GrappleTether("Grapple Tether", AbilityType.Archetype, AbilityAlignment.Neutral, 2f, 20f, -10f, 0f, 0f, 0, 400f, 5f);
+        public static Joust A_Joust = new Joust("Joust", AbilityType.Archetype, AbilityAlignment.Hostile, 2f, 20f, -10f, 0f, 0f, 0, 50f, 5f, 1f);
+        public static FireMissleTurret A_MissleTurret = new FireMissleTurret("Missle Turret", AbilityType.Archetype, AbilityAlignment.Hostile, 3f, 0.5f, 10f, 0.8f, 8f, 50f, 30, "MissleTurret", 2f, 20f, -10f, 0f, 0f, 0, 5f);
         #endregion
 
         #region Toolbox (TOOL)
-        public static DirectionalRepulse A_DirectionalRepulse = new DirectionalRepulse("OmniShock Platform", AbilityType.Archetype, AbilityAlignment.Hostile, 2f, 20f, 10f, 0f, 0f, 0, 400f, 0.5f, 50f);
-        public static DecoyRing A_DecoyRing = new DecoyRing("Decoy Ring", AbilityType.Archetype, AbilityAlignment.Neutral, 2f, 20f, 10f, 0f, 0f, 0, 4, 250f, 5f);
-        public static DecoyFeint A_DecoyFeint = new DecoyFeint("Decoy Feint", AbilityType.Archetype, AbilityAlignment.Neutral, 2f, 20f, 10f, 0f, 0f, 0, 5f, 50f);
-        public static ProjectDecoy A_ProjectDecoy = new ProjectDecoy("Project Decoy", AbilityType.Archetype, AbilityAlignment.Neutral, 2f, 20f, 10f, 0f, 0f, 0, 5f, 10f, 50f);
-        public static FireTriMine A_TriMine = new FireTriMine("Tri Mine", AbilityType.Mine, AbilityAlignment.Hostile, 3f, 0.5f, 10f, 8f, 50f, 30, "TriMine", "mineLight", 2f, 20f, 10f, 0f, 0f, 0, 0.3f, 0.05f);
+        public static DirectionalRepulse A_DirectionalRepulse = new DirectionalRepulse("OmniShock Platform", AbilityType.Archetype, AbilityAlignment.Hostile, 2f, 20f, -10f, 0f, 0f, 0, 400f, 0.5f, 50f);
+        public static DecoyRing A_DecoyRing = new DecoyRing("Decoy Ring", AbilityType.Archetype, AbilityAlignment.Neutral, 2f, 20f, -10f, 0f, 0f, 0, 4, 250f, 5f);
+        public static DecoyFeint A_DecoyFeint = new DecoyFeint("Decoy Feint", AbilityType.Archetype, AbilityAlignment.Neutral, 2f, 20f, -10f, 0f, 0f, 0, 5f, 50f);
+        public static ProjectDecoy A_ProjectDecoy = new ProjectDecoy("Project Decoy", AbilityType.Archetype, AbilityAlignment.Neutral, 2f, 20f, -10f, 0f, 0f, 0, 5f, 10f, 50f);
+        public static FireTriMine A_TriMine = new FireTriMine("Tri Mine", AbilityType.Mine, AbilityAlignment.Hostile, 3f, 0.5f, 10f, 8f, 50f, 30, "TriMine", "mineLight", 2f, 20f, -10f, 0f, 0f, 0, 0.3f, 0.05f);
         #endregion
 
         #region Celestial Beings (CEL)
-        public static ShiftShields A_ShiftShields = new ShiftShields("Shift Shields", AbilityType.Archetype, AbilityAlignment.Friendly, 2f, 20f, 10f, 0f, 0f, 0);
-        public static CasterPulse A_CasterPulse = new CasterPulse("Caster Pulse", AbilityType.Archetype, AbilityAlignment.Hostile, 2f, 20f, 10f, 0f, 0f, 0, 50f, 150, 50f, 50f);
-        public static Telepotentiation A_Telepotentiaton = new Telepotentiation("Telepotentiation", AbilityType.Archetype, AbilityAlignment.Neutral, 2f, 20f, 10f, 0f, 0f, 0, 300f, 5f);
+        public static ShiftShields A_ShiftShields = new ShiftShields("Shift Shields", AbilityType.Archetype, AbilityAlignment.Friendly, 2f, 20f, -10f, 0f, 0f, 0);
+        public static CasterPulse A_CasterPulse = new CasterPulse("Caster Pulse", AbilityType.Archetype, AbilityAlignment.Hostile, 2f, 20f, -10f, 0f, 0f, 0, 50f, 150, 50f, 50f);
+        public static Telepotentiation A_Telepotentiaton = new Telepotentiation("Telepotentiation", AbilityType.Archetype, AbilityAlignment.Neutral, 2f, 20f, -10f, 0f, 0f, 0, 300f, 5f);
         #endregion
         
         #region Flail
-        public static FlickFlail A_FlickFlail = new FlickFlail("Flick Flail", 2f, 20f, 10f, 5f);
-        public static ElectricFlail A_ElectricFlail = new ElectricFlail("Electric Flail", 2f, 20f, 10f, 5f, 50f, 250f, 0.25f, 10f);
+        public static FlickFlail A_FlickFlail = new FlickFlail("Flick Flail", 2f, 20f, -10f, 5f);
+        public static ElectricFlail A_ElectricFlail = new ElectricFlail("Electric Flail", 2f, 20f, -10f, 5f, 50f, 250f, 0.25f, 10f);
         #endregion
 
         #region ThrusterSentinels (THST)
-        public static DirectionalBlink A_DirectionalBlink = new DirectionalBlink("Directional Blink", AbilityType.Archetype, AbilityAlignment.Neutral, 2f, 20f, 10f, 0f, 0f, 0);
-        public static DirectionalThrusters A_DirectionalThrusters = new DirectionalThrusters("Directional Thrusters", AbilityType.Archetype, AbilityAlignment.Neutral, 2f, 20f, 10f, 0f, 0f, 0, 50f);
-        public static MineLayer A_MineLayer = new MineLayer("Mine Layer", AbilityType.Mine, AbilityAlignment.Hostile, 3f, 0.5f, 10f, 8f, 50f, 30, "MineLayer", "mineLight", 2f, 20f, 10f, 0f, 0f, 0, 1200f, 3f, 4, 0.05f);
+        public static DirectionalBlink A_DirectionalBlink = new DirectionalBlink("Directional Blink", AbilityType.Archetype, AbilityAlignment.Neutral, 2f, 20f, -10f, 0f, 0f, 0);
+        public static DirectionalThrusters A_DirectionalThrusters = new DirectionalThrusters("Directional Thrusters", AbilityType.Archetype, AbilityAlignment.Neutral, 2f, 20f, -10f, 0f, 0f, 0, 50f);
+        public static MineLayer A_MineLayer = new MineLayer("Mine Layer", AbilityType.Mine, AbilityAlignment.Hostile, 3f, 0.5f, 10f, 8f, 50f, 30, "MineLayer", "mineLight", 2f, 20f, -10f, 0f, 0f, 0, 1200f, 3f, 4, 0.05f);
         #endregion
 
         #region Heavy Weapons (HWEP)
         public static HeatShift A_HeatShift = new HeatShift("Heat Shift", AbilityType.Archetype, AbilityAlignment.Hostile, 3f, 0.5f, 10f, 8f, 50f, 30, "HeatShift", 2f, 20f, 10f, 0f, 0f, 0, 5f, 50f);
-        public static DisruptorCone A_DisruptorCone = new DisruptorCone("Disruptor Cone", AbilityType.Archetype, AbilityAlignment.Hostile, 2f, 20f, 10f, 0f, 0f, 0, 400f, 0.5f, 5f);
-        public static FireHeavySaw A_HeavySaw = new FireHeavySaw("Heavy Saw", AbilityType.Archetype, AbilityAlignment.Hostile, 3f, 0.5f, 10f, 8f, 50f, 30, "HeavySaw", 2f, 20f, 10f, 0f, 0f, 0, 600f);
+        public static DisruptorCone A_DisruptorCone = new DisruptorCone("Disruptor Cone", AbilityType.Archetype, AbilityAlignment.Hostile, 2f, 20f, -10f, 0f, 0f, 0, 400f, 0.5f, 5f);
+        public static FireHeavySaw A_HeavySaw = new FireHeavySaw("Heavy Saw", AbilityType.Archetype, AbilityAlignment.Hostile, 3f, 0.5f, 10f, 8f, 50f, 30, "HeavySaw", 2f, 20f, -10f, 0f, 0f, 0, 600f);
         #endregion
 
         #region Stealth Bomber (SBMB)
-        public static StealthBomberStrike A_StealthBomberStrike = new StealthBomberStrike("Stealth Bomber Strike", AbilityType.Archetype, AbilityAlignment.Hostile, 3f, 0.5f, 10f, 8f, 50f, 30, "StealthBomberStrike", 2f, 20f, 10f, 0f, 0f, 0, 600f, 2f, 200f, 0.2f);
-        public static TargetLock A_TargetLock = new TargetLock("Target Lock", AbilityType.Archetype, AbilityAlignment.Hostile, 2f, 20f, 10f, 0f, 0f, 0, 800f);
+        public static StealthBomberStrike A_StealthBomberStrike = new StealthBomberStrike("Stealth Bomber Strike", AbilityType.Archetype, AbilityAlignment.Hostile, 3f, 0.5f, 10f, 8f, 50f, 30, "StealthBomberStrike", 2f, 20f, -10f, 0f, 0f, 0, 600f, 2f, 200f, 0.2f);
+        public static TargetLock A_TargetLock = new TargetLock("Target Lock", AbilityType.Archetype, AbilityAlignment.Hostile, 2f, 20f, -10f, 0f, 0f, 0, 800f);
         #endregion
         #region Codebreaker
-        public static DirectionalFrictionBeam A_PIN = new DirectionalFrictionBeam("PIN", AbilityType.Archetype, AbilityAlignment.Hostile, 2f, 20f, 10f, 0f, 0f, 0, 250f, 5f);
+        public static DirectionalFrictionBeam A_PIN = new DirectionalFrictionBeam("PIN", AbilityType.Archetype, AbilityAlignment.Hostile, 2f, 20f, -10f, 0f, 0f, 0, 250f, 5f);
         #endregion
         #region SageAbilities
-        public static TimeSwell Sage_TimeSwell = new TimeSwell("Time Swell", AbilityType.Sage, AbilityAlignment.Friendly, 2f, 20f, 10f, 0f, 0f, 0, 5f);
+        public static TimeSwell Sage_TimeSwell = new TimeSwell("Time Swell", AbilityType.Sage, AbilityAlignment.Friendly, 2f, 20f, -10f, 0f, 0f, 0, 5f);
         public static SageSurge Sage_SageSurge = new SageSurge("Sage Surge", AbilityType.Sage, AbilityAlignment.Friendly, 2f, 20f, 10f, 0f, 0f, 0, 5f);
-        public static SageCircle Sage_SageCircle = new SageCircle("Sage Circle", AbilityType.Sage, AbilityAlignment.Friendly, 2f, 20f, 10f, 0f, 0f, 0, 250f, 5f);
-        public static MartyrField Sage_MartyrField = new MartyrField("Martyr Field", AbilityType.Sage, AbilityAlignment.Friendly, 2f, 20f, 10f, 0f, 0f, 0, 5f, 0.5f, 250f);
-        public static SageBreak Sage_Break = new SageBreak("Sage Break", AbilityType.Sage, AbilityAlignment.Hostile, 2f, 20f, 10f, 0f, 0f, 0);
-        public static SageSight Sage_Sight = new SageSight("Sage Sight", AbilityType.Sage, AbilityAlignment.Neutral, 2f, 20f, 10f, 0f, 0f, 0, 250f, 5f);
-        public static SageWave Sage_Wave = new SageWave("Sage Wave", AbilityType.Sage, AbilityAlignment.Hostile, 2f, 20f, 10f, 0f, 0f, 0, 5f, 10f, 50f, 50f, 10f, 1f);
-        public static SageNova Sage_Nova = new SageNova("Sage Nova", AbilityType.Sage, AbilityAlignment.Hostile, 3f, 0.5f, 10f, 0.8f, 8f, 50f, 30, "Nova", 2f, 20f, 10f, 0f, 0f, 0, 6);
-        public static ChargingAbility Sage_Translocate = new ChargingAbility("Translocate", AbilityType.Sage, AbilityAlignment.Neutral, 2f, 20f, 10f, 0f, 0f, 0, 1.5f, 0, 1, 0, new Translocate("Translocate Release", AbilityType.Sage, AbilityAlignment.Neutral, 2f, 20f, 10f, 0f, 0f, 0, 200f, 800f), "chargeLoop", EmitterManager.C_SageSurge, TempEmitterDataManager.SageSurge, Color.White, 1f, 1f, 1f, 1f, 0, BlendType.Additive, null);
+        public static SageCircle Sage_SageCircle = new SageCircle("Sage Circle", AbilityType.Sage, AbilityAlignment.Friendly, 2f, 20f, -10f, 0f, 0f, 0, 250f, 5f);
+        public static MartyrField Sage_MartyrField = new MartyrField("Martyr Field", AbilityType.Sage, AbilityAlignment.Friendly, 2f, 20f, -10f, 0f, 0f, 0, 5f, 0.5f, 250f);
+        public static SageBreak Sage_Break = new SageBreak("Sage Break", AbilityType.Sage, AbilityAlignment.Hostile, 2f, 20f, -10f, 0f, 0f, 0);
+        public static SageSight Sage_Sight = new SageSight("Sage Sight", AbilityType.Sage, AbilityAlignment.Neutral, 2f, 20f, -10f, 0f, 0f, 0, 250f, 5f);
+        public static SageWave Sage_Wave = new SageWave("Sage Wave", AbilityType.Sage, AbilityAlignment.Hostile, 2f, 20f, -10f, 0f, 0f, 0, 5f, 10f, 50f, 50f, 10f, 1f);
+        public static SageNova Sage_Nova = new SageNova("Sage Nova", AbilityType.Sage, AbilityAlignment.Hostile, 3f, 0.5f, 10f, 0.8f, 8f, 50f, 30, "Nova", 2f, 20f, -10f, 0f, 0f, 0, 6);
+        public static ChargingAbility Sage_Translocate = new ChargingAbility("Translocate", AbilityType.Sage, AbilityAlignment.Neutral, 2f, 20f, -10f, 0f, 0f, 0, 1.5f, 0, 1, 0, new Translocate("Translocate Release", AbilityType.Sage, AbilityAlignment.Neutral, 2f, 20f, -10f, 0f, 0f, 0, 200f, 800f), "chargeLoop", EmitterManager.C_SageSurge, TempEmitterDataManager.SageSurge, Color.White, 1f, 1f, 1f, 1f, 0, BlendType.Additive, null);
 
         #endregion
 
@@ -796,22 +796,22 @@ namespace CydeTia.Gameplay.Abilities
         #endregion
 
         #region Rostrum Abilities
-        public static ChargingAbility R_PositiveParticle = new ChargingAbility("Positive Particle", AbilityType.Special, AbilityAlignment.Hostile, 2f, 20f, 10f, 0f, 0f, 0, 1.5f, 0, 1, 0, new RostrumParticleLauncher("Positive Particle Release", AbilityType.Special, AbilityAlignment.Hostile, 3f, 0.5f, 10f, 8f, 50f, 30, "PositiveParticle", 2f, 20f, 10f, 0f, 0f, 0, 2f, 4f, RostrumManager.PositiveColor), "chargeLoop", EmitterManager.S_PowerUp, TempEmitterDataManager.CasterCharge, Color.White, 1f, 1f, 1f, 1f, 0, BlendType.Additive, null);
-        public static ChargingAbility R_NegativeParticle = new ChargingAbility("Negative Particle", AbilityType.Special, AbilityAlignment.Hostile, 2f, 20f, 10f, 0f, 0f, 0, 1.5f, 0, 1, 0, new RostrumParticleLauncher("Negative Particle Release", AbilityType.Special, AbilityAlignment.Hostile, 3f, 0.5f, 10f, 8f, 50f, 30, "NegativeParticle", 2f, 20f, 10f, 0f, 0f, 0, 2f, 4f, RostrumManager.NegativeColor), "chargeLoop", EmitterManager.S_PowerUp, TempEmitterDataManager.CasterCharge, Color.White, 1f, 1f, 1f, 1f, 0, BlendType.Additive, null);
-        public static ChargingAbility R_NeutralParticle = new ChargingAbility("Neutral Particle", AbilityType.Special, AbilityAlignment.Hostile, 2f, 20f, 10f, 0f, 0f, 0, 1.5f, 0, 1, 0, new RostrumParticleLauncher("Neutral Particle Release", AbilityType.Special, AbilityAlignment.Hostile, 3f, 0.5f, 10f, 8f, 50f, 30, "NeutralParticle", 2f, 20f, 10f, 0f, 0f, 0, 2f, 4f, RostrumManager.NeutralColor), "chargeLoop", EmitterManager.S_PowerUp, TempEmitterDataManager.CasterCharge, Color.White, 1f, 1f, 1f, 1f, 0, BlendType.Additive, null);
-        public static RostrumGrowthBeam R_GrowthBeam = new RostrumGrowthBeam("Growth Beam", AbilityType.Special, AbilityAlignment.Hostile, 400f, 10f, 1, 1, 0, 0, 0, 2f, 20f, 10f, 0f, 0f, 0);
-        public static RostrumAntiMatterLaser R_AntiMatterLaser = new RostrumAntiMatterLaser("Anti Matter Laser", AbilityType.Special, AbilityAlignment.Hostile, 400f, 10f, 1, 1, 0, 0, 0, 2f, 20f, 10f, 0f, 0f, 0);
-        public static RostrumTimeParticleDeathBurst R_TimeParticleDeathBurst = new RostrumTimeParticleDeathBurst("Time Particle Death Burst", 3f, 0.5f, 10f, 0.8f, 8f, 50f, 30, "TimeParticleDeathBurst", 2f, 20f, 10f, 0f, 0f, 0);
-        public static RostrumDarkEnergyFlick R_DarkEnergyFlick = new RostrumDarkEnergyFlick("Dark Energy Flick", AbilityType.Special, AbilityAlignment.Hostile, 2f, 20f, 10f, 0f, 0f, 0);
-        public static RostrumDarkEnergyStop R_DarkEnergyStop = new RostrumDarkEnergyStop("Dark Energy Stop", AbilityType.Special, AbilityAlignment.Hostile, 2f, 20f, 10f, 0f, 0f, 0);
-        public static RostrumTFreezeBeam R_TFreezeBeam = new RostrumTFreezeBeam("T Freeze Beam", AbilityType.Special, AbilityAlignment.Hostile, 400f, 10f, 1, 1, 0, 0, 0, 2f, 20f, 10f, 0f, 0f, 0);
-        public static RostrumTFreezeNova R_TFreezeNova = new RostrumTFreezeNova("T Freeze Nova", AbilityType.Special, AbilityAlignment.Hostile, 250f, 2f, 20f, 10f, 0f, 0f, 0);
-        public static ChargingAbility R_ParticleLauncher = new ChargingAbility("Particle Launcher", AbilityType.Special, AbilityAlignment.Hostile, 2f, 20f, 10f, 0f, 0f, 0, 1.5f, 0, 1, 0, new RostrumParticleLauncher("Particle Launcher Release", AbilityType.Special, AbilityAlignment.Hostile, 3f, 0.5f, 10f, 8f, 50f, 30, "ParticleLauncher", 2f, 20f, 10f, 0f, 0f, 0, 2f, 4f, RostrumManager.NeutralColor), "chargeLoop", EmitterManager.S_PowerUp, TempEmitterDataManager.CasterCharge, Color.White, 1f, 1f, 1f, 1f, 0, BlendType.Additive, null);
-        public static RostrumParticleLaunchLine R_ParticleLaunchLine = new RostrumParticleLaunchLine("Particle Launch Line", AbilityType.Special, AbilityAlignment.Hostile, 3f, 0.5f, 10f, 8f, 50f, 30, "ParticleLaunchLine", 2f, 20f, 10f, 0f, 0f, 0, RostrumManager.NeutralColor, Vector2.Zero, Vector2.UnitX, 1f);
-        public static RostrumParticleSplit R_ParticleSplit = new RostrumParticleSplit("Particle Split", AbilityType.Special, AbilityAlignment.Hostile, 3f, 0.5f, 10f, 8f, 50f, 30, "ParticleSplit", 2f, 20f, 10f, 0f, 0f, 0, RostrumManager.NeutralColor, 1f, 3f, 1f, 0.5f);
-        public static RostrumPixelCannon R_PixelCannon = new RostrumPixelCannon("Pixel Cannon", AbilityType.Special, AbilityAlignment.Hostile, 3f, 0.5f, 10f, 8f, 50f, 30, "PixelCannon", 2f, 20f, 10f, 0f, 0f, 0);
-        public static RostrumLightToggle R_LightsOn = new RostrumLightToggle("Lights On", AbilityType.Special, AbilityAlignment.Neutral, 2f, 20f, 10f, 0f, 0f, 0);
-        public static RostrumParticleDisperse R_ParticleDisperse = new RostrumParticleDisperse("Particle Disperse", AbilityType.Special, AbilityAlignment.Hostile, 3f, 10f, 2f, 20f, 10f, 0f, 0f, 0, "RostrumParticle", 0f, 5f);
+        public static ChargingAbility R_PositiveParticle = new ChargingAbility("Positive Particle", AbilityType.Special, AbilityAlignment.Hostile, 2f, 20f, -10f, 0f, 0f, 0, 1.5f, 0, 1, 0, new RostrumParticleLauncher("Positive Particle Release", AbilityType.Special, AbilityAlignment.Hostile, 3f, 0.5f, 10f, 8f, 50f, 30, "PositiveParticle", 2f, 20f, -10f, 0f, 0f, 0, 2f, 4f, RostrumManager.PositiveColor), "chargeLoop", EmitterManager.S_PowerUp, TempEmitterDataManager.CasterCharge, Color.White, 1f, 1f, 1f, 1f, 0, BlendType.Additive, null);
+        public static ChargingAbility R_NegativeParticle = new ChargingAbility("Negative Particle", AbilityType.Special, AbilityAlignment.Hostile, 2f, 20f, -10f, 0f, 0f, 0, 1.5f, 0, 1, 0, new RostrumParticleLauncher("Negative Particle Release", AbilityType.Special, AbilityAlignment.Hostile, 3f, 0.5f, 10f, 8f, 50f, 30, "NegativeParticle", 2f, 20f, -10f, 0f, 0f, 0, 2f, 4f, RostrumManager.NegativeColor), "chargeLoop", EmitterManager.S_PowerUp, TempEmitterDataManager.CasterCharge, Color.White, 1f, 1f, 1f, 1f, 0, BlendType.Additive, null);
+        public static ChargingAbility R_NeutralParticle = new ChargingAbility("Neutral Particle", AbilityType.Special, AbilityAlignment.Hostile, 2f, 20f, -10f, 0f, 0f, 0, 1.5f, 0, 1, 0, new RostrumParticleLauncher("Neutral Particle Release", AbilityType.Special, AbilityAlignment.Hostile, 3f, 0.5f, 10f, 8f, 50f, 30, "NeutralParticle", 2f, 20f, -10f, 0f, 0f, 0, 2f, 4f, RostrumManager.NeutralColor), "chargeLoop", EmitterManager.S_PowerUp, TempEmitterDataManager.CasterCharge, Color.White, 1f, 1f, 1f, 1f, 0, BlendType.Additive, null);
+        public static RostrumGrowthBeam R_GrowthBeam = new RostrumGrowthBeam("Growth Beam", AbilityType.Special, AbilityAlignment.Hostile, 400f, 10f, 1, 1, 0, 0, 0, 2f, 20f, -10f, 0f, 0f, 0);
+        public static RostrumAntiMatterLaser R_AntiMatterLaser = new RostrumAntiMatterLaser("Anti Matter Laser", AbilityType.Special, AbilityAlignment.Hostile, 400f, 10f, 1, 1, 0, 0, 0, 2f, 20f, -10f, 0f, 0f, 0);
+        public static RostrumTimeParticleDeathBurst R_TimeParticleDeathBurst = new RostrumTimeParticleDeathBurst("Time Particle Death Burst", 3f, 0.5f, 10f, 0.8f, 8f, 50f, 30, "TimeParticleDeathBurst", 2f, 20f, -10f, 0f, 0f, 0);
+        public static RostrumDarkEnergyFlick R_DarkEnergyFlick = new RostrumDarkEnergyFlick("Dark Energy Flick", AbilityType.Special, AbilityAlignment.Hostile, 2f, 20f, -10f, 0f, 0f, 0);
+        public static RostrumDarkEnergyStop R_DarkEnergyStop = new RostrumDarkEnergyStop("Dark Energy Stop", AbilityType.Special, AbilityAlignment.Hostile, 2f, 20f, -10f, 0f, 0f, 0);
+        public static RostrumTFreezeBeam R_TFreezeBeam = new RostrumTFreezeBeam("T Freeze Beam", AbilityType.Special, AbilityAlignment.Hostile, 400f, 10f, 1, 1, 0, 0, 0, 2f, 20f, -10f, 0f, 0f, 0);
+        public static RostrumTFreezeNova R_TFreezeNova = new RostrumTFreezeNova("T Freeze Nova", AbilityType.Special, AbilityAlignment.Hostile, 250f, 2f, 20f, -10f, 0f, 0f, 0);
+        public static ChargingAbility R_ParticleLauncher = new ChargingAbility("Particle Launcher", AbilityType.Special, AbilityAlignment.Hostile, 2f, 20f, -10f, 0f, 0f, 0, 1.5f, 0, 1, 0, new RostrumParticleLauncher("Particle Launcher Release", AbilityType.Special, AbilityAlignment.Hostile, 3f, 0.5f, 10f, 8f, 50f, 30, "ParticleLauncher", 2f, 20f, -10f, 0f, 0f, 0, 2f, 4f, RostrumManager.NeutralColor), "chargeLoop", EmitterManager.S_PowerUp, TempEmitterDataManager.CasterCharge, Color.White, 1f, 1f, 1f, 1f, 0, BlendType.Additive, null);
+        public static RostrumParticleLaunchLine R_ParticleLaunchLine = new RostrumParticleLaunchLine("Particle Launch Line", AbilityType.Special, AbilityAlignment.Hostile, 3f, 0.5f, 10f, 8f, 50f, 30, "ParticleLaunchLine", 2f, 20f, -10f, 0f, 0f, 0, RostrumManager.NeutralColor, Vector2.Zero, Vector2.UnitX, 1f);
+        public static RostrumParticleSplit R_ParticleSplit = new RostrumParticleSplit("Particle Split", AbilityType.Special, AbilityAlignment.Hostile, 3f, 0.5f, 10f, 8f, 50f, 30, "ParticleSplit", 2f, 20f, -10f, 0f, 0f, 0, RostrumManager.NeutralColor, 1f, 3f, 1f, 0.5f);
+        public static RostrumPixelCannon R_PixelCannon = new RostrumPixelCannon("Pixel Cannon", AbilityType.Special, AbilityAlignment.Hostile, 3f, 0.5f, 10f, 8f, 50f, 30, "PixelCannon", 2f, 20f, -10f, 0f, 0f, 0);
+        public static RostrumLightToggle R_LightsOn = new RostrumLightToggle("Lights On", AbilityType.Special, AbilityAlignment.Neutral, 2f, 20f, -10f, 0f, 0f, 0);
+        public static RostrumParticleDisperse R_ParticleDisperse = new RostrumParticleDisperse("Particle Disperse", AbilityType.Special, AbilityAlignment.Hostile, 3f, 10f, 2f, 20f, -10f, 0f, 0f, 0, "RostrumParticle", 0f, 5f);
         #endregion
 
         #region Race Abilities
@@ -827,7 +827,7 @@ namespace CydeTia.Gameplay.Abilities
         public static RacePowerUp GarageRepair = new RacePowerUp("Garage Repair", AbilityType.Special, AbilityAlignment.Friendly, 10f, 0f, 0f, 0f, 0f, 0, SimpleModelManager.PowerUpRepair, 1f, Vector3.UnitY, Color.White, SBType.Ability, "powerUp", 4f, null, BuffManager.POW_Repair);
         #endregion
 
-        public static TrenchExplosion Trench_Explosion = new TrenchExplosion("Trench Explosion", AbilityType.Special, AbilityAlignment.Hostile, 2f, 20f, 10f, 0f, 0f, 0, 5f, 50f, 50f, 0.25f, 0.5f, 1f);
+        public static TrenchExplosion Trench_Explosion = new TrenchExplosion("Trench Explosion", AbilityType.Special, AbilityAlignment.Hostile, 2f, 20f, -10f, 0f, 0f, 0, 5f, 50f, 50f, 0.25f, 0.5f, 1f);
    
                             
         #region MegaNodeAbilities
@@ -837,18 +837,18 @@ namespace CydeTia.Gameplay.Abilities
         /// A FireBeamEmitter like P_XBeamEmitter, as a separate instance whose beams revolve
         /// twice.
         /// </summary>
-        public static FireBeamEmitter MN_SLOD = new FireBeamEmitter("SLOD", AbilityType.Special, AbilityAlignment.Hostile, 3f, 0.5f, 10f, 8f, 50f, 30, "XBeamEmitter", 2f, 20f, 10f, 0f, 0f, 0, 800f, 4, 2f, 0.25f, 100f, 0.05f, 5f, 1f, false, 0f, false, false, 10f, LineDataManager.BeamEmitterLine1);
+        public static FireBeamEmitter MN_SLOD = new FireBeamEmitter("SLOD", AbilityType.Special, AbilityAlignment.Hostile, 3f, 0.5f, 10f, 8f, 50f, 30, "XBeamEmitter", 2f, 20f, -10f, 0f, 0f, 0, 800f, 4, 2f, 0.25f, 100f, 0.05f, 5f, 1f, false, 0f, false, false, 10f, LineDataManager.BeamEmitterLine1);
         public static DeployedEntityBuff MN_SO_DeployAgroThrusters = new DeployedEntityBuff("Deploy Agro Thrusters", AbilityAlignment.Friendly, BuffManager.S_DeployableAuxThrusters, 10f);
-        public static DecoyProjector MN_DecoyProjector = new DecoyProjector("MegaNode Decoy Projector", AbilityType.Special, AbilityAlignment.Hostile, 2f, 20f, 10f, 0f, 0f, 0, 250f);
+        public static DecoyProjector MN_DecoyProjector = new DecoyProjector("MegaNode Decoy Projector", AbilityType.Special, AbilityAlignment.Hostile, 2f, 20f, -10f, 0f, 0f, 0, 250f);
         
-        public static AttachAtmosphere MN_AttachAtmosphere = new AttachAtmosphere("Attach Atmosphere", AbilityType.Special, AbilityAlignment.Friendly, 2f, 20f, 10f, 0f, 0f, 0, 0.05f, Color.White);
+        public static AttachAtmosphere MN_AttachAtmosphere = new AttachAtmosphere("Attach Atmosphere", AbilityType.Special, AbilityAlignment.Friendly, 2f, 20f, -10f, 0f, 0f, 0, 0.05f, Color.White);
         /// <summary>
         /// Attaches a field at every attach node whose name starts with "smoke".
         /// </summary>
         public static AttachField MN_AttachSmoke = new AttachField("Attach Smoke", IsSmokeName, CreateProjectionLatticeField);
         
-        public static FirePoisonCoffin MN_PoisonCoffin = new FirePoisonCoffin("Poison Coffin", AbilityType.Special, AbilityAlignment.Hostile, 3f, 0.5f, 10f, 8f, 50f, 30, "PoisonCoffin", 2f, 20f, 10f, 0f, 0f, 0, 5f, 10f, 0.25f);
-        public static FireCoffinNova MN_FireCoffinNova = new FireCoffinNova("Coffin Nova", AbilityType.Special, AbilityAlignment.Hostile, 3f, 0.5f, 10f, 8f, 50f, 30, "FireCoffinNova", 2f, 20f, 10f, 0f, 0f, 0, 0.5f, 3);
+        public static FirePoisonCoffin MN_PoisonCoffin = new FirePoisonCoffin("Poison Coffin", AbilityType.Special, AbilityAlignment.Hostile, 3f, 0.5f, 10f, 8f, 50f, 30, "PoisonCoffin", 2f, 20f, -10f, 0f, 0f, 0, 5f, 10f, 0.25f);
+        public static FireCoffinNova MN_FireCoffinNova = new FireCoffinNova("Coffin Nova", AbilityType.Special, AbilityAlignment.Hostile, 3f, 0.5f, 10f, 8f, 50f, 30, "FireCoffinNova", 2f, 20f, -10f, 0f, 0f, 0, 0.5f, 3);
         public static DeployTemplate MN_DeployAux1 = new DeployTemplate("Aux Bay 1", AbilityType.Deploy, AbilityAlignment.Hostile, 2f, 0f, 0f, 0f, 0f, 0, 1f, 1f, 1, 250f, () => HullManager.AuxBays[0]);
         public static DeployTemplate MN_DeployAux2 = new DeployTemplate("Aux Bay 2", AbilityType.Deploy, AbilityAlignment.Hostile, 2f, 0f, 0f, 0f, 0f, 0, 1f, 1f, 1, 250f, () => HullManager.AuxBays[1]);
         public static DeployTemplate MN_DeployAux3 = new DeployTemplate("Aux Bay 3", AbilityType.Deploy, AbilityAlignment.Hostile, 2f, 0f, 0f, 0f, 0f, 0, 1f, 1f, 1, 250f, () => HullManager.AuxBays[2]);
@@ -857,26 +857,26 @@ namespace CydeTia.Gameplay.Abilities
         #endregion
         #region Rainbow Oasis abilities
 
-        public static FireRainbowGun Rainbow_Gun = new FireRainbowGun("Rainbow Gun", AbilityType.Sage, AbilityAlignment.Hostile, 3f, 0.5f, 10f, 8f, 50f, 30, "Gun", 2f, 20f, 10f, 0f, 0f, 0, 400f);
-        public static FireRainbowVolley Rainbow_Volley = new FireRainbowVolley("Rainbow Volley", AbilityType.Sage, AbilityAlignment.Hostile, 3f, 0.5f, 10f, 0.8f, 8f, 50f, 30, "Volley", 2f, 20f, 10f, 0f, 0f, 0, 1f, 5);
-        public static FireSageBlossom Rainbow_Blossom = new FireSageBlossom("Rainbow Blossom", AbilityType.Sage, AbilityAlignment.Hostile, 3f, 0.5f, 10f, 8f, 50f, 30, "Blossom", 2f, 20f, 10f, 0f, 0f, 0);
-        public static RainbowCharge Rainbow_Charge = new RainbowCharge("Rainbow Charge", AbilityType.Sage, AbilityAlignment.Hostile, 2f, 20f, 10f, 0f, 0f, 0, 50f, 5f, 1f);
+        public static FireRainbowGun Rainbow_Gun = new FireRainbowGun("Rainbow Gun", AbilityType.Sage, AbilityAlignment.Hostile, 3f, 0.5f, 10f, 8f, 50f, 30, "Gun", 2f, 20f, -10f, 0f, 0f, 0, 400f);
+        public static FireRainbowVolley Rainbow_Volley = new FireRainbowVolley("Rainbow Volley", AbilityType.Sage, AbilityAlignment.Hostile, 3f, 0.5f, 10f, 0.8f, 8f, 50f, 30, "Volley", 2f, 20f, -10f, 0f, 0f, 0, 1f, 5);
+        public static FireSageBlossom Rainbow_Blossom = new FireSageBlossom("Rainbow Blossom", AbilityType.Sage, AbilityAlignment.Hostile, 3f, 0.5f, 10f, 8f, 50f, 30, "Blossom", 2f, 20f, -10f, 0f, 0f, 0);
+        public static RainbowCharge Rainbow_Charge = new RainbowCharge("Rainbow Charge", AbilityType.Sage, AbilityAlignment.Hostile, 2f, 20f, -10f, 0f, 0f, 0, 50f, 5f, 1f);
         public static RainbowStrike Rainbow_Strike = new RainbowStrike("Rainbow Strike", 2f, 50f, 800f, 0.5f, 5);
 
         #endregion
         #region BEVO Hub
-        public static ChargingAbility MN_BEVOCharge = new ChargingAbility("BEVO Charge", AbilityType.Special, AbilityAlignment.Hostile, 2f, 20f, 10f, 0f, 0f, 0, 1.5f, 0, 1, 0, new Joust("BEVO Charge Release", AbilityType.Special, AbilityAlignment.Hostile, 2f, 20f, 10f, 0f, 0f, 0, 50f, 5f, 1f), "chargeLoop", EmitterManager.S_PowerUp, TempEmitterDataManager.CasterCharge, Color.White, 1f, 1f, 1f, 1f, 0, BlendType.Additive, null);
+        public static ChargingAbility MN_BEVOCharge = new ChargingAbility("BEVO Charge", AbilityType.Special, AbilityAlignment.Hostile, 2f, 20f, -10f, 0f, 0f, 0, 1.5f, 0, 1, 0, new Joust("BEVO Charge Release", AbilityType.Special, AbilityAlignment.Hostile, 2f, 20f, -10f, 0f, 0f, 0, 50f, 5f, 1f), "chargeLoop", EmitterManager.S_PowerUp, TempEmitterDataManager.CasterCharge, Color.White, 1f, 1f, 1f, 1f, 0, BlendType.Additive, null);
         public static StealthPulse MN_StealthPulse = new StealthPulse("Stealth Pulse", 2f, 250f);
         #endregion
         #region Canyon Base
-        public static ChargingAbility MN_BebopNonPen = new ChargingAbility("Bebop Non-Pen", AbilityType.Special, AbilityAlignment.Hostile, 2f, 20f, 10f, 0f, 0f, 0, 1.5f, 0, 1, 0, new BebopBeam("Bebop Non-Pen Release", AbilityType.Special, AbilityAlignment.Hostile, 400f, 10f, 1, 1, 0, 0, 0, 2f, 20f, 10f, 0f, 0f, 0, 50f, 5f, 0.25f, true), "chargeLoop", EmitterManager.S_PowerUp, TempEmitterDataManager.CasterCharge, Color.White, 1f, 1f, 1f, 1f, 0, BlendType.Additive, null);
-        public static ChargingAbility MN_TowerLaser = new ChargingAbility("Tower Laser", AbilityType.Special, AbilityAlignment.Hostile, 2f, 20f, 10f, 0f, 0f, 0, 1.5f, 0, 1, 0, new TowerLaser("Tower Laser Release", 250f, 5f, 50f, 1f, 2f), "chargeLoop", EmitterManager.S_PowerUp, TempEmitterDataManager.CasterCharge, Color.White, 1f, 1f, 1f, 1f, 0, BlendType.Additive, null);    
+        public static ChargingAbility MN_BebopNonPen = new ChargingAbility("Bebop Non-Pen", AbilityType.Special, AbilityAlignment.Hostile, 2f, 20f, -10f, 0f, 0f, 0, 1.5f, 0, 1, 0, new BebopBeam("Bebop Non-Pen Release", AbilityType.Special, AbilityAlignment.Hostile, 400f, 10f, 1, 1, 0, 0, 0, 2f, 20f, -10f, 0f, 0f, 0, 50f, 5f, 0.25f, true), "chargeLoop", EmitterManager.S_PowerUp, TempEmitterDataManager.CasterCharge, Color.White, 1f, 1f, 1f, 1f, 0, BlendType.Additive, null);
+        public static ChargingAbility MN_TowerLaser = new ChargingAbility("Tower Laser", AbilityType.Special, AbilityAlignment.Hostile, 2f, 20f, -10f, 0f, 0f, 0, 1.5f, 0, 1, 0, new TowerLaser("Tower Laser Release", 250f, 5f, 50f, 1f, 2f), "chargeLoop", EmitterManager.S_PowerUp, TempEmitterDataManager.CasterCharge, Color.White, 1f, 1f, 1f, 1f, 0, BlendType.Additive, null);    
         #endregion
         #region Missle Room Base
         /// <summary>
         /// Half the lifetime of P_MissleSalvo's rockets, so half its range.
         /// </summary>
-        public static FireMissleSalvo MN_MissleSalvoHalfRange = new FireMissleSalvo("Missle Salvo Half Range", AbilityType.Special, AbilityAlignment.Hostile, 1.5f, 0.5f, 10f, 8f, 50f, 30, "MissleSalvo", 2f, 20f, 10f, 0f, 0f, 0, 1f, 5);
+        public static FireMissleSalvo MN_MissleSalvoHalfRange = new FireMissleSalvo("Missle Salvo Half Range", AbilityType.Special, AbilityAlignment.Hostile, 1.5f, 0.5f, 10f, 8f, 50f, 30, "MissleSalvo", 2f, 20f, -10f, 0f, 0f, 0, 1f, 5);
         #endregion
         #endregion
     }

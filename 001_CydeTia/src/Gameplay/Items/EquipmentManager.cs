@@ -1329,9 +1329,9 @@ namespace CydeTia.Gameplay.Items
             AddStatCost(StatType.Energy, SubStatType.Regen, 0.5f, 0f);
             AddStatCost(StatType.Energy, SubStatType.OverMax, 250f, 0f);
             // Heat regenerates through AbsoluteRegen, as CustomizeStatScreen, Statistics and
-            // Forced Venting read it.
+            // Forced Venting read it; the range is negative, as cooling lowers heat.
             AddStatCost(StatType.Heat, SubStatType.Max, 500f, 0f);
-            AddStatCost(StatType.Heat, SubStatType.AbsoluteRegen, 0.5f, 0f);
+            AddStatCost(StatType.Heat, SubStatType.AbsoluteRegen, -0.5f, 0f);
             AddStatCost(StatType.Heat, SubStatType.OverMax, 250f, 0f);
             AddStatCost(StatType.Speed, SubStatType.Max, 3f, 0f);
             AddStatCost(StatType.RotationSpeed, SubStatType.Max, 0.05f, 0f);

@@ -1,0 +1,62 @@
+using System.Linq;
+
+using CydeTia.GameStateManagement;
+using CydeTia.GameStateManagement.Screens.UIScreens;
+using CydeTia.Gameplay;
+using CydeTia.Gameplay.Abilities;
+using CydeTia.Gameplay.Items;
+using CydeTia.Gameplay.Items.Stat;
+
+using Xunit;
+
+namespace CydeTia.Tests.Gameplay
+{
+    [Collection("Game")]
+    public class HeatTests
+    {
+        private readonly GameFixture game;
+
+        public HeatTests(GameFixture game)
+        {
+            this.game = game;
+        }
+
+        /// <summary>
+        /// Heat builds up and overheats at its top: in the tutorial, the escape pod's heat sink
+        /// lowers its heat while it rests, and a cannon fired raises it.
+        /// </summary>
+        [Fact]
+        public void AHeatSinkLowersHeatAndAFiredCannonRaisesIt()
+        {
+            Menus.Select(game.Game, "Help");
+            Menus.Select(game.Game, "Tutorial");
+            Menus.Select(game.Game, "Confirm");
+            // The pod is disabled and game time held until the intro's dialogue is skipped, as
+            // pressing E does.
+            bool skipped = false;
+            Menus.RunUntil(game.Game, () =>
+            {
+                foreach (DialogueScreen dialogue in GameScreenManager.Screens.OfType<DialogueScreen>().ToList())
+                {
+                    while (dialogue.DisplayNextDialogue()) { }
+                    skipped = true;
+                }
+                return skipped && ClientManager.LocalShip.CanUseShipAbility == 1 && ClientManager.ElapsedGameTimeSeconds > 0;
+            });
+            ClientManager.LocalShip.Equip(EquipmentManager.W_TriShotCannon, -1);
+            Statistic heat = ClientManager.LocalShip.Statistics.Heat;
+            heat.Current = 50f;
+            for (int i = 0; i < 30; i++)
+            {
+                game.Game.RunOneFrame();
+            }
+            float rested = heat.Current;
+            ClientManager.LocalShip.Abilities[AbilityManager.P_TriShot.ID].TryActivate();
+            float fired = heat.Current;
+            Menus.QuitToTitle(game.Game);
+
+            Assert.True(rested < 50f);
+            Assert.True(fired > rested);
+        }
+    }
+}
