@@ -31,7 +31,7 @@ namespace RingRunner.ContentGenerator
             @"Models\Hulls\TrackSegments: raceTrack_c raceTrack_e",
             @"Models\Hulls\TrenchSegments: trenchRun_c trenchRun_e",
             @"Textures\Hanger: main",
-            @"Textures\Images: shopBackground shopProjection solid splash_3B splash_Control titleScreen brainJarFocus dvorakBoard hallwayRender initialSurgery neuron_c neuron_e qwertyBoard titleBack titleFront titleMid",
+            @"Textures\Images: shopBackground shopProjection solid splash_3B splash_Control titleScreen brainJarFocus dvorakBoard hallwayRender initialSurgery moonBrain neuron_c neuron_e qwertyBoard titleBack titleFront titleMid",
             @"Textures\Shader: ShieldColor ShieldNormal",
             @"Models\Hulls\Arena: kruegler_c kruegler_e",
         };
@@ -59,8 +59,9 @@ namespace RingRunner.ContentGenerator
         // technique names that reach Techniques[...] through parameters, fields and defaults too
         // (UIDynamicWireframe's, the SimplexNoise, Fluid2D, Cone and Nebula callers'). The
         // parameters the code sets with a float, int or vector are float4 vectors, which take each
-        // of those values; arrays hold ArrayLength elements.
-        const int ArrayLength = 64;
+        // of those values; arrays hold ArrayLength elements, as many as the longest array the code
+        // sets (RostrumGridGPU's EMPositions and EMCharges: RostrumManager.MaxGridAccelerations).
+        const int ArrayLength = 100;
         const string TechniqueNames = "Main Absolute Acceleration Add AddConstant Advection BlurHorizontal BlurVerticle Clamp CloudHeight Combine Constant ConstantVector Cosine Depth DepthZoomBlur Desaturate Divergence Double DoubleWave EMAccelerations EmissiveOnly EmissivePulse Explosion FBM Fresnel Full GaseousForce GodRay GodRayDepthScale Gradient GradientIncinerate GradientSubtract Grid Height HeightMap Horizontal Incinerate Invert Jacobi Lerp LightBlend MicroGravity Multiply MultiplyAlpha MultiplyConstant Noise Normal NormalShadow NormalizeTechnique Orb Outline Power PowerConstant PowerTechnique Ridge Rift SeaHeight SetAlpha Shadow Simple Sine Single SinglePassLightingWithScale SinglePassLightingWithScaleAndEmissiveTint Smooth SmoothShadow Solid Sonar Spline Spring Stroke Subtract Swirl TerraHeight ThresholdTechnique TintTechnique Turbulence TwoCombine Velocity Vertical Vorticity VorticityApply Wave Wavy Windows WindowsDepth WindowsDistort Wireframe Wrap ZoomBlur";
         const string TextureParameters = "AdditiveTexture BloomMap ColorMap DecalMap DepthMask DistortionMap EmissiveMap EnvMap GradientMap HeightMap LerpFromTexture LerpToTexture LumMap MainTexture Map NormalMap OriginalMap ParticleMap PermutationMap PrimaryMap ProjectileMap ResolvedScene Scene SceneMap SecondTexture SecondaryMap SpecularMap StarMap TertiaryMap Texture TextureWithAlphaInfo";
         const string MatrixParameters = "Rotation ScaleTransform Transform ViewProjection World";
@@ -104,10 +105,11 @@ namespace RingRunner.ContentGenerator
             "Trailers: airstream clamHouseBlue clamHouseRed cluster1 cluster2 factoryCluster1 factoryCluster2 factoryCluster3 houseBlue houseBrown houseWithGarageBlue houseWithGarageYellow hub1 hub2 saturnWheel shopCluster1 shopCluster2 shopCluster3 smallHouseBeige smallHouseGreen starshiner tetherPole tetherPole2",
         };
 
-        // The models the code loads by name. The equipment wireframe folder and the "coffin_",
-        // "tomb_", "shin_", "wall_" and "marq_" models are found by listing their folder, so one
-        // of each stands in for them; the first wireframe is the default.
-        const string SimpleModels = "aimCylinder bioRocket comet crossHair drill electricFlailRing grenade hammer heatCanister pBat powerUpRepair powerUpSpeed powerUpWeapons shield spikeFlail vault barrel bigAst1 bigAst2 bigAst3 coffin1 crate laserPod medAst1 medAst2 medAst3 smallAst1 smallAst2 swellCrate tomb1 trashCube tumbler wpBuoy coffin_1 tomb_1 shin_1 wall_1 marq_1 EquipWireframes\\default";
+        // The models the code loads by name, besides those the world objects name (the model
+        // argument of "new WObjectData", read from the source). The equipment wireframe folder and
+        // the "coffin_", "tomb_", "shin_", "wall_" and "marq_" models are found by listing their
+        // folder, so one of each stands in for them; the first wireframe is the default.
+        const string SimpleModels = "aimCylinder crossHair grenade hammer heatCanister pBat powerUpRepair powerUpSpeed powerUpWeapons shield bigAst2 bigAst3 medAst1 medAst2 medAst3 smallAst1 smallAst2 coffin_1 tomb_1 shin_1 wall_1 marq_1 EquipWireframes\\default";
 
         // Every sheet holds one one-frame animation for each key the code names (in lookups, its
         // animation-name fields and arrays, and the UI themes), each identifier-like string literal
@@ -125,6 +127,14 @@ namespace RingRunner.ContentGenerator
         {
             "abilityNames", "equipmentWireframes", "hullNames",
             "BGSeeds", "MissionSeeds", "SelectedBGSeeds", "SelectedMissionSeeds",
+        };
+
+        // The master node items of the templates whose ships the code reads an ability from: the
+        // scanner buoys' cone (AddScannerDifficultyLogic, the scanners' ForceAbilityActivation) and
+        // the decoy projector's, by which ETargets.DecoyProjector finds the deployed projectors.
+        static readonly Dictionary<string, string> TemplateEquipment = new Dictionary<string, string>
+        {
+            { "Scanner", "Scanner Buoy Cone" }, { "DecoyProjector", "Decoy Projector Ability" },
         };
 
         // The legacy names of the player ships (the hulls loaded before the first turret). Each
@@ -149,11 +159,17 @@ namespace RingRunner.ContentGenerator
             }
             keys.UnionWith(FontKeys.Split(' '));
             // Every hull has one attach node for each name the code looks up on a hull (the
-            // bases' hubs, the nodes the spawn actions' Init calls attach turrets to, the node a
-            // mission attaches the player to), so that the code that takes a hull's nodes as they
-            // come (CityTower's traffic levels) finds them too.
+            // bases' hubs, the nodes the spawn actions' Init, SpawnUtilityByType and
+            // DoCommonAttachLogic calls attach their parts to and their node name arrays list, the
+            // nodes the super entities turn with SetAttachedRotation, the node a mission attaches
+            // the player to), so that the code that takes a hull's nodes as they come (CityTower's
+            // traffic levels) finds them too.
             SortedSet<string> attachNodes = new SortedSet<string>(StringComparer.Ordinal);
-            foreach (Match match in Regex.Matches(code, "(?:EntityAttachNodes\\[|\\bInit\\w*\\(\\s*|new AAttachEntity\\([^;]*?)\"(\\w+)\"")) attachNodes.Add(match.Groups[1].Value);
+            foreach (Match match in Regex.Matches(code, "(?:EntityAttachNodes\\[|(?:\\bInit\\w*|SpawnUtilityByType|SetAttachedRotation\\w*|new AAttachEntity|DoCommonAttachLogic)\\([^;)]*?)\"(\\w+)\"")) attachNodes.Add(match.Groups[1].Value);
+            foreach (Match match in Regex.Matches(code, "NodeNames\\s*=\\s*new[^{;]*\\{([^}]*)\\}"))
+            {
+                foreach (Match name in Regex.Matches(match.Groups[1].Value, "\"(\\w+)\"")) attachNodes.Add(name.Groups[1].Value);
+            }
 
             foreach (string folder in Textures)
             {
@@ -177,11 +193,15 @@ namespace RingRunner.ContentGenerator
                         if (names[i].StartsWith("sTurret")) nodes.Add("turret0");
                         side = 0.8f;
                     }
+                    // TrackSegment takes its waypoints from the "w<n>" nodes: a race track segment
+                    // has one, at its centre, so the track's path runs through the segments.
+                    if (names[0] == "TrackSegments:") nodes = attachNodes.Append("w0").ToList();
                     bool masterNode = !PlayerShipFolders.Contains(names[0]);
                     Save(root, @"Models\Hulls\" + names[0].TrimEnd(':') + @"\" + names[i], x => Hull(x, nodes, side, masterNode));
                 }
             }
-            foreach (string name in SimpleModels.Split(' ')) Save(root, @"Models\SimpleModels\" + name, SimpleModel);
+            IEnumerable<string> simpleModels = Regex.Matches(code, "new WObjectData\\([^,]*,\\s*(?://[^\\n]*\\s*)?\"(\\w+)\"").Select(m => m.Groups[1].Value);
+            foreach (string name in SimpleModels.Split(' ').Union(simpleModels)) Save(root, @"Models\SimpleModels\" + name, SimpleModel);
             Save(root, @"Models\Primitives\ShieldSphere", x => { Model(x); Shared(x); });
             foreach (string sheet in SpriteSheets) Save(root, @"Textures\SpriteSheets\" + sheet, x => SpriteSheet(x, sheet, keys));
             foreach (string name in DataFiles) Save(root, @"Data\" + name, x => Data(x, new byte[0]));
@@ -609,7 +629,8 @@ namespace RingRunner.ContentGenerator
 
             // Each template carries the plain fit the code gives its own ships (EntityManager's
             // turret templates) as far as the placeholder hull's one-capacity nodes take it:
-            // shield, heat sink, power hub and engine, so a ship spawned from a template can fly.
+            // shield, heat sink, power hub and engine, so a ship spawned from a template can fly;
+            // and the master node item of its TemplateEquipment.
             string[] fit = { "Shield", "Basic Heat Sink", "Basic Hub", "Basic Engine" };
             MemoryStream stream = new MemoryStream();
             BinaryWriter w = new BinaryWriter(stream);
@@ -622,8 +643,9 @@ namespace RingRunner.ContentGenerator
                 {
                     w.Write(template);
                     w.Write(hull.Key);
-                    w.Write((byte)fit.Length);
-                    foreach (string equipment in fit) w.Write(equipment);
+                    string[] equipments = TemplateEquipment.ContainsKey(template) ? fit.Append(TemplateEquipment[template]).ToArray() : fit;
+                    w.Write((byte)equipments.Length);
+                    foreach (string equipment in equipments) w.Write(equipment);
                     w.Write((byte)0);
                     w.Write((byte)0);
                 }
