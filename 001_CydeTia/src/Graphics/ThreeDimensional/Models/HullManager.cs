@@ -294,8 +294,10 @@ namespace CydeTia.Graphics.ThreeDimensional.Models {
         public static List<Hull> Outskirts;
         public static List<Hull> TrailerStores;
         public static List<Hull> TrailerFactories;
-        public static List<Hull> SingleTrailers;
-        public static List<Hull> TetherPoles;
+        // Empty until LoadAndInitTrailers fills them: the wave selectors ask every mission's
+        // entities whether they are trailers or tether poles.
+        public static List<Hull> SingleTrailers = new List<Hull>();
+        public static List<Hull> TetherPoles = new List<Hull>();
         public static Dictionary<string, Hull> TrailersByName;
 
         #endregion
