@@ -29,13 +29,14 @@ namespace CydeTia.Gameplay.Missions
         private static void CreateKrueglerCapital(List<GEvent> Events, EventTrigger trigger, bool createTurrets = true, float turretPriority = 0.25f)
         {
             // The base sits at grid cell (1, 5) of Boundaries. It comes with a hangar, mega
-            // turret, plex capacitor and scanner structure, and belongs to the pirate faction.
+            // turret, plex capacitor and scanner structure, and belongs to the pirates, the
+            // mission's enemy faction, as do the scanners and turrets below.
             Events.Add(new GEvent(null, 0, 1,
                                   trigger.Clone(),
                                   new ASpawnLargeBase(
                                     Level.GetGridCenter(Boundaries, 1, 5),
                                     0f,
-                                    FactionType.FreeLancers,
+                                    EnemyFaction,
                                     1f,
                                     UtilityStructureType.DroneBay,
                                     UtilityStructureType.MegaTurret,

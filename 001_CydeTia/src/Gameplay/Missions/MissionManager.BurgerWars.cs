@@ -579,8 +579,11 @@ namespace CydeTia.Gameplay.Missions
 
             CreateSkwellBurgerHQ(sec, new TTime(0), columns, rows);
 
+            // A carrier action loads its faction's carrier hull as it is built; this CIR one ("xxx"
+            // never fires) loads the Sleek hull that CarrierRecentlySpawned compares with beside
+            // the transports' Heavy one (FreeLancers has no carrier hull).
             sec.Add(new GEvent(null, 0, 1, new TEventF("xxx"),
-                new ASpawnCarrier(Vector2.Zero, 0, FriendlyFaction, 1, "carrier", null, false, true, 1)));
+                new ASpawnCarrier(Vector2.Zero, 0, FactionType.CIR, 1, "carrier", null, false, true, 1)));
 
             sec.Add(new GEvent(null, 0, 1, new TTime(3),
                 new AChat(new[]
@@ -641,12 +644,15 @@ namespace CydeTia.Gameplay.Missions
             sec.Add(new GEvent(null, 0, 1, new TChatF("carrier"),
                 new AMusic(new[] { "stareater" })));
 
-            // "cSpawn" creates the first carrier after "intro". The second APath with a single far
-            // waypoint is attached to the carrier and named "1". ASetPath then puts the carrier on
-            // it. The inner "triggerNext" watches that carrier crossing the line at Bottom + 3750.
+            // The R-Corps transports are Runners carriers, as RunnerCarrierStructures and the
+            // ending's ETargets.Runners take them (this mission's EnemyFaction, FreeLancers, has
+            // no carrier hull). "cSpawn" creates the first carrier after "intro". The second APath
+            // with a single far waypoint is attached to the carrier and named "1". ASetPath then
+            // puts the carrier on it. The inner "triggerNext" watches that carrier crossing the
+            // line at Bottom + 3750.
             sec.Add(new GEvent("cSpawn", 0, 1, new TChatF("intro"),
                 new ASpawnCarrier(Level.GetGridCenter(Boundaries, 10, 0) + new Vector2(625, 1250), (float)Math.PI / 2,
-                    EnemyFaction, 1, "carrier", null, false, true, 1),
+                    FactionType.Runners, 1, "carrier", null, false, true, 1),
                 new ASpawnProceduralEntity("escort", ETargets.CarrierRecentlySpawned, new Vector2(0, 2000),
                     EnemyFaction, true, 1, 2f, 1f, 0.5f, 0f, 0f, 1f, 3, 500f, 0f, 5, 5, null, nonSpook),
                 new APath(EFactions, 5, 0, 250, true,
@@ -681,7 +687,7 @@ namespace CydeTia.Gameplay.Missions
                 new APack(new EventAction[]
                 {
                     new ASpawnCarrier(Level.GetGridCenter(Boundaries, 7, 0) + new Vector2(-625, 2500), (float)Math.PI / 2,
-                        EnemyFaction, 1, "carrier", null, false, true, 1),
+                        FactionType.Runners, 1, "carrier", null, false, true, 1),
                     new ASpawnProceduralEntity("escort", ETargets.CarrierRecentlySpawned, new Vector2(0, 2000),
                         EnemyFaction, true, 1, 2f, 1f, 0.5f, 0f, 0f, 1f, 3, 500f, 0f, 5, 5, null, nonSpook),
                     new APath(EFactions, 5, 0, 250, true,
@@ -700,7 +706,7 @@ namespace CydeTia.Gameplay.Missions
                 new APack(new EventAction[]
                 {
                     new ASpawnCarrier(Level.GetGridCenter(Boundaries, 4, 0) + new Vector2(625, 2500), (float)Math.PI / 2,
-                        EnemyFaction, 1, "carrier", null, false, true, 1),
+                        FactionType.Runners, 1, "carrier", null, false, true, 1),
                     new ASpawnProceduralEntity("escort", ETargets.CarrierRecentlySpawned, new Vector2(0, 2000),
                         EnemyFaction, true, 1, 2f, 1f, 0.5f, 0f, 0f, 1f, 3, 500f, 0f, 5, 5, null, nonSpook),
                     new APath(EFactions, 5, 0, 250, true,
@@ -816,9 +822,11 @@ namespace CydeTia.Gameplay.Missions
                 new ABound(Level.GetGridRect(Boundaries, 0, (ushort)(columns - 1), 0, rows), 0, 0)
                 ));
 
+            // The relay is a CIR outpost, as the failure's CIROutpostStructures takes it (this
+            // mission's FriendlyFaction, FreeLancers, has no outpost turret hull).
             sec.Add(new GEvent(null, 0, 1, new TTime(0),
                 new ASpawnOutpost(new Vector2(Boundaries.Left + 1250, 0), (float)Math.PI / 4,
-                    FriendlyFaction, 1, true, UtilityStructureType.Scanner, false, false)));
+                    FactionType.CIR, 1, true, UtilityStructureType.Scanner, false, false)));
 
             // Two trenches run leftward at y = -500 and y = +500. These match the two trenchStarts
             // in the spawner loop below.
