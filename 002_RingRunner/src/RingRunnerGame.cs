@@ -135,11 +135,16 @@ namespace RingRunner
             ConeDataManager.Initialize();
             LineBatch.Initialize(this);
             VStreamBatch.Initialize(this);
-            // The ability templates take emitters, temp emitter data and line data as they are
-            // built, which is when UIManager first reads AbilityManager.
+            // The ability templates take emitters, temp emitter data, line data and simple models
+            // (the race power-ups') as they are built, which is when UIManager first reads
+            // AbilityManager. The simple models take TextureManager's black map, which takes
+            // the simplex gradients.
             TempEmitterDataManager.Initialize();
             EmitterManager.Initialize();
             LineDataManager.Initialize();
+            SimplexNoiseGenerator.Initialize();
+            TextureManager.Initialize(this);
+            SimpleModelManager.Initialize(this);
             UIManager.Initialize(this);
             PrimitiveManager.Initialize(this);
             EffectManager.Initialize(this);
@@ -189,12 +194,9 @@ namespace RingRunner
         /// </summary>
         private void Load1()
         {
-            SimplexNoiseGenerator.Initialize();
             SatelliteManager.Initialize();
-            TextureManager.Initialize(this);
             FactionManager.Initialize();
             EventManager.Initialize();
-            SimpleModelManager.Initialize(this);
             BuffManager.Initialize();
             AbilityManager.Initialize();
             // The shields' hit sectors come from the Shield effect, before any shield is made.
