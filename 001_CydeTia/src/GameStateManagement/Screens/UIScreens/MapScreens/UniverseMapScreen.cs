@@ -1078,7 +1078,7 @@ namespace CydeTia.GameStateManagement.Screens.UIScreens.MapScreens
             // Flags are set before the parent is removed so both screens unload and the next
             // screen is queued to open.
             UnloadOnExit = true;
-            this.ScreensToAddOnUnload.Add(SelectedMission.CreateNextScreen());
+            this.ScreensToAddOnUnload.Add(SelectedMission.CreateNextScreen(true));
             this.Parent.UnloadOnExit = true;
             GameScreenManager.ImmediateRemoveScreen(this.Parent);
 
