@@ -1,0 +1,83 @@
+using System;
+using System.Linq;
+
+using CydeTia.GameStateManagement;
+using CydeTia.GameStateManagement.Screens.GameplayScreens;
+using CydeTia.GameStateManagement.Screens.UIScreens;
+using CydeTia.GameStateManagement.Screens.UIScreens.TitleScreens;
+using CydeTia.Gameplay;
+using CydeTia.Gameplay.Entities;
+using CydeTia.Gameplay.Entities.Ships.AIShips.SuperEntities;
+using CydeTia.Gameplay.EventSystem;
+using CydeTia.Gameplay.Missions;
+using CydeTia.Graphics.ThreeDimensional.Models;
+
+using Xunit;
+
+namespace CydeTia.Tests.Gameplay
+{
+    [Collection("Game")]
+    public class CampaignMissionTests
+    {
+        private readonly GameFixture game;
+
+        public CampaignMissionTests(GameFixture game)
+        {
+            this.game = game;
+        }
+
+        /// <summary>
+        /// Starts the mission as the Universe Map's Confirm does past the hangar, and runs it,
+        /// its dialogue skipped as holding E does, until done holds.
+        /// </summary>
+        private void Play(Mission mission, Func<bool> done)
+        {
+            GameScreenManager.Screens.OfType<TitleMainScreen>().Single().RemoveAndTransitionTo(mission.CreateNextScreen(true, true));
+            Menus.RunUntilActive<GameplayScreen>(game.Game);
+            Menus.RunUntil(game.Game, () =>
+            {
+                foreach (DialogueScreen dialogue in GameScreenManager.Screens.OfType<DialogueScreen>().ToList())
+                {
+                    while (dialogue.DisplayNextDialogue()) { }
+                }
+                return done();
+            });
+        }
+
+        /// <summary>
+        /// Thrilled to Death loads no trailers: its waves are told from trailers and tether poles
+        /// all the same, as the Wave selector leaves those out.
+        /// </summary>
+        [Fact]
+        public void ThrilledToDeathsWavesAreToldFromTrailersAndTetherPoles()
+        {
+            int waves = 0;
+            Play(MissionManager.ThrilledToDeath, () => (waves = ETargets.Wave.GetTargets().Count) > 0);
+            Menus.QuitToTitle(game.Game);
+
+            Assert.True(waves > 0);
+        }
+
+        /// <summary>
+        /// Best Rings in the Rings, a FreeLancers mission: its first R-Corps transport comes as a
+        /// Runners heavy carrier.
+        /// </summary>
+        [Fact]
+        public void BestRingsFirstTransportIsARunnersHeavyCarrier()
+        {
+            AI_Carrier carrier = null;
+            Play(MissionManager.BestRings, () =>
+            {
+                if (Menus.IsActive<DialogueOptionScreen>())
+                {
+                    Menus.Select(game.Game, "Skip it.");
+                }
+                return (carrier = ClientManager.EByID.Values.OfType<AI_Carrier>().FirstOrDefault()) != null;
+            });
+            ushort hull = carrier.GetHull().ID;
+            Menus.QuitToTitle(game.Game);
+
+            Assert.Equal(HullManager.Carrier_Heavy.ID, hull);
+        }
+    }
+}
