@@ -6,6 +6,8 @@ using CydeTia.GameStateManagement.Screens.GameplayScreens;
 using CydeTia.GameStateManagement.Screens.UIScreens;
 using CydeTia.GameStateManagement.Screens.UIScreens.TitleScreens;
 using CydeTia.Gameplay;
+using CydeTia.Gameplay.Abilities;
+using CydeTia.Gameplay.Abilities.FieldAbilities;
 using CydeTia.Gameplay.Entities;
 using CydeTia.Gameplay.Entities.Ships.AIShips.SuperEntities;
 using CydeTia.Gameplay.EventSystem;
@@ -78,6 +80,17 @@ namespace CydeTia.Tests.Gameplay
             Menus.QuitToTitle(game.Game);
 
             Assert.Equal(HullManager.Carrier_Heavy.ID, hull);
+        }
+
+        /// <summary>
+        /// The race power-ups (When Laps Can Kill's track platforms, the garage repair) are built
+        /// when UIManager first reads AbilityManager: they take their models then, which their
+        /// platforms draw.
+        /// </summary>
+        [Fact]
+        public void EveryRacePowerUpHasItsModel()
+        {
+            Assert.All(AbilityManager.Abilities.OfType<RacePowerUp>(), a => Assert.NotNull(a.Model));
         }
     }
 }
