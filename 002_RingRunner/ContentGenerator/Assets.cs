@@ -194,8 +194,9 @@ namespace RingRunner.ContentGenerator
                         side = 0.8f;
                     }
                     // TrackSegment takes its waypoints from the "w<n>" nodes: a race track segment
-                    // has one, at its centre, so the track's path runs through the segments.
-                    if (names[0] == "TrackSegments:") nodes = attachNodes.Append("w0").ToList();
+                    // has one, at its centre, so the track's path runs through the segments; and
+                    // one "pow" node, where ACreateRaceTrack places a power-up of any kind ("X").
+                    if (names[0] == "TrackSegments:") nodes = attachNodes.Append("w0").Append("powX").ToList();
                     bool masterNode = !PlayerShipFolders.Contains(names[0]);
                     Save(root, @"Models\Hulls\" + names[0].TrimEnd(':') + @"\" + names[i], x => Hull(x, nodes, side, masterNode));
                 }
