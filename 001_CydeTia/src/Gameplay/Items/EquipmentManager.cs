@@ -1337,10 +1337,12 @@ namespace CydeTia.Gameplay.Items
             AddStatCost(StatType.RotationSpeed, SubStatType.Max, 0.05f, 0f);
             AddStatCost(StatType.Mass, SubStatType.Max, 5f, 0f);
             AddStatCost(StatType.Manueverability, SubStatType.Max, 1f, 0f);
-            AddStatCost(StatType.EngineThrust, SubStatType.Max, 0.5f, 0f);
+            // Thrust over 0.0485 times the mass adds to top speed (Entity.GetTopSpeed): with 40 the
+            // Basic Engine and Basic Drive take the escape pod (mass 24) past the tutorial's 4.5.
+            AddStatCost(StatType.EngineThrust, SubStatType.Max, 40f, 0f);
             AddStatCost(StatType.EngineHeat, SubStatType.Max, 0.5f, 0f);
             AddStatCost(StatType.EngineEnergy, SubStatType.Max, 0.5f, 0f);
-            AddStatCost(StatType.AfterburnerThrust, SubStatType.Max, 0.5f, 0f);
+            AddStatCost(StatType.AfterburnerThrust, SubStatType.Max, 40f, 0f);
             AddStatCost(StatType.AfterburnerHeat, SubStatType.Max, 0.5f, 0f);
             AddStatCost(StatType.AfterburnerEnergy, SubStatType.Max, 0.5f, 0f);
             AddStatCost(StatType.SpaceBrakeFriction, SubStatType.Max, 0.1f, 0f);
