@@ -178,7 +178,8 @@ namespace RingRunner.ContentGenerator
                         side = 0.8f;
                     }
                     bool masterNode = !PlayerShipFolders.Contains(names[0]);
-                    Save(root, @"Models\Hulls\" + names[0].TrimEnd(':') + @"\" + names[i], x => Hull(x, nodes, side, masterNode));
+                    bool agileDrive = names[0] == "Superiority:";
+                    Save(root, @"Models\Hulls\" + names[0].TrimEnd(':') + @"\" + names[i], x => Hull(x, nodes, side, masterNode, agileDrive));
                 }
             }
             foreach (string name in SimpleModels.Split(' ')) Save(root, @"Models\SimpleModels\" + name, SimpleModel);
@@ -469,7 +470,7 @@ namespace RingRunner.ContentGenerator
         /// HullReader: game model, emitter data (none), equip nodes, attach nodes (one of each
         /// name), then the particle modifiers, maximum X rotation, mass and integrity.
         /// </summary>
-        static void Hull(Xnb x, ICollection<string> attachNodes, float side, bool masterNode)
+        static void Hull(Xnb x, ICollection<string> attachNodes, float side, bool masterNode, bool agileDrive)
         {
             x.Object("CydeTia.ContentReaders.HullReader" + Xnb.Game);
             GameModel(x);
@@ -479,10 +480,11 @@ namespace RingRunner.ContentGenerator
             // Weapons), capacity 1 each (2 for the auxiliary drive, id 2: a drive is an afterburner
             // and a space brake, size 2), in a row across the hangar's -1..1 layout, then, but on
             // the player ships, a master node (id 30, every slot type) for the MasterNode items
-            // that turrets, bases, carriers and trench segments are fitted with.
+            // that turrets, bases, carriers and trench segments are fitted with; the Fighters
+            // (Superiority) carry their Agile Drive slot (id 8) too, the Evasion Drive's.
             x.Object(R + "ArrayReader`1[[CydeTia.Gameplay.Items.Equip.EquipNode" + Xnb.Game + "]]");
-            x.W.Write(masterNode ? 8u : 7u);
-            for (int id = 1; id <= 7; id++)
+            x.W.Write((masterNode ? 8u : 7u) + (agileDrive ? 1u : 0u));
+            for (int id = 1; id <= (agileDrive ? 8 : 7); id++)
             {
                 x.Object("CydeTia.ContentReaders.EquipNodeReader" + Xnb.Game);
                 x.W.Write(id);
@@ -580,10 +582,11 @@ namespace RingRunner.ContentGenerator
         /// <summary>
         /// In the order HullManager.LoadHullTemplatesFromReader reads them: the count of hulls,
         /// then for each its legacy name and its templates, each a name and the HullTemplateData
-        /// (hull legacy name, the count and names of its equipment, then counts of primary and
-        /// secondary abilities). The templates are the player ships' "Tuned: Balance" and those
-        /// the code looks up on a hull by name (DH, DevHullTemplates, AddPrebuilt's "MOBA"
-        /// default), the hull's legacy name being the first Name the code gives it.
+        /// (hull legacy name, the count and names of its equipment, then the primary and the
+        /// secondary abilities, each a count of names and buttons). The templates are the player
+        /// ships' "Tuned: Balance" and those the code looks up on a hull by name (DH,
+        /// DevHullTemplates, AddPrebuilt's "MOBA" default), the hull's legacy name being the first
+        /// Name the code gives it.
         /// </summary>
         static byte[] HullTemplates(string code)
         {
@@ -610,7 +613,11 @@ namespace RingRunner.ContentGenerator
             // Each template carries the plain fit the code gives its own ships (EntityManager's
             // turret templates) as far as the placeholder hull's one-capacity nodes take it:
             // shield, heat sink, power hub and engine, so a ship spawned from a template can fly.
+            // Trench Run's Mercury has what its tasks name too: afterburners (a drive), the Evasion
+            // Drive, whose Evasive Manuever is bound to the archetype flick (RightStickFlick), and a
+            // Spare Energy Generator that keeps the afterburners lit through the trench.
             string[] fit = { "Shield", "Basic Heat Sink", "Basic Hub", "Basic Engine" };
+            string[] trenchFit = fit.Concat(new[] { "Basic Drive", "Advanced Manuever Drive", "Spare Energy Generator" }).ToArray();
             MemoryStream stream = new MemoryStream();
             BinaryWriter w = new BinaryWriter(stream);
             w.Write((ushort)templates.Count);
@@ -620,11 +627,17 @@ namespace RingRunner.ContentGenerator
                 w.Write((ushort)hull.Value.Count);
                 foreach (string template in hull.Value)
                 {
+                    bool trench = hull.Key == "Mercury" && template == "Trench";
                     w.Write(template);
                     w.Write(hull.Key);
-                    w.Write((byte)fit.Length);
-                    foreach (string equipment in fit) w.Write(equipment);
-                    w.Write((byte)0);
+                    w.Write((byte)(trench ? trenchFit : fit).Length);
+                    foreach (string equipment in trench ? trenchFit : fit) w.Write(equipment);
+                    w.Write((byte)(trench ? 1 : 0));
+                    if (trench)
+                    {
+                        w.Write("Evasive Manuever");
+                        w.Write((byte)17);
+                    }
                     w.Write((byte)0);
                 }
             }

@@ -827,7 +827,7 @@ namespace CydeTia.Gameplay.Abilities
         public static RacePowerUp GarageRepair = new RacePowerUp("Garage Repair", AbilityType.Special, AbilityAlignment.Friendly, 10f, 0f, 0f, 0f, 0f, 0, SimpleModelManager.PowerUpRepair, 1f, Vector3.UnitY, Color.White, SBType.Ability, "powerUp", 4f, null, BuffManager.POW_Repair);
         #endregion
 
-        public static TrenchExplosion Trench_Explosion = new TrenchExplosion("Trench Explosion", AbilityType.Special, AbilityAlignment.Hostile, 2f, 20f, 10f, 0f, 0f, 0, 5f, 50f, 50f, 0.25f, 0.5f, 1f);
+        public static TrenchExplosion Trench_Explosion = new TrenchExplosion("Trench Explosion", AbilityType.Special, AbilityAlignment.Hostile, 10f, 20f, 10f, 0f, 0f, 0, 5f, 50f, 5f, 0.25f, 0.5f, 1f);
    
                             
         #region MegaNodeAbilities
