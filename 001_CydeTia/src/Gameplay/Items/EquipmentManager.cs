@@ -1345,7 +1345,9 @@ namespace CydeTia.Gameplay.Items
             AddStatCost(StatType.AfterburnerThrust, SubStatType.Max, 40f, 0f);
             AddStatCost(StatType.AfterburnerHeat, SubStatType.Max, 0.5f, 0f);
             AddStatCost(StatType.AfterburnerEnergy, SubStatType.Max, 0.5f, 0f);
-            AddStatCost(StatType.SpaceBrakeFriction, SubStatType.Max, 0.1f, 0f);
+            // The brake keeps (1 - friction) ^ (1 / mass) of the velocity each frame (Entity.UpdateState;
+            // clamped below 1): with 5 the Basic Drive stops the escape pod from top speed in ~3 s.
+            AddStatCost(StatType.SpaceBrakeFriction, SubStatType.Max, 5f, 0f);
             AddStatCost(StatType.SpaceBrakeHeat, SubStatType.Max, 0.5f, 0f);
             AddStatCost(StatType.Stealth, SubStatType.Max, 1f, 0f);
             AddStatCost(StatType.Stealth, SubStatType.AbsoluteRegen, 0.05f, 0f);
