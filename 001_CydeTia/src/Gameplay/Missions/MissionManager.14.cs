@@ -74,14 +74,6 @@ namespace CydeTia.Gameplay.Missions
             // when columns or the earlier widths change. If the earlier widths reach 20, the
             // ushort subtraction wraps around instead of going negative.
             ushort strataWidth = (ushort) (columns - strataColumn);
-            // Each column is treated as 2500 units wide. The Mercury sits at the start of its
-            // section, right after the asteroid field: Left + 5 * 2500 = Left + 12500.
-            mercuryPosition = new Vector2(Boundaries.Left + asteroidWidth*2500, 0);
-            // Left + 9 * 2500 = Left + 22500, the first column of the Ghost section.
-            ghostPosition = new Vector2(Boundaries.Left + ghostColumn*2500, 0);
-            // Left + 14 * 2500 = Left + 35000, the first column of the Strata section.
-            strataPosition = new Vector2(Boundaries.Left + strataColumn*2500, 0);
-
             // The mission's bounds come from the same columns and rows values used for every grid
             // rectangle below, so the sections and the outer bounds stay consistent.
             Tutorial = new Mission("Tutorial",
@@ -108,6 +100,15 @@ namespace CydeTia.Gameplay.Missions
                            {
                                BGTypeOffset = 1f
                            };
+            // Read after the Mission constructor has set Boundaries to the Tutorial's (before it they
+            // are the previously made mission's). Each column is treated as 2500 units wide. The
+            // Mercury sits at the start of its section, right after the asteroid field:
+            // Left + 5 * 2500 = Left + 12500.
+            mercuryPosition = new Vector2(Boundaries.Left + asteroidWidth*2500, 0);
+            // Left + 9 * 2500 = Left + 22500, the first column of the Ghost section.
+            ghostPosition = new Vector2(Boundaries.Left + ghostColumn*2500, 0);
+            // Left + 14 * 2500 = Left + 35000, the first column of the Strata section.
+            strataPosition = new Vector2(Boundaries.Left + strataColumn*2500, 0);
 
             // Runs at time zero: dims entity lighting and points the camera at the local ship.
             Events.Add(new GEvent(null,
