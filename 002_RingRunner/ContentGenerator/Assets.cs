@@ -178,8 +178,8 @@ namespace RingRunner.ContentGenerator
                         side = 0.8f;
                     }
                     bool masterNode = !PlayerShipFolders.Contains(names[0]);
-                    bool agileDrive = names[0] == "Superiority:";
-                    Save(root, @"Models\Hulls\" + names[0].TrimEnd(':') + @"\" + names[i], x => Hull(x, nodes, side, masterNode, agileDrive));
+                    bool fighter = names[0] == "Superiority:";
+                    Save(root, @"Models\Hulls\" + names[0].TrimEnd(':') + @"\" + names[i], x => Hull(x, nodes, side, masterNode, fighter));
                 }
             }
             foreach (string name in SimpleModels.Split(' ')) Save(root, @"Models\SimpleModels\" + name, SimpleModel);
@@ -470,7 +470,7 @@ namespace RingRunner.ContentGenerator
         /// HullReader: game model, emitter data (none), equip nodes, attach nodes (one of each
         /// name), then the particle modifiers, maximum X rotation, mass and integrity.
         /// </summary>
-        static void Hull(Xnb x, ICollection<string> attachNodes, float side, bool masterNode, bool agileDrive)
+        static void Hull(Xnb x, ICollection<string> attachNodes, float side, bool masterNode, bool fighter)
         {
             x.Object("CydeTia.ContentReaders.HullReader" + Xnb.Game);
             GameModel(x);
@@ -481,10 +481,11 @@ namespace RingRunner.ContentGenerator
             // and a space brake, size 2), in a row across the hangar's -1..1 layout, then, but on
             // the player ships, a master node (id 30, every slot type) for the MasterNode items
             // that turrets, bases, carriers and trench segments are fitted with; the Fighters
-            // (Superiority) carry their Agile Drive slot (id 8) too, the Evasion Drive's.
+            // (Superiority) carry their archetype's slots too (ids 8 to 10: Agile Drive, Advanced
+            // Heat Sink, Fixed Cannon), which the Evasion Drive and the Mercury's cannon take.
             x.Object(R + "ArrayReader`1[[CydeTia.Gameplay.Items.Equip.EquipNode" + Xnb.Game + "]]");
-            x.W.Write((masterNode ? 8u : 7u) + (agileDrive ? 1u : 0u));
-            for (int id = 1; id <= (agileDrive ? 8 : 7); id++)
+            x.W.Write((masterNode ? 8u : 7u) + (fighter ? 3u : 0u));
+            for (int id = 1; id <= (fighter ? 10 : 7); id++)
             {
                 x.Object("CydeTia.ContentReaders.EquipNodeReader" + Xnb.Game);
                 x.W.Write(id);
@@ -613,11 +614,17 @@ namespace RingRunner.ContentGenerator
             // Each template carries the plain fit the code gives its own ships (EntityManager's
             // turret templates) as far as the placeholder hull's one-capacity nodes take it:
             // shield, heat sink, power hub and engine, so a ship spawned from a template can fly.
-            // Trench Run's Mercury has what its tasks name too: afterburners (a drive), the Evasion
-            // Drive, whose Evasive Manuever is bound to the archetype flick (RightStickFlick), and a
-            // Spare Energy Generator that keeps the afterburners lit through the trench.
+            // The templates whose missions name more add to it, and bind abilities by their names
+            // to ButtonTypes (0 A, 1 X, 2 B, 3 Y, 17 RightStickFlick, the archetype flick).
             string[] fit = { "Shield", "Basic Heat Sink", "Basic Hub", "Basic Engine" };
-            string[] trenchFit = fit.Concat(new[] { "Basic Drive", "Advanced Manuever Drive", "Spare Energy Generator" }).ToArray();
+            Dictionary<string, string[]> extra = new Dictionary<string, string[]>
+            {
+                // Trench Run's tasks: afterburners (a drive) and the Evasion Drive; a Spare Energy
+                // Generator keeps the afterburners lit through the trench.
+                { "Mercury/Trench", new[] { "Basic Drive", "Advanced Manuever Drive", "Spare Energy Generator", "Evasive Manuever:17" } },
+                // The tutorial's combat training: weapons on X and A, movement abilities on Y and B.
+                { "Mercury/Tutorial", new[] { "Tri Shot Cannon", "Heat Laser Cannon", "Falcon Drive", "Blink Drive", "Trident Cannon:1", "Heat Laser:0", "Falcon Dive:3", "Blink:2" } },
+            };
             MemoryStream stream = new MemoryStream();
             BinaryWriter w = new BinaryWriter(stream);
             w.Write((ushort)templates.Count);
@@ -627,16 +634,18 @@ namespace RingRunner.ContentGenerator
                 w.Write((ushort)hull.Value.Count);
                 foreach (string template in hull.Value)
                 {
-                    bool trench = hull.Key == "Mercury" && template == "Trench";
+                    string[] more = extra.TryGetValue(hull.Key + "/" + template, out string[] found) ? found : new string[0];
+                    string[] equipment = fit.Concat(more.Where(e => !e.Contains(':'))).ToArray();
+                    string[] abilities = more.Where(e => e.Contains(':')).ToArray();
                     w.Write(template);
                     w.Write(hull.Key);
-                    w.Write((byte)(trench ? trenchFit : fit).Length);
-                    foreach (string equipment in trench ? trenchFit : fit) w.Write(equipment);
-                    w.Write((byte)(trench ? 1 : 0));
-                    if (trench)
+                    w.Write((byte)equipment.Length);
+                    foreach (string name in equipment) w.Write(name);
+                    w.Write((byte)abilities.Length);
+                    foreach (string ability in abilities)
                     {
-                        w.Write("Evasive Manuever");
-                        w.Write((byte)17);
+                        w.Write(ability.Split(':')[0]);
+                        w.Write(byte.Parse(ability.Split(':')[1]));
                     }
                     w.Write((byte)0);
                 }
