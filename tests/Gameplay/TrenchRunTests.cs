@@ -1,4 +1,14 @@
+using System.Linq;
+
+using CydeTia.GameStateManagement;
+using CydeTia.GameStateManagement.Screens.UIScreens;
+using CydeTia.Gameplay;
+using CydeTia.Gameplay.Abilities;
+using CydeTia.Gameplay.Abilities.FieldAbilities;
 using CydeTia.Gameplay.Entities.Ships;
+using CydeTia.Gameplay.Entities.Ships.AIShips.SuperEntities;
+using CydeTia.Gameplay.Input;
+using CydeTia.Gameplay.Missions;
 using CydeTia.Graphics.ThreeDimensional.Models;
 using CydeTia.Graphics.ThreeDimensional.Models.Hulls;
 
@@ -11,6 +21,13 @@ namespace CydeTia.Tests.Gameplay
     [Collection("Game")]
     public class TrenchRunTests
     {
+        private readonly GameFixture game;
+
+        public TrenchRunTests(GameFixture game)
+        {
+            this.game = game;
+        }
+
         /// <summary>
         /// Trench Run spawns the player from the Mercury's "Trench" template: fitted from it, the
         /// ship has an engine, its hub (which carries Reload) regenerates energy, and a hit on its
@@ -27,6 +44,35 @@ namespace CydeTia.Tests.Gameplay
             Assert.NotNull(ship.Engine);
             Assert.True(ship.Statistics.Energy.Regen > 0f);
             Assert.Equal(0f, ship.Shield.DealDamage(0f, Vector2.UnitX, false));
+        }
+
+        /// <summary>
+        /// Trench Run as its tasks set it out: the player's Mercury has afterburners and the
+        /// Evasion Drive's Evasive Manuever on the archetype flick, and a trench segment fires its
+        /// burn, the Trench Explosion.
+        /// </summary>
+        [Fact]
+        public void TheTrenchShipHasAfterburnersAndTheEvasionDriveAndASegmentFiresItsTrenchExplosion()
+        {
+            MissionManager.CurrentMission = MissionManager.RiseAndShine;
+            MissionManager.DoCampaignMissionCompleteLogic();
+            Menus.PlayFromUniverseMap(game.Game, MissionManager.TrenchRun.Name);
+            // The intro's dialogue holds game time until it is skipped, as holding E does.
+            Menus.RunUntil(game.Game, () =>
+            {
+                foreach (DialogueScreen dialogue in GameScreenManager.Screens.OfType<DialogueScreen>().ToList())
+                {
+                    while (dialogue.DisplayNextDialogue()) { }
+                }
+                return ClientManager.EByID.Values.OfType<TrenchSegment>().Any(s => s.Abilities.Values.OfType<TrenchExplosion>().Any(t => t.Field != null));
+            });
+            PlayerShip ship = (PlayerShip)ClientManager.LocalShip;
+            bool afterburner = ship.Afterburner != null;
+            Ability flick = ship.PrimaryAbilityNodes[(int)ButtonType.RightStickFlick].Ability;
+            Menus.QuitToTitle(game.Game);
+
+            Assert.True(afterburner);
+            Assert.Equal(AbilityManager.A_EvasiveManuever.ID, flick?.ID);
         }
     }
 }

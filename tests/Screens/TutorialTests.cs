@@ -1,8 +1,13 @@
 using System.Linq;
 
 using CydeTia.Gameplay;
+using CydeTia.Gameplay.Buffs;
+using CydeTia.Gameplay.Entities;
 using CydeTia.Gameplay.Entities.Ships.AIShips.SuperEntities;
+using CydeTia.Gameplay.Items;
 using CydeTia.Gameplay.Missions;
+
+using Microsoft.Xna.Framework;
 
 using Xunit;
 
@@ -33,6 +38,34 @@ namespace CydeTia.Tests.Screens
             Menus.QuitToTitle(game.Game);
 
             Assert.Equal(MissionManager.Tutorial.Name, played);
+        }
+
+        /// <summary>
+        /// The afterburner step completes above a speed of 4.5 while afterburning: the tutorial's
+        /// escape pod, under its 25% slow and fitted with the Basic Drive as the step fits it, gets
+        /// past it on full thrust and afterburners.
+        /// </summary>
+        [Fact]
+        public void TheEscapePodWithTheBasicDriveReachesTheAfterburnerStepsSpeed()
+        {
+            Menus.Select(game.Game, "Help");
+            Menus.Select(game.Game, "Tutorial");
+            Menus.Select(game.Game, "Confirm");
+            Menus.RunUntil(game.Game, () => ClientManager.LocalShip != null && ClientManager.LocalShip.Debuffs.Any(b => b.ID == BuffManager.S_TopSpeedSlow25.ID));
+            Entity pod = ClientManager.LocalShip;
+            pod.Equip(EquipmentManager.Aux_BasicDrive, -1);
+            EntityState state = pod.SimulationState;
+            state.Velocity = Vector3.Zero;
+            state.DesiredEngineRatio = 1f;
+            state.DesiredAfterburnerRatio = 1f;
+            for (int frame = 0; frame < 600; frame++)
+            {
+                pod.UpdateState(ref state, 1f, true, false);
+            }
+            float speed = new Vector2(state.Velocity.X, state.Velocity.Z).Length();
+            Menus.QuitToTitle(game.Game);
+
+            Assert.True(speed > 4.5f, "the pod reached " + speed);
         }
     }
 }
