@@ -198,7 +198,8 @@ namespace RingRunner.ContentGenerator
                     // one "pow" node, where ACreateRaceTrack places a power-up of any kind ("X").
                     if (names[0] == "TrackSegments:") nodes = attachNodes.Append("w0").Append("powX").ToList();
                     bool masterNode = !PlayerShipFolders.Contains(names[0]);
-                    Save(root, @"Models\Hulls\" + names[0].TrimEnd(':') + @"\" + names[i], x => Hull(x, nodes, side, masterNode));
+                    bool fighter = names[0] == "Superiority:";
+                    Save(root, @"Models\Hulls\" + names[0].TrimEnd(':') + @"\" + names[i], x => Hull(x, nodes, side, masterNode, fighter));
                 }
             }
             IEnumerable<string> simpleModels = Regex.Matches(code, "new WObjectData\\([^,]*,\\s*(?://[^\\n]*\\s*)?\"(\\w+)\"").Select(m => m.Groups[1].Value);
@@ -490,7 +491,7 @@ namespace RingRunner.ContentGenerator
         /// HullReader: game model, emitter data (none), equip nodes, attach nodes (one of each
         /// name), then the particle modifiers, maximum X rotation, mass and integrity.
         /// </summary>
-        static void Hull(Xnb x, ICollection<string> attachNodes, float side, bool masterNode)
+        static void Hull(Xnb x, ICollection<string> attachNodes, float side, bool masterNode, bool fighter)
         {
             x.Object("CydeTia.ContentReaders.HullReader" + Xnb.Game);
             GameModel(x);
@@ -500,10 +501,12 @@ namespace RingRunner.ContentGenerator
             // Weapons), capacity 1 each (2 for the auxiliary drive, id 2: a drive is an afterburner
             // and a space brake, size 2), in a row across the hangar's -1..1 layout, then, but on
             // the player ships, a master node (id 30, every slot type) for the MasterNode items
-            // that turrets, bases, carriers and trench segments are fitted with.
+            // that turrets, bases, carriers and trench segments are fitted with; the Fighters
+            // (Superiority) carry their archetype's slots too (ids 8 to 10: Agile Drive, Advanced
+            // Heat Sink, Fixed Cannon), which the Evasion Drive and the Mercury's cannon take.
             x.Object(R + "ArrayReader`1[[CydeTia.Gameplay.Items.Equip.EquipNode" + Xnb.Game + "]]");
-            x.W.Write(masterNode ? 8u : 7u);
-            for (int id = 1; id <= 7; id++)
+            x.W.Write((masterNode ? 8u : 7u) + (fighter ? 3u : 0u));
+            for (int id = 1; id <= (fighter ? 10 : 7); id++)
             {
                 x.Object("CydeTia.ContentReaders.EquipNodeReader" + Xnb.Game);
                 x.W.Write(id);
@@ -601,10 +604,11 @@ namespace RingRunner.ContentGenerator
         /// <summary>
         /// In the order HullManager.LoadHullTemplatesFromReader reads them: the count of hulls,
         /// then for each its legacy name and its templates, each a name and the HullTemplateData
-        /// (hull legacy name, the count and names of its equipment, then counts of primary and
-        /// secondary abilities). The templates are the player ships' "Tuned: Balance" and those
-        /// the code looks up on a hull by name (DH, DevHullTemplates, AddPrebuilt's "MOBA"
-        /// default), the hull's legacy name being the first Name the code gives it.
+        /// (hull legacy name, the count and names of its equipment, then the primary and the
+        /// secondary abilities, each a count of names and buttons). The templates are the player
+        /// ships' "Tuned: Balance" and those the code looks up on a hull by name (DH,
+        /// DevHullTemplates, AddPrebuilt's "MOBA" default), the hull's legacy name being the first
+        /// Name the code gives it.
         /// </summary>
         static byte[] HullTemplates(string code)
         {
@@ -631,8 +635,18 @@ namespace RingRunner.ContentGenerator
             // Each template carries the plain fit the code gives its own ships (EntityManager's
             // turret templates) as far as the placeholder hull's one-capacity nodes take it:
             // shield, heat sink, power hub and engine, so a ship spawned from a template can fly;
-            // and the master node item of its TemplateEquipment.
+            // and the master node item of its TemplateEquipment. The templates whose missions name
+            // more add to it, and bind abilities by their names to ButtonTypes (0 A, 1 X, 2 B, 3 Y,
+            // 17 RightStickFlick, the archetype flick).
             string[] fit = { "Shield", "Basic Heat Sink", "Basic Hub", "Basic Engine" };
+            Dictionary<string, string[]> extra = new Dictionary<string, string[]>
+            {
+                // Trench Run's tasks: afterburners (a drive) and the Evasion Drive; a Spare Energy
+                // Generator keeps the afterburners lit through the trench.
+                { "Mercury/Trench", new[] { "Basic Drive", "Advanced Manuever Drive", "Spare Energy Generator", "Evasive Manuever:17" } },
+                // The tutorial's combat training: weapons on X and A, movement abilities on Y and B.
+                { "Mercury/Tutorial", new[] { "Tri Shot Cannon", "Heat Laser Cannon", "Falcon Drive", "Blink Drive", "Trident Cannon:1", "Heat Laser:0", "Falcon Dive:3", "Blink:2" } },
+            };
             MemoryStream stream = new MemoryStream();
             BinaryWriter w = new BinaryWriter(stream);
             w.Write((ushort)templates.Count);
@@ -642,12 +656,20 @@ namespace RingRunner.ContentGenerator
                 w.Write((ushort)hull.Value.Count);
                 foreach (string template in hull.Value)
                 {
+                    string[] more = extra.TryGetValue(hull.Key + "/" + template, out string[] found) ? found : new string[0];
+                    string[] equipment = fit.Concat(TemplateEquipment.ContainsKey(template) ? new[] { TemplateEquipment[template] } : new string[0])
+                        .Concat(more.Where(e => !e.Contains(':'))).ToArray();
+                    string[] abilities = more.Where(e => e.Contains(':')).ToArray();
                     w.Write(template);
                     w.Write(hull.Key);
-                    string[] equipments = TemplateEquipment.ContainsKey(template) ? fit.Append(TemplateEquipment[template]).ToArray() : fit;
-                    w.Write((byte)equipments.Length);
-                    foreach (string equipment in equipments) w.Write(equipment);
-                    w.Write((byte)0);
+                    w.Write((byte)equipment.Length);
+                    foreach (string name in equipment) w.Write(name);
+                    w.Write((byte)abilities.Length);
+                    foreach (string ability in abilities)
+                    {
+                        w.Write(ability.Split(':')[0]);
+                        w.Write(byte.Parse(ability.Split(':')[1]));
+                    }
                     w.Write((byte)0);
                 }
             }

@@ -1337,13 +1337,17 @@ namespace CydeTia.Gameplay.Items
             AddStatCost(StatType.RotationSpeed, SubStatType.Max, 0.05f, 0f);
             AddStatCost(StatType.Mass, SubStatType.Max, 5f, 0f);
             AddStatCost(StatType.Manueverability, SubStatType.Max, 1f, 0f);
-            AddStatCost(StatType.EngineThrust, SubStatType.Max, 0.5f, 0f);
+            // Thrust over 0.0485 times the mass adds to top speed (Entity.GetTopSpeed): with 40 the
+            // Basic Engine and Basic Drive take the escape pod (mass 24) past the tutorial's 4.5.
+            AddStatCost(StatType.EngineThrust, SubStatType.Max, 40f, 0f);
             AddStatCost(StatType.EngineHeat, SubStatType.Max, 0.5f, 0f);
             AddStatCost(StatType.EngineEnergy, SubStatType.Max, 0.5f, 0f);
-            AddStatCost(StatType.AfterburnerThrust, SubStatType.Max, 0.5f, 0f);
+            AddStatCost(StatType.AfterburnerThrust, SubStatType.Max, 40f, 0f);
             AddStatCost(StatType.AfterburnerHeat, SubStatType.Max, 0.5f, 0f);
             AddStatCost(StatType.AfterburnerEnergy, SubStatType.Max, 0.5f, 0f);
-            AddStatCost(StatType.SpaceBrakeFriction, SubStatType.Max, 0.1f, 0f);
+            // The brake keeps (1 - friction) ^ (1 / mass) of the velocity each frame (Entity.UpdateState;
+            // clamped below 1): with 5 the Basic Drive stops the escape pod from top speed in ~3 s.
+            AddStatCost(StatType.SpaceBrakeFriction, SubStatType.Max, 5f, 0f);
             AddStatCost(StatType.SpaceBrakeHeat, SubStatType.Max, 0.5f, 0f);
             AddStatCost(StatType.Stealth, SubStatType.Max, 1f, 0f);
             AddStatCost(StatType.Stealth, SubStatType.AbsoluteRegen, 0.05f, 0f);
