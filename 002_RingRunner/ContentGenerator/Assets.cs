@@ -72,6 +72,19 @@ namespace RingRunner.ContentGenerator
         // The folders of the player ships' hulls, which AutoEquip fills node by node.
         static readonly string[] PlayerShipFolders = { "Arsenal:", "Caster:", "Duo:", "Grappler:", "Spook:", "Superiority:" };
 
+        // The archetype slots (EquipTypeManager's ids) that a player ship folder's hulls carry
+        // besides the seven basic ones: the Fighters' Agile Drive, Advanced Heat Sink and Fixed
+        // Cannon; the Rogues' Cloak, Subterfuge Systems and Gemini Array.
+        static readonly Dictionary<string, int[]> ArchetypeSlots = new Dictionary<string, int[]>
+        {
+            { "Superiority:", new[] { 8, 9, 10 } }, { "Spook:", new[] { 17, 18, 19 } },
+        };
+
+        // The slots of capacity 2: the auxiliary drive (a drive is an afterburner and a space
+        // brake), and the Rogues' Subterfuge Systems and Gemini Array, each holding two items
+        // (a deployed and an archetype decoy; a Gemini Beacon builder and a consumer).
+        static readonly int[] TwoCapacitySlots = { 2, 18, 19 };
+
         // Folder under Models\Hulls, then the hull names in it. The City "city_" and MOBA "moba_"
         // pieces are found by listing their folder, so one of each stands in for them.
         static readonly string[] Hulls =
@@ -197,9 +210,17 @@ namespace RingRunner.ContentGenerator
                     // has one, at its centre, so the track's path runs through the segments; and
                     // one "pow" node, where ACreateRaceTrack places a power-up of any kind ("X").
                     if (names[0] == "TrackSegments:") nodes = attachNodes.Append("w0").Append("powX").ToList();
+                    // The trailer pieces carry four tether nodes, one on each side, where
+                    // TrailerAttachLogic may stand a tether pole (the tutorial's scanners stand on
+                    // them).
+                    if (names[0] == "Trailers:")
+                    {
+                        nodes = attachNodes.Concat(Enumerable.Range(0, 4).Select(n => "tether_" + n)).ToList();
+                        side = 0.4f;
+                    }
                     bool masterNode = !PlayerShipFolders.Contains(names[0]);
-                    bool fighter = names[0] == "Superiority:";
-                    Save(root, @"Models\Hulls\" + names[0].TrimEnd(':') + @"\" + names[i], x => Hull(x, nodes, side, masterNode, fighter));
+                    int[] archetypeSlots = ArchetypeSlots.TryGetValue(names[0], out int[] slots) ? slots : new int[0];
+                    Save(root, @"Models\Hulls\" + names[0].TrimEnd(':') + @"\" + names[i], x => Hull(x, nodes, side, masterNode, archetypeSlots));
                 }
             }
             IEnumerable<string> simpleModels = Regex.Matches(code, "new WObjectData\\([^,]*,\\s*(?://[^\\n]*\\s*)?\"(\\w+)\"").Select(m => m.Groups[1].Value);
@@ -491,7 +512,7 @@ namespace RingRunner.ContentGenerator
         /// HullReader: game model, emitter data (none), equip nodes, attach nodes (one of each
         /// name), then the particle modifiers, maximum X rotation, mass and integrity.
         /// </summary>
-        static void Hull(Xnb x, ICollection<string> attachNodes, float side, bool masterNode, bool fighter)
+        static void Hull(Xnb x, ICollection<string> attachNodes, float side, bool masterNode, int[] archetypeSlots)
         {
             x.Object("CydeTia.ContentReaders.HullReader" + Xnb.Game);
             GameModel(x);
@@ -502,17 +523,18 @@ namespace RingRunner.ContentGenerator
             // and a space brake, size 2), in a row across the hangar's -1..1 layout, then, but on
             // the player ships, a master node (id 30, every slot type) for the MasterNode items
             // that turrets, bases, carriers and trench segments are fitted with; the Fighters
-            // (Superiority) carry their archetype's slots too (ids 8 to 10: Agile Drive, Advanced
-            // Heat Sink, Fixed Cannon), which the Evasion Drive and the Mercury's cannon take.
+            // (Superiority) and the Rogues (Spook) carry their archetype's slots too (ArchetypeSlots),
+            // which the Evasion Drive, the Mercury's cannon and the Ghost's Gemini and decoy items take.
+            int[] ids = Enumerable.Range(1, 7).Concat(archetypeSlots).ToArray();
             x.Object(R + "ArrayReader`1[[CydeTia.Gameplay.Items.Equip.EquipNode" + Xnb.Game + "]]");
-            x.W.Write((masterNode ? 8u : 7u) + (fighter ? 3u : 0u));
-            for (int id = 1; id <= (fighter ? 10 : 7); id++)
+            x.W.Write((uint)ids.Length + (masterNode ? 1u : 0u));
+            for (int i = 0; i < ids.Length; i++)
             {
                 x.Object("CydeTia.ContentReaders.EquipNodeReader" + Xnb.Game);
-                x.W.Write(id);
-                x.W.Write((byte)(id == 2 ? 2 : 1));
+                x.W.Write(ids[i]);
+                x.W.Write((byte)(TwoCapacitySlots.Contains(ids[i]) ? 2 : 1));
                 x.Object(R + "Vector2Reader");
-                Floats(x, (id - 4) / 4f, 0);
+                Floats(x, (i - 3) / 4f, 0);
             }
             if (masterNode)
             {
@@ -530,7 +552,9 @@ namespace RingRunner.ContentGenerator
                 // multipliers (0: not a spawn point, so no super entity gains spawn points), draw
                 // depth, and no data pairs.
                 x.Object("CydeTia.ContentReaders.AttachNodeReader" + Xnb.Game);
-                Floats(x, 0, 0, attachNode.StartsWith("tur") ? side : 0, 0, 1);
+                // The trench's turret nodes stand at the side; the tether nodes around the centre.
+                int tether = attachNode.StartsWith("tether_") ? int.Parse(attachNode.Substring(7)) : -1;
+                Floats(x, tether < 0 ? 0 : side * MathF.Cos(tether * MathF.PI / 2), 0, attachNode.StartsWith("tur") ? side : tether < 0 ? 0 : side * MathF.Sin(tether * MathF.PI / 2), 0, 1);
                 x.W.Write(attachNode);
                 Floats(x, 1, 0);
                 x.W.Write(false);
@@ -646,6 +670,10 @@ namespace RingRunner.ContentGenerator
                 { "Mercury/Trench", new[] { "Basic Drive", "Advanced Manuever Drive", "Spare Energy Generator", "Evasive Manuever:17" } },
                 // The tutorial's combat training: weapons on X and A, movement abilities on Y and B.
                 { "Mercury/Tutorial", new[] { "Tri Shot Cannon", "Heat Laser Cannon", "Falcon Drive", "Blink Drive", "Trident Cannon:1", "Heat Laser:0", "Falcon Dive:3", "Blink:2" } },
+                // The tutorial's stealth training: a drive (afterburners, space brake), the Gemini Laser on X
+                // places beacons, Gemini Seekers on A consume them; decoys on Y (a Decoy Projector) and the
+                // archetype flick (Decoy Feint).
+                { "Ghost/Tutorial", new[] { "Basic Drive", "Gemini Laser Cannon", "Gemini Seeker Salvos", "Decoy Projector", "Decoy Feint Device", "Gemini Laser:1", "Gemini Seekers:0", "Decoy Projector:3", "Decoy Feint:17" } },
             };
             MemoryStream stream = new MemoryStream();
             BinaryWriter w = new BinaryWriter(stream);

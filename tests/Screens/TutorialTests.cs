@@ -1,11 +1,18 @@
 using System.Linq;
 
+using CydeTia.GameStateManagement.Screens.GameplayScreens;
 using CydeTia.Gameplay;
+using CydeTia.Gameplay.Abilities;
 using CydeTia.Gameplay.Buffs;
 using CydeTia.Gameplay.Entities;
+using CydeTia.Gameplay.Entities.Ships;
 using CydeTia.Gameplay.Entities.Ships.AIShips.SuperEntities;
+using CydeTia.Gameplay.EventSystem;
+using CydeTia.Gameplay.EventSystem.Actions;
+using CydeTia.Gameplay.Input;
 using CydeTia.Gameplay.Items;
 using CydeTia.Gameplay.Missions;
+using CydeTia.Graphics.ThreeDimensional.Models;
 
 using Microsoft.Xna.Framework;
 
@@ -66,6 +73,35 @@ namespace CydeTia.Tests.Screens
             Menus.QuitToTitle(game.Game);
 
             Assert.True(speed > 4.5f, "the pod reached " + speed);
+        }
+
+        /// <summary>
+        /// The stealth training: the tutorial's Ghost has a drive, the Gemini Laser on X, Gemini
+        /// Seekers on A, the Decoy Projector on Y and Decoy Feint on the archetype flick; and an
+        /// ambush wave that the tutorial spawns is what the Ambush target, whose clearing moves the
+        /// training on, finds.
+        /// </summary>
+        [Fact]
+        public void TheGhostHasItsGeminiAndDecoyAbilitiesAndTheAmbushTargetFindsTheAmbushWave()
+        {
+            Menus.Select(game.Game, "Help");
+            Menus.Select(game.Game, "Tutorial");
+            Menus.Select(game.Game, "Confirm");
+            Menus.RunUntil(game.Game, () => Menus.IsActive<GameplayScreen>() && ClientManager.LocalShip != null);
+            // The actions of "ghostProx" (the switch into the Ghost) and of the ambush waves.
+            EventAction[] actions = EventManager.Events.Values.SelectMany(e => e.Actions).ToArray();
+            actions.OfType<AEntitySwitch>().Single(a => a.TemplateData?.ID == HullManager.R_Ghostwing.ID).DoActionLocal();
+            actions.OfType<ASpawnProceduralEntity>().Single(a => a.Name == "ambush").DoActionLocal();
+            PlayerShip ghost = (PlayerShip)ClientManager.LocalShip;
+            bool brake = ghost.SpaceBrake != null;
+            ushort?[] bound = new[] { ButtonType.X, ButtonType.A, ButtonType.Y, ButtonType.RightStickFlick }.Select(b => ghost.PrimaryAbilityNodes[(int)b].Ability?.ID).ToArray();
+            ETargets.Ambush.GetTargets();
+            int ambush = ETargets.Ambush.TargetUIDs.Count;
+            Menus.QuitToTitle(game.Game);
+
+            Assert.True(brake);
+            Assert.Equal(new ushort?[] { AbilityManager.L_Gemini.ID, AbilityManager.P_GeminiSeekers.ID, AbilityManager.D_DecoyProjector.ID, AbilityManager.A_DecoyFeint.ID }, bound);
+            Assert.True(ambush > 0);
         }
     }
 }

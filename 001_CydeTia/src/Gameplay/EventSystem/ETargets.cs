@@ -827,7 +827,7 @@ namespace CydeTia.Gameplay.EventSystem
         };
         public static ETargets Ambush = new ETargets()
         {
-            EntityIDs = new ushort[] { 30, 31, 32 }
+            TargetSpawn = "ambush"
         };
         public static ETargets AsteroidLevelPiece = new ETargets()
         {
