@@ -646,6 +646,8 @@ namespace RingRunner.ContentGenerator
                 { "Mercury/Trench", new[] { "Basic Drive", "Advanced Manuever Drive", "Spare Energy Generator", "Evasive Manuever:17" } },
                 // The tutorial's combat training: weapons on X and A, movement abilities on Y and B.
                 { "Mercury/Tutorial", new[] { "Tri Shot Cannon", "Heat Laser Cannon", "Falcon Drive", "Blink Drive", "Trident Cannon:1", "Heat Laser:0", "Falcon Dive:3", "Blink:2" } },
+                // The tutorial's Dronebee drones fire Swarmers (in the master node) at the tower.
+                { "Drone/Drone MK I", new[] { "Swarmer Salvos" } },
             };
             MemoryStream stream = new MemoryStream();
             BinaryWriter w = new BinaryWriter(stream);
