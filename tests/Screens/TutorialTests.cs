@@ -1,11 +1,21 @@
+using System;
+using System.Collections.Generic;
 using System.Linq;
 
+using CydeTia.GameStateManagement;
+using CydeTia.GameStateManagement.Screens.UIScreens;
+using CydeTia.GameStateManagement.Screens.UIScreens.HudScreens;
 using CydeTia.Gameplay;
+using CydeTia.Gameplay.Abilities;
+using CydeTia.Gameplay.Abilities.DeployAbilities;
 using CydeTia.Gameplay.Buffs;
 using CydeTia.Gameplay.Entities;
+using CydeTia.Gameplay.Entities.Ships;
 using CydeTia.Gameplay.Entities.Ships.AIShips.SuperEntities;
+using CydeTia.Gameplay.EventSystem;
 using CydeTia.Gameplay.Items;
 using CydeTia.Gameplay.Missions;
+using CydeTia.Graphics.ThreeDimensional.Models;
 
 using Microsoft.Xna.Framework;
 
@@ -66,6 +76,57 @@ namespace CydeTia.Tests.Screens
             Menus.QuitToTitle(game.Game);
 
             Assert.True(speed > 4.5f, "the pod reached " + speed);
+        }
+
+        /// <summary>
+        /// The Strata's arsenal training: under the step's ability check (no hostile abilities)
+        /// the Dronebee bound to B deploys a drone on each activation, turning a quarter between
+        /// them, up to a fleet of four that empties its payload; each drone carries Swarmers for
+        /// the tower, and the player can command them, as the follow and attack steps ask.
+        /// </summary>
+        [Fact]
+        public void TheStratasDronebeeDeploysFourArmedDronesThatThePlayerCommands()
+        {
+            Menus.Select(game.Game, "Help");
+            Menus.Select(game.Game, "Tutorial");
+            Menus.Select(game.Game, "Confirm");
+            Menus.RunUntil(game.Game, () => ClientManager.EByID.Values.OfType<Ship>().Any(s => s.Hull.ID == HullManager.A_Strata.ID));
+            // The Ghost's training ends with the "strata" chat; the player then flies into the
+            // Strata (moved there, it takes the Strata over) and turns a quarter between drones.
+            List<string> chat = new List<string> { "strata" };
+            ushort finished = 1;
+            EventManager.OnDialogueFinish(chat, ref finished);
+            Vector2 strata = ClientManager.EByID.Values.OfType<Ship>().First(s => s.Hull.ID == HullManager.A_Strata.ID).Position2D;
+            DeployTemplate dronebee = null;
+            string[] steps = { "Deploy a drone", "Rotate", "Deploy the rest", "Deploy the rest" };
+            for (int i = 0; i < 4; i++)
+            {
+                Vector2 facing = new Vector2((float)Math.Cos(i * MathHelper.PiOver2), (float)Math.Sin(i * MathHelper.PiOver2));
+                Menus.RunUntil(game.Game, () =>
+                {
+                    foreach (DialogueScreen dialogue in GameScreenManager.Screens.OfType<DialogueScreen>().ToList())
+                    {
+                        while (dialogue.DisplayNextDialogue()) { }
+                    }
+                    Entity ship = ClientManager.LocalShip;
+                    ship.MoveAndOrient(ship.GetHull().ID == HullManager.A_Strata.ID ? ship.Position2D : strata, facing);
+                    dronebee = ship.Abilities.GetValueOrDefault(AbilityManager.D_Dronebee.ID) as DeployTemplate;
+                    // Each drone once its task is up: the last two after the camera's pass to the tower.
+                    bool task = HudMainScreen.Instance.Objective.Text.Contains(steps[i]);
+                    return ship.GetHull().ID == HullManager.A_Strata.ID && dronebee != null && task && dronebee.CanActivate();
+                });
+                dronebee.TryActivate();
+            }
+            List<Entity> commandable = new List<Entity>();
+            ClientManager.GetCommandableEntities(commandable, ClientManager.LocalShip);
+            List<Entity> drones = dronebee.DeployedAI.ToList();
+            float payload = dronebee.CurrentPayloadRatio;
+            Menus.QuitToTitle(game.Game);
+
+            Assert.Equal(4, drones.Count);
+            Assert.Equal(0f, payload);
+            Assert.All(drones, d => Assert.True(d.Abilities.ContainsKey(AbilityManager.P_Swarmers.ID)));
+            Assert.Subset(commandable.ToHashSet(), drones.ToHashSet());
         }
     }
 }

@@ -80,7 +80,7 @@ namespace CydeTia.Gameplay.Missions
                                    0,
                                    0,
                                    Level.CreateBounds(columns, rows),
-                                   FactionType.FreeLancers,
+                                   FactionType.Runners,
                                    null,
                                    250,
                                    false,
