@@ -674,6 +674,8 @@ namespace RingRunner.ContentGenerator
                 // places beacons, Gemini Seekers on A consume them; decoys on Y (a Decoy Projector) and the
                 // archetype flick (Decoy Feint).
                 { "Ghost/Tutorial", new[] { "Basic Drive", "Gemini Laser Cannon", "Gemini Seeker Salvos", "Decoy Projector", "Decoy Feint Device", "Gemini Laser:1", "Gemini Seekers:0", "Decoy Projector:3", "Decoy Feint:17" } },
+                // The tutorial's Dronebee drones fire Swarmers (in the master node) at the tower.
+                { "Drone/Drone MK I", new[] { "Swarmer Salvos" } },
             };
             MemoryStream stream = new MemoryStream();
             BinaryWriter w = new BinaryWriter(stream);
