@@ -81,6 +81,22 @@ namespace CydeTia.Tests
             });
         }
 
+        /// <summary>
+        /// RunUntil, skipping each dialogue's lines as holding E does: a dialogue holds game time
+        /// until it is skipped.
+        /// </summary>
+        public static void RunUntilPastDialogues(Game game, Func<bool> done)
+        {
+            RunUntil(game, () =>
+            {
+                foreach (DialogueScreen dialogue in GameScreenManager.Screens.OfType<DialogueScreen>().ToList())
+                {
+                    while (dialogue.DisplayNextDialogue()) { }
+                }
+                return done();
+            });
+        }
+
         public static bool IsActive<T>() where T : GameScreen
         {
             return GameScreenManager.Screens.Any(s => s is T && s.TransitionState == ScreenTransitionState.Active);

@@ -36,14 +36,7 @@ namespace CydeTia.Tests.Gameplay
         {
             GameScreenManager.Screens.OfType<TitleMainScreen>().Single().RemoveAndTransitionTo(mission.CreateNextScreen(true, true));
             Menus.RunUntilActive<GameplayScreen>(game.Game);
-            Menus.RunUntil(game.Game, () =>
-            {
-                foreach (DialogueScreen dialogue in GameScreenManager.Screens.OfType<DialogueScreen>().ToList())
-                {
-                    while (dialogue.DisplayNextDialogue()) { }
-                }
-                return done();
-            });
+            Menus.RunUntilPastDialogues(game.Game, done);
         }
 
         /// <summary>

@@ -33,16 +33,8 @@ namespace CydeTia.Tests.Gameplay
             Menus.Select(game.Game, "Confirm");
             // The pod is disabled and game time held until the intro's dialogue is skipped, as
             // pressing E does.
-            bool skipped = false;
-            Menus.RunUntil(game.Game, () =>
-            {
-                foreach (DialogueScreen dialogue in GameScreenManager.Screens.OfType<DialogueScreen>().ToList())
-                {
-                    while (dialogue.DisplayNextDialogue()) { }
-                    skipped = true;
-                }
-                return skipped && ClientManager.LocalShip.CanUseShipAbility == 1 && ClientManager.ElapsedGameTimeSeconds > 0;
-            });
+            Menus.RunUntil(game.Game, () => GameScreenManager.Screens.OfType<DialogueScreen>().Any());
+            Menus.RunUntilPastDialogues(game.Game, () => ClientManager.LocalShip.CanUseShipAbility == 1 && ClientManager.ElapsedGameTimeSeconds > 0);
             ClientManager.LocalShip.Equip(EquipmentManager.W_TriShotCannon, -1);
             Statistic heat = ClientManager.LocalShip.Statistics.Heat;
             heat.Current = 50f;

@@ -1,6 +1,5 @@
 using System.Linq;
 
-using CydeTia.GameStateManagement;
 using CydeTia.GameStateManagement.Screens.UIScreens;
 using CydeTia.Gameplay;
 using CydeTia.Gameplay.Abilities;
@@ -39,14 +38,7 @@ namespace CydeTia.Tests.Gameplay
             Menus.RunUntil(game.Game, () => ClientManager.LocalShip != null && ClientManager.LocalShip.Live == 1);
             ClientManager.LocalShip.Kill();
             // The intro's dialogue holds game time until it is skipped, as holding E does.
-            Menus.RunUntil(game.Game, () =>
-            {
-                foreach (DialogueScreen dialogue in GameScreenManager.Screens.OfType<DialogueScreen>().ToList())
-                {
-                    while (dialogue.DisplayNextDialogue()) { }
-                }
-                return Menus.IsActive<MissionFailureScreen>();
-            });
+            Menus.RunUntilPastDialogues(game.Game, () => Menus.IsActive<MissionFailureScreen>());
             string lost = MissionManager.CurrentMission.Name;
             Menus.QuitToTitle(game.Game);
 

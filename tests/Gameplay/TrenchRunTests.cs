@@ -1,7 +1,5 @@
 using System.Linq;
 
-using CydeTia.GameStateManagement;
-using CydeTia.GameStateManagement.Screens.UIScreens;
 using CydeTia.Gameplay;
 using CydeTia.Gameplay.Abilities;
 using CydeTia.Gameplay.Abilities.FieldAbilities;
@@ -58,14 +56,7 @@ namespace CydeTia.Tests.Gameplay
             MissionManager.DoCampaignMissionCompleteLogic();
             Menus.PlayFromUniverseMap(game.Game, MissionManager.TrenchRun.Name);
             // The intro's dialogue holds game time until it is skipped, as holding E does.
-            Menus.RunUntil(game.Game, () =>
-            {
-                foreach (DialogueScreen dialogue in GameScreenManager.Screens.OfType<DialogueScreen>().ToList())
-                {
-                    while (dialogue.DisplayNextDialogue()) { }
-                }
-                return ClientManager.EByID.Values.OfType<TrenchSegment>().Any(s => s.Abilities.Values.OfType<TrenchExplosion>().Any(t => t.Field != null));
-            });
+            Menus.RunUntilPastDialogues(game.Game, () => ClientManager.EByID.Values.OfType<TrenchSegment>().Any(s => s.Abilities.Values.OfType<TrenchExplosion>().Any(t => t.Field != null)));
             PlayerShip ship = (PlayerShip)ClientManager.LocalShip;
             bool afterburner = ship.Afterburner != null;
             Ability flick = ship.PrimaryAbilityNodes[(int)ButtonType.RightStickFlick].Ability;

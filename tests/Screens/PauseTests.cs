@@ -44,14 +44,7 @@ namespace CydeTia.Tests.Screens
         /// </summary>
         private void RunUntilGameTimeIs(float multiplier)
         {
-            Menus.RunUntil(game.Game, () =>
-            {
-                foreach (DialogueScreen dialogue in GameScreenManager.Screens.OfType<DialogueScreen>().ToList())
-                {
-                    while (dialogue.DisplayNextDialogue()) { }
-                }
-                return ClientManager.GameTimeMultiplier == multiplier;
-            });
+            Menus.RunUntilPastDialogues(game.Game, () => ClientManager.GameTimeMultiplier == multiplier);
         }
     }
 }

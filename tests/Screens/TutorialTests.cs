@@ -2,9 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 
-using CydeTia.GameStateManagement;
 using CydeTia.GameStateManagement.Screens.GameplayScreens;
-using CydeTia.GameStateManagement.Screens.UIScreens;
 using CydeTia.GameStateManagement.Screens.UIScreens.HudScreens;
 using CydeTia.Gameplay;
 using CydeTia.Gameplay.Abilities;
@@ -134,12 +132,8 @@ namespace CydeTia.Tests.Screens
             for (int i = 0; i < 4; i++)
             {
                 Vector2 facing = new Vector2((float)Math.Cos(i * MathHelper.PiOver2), (float)Math.Sin(i * MathHelper.PiOver2));
-                Menus.RunUntil(game.Game, () =>
+                Menus.RunUntilPastDialogues(game.Game, () =>
                 {
-                    foreach (DialogueScreen dialogue in GameScreenManager.Screens.OfType<DialogueScreen>().ToList())
-                    {
-                        while (dialogue.DisplayNextDialogue()) { }
-                    }
                     Entity ship = ClientManager.LocalShip;
                     ship.MoveAndOrient(ship.GetHull().ID == HullManager.A_Strata.ID ? ship.Position2D : strata, facing);
                     dronebee = ship.Abilities.GetValueOrDefault(AbilityManager.D_Dronebee.ID) as DeployTemplate;
