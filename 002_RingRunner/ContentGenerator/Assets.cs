@@ -552,9 +552,16 @@ namespace RingRunner.ContentGenerator
                 // multipliers (0: not a spawn point, so no super entity gains spawn points), draw
                 // depth, and no data pairs.
                 x.Object("CydeTia.ContentReaders.AttachNodeReader" + Xnb.Game);
-                // The trench's turret nodes stand at the side; the tether nodes around the centre.
-                int tether = attachNode.StartsWith("tether_") ? int.Parse(attachNode.Substring(7)) : -1;
-                Floats(x, tether < 0 ? 0 : side * MathF.Cos(tether * MathF.PI / 2), 0, attachNode.StartsWith("tur") ? side : tether < 0 ? 0 : side * MathF.Sin(tether * MathF.PI / 2), 0, 1);
+                // The trench's turret nodes stand at the side; the tether nodes around the centre,
+                // a quarter turn apart.
+                float nodeX = 0, nodeZ = attachNode.StartsWith("tur") ? side : 0;
+                if (attachNode.StartsWith("tether_"))
+                {
+                    float angle = int.Parse(attachNode.Substring(7)) * MathF.PI / 2;
+                    nodeX = side * MathF.Cos(angle);
+                    nodeZ = side * MathF.Sin(angle);
+                }
+                Floats(x, nodeX, 0, nodeZ, 0, 1);
                 x.W.Write(attachNode);
                 Floats(x, 1, 0);
                 x.W.Write(false);
@@ -695,10 +702,10 @@ namespace RingRunner.ContentGenerator
                     w.Write((byte)equipment.Length);
                     foreach (string name in equipment) w.Write(name);
                     w.Write((byte)abilities.Length);
-                    foreach (string ability in abilities)
+                    foreach (string[] ability in abilities.Select(a => a.Split(':')))
                     {
-                        w.Write(ability.Split(':')[0]);
-                        w.Write(byte.Parse(ability.Split(':')[1]));
+                        w.Write(ability[0]);
+                        w.Write(byte.Parse(ability[1]));
                     }
                     w.Write((byte)0);
                 }
