@@ -76,6 +76,25 @@ namespace CydeTia.Tests.Gameplay
         }
 
         /// <summary>
+        /// Tipping the Balance spawns no Tri Base, yet its "Tip the Top" bonus counts kills of the
+        /// CIR Tri Base hub: its ship's death is checked against that hull all the same, and the
+        /// mission goes on to its failure screen.
+        /// </summary>
+        [Fact]
+        public void TippingTheBalancesDeathsEndInTheFailureScreen()
+        {
+            Play(MissionManager.TippingTheBalance, () =>
+            {
+                if (ClientManager.LocalShip != null && ClientManager.LocalShip.Live == 1)
+                {
+                    ClientManager.LocalShip.Kill();
+                }
+                return Menus.IsActive<MissionFailureScreen>();
+            });
+            Menus.QuitToTitle(game.Game);
+        }
+
+        /// <summary>
         /// The race power-ups (When Laps Can Kill's track platforms, the garage repair) are built
         /// when UIManager first reads AbilityManager: they take their models then, which their
         /// platforms draw.

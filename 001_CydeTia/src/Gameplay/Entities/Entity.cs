@@ -3332,7 +3332,7 @@ namespace CydeTia.Gameplay.Entities
 
         public bool CheckOwnedBy(Hull h)
         {
-            return UIDofOwner != 0 && ClientManager.EByID[UIDofOwner].GetHull().ID == h.ID;
+            return UIDofOwner != 0 && ClientManager.EByID[UIDofOwner].GetHull().ID == h?.ID;
         }
 
         public bool HasCasterMathAbility()

@@ -138,9 +138,9 @@ namespace CydeTia.Gameplay.EventSystem
         /// Hull checks compare IDs against the HullManager entries, so any entity whose hull has
         /// the same ID matches.
         /// </summary>
-        private static bool IsArenaBaseHull(Entity e) { return e.GetHull().ID == HullManager.ArenaBase.ID; }
-        private static bool IsArenaBoothHull(Entity e) { return e.GetHull().ID == HullManager.ArenaBooth.ID; }
-        private static bool IsArenaCameraHull(Entity e) { return e.GetHull().ID == HullManager.ArenaCamera.ID; }
+        private static bool IsArenaBaseHull(Entity e) { return e.GetHull().ID == HullManager.ArenaBase?.ID; }
+        private static bool IsArenaBoothHull(Entity e) { return e.GetHull().ID == HullManager.ArenaBooth?.ID; }
+        private static bool IsArenaCameraHull(Entity e) { return e.GetHull().ID == HullManager.ArenaCamera?.ID; }
         private static float SpawnTime6(Entity e) { return e.TimeOfSpawn; }
         private static float SpawnTime7(Entity e) { return e.TimeOfSpawn; }
         private static float DeathTime(Entity e) { return e.TimeOfDeath; }
@@ -199,17 +199,17 @@ namespace CydeTia.Gameplay.EventSystem
         /// TetherPoles collection.
         /// </summary>
         private static bool IsTetherPoleHull(Entity e) { return HullManager.TetherPoles.Contains(HullManager.Hulls[(int)e.GetHull().ID]); }
-        private static bool IsHeavyCarrier(Entity e) { return e.GetHull().ID == HullManager.Carrier_Heavy.ID; }
-        private static bool IsHeavyCarrier2(Entity e) { return e.GetHull().ID == HullManager.Carrier_Heavy.ID; }
-        private static bool IsHeavyTHull(Entity e) { return e.GetHull().ID == HullManager.T_Heavy.ID; }
+        private static bool IsHeavyCarrier(Entity e) { return e.GetHull().ID == HullManager.Carrier_Heavy?.ID; }
+        private static bool IsHeavyCarrier2(Entity e) { return e.GetHull().ID == HullManager.Carrier_Heavy?.ID; }
+        private static bool IsHeavyTHull(Entity e) { return e.GetHull().ID == HullManager.T_Heavy?.ID; }
         private static bool IsSuper3(Entity e) { return e.IsSuperEntity; }
-        private static bool IsSleekCarrier(Entity e) { return e.GetHull().ID == HullManager.Carrier_Sleek.ID; }
-        private static bool IsSleekShieldCarrier(Entity e) { return e.GetHull().ID == HullManager.Carrier_SleekShield.ID; }
+        private static bool IsSleekCarrier(Entity e) { return e.GetHull().ID == HullManager.Carrier_Sleek?.ID; }
+        private static bool IsSleekShieldCarrier(Entity e) { return e.GetHull().ID == HullManager.Carrier_SleekShield?.ID; }
         private static bool IsCIRSuperEntity(Entity e) { return e.IsSuperEntity && e.Faction.Type == FactionType.CIR; }
-        private static bool IsScowTurretCarrier(Entity e) { return e.GetHull().ID == HullManager.Carrier_ScowTurret.ID; }
-        private static bool IsScowCarrier(Entity e) { return e.GetHull().ID == HullManager.Carrier_Scow.ID; }
-        private static bool IsScowCarrier2(Entity e) { return e.GetHull().ID == HullManager.Carrier_Scow.ID; }
-        private static bool IsEscapePod(Entity e) { return e.GetHull().ID == HullManager.D_EscapePod.ID; }
+        private static bool IsScowTurretCarrier(Entity e) { return e.GetHull().ID == HullManager.Carrier_ScowTurret?.ID; }
+        private static bool IsScowCarrier(Entity e) { return e.GetHull().ID == HullManager.Carrier_Scow?.ID; }
+        private static bool IsScowCarrier2(Entity e) { return e.GetHull().ID == HullManager.Carrier_Scow?.ID; }
+        private static bool IsEscapePod(Entity e) { return e.GetHull().ID == HullManager.D_EscapePod?.ID; }
         /// <summary>
         /// Same index-by-ID lookup as the tether pole test, checked against SingleTrailers.
         /// </summary>
@@ -232,10 +232,10 @@ namespace CydeTia.Gameplay.EventSystem
         /// In this test "carrier" means only the Heavy and Sleek hulls. The Scow and Shield carrier
         /// variants are not included.
         /// </summary>
-        private static bool IsCarrier(Entity e) { return e.GetHull().ID == HullManager.Carrier_Heavy.ID || e.GetHull().ID == HullManager.Carrier_Sleek.ID; }
-        private static bool IsCarrier2(Entity e) { return e.GetHull().ID == HullManager.Carrier_Heavy.ID || e.GetHull().ID == HullManager.Carrier_Sleek.ID; }
+        private static bool IsCarrier(Entity e) { return e.GetHull().ID == HullManager.Carrier_Heavy?.ID || e.GetHull().ID == HullManager.Carrier_Sleek?.ID; }
+        private static bool IsCarrier2(Entity e) { return e.GetHull().ID == HullManager.Carrier_Heavy?.ID || e.GetHull().ID == HullManager.Carrier_Sleek?.ID; }
         private static float SpawnTime14(Entity e) { return e.TimeOfSpawn; }
-        private static bool IsCarrier3(Entity e) { return e.GetHull().ID == HullManager.Carrier_Heavy.ID || e.GetHull().ID == HullManager.Carrier_Sleek.ID; }
+        private static bool IsCarrier3(Entity e) { return e.GetHull().ID == HullManager.Carrier_Heavy?.ID || e.GetHull().ID == HullManager.Carrier_Sleek?.ID; }
         /// <summary>
         /// The negated spawn time ranks the earliest-spawned entity highest, where SpawnTime ranks
         /// the latest highest.
@@ -248,24 +248,24 @@ namespace CydeTia.Gameplay.EventSystem
         /// The "Not" hull tests are negations of a plain hull-ID match and take no account of
         /// faction.
         /// </summary>
-        private static bool IsNotTriHub(Entity e) { return !(e.GetHull().ID == HullManager.Base_TriHub.ID); }
-        private static bool IsCIRTriHub(Entity e) { return e.GetHull().ID == HullManager.Base_TriHub.ID && e.Faction.Type == FactionType.CIR; }
-        private static bool IsCIRTriHub2(Entity e) { return e.GetHull().ID == HullManager.Base_TriHub.ID && e.Faction.Type == FactionType.CIR; }
+        private static bool IsNotTriHub(Entity e) { return !(e.GetHull().ID == HullManager.Base_TriHub?.ID); }
+        private static bool IsCIRTriHub(Entity e) { return e.GetHull().ID == HullManager.Base_TriHub?.ID && e.Faction.Type == FactionType.CIR; }
+        private static bool IsCIRTriHub2(Entity e) { return e.GetHull().ID == HullManager.Base_TriHub?.ID && e.Faction.Type == FactionType.CIR; }
         private static float NegativeY2(Entity e) { return -e.Position2D.Y; }
-        private static bool IsCIRTriHub3(Entity e) { return e.GetHull().ID == HullManager.Base_TriHub.ID && e.Faction.Type == FactionType.CIR; }
+        private static bool IsCIRTriHub3(Entity e) { return e.GetHull().ID == HullManager.Base_TriHub?.ID && e.Faction.Type == FactionType.CIR; }
         private static float PositionY2(Entity e) { return e.Position2D.Y; }
-        private static bool IsCIRLargeShield(Entity e) { return e.GetHull().ID == HullManager.Base_LargeShield.ID && e.Faction.Type == FactionType.CIR; }
-        private static bool IsNotLargeHub(Entity e) { return !(e.GetHull().ID == HullManager.Base_LargeHub.ID); }
-        private static bool IsCIRLargeHub(Entity e) { return e.GetHull().ID == HullManager.Base_LargeHub.ID && e.Faction.Type == FactionType.CIR; }
-        private static bool IsScanner(Entity e) { return e.GetHull().ID == HullManager.Util_Scanner.ID; }
-        private static bool IsHeavyShieldCarrier(Entity e) { return e.GetHull().ID == HullManager.Carrier_HeavyShield.ID; }
-        private static bool IsRunnersLargeShield(Entity e) { return e.GetHull().ID == HullManager.Base_LargeShield.ID && e.Faction.Type == FactionType.Runners; }
-        private static bool IsNotTriHub2(Entity e) { return !(e.GetHull().ID == HullManager.Base_TriHub.ID); }
-        private static bool IsRunnersTriHub(Entity e) { return e.GetHull().ID == HullManager.Base_TriHub.ID && e.Faction.Type == FactionType.Runners; }
-        private static bool IsNotLargeHub2(Entity e) { return !(e.GetHull().ID == HullManager.Base_LargeHub.ID); }
-        private static bool IsRunnersLargeHub(Entity e) { return e.GetHull().ID == HullManager.Base_LargeHub.ID && e.Faction.Type == FactionType.Runners; }
-        private static bool IsRunnersPlexCapacitor(Entity e) { return e.GetHull().ID == HullManager.Util_PlexCapacitor.ID && e.Faction.Type == FactionType.Runners; }
-        private static bool IsLargeHub(Entity e) { return e.GetHull().ID == HullManager.Base_LargeHub.ID; }
+        private static bool IsCIRLargeShield(Entity e) { return e.GetHull().ID == HullManager.Base_LargeShield?.ID && e.Faction.Type == FactionType.CIR; }
+        private static bool IsNotLargeHub(Entity e) { return !(e.GetHull().ID == HullManager.Base_LargeHub?.ID); }
+        private static bool IsCIRLargeHub(Entity e) { return e.GetHull().ID == HullManager.Base_LargeHub?.ID && e.Faction.Type == FactionType.CIR; }
+        private static bool IsScanner(Entity e) { return e.GetHull().ID == HullManager.Util_Scanner?.ID; }
+        private static bool IsHeavyShieldCarrier(Entity e) { return e.GetHull().ID == HullManager.Carrier_HeavyShield?.ID; }
+        private static bool IsRunnersLargeShield(Entity e) { return e.GetHull().ID == HullManager.Base_LargeShield?.ID && e.Faction.Type == FactionType.Runners; }
+        private static bool IsNotTriHub2(Entity e) { return !(e.GetHull().ID == HullManager.Base_TriHub?.ID); }
+        private static bool IsRunnersTriHub(Entity e) { return e.GetHull().ID == HullManager.Base_TriHub?.ID && e.Faction.Type == FactionType.Runners; }
+        private static bool IsNotLargeHub2(Entity e) { return !(e.GetHull().ID == HullManager.Base_LargeHub?.ID); }
+        private static bool IsRunnersLargeHub(Entity e) { return e.GetHull().ID == HullManager.Base_LargeHub?.ID && e.Faction.Type == FactionType.Runners; }
+        private static bool IsRunnersPlexCapacitor(Entity e) { return e.GetHull().ID == HullManager.Util_PlexCapacitor?.ID && e.Faction.Type == FactionType.Runners; }
+        private static bool IsLargeHub(Entity e) { return e.GetHull().ID == HullManager.Base_LargeHub?.ID; }
         /// <summary>
         /// Matches by ability ID, whatever the entity's hull or faction.
         /// </summary>

@@ -15,7 +15,7 @@ namespace CydeTia.Gameplay.EventSystem
         /// Each hull filter compares IDs, so any entity whose hull shares the named hull's ID
         /// matches, whatever the instance.
         /// </summary>
-        private static bool IsRostShield(Entity e) { return e.GetHull().ID == HullManager.Rost_Shield.ID; }
+        private static bool IsRostShield(Entity e) { return e.GetHull().ID == HullManager.Rost_Shield?.ID; }
 
 
         /// <summary>
@@ -74,7 +74,7 @@ namespace CydeTia.Gameplay.EventSystem
         private static float SurgeParticleOrder(Entity e) { return e.TimeOfSpawn; }
 
 
-        private static bool IsChurchill(Entity e) { return e.GetHull().ID == HullManager.A1_Churchill.ID; }
+        private static bool IsChurchill(Entity e) { return e.GetHull().ID == HullManager.A1_Churchill?.ID; }
 
 
         /// <summary>
@@ -108,10 +108,10 @@ namespace CydeTia.Gameplay.EventSystem
         private static bool IsFactoryPiece(Entity e) { return HullManager.FactoryPieces.Contains(HullManager.Hulls[e.GetHull().ID]); }
 
 
-        private static bool IsManagementBody(Entity e) { return e.GetHull().ID == HullManager.Management_Body.ID; }
+        private static bool IsManagementBody(Entity e) { return e.GetHull().ID == HullManager.Management_Body?.ID; }
 
 
-        private static bool IsManagementHead(Entity e) { return e.GetHull().ID == HullManager.Management_Head.ID; }
+        private static bool IsManagementHead(Entity e) { return e.GetHull().ID == HullManager.Management_Head?.ID; }
 
 
         /// <summary>
@@ -119,13 +119,13 @@ namespace CydeTia.Gameplay.EventSystem
         /// unowned entities. A nonzero owner UID that is missing from EByID makes the indexer throw
         /// rather than return false.
         /// </summary>
-        private static bool IsOwnedByManagementBody(Entity e) { return e.UIDofOwner != 0 && ClientManager.EByID[e.UIDofOwner].GetHull().ID == HullManager.Management_Body.ID; }
+        private static bool IsOwnedByManagementBody(Entity e) { return e.UIDofOwner != 0 && ClientManager.EByID[e.UIDofOwner].GetHull().ID == HullManager.Management_Body?.ID; }
 
 
-        private static bool IsMegaTurret(Entity e) { return e.GetHull().ID == HullManager.Util_MegaTurret.ID; }
+        private static bool IsMegaTurret(Entity e) { return e.GetHull().ID == HullManager.Util_MegaTurret?.ID; }
 
 
-        private static bool IsMegaTurret2(Entity e) { return e.GetHull().ID == HullManager.Util_MegaTurret.ID; }
+        private static bool IsMegaTurret2(Entity e) { return e.GetHull().ID == HullManager.Util_MegaTurret?.ID; }
 
 
         private static float MegaTurretOrder(Entity e) { return e.TimeOfSpawn; }
@@ -145,7 +145,7 @@ namespace CydeTia.Gameplay.EventSystem
         private static float InvulnerabilityOrder(Entity e) { return e.GetNumberOfBuffsByID(BuffManager.E_Invulnerability.ID, 0); }
 
 
-        private static bool IsBigTop(Entity e) { return e.GetHull().ID == HullManager.BigTop.ID; }
+        private static bool IsBigTop(Entity e) { return e.GetHull().ID == HullManager.BigTop?.ID; }
 
 
         private static bool IsWaypoint(Entity e) { return e.Name == "Waypoint"; }
@@ -165,16 +165,16 @@ namespace CydeTia.Gameplay.EventSystem
         private static float WaypointDeathOrder(Entity e) { return e.TimeOfDeath; }
 
 
-        private static bool IsQuad(Entity e) { return e.GetHull().ID == HullManager.G1_Quad.ID; }
+        private static bool IsQuad(Entity e) { return e.GetHull().ID == HullManager.G1_Quad?.ID; }
 
 
-        private static bool IsLink(Entity e) { return e.GetHull().ID == HullManager.G2_Link.ID; }
+        private static bool IsLink(Entity e) { return e.GetHull().ID == HullManager.G2_Link?.ID; }
 
 
-        private static bool IsSpade(Entity e) { return e.GetHull().ID == HullManager.G3_Spade.ID; }
+        private static bool IsSpade(Entity e) { return e.GetHull().ID == HullManager.G3_Spade?.ID; }
 
 
-        private static bool IsBaseTri(Entity e) { return e.GetHull().ID == HullManager.Base_Tri.ID; }
+        private static bool IsBaseTri(Entity e) { return e.GetHull().ID == HullManager.Base_Tri?.ID; }
 
 
         /// <summary>
@@ -184,7 +184,7 @@ namespace CydeTia.Gameplay.EventSystem
         private static float BaseTriOrder(Entity e) { return -e.Position2D.X; }
 
 
-        private static bool IsBaseTri2(Entity e) { return e.GetHull().ID == HullManager.Base_Tri.ID; }
+        private static bool IsBaseTri2(Entity e) { return e.GetHull().ID == HullManager.Base_Tri?.ID; }
 
 
         private static float BaseTriOrder2(Entity e) { return e.Position2D.X; }
@@ -197,7 +197,7 @@ namespace CydeTia.Gameplay.EventSystem
         private static bool IsMannedDefaultFaction(Entity e) { return (e.Faction.Type == default(FactionType)) && e.IsManned(); }
 
 
-        private static bool IsLighthouse(Entity e) { return e.GetHull().ID == HullManager.Lighthouse.ID; }
+        private static bool IsLighthouse(Entity e) { return e.GetHull().ID == HullManager.Lighthouse?.ID; }
 
 
         private static bool IsSaturnWheel(Entity e) { return e.GetHull().ID == HullManager.TrailersByName["saturnWheel"].ID; }
@@ -230,10 +230,10 @@ namespace CydeTia.Gameplay.EventSystem
         private static bool IsCityTrafficTower(Entity e) { return CollectionUtil.Contains<Hull>(HullManager.CityTrafficTowers, e.GetHull(), new DoubleInstanceBool<Hull, Hull>((Hull a, Hull b) => { return a.ID == b.ID; })); }
 
 
-        private static bool IsGunboat(Entity e) { return e.GetHull().ID == HullManager.Carrier_Gunboat.ID; }
+        private static bool IsGunboat(Entity e) { return e.GetHull().ID == HullManager.Carrier_Gunboat?.ID; }
 
 
-        private static bool IsGunboat2(Entity e) { return e.GetHull().ID == HullManager.Carrier_Gunboat.ID; }
+        private static bool IsGunboat2(Entity e) { return e.GetHull().ID == HullManager.Carrier_Gunboat?.ID; }
 
 
         private static float GunboatOrder(Entity e) { return e.TimeOfSpawn; }
@@ -257,7 +257,7 @@ namespace CydeTia.Gameplay.EventSystem
         private static float SpawnOrder5(Entity e) { return e.TimeOfSpawn; }
 
 
-        private static bool IsBull(Entity e) { return e.GetHull().ID == HullManager.D_Bull.ID; }
+        private static bool IsBull(Entity e) { return e.GetHull().ID == HullManager.D_Bull?.ID; }
 
 
         private static float BullOrder(Entity e) { return e.TimeOfSpawn; }
@@ -335,57 +335,57 @@ namespace CydeTia.Gameplay.EventSystem
         private static float LastKillOrder(Entity e) { return e.TimeOfLastKill; }
 
 
-        private static bool IsMobaTower(Entity e) { return e.GetHull().ID == HullManager.MobaTower.ID; }
+        private static bool IsMobaTower(Entity e) { return e.GetHull().ID == HullManager.MobaTower?.ID; }
 
 
         /// <summary>
         /// An entity needs both the MobaTower hull and the CIR faction to match.
         /// </summary>
-        private static bool IsCirMobaTower(Entity e) { return e.GetHull().ID == HullManager.MobaTower.ID && e.Faction.Type == FactionType.CIR; }
+        private static bool IsCirMobaTower(Entity e) { return e.GetHull().ID == HullManager.MobaTower?.ID && e.Faction.Type == FactionType.CIR; }
 
 
-        private static bool IsRunnersMobaTower(Entity e) { return e.GetHull().ID == HullManager.MobaTower.ID && e.Faction.Type == FactionType.Runners; }
+        private static bool IsRunnersMobaTower(Entity e) { return e.GetHull().ID == HullManager.MobaTower?.ID && e.Faction.Type == FactionType.Runners; }
 
 
-        private static bool IsCirDronebee(Entity e) { return e.GetHull().ID == HullManager.D_Dronebee.ID && e.Faction.Type == FactionType.CIR; }
+        private static bool IsCirDronebee(Entity e) { return e.GetHull().ID == HullManager.D_Dronebee?.ID && e.Faction.Type == FactionType.CIR; }
 
 
-        private static bool IsRunnersDronebee(Entity e) { return e.GetHull().ID == HullManager.D_Dronebee.ID && e.Faction.Type == FactionType.Runners; }
+        private static bool IsRunnersDronebee(Entity e) { return e.GetHull().ID == HullManager.D_Dronebee?.ID && e.Faction.Type == FactionType.Runners; }
 
 
-        private static bool IsCirDronebee2(Entity e) { return e.GetHull().ID == HullManager.D_Dronebee.ID && e.Faction.Type == FactionType.CIR; }
+        private static bool IsCirDronebee2(Entity e) { return e.GetHull().ID == HullManager.D_Dronebee?.ID && e.Faction.Type == FactionType.CIR; }
 
 
         private static float CirDronebeeSpawnOrder(Entity e) { return e.TimeOfSpawn; }
 
 
-        private static bool IsRunnersDronebee2(Entity e) { return e.GetHull().ID == HullManager.D_Dronebee.ID && e.Faction.Type == FactionType.Runners; }
+        private static bool IsRunnersDronebee2(Entity e) { return e.GetHull().ID == HullManager.D_Dronebee?.ID && e.Faction.Type == FactionType.Runners; }
 
 
         private static float RunnersDronebeeSpawnOrder(Entity e) { return e.TimeOfSpawn; }
 
 
-        private static bool IsCirDronebee3(Entity e) { return e.GetHull().ID == HullManager.D_Dronebee.ID && e.Faction.Type == FactionType.CIR; }
+        private static bool IsCirDronebee3(Entity e) { return e.GetHull().ID == HullManager.D_Dronebee?.ID && e.Faction.Type == FactionType.CIR; }
 
 
         private static float CirDronebeeDeathOrder(Entity e) { return e.TimeOfDeath; }
 
 
-        private static bool IsRunnersDronebee3(Entity e) { return e.GetHull().ID == HullManager.D_Dronebee.ID && e.Faction.Type == FactionType.Runners; }
+        private static bool IsRunnersDronebee3(Entity e) { return e.GetHull().ID == HullManager.D_Dronebee?.ID && e.Faction.Type == FactionType.Runners; }
 
 
         private static float RunnersDronebeeDeathOrder(Entity e) { return e.TimeOfDeath; }
 
-        private static bool IsMobaAttachNode(Entity e) { return e.GetHull().ID == HullManager.MobaAttachNodes.ID; }
+        private static bool IsMobaAttachNode(Entity e) { return e.GetHull().ID == HullManager.MobaAttachNodes?.ID; }
 
 
-        private static bool IsMobaCollision(Entity e) { return e.GetHull().ID == HullManager.MobaCollisions.ID; }
+        private static bool IsMobaCollision(Entity e) { return e.GetHull().ID == HullManager.MobaCollisions?.ID; }
 
 
-        private static bool IsRunnersScow(Entity e) { return e.GetHull().ID == HullManager.Carrier_Scow.ID && e.Faction.Type == FactionType.Runners; }
+        private static bool IsRunnersScow(Entity e) { return e.GetHull().ID == HullManager.Carrier_Scow?.ID && e.Faction.Type == FactionType.Runners; }
 
 
-        private static bool IsCirScow(Entity e) { return e.GetHull().ID == HullManager.Carrier_Scow.ID && e.Faction.Type == FactionType.CIR; }
+        private static bool IsCirScow(Entity e) { return e.GetHull().ID == HullManager.Carrier_Scow?.ID && e.Faction.Type == FactionType.CIR; }
 
 
         /// <summary>
@@ -393,16 +393,16 @@ namespace CydeTia.Gameplay.EventSystem
         /// own faction, not the owner's. A Runners drone owned by a CIR scow therefore still
         /// matches.
         /// </summary>
-        private static bool IsOwnedByRunnersScow(Entity e) { return e.UIDofOwner != 0 && ClientManager.EByID[e.UIDofOwner].GetHull().ID == HullManager.Carrier_Scow.ID && e.Faction.Type == FactionType.Runners; }
+        private static bool IsOwnedByRunnersScow(Entity e) { return e.UIDofOwner != 0 && ClientManager.EByID[e.UIDofOwner].GetHull().ID == HullManager.Carrier_Scow?.ID && e.Faction.Type == FactionType.Runners; }
 
 
-        private static bool IsOwnedByCirScow(Entity e) { return e.UIDofOwner != 0 && ClientManager.EByID[e.UIDofOwner].GetHull().ID == HullManager.Carrier_Scow.ID && e.Faction.Type == FactionType.CIR; }
+        private static bool IsOwnedByCirScow(Entity e) { return e.UIDofOwner != 0 && ClientManager.EByID[e.UIDofOwner].GetHull().ID == HullManager.Carrier_Scow?.ID && e.Faction.Type == FactionType.CIR; }
 
 
-        private static bool IsRunnersHeavy(Entity e) { return e.GetHull().ID == HullManager.Carrier_Heavy.ID && e.Faction.Type == FactionType.Runners; }
+        private static bool IsRunnersHeavy(Entity e) { return e.GetHull().ID == HullManager.Carrier_Heavy?.ID && e.Faction.Type == FactionType.Runners; }
 
 
-        private static bool IsCirSleek(Entity e) { return e.GetHull().ID == HullManager.Carrier_Sleek.ID && e.Faction.Type == FactionType.CIR; }
+        private static bool IsCirSleek(Entity e) { return e.GetHull().ID == HullManager.Carrier_Sleek?.ID && e.Faction.Type == FactionType.CIR; }
 
 
         /// <summary>
@@ -410,22 +410,22 @@ namespace CydeTia.Gameplay.EventSystem
         /// applies to the owner. The zero guard must stay first to keep the EByID lookup from
         /// running on unowned entities.
         /// </summary>
-        private static bool IsOwnedByRunnersHeavy(Entity e) { return e.UIDofOwner != 0 && ClientManager.EByID[e.UIDofOwner].GetHull().ID == HullManager.Carrier_Heavy.ID && e.Faction.Type == FactionType.Runners; }
+        private static bool IsOwnedByRunnersHeavy(Entity e) { return e.UIDofOwner != 0 && ClientManager.EByID[e.UIDofOwner].GetHull().ID == HullManager.Carrier_Heavy?.ID && e.Faction.Type == FactionType.Runners; }
 
 
-        private static bool IsOwnedByCirSleek(Entity e) { return e.UIDofOwner != 0 && ClientManager.EByID[e.UIDofOwner].GetHull().ID == HullManager.Carrier_Sleek.ID && e.Faction.Type == FactionType.CIR; }
+        private static bool IsOwnedByCirSleek(Entity e) { return e.UIDofOwner != 0 && ClientManager.EByID[e.UIDofOwner].GetHull().ID == HullManager.Carrier_Sleek?.ID && e.Faction.Type == FactionType.CIR; }
 
 
-        private static bool IsRunnersGunboat(Entity e) { return e.GetHull().ID == HullManager.Carrier_Gunboat.ID && e.Faction.Type == FactionType.Runners; }
+        private static bool IsRunnersGunboat(Entity e) { return e.GetHull().ID == HullManager.Carrier_Gunboat?.ID && e.Faction.Type == FactionType.Runners; }
 
 
-        private static bool IsCirGunboat(Entity e) { return e.GetHull().ID == HullManager.Carrier_Gunboat.ID && e.Faction.Type == FactionType.CIR; }
+        private static bool IsCirGunboat(Entity e) { return e.GetHull().ID == HullManager.Carrier_Gunboat?.ID && e.Faction.Type == FactionType.CIR; }
 
 
-        private static bool IsOwnedByRunnersGunboat(Entity e) { return e.UIDofOwner != 0 && ClientManager.EByID[e.UIDofOwner].GetHull().ID == HullManager.Carrier_Gunboat.ID && e.Faction.Type == FactionType.Runners; }
+        private static bool IsOwnedByRunnersGunboat(Entity e) { return e.UIDofOwner != 0 && ClientManager.EByID[e.UIDofOwner].GetHull().ID == HullManager.Carrier_Gunboat?.ID && e.Faction.Type == FactionType.Runners; }
 
 
-        private static bool IsOwnedByCirGunboat(Entity e) { return e.UIDofOwner != 0 && ClientManager.EByID[e.UIDofOwner].GetHull().ID == HullManager.Carrier_Gunboat.ID && e.Faction.Type == FactionType.CIR; }
+        private static bool IsOwnedByCirGunboat(Entity e) { return e.UIDofOwner != 0 && ClientManager.EByID[e.UIDofOwner].GetHull().ID == HullManager.Carrier_Gunboat?.ID && e.Faction.Type == FactionType.CIR; }
 
 
         private static float GunboatSpawnOrder(Entity e) { return e.TimeOfSpawn; }
@@ -434,7 +434,7 @@ namespace CydeTia.Gameplay.EventSystem
         private static float GunboatSpawnOrder2(Entity e) { return e.TimeOfSpawn; }
 
 
-        private static bool IsCirMobaTowerCore(Entity e) { return e.GetHull().ID == HullManager.MobaTowerCore.ID && e.Faction.Type == FactionType.CIR; }
+        private static bool IsCirMobaTowerCore(Entity e) { return e.GetHull().ID == HullManager.MobaTowerCore?.ID && e.Faction.Type == FactionType.CIR; }
 
 
         private static float MobaTowerCoreDeathOrder(Entity e) { return e.TimeOfDeath; }
@@ -444,6 +444,6 @@ namespace CydeTia.Gameplay.EventSystem
         /// The hull test is on the owning entity and the CIR test is on this entity. An owner UID
         /// absent from EByID throws instead of failing the match.
         /// </summary>
-        private static bool IsOwnedByCirMobaTower(Entity e) { return e.UIDofOwner != 0 && ClientManager.EByID[e.UIDofOwner].GetHull().ID == HullManager.MobaTower.ID && e.Faction.Type == FactionType.CIR; }
+        private static bool IsOwnedByCirMobaTower(Entity e) { return e.UIDofOwner != 0 && ClientManager.EByID[e.UIDofOwner].GetHull().ID == HullManager.MobaTower?.ID && e.Faction.Type == FactionType.CIR; }
     }
 }

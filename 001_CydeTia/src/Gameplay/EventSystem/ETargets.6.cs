@@ -14,7 +14,7 @@ namespace CydeTia.Gameplay.EventSystem
         /// </summary>
         static bool IsRunnerTowerCore(Entity e)
         {
-            bool val = e.GetHull().ID == HullManager.MobaTowerCore.ID && e.Faction.Type == FactionType.Runners;
+            bool val = e.GetHull().ID == HullManager.MobaTowerCore?.ID && e.Faction.Type == FactionType.Runners;
             return val;
         }
 
@@ -32,7 +32,7 @@ namespace CydeTia.Gameplay.EventSystem
             // The owner is read from EByID as soon as UIDofOwner is nonzero, so an owner UID
             // missing from EByID fails the lookup instead of returning false. The outpost tests
             // below check ContainsKey first.
-            bool val = e.UIDofOwner != 0 && ClientManager.EByID[e.UIDofOwner].GetHull().ID == HullManager.MobaTower.ID && e.Faction.Type == FactionType.Runners;
+            bool val = e.UIDofOwner != 0 && ClientManager.EByID[e.UIDofOwner].GetHull().ID == HullManager.MobaTower?.ID && e.Faction.Type == FactionType.Runners;
             return val;
         }
 
@@ -52,7 +52,7 @@ namespace CydeTia.Gameplay.EventSystem
 
         static bool IsCIRTowerCore(Entity e)
         {
-            bool val = e.GetHull().ID == HullManager.MobaTowerCore.ID && e.Faction.Type == FactionType.CIR;
+            bool val = e.GetHull().ID == HullManager.MobaTowerCore?.ID && e.Faction.Type == FactionType.CIR;
             return val;
         }
 
@@ -70,7 +70,7 @@ namespace CydeTia.Gameplay.EventSystem
 
         static bool IsRunnerTowerCore2(Entity e)
         {
-            bool val = e.GetHull().ID == HullManager.MobaTowerCore.ID && e.Faction.Type == FactionType.Runners;
+            bool val = e.GetHull().ID == HullManager.MobaTowerCore?.ID && e.Faction.Type == FactionType.Runners;
             return val;
         }
 
@@ -99,7 +99,7 @@ namespace CydeTia.Gameplay.EventSystem
         /// </summary>
         static bool IsBullOrManagement(Entity e)
         {
-            bool val = e.GetHull().ID == HullManager.D_Bull.ID || e.GetHull().ID == HullManager.Management_Body.ID;
+            bool val = e.GetHull().ID == HullManager.D_Bull?.ID || e.GetHull().ID == HullManager.Management_Body?.ID;
             return val;
         }
 
@@ -119,7 +119,7 @@ namespace CydeTia.Gameplay.EventSystem
         /// </summary>
         static bool IsCIRTower(Entity e)
         {
-            bool val = e.GetHull().ID == HullManager.MobaTower.ID && e.Faction.Type == FactionType.CIR;
+            bool val = e.GetHull().ID == HullManager.MobaTower?.ID && e.Faction.Type == FactionType.CIR;
             return val;
         }
 
@@ -135,7 +135,7 @@ namespace CydeTia.Gameplay.EventSystem
 
         static bool IsCIRTower2(Entity e)
         {
-            bool val = e.GetHull().ID == HullManager.MobaTower.ID && e.Faction.Type == FactionType.CIR;
+            bool val = e.GetHull().ID == HullManager.MobaTower?.ID && e.Faction.Type == FactionType.CIR;
             return val;
         }
 
@@ -152,7 +152,7 @@ namespace CydeTia.Gameplay.EventSystem
 
         static bool IsCIRTower3(Entity e)
         {
-            bool val = e.GetHull().ID == HullManager.MobaTower.ID && e.Faction.Type == FactionType.CIR;
+            bool val = e.GetHull().ID == HullManager.MobaTower?.ID && e.Faction.Type == FactionType.CIR;
             return val;
         }
 
@@ -171,7 +171,7 @@ namespace CydeTia.Gameplay.EventSystem
         /// </summary>
         static bool IsRunnerTower(Entity e)
         {
-            bool val = e.GetHull().ID == HullManager.MobaTower.ID && e.Faction.Type == FactionType.Runners;
+            bool val = e.GetHull().ID == HullManager.MobaTower?.ID && e.Faction.Type == FactionType.Runners;
             return val;
         }
 
@@ -183,7 +183,7 @@ namespace CydeTia.Gameplay.EventSystem
 
         static bool IsRunnerTower2(Entity e)
         {
-            bool val = e.GetHull().ID == HullManager.MobaTower.ID && e.Faction.Type == FactionType.Runners;
+            bool val = e.GetHull().ID == HullManager.MobaTower?.ID && e.Faction.Type == FactionType.Runners;
             return val;
         }
 
@@ -195,7 +195,7 @@ namespace CydeTia.Gameplay.EventSystem
 
         static bool IsRunnerTower3(Entity e)
         {
-            bool val = e.GetHull().ID == HullManager.MobaTower.ID && e.Faction.Type == FactionType.Runners;
+            bool val = e.GetHull().ID == HullManager.MobaTower?.ID && e.Faction.Type == FactionType.Runners;
             return val;
         }
 
@@ -209,7 +209,7 @@ namespace CydeTia.Gameplay.EventSystem
         {
             // ContainsKey runs first so that an owner UID not in EByID, or zero, gives false
             // before the indexer is reached.
-            bool val = ClientManager.EByID.ContainsKey(e.UIDofOwner) && ClientManager.EByID[e.UIDofOwner].GetHull().ID == HullManager.Base_Outpost.ID && e.Faction.Type == FactionType.CIR;
+            bool val = ClientManager.EByID.ContainsKey(e.UIDofOwner) && ClientManager.EByID[e.UIDofOwner].GetHull().ID == HullManager.Base_Outpost?.ID && e.Faction.Type == FactionType.CIR;
             return val;
         }
 
@@ -221,7 +221,7 @@ namespace CydeTia.Gameplay.EventSystem
 
         static bool IsCIROutpostStructure2(Entity e)
         {
-            bool val = ClientManager.EByID.ContainsKey(e.UIDofOwner) && ClientManager.EByID[e.UIDofOwner].GetHull().ID == HullManager.Base_Outpost.ID && e.Faction.Type == FactionType.CIR;
+            bool val = ClientManager.EByID.ContainsKey(e.UIDofOwner) && ClientManager.EByID[e.UIDofOwner].GetHull().ID == HullManager.Base_Outpost?.ID && e.Faction.Type == FactionType.CIR;
             return val;
         }
 
@@ -233,7 +233,7 @@ namespace CydeTia.Gameplay.EventSystem
 
         static bool IsCIROutpostStructure3(Entity e)
         {
-            bool val = ClientManager.EByID.ContainsKey(e.UIDofOwner) && ClientManager.EByID[e.UIDofOwner].GetHull().ID == HullManager.Base_Outpost.ID && e.Faction.Type == FactionType.CIR;
+            bool val = ClientManager.EByID.ContainsKey(e.UIDofOwner) && ClientManager.EByID[e.UIDofOwner].GetHull().ID == HullManager.Base_Outpost?.ID && e.Faction.Type == FactionType.CIR;
             return val;
         }
 
@@ -245,7 +245,7 @@ namespace CydeTia.Gameplay.EventSystem
 
         static bool IsRunnerOutpostStructure(Entity e)
         {
-            bool val = ClientManager.EByID.ContainsKey(e.UIDofOwner) && ClientManager.EByID[e.UIDofOwner].GetHull().ID == HullManager.Base_Outpost.ID && e.Faction.Type == FactionType.Runners;
+            bool val = ClientManager.EByID.ContainsKey(e.UIDofOwner) && ClientManager.EByID[e.UIDofOwner].GetHull().ID == HullManager.Base_Outpost?.ID && e.Faction.Type == FactionType.Runners;
             return val;
         }
 
@@ -257,7 +257,7 @@ namespace CydeTia.Gameplay.EventSystem
 
         static bool IsRunnerOutpostStructure2(Entity e)
         {
-            bool val = ClientManager.EByID.ContainsKey(e.UIDofOwner) && ClientManager.EByID[e.UIDofOwner].GetHull().ID == HullManager.Base_Outpost.ID && e.Faction.Type == FactionType.Runners;
+            bool val = ClientManager.EByID.ContainsKey(e.UIDofOwner) && ClientManager.EByID[e.UIDofOwner].GetHull().ID == HullManager.Base_Outpost?.ID && e.Faction.Type == FactionType.Runners;
             return val;
         }
 
@@ -269,7 +269,7 @@ namespace CydeTia.Gameplay.EventSystem
 
         static bool IsRunnerOutpostStructure3(Entity e)
         {
-            bool val = ClientManager.EByID.ContainsKey(e.UIDofOwner) && ClientManager.EByID[e.UIDofOwner].GetHull().ID == HullManager.Base_Outpost.ID && e.Faction.Type == FactionType.Runners;
+            bool val = ClientManager.EByID.ContainsKey(e.UIDofOwner) && ClientManager.EByID[e.UIDofOwner].GetHull().ID == HullManager.Base_Outpost?.ID && e.Faction.Type == FactionType.Runners;
             return val;
         }
 
@@ -441,7 +441,7 @@ namespace CydeTia.Gameplay.EventSystem
         /// </summary>
         static bool IsNeutralOutpost(Entity e)
         {
-            bool val = e.Faction.Type == FactionType.None && e.GetHull().ID == HullManager.Base_Outpost.ID;
+            bool val = e.Faction.Type == FactionType.None && e.GetHull().ID == HullManager.Base_Outpost?.ID;
             return val;
         }
 
@@ -451,7 +451,7 @@ namespace CydeTia.Gameplay.EventSystem
         /// </summary>
         static bool IsRunnerOutpost(Entity e)
         {
-            bool val = e.Faction.Type == FactionType.Runners && e.GetHull().ID == HullManager.Base_Outpost.ID;
+            bool val = e.Faction.Type == FactionType.Runners && e.GetHull().ID == HullManager.Base_Outpost?.ID;
             return val;
         }
 
@@ -459,13 +459,13 @@ namespace CydeTia.Gameplay.EventSystem
         {
             // Faction is tested before the owner lookup, so non-neutral entities never touch
             // EByID.
-            bool val = e.Faction.Type == FactionType.None && ClientManager.EByID.ContainsKey(e.UIDofOwner) && ClientManager.EByID[e.UIDofOwner].GetHull().ID == HullManager.Base_Outpost.ID;
+            bool val = e.Faction.Type == FactionType.None && ClientManager.EByID.ContainsKey(e.UIDofOwner) && ClientManager.EByID[e.UIDofOwner].GetHull().ID == HullManager.Base_Outpost?.ID;
             return val;
         }
 
         static bool IsRunnerOwnedOutpostStructure(Entity e)
         {
-            bool val = e.Faction.Type == FactionType.Runners && ClientManager.EByID.ContainsKey(e.UIDofOwner) && ClientManager.EByID[e.UIDofOwner].GetHull().ID == HullManager.Base_Outpost.ID;
+            bool val = e.Faction.Type == FactionType.Runners && ClientManager.EByID.ContainsKey(e.UIDofOwner) && ClientManager.EByID[e.UIDofOwner].GetHull().ID == HullManager.Base_Outpost?.ID;
             return val;
         }
 
@@ -506,7 +506,7 @@ namespace CydeTia.Gameplay.EventSystem
         /// </summary>
         static bool IsLargeRepulsor(Entity e)
         {
-            bool val = e.GetHull().ID == HullManager.Base_LargeRepulsor.ID;
+            bool val = e.GetHull().ID == HullManager.Base_LargeRepulsor?.ID;
             return val;
         }
 

@@ -623,7 +623,7 @@ namespace CydeTia.Gameplay.EventSystem
         };
         public static ETargets Enkidu = new ETargets()
         {
-            SpecialCase = e => e.GetHull().ID == HullManager.A2_Enkidu.ID
+            SpecialCase = e => e.GetHull().ID == HullManager.A2_Enkidu?.ID
         };
         public static ETargets Escort = new ETargets()
         {
@@ -781,7 +781,7 @@ namespace CydeTia.Gameplay.EventSystem
 
         public static ETargets Messenger = new ETargets()
         {
-            SpecialCase = e => e.GetHull().ID == HullManager.D_Messenger.ID
+            SpecialCase = e => e.GetHull().ID == HullManager.D_Messenger?.ID
         };
         public static ETargets PawPaw = new ETargets()
         {
@@ -789,7 +789,7 @@ namespace CydeTia.Gameplay.EventSystem
         };
         public static ETargets Pipework = new ETargets()
         {
-            SpecialCase = e => e.GetHull().ID == HullManager.A1_Churchill.ID
+            SpecialCase = e => e.GetHull().ID == HullManager.A1_Churchill?.ID
         };
         public static ETargets MiningRigs = new ETargets()
         {
@@ -1458,12 +1458,12 @@ namespace CydeTia.Gameplay.EventSystem
 
         public static ETargets RunnerTowerCoreRecentDead = new ETargets()
         {
-            SpecialCase = e => e.GetHull().ID == HullManager.MobaTowerCore.ID && e.Faction.Type == FactionType.Runners, RefineLogic = MobaTowerCoreDeathOrder, CanTargetPendingRemoval = true
+            SpecialCase = e => e.GetHull().ID == HullManager.MobaTowerCore?.ID && e.Faction.Type == FactionType.Runners, RefineLogic = MobaTowerCoreDeathOrder, CanTargetPendingRemoval = true
         };
 
         public static ETargets RunnerTowerStructuresNearDeadCore = new ETargets()
         {
-            SpecialCase = e => e.UIDofOwner != 0 && ClientManager.EByID[e.UIDofOwner].GetHull().ID == HullManager.MobaTower.ID && e.Faction.Type == FactionType.Runners
+            SpecialCase = e => e.UIDofOwner != 0 && ClientManager.EByID[e.UIDofOwner].GetHull().ID == HullManager.MobaTower?.ID && e.Faction.Type == FactionType.Runners
         };
 
         public static ETargets CIRTowerStructureDead = new ETargets()
@@ -1658,7 +1658,7 @@ namespace CydeTia.Gameplay.EventSystem
 
         public static ETargets BaseRepulsor = new ETargets()
         {
-            SpecialCase = e => e.GetHull().ID == HullManager.Base_LargeRepulsor.ID
+            SpecialCase = e => e.GetHull().ID == HullManager.Base_LargeRepulsor?.ID
         };
        
         public static ETargets TutMercury = new ETargets()
