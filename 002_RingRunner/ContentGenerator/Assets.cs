@@ -475,8 +475,8 @@ namespace RingRunner.ContentGenerator
         }
 
         /// <summary>
-        /// GameModelReader: model, colour and emissive maps of the playable factions (CIR,
-        /// Runners, FreeLancers, Spectator: FactionManager.PlayableFactions), specular power and colour, bounding sphere and box, triangles,
+        /// GameModelReader: model, colour and emissive maps of the factions CIR, Runners,
+        /// FreeLancers and Spectator (GameModel adds None's), specular power and colour, bounding sphere and box, triangles,
         /// rough volume and surface area.
         /// </summary>
         static void GameModel(Xnb x)

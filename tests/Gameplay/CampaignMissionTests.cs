@@ -14,6 +14,8 @@ using CydeTia.Gameplay.EventSystem;
 using CydeTia.Gameplay.Missions;
 using CydeTia.Graphics.ThreeDimensional.Models;
 
+using Microsoft.Xna.Framework;
+
 using Xunit;
 
 namespace CydeTia.Tests.Gameplay
@@ -91,6 +93,23 @@ namespace CydeTia.Tests.Gameplay
                 }
                 return Menus.IsActive<MissionFailureScreen>();
             });
+            Menus.QuitToTitle(game.Game);
+        }
+
+        /// <summary>
+        /// ... and Zombies played again after a mission: its ship, on the None side, destroyed by
+        /// its own collision damage (the ship as its own damage dealer), brings up the failure
+        /// screen.
+        /// </summary>
+        [Fact]
+        public void AndZombiesShipDestroyedByItsOwnDamageEndsInTheFailureScreen()
+        {
+            Play(MissionManager.AndZombies, () => ClientManager.LocalShip != null && ClientManager.LocalShip.Live == 1);
+            Menus.QuitToTitle(game.Game);
+            Play(MissionManager.AndZombies, () => ClientManager.LocalShip != null && ClientManager.LocalShip.Live == 1);
+            Entity ship = ClientManager.LocalShip;
+            ship.DealDirectDamage(null, 100000f, ship.UID, Vector2.UnitX);
+            Menus.RunUntilPastDialogues(game.Game, () => Menus.IsActive<MissionFailureScreen>());
             Menus.QuitToTitle(game.Game);
         }
 

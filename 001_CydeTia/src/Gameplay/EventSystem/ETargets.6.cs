@@ -436,12 +436,12 @@ namespace CydeTia.Gameplay.EventSystem
         }
 
         /// <summary>
-        /// Neutral means FactionType.None. Only the outpost hull itself matches here, not its
+        /// Neutral means FactionType.NULL. Only the outpost hull itself matches here, not its
         /// attached structures.
         /// </summary>
         static bool IsNeutralOutpost(Entity e)
         {
-            bool val = e.Faction.Type == FactionType.None && e.GetHull().ID == HullManager.Base_Outpost?.ID;
+            bool val = e.Faction.Type == FactionType.NULL && e.GetHull().ID == HullManager.Base_Outpost?.ID;
             return val;
         }
 
@@ -459,7 +459,7 @@ namespace CydeTia.Gameplay.EventSystem
         {
             // Faction is tested before the owner lookup, so non-neutral entities never touch
             // EByID.
-            bool val = e.Faction.Type == FactionType.None && ClientManager.EByID.ContainsKey(e.UIDofOwner) && ClientManager.EByID[e.UIDofOwner].GetHull().ID == HullManager.Base_Outpost?.ID;
+            bool val = e.Faction.Type == FactionType.NULL && ClientManager.EByID.ContainsKey(e.UIDofOwner) && ClientManager.EByID[e.UIDofOwner].GetHull().ID == HullManager.Base_Outpost?.ID;
             return val;
         }
 

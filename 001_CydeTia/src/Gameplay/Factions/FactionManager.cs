@@ -66,8 +66,8 @@ namespace CydeTia.Gameplay.Factions
             Spectators = new Faction(FactionType.Spectator, new FactionType[] { },
                new FactionType[] { }, Color.White, Color.White, new Color(255, 255, 255, 0), new Color(255, 255, 255, 0), Color.White);
 
-            // The null faction, last in Factions as in the enum: missions and entities that take
-            // no side use it, and it fights the three sides.
+            // None, last in Factions as in the enum before NULL: the side of the missions that
+            // give it to the player, and it fights the three sides.
             new Faction(FactionType.None, new FactionType[] { FactionType.CIR, FactionType.Runners, FactionType.FreeLancers },
                new FactionType[] { }, Color.White, Color.White, new Color(255, 255, 255, 0), new Color(255, 255, 255, 0), Color.White);
 

@@ -585,8 +585,7 @@ namespace CydeTia.Graphics.ThreeDimensional.Models
         #endregion
 
         /// <summary>
-        /// Only playable factions are replaced. The None entry keeps the texture it was given at
-        /// load, so a model drawn with faction None does not pick up the new map.
+        /// Only playable factions are replaced, None among them.
         /// </summary>
         public void SetAllColorMaps(Texture2D colorMap)
         {
