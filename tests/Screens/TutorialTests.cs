@@ -110,9 +110,10 @@ namespace CydeTia.Tests.Screens
 
         /// <summary>
         /// The Strata's arsenal training: under the step's ability check (no hostile abilities)
-        /// the Dronebee bound to B deploys a drone on each activation, turning a quarter between
-        /// them, up to a fleet of four that empties its payload; each drone carries Swarmers for
-        /// the tower, and the player can command them, as the follow and attack steps ask.
+        /// the Dronebee bound to B deploys a drone on each activation, up to a fleet of four that
+        /// empties its payload, in the order that once locked the step (three drones left no room
+        /// on the circle); each drone carries Swarmers for the tower, and the player can command
+        /// them, as the follow and attack steps ask.
         /// </summary>
         [Fact]
         public void TheStratasDronebeeDeploysFourArmedDronesThatThePlayerCommands()
@@ -122,24 +123,31 @@ namespace CydeTia.Tests.Screens
             Menus.Select(game.Game, "Confirm");
             Menus.RunUntil(game.Game, () => ClientManager.EByID.Values.OfType<Ship>().Any(s => s.Hull.ID == HullManager.A_Strata.ID));
             // The Ghost's training ends with the "strata" chat; the player then flies into the
-            // Strata (moved there, it takes the Strata over) and turns a quarter between drones.
+            // Strata (moved there, it takes the Strata over); it turns 98 degrees for the second
+            // drone, then on in 2 degree steps while a drop is obstructed, the order that once locked.
             List<string> chat = new List<string> { "strata" };
             ushort finished = 1;
             EventManager.OnDialogueFinish(chat, ref finished);
+            // The scanners that the Ghost's training left are gone, as its "decoy" step kills them.
+            ETargets.Scanner.GetTargets();
+            ETargets.Scanner.TargetUIDs.ForEach(uid => ClientManager.EByID[uid].Kill(false));
             Vector2 strata = ClientManager.EByID.Values.OfType<Ship>().First(s => s.Hull.ID == HullManager.A_Strata.ID).Position2D;
             DeployTemplate dronebee = null;
             string[] steps = { "Deploy a drone", "Rotate", "Deploy the rest", "Deploy the rest" };
+            float angle = 0;
             for (int i = 0; i < 4; i++)
             {
-                Vector2 facing = new Vector2((float)Math.Cos(i * MathHelper.PiOver2), (float)Math.Sin(i * MathHelper.PiOver2));
+                angle += i == 1 ? MathHelper.ToRadians(98) : 0;
                 Menus.RunUntilPastDialogues(game.Game, () =>
                 {
                     Entity ship = ClientManager.LocalShip;
-                    ship.MoveAndOrient(ship.GetHull().ID == HullManager.A_Strata.ID ? ship.Position2D : strata, facing);
+                    ship.MoveAndOrient(ship.GetHull().ID == HullManager.A_Strata.ID ? ship.Position2D : strata, new Vector2((float)Math.Cos(angle), (float)Math.Sin(angle)));
                     dronebee = ship.Abilities.GetValueOrDefault(AbilityManager.D_Dronebee.ID) as DeployTemplate;
                     // Each drone once its task is up: the last two after the camera's pass to the tower.
                     bool task = HudMainScreen.Instance.Objective.Text.Contains(steps[i]);
-                    return ship.GetHull().ID == HullManager.A_Strata.ID && dronebee != null && task && dronebee.CanActivate();
+                    bool ready = ship.GetHull().ID == HullManager.A_Strata.ID && dronebee != null && task;
+                    angle += ready && !dronebee.UniqueCanActivate() ? MathHelper.ToRadians(2) : 0;
+                    return ready && dronebee.CanActivate();
                 });
                 dronebee.TryActivate();
             }

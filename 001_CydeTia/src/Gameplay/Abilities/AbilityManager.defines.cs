@@ -390,7 +390,9 @@ namespace CydeTia.Gameplay.Abilities
         public static DeploySnareBuoy D_SnareBuoy = new DeploySnareBuoy("Snare Buoy", AbilityType.Deploy, AbilityAlignment.Hostile, 2f, 20f, -10f, 0f, 0f, 0, 1f, 1);
         public static DeployEchoTurrets D_EchoTurrets = new DeployEchoTurrets("Echo Turrets", AbilityType.Deploy, AbilityAlignment.Hostile, 2f, 20f, -10f, 0f, 0f, 0, 1f, 1, 1f, 10f, 400f, 10f);
         public static DeployTemplate D_DecoyProjector = new DeployTemplate("Decoy Projector", AbilityType.Deploy, AbilityAlignment.Neutral, 2f, 20f, -10f, 0f, 0f, 0, 1f, 1f, 1, 250f, GetDecoyProjectorHull, GetDecoyProjectorAI) { AILogic = ScoreDecoyProjector, SpecialCaseBuffLogic = OnDecoyProjectorDeployed };
-        public static DeployTemplate D_Dronebee = new DeployTemplate("Dronebee", AbilityType.Deploy, AbilityAlignment.Neutral, 2f, 20f, -10f, 0f, 0f, 4, 1f, 1f, 4, 250f, GetDronebeeHull, GetDronebeeAI);
+        // A drone drops 46 + 24 + 50 = 120 behind the tutorial's Strata and blocks a drop within (24 + 24) * 2 = 96
+        // of it, under 60 degrees either side: three drones always leave room on that circle for the fourth.
+        public static DeployTemplate D_Dronebee = new DeployTemplate("Dronebee", AbilityType.Deploy, AbilityAlignment.Neutral, 2f, 20f, -10f, 0f, 0f, 4, 1f, 1f, 4, 250f, GetDronebeeHull, GetDronebeeAI) { ExtraOffset = 50f };
         #endregion
 
         #region WorldObjectAbilities

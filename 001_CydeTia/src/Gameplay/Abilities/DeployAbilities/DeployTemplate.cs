@@ -68,8 +68,8 @@ namespace CydeTia.Gameplay.Abilities.DeployAbilities
             cooldown, energyCost, heatCost, shieldCost, hullCost, maxPayload, globalCooldown, id, piloting, maxActive, priority, 0.5f)
         {
             EffectiveRadius = effectiveRadius;
-            // Template is never set before this point in the constructor, so this branch does not
-            // run here.
+            // CopyFromBlueprint, called from the base constructor, has already set Template, so a
+            // clone's spawn radius is its hull's DefaultScale.
             if (Template != null)
             {
                 SpawnRadius = HullManager.Hulls[(int)Template.ID].DefaultScale;
