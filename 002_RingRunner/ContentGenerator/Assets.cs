@@ -81,9 +81,11 @@ namespace RingRunner.ContentGenerator
         };
 
         // The slots of capacity 2: the auxiliary drive (a drive is an afterburner and a space
-        // brake), and the Rogues' Subterfuge Systems and Gemini Array, each holding two items
-        // (a deployed and an archetype decoy; a Gemini Beacon builder and a consumer).
-        static readonly int[] TwoCapacitySlots = { 2, 18, 19 };
+        // brake), the weapons bay and the Fighters' Agile Drive (a weapon and a supplementary
+        // system; the Evasion Drive and a movement drive), and the Rogues' Subterfuge Systems and
+        // Gemini Array, each holding two items (a deployed and an archetype decoy; a Gemini Beacon
+        // builder and a consumer).
+        static readonly int[] TwoCapacitySlots = { 2, 7, 8, 18, 19 };
 
         // Folder under Models\Hulls, then the hull names in it. The City "city_" and MOBA "moba_"
         // pieces are found by listing their folder, so one of each stands in for them.
@@ -673,8 +675,10 @@ namespace RingRunner.ContentGenerator
             Dictionary<string, string[]> extra = new Dictionary<string, string[]>
             {
                 // Trench Run's tasks: afterburners (a drive) and the Evasion Drive; a Spare Energy
-                // Generator keeps the afterburners lit through the trench.
-                { "Mercury/Trench", new[] { "Basic Drive", "Advanced Manuever Drive", "Spare Energy Generator", "Evasive Manuever:17" } },
+                // Generator keeps the afterburners lit through the trench. Local Turret Community's
+                // turrets: weapons on A and X, movement abilities (Blink, the Falcon Drive's dive) on B and Y,
+                // and Armor Plating, so the ship outlasts the turrets' fire while the targeting lesson holds it still.
+                { "Mercury/Trench", new[] { "Falcon Drive", "Advanced Manuever Drive", "Spare Energy Generator", "Tri Shot Cannon", "Heat Laser Cannon", "Blink Drive", "Armor Plating", "Evasive Manuever:17", "Heat Laser:0", "Trident Cannon:1", "Blink:2", "Falcon Dive:3" } },
                 // The tutorial's combat training: weapons on X and A, movement abilities on Y and B.
                 { "Mercury/Tutorial", new[] { "Tri Shot Cannon", "Heat Laser Cannon", "Falcon Drive", "Blink Drive", "Trident Cannon:1", "Heat Laser:0", "Falcon Dive:3", "Blink:2" } },
                 // The tutorial's stealth training: a drive (afterburners, space brake), the Gemini Laser on X

@@ -3,6 +3,8 @@ using System.Linq;
 using CydeTia.Gameplay;
 using CydeTia.Gameplay.Abilities;
 using CydeTia.Gameplay.Abilities.FieldAbilities;
+using CydeTia.Gameplay.Buffs;
+using CydeTia.Gameplay.Entities;
 using CydeTia.Gameplay.Entities.Ships;
 using CydeTia.Gameplay.Entities.Ships.AIShips.SuperEntities;
 using CydeTia.Gameplay.Input;
@@ -64,6 +66,41 @@ namespace CydeTia.Tests.Gameplay
 
             Assert.True(afterburner);
             Assert.Equal(AbilityManager.A_EvasiveManuever.ID, flick?.ID);
+        }
+
+        /// <summary>
+        /// Local Turret Community, whose chat names weapons on A and X, flies the same template:
+        /// its weapons on A and X, fired from beside the nearest turret, destroy it. The ship is
+        /// kept from dying meanwhile with the mission's own invulnerability buff.
+        /// </summary>
+        [Fact]
+        public void TheTrenchShipsWeaponsOnAAndXDestroyATurretOfTheTurretField()
+        {
+            foreach (Mission done in new[] { MissionManager.RiseAndShine, MissionManager.TrenchRun })
+            {
+                MissionManager.CurrentMission = done;
+                MissionManager.DoCampaignMissionCompleteLogic();
+            }
+            Menus.PlayFromUniverseMap(game.Game, MissionManager.TurretField.Name);
+            Menus.RunUntil(game.Game, () => ClientManager.LocalShip != null && ClientManager.EByID.Values.Any(e => e.GetArchetype() == Archetype.Turret));
+            PlayerShip ship = (PlayerShip)ClientManager.LocalShip;
+            Ability a = ship.PrimaryAbilityNodes[(int)ButtonType.A].Ability;
+            Ability x = ship.PrimaryAbilityNodes[(int)ButtonType.X].Ability;
+            Entity turret = ClientManager.EByID.Values.Where(e => e.GetArchetype() == Archetype.Turret).OrderBy(e => Vector2.Distance(e.Position2D, ship.Position2D)).First();
+            BuffManager.E_Invulnerability.Apply(ship.UID, ship.UID, float.MaxValue);
+            Menus.RunUntilPastDialogues(game.Game, () =>
+            {
+                ship.MoveAndOrient(turret.Position2D - Vector2.UnitX * 300f, Vector2.UnitX);
+                a?.TryActivate();
+                x?.TryActivate();
+                return a == null || x == null || turret.Live == 0;
+            });
+            bool destroyed = turret.Live == 0;
+            Menus.QuitToTitle(game.Game);
+
+            Assert.True(a?.IsProjectileAbility == true || a?.IsLaserAbility == true);
+            Assert.True(x?.IsProjectileAbility == true || x?.IsLaserAbility == true);
+            Assert.True(destroyed);
         }
     }
 }

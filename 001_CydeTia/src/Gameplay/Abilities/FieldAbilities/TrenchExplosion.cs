@@ -178,8 +178,9 @@ namespace CydeTia.Gameplay.Abilities.FieldAbilities
         public bool OnDeath(Entity dead, Entity killer)
         {
             // On the owner's death one full-size hit pass runs at damage 9999, then the handler
-            // unsubscribes so it fires only once.
-            if (dead.UID == this.OwnerUID)
+            // unsubscribes so it fires only once. A segment shot down before it fired has no
+            // field to blast.
+            if (dead.UID == this.OwnerUID && this.Field != null)
             {
                Damage = 9999;
                 ClientManager.GetLaserCollisions(this, Field.GetRadius(), Field.GetRadius() * WidthRadiusRatio, 1, 1, 1, 0, 0, true);
