@@ -69,6 +69,31 @@ namespace CydeTia.Tests.Gameplay
         }
 
         /// <summary>
+        /// The trench ship's weapons spend energy that its hub regenerates slowly: the hub's
+        /// Reload, on Ability Slot - Up where the game reloads, fills the emptied tank again.
+        /// </summary>
+        [Fact]
+        public void TheTrenchShipReloadsItsEmptiedEnergyOnAbilitySlotUp()
+        {
+            MissionManager.CurrentMission = MissionManager.RiseAndShine;
+            MissionManager.DoCampaignMissionCompleteLogic();
+            Menus.PlayFromUniverseMap(game.Game, MissionManager.TrenchRun.Name);
+            Menus.RunUntilPastDialogues(game.Game, () => ClientManager.LocalShip != null);
+            PlayerShip ship = (PlayerShip)ClientManager.LocalShip;
+            Ability reload = ship.PrimaryAbilityNodes[(int)ButtonType.DPadUp].Ability;
+            ship.Statistics.Energy.Current = 0f;
+            Menus.RunUntilPastDialogues(game.Game, () =>
+            {
+                reload?.TryActivate();
+                return reload == null || ship.Statistics.Energy.Current > ship.Statistics.Energy.Max * 0.5f;
+            });
+            float energy = ship.Statistics.Energy.Current;
+            Menus.QuitToTitle(game.Game);
+
+            Assert.True(energy > ship.Statistics.Energy.Max * 0.5f);
+        }
+
+        /// <summary>
         /// Local Turret Community, whose chat names weapons on A and X, flies the same template:
         /// its weapons on A and X, fired from beside the nearest turret, destroy it. The ship is
         /// kept from dying meanwhile with the mission's own invulnerability buff.
