@@ -199,14 +199,18 @@ namespace RingRunner.ContentGenerator
                 for (int i = 1; i < names.Length; i++)
                 {
                     // ACreateTrenchRun fits a turret on each "tur" node of a trench segment: only the
-                    // turret segments (sTurret, sTurret2, sTurret3) carry one, on the trench's side.
+                    // turret segments carry them, as many as their name says (sTurret one, sTurret2
+                    // two, sTurret3 three), in a row along the trench's side; so a trench can hold
+                    // the six turrets Trench Run's bonus asks for.
                     ICollection<string> nodes = attachNodes;
-                    float side = 0;
+                    float side = 0, along = 0;
                     if (names[0] == "TrenchSegments:")
                     {
                         nodes = attachNodes.Where(n => !n.StartsWith("tur", StringComparison.OrdinalIgnoreCase)).ToList();
-                        if (names[i].StartsWith("sTurret")) nodes.Add("turret0");
+                        int turrets = names[i].StartsWith("sTurret") ? (names[i].Length > 7 ? names[i][7] - '0' : 1) : 0;
+                        for (int t = 0; t < turrets; t++) nodes.Add("turret" + t);
                         side = 0.8f;
+                        along = 0.4f;
                     }
                     // TrackSegment takes its waypoints from the "w<n>" nodes: a race track segment
                     // has one, at its centre, so the track's path runs through the segments; and
@@ -222,7 +226,7 @@ namespace RingRunner.ContentGenerator
                     }
                     bool masterNode = !PlayerShipFolders.Contains(names[0]);
                     int[] archetypeSlots = ArchetypeSlots.TryGetValue(names[0], out int[] slots) ? slots : new int[0];
-                    Save(root, @"Models\Hulls\" + names[0].TrimEnd(':') + @"\" + names[i], x => Hull(x, nodes, side, masterNode, archetypeSlots));
+                    Save(root, @"Models\Hulls\" + names[0].TrimEnd(':') + @"\" + names[i], x => Hull(x, nodes, side, along, masterNode, archetypeSlots));
                 }
             }
             IEnumerable<string> simpleModels = Regex.Matches(code, "new WObjectData\\([^,]*,\\s*(?://[^\\n]*\\s*)?\"(\\w+)\"").Select(m => m.Groups[1].Value);
@@ -514,7 +518,7 @@ namespace RingRunner.ContentGenerator
         /// HullReader: game model, emitter data (none), equip nodes, attach nodes (one of each
         /// name), then the particle modifiers, maximum X rotation, mass and integrity.
         /// </summary>
-        static void Hull(Xnb x, ICollection<string> attachNodes, float side, bool masterNode, int[] archetypeSlots)
+        static void Hull(Xnb x, ICollection<string> attachNodes, float side, float along, bool masterNode, int[] archetypeSlots)
         {
             x.Object("CydeTia.ContentReaders.HullReader" + Xnb.Game);
             GameModel(x);
@@ -554,9 +558,9 @@ namespace RingRunner.ContentGenerator
                 // multipliers (0: not a spawn point, so no super entity gains spawn points), draw
                 // depth, and no data pairs.
                 x.Object("CydeTia.ContentReaders.AttachNodeReader" + Xnb.Game);
-                // The trench's turret nodes stand at the side; the tether nodes around the centre,
-                // a quarter turn apart.
-                float nodeX = 0, nodeZ = attachNode.StartsWith("tur") ? side : 0;
+                // The trench's turret nodes stand at the side, "along" apart; the tether nodes around
+                // the centre, a quarter turn apart.
+                float nodeX = attachNode.StartsWith("tur") ? along * (attachNode[^1] - '0') : 0, nodeZ = attachNode.StartsWith("tur") ? side : 0;
                 if (attachNode.StartsWith("tether_"))
                 {
                     float angle = int.Parse(attachNode.Substring(7)) * MathF.PI / 2;
