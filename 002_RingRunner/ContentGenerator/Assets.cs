@@ -693,7 +693,7 @@ namespace RingRunner.ContentGenerator
                 { "Drone/Drone MK I", new[] { "Swarmer Salvos" } },
                 // Picking Perlite's Enkidu (disabled through the intro chat) names no weapon: the
                 // Arsenal's Longbows and Swarmers (the DSD's and Flash's prebuilt fits, the drones').
-                { "Bi-Car/Intro", new[] { "Basic Drive", "Longbow Missles", "Swarmer Salvos", "Longbow:1", "Swarmers:0" } },
+                { "Bi-Car/Intro", new[] { "Longbow Missles", "Swarmer Salvos", "Longbow:1", "Swarmers:0" } },
                 // The fits that fight carry an Auxiliary Generator (the utility slot) as Trench Run's
                 // Mercury a Spare Energy Generator: the hub alone regenerates 1.25 energy a second,
                 // under one 20-energy shot in 16 s.
@@ -702,26 +702,24 @@ namespace RingRunner.ContentGenerator
                 // (the Shotgun, which Sabotage's ability check names) on B, decoys on Y and the flick.
                 // Spook the Natives hands over the Decoy Projector, so Y holds the Mirrored Decoy.
                 { "Stinger/Intro", new[] { "Basic Drive", "Auxiliary Generator", "Stealth Module", "Gemini Laser Cannon", "Gemini Seeker Salvos", "Shotgun", "Mirrored Decoy Projector", "Decoy Feint Device", "Gemini Laser:1", "Gemini Seekers:0", "Shotgun:2", "Mirrored Decoy:3", "Decoy Feint:17" } },
-                // The missions below name no weapon: each hull's own prebuilt fit (HullManager's
-                // AddPrebuilt descriptions) as far as its slots take it. The Multiplayer Teaser's
-                // Mercury: the Mercurial laser, the shotgun-like cannon, the plasma trail, acrobatics.
-                { "Mercury/Teaser", new[] { "Basic Drive", "Auxiliary Generator", "Mercurial Beam Cannon", "Shotgun", "Plasma Exhaust Device", "Advanced Manuever Drive", "Mercurial Beam Cannon:1", "Shotgun:0", "Plasma Trail:2", "Evasive Manuever:17" } },
-                // The Ludum arenas: the Spider's Asteroid Breaker and boomerang, with the Grapplers'
-                // pounce (also Ludum Venatorium's Spider); the Claw Sail's Vanish and Explosive Decoy
-                // with the Rogues' Gemini weapons and feint; the Strata's swarmers, seekers,
-                // Rocket-on-a-Rope and homing missile in any direction; the Squid's dark matter orbs,
-                // comet and Caster Drive; the Mech's repeating Photocaster, heat canister and barrel rolls.
-                { "Spider/Arena", new[] { "Basic Drive", "Auxiliary Generator", "Arc Cutter", "Magnetic Boomerang", "Pounce Drive", "Asteroid Breaker:1", "Boomerang:0", "Pounce:2" } },
-                { "Spider/Bevo", new[] { "Basic Drive", "Auxiliary Generator", "Arc Cutter", "Magnetic Boomerang", "Pounce Drive", "Asteroid Breaker:1", "Boomerang:0", "Pounce:2" } },
-                { "Claw Sail/Arena", new[] { "Basic Drive", "Auxiliary Generator", "Vanish Module", "Gemini Laser Cannon", "Gemini Seeker Salvos", "Explosive Decoy", "Decoy Feint Device", "Gemini Laser:1", "Gemini Seekers:0", "Vanish:2", "Explosive Decoy:3", "Decoy Feint:17" } },
-                { "Strata/Arena", new[] { "Basic Drive", "Auxiliary Generator", "Swarmer Salvos", "Heat Seeker Missles", "Rocket On A Rope", "Homing Missle Turret", "Swarmers:1", "Heat Seeker:0", "Rocket On A Rope:2", "Missle Turret:17" } },
-                { "Squid/Arena", new[] { "Basic Drive", "Auxiliary Generator", "Dark Matter Orb Launcher", "Comet Portal", "Impulse Wave Generator", "Dark Matter Orb:1", "Comet:0", "Caster Drive:2" } },
-                { "Mech/Arena", new[] { "Basic Drive", "Auxiliary Generator", "Gatling Laser Cannon", "Heat Canisters", "Advanced Manuever Drive", "Repeating Photocaster:1", "Heat Canister:0", "Evasive Manuever:17" } },
+                // The missions below name no weapon: the weapons of each hull's own prebuilt fit
+                // (HullManager's AddPrebuilt descriptions) as far as its slots take them. The
+                // Multiplayer Teaser's Mercury: the Mercurial laser and the shotgun-like cannon.
+                { "Mercury/Teaser", new[] { "Basic Drive", "Auxiliary Generator", "Mercurial Beam Cannon", "Shotgun", "Mercurial Beam Cannon:1", "Shotgun:0" } },
+                // The Ludum arenas: the Spider's Asteroid Breaker and boomerang (also Ludum
+                // Venatorium's Spider); the Claw Sail's Rogue Gemini weapons; the Strata's swarmers,
+                // seekers and homing missile in any direction; the Squid's dark matter orbs and comet;
+                // the Mech's repeating Photocaster and heat canister.
+                { "Spider/Arena", new[] { "Basic Drive", "Auxiliary Generator", "Arc Cutter", "Magnetic Boomerang", "Asteroid Breaker:1", "Boomerang:0" } },
+                { "Spider/Bevo", new[] { "Basic Drive", "Auxiliary Generator", "Arc Cutter", "Magnetic Boomerang", "Asteroid Breaker:1", "Boomerang:0" } },
+                { "Claw Sail/Arena", new[] { "Basic Drive", "Auxiliary Generator", "Gemini Laser Cannon", "Gemini Seeker Salvos", "Gemini Laser:1", "Gemini Seekers:0" } },
+                { "Strata/Arena", new[] { "Basic Drive", "Auxiliary Generator", "Swarmer Salvos", "Heat Seeker Missles", "Homing Missle Turret", "Swarmers:1", "Heat Seeker:0", "Missle Turret:17" } },
+                { "Squid/Arena", new[] { "Basic Drive", "Auxiliary Generator", "Dark Matter Orb Launcher", "Comet Portal", "Dark Matter Orb:1", "Comet:0" } },
+                { "Mech/Arena", new[] { "Basic Drive", "Auxiliary Generator", "Gatling Laser Cannon", "Heat Canisters", "Repeating Photocaster:1", "Heat Canister:0" } },
                 // Donuts to Drones: the Skwell's turrets at the Bulldog's service (three Flying
                 // Fortress buffs raise how many stand at once), deployed on B as the Arsenal's
-                // drones in the tutorial; its guns with the Echo Turrets that fire with them, and
-                // Gather Deployed to tug the turrets along (the Bulldog's prebuilt fit).
-                { "Bulldog/Skwell", new[] { "Basic Drive", "Auxiliary Generator", "Gatling Laser Cannon", "Echo Turrets", "Gatling Turret", "Deployed Entity Gathering System", "Repeating Photocaster:1", "Echo Turrets:0", "Gatling Turret:2", "Gather Deployed:3" } },
+                // drones in the tutorial; its guns with the Echo Turrets that fire with them.
+                { "Bulldog/Skwell", new[] { "Basic Drive", "Auxiliary Generator", "Gatling Laser Cannon", "Echo Turrets", "Gatling Turret", "Repeating Photocaster:1", "Echo Turrets:0", "Gatling Turret:2" } },
             };
             MemoryStream stream = new MemoryStream();
             BinaryWriter w = new BinaryWriter(stream);
