@@ -78,7 +78,7 @@ namespace CydeTia.Gameplay.Missions
             // which capture this value when they are built.
             spawnRadius = 1250;
             //Spawn wave 1
-            Events.Add(new GEvent(null, 0, 1, new TEventF("start"), new AEvent(new GEvent(null, 0, 0, new TTime(6f, "Wave 1 Incoming"), new ASpawnProceduralEntity("wave", null, Vector2.Zero, EnemyFaction, true, 1, 2f, 1f, 0.5f, 0.5f, 0.5f, 1f, 4, spawnRadius, float.MinValue, 1, 1, null, archetypes)))));
+            Events.Add(new GEvent(null, 0, 1, new TEventF("start"), new AEvent(new GEvent(null, 0, 1, new TTime(6f, "Wave 1 Incoming"), new ASpawnProceduralEntity("wave", null, Vector2.Zero, EnemyFaction, true, 1, 2f, 1f, 0.5f, 0.5f, 0.5f, 1f, 4, spawnRadius, float.MinValue, 1, 1, null, archetypes)))));
 
             // Serves as the shared "wave spawned" signal for the normal, boss and swarm spawn tags
             // alike, so any of the three kinds starts the per-wave buffs, respawns and music.
@@ -86,7 +86,7 @@ namespace CydeTia.Gameplay.Missions
 
             //Complete.
             //Event for kills compeleting an wave.
-            Events.Add(new GEvent("waveComplete", 1, 0, new AGen(() => UIManager.AddCompletionMessage("Wave " + EventManager.WaveNumber + " Cleared!", null, 0, null, null, SBType.KillStreaks), false), new TKill(ETargets.Wave), new TKill(ETargets.Swarm), new TKill(ETargets.Boss)));
+            Events.Add(new GEvent("waveComplete", 1, 0, new AGen(() => UIManager.AddCompletionMessage("Wave " + EventManager.WaveNumber + " Cleared!", null, 0, null, null, SBType.KillStreaks), false), new TKill(ETargets.Wave, 0), new TKill(ETargets.Swarm, 0), new TKill(ETargets.Boss, 0)));
 
             // Fires only when "waveComplete" is both active and finished, so WaveNumber advances
             // once per cleared wave; the boss and swarm branches below read the advanced value.
