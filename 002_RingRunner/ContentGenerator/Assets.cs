@@ -711,12 +711,15 @@ namespace RingRunner.ContentGenerator
                 // with the Rogues' Gemini weapons and feint; the Strata's swarmers, seekers,
                 // Rocket-on-a-Rope and homing missile in any direction; the Squid's dark matter orbs,
                 // comet and Caster Drive; the Mech's repeating Photocaster, heat canister and barrel rolls.
-                { "Spider/Arena", new[] { "Basic Drive", "Auxiliary Generator", "Arc Cutter", "Magnetic Boomerang", "Pounce Drive", "Asteroid Breaker:1", "Boomerang:0", "Pounce:2" } },
+                // Alone against each wave, the arena ships also bind the hub's Reload (DPadUp, 1) and
+                // the heat sink's Disperse Heat (DPadDown, 2), which the hangar asks to be bound and
+                // the opponents use, as the hub and sink alone refill little energy or cooling.
+                { "Spider/Arena", new[] { "Basic Drive", "Auxiliary Generator", "Arc Cutter", "Magnetic Boomerang", "Pounce Drive", "Asteroid Breaker:1", "Boomerang:0", "Pounce:2", "Reload:11", "Disperse Heat:12" } },
                 { "Spider/Bevo", new[] { "Basic Drive", "Auxiliary Generator", "Arc Cutter", "Magnetic Boomerang", "Pounce Drive", "Asteroid Breaker:1", "Boomerang:0", "Pounce:2" } },
-                { "Claw Sail/Arena", new[] { "Basic Drive", "Auxiliary Generator", "Vanish Module", "Gemini Laser Cannon", "Gemini Seeker Salvos", "Explosive Decoy", "Decoy Feint Device", "Gemini Laser:1", "Gemini Seekers:0", "Vanish:2", "Explosive Decoy:3", "Decoy Feint:17" } },
-                { "Strata/Arena", new[] { "Basic Drive", "Auxiliary Generator", "Swarmer Salvos", "Heat Seeker Missles", "Rocket On A Rope", "Homing Missle Turret", "Swarmers:1", "Heat Seeker:0", "Rocket On A Rope:2", "Missle Turret:17" } },
-                { "Squid/Arena", new[] { "Basic Drive", "Auxiliary Generator", "Dark Matter Orb Launcher", "Comet Portal", "Impulse Wave Generator", "Dark Matter Orb:1", "Comet:0", "Caster Drive:2" } },
-                { "Mech/Arena", new[] { "Basic Drive", "Auxiliary Generator", "Gatling Laser Cannon", "Heat Canisters", "Advanced Manuever Drive", "Repeating Photocaster:1", "Heat Canister:0", "Evasive Manuever:17" } },
+                { "Claw Sail/Arena", new[] { "Basic Drive", "Auxiliary Generator", "Vanish Module", "Gemini Laser Cannon", "Gemini Seeker Salvos", "Explosive Decoy", "Decoy Feint Device", "Gemini Laser:1", "Gemini Seekers:0", "Vanish:2", "Explosive Decoy:3", "Decoy Feint:17", "Reload:11", "Disperse Heat:12" } },
+                { "Strata/Arena", new[] { "Basic Drive", "Auxiliary Generator", "Swarmer Salvos", "Heat Seeker Missles", "Rocket On A Rope", "Homing Missle Turret", "Swarmers:1", "Heat Seeker:0", "Rocket On A Rope:2", "Missle Turret:17", "Reload:11", "Disperse Heat:12" } },
+                { "Squid/Arena", new[] { "Basic Drive", "Auxiliary Generator", "Dark Matter Orb Launcher", "Comet Portal", "Impulse Wave Generator", "Dark Matter Orb:1", "Comet:0", "Caster Drive:2", "Reload:11", "Disperse Heat:12" } },
+                { "Mech/Arena", new[] { "Basic Drive", "Auxiliary Generator", "Gatling Laser Cannon", "Heat Canisters", "Advanced Manuever Drive", "Repeating Photocaster:1", "Heat Canister:0", "Evasive Manuever:17", "Reload:11", "Disperse Heat:12" } },
                 // Donuts to Drones: the Skwell's turrets at the Bulldog's service (three Flying
                 // Fortress buffs raise how many stand at once), deployed on B as the Arsenal's
                 // drones in the tutorial; its guns with the Echo Turrets that fire with them, and
