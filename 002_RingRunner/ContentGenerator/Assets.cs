@@ -714,13 +714,15 @@ namespace RingRunner.ContentGenerator
                 // The Ludum arenas: the Spider's Asteroid Breaker and boomerang (also Ludum
                 // Venatorium's Spider); the Claw Sail's Rogue Gemini weapons; the Strata's swarmers,
                 // seekers and homing missile in any direction; the Squid's dark matter orbs and comet;
-                // the Mech's repeating Photocaster and heat canister.
-                { "Spider/Arena", new[] { "Basic Drive", "Auxiliary Generator", "Arc Cutter", "Magnetic Boomerang", "Asteroid Breaker:1", "Boomerang:0" } },
-                { "Spider/Bevo", new[] { "Basic Drive", "Auxiliary Generator", "Arc Cutter", "Magnetic Boomerang", "Asteroid Breaker:1", "Boomerang:0" } },
-                { "Claw Sail/Arena", new[] { "Basic Drive", "Auxiliary Generator", "Gemini Laser Cannon", "Gemini Seeker Salvos", "Gemini Laser:1", "Gemini Seekers:0" } },
-                { "Strata/Arena", new[] { "Basic Drive", "Auxiliary Generator", "Swarmer Salvos", "Heat Seeker Missles", "Homing Missle Turret", "Swarmers:1", "Heat Seeker:0", "Missle Turret:17" } },
-                { "Squid/Arena", new[] { "Basic Drive", "Auxiliary Generator", "Dark Matter Orb Launcher", "Comet Portal", "Dark Matter Orb:1", "Comet:0" } },
-                { "Mech/Arena", new[] { "Basic Drive", "Auxiliary Generator", "Gatling Laser Cannon", "Heat Canisters", "Repeating Photocaster:1", "Heat Canister:0" } },
+                // the Mech's repeating Photocaster and heat canister. Alone against each wave, they
+                // also bind the hub's Reload (DPadUp, 1) and the heat sink's Disperse Heat (DPadDown, 2),
+                // which the hangar asks to be bound and the opponents use.
+                { "Spider/Arena", new[] { "Basic Drive", "Auxiliary Generator", "Arc Cutter", "Magnetic Boomerang", "Asteroid Breaker:1", "Boomerang:0", "Reload:11", "Disperse Heat:12" } },
+                { "Spider/Bevo", new[] { "Basic Drive", "Auxiliary Generator", "Arc Cutter", "Magnetic Boomerang", "Asteroid Breaker:1", "Boomerang:0", "Reload:11", "Disperse Heat:12" } },
+                { "Claw Sail/Arena", new[] { "Basic Drive", "Auxiliary Generator", "Gemini Laser Cannon", "Gemini Seeker Salvos", "Gemini Laser:1", "Gemini Seekers:0", "Reload:11", "Disperse Heat:12" } },
+                { "Strata/Arena", new[] { "Basic Drive", "Auxiliary Generator", "Swarmer Salvos", "Heat Seeker Missles", "Homing Missle Turret", "Swarmers:1", "Heat Seeker:0", "Missle Turret:17", "Reload:11", "Disperse Heat:12" } },
+                { "Squid/Arena", new[] { "Basic Drive", "Auxiliary Generator", "Dark Matter Orb Launcher", "Comet Portal", "Dark Matter Orb:1", "Comet:0", "Reload:11", "Disperse Heat:12" } },
+                { "Mech/Arena", new[] { "Basic Drive", "Auxiliary Generator", "Gatling Laser Cannon", "Heat Canisters", "Repeating Photocaster:1", "Heat Canister:0", "Reload:11", "Disperse Heat:12" } },
                 // Donuts to Drones: the Skwell's turrets at the Bulldog's service (three Flying
                 // Fortress buffs raise how many stand at once), deployed on B as the Arsenal's
                 // drones in the tutorial; its guns with the Echo Turrets that fire with them.
