@@ -686,8 +686,9 @@ namespace RingRunner.ContentGenerator
                 // Generator keeps the afterburners lit through the trench. Local Turret Community's
                 // turrets: weapons on A and X, movement abilities (Blink, the Falcon Drive's dive) on B and Y,
                 // and Armor Plating, so the ship outlasts the turrets' fire while the targeting lesson holds it still;
-                // its hub's Reload on Ability Slot - Up (11), where the game reloads the energy the weapons spend.
-                { "Mercury/Trench", new[] { "Falcon Drive", "Advanced Manuever Drive", "Spare Energy Generator", "Tri Shot Cannon", "Heat Laser Cannon", "Blink Drive", "Armor Plating", "Evasive Manuever:17", "Heat Laser:0", "Trident Cannon:1", "Blink:2", "Falcon Dive:3", "Reload:11" } },
+                // its hub's Reload on Ability Slot - Up (11), where the game reloads the energy the weapons spend, and its
+                // heat sink's Disperse Heat on Ability Slot - Down (12), as afterburners and fire overheat it.
+                { "Mercury/Trench", new[] { "Falcon Drive", "Advanced Manuever Drive", "Spare Energy Generator", "Tri Shot Cannon", "Heat Laser Cannon", "Blink Drive", "Armor Plating", "Evasive Manuever:17", "Heat Laser:0", "Trident Cannon:1", "Blink:2", "Falcon Dive:3", "Reload:11", "Disperse Heat:12" } },
                 // The tutorial's combat training: weapons on X and A, movement abilities on Y and B.
                 { "Mercury/Tutorial", new[] { "Tri Shot Cannon", "Heat Laser Cannon", "Falcon Drive", "Blink Drive", "Trident Cannon:1", "Heat Laser:0", "Falcon Dive:3", "Blink:2" } },
                 // The tutorial's stealth training: a drive (afterburners, space brake), the Gemini Laser on X
