@@ -327,7 +327,7 @@ namespace CydeTia.Gameplay.Abilities
         /// </summary>
         public static Blink M_Blink = new Blink("Blink", AbilityType.Movement, AbilityAlignment.Neutral, 2f, 20f, -10f, 0f, 0f, 0, 120f);
         public static PowerToEngines M_PowerToEngines = new PowerToEngines("Power To Engines", AbilityType.Movement, AbilityAlignment.Neutral, 2f, 20f, -10f, 0f, 0f, 0, 5f);
-        public static Pounce M_Pounce = new Pounce("Pounce", AbilityType.Movement, AbilityAlignment.Hostile, 2f, 20f, 10f, 0f, 0f, 0, 5f, 1f, 50f);
+        public static Pounce M_Pounce = new Pounce("Pounce", AbilityType.Movement, AbilityAlignment.Hostile, 2f, 20f, 10f, 0f, 0f, 0, 5f, 0.3f, 50f);
         public static Displace M_Displace = new Displace("Displace", AbilityType.Movement, AbilityAlignment.Neutral, 2f, 20f, -10f, 0f, 0f, 0, 500f);
         public static EnergyHooks M_EnergyHooks = new EnergyHooks("Energy Hooks", AbilityType.Movement, AbilityAlignment.Neutral, 2f, 20f, -10f, 0f, 0f, 0, 0.5f, 400f);
         public static SpookSwoop M_SpookSwoop = new SpookSwoop("Spook Swoop", AbilityType.Movement, AbilityAlignment.Neutral, 2f, 20f, -10f, 0f, 0f, 0, 800f);
@@ -340,7 +340,7 @@ namespace CydeTia.Gameplay.Abilities
         public static ZeroStop M_ZeroStop = new ZeroStop("Zero Stop", AbilityType.Movement, AbilityAlignment.Neutral, 2f, 20f, -10f, 0f, 0f, 0, 5f);
         public static TheRocket M_TheRocket = new TheRocket("The Rocket", AbilityType.Movement, AbilityAlignment.Hostile, 2f, 20f, -10f, 0f, 0f, 0, 5f, 250f, 50f);
         public static RocketOnARope M_RocketOnARope = new RocketOnARope("Rocket On A Rope", 2f, 20f, -10f, 0, 5f);
-        public static GhostJoust M_GhostJoust = new GhostJoust("Ghost Joust", AbilityType.Movement, AbilityAlignment.Hostile, 2f, 20f, -10f, 0f, 0f, 0, 1f, 5f);
+        public static GhostJoust M_GhostJoust = new GhostJoust("Ghost Joust", AbilityType.Movement, AbilityAlignment.Hostile, 2f, 20f, -10f, 0f, 0f, 0, 0.03f, 5f);
         public static XStrike M_XStrike = new XStrike("X Strike", AbilityType.Movement, AbilityAlignment.Hostile, 2f, 20f, -10f, 0f, 0f, 0, 5f, 100f, 200f, 0.5f, 10f, 50f);
         public static PlasmaThruster M_PlasmaThruster = new PlasmaThruster("Plasma Thruster", AbilityType.Movement, AbilityAlignment.Hostile, 3f, 0.5f, 10f, 8f, 0.4f, 30, "PlasmaThruster", 2f, 20f, -10f, 0f, 0f, 0, 2f, 0.05f, 5f, 0.1f);
         public static ChargingAbility M_FalconDive = new ChargingAbility("Falcon Dive", AbilityType.Movement, AbilityAlignment.Hostile, 2f, 20f, -10f, 0f, 0f, 0, 1.5f, 0, 1, 0, new FalconDive("Falcon Dive Release", 2f, -10f, 20f, 50f, 250f, 50f, 1f), "chargeLoop", EmitterManager.S_PowerUp, TempEmitterDataManager.CasterCharge, Color.White, 1f, 1f, 1f, 1f, 0, BlendType.Additive, null);
@@ -430,7 +430,7 @@ namespace CydeTia.Gameplay.Abilities
         #region ShieldTanks'n'Guns (STNG)
         public static Manuever A_EvasiveManuever = new Manuever("Evasive Manuever", AbilityType.Archetype, AbilityAlignment.Neutral, 2f, 20f, -10f, 0f, 0f, 0, 50f, 50f, 50f);
         public static GrappleTether A_GrappleTether = new GrappleTether("Grapple Tether", AbilityType.Archetype, AbilityAlignment.Neutral, 2f, 20f, -10f, 0f, 0f, 0, 400f, 5f);
-        public static Joust A_Joust = new Joust("Joust", AbilityType.Archetype, AbilityAlignment.Hostile, 2f, 20f, -10f, 0f, 0f, 0, 50f, 5f, 1f);
+        public static Joust A_Joust = new Joust("Joust", AbilityType.Archetype, AbilityAlignment.Hostile, 2f, 20f, -10f, 0f, 0f, 0, 50f, 5f, 0.3f);
         public static FireMissleTurret A_MissleTurret = new FireMissleTurret("Missle Turret", AbilityType.Archetype, AbilityAlignment.Hostile, 3f, 0.5f, 10f, 0.8f, 8f, 50f, 30, "MissleTurret", 2f, 20f, -10f, 0f, 0f, 0, 5f);
         #endregion
 
