@@ -62,7 +62,10 @@ namespace CydeTia.Tests.Screens
             Menus.Select(game.Game, "Help");
             Menus.Select(game.Game, "Tutorial");
             Menus.Select(game.Game, "Confirm");
-            Menus.RunUntil(game.Game, () => ClientManager.LocalShip != null && ClientManager.LocalShip.Debuffs.Any(b => b.ID == BuffManager.S_TopSpeedSlow25.ID));
+            // At normal game time (no dialogue's slow-down), each step a frame of 1/60 s as the game computes it.
+            Menus.RunUntilPastDialogues(game.Game, () => ClientManager.LocalShip != null && ClientManager.LocalShip.Debuffs.Any(b => b.ID == BuffManager.S_TopSpeedSlow25.ID)
+                && ClientManager.GameTimeMultiplier.Value == 1f);
+            ClientManager.FrameStartUpdate(new GameTime(TimeSpan.Zero, TimeSpan.FromSeconds(1 / 60.0)));
             Entity pod = ClientManager.LocalShip;
             pod.Equip(EquipmentManager.Aux_BasicDrive, -1);
             EntityState state = pod.SimulationState;
