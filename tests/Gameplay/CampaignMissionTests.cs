@@ -8,6 +8,7 @@ using CydeTia.GameStateManagement.Screens.UIScreens.TitleScreens;
 using CydeTia.Gameplay;
 using CydeTia.Gameplay.Abilities;
 using CydeTia.Gameplay.Abilities.FieldAbilities;
+using CydeTia.Gameplay.Buffs;
 using CydeTia.Gameplay.Entities;
 using CydeTia.Gameplay.Entities.Ships.AIShips.SuperEntities;
 using CydeTia.Gameplay.EventSystem;
@@ -111,6 +112,36 @@ namespace CydeTia.Tests.Gameplay
             ship.DealDirectDamage(null, 100000f, ship.UID, Vector2.UnitX);
             Menus.RunUntilPastDialogues(game.Game, () => Menus.IsActive<MissionFailureScreen>());
             Menus.QuitToTitle(game.Game);
+        }
+
+        /// <summary>
+        /// Sage Nova's Pico Probe under its energy power-up (S_PowerUpEnergy, with the heat one):
+        /// a ship that spends no energy goes 5 s of game time, at the game's own 1/60 s step,
+        /// without overloading.
+        /// </summary>
+        [Fact]
+        public void SageNovasShipDoesNotOverloadUnderItsEnergyPowerUp()
+        {
+            bool fixedTimeStep = game.Game.IsFixedTimeStep;
+            TimeSpan targetElapsedTime = game.Game.TargetElapsedTime;
+            game.Game.IsFixedTimeStep = true;
+            game.Game.TargetElapsedTime = TimeSpan.FromSeconds(1.0 / 60.0);
+            try
+            {
+                Entity ship = null;
+                Play(MissionManager.SageNova, () => (ship = ClientManager.LocalShip) != null && ship.GetBuffByID(BuffManager.S_PowerUpEnergy.ID) != null);
+                float end = ClientManager.TotalElapsedGameTimeSeconds + 5f;
+                bool overloaded = false;
+                Menus.RunUntilPastDialogues(game.Game, () => (overloaded = ship.IsOverloaded != 0) || ClientManager.TotalElapsedGameTimeSeconds > end);
+                Menus.QuitToTitle(game.Game);
+
+                Assert.False(overloaded);
+            }
+            finally
+            {
+                game.Game.IsFixedTimeStep = fixedTimeStep;
+                game.Game.TargetElapsedTime = targetElapsedTime;
+            }
         }
 
         /// <summary>

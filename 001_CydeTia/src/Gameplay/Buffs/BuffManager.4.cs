@@ -175,7 +175,7 @@ namespace CydeTia.Gameplay.Buffs
 
             S_PowerUpShield = Stat(0, M(ST.Shield, SS.AbsoluteRegen, 5f));
             S_PowerUpHeat = Stat(0, M(ST.Heat, SS.AbsoluteRegen, -5f));
-            S_PowerUpEnergy = Stat(0, M(ST.Energy, SS.AbsoluteRegen, 5f));
+            S_PowerUpEnergy = Stat(0, M(ST.Energy, SS.Regen, 5f));
             S_PowerUpHull = Stat(0, M(ST.Hull, SS.AbsoluteRegen, 5f));
 
             // Scales stop short of zero: collision radii and masses are divided by.
