@@ -8,6 +8,7 @@ using CydeTia.GameStateManagement.Screens.UIScreens.TitleScreens;
 using CydeTia.Gameplay;
 using CydeTia.Gameplay.Abilities;
 using CydeTia.Gameplay.Abilities.FieldAbilities;
+using CydeTia.Gameplay.Buffs;
 using CydeTia.Gameplay.Entities;
 using CydeTia.Gameplay.Entities.Ships.AIShips.SuperEntities;
 using CydeTia.Gameplay.EventSystem;
@@ -110,6 +111,57 @@ namespace CydeTia.Tests.Gameplay
             Entity ship = ClientManager.LocalShip;
             ship.DealDirectDamage(null, 100000f, ship.UID, Vector2.UnitX);
             Menus.RunUntilPastDialogues(game.Game, () => Menus.IsActive<MissionFailureScreen>());
+            Menus.QuitToTitle(game.Game);
+        }
+
+        /// <summary>
+        /// ... and Zombies: a host that comes to the arrive point at an angle, at its top speed, is
+        /// stopped by F_Hard within a few seconds, so the Unidentified Ship passes within the 300 units
+        /// of the "zombie" chat, which frees the host. Stepped at the game's own 1/60 s and bound by
+        /// game time.
+        /// </summary>
+        [Fact]
+        public void AndZombiesHostArrivingAtAnAngleStopsAndIsFreedByTheZombieChat()
+        {
+            bool isFixedTimeStep = game.Game.IsFixedTimeStep;
+            TimeSpan targetElapsedTime = game.Game.TargetElapsedTime;
+            try
+            {
+                Play(MissionManager.AndZombies, () => ClientManager.LocalShip != null && ClientManager.LocalShip.Live == 1);
+                game.Game.IsFixedTimeStep = true;
+                game.Game.TargetElapsedTime = TimeSpan.FromTicks(TimeSpan.TicksPerSecond / 60);
+                Entity ship = ClientManager.LocalShip;
+                Vector2 arrive = new Vector2(MissionManager.AndZombies.Boundaries.Left + 5000, 0);
+                Vector2 heading = Vector2.Normalize(new Vector2(1, 1));
+                float speed = ship.GetTopSpeed();
+                Menus.RunUntilPastDialogues(game.Game, () =>
+                {
+                    if (ship.HasDebuff(BuffManager.F_Hard.ID))
+                    {
+                        return true;
+                    }
+                    ship.SetVelocity(new Vector3(heading.X * speed, 0, heading.Y * speed));
+                    ship.MoveAndOrient(arrive, heading);
+                    return false;
+                });
+                float locked = ClientManager.TotalElapsedGameTimeSeconds;
+                Menus.RunUntilPastDialogues(game.Game, () =>
+                {
+                    Assert.True(ClientManager.TotalElapsedGameTimeSeconds - locked < 3f, "the host was not stopped within 3 s: " + ship.SimulationState.Velocity.Length() + " of " + speed);
+                    return ship.SimulationState.Velocity.Length() < speed * 0.01f;
+                });
+                Menus.RunUntilPastDialogues(game.Game, () =>
+                {
+                    Assert.True(ClientManager.TotalElapsedGameTimeSeconds - locked < 30f, "no \"zombie\" chat within 30 s; host at " + ship.Position2D);
+                    return !ship.HasDebuff(BuffManager.State_CinLock.ID);
+                });
+                Assert.False(ship.HasDebuff(BuffManager.F_Hard.ID));
+            }
+            finally
+            {
+                game.Game.IsFixedTimeStep = isFixedTimeStep;
+                game.Game.TargetElapsedTime = targetElapsedTime;
+            }
             Menus.QuitToTitle(game.Game);
         }
 
