@@ -97,6 +97,25 @@ namespace CydeTia.Tests
             });
         }
 
+        /// <summary>
+        /// Runs the steps with each update a frame of the game's own 1/60 s, however long a frame
+        /// takes here, then back to the game's variable step.
+        /// </summary>
+        public static void AtGameRate(Game game, Action steps)
+        {
+            bool isFixedTimeStep = game.IsFixedTimeStep;
+            game.IsFixedTimeStep = true;
+            game.TargetElapsedTime = TimeSpan.FromTicks(TimeSpan.TicksPerSecond / 60);
+            try
+            {
+                steps();
+            }
+            finally
+            {
+                game.IsFixedTimeStep = isFixedTimeStep;
+            }
+        }
+
         public static bool IsActive<T>() where T : GameScreen
         {
             return GameScreenManager.Screens.Any(s => s is T && s.TransitionState == ScreenTransitionState.Active);

@@ -122,26 +122,59 @@ namespace CydeTia.Tests.Gameplay
         [Fact]
         public void SageNovasShipDoesNotOverloadUnderItsEnergyPowerUp()
         {
-            bool fixedTimeStep = game.Game.IsFixedTimeStep;
-            TimeSpan targetElapsedTime = game.Game.TargetElapsedTime;
-            game.Game.IsFixedTimeStep = true;
-            game.Game.TargetElapsedTime = TimeSpan.FromSeconds(1.0 / 60.0);
-            try
+            bool overloaded = false;
+            Menus.AtGameRate(game.Game, () =>
             {
                 Entity ship = null;
                 Play(MissionManager.SageNova, () => (ship = ClientManager.LocalShip) != null && ship.GetBuffByID(BuffManager.S_PowerUpEnergy.ID) != null);
                 float end = ClientManager.TotalElapsedGameTimeSeconds + 5f;
-                bool overloaded = false;
                 Menus.RunUntilPastDialogues(game.Game, () => (overloaded = ship.IsOverloaded != 0) || ClientManager.TotalElapsedGameTimeSeconds > end);
                 Menus.QuitToTitle(game.Game);
+            });
 
-                Assert.False(overloaded);
-            }
-            finally
+            Assert.False(overloaded);
+        }
+
+        /// <summary>
+        /// ... and Zombies: a host that comes to the arrive point at an angle, at its top speed, is
+        /// stopped by F_Hard within a few seconds, so the Unidentified Ship passes within the 300 units
+        /// of the "zombie" chat, which frees the host. Stepped at the game's own 1/60 s and bound by
+        /// game time.
+        /// </summary>
+        [Fact]
+        public void AndZombiesHostArrivingAtAnAngleStopsAndIsFreedByTheZombieChat()
+        {
+            Play(MissionManager.AndZombies, () => ClientManager.LocalShip != null && ClientManager.LocalShip.Live == 1);
+            Menus.AtGameRate(game.Game, () =>
             {
-                game.Game.IsFixedTimeStep = fixedTimeStep;
-                game.Game.TargetElapsedTime = targetElapsedTime;
-            }
+                Entity ship = ClientManager.LocalShip;
+                Vector2 arrive = new Vector2(MissionManager.AndZombies.Boundaries.Left + 5000, 0);
+                Vector2 heading = Vector2.Normalize(new Vector2(1, 1));
+                float speed = ship.GetTopSpeed();
+                Menus.RunUntilPastDialogues(game.Game, () =>
+                {
+                    if (ship.HasDebuff(BuffManager.F_Hard.ID))
+                    {
+                        return true;
+                    }
+                    ship.SetVelocity(new Vector3(heading.X * speed, 0, heading.Y * speed));
+                    ship.MoveAndOrient(arrive, heading);
+                    return false;
+                });
+                float locked = ClientManager.TotalElapsedGameTimeSeconds;
+                Menus.RunUntilPastDialogues(game.Game, () =>
+                {
+                    Assert.True(ClientManager.TotalElapsedGameTimeSeconds - locked < 3f, "the host was not stopped within 3 s: " + ship.SimulationState.Velocity.Length() + " of " + speed);
+                    return ship.SimulationState.Velocity.Length() < speed * 0.01f;
+                });
+                Menus.RunUntilPastDialogues(game.Game, () =>
+                {
+                    Assert.True(ClientManager.TotalElapsedGameTimeSeconds - locked < 30f, "no \"zombie\" chat within 30 s; host at " + ship.Position2D);
+                    return !ship.HasDebuff(BuffManager.State_CinLock.ID);
+                });
+                Assert.False(ship.HasDebuff(BuffManager.F_Hard.ID));
+            });
+            Menus.QuitToTitle(game.Game);
         }
 
         /// <summary>
