@@ -4,6 +4,7 @@ using System.Linq;
 using CydeTia.GameStateManagement;
 using CydeTia.GameStateManagement.Screens.GameplayScreens;
 using CydeTia.GameStateManagement.Screens.UIScreens;
+using CydeTia.GameStateManagement.Screens.UIScreens.HudScreens;
 using CydeTia.GameStateManagement.Screens.UIScreens.TitleScreens;
 using CydeTia.Gameplay;
 using CydeTia.Gameplay.Abilities;
@@ -111,6 +112,41 @@ namespace CydeTia.Tests.Gameplay
             ship.DealDirectDamage(null, 100000f, ship.UID, Vector2.UnitX);
             Menus.RunUntilPastDialogues(game.Game, () => Menus.IsActive<MissionFailureScreen>());
             Menus.QuitToTitle(game.Game);
+        }
+
+        /// <summary>
+        /// The Sage in the Crescent spawns Mavenbolt at the Runners' large base (ETargets.RunnerLargeBase,
+        /// the "largeBaseSuper" spawn): the camera reaches him and his intro gives the task. Stepped at
+        /// the game's own 1/60 s, bounded by 20 s of game time.
+        /// </summary>
+        [Fact]
+        public void SageInTheCrescentsMavenboltSpawnsAtTheBaseAndGivesTheTask()
+        {
+            const string task = "Help defend base from CIR onslaught.";
+            bool fixedTimeStep = game.Game.IsFixedTimeStep;
+            TimeSpan targetElapsedTime = game.Game.TargetElapsedTime;
+            game.Game.IsFixedTimeStep = true;
+            game.Game.TargetElapsedTime = TimeSpan.FromSeconds(1 / 60.0);
+            try
+            {
+                float start = float.NaN;
+                Play(MissionManager.SageInTheCrescent, () =>
+                {
+                    start = float.IsNaN(start) ? ClientManager.TotalElapsedGameTimeSeconds : start;
+                    return HudMainScreen.Instance.Objective.Text == task || ClientManager.TotalElapsedGameTimeSeconds - start > 20;
+                });
+                int mavenbolts = ETargets.Mavenbolt.GetTargets().Count;
+                string objective = HudMainScreen.Instance.Objective.Text;
+                Menus.QuitToTitle(game.Game);
+
+                Assert.Equal(1, mavenbolts);
+                Assert.Equal(task, objective);
+            }
+            finally
+            {
+                game.Game.IsFixedTimeStep = fixedTimeStep;
+                game.Game.TargetElapsedTime = targetElapsedTime;
+            }
         }
 
         /// <summary>

@@ -54,7 +54,7 @@ namespace CydeTia.Gameplay.EventSystem.Actions
         public ACreateTrenchRun(Vector2 startPosition, Vector2 direction, float length, float wedginess = 0.6666f, float explosionInteval = 5f, 
                                  float staggerInterval = 4.5f, FactionType faction = FactionType.Runners)
 
-            : base(startPosition, 0, faction, 1f, "trenchRun", true, null)
+            : base(startPosition, 0, faction, 1f, "trenchRun", false, null)
         {
             Direction = Vector2.Normalize(direction);
             // Y is negated to turn the 2D direction into this rotation convention; rotation uses

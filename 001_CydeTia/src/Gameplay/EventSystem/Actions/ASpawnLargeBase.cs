@@ -39,7 +39,7 @@ namespace CydeTia.Gameplay.EventSystem.Actions {
         public UtilityStructureType[] UtilitiesToSpawn;
 
         public ASpawnLargeBase(Vector2 position, float rotation, FactionType faction, float priority, params UtilityStructureType[] utilitiesToSpawn)
-            : base(position, rotation, faction, priority, "largeBase", true) {
+            : base(position, rotation, faction, priority, "largeBase", false) {
             this.UtilitiesToSpawn = utilitiesToSpawn;
 
             if(ASpawnLargeBase.LoadAssests) {

@@ -30,7 +30,7 @@ namespace CydeTia.Gameplay.EventSystem.Actions
 
         public ASpawnOutpost(Vector2 position, float rotation, FactionType faction, float priority = 1f, bool ampShields = true,
             UtilityStructureType utility = UtilityStructureType.Scanner, bool useMegaTurrets = false, bool addSpawnPoint = false)
-            : base(position, rotation, faction, priority, "outpost", true, null)
+            : base(position, rotation, faction, priority, "outpost", false, null)
         {
             if (LoadAssets)
             {

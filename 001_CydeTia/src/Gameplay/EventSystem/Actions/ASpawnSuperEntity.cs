@@ -30,7 +30,7 @@ namespace CydeTia.Gameplay.EventSystem.Actions
         protected List<ushort> SpawnUIDs = new List<ushort>(0);
 
         public ASpawnSuperEntity(Vector2 position, float rotation, FactionType faction, float priority, 
-            string name, bool addFactionToName = true, ETargets spawnRelative = null)
+            string name, bool addFactionToName = false, ETargets spawnRelative = null)
             : base()
         {
             this.SpawnRelative = spawnRelative;

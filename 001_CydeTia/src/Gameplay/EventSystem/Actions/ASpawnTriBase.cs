@@ -34,7 +34,7 @@ namespace CydeTia.Gameplay.EventSystem.Actions
         /// Asset loading runs only when Clone has just set LoadAssests, so constructing the action
         /// directly does not reload the tri base hulls.
         /// </summary>
-        public ASpawnTriBase(Vector2 position, float rotation, FactionType faction, float priority, params UtilityStructureType[] utilitiesToSpawn) : base(position, rotation, faction, priority, "triBase", true)
+        public ASpawnTriBase(Vector2 position, float rotation, FactionType faction, float priority, params UtilityStructureType[] utilitiesToSpawn) : base(position, rotation, faction, priority, "triBase", false)
         {
             UtilitiesToSpawn = utilitiesToSpawn;
 
