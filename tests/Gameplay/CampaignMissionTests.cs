@@ -4,10 +4,12 @@ using System.Linq;
 using CydeTia.GameStateManagement;
 using CydeTia.GameStateManagement.Screens.GameplayScreens;
 using CydeTia.GameStateManagement.Screens.UIScreens;
+using CydeTia.GameStateManagement.Screens.UIScreens.HudScreens;
 using CydeTia.GameStateManagement.Screens.UIScreens.TitleScreens;
 using CydeTia.Gameplay;
 using CydeTia.Gameplay.Abilities;
 using CydeTia.Gameplay.Abilities.FieldAbilities;
+using CydeTia.Gameplay.Buffs;
 using CydeTia.Gameplay.Entities;
 using CydeTia.Gameplay.Entities.Ships.AIShips.SuperEntities;
 using CydeTia.Gameplay.EventSystem;
@@ -94,6 +96,24 @@ namespace CydeTia.Tests.Gameplay
                 return Menus.IsActive<MissionFailureScreen>();
             });
             Menus.QuitToTitle(game.Game);
+        }
+
+        /// <summary>
+        /// For Crumbs in the Void, a Crescent mission: once its intro ends and the task is given, the
+        /// host's cinematic lock is lifted and the ship can move.
+        /// </summary>
+        [Fact]
+        public void CrumbsInTheVoidsShipIsFreeOnceItsTaskIsGiven()
+        {
+            Play(MissionManager.CrumbsInTheVoid, () => HudMainScreen.Instance != null && HudMainScreen.Instance.Objective.Text.StartsWith("Search for a molecule"));
+            game.Game.RunOneFrame();
+            Entity ship = ClientManager.LocalShip;
+            bool locked = ship.Debuffs.Any(b => b.ID == BuffManager.State_CinLock.ID);
+            int canMove = ship.CanMove;
+            Menus.QuitToTitle(game.Game);
+
+            Assert.False(locked);
+            Assert.Equal(1, canMove);
         }
 
         /// <summary>

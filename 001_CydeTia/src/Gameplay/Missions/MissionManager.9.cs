@@ -80,6 +80,7 @@ namespace CydeTia.Gameplay.Missions
             {
                 new AMusic("solipso"),
                 new ATask("Search for a molecule of duril in the wreckage of a prospector or proceed to The Zorasura Crescent."),
+                new ATGen(ETargets.Host, RemoveCinLock),
                 new AEvent(new GEvent("exit", 0, 1, new TBRect(Boundaries.RightCenter + new Vector2(1250, 0), Vector2.UnitY, Boundaries.Size.Y, 1250, ETargets.Host, 1), new ANull()))
             }));
 
@@ -198,12 +199,12 @@ namespace CydeTia.Gameplay.Missions
             }));
 
             Events.Add(new GEvent(null, 0, 1, new TCameraArrive("intro"), new AChat(new Chat("Looks like the Sages are pinned down.")) { Name = "intro" }) {TriggerDelay = 1});
-            // Once the intro line ends, the task is given (the pilot limit it also applied names
-            // an ability API that no file holds).
+            // Once the intro line ends, the task is given and the host's cinematic lock is lifted.
             Events.Add(new GEvent(null, 0, 1, new TChatF("intro"), new EventAction[]
             {
                 new AMusic("solipso"),
                 new ATask("Help defend base from CIR onslaught."),
+                new ATGen(ETargets.Host, RemoveCinLock)
             }));
 
             // Fires the first time the host comes within 1250 units of any non-host entity. Its
@@ -416,6 +417,7 @@ namespace CydeTia.Gameplay.Missions
             // (6).
             Events.Add(new GEvent(null, 0, 1, new TChatF("intro"), new EventAction[]
             {
+                new ATGen(ETargets.RunnersManned, RemoveCinLock),
                 new AMusic("extinguisher"),
                 new ATask("Destroy the CIR presence in the system."),
                 new AGen(CameraManager.CameraMoves.Clear, false),
@@ -568,6 +570,7 @@ namespace CydeTia.Gameplay.Missions
 
             Events.Add(new GEvent(null, 0, 1, new TChatF("intro"), new EventAction[]
             {
+                new ATGen(ETargets.RunnersManned, RemoveCinLock),
                 new AMusic("extinguisher"),
                 new ATask("Destroy the CIR presence in the system."),
                 new AGen(CameraManager.CameraMoves.Clear, false),
