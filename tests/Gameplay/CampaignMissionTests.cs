@@ -117,6 +117,36 @@ namespace CydeTia.Tests.Gameplay
         }
 
         /// <summary>
+        /// Tipping the Balance is won once every CIR is destroyed: its first CIR kill, a gunboat,
+        /// does not end it (the end chat came 6 s after a kill, the end screen 1 s later). Stepped
+        /// at the game's own 1/60 s for 10 s of game time.
+        /// </summary>
+        [Fact]
+        public void TippingTheBalanceGoesOnPastItsFirstCIRKill()
+        {
+            bool fixedStep = game.Game.IsFixedTimeStep;
+            TimeSpan step = game.Game.TargetElapsedTime;
+            try
+            {
+                game.Game.IsFixedTimeStep = true;
+                game.Game.TargetElapsedTime = TimeSpan.FromSeconds(1 / 60.0);
+                Play(MissionManager.TippingTheBalance, () => ETargets.Gunboat.GetTargets().Count == 4);
+                ClientManager.EByID[ETargets.Gunboat.TargetUIDs[0]].Kill();
+                float end = ClientManager.TotalGameTimeSeconds + 10;
+                Menus.RunUntilPastDialogues(game.Game, () => ClientManager.TotalGameTimeSeconds > end || GameScreenManager.Screens.Any(s => s is MissionEndScreen));
+                bool ended = GameScreenManager.Screens.Any(s => s is MissionEndScreen);
+                Menus.QuitToTitle(game.Game);
+
+                Assert.False(ended);
+            }
+            finally
+            {
+                game.Game.IsFixedTimeStep = fixedStep;
+                game.Game.TargetElapsedTime = step;
+            }
+        }
+
+        /// <summary>
         /// ... and Zombies played again after a mission: its ship, on the None side, destroyed by
         /// its own collision damage (the ship as its own damage dealer), brings up the failure
         /// screen.

@@ -447,7 +447,7 @@ namespace CydeTia.Gameplay.Missions
             
             // Victory requires killing every CIR. The repeating spawns above must therefore be
             // capped or stopped, or this never fires.
-            Events.Add(new GEvent(null, 0, 1, new TKill(ETargets.CIR), new AChat(
+            Events.Add(new GEvent(null, 0, 1, new TKill(ETargets.CIR, 0), new AChat(
                 new Chat("The Zorasura is, for the moment, free of the Consortium's order.", Personas.Mavenbolt),
                 new Chat("Sage, it has been a privilege unlike any away from Solipso's side.", Personas.Mavenbolt),
                 new Chat("And with my trust and respect earned, I can honestly tell you that I do not know Solipso's current whereabouts...", Personas.Mavenbolt),
@@ -591,7 +591,7 @@ namespace CydeTia.Gameplay.Missions
             Events.Add(new GEvent(null, 0, 1, new TLivesDepleted(ETargets.Host), new AMissionFailure("K.I.A")) { TriggerDelay = 3 });
             Events.Add(new GEvent(null, 0, 1, new TLivesDepleted(ETargets.Mavenbolt), new AMissionFailure("Mavenbolt was defeated.")) { TriggerDelay = 3 });
 
-            Events.Add(new GEvent(null, 0, 1, new TKill(ETargets.CIR), new AChat(
+            Events.Add(new GEvent(null, 0, 1, new TKill(ETargets.CIR, 0), new AChat(
                 new Chat("You have a lot of promise, Sage.", Personas.Mavenbolt),
                 new Chat("I'm starting to see why Solipso picked you for his pupil."),
                 new Chat("I was not the second or third or even hundredth Sage he crowned, but Solipso chose me for his pupil because of my thread...", Personas.Mavenbolt),
