@@ -80,6 +80,7 @@ namespace CydeTia.Gameplay.Missions
             {
                 new AMusic("solipso"),
                 new ATask("Search for a molecule of duril in the wreckage of a prospector or proceed to The Zorasura Crescent."),
+                new ATGen(ETargets.Host, RemoveCinLock),
                 new AEvent(new GEvent("exit", 0, 1, new TBRect(Boundaries.RightCenter + new Vector2(1250, 0), Vector2.UnitY, Boundaries.Size.Y, 1250, ETargets.Host, 1), new ANull()))
             }));
 
@@ -198,12 +199,12 @@ namespace CydeTia.Gameplay.Missions
             }));
 
             Events.Add(new GEvent(null, 0, 1, new TCameraArrive("intro"), new AChat(new Chat("Looks like the Sages are pinned down.")) { Name = "intro" }) {TriggerDelay = 1});
-            // Once the intro line ends, the task is given (the pilot limit it also applied names
-            // an ability API that no file holds).
+            // Once the intro line ends, the task is given and the host's cinematic lock is lifted.
             Events.Add(new GEvent(null, 0, 1, new TChatF("intro"), new EventAction[]
             {
                 new AMusic("solipso"),
                 new ATask("Help defend base from CIR onslaught."),
+                new ATGen(ETargets.Host, RemoveCinLock)
             }));
 
             // Fires the first time the host comes within 1250 units of any non-host entity. Its
@@ -416,6 +417,7 @@ namespace CydeTia.Gameplay.Missions
             // (6).
             Events.Add(new GEvent(null, 0, 1, new TChatF("intro"), new EventAction[]
             {
+                new ATGen(ETargets.RunnersManned, RemoveCinLock),
                 new AMusic("extinguisher"),
                 new ATask("Destroy the CIR presence in the system."),
                 new AGen(CameraManager.CameraMoves.Clear, false),
@@ -445,7 +447,7 @@ namespace CydeTia.Gameplay.Missions
             
             // Victory requires killing every CIR. The repeating spawns above must therefore be
             // capped or stopped, or this never fires.
-            Events.Add(new GEvent(null, 0, 1, new TKill(ETargets.CIR), new AChat(
+            Events.Add(new GEvent(null, 0, 1, new TKill(ETargets.CIR, 0), new AChat(
                 new Chat("The Zorasura is, for the moment, free of the Consortium's order.", Personas.Mavenbolt),
                 new Chat("Sage, it has been a privilege unlike any away from Solipso's side.", Personas.Mavenbolt),
                 new Chat("And with my trust and respect earned, I can honestly tell you that I do not know Solipso's current whereabouts...", Personas.Mavenbolt),
@@ -568,6 +570,7 @@ namespace CydeTia.Gameplay.Missions
 
             Events.Add(new GEvent(null, 0, 1, new TChatF("intro"), new EventAction[]
             {
+                new ATGen(ETargets.RunnersManned, RemoveCinLock),
                 new AMusic("extinguisher"),
                 new ATask("Destroy the CIR presence in the system."),
                 new AGen(CameraManager.CameraMoves.Clear, false),
@@ -588,7 +591,7 @@ namespace CydeTia.Gameplay.Missions
             Events.Add(new GEvent(null, 0, 1, new TLivesDepleted(ETargets.Host), new AMissionFailure("K.I.A")) { TriggerDelay = 3 });
             Events.Add(new GEvent(null, 0, 1, new TLivesDepleted(ETargets.Mavenbolt), new AMissionFailure("Mavenbolt was defeated.")) { TriggerDelay = 3 });
 
-            Events.Add(new GEvent(null, 0, 1, new TKill(ETargets.CIR), new AChat(
+            Events.Add(new GEvent(null, 0, 1, new TKill(ETargets.CIR, 0), new AChat(
                 new Chat("You have a lot of promise, Sage.", Personas.Mavenbolt),
                 new Chat("I'm starting to see why Solipso picked you for his pupil."),
                 new Chat("I was not the second or third or even hundredth Sage he crowned, but Solipso chose me for his pupil because of my thread...", Personas.Mavenbolt),
