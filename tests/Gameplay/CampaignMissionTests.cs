@@ -124,26 +124,18 @@ namespace CydeTia.Tests.Gameplay
         [Fact]
         public void TippingTheBalanceGoesOnPastItsFirstCIRKill()
         {
-            bool fixedStep = game.Game.IsFixedTimeStep;
-            TimeSpan step = game.Game.TargetElapsedTime;
-            try
+            bool ended = false;
+            Menus.AtGameRate(game.Game, () =>
             {
-                game.Game.IsFixedTimeStep = true;
-                game.Game.TargetElapsedTime = TimeSpan.FromSeconds(1 / 60.0);
                 Play(MissionManager.TippingTheBalance, () => ETargets.Gunboat.GetTargets().Count == 4);
                 ClientManager.EByID[ETargets.Gunboat.TargetUIDs[0]].Kill();
                 float end = ClientManager.TotalGameTimeSeconds + 10;
                 Menus.RunUntilPastDialogues(game.Game, () => ClientManager.TotalGameTimeSeconds > end || GameScreenManager.Screens.Any(s => s is MissionEndScreen));
-                bool ended = GameScreenManager.Screens.Any(s => s is MissionEndScreen);
+                ended = GameScreenManager.Screens.Any(s => s is MissionEndScreen);
                 Menus.QuitToTitle(game.Game);
+            });
 
-                Assert.False(ended);
-            }
-            finally
-            {
-                game.Game.IsFixedTimeStep = fixedStep;
-                game.Game.TargetElapsedTime = step;
-            }
+            Assert.False(ended);
         }
 
         /// <summary>
