@@ -695,8 +695,10 @@ namespace RingRunner.ContentGenerator
                 // places beacons, Gemini Seekers on A consume them; decoys on Y (a Decoy Projector) and the
                 // archetype flick (Decoy Feint).
                 { "Ghost/Tutorial", new[] { "Basic Drive", "Gemini Laser Cannon", "Gemini Seeker Salvos", "Decoy Projector", "Decoy Feint Device", "Gemini Laser:1", "Gemini Seekers:0", "Decoy Projector:3", "Decoy Feint:17" } },
-                // The tutorial's Dronebee drones fire Swarmers (in the master node) at the tower.
-                { "Drone/Drone MK I", new[] { "Swarmer Salvos" } },
+                // The tutorial's Dronebee drones fire Swarmers (in the master node) at the tower, with
+                // an Auxiliary Generator as the fits that fight below: the hub's 1.25 energy a second
+                // alone hardly outruns the engine's 1.33 while a drone circles the tower.
+                { "Drone/Drone MK I", new[] { "Auxiliary Generator", "Swarmer Salvos" } },
                 // Picking Perlite's Enkidu (disabled through the intro chat) names no weapon: the
                 // Arsenal's Longbows and Swarmers (the DSD's and Flash's prebuilt fits, the drones').
                 { "Bi-Car/Intro", new[] { "Longbow Missles", "Swarmer Salvos", "Longbow:1", "Swarmers:0" } },
