@@ -113,10 +113,28 @@ namespace CydeTia.Tests.Screens
         /// the Dronebee bound to B deploys a drone on each activation, up to a fleet of four that
         /// empties its payload, in the order that once locked the step (three drones left no room
         /// on the circle); each drone carries Swarmers for the tower, and the player can command
-        /// them, as the follow and attack steps ask.
+        /// them, as the follow and attack steps ask. Commanded to attack by the tower, they keep
+        /// firing: between 40 and 80 s of game time after the command (when the energy they came
+        /// with is spent), at least a volley a drone every 10 s. The game steps at its own 1/60 s.
         /// </summary>
         [Fact]
         public void TheStratasDronebeeDeploysFourArmedDronesThatThePlayerCommands()
+        {
+            TimeSpan target = game.Game.TargetElapsedTime;
+            game.Game.IsFixedTimeStep = true;
+            game.Game.TargetElapsedTime = TimeSpan.FromTicks(TimeSpan.TicksPerSecond / 60);
+            try
+            {
+                DeployFourDronesAndCommandThem();
+            }
+            finally
+            {
+                game.Game.IsFixedTimeStep = false;
+                game.Game.TargetElapsedTime = target;
+            }
+        }
+
+        private void DeployFourDronesAndCommandThem()
         {
             Menus.Select(game.Game, "Help");
             Menus.Select(game.Game, "Tutorial");
@@ -155,12 +173,41 @@ namespace CydeTia.Tests.Screens
             ClientManager.GetCommandableEntities(commandable, ClientManager.LocalShip);
             List<Entity> drones = dronebee.DeployedAI.ToList();
             float payload = dronebee.CurrentPayloadRatio;
+            // The follow command, the flight to the tower (the drones follow), then the attack command.
+            Menus.RunUntilPastDialogues(game.Game, () => MissionManager.CurrentMission.AICommandsEnabled);
+            AICommandScreen.FollowCommand(ClientManager.LocalShip.UID);
+            ETargets.Tower.GetTargets();
+            Entity tower = ClientManager.EByID[ETargets.Tower.TargetUIDs.Single()];
+            Menus.RunUntilPastDialogues(game.Game, () =>
+            {
+                Entity ship = ClientManager.LocalShip;
+                Vector2 to = tower.Position2D - ship.Position2D;
+                ship.MoveAndOrient(ship.Position2D + (to.Length() > 1300 ? Vector2.Normalize(to) * 5 : Vector2.Zero), to);
+                return HudMainScreen.Instance.Objective.Text.Contains("issue an attack command");
+            });
+            AICommandScreen.AttackCommand(ClientManager.LocalShip.UID);
+            float commanded = ClientManager.TotalElapsedGameTimeSeconds;
+            float[] activations = drones.Select(d => d.Abilities[AbilityManager.P_Swarmers.ID].ActivationTime).ToArray();
+            int volleys = 0;
+            for (int frame = 0; ClientManager.TotalElapsedGameTimeSeconds - commanded < 80; frame++)
+            {
+                Assert.True(frame < 80 * 60 * 2, "game time stood still");
+                Menus.RunUntilPastDialogues(game.Game, () => true);
+                game.Game.RunOneFrame();
+                for (int i = 0; i < drones.Count; i++)
+                {
+                    float activation = drones[i].Abilities[AbilityManager.P_Swarmers.ID].ActivationTime;
+                    volleys += activation != activations[i] && ClientManager.TotalElapsedGameTimeSeconds - commanded >= 40 ? 1 : 0;
+                    activations[i] = activation;
+                }
+            }
             Menus.QuitToTitle(game.Game);
 
             Assert.Equal(4, drones.Count);
             Assert.Equal(0f, payload);
             Assert.All(drones, d => Assert.True(d.Abilities.ContainsKey(AbilityManager.P_Swarmers.ID)));
             Assert.Subset(commandable.ToHashSet(), drones.ToHashSet());
+            Assert.True(volleys >= 16, "the drones fired " + volleys + " volleys in 40-80 s after the attack command");
         }
     }
 }
