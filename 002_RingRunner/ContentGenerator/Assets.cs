@@ -696,9 +696,10 @@ namespace RingRunner.ContentGenerator
                 // archetype flick (Decoy Feint).
                 { "Ghost/Tutorial", new[] { "Basic Drive", "Gemini Laser Cannon", "Gemini Seeker Salvos", "Decoy Projector", "Decoy Feint Device", "Gemini Laser:1", "Gemini Seekers:0", "Decoy Projector:3", "Decoy Feint:17" } },
                 // The tutorial's Dronebee drones fire Swarmers (in the master node) at the tower, with
-                // an Auxiliary Generator as the fits that fight below: the hub's 1.25 energy a second
-                // alone hardly outruns the engine's 1.33 while a drone circles the tower.
-                { "Drone/Drone MK I", new[] { "Auxiliary Generator", "Swarmer Salvos" } },
+                // an Auxiliary Generator as the fits that fight below and an Energy Regen Module as the
+                // tower's own turrets: the hub's 1.25 energy a second alone hardly outruns the engine's
+                // 1.33 while a drone circles the tower; with them it nets some 4.9, a player fit's 4.6.
+                { "Drone/Drone MK I", new[] { "Auxiliary Generator", "Energy Regen Module", "Swarmer Salvos" } },
                 // Picking Perlite's Enkidu (disabled through the intro chat) names no weapon: the
                 // Arsenal's Longbows and Swarmers (the DSD's and Flash's prebuilt fits, the drones').
                 { "Bi-Car/Intro", new[] { "Longbow Missles", "Swarmer Salvos", "Longbow:1", "Swarmers:0" } },
