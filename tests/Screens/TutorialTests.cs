@@ -123,18 +123,7 @@ namespace CydeTia.Tests.Screens
         [Fact]
         public void TheStratasDronebeeDeploysFourArmedDronesThatThePlayerCommands()
         {
-            TimeSpan target = game.Game.TargetElapsedTime;
-            game.Game.IsFixedTimeStep = true;
-            game.Game.TargetElapsedTime = TimeSpan.FromTicks(TimeSpan.TicksPerSecond / 60);
-            try
-            {
-                DeployFourDronesAndCommandThem();
-            }
-            finally
-            {
-                game.Game.IsFixedTimeStep = false;
-                game.Game.TargetElapsedTime = target;
-            }
+            Menus.AtGameRate(game.Game, DeployFourDronesAndCommandThem);
         }
 
         private void DeployFourDronesAndCommandThem()
