@@ -276,18 +276,19 @@ namespace CydeTia.Gameplay.Buffs
             #endregion
 
             #region Frictions
-            // A friction acts as friction^(1/mass) a 1/60 s tick: these give a ship of mass 30 (a
-            // fighter's 20-28 times MassMultiplier) 0.99, 0.98, 0.96, 0.93 and 0.88 a tick.
-            F_ExtremelyLight = Friction(0.74f);
-            F_VeryLight = Friction(0.55f);
-            F_Light = Friction(0.29f);
-            F_Medium = Friction(0.11f);
+            // A friction acts as friction^(1/mass) a 1/60 s tick. Missions leave F_Medium on ships
+            // that fly and fight on (the Crescent's hosts and Mavenbolt, ambush waves), so the lighter
+            // ones stay mild; F_Hard holds (anchors, snares, cinematics): 0.88 a tick at mass 30.
+            F_ExtremelyLight = Friction(0.99f);
+            F_VeryLight = Friction(0.98f);
+            F_Light = Friction(0.96f);
+            F_Medium = Friction(0.93f);
             F_Hard = Friction(0.02f);
 
-            F_ExtremelyLightNoGraphic = Friction(0.74f);
-            F_VeryLightNoGraphic = Friction(0.55f);
-            F_LightNoGraphic = Friction(0.29f);
-            F_MediumNoGraphic = Friction(0.11f);
+            F_ExtremelyLightNoGraphic = Friction(0.99f);
+            F_VeryLightNoGraphic = Friction(0.98f);
+            F_LightNoGraphic = Friction(0.96f);
+            F_MediumNoGraphic = Friction(0.93f);
             F_HardNoGraphic = Friction(0.02f);
 
             F_DampeningBeam = Friction(0.95f);
