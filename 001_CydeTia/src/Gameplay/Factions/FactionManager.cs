@@ -53,14 +53,15 @@ namespace CydeTia.Gameplay.Factions
             OFactions.Add(FactionType.Spectator, new FactionType[] { FactionType.CIR, FactionType.Runners });
 
             // The arguments are the type, its enemies, its friends, then the colours. FreeLancers
-            // lists itself as an enemy, so they fight each other.
-            CIR = new Faction(FactionType.CIR, new FactionType[] { FactionType.Runners, FactionType.FreeLancers }, new FactionType[1],
+            // lists itself as an enemy, so they fight each other. The three sides fight None, as
+            // None fights them.
+            CIR = new Faction(FactionType.CIR, new FactionType[] { FactionType.Runners, FactionType.FreeLancers, FactionType.None }, new FactionType[1],
                DrawUtil.CIRBlue, DrawUtil.BrightCIRBlue, DrawUtil.TransparentCIRBlue, DrawUtil.TransparentBrightCIRBlue, DrawUtil.CIRBlue);
 
-            Runners = new Faction(FactionType.Runners, new FactionType[] { FactionType.CIR, FactionType.FreeLancers }, new FactionType[] { FactionType.Runners },
+            Runners = new Faction(FactionType.Runners, new FactionType[] { FactionType.CIR, FactionType.FreeLancers, FactionType.None }, new FactionType[] { FactionType.Runners },
                DrawUtil.RunnerRed, DrawUtil.BrightRunnerRed, DrawUtil.TransparentRunnerRed, DrawUtil.TransparentBrightRunnerRed, new Color(255, 40, 40, 255));
 
-            FreeLancers = new Faction(FactionType.FreeLancers, new FactionType[] { FactionType.FreeLancers, FactionType.Runners, FactionType.CIR },
+            FreeLancers = new Faction(FactionType.FreeLancers, new FactionType[] { FactionType.FreeLancers, FactionType.Runners, FactionType.CIR, FactionType.None },
                new FactionType[] { }, DrawUtil.FreeLancerOrange, DrawUtil.BrightFreeLancerOrange, DrawUtil.TransparentFreeLancerOrange, DrawUtil.TransparentBrightFreeLancerOrange, new Color(255, 180, 000, 255));
 
             Spectators = new Faction(FactionType.Spectator, new FactionType[] { },
