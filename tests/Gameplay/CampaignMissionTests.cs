@@ -177,6 +177,27 @@ namespace CydeTia.Tests.Gameplay
         }
 
         /// <summary>
+        /// Death with a Long Gun, flown on the Runners' side as its script (ETargets.Runners, the
+        /// path on FFactions) takes it: Solipso and Hapty run beside the ship as its allies, so with
+        /// no input it is alive 15 s of game time in, stepped at the game's own 1/60 s.
+        /// </summary>
+        [Fact]
+        public void DeathWithALongGunsShipIsAlive15SecondsIn()
+        {
+            bool alive = false;
+            Menus.AtGameRate(game.Game, () =>
+            {
+                Entity ship = null;
+                Play(MissionManager.DeathLongGun, () => (ship = ClientManager.LocalShip) != null && ship.Live == 1);
+                Menus.RunUntilPastDialogues(game.Game, () => ship.Live == 0 || ClientManager.TotalElapsedGameTimeSeconds > 15f);
+                alive = ship.Live == 1;
+                Menus.QuitToTitle(game.Game);
+            });
+
+            Assert.True(alive);
+        }
+
+        /// <summary>
         /// ... and Zombies: a host that comes to the arrive point at an angle, at its top speed, is
         /// stopped by F_Hard within a few seconds, so the Unidentified Ship passes within the 300 units
         /// of the "zombie" chat, which frees the host. Stepped at the game's own 1/60 s and bound by

@@ -626,7 +626,7 @@ namespace CydeTia.Gameplay.Missions {
 			enableCamera = true;
 			flairPos = Alignment.Bottom;
 			DeathLongGun = new Mission("Death with a Long Gun", 0, 0, Level.CreateBounds(columns, rows),
-				FactionType.FreeLancers, null, 250, true, false, false, null, true, e,
+				FactionType.Runners, null, 250, true, false, false, null, true, e,
 				hs, null, null, null, false, enableCamera, flairPos, 1) { BGTypeOffset = 1 };
 			Events.Add(new GEvent(null, new ASpawnLocalPlayer(new Vector2(Boundaries.Left - 250, 0),
 				FriendlyFaction, 1, 2f, 1f, true, null, 0f)));
@@ -924,7 +924,7 @@ namespace CydeTia.Gameplay.Missions {
 			e = Rank2E;
 			hs = HullSelectType.Free;
 			TheEndOfRunning = new Mission("The End of Running", 0, 0, Level.CreateBounds(columns, rows),
-				FactionType.FreeLancers, null, 250, true, false, false, null, true, e,
+				FactionType.Runners, null, 250, true, false, false, null, true, e,
 				hs, null, null, null, false, false, Alignment.Center, 1) { BGTypeOffset = 1 };
 			// The player starts 1250 units inside the right edge, opposite the enemy spawn 3500
 			// beyond the left edge.
