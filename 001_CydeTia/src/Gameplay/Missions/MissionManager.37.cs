@@ -91,8 +91,8 @@ namespace CydeTia.Gameplay.Missions {
             // lights-on buffs are applied at half a second.
             if (winOnLight) {
                 // Fires when no node carries the lights-on buff.
-                Events.Add(new GEvent(null, 0, 1, new TTime(3), new AEvent(new GEvent("win", 0, 1, new TInverse(new TTGen(ETargets.Object, (e) => e.GetNumberOfBuffsByID(BuffManager.RostrumLightsOn.ID) == 0)), new EventAction[0]))));
-            } else Events.Add(new GEvent(null, 0, 1, new TTime(3), new AEvent(new GEvent("win", 0, 1, new TInverse(new TTGen(ETargets.Object, (e) => e.GetNumberOfBuffsByID(BuffManager.RostrumLightsOn.ID) > 0)), new EventAction[0]))));
+                Events.Add(new GEvent(null, 0, 1, new TTime(3), new AEvent(new GEvent("win", 0, 1, new TInverse(new TTGen(ETargets.Object, (e) => e.GetNumberOfBuffsByID(BuffManager.RostrumLightsOn.ID) == 0, 1, false)), new EventAction[0]))));
+            } else Events.Add(new GEvent(null, 0, 1, new TTime(3), new AEvent(new GEvent("win", 0, 1, new TInverse(new TTGen(ETargets.Object, (e) => e.GetNumberOfBuffsByID(BuffManager.RostrumLightsOn.ID) > 0, 1, false)), new EventAction[0]))));
 
             // The X ability is unslotted on the win so the player cannot toggle nodes during the
             // ending effect.
