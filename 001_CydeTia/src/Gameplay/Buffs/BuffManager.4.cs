@@ -524,7 +524,7 @@ namespace CydeTia.Gameplay.Buffs
             RostrumDisperseScaleDownOnCollide = Stat(0, M(ST.ScaleMultiplier, SS.Max, -0.5f));
             RostrumDisperseScaleUp = Stat(0, M(ST.ScaleMultiplier, SS.Max, 0.5f));
 
-            RostrumSurgeCharge = Stat(0, M(ST.Charge, SS.Max, 1f));
+            RostrumSurgeCharge = Stat(0, M(ST.Charge, SS.Max, -1f));
             RostrumSurgeParticle = Stat(0);
             #endregion
         }
