@@ -279,6 +279,8 @@ namespace CydeTia.Gameplay.Buffs
             // A friction acts as friction^(1/mass) a 1/60 s tick. Missions leave F_Medium on ships
             // that fly and fight on (the Crescent's hosts and Mavenbolt, ambush waves), so the lighter
             // ones stay mild; F_Hard holds (anchors, snares, cinematics): 0.88 a tick at mass 30.
+            // F_FullStop and the Rostrum freeze are 0, a stop whatever the mass: the freeze also
+            // multiplies mass by 100, which left 0.5 at 0.999 a tick.
             F_ExtremelyLight = Friction(0.99f);
             F_VeryLight = Friction(0.98f);
             F_Light = Friction(0.96f);
@@ -293,7 +295,7 @@ namespace CydeTia.Gameplay.Buffs
 
             F_DampeningBeam = Friction(0.95f);
             F_FrictionBeam = Friction(0.9f);
-            F_FullStop = Friction(0.5f);
+            F_FullStop = Friction(0f);
             F_AnchorDeploy = Friction(0.8f);
             F_Arachnid = Friction(0.9f);
 
@@ -513,7 +515,7 @@ namespace CydeTia.Gameplay.Buffs
             EMAttach = new SmartSpringGrappleBuff(null, null, null, null, Color.White, "", ScaleSpringGrappleToMass);
             EMFriction = new SmartFrictionBuff(ScaleFrictionToMass, 0, 0, 1, null, null, null, null, Color.White, "");
 
-            RostrumTFreezeFriction = Friction(0.5f);
+            RostrumTFreezeFriction = Friction(0f);
 
             RostrumTFreezeMass = Stat(1, M(ST.Mass, SS.MaxMultiplier, 99f));
 
