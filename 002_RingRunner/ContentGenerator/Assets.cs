@@ -731,6 +731,14 @@ namespace RingRunner.ContentGenerator
                 // Fortress buffs raise how many stand at once), deployed on B as the Arsenal's
                 // drones in the tutorial; its guns with the Echo Turrets that fire with them.
                 { "Bulldog/Skwell", new[] { "Basic Drive", "Auxiliary Generator", "Gatling Laser Cannon", "Echo Turrets", "Gatling Turret", "Repeating Photocaster:1", "Echo Turrets:0", "Gatling Turret:2" } },
+                // The zombies of ... and Zombies and The Caretaker, which the ship fights off: the
+                // Grappler's melee, the Spider's Asteroid Breaker (its Arc Cutter); the Grabbers (3c)
+                // grapple too, the Shielders (Viper) bash with the Ginclear's Shield Bash. The Caretaker
+                // shoots explosive coffins (its kill's chat): Poison Coffin and Fire Coffin Nova.
+                { "Quad/Zombie", new[] { "Auxiliary Generator", "Arc Cutter" } },
+                { "3c/Zombie", new[] { "Auxiliary Generator", "Arc Cutter", "Grapple Tether System" } },
+                { "Viper/Zombie", new[] { "Auxiliary Generator", "Shield Bash" } },
+                { "B.E.V-0/Caretaker", new[] { "Auxiliary Generator", "Poison Coffin", "Fire Coffin Nova" } },
             };
             MemoryStream stream = new MemoryStream();
             BinaryWriter w = new BinaryWriter(stream);

@@ -219,6 +219,37 @@ namespace CydeTia.Tests.Gameplay
         }
 
         /// <summary>
+        /// ... and Zombies: once the "zombie" chat frees the host, held at the arrive point until
+        /// then, the zombies fight it: a ship of the wave hits it within 10 s of game time. Stepped
+        /// at the game's own 1/60 s.
+        /// </summary>
+        [Fact]
+        public void AndZombiesZombiesHitTheHostOnceTheZombieChatFreesIt()
+        {
+            const string task = "Follow ionic trail while fighting off zombies.";
+            bool hit = false;
+            Play(MissionManager.AndZombies, () => ClientManager.LocalShip != null && ClientManager.LocalShip.Live == 1);
+            Menus.AtGameRate(game.Game, () =>
+            {
+                Entity ship = ClientManager.LocalShip;
+                float freed = float.NaN;
+                Menus.RunUntilPastDialogues(game.Game, () =>
+                {
+                    if (HudMainScreen.Instance.Objective.Text != task)
+                    {
+                        ship.MoveAndOrient(new Vector2(MissionManager.AndZombies.Boundaries.Left + 5000, 0), Vector2.UnitX);
+                        return false;
+                    }
+                    freed = float.IsNaN(freed) ? ClientManager.TotalElapsedGameTimeSeconds : freed;
+                    return (hit = ETargets.Wave.GetTargets().Contains(ship.LastHitterUID)) || ClientManager.TotalElapsedGameTimeSeconds - freed > 10;
+                });
+            });
+            Menus.QuitToTitle(game.Game);
+
+            Assert.True(hit);
+        }
+
+        /// <summary>
         /// The Sage in the Crescent spawns Mavenbolt at the Runners' large base (ETargets.RunnerLargeBase,
         /// the "largeBaseSuper" spawn): the camera reaches him and his intro gives the task. Stepped at
         /// the game's own 1/60 s, bounded by 20 s of game time.
