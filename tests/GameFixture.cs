@@ -1,16 +1,19 @@
 using System;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 
 using CydeTia.GameStateManagement;
 using CydeTia.GameStateManagement.Enums;
 using CydeTia.GameStateManagement.Screens.UIScreens;
 using CydeTia.GameStateManagement.Screens.UIScreens.TitleScreens;
+using CydeTia.Gameplay;
 using CydeTia.Gameplay.Input.Keyboards;
 
 using RingRunner;
 
 using Xunit;
+using Xunit.Sdk;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
 
@@ -52,7 +55,20 @@ namespace CydeTia.Tests
     }
 
     [CollectionDefinition("Game")]
+    [BackToTitle]
     public class GameCollection : ICollectionFixture<GameFixture>
     {
+    }
+
+    /// <summary>
+    /// After each test of the collection, passed or failed, brings the shared game back to the title
+    /// menu, so that a test that fails midway leaves the next one where it starts.
+    /// </summary>
+    public sealed class BackToTitleAttribute : BeforeAfterTestAttribute
+    {
+        public override void After(MethodInfo methodUnderTest)
+        {
+            Menus.ToTitle(ClientManager.Game);
+        }
     }
 }

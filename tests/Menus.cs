@@ -143,6 +143,30 @@ namespace CydeTia.Tests
         }
 
         /// <summary>
+        /// Brings the game back to the title menu from wherever it is: a mission (with its pop-ups,
+        /// pause menu and dialogues) or its loading is left as the game's ReturnToTitleScreen does,
+        /// then the menu screens and pop-ups are backed out of until the title menu is on top.
+        /// </summary>
+        public static void ToTitle(Game game)
+        {
+            GameScreenManager.ReturnToTitleScreen(null);
+            RunUntil(game, () =>
+            {
+                UIGameScreen top = GameScreenManager.Screens.LastOrDefault() as UIGameScreen;
+                if (top is TitleMainScreen && top.TransitionState == ScreenTransitionState.Active)
+                {
+                    return true;
+                }
+                if (top != null && top.TransitionState == ScreenTransitionState.Active && GameScreenManager.ActiveGameplayScreen == null)
+                {
+                    top.Back();
+                }
+                game.RunOneFrame();
+                return false;
+            });
+        }
+
+        /// <summary>
         /// Leaves the mission for the title menu, as Main Menu > Confirm does.
         /// </summary>
         public static void QuitToTitle(Game game)
