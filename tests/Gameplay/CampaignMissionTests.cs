@@ -11,8 +11,11 @@ using CydeTia.Gameplay.Abilities;
 using CydeTia.Gameplay.Abilities.FieldAbilities;
 using CydeTia.Gameplay.Buffs;
 using CydeTia.Gameplay.Entities;
+using CydeTia.Gameplay.Entities.Ships;
 using CydeTia.Gameplay.Entities.Ships.AIShips.SuperEntities;
 using CydeTia.Gameplay.EventSystem;
+using CydeTia.Gameplay.Input;
+using CydeTia.Gameplay.Managers;
 using CydeTia.Gameplay.Missions;
 using CydeTia.Graphics.ThreeDimensional.Models;
 
@@ -244,6 +247,49 @@ namespace CydeTia.Tests.Gameplay
 
             Assert.Equal(1, mavenbolts);
             Assert.Equal(task, objective);
+        }
+
+        /// <summary>
+        /// The ship a new pilot is given (Pilot.ForcePrebuilt: the Titan) fights with what is on its
+        /// buttons: in Space Trash, flown in the pilot's own ship, its X ability, fired each frame as
+        /// holding the button does from beside the wave, takes an enemy's shield or hull down within
+        /// 10 s of game time, at the game's own 1/60 s.
+        /// </summary>
+        [Fact]
+        public void ANewPilotsShipDamagesAnEnemyWithTheWeaponOnItsButtons()
+        {
+            Pilot.ForcePrebuilt();
+            ushort hull = 0;
+            Ability x = null;
+            float before = 0, after = 0;
+            Menus.AtGameRate(game.Game, () =>
+            {
+                try
+                {
+                    Play(MissionManager.SpaceTrash, () => ClientManager.LocalShip != null && ETargets.Wave.GetTargets().Count > 0);
+                    PlayerShip ship = ClientManager.LocalShip;
+                    hull = ship.GetHull().ID;
+                    x = ship.PrimaryAbilityNodes[(int)ButtonType.X].Ability;
+                    Entity enemy = ClientManager.EByID[ETargets.Wave.TargetUIDs[0]];
+                    before = enemy.Statistics.Hull.Current + enemy.Statistics.Shield.Current;
+                    float end = ClientManager.TotalElapsedGameTimeSeconds + 10f;
+                    Menus.RunUntilPastDialogues(game.Game, () =>
+                    {
+                        ship.MoveAndOrient(enemy.Position2D - Vector2.UnitX * 300f, Vector2.UnitX);
+                        x?.TryActivate();
+                        after = enemy.Statistics.Hull.Current + enemy.Statistics.Shield.Current;
+                        return x == null || after < before || ClientManager.TotalElapsedGameTimeSeconds > end;
+                    });
+                }
+                finally
+                {
+                    Menus.QuitToTitle(game.Game);
+                }
+            });
+
+            Assert.Equal(HullManager.A5_Hadrian.ID, hull);
+            Assert.NotNull(x);
+            Assert.True(after < before);
         }
 
         /// <summary>
