@@ -733,7 +733,8 @@ namespace RingRunner.ContentGenerator
                 { "Bulldog/Skwell", new[] { "Basic Drive", "Auxiliary Generator", "Gatling Laser Cannon", "Echo Turrets", "Gatling Turret", "Repeating Photocaster:1", "Echo Turrets:0", "Gatling Turret:2" } },
                 // The prebuilts a demo pilot flies (the first 15 AddPrebuilt calls, under PrebuiltCostThreshold): what each description
                 // names as far as the hull's slots take it, a Weapons Bay weapon in its words where its slot is missing (the Titan beam a
-                // Repeating Photocaster, the Rail Gun a Longbow); weapons on X and A, the rest on B, Y, the flick and DPadLeft (13).
+                // Repeating Photocaster, the Rail Gun a Longbow); weapons on X and A, the rest on B, Y, the flick and DPadLeft (13),
+                // Reload and Disperse Heat on DPadUp and DPadDown.
                 { "Square Cannon/MOBA", new[] { "Basic Drive", "Auxiliary Generator", "Gatling Laser Cannon", "The Rocket", "X Beam Emitters", "Repeating Photocaster:1", "Cross-Beam Emitter:0", "The Rocket:2", "Reload:11", "Disperse Heat:12" } },
                 { "Mercury/MOBA", new[] { "Basic Drive", "Auxiliary Generator", "Mercurial Beam Cannon", "Shotgun", "Plasma Exhaust Device", "Advanced Manuever Drive", "Deadly Manuever Device", "Mercurial Beam Cannon:1", "Shotgun:0", "Plasma Trail:2", "Evasive Manuever:17", "Reload:11", "Disperse Heat:12" } },
                 { "Claw Sail/MOBA", new[] { "Basic Drive", "Auxiliary Generator", "Longbow Missles", "Vanish Module", "Feign Death Device", "Explosive Decoy", "Longbow:1", "Explosive Decoy:2", "Vanish:3", "Reload:11", "Disperse Heat:12" } },
