@@ -739,6 +739,25 @@ namespace RingRunner.ContentGenerator
                 { "3c/Zombie", new[] { "Auxiliary Generator", "Arc Cutter", "Grapple Tether System" } },
                 { "Viper/Zombie", new[] { "Auxiliary Generator", "Shield Bash" } },
                 { "B.E.V-0/Caretaker", new[] { "Auxiliary Generator", "Poison Coffin", "Fire Coffin Nova" } },
+                // The prebuilts a demo pilot flies (the first 15 AddPrebuilt calls, under PrebuiltCostThreshold): what each description
+                // names as far as the hull's slots take it, a Weapons Bay weapon in its words where its slot is missing (the Titan beam a
+                // Repeating Photocaster, the Rail Gun a Longbow); weapons on X and A, the rest on B, Y, the flick and DPadLeft (13),
+                // Reload and Disperse Heat on DPadUp and DPadDown.
+                { "Square Cannon/MOBA", new[] { "Basic Drive", "Auxiliary Generator", "Gatling Laser Cannon", "The Rocket", "X Beam Emitters", "Repeating Photocaster:1", "Cross-Beam Emitter:0", "The Rocket:2", "Reload:11", "Disperse Heat:12" } },
+                { "Mercury/MOBA", new[] { "Basic Drive", "Auxiliary Generator", "Mercurial Beam Cannon", "Shotgun", "Plasma Exhaust Device", "Advanced Manuever Drive", "Deadly Manuever Device", "Mercurial Beam Cannon:1", "Shotgun:0", "Plasma Trail:2", "Evasive Manuever:17", "Reload:11", "Disperse Heat:12" } },
+                { "Claw Sail/MOBA", new[] { "Basic Drive", "Auxiliary Generator", "Longbow Missles", "Vanish Module", "Feign Death Device", "Explosive Decoy", "Longbow:1", "Explosive Decoy:2", "Vanish:3", "Reload:11", "Disperse Heat:12" } },
+                { "Axe/MOBA", new[] { "Falcon Drive", "Auxiliary Generator", "Gamma Hammer", "Grapple Tether System", "Pounce Drive", "Gamma Hammer:1", "Pounce:2", "Falcon Dive:3", "Grapple Tether:17", "Reload:11", "Disperse Heat:12" } },
+                { "Squid/MOBA", new[] { "Basic Drive", "Auxiliary Generator", "Dark Matter Orb Launcher", "Comet Portal", "Impulse Wave Generator", "Dark Matter Orb:1", "Comet:0", "Caster Drive:2", "Reload:11", "Disperse Heat:12" } },
+                { "Strata/MOBA", new[] { "Basic Drive", "Auxiliary Generator", "Swarmer Salvos", "Heat Seeker Missles", "NX180 Missles", "Rocket On A Rope", "Homing Missle Turret", "Swarmers:1", "Heat Seeker:0", "NX180:2", "Rocket On A Rope:3", "Missle Turret:17", "Reload:11", "Disperse Heat:12" } },
+                { "Mech/MOBA", new[] { "Basic Drive", "Auxiliary Generator", "Gatling Laser Cannon", "Shotgun", "Blink Drive", "Advanced Manuever Drive", "Heat Canisters", "Repeating Photocaster:1", "Shotgun:0", "Blink:2", "Heat Canister:3", "Evasive Manuever:17", "Reload:11", "Disperse Heat:12" } },
+                { "Ghost/MOBA", new[] { "Basic Drive", "Auxiliary Generator", "Stealth Bomber Signal", "Decoy Projector", "Detonate Decoy Relay", "Gemini Laser Cannon", "Beacon Detonation System", "Longbow Missles", "Gemini Laser:1", "Longbow:0", "Decoy Projector:2", "Detonate Decoys:3", "Detonate Beacons:13", "Stealth Bomber Strike:17", "Reload:11", "Disperse Heat:12" } },
+                { "Snarl/MOBA", new[] { "Basic Drive", "Auxiliary Generator", "Shotgun", "Scrapnel Gun", "Pounce Drive", "Shield Bash", "Shotgun:1", "Scrapnel Gun:0", "Pounce:2", "Shield Bash:3", "Reload:11", "Disperse Heat:12" } },
+                { "Manta/MOBA", new[] { "Basic Drive", "Auxiliary Generator", "Arcing Energy System", "Static Discharge", "Telepotentiator", "Grenade Launcher", "Stepping Energy:1", "Static Discharge:0", "Grenade Launcher:2", "Telepotentiation:17", "Reload:11", "Disperse Heat:12" } },
+                { "DSD/MOBA", new[] { "Basic Drive", "Auxiliary Generator", "Longbow Missles", "NX180 Missles", "Swarmer Salvos", "Heal Buoy", "Maintenance Beam Device", "Longbow:1", "Swarmers:0", "NX180:2", "Maintenance Beam:3", "Heal Buoy:13", "Reload:11", "Disperse Heat:12" } },
+                { "Rocket/MOBA", new[] { "Plasma Thruster", "Auxiliary Generator", "Gatling Laser Cannon", "Heat Seeker Missles", "Heat Canisters", "Repeating Photocaster:1", "Heat Seeker:0", "Plasma Thruster:2", "Heat Canister:3", "Reload:11", "Disperse Heat:12" } },
+                { "Star/MOBA", new[] { "Basic Drive", "Auxiliary Generator", "Gatling Laser Cannon", "Shotgun", "Stealth Sentinels", "Redirect Beam", "Fragility Field Emitter", "Repeating Photocaster:1", "Shotgun:0", "Stealth Sentinels:2", "Redirect Beam:3", "Fragility Field:13", "Reload:11", "Disperse Heat:12" } },
+                { "Luciern/MOBA", new[] { "Basic Drive", "Auxiliary Generator", "Heavy Saw", "Magnetic Boomerang", "Boomerang:1", "Heavy Saw:17", "Reload:11", "Disperse Heat:12" } },
+                { "Super Caster/MOBA", new[] { "Basic Drive", "Auxiliary Generator", "Converging Collider", "Distant Ignition Device", "Converging Shot:1", "Distant Ignition:0", "Reload:11", "Disperse Heat:12" } },
             };
             MemoryStream stream = new MemoryStream();
             BinaryWriter w = new BinaryWriter(stream);
