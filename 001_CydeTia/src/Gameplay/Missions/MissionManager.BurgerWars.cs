@@ -800,7 +800,7 @@ namespace CydeTia.Gameplay.Missions
             // This mission uses HullSelectType.None and forces the Bulldog hull through the spawn
             // data. The same hull is granted at the end of mission 5.
             DonutsToDrones = new Mission("Donuts to Drones", 0, 0, Level.CreateBounds(columns, rows),
-            FactionType.FreeLancers, null, 250, true, false, false, null, true, Rank1E,
+            FactionType.CIR, null, 250, true, false, false, null, true, Rank1E,
             HullSelectType.None, null, null, null, false, false, Alignment.Center, 1);
             sec = Events;
 
@@ -822,11 +822,9 @@ namespace CydeTia.Gameplay.Missions
                 new ABound(Level.GetGridRect(Boundaries, 0, (ushort)(columns - 1), 0, rows), 0, 0)
                 ));
 
-            // The relay is a CIR outpost, as the failure's CIROutpostStructures takes it (this
-            // mission's FriendlyFaction, FreeLancers, has no outpost turret hull).
             sec.Add(new GEvent(null, 0, 1, new TTime(0),
                 new ASpawnOutpost(new Vector2(Boundaries.Left + 1250, 0), (float)Math.PI / 4,
-                    FactionType.CIR, 1, true, UtilityStructureType.Scanner, false, false)));
+                    FriendlyFaction, 1, true, UtilityStructureType.Scanner, false, false)));
 
             // Two trenches run leftward at y = -500 and y = +500. These match the two trenchStarts
             // in the spawner loop below.
