@@ -90,8 +90,9 @@ namespace CydeTia.Gameplay.Missions
             // This event repeats (the 0 where the others use 1) whenever the inverse of "4 wave
             // ships with HPRatio <= 1" holds, after a 3-second delay. This keeps the wave topped up
             // while the player lingers. The 25000 and float.MinValue arguments differ from the
-            // opening wave; their meaning depends on ASpawnProceduralEntity.
-            Events.Add(new GEvent(null, 0, 0, new TInverse(new TTGen(ETargets.Wave, delegate(Entity e) { return e.HPRatio <= 1.0f; }, 4)), new ASpawnProceduralEntity("wave", null, Vector2.Zero, EnemyFaction, true, 1, 2, 1, 0.65f, 0.5f, 0.5f, 1, 1, 25000, float.MinValue, 5, 5, null, nonSpook) { SageChance = 0.1f, VeteranChance = 1.0f }) { TriggerDelay = 3});
+            // opening wave; their meaning depends on ASpawnProceduralEntity. The count is taken
+            // afresh each frame (false), not summed over frames, so it tells the ships alive now.
+            Events.Add(new GEvent(null, 0, 0, new TInverse(new TTGen(ETargets.Wave, delegate(Entity e) { return e.HPRatio <= 1.0f; }, 4, false)), new ASpawnProceduralEntity("wave", null, Vector2.Zero, EnemyFaction, true, 1, 2, 1, 0.65f, 0.5f, 0.5f, 1, 1, 25000, float.MinValue, 5, 5, null, nonSpook) { SageChance = 0.1f, VeteranChance = 1.0f }) { TriggerDelay = 3});
             // Runs on every wave spawn, not just the first. It buffs only the ships just spawned
             // and gives each 3 Shards, so later arrivals get the same treatment.
             Events.Add(new GEvent(null, 0, 0, new TSpawnEvent("wave", 1), new EventAction[]
