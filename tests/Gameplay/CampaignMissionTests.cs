@@ -247,6 +247,71 @@ namespace CydeTia.Tests.Gameplay
         }
 
         /// <summary>
+        /// Donuts to Drones: the Skwell relay, a CIR outpost as its failure reads it, stands with the
+        /// player: over 10 s of game time (the drones come some 40 s in) none of its parts aims at the
+        /// player's Bulldog, which lives on (its Sleek Turrets shot the ship dead 7 s in).
+        /// </summary>
+        [Fact]
+        public void DonutsToDronesRelayDoesNotFireOnThePlayer()
+        {
+            int aimed = 0;
+            int live = 0;
+            try
+            {
+                Menus.AtGameRate(game.Game, () =>
+                {
+                    Play(MissionManager.DonutsToDrones, () => ClientManager.LocalShip != null && ETargets.CIROutpostStructures.GetTargets(true).Count > 0);
+                    Entity ship = ClientManager.LocalShip;
+                    float end = ClientManager.TotalElapsedGameTimeSeconds + 10;
+                    Menus.RunUntilPastDialogues(game.Game, () =>
+                    {
+                        aimed += ETargets.CIROutpostStructures.GetTargets(true).Count(u => ClientManager.EByID[u].TargetUID == ship.UID);
+                        return ship.Live == 0 || ClientManager.TotalElapsedGameTimeSeconds > end;
+                    });
+                    live = ship.Live;
+                });
+            }
+            finally
+            {
+                Menus.QuitToTitle(game.Game);
+            }
+
+            Assert.Equal(0, aimed);
+            Assert.Equal(1, live);
+        }
+
+        /// <summary>
+        /// For Crumbs in the Void keeps its wave at 4: two of its ships destroyed once the task is
+        /// given, 12 s of game time later the wave ships at or under full HP (what its top-up counts)
+        /// are 3 or 4 again, not more (a ship came every 3 s without end) nor fewer (none came back).
+        /// </summary>
+        [Fact]
+        public void CrumbsInTheVoidsWaveIsToppedUpToFour()
+        {
+            int wave = 0;
+            try
+            {
+                Menus.AtGameRate(game.Game, () =>
+                {
+                    Play(MissionManager.CrumbsInTheVoid, () => HudMainScreen.Instance != null && HudMainScreen.Instance.Objective.Text.StartsWith("Search for a molecule"));
+                    foreach (ushort uid in ETargets.Wave.GetTargets(true).Take(2).ToList())
+                    {
+                        ClientManager.EByID[uid].Kill();
+                    }
+                    float end = ClientManager.TotalElapsedGameTimeSeconds + 12;
+                    Menus.RunUntilPastDialogues(game.Game, () => ClientManager.TotalElapsedGameTimeSeconds > end);
+                    wave = ETargets.Wave.GetTargets(true).Count(u => ClientManager.EByID[u].HPRatio <= 1);
+                });
+            }
+            finally
+            {
+                Menus.QuitToTitle(game.Game);
+            }
+
+            Assert.InRange(wave, 3, 4);
+        }
+
+        /// <summary>
         /// The race power-ups (When Laps Can Kill's track platforms, the garage repair) are built
         /// when UIManager first reads AbilityManager: they take their models then, which their
         /// platforms draw.
