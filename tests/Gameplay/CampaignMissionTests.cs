@@ -198,6 +198,28 @@ namespace CydeTia.Tests.Gameplay
         }
 
         /// <summary>
+        /// Parting Ways, flown on the Runners' side as its script takes it: its waves spawn on the
+        /// enemy side, CIR, which its "waveClear" counts (TKill(ETargets.CIR, 0)), so once its task
+        /// is given and its opening wave is destroyed, the next wave comes within 3 s of game time.
+        /// </summary>
+        [Fact]
+        public void PartingWaysSendsItsNextWaveOnceTheFirstIsDestroyed()
+        {
+            bool next = false;
+            Menus.AtGameRate(game.Game, () =>
+            {
+                Play(MissionManager.PartingWays, () => HudMainScreen.Instance != null && HudMainScreen.Instance.Objective.Text.StartsWith("Fight off the CIR Armada"));
+                foreach (ushort uid in ETargets.Talon.GetTargets(true).Concat(ETargets.Wave.GetTargets(true)).ToList())
+                    ClientManager.EByID[uid].Kill();
+                float end = ClientManager.TotalElapsedGameTimeSeconds + 3f;
+                Menus.RunUntilPastDialogues(game.Game, () => (next = ETargets.Wave.GetTargets(true).Count > 0) || ClientManager.TotalElapsedGameTimeSeconds > end);
+                Menus.QuitToTitle(game.Game);
+            });
+
+            Assert.True(next);
+        }
+
+        /// <summary>
         /// ... and Zombies: a host that comes to the arrive point at an angle, at its top speed, is
         /// stopped by F_Hard within a few seconds, so the Unidentified Ship passes within the 300 units
         /// of the "zombie" chat, which frees the host. Stepped at the game's own 1/60 s and bound by

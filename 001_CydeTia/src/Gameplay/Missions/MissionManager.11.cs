@@ -59,7 +59,7 @@ namespace CydeTia.Gameplay.Missions {
 			// constructed. A mission's events therefore have to be added after its own Mission
 			// assignment, never before it.
 			Delivery = new Mission("Delivery", 0, 0, Level.CreateBounds(columns, rows),
-				FactionType.FreeLancers, null, 250, enableInput, false, false, null, tips, e,
+				FactionType.Runners, null, 250, enableInput, false, false, null, tips, e,
 				hs, null, null, null, false, enableCamera, flairPos, 1) { BGTypeOffset = 1 };
 			// The player starts 5000 units in from the left edge, minus 75, and 250 below the top.
 			// The final argument of PI * 0.5 sets the spawn facing to a quarter turn.
@@ -435,7 +435,7 @@ namespace CydeTia.Gameplay.Missions {
 			e = Rank2E;
 			hs = HullSelectType.Free;
 			PartingWays = new Mission("Parting Ways", 0, 0, Level.CreateBounds(columns, rows),
-				FactionType.FreeLancers, null, 250, true, false, false, null, true, e,
+				FactionType.Runners, null, 250, true, false, false, null, true, e,
 				hs, null, null, null, false, false, Alignment.Center, 1) { BGTypeOffset = 1 };
 			// This spawn GEvent has no trigger argument, unlike the timed events. The player
 			// starts 250 units outside the left boundary.
