@@ -194,7 +194,7 @@ namespace CydeTia.Gameplay.Missions
             WhenLapsCanKill = new Mission(
                 "When Laps Can Kill", 0,0,
                 Level.CreateBounds(columns, rows),
-                FactionType.FreeLancers, (a)=>false,
+                FactionType.CIR, (a)=>false,
                 250f, true, false, false, CameraManager.RaceCamera, true, Rank1E, HullSelectType.Free);
             
             Events.Add(new GEvent(null, new[]

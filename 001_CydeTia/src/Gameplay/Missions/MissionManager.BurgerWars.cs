@@ -558,7 +558,7 @@ namespace CydeTia.Gameplay.Missions
             rows = 5;
 
             BestRings = new Mission("Best Rings in the Rings", 0, 0, Level.CreateBounds(columns, rows),
-            FactionType.FreeLancers, null, 250, true, false, false, null, true, Rank2E,
+            FactionType.CIR, null, 250, true, false, false, null, true, Rank2E,
             HullSelectType.Free, null, null, null, false, false, Alignment.Center, 1)
             { BGTypeOffset = 1 };
             sec = Events;
@@ -581,7 +581,7 @@ namespace CydeTia.Gameplay.Missions
 
             // A carrier action loads its faction's carrier hull as it is built; this CIR one ("xxx"
             // never fires) loads the Sleek hull that CarrierRecentlySpawned compares with beside
-            // the transports' Heavy one (FreeLancers has no carrier hull).
+            // the transports' Heavy one.
             sec.Add(new GEvent(null, 0, 1, new TEventF("xxx"),
                 new ASpawnCarrier(Vector2.Zero, 0, FactionType.CIR, 1, "carrier", null, false, true, 1)));
 
@@ -644,9 +644,9 @@ namespace CydeTia.Gameplay.Missions
             sec.Add(new GEvent(null, 0, 1, new TChatF("carrier"),
                 new AMusic(new[] { "stareater" })));
 
-            // The R-Corps transports are Runners carriers, as RunnerCarrierStructures and the
-            // ending's ETargets.Runners take them (this mission's EnemyFaction, FreeLancers, has
-            // no carrier hull). "cSpawn" creates the first carrier after "intro". The second APath
+            // The R-Corps transports are Runners carriers, this mission's EnemyFaction, as
+            // RunnerCarrierStructures and the ending's ETargets.Runners take them. "cSpawn"
+            // creates the first carrier after "intro". The second APath
             // with a single far waypoint is attached to the carrier and named "1". ASetPath then
             // puts the carrier on it. The inner "triggerNext" watches that carrier crossing the
             // line at Bottom + 3750.
@@ -800,7 +800,7 @@ namespace CydeTia.Gameplay.Missions
             // This mission uses HullSelectType.None and forces the Bulldog hull through the spawn
             // data. The same hull is granted at the end of mission 5.
             DonutsToDrones = new Mission("Donuts to Drones", 0, 0, Level.CreateBounds(columns, rows),
-            FactionType.FreeLancers, null, 250, true, false, false, null, true, Rank1E,
+            FactionType.CIR, null, 250, true, false, false, null, true, Rank1E,
             HullSelectType.None, null, null, null, false, false, Alignment.Center, 1);
             sec = Events;
 
@@ -822,8 +822,8 @@ namespace CydeTia.Gameplay.Missions
                 new ABound(Level.GetGridRect(Boundaries, 0, (ushort)(columns - 1), 0, rows), 0, 0)
                 ));
 
-            // The relay is a CIR outpost, as the failure's CIROutpostStructures takes it (this
-            // mission's FriendlyFaction, FreeLancers, has no outpost turret hull).
+            // The relay is a CIR outpost, this mission's FriendlyFaction, as the failure's
+            // CIROutpostStructures takes it.
             sec.Add(new GEvent(null, 0, 1, new TTime(0),
                 new ASpawnOutpost(new Vector2(Boundaries.Left + 1250, 0), (float)Math.PI / 4,
                     FactionType.CIR, 1, true, UtilityStructureType.Scanner, false, false)));
@@ -975,7 +975,7 @@ namespace CydeTia.Gameplay.Missions
             rows = 5;
 
             Vegamite = new Mission("Vegamite", 0, 0, Level.CreateBounds(columns, rows),
-            FactionType.FreeLancers, null, 250, true, false, false, null, true, Rank2E,
+            FactionType.CIR, null, 250, true, false, false, null, true, Rank2E,
             HullSelectType.Free, null, null, null, false, false, Alignment.Center, 1)
             { BGTypeOffset =1 };
 
