@@ -199,7 +199,7 @@ namespace CydeTia.Gameplay.Missions
             Debug.Assert(EventManager.WaveNumber == 1);
 
             Events.Add(new GEvent(null, 0, 1, new TEventF("start"), new AEvent(
-            new GEvent("end", 0, 1, new TInverse(new TTGen(ETargets.CIRManned, Waves_IsAlive))))));
+            new GEvent("end", 0, 1, new TInverse(new TTGen(ETargets.CIRManned, Waves_IsAlive, 1, false))))));
             Events.Add(new GEvent("ending", 0, 1, new TEventF("end"), new AEvent(
             new GEvent("exitLose", 0, 1, new TTime(6.0f, Waves_DefeatText)))) { TriggerDelay = 3f });
 
