@@ -1,10 +1,14 @@
 using System.Linq;
 
+using CydeTia.GameStateManagement;
+using CydeTia.GameStateManagement.Screens.GameplayScreens;
 using CydeTia.GameStateManagement.Screens.UIScreens;
+using CydeTia.GameStateManagement.Screens.UIScreens.TitleScreens;
 using CydeTia.Gameplay;
 using CydeTia.Gameplay.Abilities;
 using CydeTia.Gameplay.Abilities.ChargedAbilities;
 using CydeTia.Gameplay.Entities;
+using CydeTia.Gameplay.EventSystem;
 using CydeTia.Gameplay.Items;
 using CydeTia.Gameplay.Missions;
 
@@ -43,6 +47,36 @@ namespace CydeTia.Tests.Gameplay
             Menus.QuitToTitle(game.Game);
 
             Assert.Equal(MissionManager.TurretField.Name, lost);
+        }
+
+        /// <summary>
+        /// Losing Wave Mode (Scenarios): its one ship destroyed once the first wave is in, the match
+        /// ends in defeat, the end screen with the enemy as winner, within 15 s of game time at the
+        /// game's own 1/60 s (its "end" counted the live ships summed over frames, never none again).
+        /// </summary>
+        [Fact]
+        public void WaveModeEndsInDefeatOnceItsShipIsDestroyed()
+        {
+            MissionEndScreen end = null;
+            try
+            {
+                Menus.AtGameRate(game.Game, () =>
+                {
+                    GameScreenManager.Screens.OfType<TitleMainScreen>().Single().RemoveAndTransitionTo(MissionManager.WaveMode.CreateNextScreen(true, true));
+                    Menus.RunUntilActive<GameplayScreen>(game.Game);
+                    Menus.RunUntil(game.Game, () => ETargets.Wave.GetTargets(true).Count > 0);
+                    ClientManager.LocalShip.Kill();
+                    float until = ClientManager.TotalElapsedGameTimeSeconds + 15;
+                    Menus.RunUntil(game.Game, () => (end = GameScreenManager.Screens.OfType<MissionEndScreen>().FirstOrDefault()) != null || ClientManager.TotalElapsedGameTimeSeconds > until);
+                });
+            }
+            finally
+            {
+                Menus.QuitToTitle(game.Game);
+            }
+
+            Assert.NotNull(end);
+            Assert.NotEqual(MissionManager.WaveMode.FriendlyFaction, end.WinningFaction);
         }
 
         /// <summary>
