@@ -80,6 +80,36 @@ namespace CydeTia.Tests.Gameplay
         }
 
         /// <summary>
+        /// Losing Deathmatch (Scenarios): an AI pilot reaching the 30 kills while the host has none
+        /// ends the match with the enemy as winner, within 15 s of game time at the game's own
+        /// 1/60 s (the host's "highest kills" check passed every manned ship, so it always won).
+        /// </summary>
+        [Fact]
+        public void DeathmatchIsLostWhenAnAIPilotReachesThirtyKillsFirst()
+        {
+            MissionEndScreen end = null;
+            try
+            {
+                Menus.AtGameRate(game.Game, () =>
+                {
+                    GameScreenManager.Screens.OfType<TitleMainScreen>().Single().RemoveAndTransitionTo(MissionManager.Deathmatch.CreateNextScreen(true, true));
+                    Menus.RunUntilActive<GameplayScreen>(game.Game);
+                    Menus.RunUntil(game.Game, () => ETargets.Manned.GetTargets(true).Count > 1);
+                    ETargets.Manned.GetTargets(true).Select(u => ClientManager.EByID[u]).First(e => e != ClientManager.LocalShip).KillCount = 30;
+                    float until = ClientManager.TotalElapsedGameTimeSeconds + 15;
+                    Menus.RunUntil(game.Game, () => (end = GameScreenManager.Screens.OfType<MissionEndScreen>().FirstOrDefault()) != null || ClientManager.TotalElapsedGameTimeSeconds > until);
+                });
+            }
+            finally
+            {
+                Menus.QuitToTitle(game.Game);
+            }
+
+            Assert.NotNull(end);
+            Assert.NotEqual(MissionManager.Deathmatch.FriendlyFaction, end.WinningFaction);
+        }
+
+        /// <summary>
         /// The Turret Field's longbow turret is fitted with Infinite Longbows, a master node item:
         /// its hull has a node that takes it.
         /// </summary>

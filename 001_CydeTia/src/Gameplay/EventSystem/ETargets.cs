@@ -1308,7 +1308,7 @@ namespace CydeTia.Gameplay.EventSystem
 
         public static ETargets MannedHighestKills = new ETargets()
         {
-            SpecialCase = IsMannedKills, RefineLogic = KillCountOrder, RefineToOne = true
+            SpecialCase = IsMannedKills, RefineLogic = KillCountOrder, RefineToOne = true, CheckValidSmart = true
         };
 
         public static ETargets MannedHighestKillsNonLocalPlayer = new ETargets()
