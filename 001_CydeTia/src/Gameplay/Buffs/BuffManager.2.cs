@@ -461,6 +461,17 @@ namespace CydeTia.Gameplay.Buffs {
             return damage;
         }
 
+        /// <summary>
+        /// Shroud's siphon: a hit from behind an enemy (its relative hit position against the
+        /// enemy's facing) heals the dealer by ShroudMaxSiphon over the ShroudStacks charges, 6
+        /// percent of the damage a charge.
+        /// </summary>
+        private static void ShroudSiphon(Ability ability, float damage, ushort dealer, ushort reciever, Vector2 dir) {
+            if (Vector2.Dot(dir, ClientManager.EByID[reciever].DisplayState.FaceDirection) < 0) {
+                ClientManager.EByID[dealer].Heal(ability, damage * AbilityManager.ShroudMaxSiphon / AbilityManager.ShroudStacks, dealer);
+            }
+        }
+
         private static float ApplyFortStackMitigation(Ability ability, ref float damage, ushort dealer, ushort reciever, Vector2 dir) {
             damage *= AbilityManager.FortStackMitigate;
             return damage;

@@ -385,7 +385,7 @@ namespace CydeTia.Gameplay.Buffs
             // Shroud charges stack up to five times (Passive_Shroud).
             E_ShroudBS = ModDamage(0, IncreaseDamageTo115Percent, false);
             E_ShroudBS.MaxStacks = 5;
-            E_ShroudSiphon = new EBuffOnDamage(0, 0, 0, 1, null, null, null, null, Color.White, "", null, false);
+            E_ShroudSiphon = new EBuffOnDamage(0, 0, 0, 1, null, null, null, null, Color.White, "", ShroudSiphon, false);
 
             E_ShroudAvoidance = ModDamage(0, ApplyShroudStackAvoidance, true);
 
