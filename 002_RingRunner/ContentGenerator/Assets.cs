@@ -731,6 +731,11 @@ namespace RingRunner.ContentGenerator
                 // Fortress buffs raise how many stand at once), deployed on B as the Arsenal's
                 // drones in the tutorial; its guns with the Echo Turrets that fire with them.
                 { "Bulldog/Skwell", new[] { "Basic Drive", "Auxiliary Generator", "Gatling Laser Cannon", "Echo Turrets", "Gatling Turret", "Repeating Photocaster:1", "Echo Turrets:0", "Gatling Turret:2" } },
+                // Sage Nova's probe (and Subatomic Splicer's): the Neutral Particles take ability damage
+                // only, so the Rostrum Pixel Cannon on X, whose pixel destroys what it hits; the Blink
+                // on B and the Nova Macro's Sage Nova on the sage button, the movement and sage
+                // abilities that the "Old Fashioned" bonus asks to go without.
+                { "Pico Probe/Asteroid", new[] { "Pixel Cannon", "Blink Drive", "Nova Macro", "Pixel Cannon:1", "Blink:2", "Sage Nova:7" } },
             };
             MemoryStream stream = new MemoryStream();
             BinaryWriter w = new BinaryWriter(stream);

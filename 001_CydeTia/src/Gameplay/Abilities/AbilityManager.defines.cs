@@ -480,7 +480,7 @@ namespace CydeTia.Gameplay.Abilities
         public static SageBreak Sage_Break = new SageBreak("Sage Break", AbilityType.Sage, AbilityAlignment.Hostile, 2f, 20f, -10f, 0f, 0f, 0);
         public static SageSight Sage_Sight = new SageSight("Sage Sight", AbilityType.Sage, AbilityAlignment.Neutral, 2f, 20f, -10f, 0f, 0f, 0, 250f, 5f);
         public static SageWave Sage_Wave = new SageWave("Sage Wave", AbilityType.Sage, AbilityAlignment.Hostile, 2f, 20f, -10f, 0f, 0f, 0, 5f, 10f, 50f, 50f, 10f, 1f);
-        public static SageNova Sage_Nova = new SageNova("Sage Nova", AbilityType.Sage, AbilityAlignment.Hostile, 3f, 0.5f, 10f, 0.8f, 8f, 50f, 30, "Nova", 2f, 20f, -10f, 0f, 0f, 0, 6);
+        public static SageNova Sage_Nova = new SageNova("Sage Nova", AbilityType.Sage, AbilityAlignment.Hostile, 3f, 0.5f, 10f, 0.8f, 8f, 8f, 30, "Nova", 2f, 20f, -10f, 0f, 0f, 0, 6);
         public static ChargingAbility Sage_Translocate = new ChargingAbility("Translocate", AbilityType.Sage, AbilityAlignment.Neutral, 2f, 20f, -10f, 0f, 0f, 0, 1.5f, 0, 1, 0, new Translocate("Translocate Release", AbilityType.Sage, AbilityAlignment.Neutral, 2f, 20f, -10f, 0f, 0f, 0, 200f, 800f), "chargeLoop", EmitterManager.C_SageSurge, TempEmitterDataManager.SageSurge, Color.White, 1f, 1f, 1f, 1f, 0, BlendType.Additive, null);
 
         #endregion
@@ -811,7 +811,7 @@ namespace CydeTia.Gameplay.Abilities
         public static ChargingAbility R_ParticleLauncher = new ChargingAbility("Particle Launcher", AbilityType.Special, AbilityAlignment.Hostile, 2f, 20f, -10f, 0f, 0f, 0, 1.5f, 0, 1, 0, new RostrumParticleLauncher("Particle Launcher Release", AbilityType.Special, AbilityAlignment.Hostile, 3f, 0.5f, 10f, 8f, 50f, 30, "ParticleLauncher", 2f, 20f, -10f, 0f, 0f, 0, 2f, 4f, RostrumManager.NeutralColor), "chargeLoop", EmitterManager.S_PowerUp, TempEmitterDataManager.CasterCharge, Color.White, 1f, 1f, 1f, 1f, 0, BlendType.Additive, null);
         public static RostrumParticleLaunchLine R_ParticleLaunchLine = new RostrumParticleLaunchLine("Particle Launch Line", AbilityType.Special, AbilityAlignment.Hostile, 3f, 0.5f, 10f, 8f, 50f, 30, "ParticleLaunchLine", 2f, 20f, -10f, 0f, 0f, 0, RostrumManager.NeutralColor, Vector2.Zero, Vector2.UnitX, 1f);
         public static RostrumParticleSplit R_ParticleSplit = new RostrumParticleSplit("Particle Split", AbilityType.Special, AbilityAlignment.Hostile, 3f, 0.5f, 10f, 8f, 50f, 30, "ParticleSplit", 2f, 20f, -10f, 0f, 0f, 0, RostrumManager.NeutralColor, 1f, 3f, 1f, 0.5f);
-        public static RostrumPixelCannon R_PixelCannon = new RostrumPixelCannon("Pixel Cannon", AbilityType.Special, AbilityAlignment.Hostile, 3f, 0.5f, 10f, 8f, 50f, 30, "PixelCannon", 2f, 20f, -10f, 0f, 0f, 0);
+        public static RostrumPixelCannon R_PixelCannon = new RostrumPixelCannon("Pixel Cannon", AbilityType.Special, AbilityAlignment.Hostile, 3f, 0.5f, 10f, 8f, 6f, 30, "PixelCannon", 0.25f, 2.5f, -1.25f, 0f, 0f, 0);
         public static RostrumLightToggle R_LightsOn = new RostrumLightToggle("Lights On", AbilityType.Special, AbilityAlignment.Neutral, 2f, 20f, -10f, 0f, 0f, 0);
         public static RostrumParticleDisperse R_ParticleDisperse = new RostrumParticleDisperse("Particle Disperse", AbilityType.Special, AbilityAlignment.Hostile, 3f, 10f, 2f, 20f, -10f, 0f, 0f, 0, "Surge Particle", 0f, 5f);
         #endregion
