@@ -228,6 +228,11 @@ namespace RingRunner.ContentGenerator
                         nodes = attachNodes.Concat(Enumerable.Range(0, 4).Select(n => "tether_" + n)).ToList();
                         side = 0.4f;
                     }
+                    // ACreateRostrumLevel attaches a launcher at each "launcher_" node of Particle
+                    // Command's level and a shield at each "shield_" node: there, in place of the
+                    // carriers' one "shield" node, the six shields that the mission's tint counts and
+                    // three launchers, one for each particle that a launcher's node data may name.
+                    if (names[i] == "commandLevel") nodes = attachNodes.Where(n => n != "shield").Concat(Enumerable.Range(0, 6).Select(n => "shield_" + n)).Concat(Enumerable.Range(0, 3).Select(n => "launcher_" + n)).ToList();
                     bool masterNode = !PlayerShipFolders.Contains(names[0]);
                     int[] archetypeSlots = ArchetypeSlots.TryGetValue(names[0], out int[] slots) ? slots : new int[0];
                     Save(root, @"Models\Hulls\" + names[0].TrimEnd(':') + @"\" + names[i], x => Hull(x, nodes, side, along, masterNode, archetypeSlots));
@@ -571,11 +576,28 @@ namespace RingRunner.ContentGenerator
                     nodeX = side * MathF.Cos(angle);
                     nodeZ = side * MathF.Sin(angle);
                 }
-                Floats(x, nodeX, 0, nodeZ, 0, 1);
+                // The command level's shields stand in a row across its centre, where the player's
+                // node is (the bottom of the screen, as the mission places the level); its launchers
+                // in a row above, turned to face down at them, each with its particle and
+                // "cooldown_charge_speedCap_extra delay of the first shot" (Positive, Neutral, Negative,
+                // first at 12, 16 and 20 s, then each every 12 s).
+                float rotation = 0;
+                string[] data = new string[0];
+                if (attachNode.StartsWith("shield_")) nodeX = (attachNode[^1] - '0' - 2.5f) * 0.3f;
+                if (attachNode.StartsWith("launcher_"))
+                {
+                    int launcher = attachNode[^1] - '0';
+                    nodeX = (launcher - 1) * 0.6f;
+                    nodeZ = -1.45f;
+                    rotation = -MathF.PI / 2;
+                    data = new[] { new[] { "Positive", "Neutral", "Negative" }[launcher], "12_1_5_" + launcher * 4 };
+                }
+                Floats(x, nodeX, 0, nodeZ, rotation, 1);
                 x.W.Write(attachNode);
                 Floats(x, 1, 0);
                 x.W.Write(false);
-                x.W.Write((byte)0);
+                x.W.Write((byte)(data.Length / 2));
+                foreach (string value in data) x.W.Write(value);
             }
             Floats(x, 1, 1, 1, 1, 1, 1, 0.5f, 1, 100);
             Shared(x);
@@ -736,6 +758,12 @@ namespace RingRunner.ContentGenerator
                 // on B and the Nova Macro's Sage Nova on the sage button, the movement and sage
                 // abilities that the "Old Fashioned" bonus asks to go without.
                 { "Pico Probe/Asteroid", new[] { "Pixel Cannon", "Blink Drive", "Nova Macro", "Pixel Cannon:1", "Blink:2", "Sage Nova:7" } },
+                // Particle Command's probe (Sage Shield's), held at the foot of the level: "Shoot the
+                // bad orbs" with the Rostrum Particle Launcher on X, whose particle bursts where its
+                // charge sends it and clears the particles around; as the fits that fight, an
+                // Auxiliary Generator, the hub's Reload and the heat sink's Disperse Heat, and, as
+                // Local Turret Community's Mercury held still under fire, Armor Plating.
+                { "Pico Probe/Command", new[] { "Auxiliary Generator", "Armor Plating", "Particle Launcher", "Particle Launcher:1", "Reload:11", "Disperse Heat:12" } },
             };
             MemoryStream stream = new MemoryStream();
             BinaryWriter w = new BinaryWriter(stream);
