@@ -1,0 +1,199 @@
+using System;
+using System.Linq;
+
+using CydeTia.GameStateManagement;
+using CydeTia.GameStateManagement.Screens.GameplayScreens;
+using CydeTia.GameStateManagement.Screens.UIScreens.TitleScreens;
+using CydeTia.Gameplay;
+using CydeTia.Gameplay.Abilities;
+using CydeTia.Gameplay.Abilities.ChargedAbilities;
+using CydeTia.Gameplay.Abilities.ProjectileAbilities;
+using CydeTia.Gameplay.Abilities.ProjectileAbilities.Normal;
+using CydeTia.Gameplay.Entities;
+using CydeTia.Gameplay.Entities.Ships;
+using CydeTia.Gameplay.Entities.Ships.AIShips.SuperEntities;
+using CydeTia.Gameplay.EventSystem;
+using CydeTia.Gameplay.Factions;
+using CydeTia.Gameplay.Input;
+using CydeTia.Gameplay.Missions;
+using CydeTia.Gameplay.Projectiles.SpecialCases;
+
+using Microsoft.Xna.Framework;
+
+using Xunit;
+
+namespace CydeTia.Tests.Gameplay
+{
+    /// <summary>
+    /// Sage Nova and Particle Command (Sage Shield), Rostrum missions played on the Pico Probe,
+    /// stepped at the game's own 1/60 s and bounded by game time.
+    /// </summary>
+    [Collection("Game")]
+    public class SageNovaParticleCommandTests
+    {
+        private readonly GameFixture game;
+
+        public SageNovaParticleCommandTests(GameFixture game)
+        {
+            this.game = game;
+        }
+
+        /// <summary>
+        /// Starts the mission as the Universe Map's Confirm does past the hangar, at the game's
+        /// own step, runs it until ready holds, then the test, and goes back to the title.
+        /// </summary>
+        private void Play(Mission mission, Func<bool> ready, Action test)
+        {
+            Menus.AtGameRate(game.Game, () =>
+            {
+                try
+                {
+                    GameScreenManager.Screens.OfType<TitleMainScreen>().Single().RemoveAndTransitionTo(mission.CreateNextScreen(true, true));
+                    Menus.RunUntilActive<GameplayScreen>(game.Game);
+                    Menus.RunUntilPastDialogues(game.Game, ready);
+                    test();
+                }
+                finally
+                {
+                    Menus.QuitToTitle(game.Game);
+                }
+            });
+        }
+
+        /// <summary>
+        /// Runs until done holds or the seconds of game time have passed.
+        /// </summary>
+        private void RunFor(float seconds, Func<bool> done)
+        {
+            float end = ClientManager.TotalElapsedGameTimeSeconds + seconds;
+            Menus.RunUntilPastDialogues(game.Game, () => done() || ClientManager.TotalElapsedGameTimeSeconds > end);
+        }
+
+        /// <summary>
+        /// Sage Nova's probe, aimed at the nearest particle and firing the weapon bound to X (LMB),
+        /// clears the first wave (its four Neutral Particles, which only ability damage hurts, and
+        /// their fragments) within 20 s of game time.
+        /// </summary>
+        [Fact]
+        public void SageNovasProbeClearsTheFirstWaveWithItsWeapon()
+        {
+            bool cleared = false;
+            Play(MissionManager.SageNova, () => ETargets.Object.GetTargets(true).Count > 0, () =>
+            {
+                Entity ship = ClientManager.LocalShip;
+                ProjectileAbility weapon = (ProjectileAbility)((PlayerShip)ship).PrimaryAbilityNodes[(int)ButtonType.X].Ability;
+                RunFor(20, () =>
+                {
+                    Entity target = ETargets.Object.GetTargets(true).Select(u => ClientManager.EByID[u]).OrderBy(e => Vector2.Distance(e.Position2D, ship.Position2D)).FirstOrDefault();
+                    if (target == null)
+                    {
+                        return cleared = true;
+                    }
+                    ship.LookAt(target.Position2D + target.Velocity2D * Vector2.Distance(target.Position2D, ship.Position2D) / weapon.SpeedCapOfProjectile);
+                    weapon.TryActivate(false);
+                    return ship.Live == 0;
+                });
+            });
+
+            Assert.True(cleared);
+        }
+
+        /// <summary>
+        /// A Nova fragment of Sage Nova (as AsteroidDeathLogic spawns one, on the CIR side) fires
+        /// the Nova Macro's six homing bolts at the probe when it dies: the probe takes those of two
+        /// and flies on.
+        /// </summary>
+        [Fact]
+        public void SageNovasProbeOutlastsTwoNovaFragmentsBolts()
+        {
+            bool alive = false;
+            Play(MissionManager.SageNova, () => ETargets.Object.GetTargets(true).Count > 0, () =>
+            {
+                Entity ship = ClientManager.LocalShip;
+                ClientManager.CreateAndAddWObject(ship.Position2D + new Vector2(300, 0), Vector2.Zero, WObjectData.R_AsteroidNova, 0, FactionType.CIR).Kill(false);
+                ClientManager.CreateAndAddWObject(ship.Position2D - new Vector2(300, 0), Vector2.Zero, WObjectData.R_AsteroidNova, 0, FactionType.CIR).Kill(false);
+                RunFor(4, () => ship.Live == 0);
+                alive = ship.Live == 1;
+            });
+
+            Assert.True(alive);
+        }
+
+        /// <summary>
+        /// Particle Command's level carries its launchers, and they launch their particles within
+        /// 20 s of game time.
+        /// </summary>
+        [Fact]
+        public void ParticleCommandsLaunchersLaunchTheirParticles()
+        {
+            int launchers = 0, particles = 0;
+            Play(MissionManager.ParticleCommand, () => ClientManager.EByID.Values.OfType<RostrumLevel>().Any(l => l.Live == 1), () =>
+            {
+                RostrumLevel level = ClientManager.EByID.Values.OfType<RostrumLevel>().First(l => l.Live == 1);
+                launchers = level.Launchers.Count(e => e.IsSuperEntity);
+                RunFor(20, () => (particles = ETargets.Object.GetTargets(true).Count) > 0);
+            });
+
+            Assert.True(launchers > 0);
+            Assert.True(particles > 0);
+        }
+
+        /// <summary>
+        /// Particle Command's level fires its particles from the top of the screen at the shields
+        /// along the bottom, and one is hit within 40 s of game time.
+        /// </summary>
+        [Fact]
+        public void ParticleCommandsLevelHitsAShield()
+        {
+            bool hit = false;
+            Play(MissionManager.ParticleCommand, () => ETargets.RostrumShield.GetTargets(true).Count > 0, () =>
+            {
+                RunFor(40, () => hit = ETargets.RostrumShield.GetTargets(true).Select(u => ClientManager.EByID[u]).Any(e => e.Statistics.Shield.Current < e.Statistics.Shield.Max || e.Statistics.Hull.Current < e.Statistics.Hull.Max));
+            });
+
+            Assert.True(hit);
+        }
+
+        /// <summary>
+        /// Particle Command's probe shoots down the first of the level's particles that comes within
+        /// 900 units: it turns to where the particle will be, charges the Particle Launcher on X
+        /// (while X is held no release is read: here input focus is held elsewhere) until its burst
+        /// reaches that far, and lets go; the particle is gone before it reaches the shields' row.
+        /// </summary>
+        [Fact]
+        public void ParticleCommandsProbeShootsDownAParticle()
+        {
+            bool downed = false;
+            Func<RostrumParticle> nearest = () => ClientManager.ActiveProjectiles.Values.SelectMany(l => l).OfType<RostrumParticle>()
+                .Where(p => p.Live == 1 && p.OwnerUID != ClientManager.LocalShip.UID).OrderBy(p => Vector2.Distance(p.Position, ClientManager.LocalShip.Position2D)).FirstOrDefault();
+            Play(MissionManager.ParticleCommand, () => ClientManager.LocalShip != null && nearest() != null && Vector2.Distance(nearest().Position, ClientManager.LocalShip.Position2D) < 900, () =>
+            {
+                Entity ship = ClientManager.LocalShip;
+                ChargingAbility launcher = (ChargingAbility)((PlayerShip)ship).PrimaryAbilityNodes[(int)ButtonType.X].Ability;
+                RostrumParticleLauncher shot = (RostrumParticleLauncher)launcher.ModifiedAbility;
+                RostrumParticle particle = nearest();
+                object held = new object();
+                InputManager.RequestFocus(held);
+                try
+                {
+                    launcher.TryActivate(false);
+                    RunFor(2, () =>
+                    {
+                        Vector2 at = particle.Position + particle.Velocity * Vector2.Distance(particle.Position, ship.Position2D) / shot.SpeedCapOfProjectile;
+                        ship.LookAt(at);
+                        // Let go a frame early: the release is read on the next frame.
+                        return shot.SpeedCapOfProjectile * 60 * MathHelper.Lerp(shot.MinLifetime, shot.MaxLifetime, launcher.ChargeRatio + 1 / (60 * launcher.MaxChargeTime)) >= Vector2.Distance(at, ship.Position2D);
+                    });
+                }
+                finally
+                {
+                    InputManager.RelieveFocus(held);
+                }
+                RunFor(4, () => particle.Live == 0 || particle.Position.Y > 560);
+                downed = particle.Live == 0 && particle.Position.Y <= 560;
+            });
+
+            Assert.True(downed);
+        }
+    }
+}
