@@ -222,10 +222,11 @@ namespace RingRunner.ContentGenerator
                     if (names[0] == "TrackSegments:") nodes = attachNodes.Append("w0").Append("powX").ToList();
                     // The trailer pieces carry four tether nodes, one on each side, where
                     // TrailerAttachLogic may stand a tether pole (the tutorial's scanners stand on
-                    // them).
+                    // them); the shop clusters (TrailerStores) a store node too, where it stands
+                    // the store that a mission names (the Burger Wars' 7r and Skwell Burger).
                     if (names[0] == "Trailers:")
                     {
-                        nodes = attachNodes.Concat(Enumerable.Range(0, 4).Select(n => "tether_" + n)).ToList();
+                        nodes = attachNodes.Concat(Enumerable.Range(0, 4).Select(n => "tether_" + n)).Concat(names[i].StartsWith("shopCluster") ? new[] { "store" } : new string[0]).ToList();
                         side = 0.4f;
                     }
                     bool masterNode = !PlayerShipFolders.Contains(names[0]);

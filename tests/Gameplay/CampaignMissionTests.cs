@@ -432,6 +432,35 @@ namespace CydeTia.Tests.Gameplay
         }
 
         /// <summary>
+        /// Corporate Conundrum sends its R-Corps Solicitors from the left 7r store and the Skwell
+        /// escort from the left Skwell Burger, stores that stand on the shop clusters' store nodes:
+        /// both are out within 5 s of game time, at the game's own 1/60 s (nothing came in 96 s).
+        /// </summary>
+        [Fact]
+        public void CorporateConundrumsSolicitorsAndEscortComeFromTheStores()
+        {
+            int waves = 0;
+            int escorts = 0;
+            try
+            {
+                Menus.AtGameRate(game.Game, () =>
+                {
+                    Play(MissionManager.CorporateConundrum, () => ClientManager.LocalShip != null);
+                    float end = ClientManager.TotalElapsedGameTimeSeconds + 5;
+                    Menus.RunUntilPastDialogues(game.Game, () => (waves = ETargets.Wave.GetTargets(true).Count) > 0
+                        && (escorts = ETargets.Escort.GetTargets(true).Count) > 0 || ClientManager.TotalElapsedGameTimeSeconds > end);
+                });
+            }
+            finally
+            {
+                Menus.QuitToTitle(game.Game);
+            }
+
+            Assert.True(waves > 0);
+            Assert.True(escorts > 0);
+        }
+
+        /// <summary>
         /// The race power-ups (When Laps Can Kill's track platforms, the garage repair) are built
         /// when UIManager first reads AbilityManager: they take their models then, which their
         /// platforms draw.
