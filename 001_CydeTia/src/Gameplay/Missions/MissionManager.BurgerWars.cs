@@ -363,7 +363,7 @@ namespace CydeTia.Gameplay.Missions
             rows = 5;
 
             CorporateConundrum = new Mission("Corporate Conundrum", 0, 0, Level.CreateBounds(columns, rows),
-            FactionType.FreeLancers, null, 250, true, false, false, null, true, Rank2E,
+            FactionType.CIR, null, 250, true, false, false, null, true, Rank2E,
             HullSelectType.Free, null, null, null, false, false, Alignment.Center, 1)
             { BGTypeOffset = 1 };
             sec = Events;
