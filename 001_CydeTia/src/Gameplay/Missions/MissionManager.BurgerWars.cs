@@ -1210,11 +1210,12 @@ namespace CydeTia.Gameplay.Missions
         }
 
         /// <summary>
-        /// Once the corporate intro's camera is done, the host's player target is cleared.
+        /// Once the corporate intro's camera is done, the host's debuffs (the start's cinematic
+        /// lock and hard friction) are cleared.
         /// </summary>
         private static void CorporateIntroFinished(Entity e)
         {
-            ResetPlayerTarget(e);
+            ClearDebuffs5(e);
         }
 
         /// <summary>
