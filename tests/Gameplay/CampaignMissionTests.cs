@@ -461,6 +461,47 @@ namespace CydeTia.Tests.Gameplay
         }
 
         /// <summary>
+        /// The Caretaker, its plot bought: the heat seeker that the mission binds to A, fired from
+        /// 300 units off the sage's coffin (ETargets.InvCoffin, one of the graveyards' "coffin"
+        /// spawn) as holding the button does, knocks on it, and the mission ends within 20 s of game
+        /// time, at the game's own 1/60 s. The ship is set down at the graveyard's arrive point.
+        /// </summary>
+        [Fact]
+        public void TheCaretakersHeatSeekersKnockOnTheSagesCoffin()
+        {
+            bool ended = false;
+            try
+            {
+                Menus.AtGameRate(game.Game, () =>
+                {
+                    Play(MissionManager.TheCaretaker, () => HudMainScreen.Instance != null && HudMainScreen.Instance.Objective.Text == "Investigate the graveyard.");
+                    PlayerShip ship = ClientManager.LocalShip;
+                    ship.MoveAndOrient(Vector2.Zero, Vector2.UnitX);
+                    Menus.RunUntilPastDialogues(game.Game, () => Menus.IsActive<DialogueOptionScreen>());
+                    Menus.Select(game.Game, "Buy plot [5000 plex]");
+                    Menus.RunUntilPastDialogues(game.Game, () => ship.PrimaryAbilityNodes[(int)ButtonType.A].Ability?.ID == AbilityManager.P_HeatSeeker.ID);
+                    Ability a = ship.PrimaryAbilityNodes[(int)ButtonType.A].Ability;
+                    float end = ClientManager.TotalElapsedGameTimeSeconds + 20;
+                    Menus.RunUntilPastDialogues(game.Game, () =>
+                    {
+                        if (ETargets.InvCoffin.GetTargets().Count > 0 && !Menus.IsActive<MissionEndScreen>())
+                        {
+                            ship.MoveAndOrient(ClientManager.EByID[ETargets.InvCoffin.TargetUIDs[0]].Position2D - Vector2.UnitX * 300f, Vector2.UnitX);
+                            a.TryActivate();
+                        }
+                        return (ended = Menus.IsActive<MissionEndScreen>()) || ClientManager.TotalElapsedGameTimeSeconds > end;
+                    });
+                });
+            }
+            finally
+            {
+                Menus.QuitToTitle(game.Game);
+            }
+
+            Assert.True(ended);
+        }
+
+        /// <summary>
         /// The race power-ups (When Laps Can Kill's track platforms, the garage repair) are built
         /// when UIManager first reads AbilityManager: they take their models then, which their
         /// platforms draw.

@@ -1058,15 +1058,15 @@ namespace CydeTia.Gameplay.EventSystem
 
         public static ETargets Coffin = new ETargets()
         {
-            EntityIDs = new ushort[] { 40 }
+            TargetSpawn = "coffin"
         };
         public static ETargets RandomCoffin = new ETargets()
         {
-            EntityIDs = new ushort[] { 40 }, RefineLogic = RandomOrder, RefineToOne = true
+            TargetSpawn = "coffin", RefineLogic = RandomOrder, RefineToOne = true
         };
         public static ETargets InvCoffin = new ETargets()
         {
-            EntityIDs = new ushort[] { 40 }, RefineLogic = InvulnerabilityOrder, RefineToOne = true
+            TargetSpawn = "coffin", RefineLogic = InvulnerabilityOrder, RefineToOne = true
         };
         public static ETargets Tomb = new ETargets()
         {
