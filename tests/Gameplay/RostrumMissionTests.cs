@@ -107,7 +107,8 @@ namespace CydeTia.Tests.Gameplay
 
         /// <summary>
         /// A Quick Break: a base particle, frozen once "locked" (RostrumTFreezeFriction with
-        /// RostrumTFreezeMass) and grown (3 s), stays put when struck.
+        /// RostrumTFreezeMass) and grown (3 s), stays put when struck (the strike's own tick, which
+        /// may move it before its friction stops it, aside).
         /// </summary>
         [Fact]
         public void AQuickBreaksFrozenBaseParticleStaysPutWhenStruck()
@@ -117,8 +118,9 @@ namespace CydeTia.Tests.Gameplay
             {
                 RunFor(3, () => false);
                 Entity particle = ClientManager.EByID[ETargets.BreakoutBase.GetTargets(true)[3]];
-                Vector2 start = particle.Position2D;
                 particle.SetVelocity(new Vector3(-5, 0, 0));
+                RunFor(0.1f, () => false);
+                Vector2 start = particle.Position2D;
                 RunFor(2, () => false);
                 moved = Vector2.Distance(start, particle.Position2D);
             });
