@@ -99,24 +99,25 @@ namespace CydeTia.Tests.Gameplay
         }
 
         /// <summary>
-        /// A Nova fragment of Sage Nova (as AsteroidDeathLogic spawns one, on the CIR side) fires
-        /// the Nova Macro's six homing bolts at the probe when it dies: the probe takes those of two
-        /// and flies on.
+        /// A Nova fragment of Sage Nova (as AsteroidDeathLogic spawns one, on the CIR side, the
+        /// probe's) fires the Nova Macro's six homing bolts at the particles when it dies, not at
+        /// the probe: the probe takes no damage from those of two.
         /// </summary>
         [Fact]
-        public void SageNovasProbeOutlastsTwoNovaFragmentsBolts()
+        public void SageNovasNovaFragmentsBoltsSpareTheProbe()
         {
-            bool alive = false;
+            float before = 0, after = 0;
             Play(MissionManager.SageNova, () => ETargets.Object.GetTargets(true).Count > 0, () =>
             {
                 Entity ship = ClientManager.LocalShip;
+                before = ship.CurrentHPEffective;
                 ClientManager.CreateAndAddWObject(ship.Position2D + new Vector2(300, 0), Vector2.Zero, WObjectData.R_AsteroidNova, 0, FactionType.CIR).Kill(false);
                 ClientManager.CreateAndAddWObject(ship.Position2D - new Vector2(300, 0), Vector2.Zero, WObjectData.R_AsteroidNova, 0, FactionType.CIR).Kill(false);
-                RunFor(4, () => ship.Live == 0);
-                alive = ship.Live == 1;
+                RunFor(2, () => ship.Live == 0);
+                after = ship.CurrentHPEffective;
             });
 
-            Assert.True(alive);
+            Assert.Equal(before, after);
         }
 
         /// <summary>

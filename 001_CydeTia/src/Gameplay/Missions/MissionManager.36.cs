@@ -24,7 +24,7 @@ namespace CydeTia.Gameplay.Missions {
 		/// the shop is only appended when addShop is set.
 		/// </summary>
 		private static Mission CreateSubatomicSplicerMission(string name, byte numWaves = 6, bool addShop = false) {
-			Mission m = new Mission(name, 0, 0, Level.CreateBounds(2, 2), FactionType.None, null, 250f, false, false, false, null, false, null, HullSelectType.None, null, null, null, false, false, Alignment.Center, 1f) {
+			Mission m = new Mission(name, 0, 0, Level.CreateBounds(2, 2), FactionType.CIR, null, 250f, false, false, false, null, false, null, HullSelectType.None, null, null, null, false, false, Alignment.Center, 1f) {
 				IgnoreDifficulty = false,
 				IsRostrumMission = true,
 				RostrumData = new RostrumData(64, 3f, 500f, 0f, 0.99f, 0.01f, 500) {
