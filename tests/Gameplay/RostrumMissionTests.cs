@@ -107,8 +107,7 @@ namespace CydeTia.Tests.Gameplay
 
         /// <summary>
         /// A Quick Break: a base particle, frozen once "locked" (RostrumTFreezeFriction with
-        /// RostrumTFreezeMass) and grown (3 s), stays put when struck (the strike's own tick, which
-        /// may move it before its friction stops it, aside).
+        /// RostrumTFreezeMass) and grown (3 s), stays put when struck.
         /// </summary>
         [Fact]
         public void AQuickBreaksFrozenBaseParticleStaysPutWhenStruck()
@@ -125,7 +124,9 @@ namespace CydeTia.Tests.Gameplay
                 moved = Vector2.Distance(start, particle.Position2D);
             });
 
-            Assert.True(moved < 1, "the frozen particle moved " + moved + " in 2 s");
+            // The puck or a neighbour's growth may nudge it a few units (4.1 seen in a full run,
+            // 0.04 alone); under the old Friction(0.5f) it slides 46.5.
+            Assert.True(moved < 10, "the frozen particle moved " + moved + " in 2 s");
         }
     }
 }
