@@ -201,6 +201,38 @@ namespace CydeTia.Tests.Gameplay
         }
 
         /// <summary>
+        /// Death with a Long Gun: Stygil's anchor cannon fires across the field, so a ship that
+        /// crosses the first band and then holds still on the line of her shot is killed by it
+        /// within 10 s of game time, stepped at the game's own 1/60 s.
+        /// </summary>
+        [Fact]
+        public void DeathWithALongGunsAnchorShotKillsAShipOnItsLine()
+        {
+            bool killed = false;
+            Menus.AtGameRate(game.Game, () =>
+            {
+                Entity ship = null;
+                Play(MissionManager.DeathLongGun, () => (ship = ClientManager.LocalShip) != null
+                    && HudMainScreen.Instance != null && HudMainScreen.Instance.Objective.Text == "Run!");
+                // The first shot's line, the script's anchorX[0].
+                float lineX = MissionManager.CurrentMission.Boundaries.Left + 5000;
+                ship.MoveAndOrient(new Vector2(lineX + 1500, 0), Vector2.UnitX);
+                float end = ClientManager.TotalElapsedGameTimeSeconds + 10f;
+                Menus.RunUntilPastDialogues(game.Game, () =>
+                {
+                    if (ClientManager.TotalElapsedGameTimeSeconds > end - 9f && ship.Live == 1)
+                    {
+                        ship.MoveAndOrient(new Vector2(lineX, 0), Vector2.UnitX);
+                    }
+                    return (killed = ship.Live == 0) || ClientManager.TotalElapsedGameTimeSeconds > end;
+                });
+                Menus.QuitToTitle(game.Game);
+            });
+
+            Assert.True(killed);
+        }
+
+        /// <summary>
         /// Parting Ways, flown on the Runners' side as its script takes it: its waves spawn on the
         /// enemy side, CIR, which its "waveClear" counts (TKill(ETargets.CIR, 0)), so once its task
         /// is given and its opening wave is destroyed, the next wave comes within 3 s of game time.

@@ -292,7 +292,7 @@ namespace CydeTia.Gameplay.Abilities
         public static RailGun L_RailGun = new RailGun("Rail Gun", AbilityType.Laser, AbilityAlignment.Hostile, 400f, 10f, 1, 1, 0, 0, 0, 2f, 20f, -10f, 0f, 0f, 0, 50f);
         public static SplitBeam L_SplitBeam = new SplitBeam("Split Beam", AbilityType.Laser, AbilityAlignment.Hostile, 2f, 20f, -10f, 0f, 0f, 0, 12f, 4, 200f, 400f, 1f, 10f, 0.5f, 1);
         public static DeathBlossom L_DeathBlossom = new DeathBlossom("Death Blossom", AbilityType.Laser, AbilityAlignment.Hostile, 2f, 20f, -10f, 0f, 0f, 0, 250f, 5f, 10f);
-        public static ChargingAbility L_AnchorCannon = new ChargingAbility("Anchor Cannon", AbilityType.Laser, AbilityAlignment.Hostile, 2f, 20f, -10f, 0f, 0f, 0, 1.5f, 0, 1, 0, new AnchorCannon("Anchor Cannon Release", 2f, 0.5f, 400f, 10f, 30f, 20f, 0.5f, 10f, 0.25f), "chargeLoop", EmitterManager.S_PowerUp, TempEmitterDataManager.CasterCharge, Color.White, 1f, 1f, 1f, 1f, 0, BlendType.Additive, null);
+        public static ChargingAbility L_AnchorCannon = new ChargingAbility("Anchor Cannon", AbilityType.Laser, AbilityAlignment.Hostile, 2f, 20f, -10f, 0f, 0f, 0, 1.5f, 0, 1, 0, new AnchorCannon("Anchor Cannon Release", 2f, 0.5f, 5000f, 10f, 30f, 20f, 0.5f, 10f, 0.25f), "chargeLoop", EmitterManager.S_PowerUp, TempEmitterDataManager.CasterCharge, Color.White, 1f, 1f, 1f, 1f, 0, BlendType.Additive, null);
         public static GravectorBeam L_GravectorBeam = new GravectorBeam("Gravector Beam", AbilityType.Laser, AbilityAlignment.Hostile, 400f, 10f, 1, 1, 0, 0, 0, 2f, 20f, -10f, 0f, 0f, 0, 50f, 50f);
         #endregion
 
