@@ -5,10 +5,19 @@ using CydeTia.GameStateManagement;
 using CydeTia.GameStateManagement.Screens.GameplayScreens;
 using CydeTia.GameStateManagement.Screens.UIScreens.TitleScreens;
 using CydeTia.Gameplay;
+using CydeTia.Gameplay.Abilities;
+using CydeTia.Gameplay.Abilities.ChargedAbilities;
+using CydeTia.Gameplay.Abilities.ProjectileAbilities;
+using CydeTia.Gameplay.Abilities.ProjectileAbilities.Normal;
 using CydeTia.Gameplay.Buffs;
 using CydeTia.Gameplay.Entities;
+using CydeTia.Gameplay.Entities.Ships;
+using CydeTia.Gameplay.Entities.Ships.AIShips.SuperEntities;
 using CydeTia.Gameplay.EventSystem;
+using CydeTia.Gameplay.Factions;
+using CydeTia.Gameplay.Input;
 using CydeTia.Gameplay.Missions;
+using CydeTia.Gameplay.Projectiles.SpecialCases;
 
 using Microsoft.Xna.Framework;
 
@@ -127,6 +136,134 @@ namespace CydeTia.Tests.Gameplay
             // The puck or a neighbour's growth may nudge it a few units (4.1 seen in a full run,
             // 0.04 alone); under the old Friction(0.5f) it slides 46.5.
             Assert.True(moved < 10, "the frozen particle moved " + moved + " in 2 s");
+        }
+
+        /// <summary>
+        /// Sage Nova's probe, aimed at the nearest particle and firing the weapon bound to X (LMB),
+        /// clears the first wave (its four Neutral Particles, which only ability damage hurts, and
+        /// their fragments) within 20 s of game time.
+        /// </summary>
+        [Fact]
+        public void SageNovasProbeClearsTheFirstWaveWithItsWeapon()
+        {
+            bool cleared = false;
+            Play(MissionManager.SageNova, () => ETargets.Object.GetTargets(true).Count > 0, () =>
+            {
+                Entity ship = ClientManager.LocalShip;
+                ProjectileAbility weapon = (ProjectileAbility)((PlayerShip)ship).PrimaryAbilityNodes[(int)ButtonType.X].Ability;
+                RunFor(20, () =>
+                {
+                    Entity target = ETargets.Object.GetTargets(true).Select(u => ClientManager.EByID[u]).OrderBy(e => Vector2.Distance(e.Position2D, ship.Position2D)).FirstOrDefault();
+                    if (target == null)
+                    {
+                        return cleared = true;
+                    }
+                    ship.LookAt(target.Position2D + target.Velocity2D * Vector2.Distance(target.Position2D, ship.Position2D) / weapon.SpeedCapOfProjectile);
+                    weapon.TryActivate(false);
+                    return ship.Live == 0;
+                });
+            });
+
+            Assert.True(cleared);
+        }
+
+        /// <summary>
+        /// A Nova fragment of Sage Nova (as AsteroidDeathLogic spawns one, on the CIR side, the
+        /// probe's) fires the Nova Macro's six homing bolts at the particles when it dies, not at
+        /// the probe: the probe takes no damage from those of two.
+        /// </summary>
+        [Fact]
+        public void SageNovasNovaFragmentsBoltsSpareTheProbe()
+        {
+            float before = 0, after = 0;
+            Play(MissionManager.SageNova, () => ETargets.Object.GetTargets(true).Count > 0, () =>
+            {
+                Entity ship = ClientManager.LocalShip;
+                before = ship.CurrentHPEffective;
+                ClientManager.CreateAndAddWObject(ship.Position2D + new Vector2(300, 0), Vector2.Zero, WObjectData.R_AsteroidNova, 0, FactionType.CIR).Kill(false);
+                ClientManager.CreateAndAddWObject(ship.Position2D - new Vector2(300, 0), Vector2.Zero, WObjectData.R_AsteroidNova, 0, FactionType.CIR).Kill(false);
+                RunFor(2, () => ship.Live == 0);
+                after = ship.CurrentHPEffective;
+            });
+
+            Assert.Equal(before, after);
+        }
+
+        /// <summary>
+        /// Particle Command's level carries its launchers, and they launch their particles within
+        /// 20 s of game time.
+        /// </summary>
+        [Fact]
+        public void ParticleCommandsLaunchersLaunchTheirParticles()
+        {
+            int launchers = 0, particles = 0;
+            Play(MissionManager.ParticleCommand, () => ClientManager.EByID.Values.OfType<RostrumLevel>().Any(l => l.Live == 1), () =>
+            {
+                RostrumLevel level = ClientManager.EByID.Values.OfType<RostrumLevel>().First(l => l.Live == 1);
+                launchers = level.Launchers.Count(e => e.IsSuperEntity);
+                RunFor(20, () => (particles = ETargets.Object.GetTargets(true).Count) > 0);
+            });
+
+            Assert.True(launchers > 0);
+            Assert.True(particles > 0);
+        }
+
+        /// <summary>
+        /// Particle Command's level fires its particles from the top of the screen at the shields
+        /// along the bottom, and one is hit within 40 s of game time.
+        /// </summary>
+        [Fact]
+        public void ParticleCommandsLevelHitsAShield()
+        {
+            bool hit = false;
+            Play(MissionManager.ParticleCommand, () => ETargets.RostrumShield.GetTargets(true).Count > 0, () =>
+            {
+                RunFor(40, () => hit = ETargets.RostrumShield.GetTargets(true).Select(u => ClientManager.EByID[u]).Any(e => e.Statistics.Shield.Current < e.Statistics.Shield.Max || e.Statistics.Hull.Current < e.Statistics.Hull.Max));
+            });
+
+            Assert.True(hit);
+        }
+
+        /// <summary>
+        /// Particle Command's probe shoots down the first of the level's particles that comes within
+        /// 900 units: it turns to where the particle will be, charges the Particle Launcher on X
+        /// (while X is held no release is read: here input focus is held elsewhere) until its burst
+        /// reaches that far, and lets go; the particle is gone before it reaches the shields' row.
+        /// </summary>
+        [Fact]
+        public void ParticleCommandsProbeShootsDownAParticle()
+        {
+            bool downed = false;
+            Func<RostrumParticle> nearest = () => ClientManager.ActiveProjectiles.Values.SelectMany(l => l).OfType<RostrumParticle>()
+                .Where(p => p.Live == 1 && p.OwnerUID != ClientManager.LocalShip.UID).OrderBy(p => Vector2.Distance(p.Position, ClientManager.LocalShip.Position2D)).FirstOrDefault();
+            Play(MissionManager.ParticleCommand, () => ClientManager.LocalShip != null && nearest() != null && Vector2.Distance(nearest().Position, ClientManager.LocalShip.Position2D) < 900, () =>
+            {
+                Entity ship = ClientManager.LocalShip;
+                ChargingAbility launcher = (ChargingAbility)((PlayerShip)ship).PrimaryAbilityNodes[(int)ButtonType.X].Ability;
+                RostrumParticleLauncher shot = (RostrumParticleLauncher)launcher.ModifiedAbility;
+                RostrumParticle particle = nearest();
+                object held = new object();
+                InputManager.RequestFocus(held);
+                try
+                {
+                    launcher.TryActivate(false);
+                    RunFor(2, () =>
+                    {
+                        Vector2 at = particle.Position + particle.Velocity * Vector2.Distance(particle.Position, ship.Position2D) / shot.SpeedCapOfProjectile;
+                        ship.LookAt(at);
+                        // Let go a frame early: the release is read on the next frame.
+                        return shot.SpeedCapOfProjectile * 60 * MathHelper.Lerp(shot.MinLifetime, shot.MaxLifetime, launcher.ChargeRatio + 1 / (60 * launcher.MaxChargeTime)) >= Vector2.Distance(at, ship.Position2D);
+                    });
+                }
+                finally
+                {
+                    InputManager.RelieveFocus(held);
+                }
+                RunFor(4, () => particle.Live == 0 || particle.Position.Y > 560);
+                downed = particle.Live == 0 && particle.Position.Y <= 560;
+            });
+
+            Assert.True(downed);
         }
     }
 }
