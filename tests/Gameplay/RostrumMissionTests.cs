@@ -91,6 +91,30 @@ namespace CydeTia.Tests.Gameplay
         }
 
         /// <summary>
+        /// Surging in a Starcophagus: a particle sent outward, away from the paddle, is killed at
+        /// the outer ring (750, 100 outside the paddle's circle) and counted as passed: the node
+        /// takes RostrumDisperseScaleDownOnCollide.
+        /// </summary>
+        [Fact]
+        public void SurgingsOuterRingKillsAnEscapingParticle()
+        {
+            float reach = float.NaN;
+            bool passed = false;
+            Play(MissionManager.SurgingInAStarcophagus, () => ETargets.SurgeParticle.GetTargets(true).Count > 0, () =>
+            {
+                Entity node = ClientManager.EByID[ETargets.Node.GetTargets(true)[0]];
+                Entity particle = ClientManager.EByID[ETargets.SurgeParticle.GetTargets(true)[0]];
+                Vector2 away = -Vector2.Normalize(ClientManager.LocalShip.Position2D) * 20;
+                particle.SetVelocity(new Vector3(away.X, 0, away.Y));
+                RunFor(3, () => passed = particle.Live == 0 && node.GetNumberOfBuffsByID(BuffManager.RostrumDisperseScaleDownOnCollide.ID, 0) > 0);
+                reach = particle.Position2D.Length();
+            });
+
+            Assert.True(reach < 800, "the particle was " + reach + " from the centre 3 s after it was sent outward");
+            Assert.True(passed, "the particle, " + reach + " from the centre, was not killed and counted as passed within 3 s");
+        }
+
+        /// <summary>
         /// Sage Sight ends by "win" once every node is lit, after a node was seen dark: its win
         /// trigger counts the dark nodes afresh each frame.
         /// </summary>

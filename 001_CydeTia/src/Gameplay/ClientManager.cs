@@ -440,10 +440,10 @@ namespace CydeTia.Gameplay
             // throws KeyNotFoundException.
             int factionCount = typeof (FactionType).GetFields().Length - 2;
 
-            // Subtracting 1 removes the enum's hidden value__ field, so this is the member count;
-            // ObstructAll then holds every value from 0 to count-1, which only covers all members
-            // if they are numbered contiguously from zero.
-            int obstructCount = typeof (ObstructType).GetFields().Length - 1;
+            // Subtracting 2 removes the enum's hidden value__ field and NONE, a second name of
+            // Movement, so this is the count of values; ObstructAll then holds every value from 0
+            // to count-1, which only covers all members if they are numbered contiguously from zero.
+            int obstructCount = typeof (ObstructType).GetFields().Length - 2;
             Obstacle.ObstructAll = new ObstructType[obstructCount];
             for (int i = 0; i < obstructCount; i++)
             {

@@ -165,7 +165,7 @@ namespace CydeTia.Gameplay.Missions
                         // when they escape.
                         ClientManager.AddObstacle(new O_Circle(ClientManager.AddIANode(Vector2.Zero, Vector2.Zero, Vector2.Zero, outerBoundary, float.MaxValue), 
                             outerBoundary, ObstacleMaterialType.EMParticle, 25),
-                            FactionManager.PlayableFactions, false);
+                            FactionManager.PlayableFactions, false, ObstructType.NONE);
 
                         //add vertical hairs
                         ClientManager.AddAttachedModel(ClientManager.AddIANode(Vector2.Zero, Vector2.Zero, Vector2.Zero, 1, float.MaxValue),                      
