@@ -493,6 +493,32 @@ namespace CydeTia.Tests.Gameplay
         }
 
         /// <summary>
+        /// Vegamite: once the "hold" chat has come and the task is given, the manned ships' debuffs
+        /// are cleared, so the host's cinematic lock from the start is lifted and it can move
+        /// within 1 s of game time, at the game's own 1/60 s (it stayed locked at its spawn).
+        /// </summary>
+        [Fact]
+        public void VegamitesShipCanMoveOnceTheHoldChatHasCome()
+        {
+            int canMove = 0;
+            try
+            {
+                Menus.AtGameRate(game.Game, () =>
+                {
+                    Play(MissionManager.Vegamite, () => HudMainScreen.Instance != null && HudMainScreen.Instance.Objective.Text == "Protect Skali from R-Corps marauders.");
+                    float end = ClientManager.TotalElapsedGameTimeSeconds + 1;
+                    Menus.RunUntilPastDialogues(game.Game, () => (canMove = ClientManager.LocalShip.CanMove) == 1 || ClientManager.TotalElapsedGameTimeSeconds > end);
+                });
+            }
+            finally
+            {
+                Menus.QuitToTitle(game.Game);
+            }
+
+            Assert.Equal(1, canMove);
+        }
+
+        /// <summary>
         /// The Caretaker, its plot bought: the heat seeker that the mission binds to A, fired from
         /// 300 units off the sage's coffin (ETargets.InvCoffin, one of the graveyards' "coffin"
         /// spawn) as holding the button does, knocks on it, and the mission ends within 20 s of game

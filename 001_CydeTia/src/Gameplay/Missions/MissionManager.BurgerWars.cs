@@ -1219,11 +1219,12 @@ namespace CydeTia.Gameplay.Missions
         }
 
         /// <summary>
-        /// When the hold starts, the manned ships drop their player targets.
+        /// When the hold starts, the manned ships' debuffs (the host's and Skali's cinematic lock
+        /// from the start) are cleared.
         /// </summary>
         private static void HoldStarted(Entity e)
         {
-            ResetPlayerTarget(e);
+            ClearDebuffs6(e);
         }
     }
 }
