@@ -754,6 +754,9 @@ namespace RingRunner.ContentGenerator
                 // Fortress buffs raise how many stand at once), deployed on B as the Arsenal's
                 // drones in the tutorial; its guns with the Echo Turrets that fire with them.
                 { "Bulldog/Skwell", new[] { "Basic Drive", "Auxiliary Generator", "Gatling Laser Cannon", "Echo Turrets", "Gatling Turret", "Repeating Photocaster:1", "Echo Turrets:0", "Gatling Turret:2" } },
+                // Vegamite's Skali, who holds off the R-Corps marauders beside the ship: the Squid's
+                // dark matter orbs and comet, as the arena's Squid.
+                { "Squid/Skali", new[] { "Basic Drive", "Auxiliary Generator", "Dark Matter Orb Launcher", "Comet Portal", "Dark Matter Orb:1", "Comet:0", "Reload:11", "Disperse Heat:12" } },
                 // The zombies of ... and Zombies and The Caretaker, which the ship fights off: the
                 // Grappler's melee, the Spider's Asteroid Breaker (its Arc Cutter); the Grabbers (3c)
                 // grapple too, the Shielders (Viper) bash with the Ginclear's Shield Bash. The Caretaker
