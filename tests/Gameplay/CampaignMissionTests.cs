@@ -17,6 +17,7 @@ using CydeTia.Gameplay.EventSystem;
 using CydeTia.Gameplay.Input;
 using CydeTia.Gameplay.Managers;
 using CydeTia.Gameplay.Missions;
+using CydeTia.Graphics.Cameras;
 using CydeTia.Graphics.ThreeDimensional.Models;
 
 using Microsoft.Xna.Framework;
@@ -80,6 +81,40 @@ namespace CydeTia.Tests.Gameplay
             Menus.QuitToTitle(game.Game);
 
             Assert.Equal(HullManager.Carrier_Heavy.ID, hull);
+        }
+
+        /// <summary>
+        /// Best Rings in the Rings: its first transport's spawn counts as a carrier's
+        /// (ETargets.AllCarriers), so the camera moves to it within 5 s of game time, stepped at the
+        /// game's own 1/60 s.
+        /// </summary>
+        [Fact]
+        public void BestRingsFirstTransportBringsTheCarrierCamera()
+        {
+            bool camera = false;
+            try
+            {
+                Menus.AtGameRate(game.Game, () =>
+                {
+                    AI_Carrier carrier = null;
+                    Play(MissionManager.BestRings, () =>
+                    {
+                        if (Menus.IsActive<DialogueOptionScreen>())
+                        {
+                            Menus.Select(game.Game, "Skip it.");
+                        }
+                        return (carrier = ClientManager.EByID.Values.OfType<AI_Carrier>().FirstOrDefault()) != null;
+                    });
+                    float end = ClientManager.TotalElapsedGameTimeSeconds + 5;
+                    Menus.RunUntilPastDialogues(game.Game, () => (camera = CameraManager.CameraMoves.Any(m => m.Name == "carrier" && m.Target == carrier)) || ClientManager.TotalElapsedGameTimeSeconds > end);
+                });
+            }
+            finally
+            {
+                Menus.QuitToTitle(game.Game);
+            }
+
+            Assert.True(camera);
         }
 
         /// <summary>

@@ -639,24 +639,17 @@ namespace CydeTia.Gameplay.EventSystem
             TargetSpawn = "escort", RefineLogic = SpawnTime
         };
 
-        /// <summary>
-        /// Selects by master UIDs 1 and 2. BottomCarrier uses 3 and 4, and AllCarriers lists all
-        /// four, so editing one list means checking the others.
-        /// </summary>
         public static ETargets TopCarrier = new ETargets()
         {
-            MasterTargetUIDs = new List<ushort>() { 1, 2 },
-            SpecialCase = delegate(Entity e) { return e is Hull; }
+            TargetSpawn = "topCarrierSuper"
         };
         public static ETargets BottomCarrier = new ETargets()
         {
-            MasterTargetUIDs = new List<ushort>() { 3, 4 },
-            SpecialCase = delegate(Entity e) { return e is Hull; }
+            TargetSpawn = "bottomCarrierSuper"
         };
         public static ETargets AllCarriers = new ETargets()
         {
-            MasterTargetUIDs = new List<ushort>() { 1, 2, 3, 4 },
-            SpecialCase = delegate(Entity e) { return e is Hull; }
+            SpecialCase = IsCarrier
         };
         public static ETargets CarrierRecentlySpawned = new ETargets()
         {
