@@ -8,6 +8,7 @@ using CydeTia.GameStateManagement.Screens.UIScreens.HudScreens;
 using CydeTia.GameStateManagement.Screens.UIScreens.TitleScreens;
 using CydeTia.Gameplay;
 using CydeTia.Gameplay.Abilities;
+using CydeTia.Gameplay.Abilities.DefensiveAbilities;
 using CydeTia.Gameplay.Abilities.FieldAbilities;
 using CydeTia.Gameplay.Buffs;
 using CydeTia.Gameplay.Entities;
@@ -252,6 +253,52 @@ namespace CydeTia.Tests.Gameplay
             });
 
             Assert.True(next);
+        }
+
+        /// <summary>
+        /// The End of Running's Talons may carry Fracture Time: a Talon that its fracture has rewound
+        /// cannot fracture again at once, so a hit it takes then still holds 5.5 s later, where a
+        /// new fracture would have undone it (its 2 s cooldown let it re-arm forever). Stepped at
+        /// the game's own 1/60 s, within 20 s of game time.
+        /// </summary>
+        [Fact]
+        public void TheEndOfRunningsTalonCannotFractureTimeAgainAtOnce()
+        {
+            float before = 0, after = 0;
+            try
+            {
+                Menus.AtGameRate(game.Game, () =>
+                {
+                    Play(MissionManager.TheEndOfRunning, () => ETargets.Talon.GetTargets(true).Count > 0);
+                    Entity talon = ClientManager.EByID[ETargets.Talon.TargetUIDs[0]];
+                    talon.AddAbility(AbilityManager.Def_FractureTime);
+                    FractureTime fracture = (FractureTime)talon.Abilities[AbilityManager.Def_FractureTime.ID];
+                    float end = ClientManager.TotalElapsedGameTimeSeconds + 20;
+                    bool armed = false;
+                    Menus.RunUntilPastDialogues(game.Game, () =>
+                    {
+                        if (!armed)
+                        {
+                            fracture.TryActivate();
+                            armed = fracture.Field != null;
+                        }
+                        return armed && fracture.Field == null || ClientManager.TotalElapsedGameTimeSeconds > end;
+                    });
+                    // Rewound: fractured again at once, as the AI does, then hit.
+                    fracture.TryActivate();
+                    before = talon.Statistics.Hull.Current + talon.Statistics.Shield.Current;
+                    talon.DealDirectDamage(null, 100f, talon.UID, Vector2.UnitX);
+                    float held = ClientManager.TotalElapsedGameTimeSeconds + 5.5f;
+                    Menus.RunUntilPastDialogues(game.Game, () => ClientManager.TotalElapsedGameTimeSeconds > held);
+                    after = talon.Statistics.Hull.Current + talon.Statistics.Shield.Current;
+                });
+            }
+            finally
+            {
+                Menus.QuitToTitle(game.Game);
+            }
+
+            Assert.True(after < before - 25f, "hull and shield " + before + " before the hit, " + after + " 5.5 s after");
         }
 
         /// <summary>

@@ -386,7 +386,7 @@ namespace CydeTia.Gameplay.Abilities
         public static DeployBaseDrone D_MN_BaseDrone = new DeployBaseDrone("Base Drone", AbilityType.Deploy, AbilityAlignment.Hostile, 2f, 20f, -10f, 0f, 0f, 0, 1f, 1);
         public static DeployAspTurret D_ASPTurret = new DeployAspTurret("ASP Turret", AbilityType.Deploy, AbilityAlignment.Hostile, 2f, 20f, -10f, 0f, 0f, 0, 1f, 1);
         public static DeployTemplate D_ScannerBuoy = new DeployTemplate("Scanner Buoy", AbilityType.Deploy, AbilityAlignment.Neutral, 2f, 20f, -10f, 0f, 0f, 0, 1f, 1f, 1, 250f, GetScannerBuoyHull, GetScannerBuoyAI) { AILogic = ScoreScannerBuoy };
-        public static DeployHealBuoy D_HealBuoy = new DeployHealBuoy("Heal Buoy", AbilityType.Deploy, AbilityAlignment.Friendly, 2f, 20f, -10f, 0f, 0f, 0, 1f, 1);
+        public static DeployHealBuoy D_HealBuoy = new DeployHealBuoy("Heal Buoy", AbilityType.Deploy, AbilityAlignment.Friendly, 10f, 20f, -10f, 0f, 0f, 0, 1f, 1);
         public static DeploySnareBuoy D_SnareBuoy = new DeploySnareBuoy("Snare Buoy", AbilityType.Deploy, AbilityAlignment.Hostile, 2f, 20f, -10f, 0f, 0f, 0, 1f, 1);
         public static DeployEchoTurrets D_EchoTurrets = new DeployEchoTurrets("Echo Turrets", AbilityType.Deploy, AbilityAlignment.Hostile, 2f, 20f, -10f, 0f, 0f, 0, 1f, 1, 1f, 10f, 400f, 10f);
         public static DeployTemplate D_DecoyProjector = new DeployTemplate("Decoy Projector", AbilityType.Deploy, AbilityAlignment.Neutral, 2f, 20f, -10f, 0f, 0f, 0, 1f, 1f, 1, 250f, GetDecoyProjectorHull, GetDecoyProjectorAI) { AILogic = ScoreDecoyProjector, SpecialCaseBuffLogic = OnDecoyProjectorDeployed };
@@ -410,7 +410,7 @@ namespace CydeTia.Gameplay.Abilities
         public static RetaliationLaserSystem Def_RLS = new RetaliationLaserSystem("Nemesis Retaliation Array", AbilityType.Defensive, AbilityAlignment.Hostile, 2f, 20f, -10f, 0f, 0f, 0, 5f);
         public static ShieldTap Def_ShieldTap = new ShieldTap("Shield Tap", AbilityType.Defensive, AbilityAlignment.Friendly, 2f, 0f, 0f, 300f, 0f, 0);
         public static SolidifyShields Def_SolidifyShields = new SolidifyShields("Solidify Shields", AbilityType.Defensive, AbilityAlignment.Friendly, 2f, 20f, -10f, 0f, 0f, 0, 5f);
-        public static FractureTime Def_FractureTime = new FractureTime("Fracture Time", AbilityType.Defensive, AbilityAlignment.Friendly, 2f, 20f, -10f, 0f, 0f, 0, 5f);
+        public static FractureTime Def_FractureTime = new FractureTime("Fracture Time", AbilityType.Defensive, AbilityAlignment.Friendly, 10f, 20f, -10f, 0f, 0f, 0, 5f);
         public static MaintenanceSystem Def_MaintenanceSystem = new MaintenanceSystem("Maintenance System", AbilityType.Defensive, AbilityAlignment.Friendly, 2f, 20f, -10f, 0f, 0f, 0, 5f);
         public static MaintenanceBeam Def_MaintenanceBeam = new MaintenanceBeam("Maintenance Beam", AbilityType.Defensive, AbilityAlignment.Friendly, 2f, 20f, -10f, 0f, 0f, 0, 250f, 50f);
         public static BaseHubResupply Def_BaseHubResupply = new BaseHubResupply("Base Hub Resupply", AbilityType.Defensive, AbilityAlignment.Friendly, 0.5f, 0.5f, 2f, 20f, -10f, 0f, 0f, 0);
