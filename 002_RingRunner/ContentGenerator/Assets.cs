@@ -236,7 +236,7 @@ namespace RingRunner.ContentGenerator
                     if (names[i] == "commandLevel") nodes = attachNodes.Where(n => n != "shield").Concat(Enumerable.Range(0, 6).Select(n => "shield_" + n)).Concat(Enumerable.Range(0, 3).Select(n => "launcher_" + n)).ToList();
                     bool masterNode = !PlayerShipFolders.Contains(names[0]);
                     int[] archetypeSlots = ArchetypeSlots.TryGetValue(names[0], out int[] slots) ? slots : new int[0];
-                    Save(root, @"Models\Hulls\" + names[0].TrimEnd(':') + @"\" + names[i], x => Hull(x, nodes, side, along, masterNode, archetypeSlots));
+                    Save(root, @"Models\Hulls\" + names[0].TrimEnd(':') + @"\" + names[i], x => Hull(x, nodes, side, along, masterNode, archetypeSlots, names[0] == "Carriers:"));
                 }
             }
             IEnumerable<string> simpleModels = Regex.Matches(code, "new WObjectData\\([^,]*,\\s*(?://[^\\n]*\\s*)?\"(\\w+)\"").Select(m => m.Groups[1].Value);
@@ -528,7 +528,7 @@ namespace RingRunner.ContentGenerator
         /// HullReader: game model, emitter data (none), equip nodes, attach nodes (one of each
         /// name), then the particle modifiers, maximum X rotation, mass and integrity.
         /// </summary>
-        static void Hull(Xnb x, ICollection<string> attachNodes, float side, float along, bool masterNode, int[] archetypeSlots)
+        static void Hull(Xnb x, ICollection<string> attachNodes, float side, float along, bool masterNode, int[] archetypeSlots, bool carrier)
         {
             x.Object("CydeTia.ContentReaders.HullReader" + Xnb.Game);
             GameModel(x);
@@ -571,6 +571,15 @@ namespace RingRunner.ContentGenerator
                 // The trench's turret nodes stand at the side, "along" apart; the tether nodes around
                 // the centre, a quarter turn apart.
                 float nodeX = attachNode.StartsWith("tur") ? along * (attachNode[^1] - '0') : 0, nodeZ = attachNode.StartsWith("tur") ? side : 0;
+                // ASpawnCarrier fits its turrets on a carrier's "left1".."left3" and "right1".."right3"
+                // nodes and its shield generator on "shield", at the centre: the turrets stand in two
+                // rows along its sides, 0.3 of its scale apart (240 units on an 800 carrier), clear
+                // of the generator (145), so each takes the shots aimed at it.
+                if (carrier && Regex.IsMatch(attachNode, "^(left|right)[1-3]$"))
+                {
+                    nodeX = 0.3f * (attachNode[^1] - '2');
+                    nodeZ = attachNode.StartsWith("left") ? -0.3f : 0.3f;
+                }
                 if (attachNode.StartsWith("tether_"))
                 {
                     float angle = int.Parse(attachNode.Substring(7)) * MathF.PI / 2;

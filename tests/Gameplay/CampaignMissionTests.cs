@@ -118,6 +118,56 @@ namespace CydeTia.Tests.Gameplay
         }
 
         /// <summary>
+        /// Best Rings in the Rings: the weapon on X of a new pilot's ship (the Titan), fired each
+        /// frame from just outside the first transport at its "left1" turret, the ship held still
+        /// there, takes that turret's shield or hull down within 5 s of game time, stepped at the
+        /// game's own 1/60 s (with every part at the carrier's centre, the shield generator around
+        /// them took every shot).
+        /// </summary>
+        [Fact]
+        public void BestRingsFirstTransportsTurretTakesTheShotsAimedAtIt()
+        {
+            Pilot.ForcePrebuilt();
+            float before = 0, after = 0;
+            try
+            {
+                Menus.AtGameRate(game.Game, () =>
+                {
+                    AI_Carrier carrier = null;
+                    Play(MissionManager.BestRings, () =>
+                    {
+                        if (Menus.IsActive<DialogueOptionScreen>())
+                        {
+                            Menus.Select(game.Game, "Skip it.");
+                        }
+                        return (carrier = ClientManager.EByID.Values.OfType<AI_Carrier>().FirstOrDefault()) != null;
+                    });
+                    PlayerShip ship = ClientManager.LocalShip;
+                    Ability x = ship.PrimaryAbilityNodes[(int)ButtonType.X].Ability;
+                    Entity turret = carrier.GetAttachedEntity("left1");
+                    before = turret.Statistics.Hull.Current + turret.Statistics.Shield.Current;
+                    float end = ClientManager.TotalElapsedGameTimeSeconds + 5;
+                    Menus.RunUntilPastDialogues(game.Game, () =>
+                    {
+                        Vector2 outward = turret.Position2D - carrier.Position2D;
+                        outward = outward.LengthSquared() > 1 ? Vector2.Normalize(outward) : Vector2.UnitX;
+                        ship.MoveAndOrient(turret.Position2D + outward * 300f, -outward);
+                        ship.SetVelocity(Vector3.Zero);
+                        x.TryActivate();
+                        after = turret.Statistics.Hull.Current + turret.Statistics.Shield.Current;
+                        return after < before || ClientManager.TotalElapsedGameTimeSeconds > end;
+                    });
+                });
+            }
+            finally
+            {
+                Menus.QuitToTitle(game.Game);
+            }
+
+            Assert.True(after < before, "the turret's hull and shield stayed at " + after);
+        }
+
+        /// <summary>
         /// Tipping the Balance spawns no Tri Base, yet its "Tip the Top" bonus counts kills of the
         /// CIR Tri Base hub: its ship's death is checked against that hull all the same, and the
         /// mission goes on to its failure screen.
