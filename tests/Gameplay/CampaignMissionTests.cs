@@ -63,11 +63,9 @@ namespace CydeTia.Tests.Gameplay
         }
 
         /// <summary>
-        /// Best Rings in the Rings, a FreeLancers mission: its first R-Corps transport comes as a
-        /// Runners heavy carrier.
+        /// Plays Best Rings in the Rings, its chat skipped, until its first transport is out.
         /// </summary>
-        [Fact]
-        public void BestRingsFirstTransportIsARunnersHeavyCarrier()
+        private AI_Carrier PlayBestRingsToTheFirstTransport()
         {
             AI_Carrier carrier = null;
             Play(MissionManager.BestRings, () =>
@@ -78,6 +76,17 @@ namespace CydeTia.Tests.Gameplay
                 }
                 return (carrier = ClientManager.EByID.Values.OfType<AI_Carrier>().FirstOrDefault()) != null;
             });
+            return carrier;
+        }
+
+        /// <summary>
+        /// Best Rings in the Rings, a FreeLancers mission: its first R-Corps transport comes as a
+        /// Runners heavy carrier.
+        /// </summary>
+        [Fact]
+        public void BestRingsFirstTransportIsARunnersHeavyCarrier()
+        {
+            AI_Carrier carrier = PlayBestRingsToTheFirstTransport();
             ushort hull = carrier.GetHull().ID;
             Menus.QuitToTitle(game.Game);
 
@@ -97,15 +106,7 @@ namespace CydeTia.Tests.Gameplay
             {
                 Menus.AtGameRate(game.Game, () =>
                 {
-                    AI_Carrier carrier = null;
-                    Play(MissionManager.BestRings, () =>
-                    {
-                        if (Menus.IsActive<DialogueOptionScreen>())
-                        {
-                            Menus.Select(game.Game, "Skip it.");
-                        }
-                        return (carrier = ClientManager.EByID.Values.OfType<AI_Carrier>().FirstOrDefault()) != null;
-                    });
+                    AI_Carrier carrier = PlayBestRingsToTheFirstTransport();
                     float end = ClientManager.TotalElapsedGameTimeSeconds + 5;
                     Menus.RunUntilPastDialogues(game.Game, () => (camera = CameraManager.CameraMoves.Any(m => m.Name == "carrier" && m.Target == carrier)) || ClientManager.TotalElapsedGameTimeSeconds > end);
                 });
@@ -134,15 +135,7 @@ namespace CydeTia.Tests.Gameplay
             {
                 Menus.AtGameRate(game.Game, () =>
                 {
-                    AI_Carrier carrier = null;
-                    Play(MissionManager.BestRings, () =>
-                    {
-                        if (Menus.IsActive<DialogueOptionScreen>())
-                        {
-                            Menus.Select(game.Game, "Skip it.");
-                        }
-                        return (carrier = ClientManager.EByID.Values.OfType<AI_Carrier>().FirstOrDefault()) != null;
-                    });
+                    AI_Carrier carrier = PlayBestRingsToTheFirstTransport();
                     PlayerShip ship = ClientManager.LocalShip;
                     Ability x = ship.PrimaryAbilityNodes[(int)ButtonType.X].Ability;
                     Entity turret = carrier.GetAttachedEntity("left1");
