@@ -334,15 +334,16 @@ namespace CydeTia.Tests.Gameplay
         }
 
         /// <summary>
-        /// The End of Running's Talons may carry Fracture Time: a Talon that its fracture has rewound
-        /// cannot fracture again at once, so a hit it takes then still holds 5.5 s later, where a
-        /// new fracture would have undone it (its 2 s cooldown let it re-arm forever). Stepped at
-        /// the game's own 1/60 s, within 20 s of game time.
+        /// The End of Running's Talons may carry Fracture Time: a Talon that fractures whenever it
+        /// can, as the AI does, cannot fracture again in the frame its rewind comes (its old 2 s
+        /// cooldown, shorter than the 5 s rewind, let it re-arm at each rewind), and dies under
+        /// steady fire of a sixth of its hull and shield a second, whatever its mitigation, which
+        /// one rewind outlasts. Stepped at the game's own 1/60 s, within 90 s of game time.
         /// </summary>
         [Fact]
-        public void TheEndOfRunningsTalonCannotFractureTimeAgainAtOnce()
+        public void TheEndOfRunningsTalonWithFractureTimeDiesUnderSteadyFire()
         {
-            float before = 0, after = 0;
+            bool died = false, rearmed = false;
             try
             {
                 Menus.AtGameRate(game.Game, () =>
@@ -351,24 +352,20 @@ namespace CydeTia.Tests.Gameplay
                     Entity talon = ClientManager.EByID[ETargets.Talon.TargetUIDs[0]];
                     talon.AddAbility(AbilityManager.Def_FractureTime);
                     FractureTime fracture = (FractureTime)talon.Abilities[AbilityManager.Def_FractureTime.ID];
-                    float end = ClientManager.TotalElapsedGameTimeSeconds + 20;
-                    bool armed = false;
+                    float fire = (talon.Statistics.Hull.AbsoluteMax + talon.Statistics.Shield.AbsoluteMax) / 6f / 60f, shot = fire;
+                    float end = ClientManager.TotalElapsedGameTimeSeconds + 90;
+                    bool fractured = false;
                     Menus.RunUntilPastDialogues(game.Game, () =>
                     {
-                        if (!armed)
-                        {
-                            fracture.TryActivate();
-                            armed = fracture.Field != null;
-                        }
-                        return armed && fracture.Field == null || ClientManager.TotalElapsedGameTimeSeconds > end;
+                        bool rewound = fractured && fracture.Field == null && talon.Live == 1;
+                        fracture.TryActivate();
+                        rearmed |= rewound && fracture.Field != null;
+                        fractured = fracture.Field != null;
+                        float dealt = talon.DealDirectDamage(null, shot, talon.UID, Vector2.UnitX);
+                        if (dealt > 0)
+                            shot *= fire / dealt;
+                        return (died = talon.Live == 0) || ClientManager.TotalElapsedGameTimeSeconds > end;
                     });
-                    // Rewound: fractured again at once, as the AI does, then hit.
-                    fracture.TryActivate();
-                    before = talon.Statistics.Hull.Current + talon.Statistics.Shield.Current;
-                    talon.DealDirectDamage(null, 100f, talon.UID, Vector2.UnitX);
-                    float held = ClientManager.TotalElapsedGameTimeSeconds + 5.5f;
-                    Menus.RunUntilPastDialogues(game.Game, () => ClientManager.TotalElapsedGameTimeSeconds > held);
-                    after = talon.Statistics.Hull.Current + talon.Statistics.Shield.Current;
                 });
             }
             finally
@@ -376,7 +373,8 @@ namespace CydeTia.Tests.Gameplay
                 Menus.QuitToTitle(game.Game);
             }
 
-            Assert.True(after < before - 25f, "hull and shield " + before + " before the hit, " + after + " 5.5 s after");
+            Assert.False(rearmed, "fractured again as its rewind came");
+            Assert.True(died);
         }
 
         /// <summary>
