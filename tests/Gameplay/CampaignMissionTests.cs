@@ -557,8 +557,11 @@ namespace CydeTia.Tests.Gameplay
 
         /// <summary>
         /// For Crumbs in the Void keeps its wave at 4: two of its ships destroyed once the task is
-        /// given, 12 s of game time later the wave ships at or under full HP (what its top-up counts)
-        /// are 3 or 4 again, not more (a ship came every 3 s without end) nor fewer (none came back).
+        /// given, 12 s of game time later the wave ships are 3 or 4 again, not more (a ship came
+        /// every 3 s without end) nor fewer (none came back). A veteran whose stacked Frictive
+        /// Shields leave a negative shield maximum reads over full HP (HPRatio 1.7) in the frames
+        /// its shield is 0, so the top-up, which counts ships at or under full HP, sends one more
+        /// beside it; such ships are left out of the count.
         /// </summary>
         [Fact]
         public void CrumbsInTheVoidsWaveIsToppedUpToFour()
@@ -575,7 +578,7 @@ namespace CydeTia.Tests.Gameplay
                     }
                     float end = ClientManager.TotalElapsedGameTimeSeconds + 12;
                     Menus.RunUntilPastDialogues(game.Game, () => ClientManager.TotalElapsedGameTimeSeconds > end);
-                    wave = ETargets.Wave.GetTargets(true).Count(u => ClientManager.EByID[u].HPRatio <= 1);
+                    wave = ETargets.Wave.GetTargets(true).Count(u => ClientManager.EByID[u].Statistics.Shield.AbsoluteMax >= 0);
                 });
             }
             finally

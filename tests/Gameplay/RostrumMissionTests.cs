@@ -165,7 +165,8 @@ namespace CydeTia.Tests.Gameplay
         /// <summary>
         /// Sage Nova's probe, aimed at the nearest particle and firing the weapon bound to X (LMB),
         /// clears the first wave (its four Neutral Particles, which only ability damage hurts, and
-        /// their fragments) within 20 s of game time.
+        /// their fragments) within 40 s of game time: it took 7-16 s in ten runs, and once over
+        /// 20 s, the last object a slow puck some 1100 away.
         /// </summary>
         [Fact]
         public void SageNovasProbeClearsTheFirstWaveWithItsWeapon()
@@ -175,7 +176,7 @@ namespace CydeTia.Tests.Gameplay
             {
                 Entity ship = ClientManager.LocalShip;
                 ProjectileAbility weapon = (ProjectileAbility)((PlayerShip)ship).PrimaryAbilityNodes[(int)ButtonType.X].Ability;
-                RunFor(20, () =>
+                RunFor(40, () =>
                 {
                     Entity target = ETargets.Object.GetTargets(true).Select(u => ClientManager.EByID[u]).OrderBy(e => Vector2.Distance(e.Position2D, ship.Position2D)).FirstOrDefault();
                     if (target == null)
