@@ -522,6 +522,52 @@ namespace CydeTia.Tests.Gameplay
         }
 
         /// <summary>
+        /// A new pilot's Cross-Beam Emitter, fired where the ship stands in Space Trash, deals the
+        /// ship nothing when it expires (its splash took in its own side). Stepped at the game's own
+        /// 1/60 s, past the emitter's lifetime.
+        /// </summary>
+        [Fact]
+        public void ANewPilotsCrossBeamEmitterDealsItsShipNothingWhenItExpires()
+        {
+            Pilot.ForcePrebuilt();
+            float own = 0;
+            bool fired = false;
+            OnDealDirectDamageEvent observer = (ability, damage, dealer, receiver, direction) =>
+            {
+                if (ability != null && ability.ID == AbilityManager.P_XBeamEmitter.ID && receiver == dealer)
+                    own += damage;
+            };
+            try
+            {
+                Menus.AtGameRate(game.Game, () =>
+                {
+                    Play(MissionManager.SpaceTrash, () => ClientManager.LocalShip != null && ClientManager.LocalShip.CanUseShipAbility == 1);
+                    PlayerShip ship = ClientManager.LocalShip;
+                    EventManager.OnDealDirectDamage += observer;
+                    Ability emitter = ship.Abilities[AbilityManager.P_XBeamEmitter.ID];
+                    float end = 0;
+                    Menus.RunUntilPastDialogues(game.Game, () =>
+                    {
+                        if (!fired && (fired = emitter.CanActivate()))
+                        {
+                            emitter.TryActivate();
+                            end = ClientManager.TotalElapsedGameTimeSeconds + AbilityManager.P_XBeamEmitter.LifetimeOfProjectile + 1;
+                        }
+                        return fired && ClientManager.TotalElapsedGameTimeSeconds > end;
+                    });
+                });
+            }
+            finally
+            {
+                EventManager.OnDealDirectDamage -= observer;
+                Menus.QuitToTitle(game.Game);
+            }
+
+            Assert.True(fired);
+            Assert.Equal(0, own);
+        }
+
+        /// <summary>
         /// Donuts to Drones: the Skwell relay, a CIR outpost as its failure reads it, stands with the
         /// player: over 10 s of game time (the drones come some 40 s in) none of its parts aims at the
         /// player's Bulldog, which lives on (its Sleek Turrets shot the ship dead 7 s in).

@@ -204,17 +204,17 @@ namespace CydeTia.Gameplay.Abilities
         public static FireGeminiSeekerMissles P_GeminiSeekers = new FireGeminiSeekerMissles("Gemini Seekers", AbilityType.Projectile, AbilityAlignment.Hostile, 3f, 0.5f, 10f, 0.8f, 8f, 50f, 30, "GeminiSeekers", 2f, 20f, -10f, 0f, 0f, 0);
         public static FireSmartRocket P_SmartRocket = new FireSmartRocket("Smart Rocket", AbilityType.Projectile, AbilityAlignment.Hostile, 3f, 0.5f, 10f, 0.8f, 8f, 50f, 30, "SmartRocket", 2f, 20f, -10f, 0f, 0f, 0, 5f);
         public static FireMissleSalvo P_MissleSalvo = new FireMissleSalvo("Missle Salvo", AbilityType.Projectile, AbilityAlignment.Hostile, 3f, 0.5f, 10f, 8f, 10f, 30, "MissleSalvo", 2f, 20f, -10f, 0f, 0f, 0, 1f, 5);
-        public static FireBeamEmitter P_XBeamEmitter = new FireBeamEmitter("Cross-Beam Emitter", AbilityType.Mine, AbilityAlignment.Hostile, 3f, 0.5f, 10f, 8f, 6f, 30, "XBeamEmitter", 2f, 20f, -10f, 0f, 0f, 0, 300f, 4, 1f, 0.25f, 100f, 0.05f, 0f, 1f, false, 0f, false, false, 10f, LineDataManager.BeamEmitterLine1);
+        public static FireBeamEmitter P_XBeamEmitter = new FireBeamEmitter("Cross-Beam Emitter", AbilityType.Mine, AbilityAlignment.Hostile, 3f, 0.5f, 10f, 8f, 6f, 0, "XBeamEmitter", 2f, 20f, -10f, 0f, 0f, 0, 300f, 4, 1f, 0.25f, 100f, 0.05f, 0f, 1f, false, 0f, false, false, 10f, LineDataManager.BeamEmitterLine1);
         /// <summary>
         /// Same type as P_XBeamEmitter; three fast-revolving beams on a slow-moving emitter separate
         /// this variant from it.
         /// </summary>
-        public static FireBeamEmitter P_TriBeamShot = new FireBeamEmitter("Tri-Beam Shot", AbilityType.Mine, AbilityAlignment.Hostile, 3f, 0.5f, 10f, 8f, 6f, 30, "XBeamEmitter", 2f, 20f, -10f, 0f, 0f, 0, 200f, 3, 4f, 0.25f, 100f, 0.05f, 2f, 1f, false, 0f, false, false, 10f, LineDataManager.BeamEmitterLine1);
+        public static FireBeamEmitter P_TriBeamShot = new FireBeamEmitter("Tri-Beam Shot", AbilityType.Mine, AbilityAlignment.Hostile, 3f, 0.5f, 10f, 8f, 6f, 0, "XBeamEmitter", 2f, 20f, -10f, 0f, 0f, 0, 200f, 3, 4f, 0.25f, 100f, 0.05f, 2f, 1f, false, 0f, false, false, 10f, LineDataManager.BeamEmitterLine1);
         /// <summary>
         /// Another FireBeamEmitter variant: two still beams across the facing direction that
         /// destroy enemy projectiles.
         /// </summary>
-        public static FireBeamEmitter P_EnergyBarrier = new FireBeamEmitter("High-Frequency Barrier", AbilityType.Mine, AbilityAlignment.Hostile, 3f, 0.5f, 10f, 8f, 6f, 30, "XBeamEmitter", 2f, 20f, -10f, 0f, 0f, 0, 250f, 2, 0f, 0.25f, 100f, 0.05f, 0f, 1f, true, MathHelper.PiOver2, true, false, 10f, LineDataManager.BeamEmitterLine2);
+        public static FireBeamEmitter P_EnergyBarrier = new FireBeamEmitter("High-Frequency Barrier", AbilityType.Mine, AbilityAlignment.Hostile, 3f, 0.5f, 10f, 8f, 6f, 0, "XBeamEmitter", 2f, 20f, -10f, 0f, 0f, 0, 250f, 2, 0f, 0.25f, 100f, 0.05f, 0f, 1f, true, MathHelper.PiOver2, true, false, 10f, LineDataManager.BeamEmitterLine2);
         public static FireHeatSeeker P_HeatSeeker = new FireHeatSeeker("Heat Seeker", AbilityType.Projectile, AbilityAlignment.Hostile, 3f, 0.5f, 10f, 0.8f, 8f, 50f, 30, "HeatSeeker", 2f, 20f, -10f, 0f, 0f, 0, 5f);
         public static FireComet P_Comet = new FireComet("Comet", AbilityType.Projectile, AbilityAlignment.Hostile, 3f, 0.5f, 10f, 8f, 1.25f, 30, "Comet", 2f, 20f, -10f, 0f, 0f, 0, 0.5f);
         public static PlasmaLauncher P_PlasmaLauncher = new PlasmaLauncher("Plasma Launcher", AbilityType.Projectile, AbilityAlignment.Hostile, 3f, 0.5f, 10f, 8f, 0.4f, 30, "PlasmaLauncher", 2f, 20f, -10f, 0f, 0f, 0, 2f, 0.05f, 10f);
@@ -839,7 +839,7 @@ namespace CydeTia.Gameplay.Abilities
         /// A FireBeamEmitter like P_XBeamEmitter, as a separate instance whose beams revolve
         /// twice.
         /// </summary>
-        public static FireBeamEmitter MN_SLOD = new FireBeamEmitter("SLOD", AbilityType.Special, AbilityAlignment.Hostile, 3f, 0.5f, 10f, 8f, 50f, 30, "XBeamEmitter", 2f, 20f, -10f, 0f, 0f, 0, 800f, 4, 2f, 0.25f, 100f, 0.05f, 5f, 1f, false, 0f, false, false, 10f, LineDataManager.BeamEmitterLine1);
+        public static FireBeamEmitter MN_SLOD = new FireBeamEmitter("SLOD", AbilityType.Special, AbilityAlignment.Hostile, 3f, 0.5f, 10f, 8f, 50f, 0, "XBeamEmitter", 2f, 20f, -10f, 0f, 0f, 0, 800f, 4, 2f, 0.25f, 100f, 0.05f, 5f, 1f, false, 0f, false, false, 10f, LineDataManager.BeamEmitterLine1);
         public static DeployedEntityBuff MN_SO_DeployAgroThrusters = new DeployedEntityBuff("Deploy Agro Thrusters", AbilityAlignment.Friendly, BuffManager.S_DeployableAuxThrusters, 10f);
         public static DecoyProjector MN_DecoyProjector = new DecoyProjector("MegaNode Decoy Projector", AbilityType.Special, AbilityAlignment.Hostile, 2f, 20f, -10f, 0f, 0f, 0, 250f);
         
