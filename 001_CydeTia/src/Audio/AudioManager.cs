@@ -720,10 +720,10 @@ namespace CydeTia.Audio
 
         public static void WaitForThreadToFinish()
         {
-            // Waits only if the thread is running at that moment. A thread blocked on the ready
-            // handle is not in the Running state, so the call returns at once.
-            if (UpdateThread.ThreadState == ThreadState.Running)
-                _DoneHandle.WaitOne();
+            // Waits until any pass in progress has finished. The done handle is then set again so
+            // the next Update does not block.
+            _DoneHandle.WaitOne();
+            _DoneHandle.Set();
         }
 
         public static void Unload()

@@ -571,10 +571,10 @@ namespace CydeTia.Graphics.ThreeDimensional.ParticleSystem
 
 		public static void WaitForThreadToFinish()
 		{
-			//don't bother waiiting if its not even started, AND THIS IS IMPORTANT
-			//when the game shutsdown and it hasn't even started and it waits for the last update to finish, it will wait forever
-			if (UpdateThread.ThreadState == ThreadState.Running)
-				_DoneHandle.WaitOne();
+			// Waits until any pass in progress has finished. The done handle is then set again so
+			// the next Update does not block.
+			_DoneHandle.WaitOne();
+			_DoneHandle.Set();
 		}
 
 		public static void Unload()
