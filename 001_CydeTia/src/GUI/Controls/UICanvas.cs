@@ -414,6 +414,7 @@ namespace CydeTia.GUI.Controls
                 if (SliceBorderWidths[i] == 0.0f)
                     {
                     Controls[i].UpdateDisplayRect(rectangle);
+                    controlsIndex += 8;
                     continue;
                     }
 
@@ -512,6 +513,26 @@ namespace CydeTia.GUI.Controls
                     UIRectData[controlsIndex].Length = holrWidth;
                     UIRectData[controlsIndex].Height = borderWidth;
                     controlsIndex++;
+                    }
+                else
+                    {
+                    // No slice border is drawn, but the child is inset by its border width as in FitLastSlice.
+                    borderWidth = SliceBorderWidths[i];
+                    holrWidth = SliceBorderWidths[i] * ClientManager.InverseAspectRatio;
+
+                    if (rectangle.Size.X < 2.0f * holrWidth)
+                        holrWidth = 0.5f * rectangle.Size.X;
+
+                    if (rectangle.Size.Y < 2.0f * borderWidth)
+                        borderWidth = 0.5f * rectangle.Size.Y;
+
+                    rectangle.Position.X += holrWidth;
+                    rectangle.Position.Y -= borderWidth;
+                    rectangle.Size.X -= 2.0f * holrWidth;
+                    rectangle.Size.Y -= 2.0f * borderWidth;
+
+                    Controls[i].UpdateDisplayRect(rectangle);
+                    controlsIndex += 8;
                     }
                 }
             }
