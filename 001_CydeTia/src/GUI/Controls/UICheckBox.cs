@@ -211,13 +211,14 @@ namespace CydeTia.GUI.Controls
             IsChecked = !IsChecked;
             if (IsChecked)
             {
-                // Only the width toggles on select; position and height stay from the last layout.
+                // Only the width toggles on select; X is re-centred and height stays from the last layout.
                 UIRectData[0].Length = CheckLength;
             }
             else
             {
                 UIRectData[0].Length = 0f;
             }
+            UIRectData[0].Position.X = UIRectData[5].Position.X + (UIRectData[5].Length - UIRectData[0].Length) * 0.5f;
 
             base.OnSelect();
         }
