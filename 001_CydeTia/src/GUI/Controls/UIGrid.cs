@@ -849,6 +849,7 @@ namespace CydeTia.GUI.Controls
 		public UIGrid SetUIControls(params UIControl[] controls)
 		{
 			RemoveAllChildren();
+			Array.Clear(Controls, 0, Controls.Length);
 			int row = 0, column = 0;
 			for (int i = 0; i < controls.Length; i++)
 			{
@@ -869,6 +870,7 @@ namespace CydeTia.GUI.Controls
 		public UIGrid SetUIControlsColumns(params UIControl[] controls)
 		{
 			RemoveAllChildren();
+			Array.Clear(Controls, 0, Controls.Length);
 			int row = 0, column = 0;
 			for (int i = 0; i < controls.Length; i++)
 			{
@@ -928,11 +930,13 @@ namespace CydeTia.GUI.Controls
 		}
 		public override void SetBackgroundColor(Color bgColor)
 		{
-			UIRectData[8].Tint = bgColor;
+			if (UIRectData.Length > 0)
+				UIRectData[8].Tint = bgColor;
 		}
 		public override void SetBackgroundAlpha(byte alpha)
 		{
-			UIRectData[8].Tint.A = alpha;
+			if (UIRectData.Length > 0)
+				UIRectData[8].Tint.A = alpha;
 		}
 
 		public void SetTopLeftCornerAlpha(byte alpha)
