@@ -95,6 +95,7 @@ namespace CydeTia.GUI.Controls
         {
             for (int i = 0; i < controls.Length; i++)
             {
+                controls[i].Parent = this;
                 this.Controls.Add(controls[i]);
             }
         }
@@ -105,7 +106,7 @@ namespace CydeTia.GUI.Controls
                 return;
             for (int i = 0; i < controls.Count; i++)
             {
-                // This overload sets Parent on each child, but the params overload above does not.
+                // This overload sets Parent on each child, like the params overload above.
                 controls[i].Parent = this;
                 this.Controls.Add(controls[i]);
             }
