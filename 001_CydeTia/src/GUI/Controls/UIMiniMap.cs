@@ -178,8 +178,8 @@ namespace CydeTia.GUI.Controls
                                 e.DisplayState.Rotation;
                         }
 
-                        // Rectangle is centred on Surface; MarkerSize.Y is negative here, so
-                        // adding half of it moves the top edge up.
+                        // Rectangle is centred on Surface; MarkerSize.Y is positive here after the
+                        // flipped scale, and Y grows upward, so adding half of it moves the top edge up.
                         this.ActiveEntityMarkers[uid].UpdateDisplayRect(new RectangleF(
                             Surface.X - MarkerSize.X * 0.5f, Surface.Y + MarkerSize.Y * 0.5f, MarkerSize.X, MarkerSize.Y));
 
