@@ -102,7 +102,7 @@ namespace CydeTia.GUI.Controls
 
             int startIndex = 1;
             int endIndex = 0;
-            for (int i = 1; i < characters.Length; i++) {
+            for (int i = 1; i <= characters.Length; i++) {
                 // A word starts right after each space, and the previous word ends there too, so
                 // its range includes the space; for "ab cd" words are [0,3) and [3,5).
                 glyphIndex = (byte)(characters[i - 1]-32);
