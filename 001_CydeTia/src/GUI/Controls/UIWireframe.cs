@@ -43,7 +43,7 @@ namespace CydeTia.GUI.Controls
             TintCursorOver = tintHighlight;
             Model = model;
             IsOrthographic = isOrthographic;
-            TripleDraw = false;
+            TripleDraw = tripleDraw;
             DrawFresnel = drawFresnel;
 
             Transform = Matrix.Identity;
