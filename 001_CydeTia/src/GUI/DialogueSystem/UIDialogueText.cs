@@ -279,6 +279,7 @@ namespace CydeTia.GUI.DialogueSystem {
 					}
 					if (CurrentIndex == GlyphIndices.Length) {
 						IsFinished = true;
+						DisposeCue();
 						// Restarts the clock so the blink and grace period count from completion.
 						ElapsedTime = 0;
 						break;
