@@ -121,6 +121,8 @@ namespace CydeTia.GUI
                 // invisible.
                 if (frame < 0.0f)
                 {
+                    for (int r = 0; r < 5; r++)
+                        Rand.NextDouble();
                     vert.Height = 0.0f;
                     vert.Length = 0.0f;
                     control.UIRectData[i] = vert;
