@@ -311,7 +311,7 @@ namespace CydeTia.GameStateManagement
 		public void SwapWithTopLayer()
 		{
 			if (Layer != 0 && GameScreenManager.Screens.Count > 0)
-				SwapLayersWith(GameScreenManager.Screens[0]);
+				SwapLayersWith(GameScreenManager.Screens[GameScreenManager.Screens.Count - 1]);
 		}
 
 		public void MoveScreenToTop()
