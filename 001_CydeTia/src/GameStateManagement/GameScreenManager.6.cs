@@ -305,7 +305,7 @@ namespace CydeTia.GameStateManagement {
 
 					UIPopUpScreen confirm = CreatePopUp(screen, null, 1, buttonsAsColumns, creator, parentPos, Vector2.Zero, pos, size, inspect());
 
-					confirm.Buttons[inspect()].OnInspectionLogic = logic;
+					confirm.Buttons[inspect()].OnSelectLogic = logic;
 				});
 			}
 		}
