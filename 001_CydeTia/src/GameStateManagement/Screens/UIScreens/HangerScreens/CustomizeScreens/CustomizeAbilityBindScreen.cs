@@ -266,7 +266,7 @@ namespace CydeTia.GameStateManagement.Screens.UIScreens.HangerScreens.CustomizeS
                         AbilityNodeNames.Add(new UILabel(BlendType.Additive, UIThemes.Standard, AbilityName, false));
                         BindGrid.AddUIControl(0, 0, AbilityNodeIcons[n]);
                         BindGrid.AddUIControl(0, 1, AbilityNodeNames[n]);
-                        BindGrid.AddUIControl(0, 2, InputManager.GetUIControlForCommand(SKeyboard.ButtonTypeToGameCommand[HullManager.ActiveShip.PrimaryAbilityNodes[i].Button.Type], InputManager.GetLikelySecondaryController()));
+                        BindGrid.AddUIControl(0, 2, InputManager.GetUIControlForCommand(SKeyboard.ButtonTypeToGameCommand[ActiveDuo.SecondaryAbilityNodes[i].Button.Type], InputManager.GetLikelySecondaryController()));
                         if (!IsBinding) {
                             UIGrid bindGrid = BindGrid;
                             if (OnCursorOverDelegate == null) {
@@ -331,7 +331,9 @@ namespace CydeTia.GameStateManagement.Screens.UIScreens.HangerScreens.CustomizeS
                             UIGrid bindGrid = BindGrid;
                             if (OnInspectionLogicDelegate == null) {
                                 OnInspectionLogicDelegate = new UIEvent(() => {
-                                    GameScreenManager.CreatePopUp(this, new UIAbilityInfo(ActiveDuo.SecondaryAbilityNodes[m].Ability.ID, UIThemes.Standard, this), 0.075f, true, BindGrid, BindGrid.DisplayRectangle.Position, BindGrid.DisplayRectangle.Size, MainControl.DisplayRectangle.Position, MainControl.DisplayRectangle.Size, new string[0]);
+                                    if (ActiveDuo.SecondaryAbilityNodes[m].Ability != null) {
+                                        GameScreenManager.CreatePopUp(this, new UIAbilityInfo(ActiveDuo.SecondaryAbilityNodes[m].Ability.ID, UIThemes.Standard, this), 0.075f, true, BindGrid, BindGrid.DisplayRectangle.Position, BindGrid.DisplayRectangle.Size, MainControl.DisplayRectangle.Position, MainControl.DisplayRectangle.Size, new string[0]);
+                                    }
                                 });
                             }
                             bindGrid.OnInspectionLogic = OnInspectionLogicDelegate;
