@@ -415,11 +415,16 @@ namespace CydeTia.GameStateManagement.Screens.UIScreens.HangerScreens
                             UIPopUpScreen randPop = GameScreenManager.CreatePopUp(this, null, 1f, true, randomSelect, randomSelect.DisplayRectangle.TopLeft, new Vector2(randomSelect.DisplayRectangle.Size.X, 0f), randomSelect.DisplayRectangle.TopLeft, randomSelect.DisplayRectangle.Size, "Confirm", "Back");
                             randPop.Buttons["Confirm"].OnSelectLogic = new UIEvent(delegate
                                 {
-                                    previous = null;
                                     List<ushort> unlockedPrebuiltHulls = HullManager.GetUnlockedPrebuiltIds();
 
-                                    // Throws if no prebuilt is unlocked, since Next(0) returns 0
-                                    // and index 0 of an empty list is out of range.
+                                    // With no prebuilt unlocked there is nothing to pick, so the
+                                    // popup just closes.
+                                    if (unlockedPrebuiltHulls.Count == 0)
+                                    {
+                                        randPop.Back();
+                                        return;
+                                    }
+                                    previous = null;
                                     ushort selectedHullID = unlockedPrebuiltHulls[ClientManager.Rand.Next(unlockedPrebuiltHulls.Count)];
                     
                                     Pilot.SetPrebuilt(HullManager.Hulls[selectedHullID], true);
@@ -487,8 +492,9 @@ namespace CydeTia.GameStateManagement.Screens.UIScreens.HangerScreens
 
             Customize.OnInspectionLogic = delegate
                 {
-                    // Assumes an active ship; with none, ActiveShip.ID throws.
-                    GameScreenManager.CreateHullInspect(HullManager.ActiveShip.ID, this, Customize);
+                    // Inspection needs an active ship; with none there is nothing to show.
+                    if (HullManager.ActiveShip != null)
+                        GameScreenManager.CreateHullInspect(HullManager.ActiveShip.ID, this, Customize);
                 };
 
             Hulls.OnSelectLogic = delegate
