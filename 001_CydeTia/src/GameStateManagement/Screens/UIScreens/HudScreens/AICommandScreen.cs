@@ -300,7 +300,8 @@ namespace CydeTia.GameStateManagement.Screens.UIScreens.HudScreens
             ClientManager.GetCommandableEntities(AICommandScreen.CommandableEntities, commander);
             // The shout is only shown when the commander's faction is friendly to the local
             // player's faction.
-            if (commander.Faction.FriendlyFactions.ContainsGL(ClientManager.LocalShip.Faction.Type,
+            if (ClientManager.LocalShip != null &&
+                commander.Faction.FriendlyFactions.ContainsGL(ClientManager.LocalShip.Faction.Type,
                                                               FactionTypeEqualityComparer.Default))
             {
                 HudMainScreen.AddMessage("Attack!", AICommandScreen.CommandTint, commander, "select");
@@ -337,7 +338,8 @@ namespace CydeTia.GameStateManagement.Screens.UIScreens.HudScreens
             {
                 message = message + target.GetInMessageName() + "!";
             }
-            if (commander.Faction.FriendlyFactions.ContainsGL(ClientManager.LocalShip.Faction.Type,
+            if (ClientManager.LocalShip != null &&
+                commander.Faction.FriendlyFactions.ContainsGL(ClientManager.LocalShip.Faction.Type,
                                                               FactionTypeEqualityComparer.Default))
             {
                 HudMainScreen.AddMessage(message, AICommandScreen.CommandTint, commander, "select");
@@ -402,7 +404,8 @@ namespace CydeTia.GameStateManagement.Screens.UIScreens.HudScreens
         {
             Entity commander = ClientManager.EByID[commanderUID];
             ClientManager.GetCommandableEntities(AICommandScreen.CommandableEntities, commander);
-            if (commander.Faction.FriendlyFactions.ContainsGL(ClientManager.LocalShip.Faction.Type,
+            if (ClientManager.LocalShip != null &&
+                commander.Faction.FriendlyFactions.ContainsGL(ClientManager.LocalShip.Faction.Type,
                                                               FactionTypeEqualityComparer.Default))
             {
                 HudMainScreen.AddMessage("Defend!", AICommandScreen.CommandTint, commander, "select");
@@ -426,7 +429,8 @@ namespace CydeTia.GameStateManagement.Screens.UIScreens.HudScreens
         {
             Entity commander = ClientManager.EByID[commanderUID];
             ClientManager.GetCommandableEntities(AICommandScreen.CommandableEntities, commander);
-            if (commander.Faction.FriendlyFactions.ContainsGL(ClientManager.LocalShip.Faction.Type,
+            if (ClientManager.LocalShip != null &&
+                commander.Faction.FriendlyFactions.ContainsGL(ClientManager.LocalShip.Faction.Type,
                                                               FactionTypeEqualityComparer.Default))
             {
                 HudMainScreen.AddMessage("Follow me.", AICommandScreen.CommandTint, commander, "select");
