@@ -876,7 +876,7 @@ namespace CydeTia.GameStateManagement.Screens.UIScreens
             {
                 if (ClientManager.LocalShip != null && ClientManager.LocalShip.Faction.Type == FactionType.Spectator)
                 {
-                    // Placed one row below the top of MainGrid and raised by a border width so the
+                    // Placed one row above the top of MainGrid and lowered by a border width so the
                     // edges overlap. It is shown only while the local ship is a spectator;
                     // otherwise it is faded out and collapsed to a zero rectangle.
                     SelectSides.UpdateDisplayRect(new RectangleF(MainGrid.DisplayRectangle.Left, MainGrid.DisplayRectangle.Top + MainGrid.DisplayRectangle.Size.Y / MainGrid.NumRows - UIThemes.Standard.BorderWidth, 
