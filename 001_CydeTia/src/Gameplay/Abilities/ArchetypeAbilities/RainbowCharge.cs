@@ -136,6 +136,7 @@ namespace CydeTia.Gameplay.Abilities.ArchetypeAbilities
             // 95% of the duration.
             CreateField(parent, ActivationPosition, 1f - latency / Duration);
             parent.ApplyAbruptImpulse(this, NetworkActivationTime, OwnerUID, Impulse, null, 1f, 0f, ActivationPosition);
+            CommonActivate();
         }
         private void CommonActivate()
         {
