@@ -667,7 +667,7 @@ namespace CydeTia.Gameplay.Abilities.ChargedAbilities
         public override Projectile CreateRemoteProjectile() { return ModifiedAbility.CreateRemoteProjectile(); }
         public override void CreateField(IAnimated target, Vector2 position, float durationLeftRatio, float radius = 1f)
         {
-            ModifiedAbility.CreateField(target, position, durationLeftRatio, 1f);
+            ModifiedAbility.CreateField(target, position, durationLeftRatio, radius);
         }
 
         public override void RemoteSignalActivation()
@@ -793,6 +793,10 @@ namespace CydeTia.Gameplay.Abilities.ChargedAbilities
 
         public override void Dispose()
         {
+            if (IsCharging == 1)
+            {
+                StopCharging();
+            }
             base.Dispose();
             if (this.ActiveTempEmitter != null && this.ActiveTempEmitter.ExpiresOnDuration == 0)
 			{
