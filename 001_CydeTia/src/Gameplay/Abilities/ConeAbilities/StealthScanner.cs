@@ -19,7 +19,7 @@ namespace CydeTia.Gameplay.Abilities.ConeAbilities
             string coneSound, float stealthDetectPerTick)
             : base(name, type, alignment, cooldown, energyCost, heatCost, shieldCost, hullCost, maxPayload, coneSound, cone)
         {
-            StealthDetectPerTick = stealthDetectPerTick;
+            StealthDetectPerTick = -stealthDetectPerTick;
         }
 
         private StealthScanner(string name, AbilityType type, AbilityAlignment alignment, float cooldown,
@@ -28,7 +28,7 @@ namespace CydeTia.Gameplay.Abilities.ConeAbilities
             : base(name, type, alignment, cooldown, energyCost, heatCost, shieldCost, hullCost, maxPayload,
             globalCooldown, coneSound, cone, id)
         {
-            StealthDetectPerTick = -stealthDetectPerTick;
+            StealthDetectPerTick = stealthDetectPerTick;
         }
 
         public override void OnEnemyHit(ushort entityUID)
