@@ -263,6 +263,7 @@ namespace CydeTia.Gameplay.Abilities.DefensiveAbilities
             // The transferred copy takes over the running buff so the burst continues under the
             // new owner.
             Buff = d.Buff; // pointer cloning -- okay only because one does not exist if the other is newly cloned
+            Sound = d.Sound;
         }
         
     }
