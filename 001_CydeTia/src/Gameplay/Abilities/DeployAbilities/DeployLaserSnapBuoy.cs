@@ -216,6 +216,11 @@ namespace CydeTia.Gameplay.Abilities.DeployAbilities
 
                 foreach (ushort lineEntityID in ActiveLines.Keys)
                 {
+                    if (!ClientManager.EByID.Keys.Contains(lineEntityID))
+                    {
+                        ActiveLines[lineEntityID].Deactivate();
+                        continue;
+                    }
                     enemy = ClientManager.EByID[lineEntityID];
                     disp.X = enemy.SimulationState.Position.X - buoy.SimulationState.Position.X;
                     disp.Y = enemy.SimulationState.Position.Z - buoy.SimulationState.Position.Z;
