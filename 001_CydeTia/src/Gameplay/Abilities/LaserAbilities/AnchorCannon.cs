@@ -308,9 +308,10 @@ namespace CydeTia.Gameplay.Abilities.LaserAbilities
         }
         private void DoRippleCollision()
         {
-            // This overwrites ActivationPosition so that the laser collision runs from the
-            // ripple's near end along its current length.
+            // This overwrites ActivationPosition and ActivationDirection so that the laser
+            // collision runs from the ripple's near end along its current length.
             ActivationPosition = Begin.GetPosition2D();
+            ActivationDirection = Vector2.Normalize(End.GetPosition2D() - Begin.GetPosition2D());
             // Unlike the main beam, ripples also hit enemy projectiles, which OnEnemyProjectileHit
             // destroys.
             ClientManager.GetLaserCollisions(this, (Begin.GetPosition2D() - End.GetPosition2D()).Length(), RippleWidth, 1, 1, 0, 1, 0, true);
