@@ -108,6 +108,10 @@ namespace CydeTia.Gameplay.Abilities.MiscAbilities
         {
             // Node lists are rebuilt on every check so a hull change is picked up, unless the
             // no-node latch is already set.
+            for (int i = 0; i < Sprites.Count; i++)
+                for (int j = 0; j < Sprites[i].Count; j++)
+                    Sprites[i][j].IsActive = 0;
+
             AttachNodes.Clear();
             Visibilities.Clear();
             Sprites.Clear();
