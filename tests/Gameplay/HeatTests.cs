@@ -50,5 +50,27 @@ namespace CydeTia.Tests.Gameplay
             Assert.True(rested < 50f);
             Assert.True(fired > rested);
         }
+
+        /// <summary>
+        /// A Restocker fired on an empty energy tank has nothing to spend: the pod's energy stays
+        /// a number (zero), not NaN.
+        /// </summary>
+        [Fact]
+        public void ARestockerFiredOnAnEmptyEnergyTankLeavesTheEnergyANumber()
+        {
+            Menus.Select(game.Game, "Help");
+            Menus.Select(game.Game, "Tutorial");
+            Menus.Select(game.Game, "Confirm");
+            Menus.RunUntil(game.Game, () => GameScreenManager.Screens.OfType<DialogueScreen>().Any());
+            Menus.RunUntilPastDialogues(game.Game, () => ClientManager.LocalShip.CanUseShipAbility == 1 && ClientManager.ElapsedGameTimeSeconds > 0);
+            ClientManager.LocalShip.Equip(EquipmentManager.U_Restocker, -1);
+            Statistic energy = ClientManager.LocalShip.Statistics.Energy;
+            energy.Current = 0f;
+            ClientManager.LocalShip.Abilities[AbilityManager.Restock.ID].TryActivate();
+            float restocked = energy.Current;
+            Menus.QuitToTitle(game.Game);
+
+            Assert.False(float.IsNaN(restocked));
+        }
     }
 }

@@ -119,9 +119,10 @@ namespace CydeTia.Gameplay.Abilities.MiscAbilities
             }
 
             //compute the energy spent on reloading
-            owner.EffectStatistic(StatType.Energy,
-                -EnergyAtActivate * ((payToSpend - payLeftToSpend) / payToSpend),
-                OwnerUID);
+            if (payToSpend != 0)
+                owner.EffectStatistic(StatType.Energy,
+                    -EnergyAtActivate * ((payToSpend - payLeftToSpend) / payToSpend),
+                    OwnerUID);
 
             AudioManager.PlaySmartSound3D(Audio.SBType.Ability, "quickReload", owner, 1);
 
