@@ -198,7 +198,7 @@ namespace CydeTia.Gameplay.Abilities.MovementAbilities
         public override float ShouldActivateUniqueLogic(Entities.Ships.AIShips.AIShip ai)
         {
             if (ai.TargetUID != 0 && ClientManager.CheckLineOfSight(ai.Faction.Type, ai.Position2D, ai.BoundingSphere.Radius, new Vector2(ai.Position2D.X + ai.SimulationState.FaceDirection.X * 1000, ai.Position2D.Y + ai.SimulationState.FaceDirection.Y * 1000), Obstacles.ObstructType.Movement, ai.UID))
-                return Math.Max(0, ai.FaceDirectionDotToMoveTarget * ai.FaceDirectionDotToMoveTarget) * Math.Min(GlobalCooldownLong, ai.DistanceToMoveTarget * 0.001f);
+                return Math.Max(0, ai.FaceDirectionDotToMoveTarget) * Math.Max(0, ai.FaceDirectionDotToMoveTarget) * Math.Min(GlobalCooldownLong, ai.DistanceToMoveTarget * 0.001f);
 
             return 0.0f;
         }
