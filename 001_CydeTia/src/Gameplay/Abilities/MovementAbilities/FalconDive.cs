@@ -312,7 +312,7 @@ namespace CydeTia.Gameplay.Abilities.MovementAbilities
             // The score is 1 at zero distance and falls to 0 at Radius × (1 + OneMinusPiloting).
             // Piloting sharpens the falloff: at half that reach with Piloting 2, the score is
             // 0.25.
-            return (float)Math.Pow(1 - (length / (Radius * (1 + ai.OneMinusPiloting))), ai.Piloting);
+            return (float)Math.Pow(Math.Max(0.0f, 1 - (length / (Radius * (1 + ai.OneMinusPiloting)))), ai.Piloting);
         }
 
         public override Ability Clone()
