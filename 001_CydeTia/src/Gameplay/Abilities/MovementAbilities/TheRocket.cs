@@ -198,7 +198,7 @@ namespace CydeTia.Gameplay.Abilities.MovementAbilities
                     // Favours facing the move target, a target that is far compared with that
                     // reach, and good health. The fourth root keeps damage from weighing too much:
                     // at half health the factor is about 0.84.
-                    toActivate = ai.FaceDirectionDotToMoveTarget * ai.FaceDirectionDotToMoveTarget * Math.Min(1f, ai.DistanceToMoveTarget / potentialDistTraveled)
+                    toActivate = ai.FaceDirectionDotToMoveTarget * Math.Abs(ai.FaceDirectionDotToMoveTarget) * Math.Min(1f, ai.DistanceToMoveTarget / potentialDistTraveled)
                         * (float)Math.Pow((ai.Statistics.Hull.Current + ai.Statistics.Shield.Current) / (ai.Statistics.Hull.AbsoluteMax + ai.Statistics.Shield.AbsoluteMax), .25);
                 }
                 // Dodging can still trigger the boost when there is no target path, scaled by

@@ -217,10 +217,10 @@ namespace CydeTia.Gameplay.Abilities.ProjectileAbilities.Normal
                     // Assumes 60 updates per second: per-update top speed times frames over the
                     // buff's Duration.
                     float distTraveledThruster = maxSpeed * 60f * Duration;
-                    // Score favours facing the move target (squared dot), a target at least one
+                    // Score favours facing the move target (signed squared dot), a target at least one
                     // boost away, and high remaining hull plus shield (fourth root softens the
                     // drop-off).
-                    ret = ai.FaceDirectionDotToMoveTarget * ai.FaceDirectionDotToMoveTarget
+                    ret = ai.FaceDirectionDotToMoveTarget * Math.Abs(ai.FaceDirectionDotToMoveTarget)
                           * Math.Min(1f, ai.DistanceToMoveTarget / distTraveledThruster)
                           * (float)Math.Pow((ai.Statistics.Hull.Current + ai.Statistics.Shield.Current)
                                             / (ai.Statistics.Hull.AbsoluteMax + ai.Statistics.Shield.AbsoluteMax), 1.0 / 4.0);

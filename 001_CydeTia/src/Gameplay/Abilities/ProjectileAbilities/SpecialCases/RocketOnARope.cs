@@ -229,7 +229,7 @@ namespace CydeTia.Gameplay.Abilities.ProjectileAbilities.SpecialCases
 
                     // Favours launching when facing the move target and farther away; the distance
                     // term caps at 1 beyond maxDist.
-                    return ai.FaceDirectionDotToMoveTarget*ai.FaceDirectionDotToMoveTarget*(float)Math.Sqrt(Math.Min(1, ai.DistanceToMoveTarget/maxDist));
+                    return ai.FaceDirectionDotToMoveTarget*Math.Abs(ai.FaceDirectionDotToMoveTarget)*(float)Math.Sqrt(Math.Min(1, ai.DistanceToMoveTarget/maxDist));
                 }
             }
             else
