@@ -64,9 +64,9 @@ namespace CydeTia.Gameplay.Abilities.PassiveAbilities
 			// faster.
 			ActivationVelocity *= Math.Min(owner.Statistics.Speed.Max, owner.VelocityMagnitude);
 
-			ActivationVelocity = MathUtil.ReflectV2(ActivationVelocity, ActivationDirection);
+			ActivationVelocity = MathUtil.ReflectV2(ActivationVelocity, dir);
 
-			ActivationRotation = (float)Math.Atan2(-ActivationDirection.Y, ActivationDirection.X);
+			ActivationRotation = (float)Math.Atan2(-dir.Y, dir.X);
 
 			// Remote clients never compute velocity or rotation; they take them from the packet
 			// read in ReadActivationPacket.
