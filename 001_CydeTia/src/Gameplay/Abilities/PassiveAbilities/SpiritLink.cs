@@ -239,9 +239,9 @@ namespace CydeTia.Gameplay.Abilities.PassiveAbilities
                 for (int i = 0; i < ValidActiveEntityUIDs.Count; i++)
                 {
                     // Recovers the damage before reduction by dividing by (1 - RerouteRatio *
-                    // weight), then sends each child its weighted share. A RerouteRatio times
-                    // weight of 1 divides by zero.
-                    dealt = Weights[i] * RerouteRatio * TotalWeightRecip * (damage / (1 - RerouteRatio * Weights[i]));
+                    // TotalWeight * TotalWeightRecip), then sends each child its weighted share. A
+                    // RerouteRatio of 1 with a total weight of at least 1 divides by zero.
+                    dealt = Weights[i] * RerouteRatio * TotalWeightRecip * (damage / (1 - RerouteRatio * TotalWeight * TotalWeightRecip));
                     // Each transfer brightens the line in proportion to the damage, capped at the
                     // byte maximum.
                     Lines[i][0].Vertex.Tint.A = (byte)Math.Min(255, Lines[i][0].Vertex.Tint.A + dealt * DamageAlphaDeltaMultiplier);
