@@ -64,13 +64,13 @@ namespace CydeTia.Gameplay.Abilities.PassiveAbilities
                         // Scales the boost by how much of the cost the stat can cover. Example:
                         // cost -20, Current 10 gives 10/20 = 0.5, so half the boost. The epsilon
                         // keeps the divisor nonzero when the cost is zero.
-                        modifiedDBR *= MathHelper.Clamp(stat.Current / -(modifiedDCR + MathUtil.Epsilon), 0f, 1f);
+                        modifiedDBR *= MathHelper.Clamp(stat.Current / Math.Max(-modifiedDCR, MathUtil.Epsilon), 0f, 1f);
                     }
                     else
                     {
                         // Same scaling, but only the amount above Max counts, so the boost is zero
                         // while the stat sits at or below Max.
-                        modifiedDBR *= MathHelper.Clamp((stat.Current - stat.Max) / -(modifiedDCR + MathUtil.Epsilon), 0f, 1f);
+                        modifiedDBR *= MathHelper.Clamp((stat.Current - stat.Max) / Math.Max(-modifiedDCR, MathUtil.Epsilon), 0f, 1f);
                     }
                 }
                 // The stat change applies even when the scaled boost came out as zero.
