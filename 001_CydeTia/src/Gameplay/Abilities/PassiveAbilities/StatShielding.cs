@@ -102,12 +102,15 @@ namespace CydeTia.Gameplay.Abilities.PassiveAbilities
                     // a stat of 4 against a conversion of -10 gives 4/10, so only 40% of the
                     // absorbed ratio applies. Epsilon prevents division by zero when the
                     // conversion is zero.
+                    float scale;
                     if (!RequiresOverMax)
-                        absorbedRatio *= MathHelper.Clamp(stat.Current / -(conversion + MathUtil.Epsilon), 0, 1);
+                        scale = MathHelper.Clamp(stat.Current / MathHelper.Max(-conversion, MathUtil.Epsilon), 0, 1);
                     else
-                        absorbedRatio *= MathHelper.Clamp((stat.Current - stat.Max) / -(conversion + MathUtil.Epsilon), 0, 1);
+                        scale = MathHelper.Clamp((stat.Current - stat.Max) / MathHelper.Max(-conversion, MathUtil.Epsilon), 0, 1);
+                    absorbedRatio *= scale;
+                    conversion *= scale;
                 }
-                // The stat is charged the full conversion even when absorption was cut down above.
+                // The stat is charged the conversion scaled by the same fall-off as the absorption.
                 owner.EffectStatistic(Stat, conversion, OwnerUID, PreventCriticalState);
                 // The damage is reduced after the stat has been charged. With an absorbed ratio of
                 // 0.4, 60% of the damage still lands.
