@@ -70,8 +70,8 @@ namespace CydeTia.Gameplay.Abilities.ProjectileAbilities.Mines
         #region AI
         public override float ShouldSetAsActiveProjectileAbility(AIShip ai)
         {
-            // Uses the base activation score, not this class's distance-based score.
-            return base.ShouldActivateUniqueLogic(ai);
+            // Uses this class's distance-based score.
+            return ShouldActivateUniqueLogic(ai);
         }
 
         public override float ShouldActivateUniqueLogic(AIShip ai)

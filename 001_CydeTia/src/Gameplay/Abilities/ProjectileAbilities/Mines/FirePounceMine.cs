@@ -78,9 +78,8 @@ namespace CydeTia.Gameplay.Abilities.ProjectileAbilities.Mines
 
         public override float ShouldSetAsActiveProjectileAbility(AIShip ai)
         {
-            // Whether to pick this as the active projectile ability uses the base check, not the
-            // distance score below.
-            return base.ShouldActivateUniqueLogic(ai);
+            // Whether to pick this as the active projectile ability uses the distance score below.
+            return ShouldActivateUniqueLogic(ai);
         }
         public override float ShouldActivateUniqueLogic(AIShip ai)
         {

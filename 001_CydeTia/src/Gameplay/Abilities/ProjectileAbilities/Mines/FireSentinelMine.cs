@@ -181,7 +181,7 @@ namespace CydeTia.Gameplay.Abilities.ProjectileAbilities.Mines
         public override float ShouldSetAsActiveProjectileAbility(AIShip ai)
         {
             // Uses the same distance score as ShouldActivateUniqueLogic.
-            return base.ShouldActivateUniqueLogic(ai);
+            return ShouldActivateUniqueLogic(ai);
         }
 
         public override float ShouldActivateUniqueLogic(AIShip ai)
