@@ -52,6 +52,7 @@ namespace CydeTia.Gameplay.Abilities.ProjectileAbilities.Normal
         {
             DelayBetweenOrbs = delay;
             NumOrbs = numOrbs;
+            TotalRotation = totalRotation;
             // Sin uses the negated angle while cosine is even, so each step turns the direction by
             // -radiansTurn. Sin and Cos are only set in this constructor, and Clone uses it.
             float radiansTurn = totalRotation / NumOrbs;
