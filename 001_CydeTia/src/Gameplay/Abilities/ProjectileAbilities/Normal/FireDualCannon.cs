@@ -152,9 +152,8 @@ namespace CydeTia.Gameplay.Abilities.ProjectileAbilities.Normal
 
         public override CydeTia.Gameplay.Projectiles.Projectile CreateRemoteProjectile()
         {
-            // The final argument passes the direction as velocity, unlike the scaled velocity used
-            // in Activate.
-            return new GattlingLaserBeam(OwnerUID, ref ActivationPosition, ref ActivationDirection, this, ActivationDirection);
+            // The final argument passes the direction scaled by the muzzle speed, as in Activate.
+            return new GattlingLaserBeam(OwnerUID, ref ActivationPosition, ref ActivationDirection, this, ActivationDirection * MaxSpeedOfProjectile);
         }
 
         public override float ShouldSetAsActiveProjectileAbility(AIShip ai)

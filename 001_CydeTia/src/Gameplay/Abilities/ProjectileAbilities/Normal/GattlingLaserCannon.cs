@@ -268,7 +268,7 @@ namespace CydeTia.Gameplay.Abilities.ProjectileAbilities.Normal
 
         public override Projectile CreateRemoteProjectile()
         {
-            return new GattlingLaserBeam(OwnerUID, ref ActivationPosition, ref ActivationDirection, this, Inertia);
+            return new GattlingLaserBeam(OwnerUID, ref ActivationPosition, ref ActivationDirection, this, Inertia + (ActivationDirection * MaxSpeedOfProjectile));
         }
 
         public override float ShouldActivateUniqueLogic(AIShip ai)

@@ -269,7 +269,7 @@ namespace CydeTia.Gameplay.Abilities.ProjectileAbilities.Normal {
         /// Creates a remote gattling beam and returns it.
         /// </summary>
         public override Projectile CreateRemoteProjectile() {
-            return new GattlingLaserBeam(this.OwnerUID, ref this.ActivationPosition, ref this.ActivationDirection, this, this.Inertia);
+            return new GattlingLaserBeam(this.OwnerUID, ref this.ActivationPosition, ref this.ActivationDirection, this, this.Inertia + this.ActivationDirection * this.MaxSpeedOfProjectile);
         }
 
         #region AI
