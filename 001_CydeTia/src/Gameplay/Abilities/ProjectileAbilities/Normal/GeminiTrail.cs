@@ -141,7 +141,7 @@ namespace CydeTia.Gameplay.Abilities.ProjectileAbilities.Normal {
                 Entity target = ClientManager.EByID[ai.TargetUID];
                 // Relative motion of target against this ship, dotted with the direction back
                 // toward the ship; it is positive when the target closes in.
-                Vector2 velDir = target.VelocityDirection - ai.VelocityDirection * ai.VelocityMagnitude;
+                Vector2 velDir = target.VelocityDirection * target.VelocityMagnitude - ai.VelocityDirection * ai.VelocityMagnitude;
                 float dot = velDir.X * -ai.NormalizedVectorToTarget.X + velDir.Y * -ai.NormalizedVectorToTarget.Y;
                 // Score falls to zero at 450 units and drops by 0.125 per beacon already on the
                 // target; zero with no target.
