@@ -55,6 +55,7 @@ namespace CydeTia.Gameplay.Abilities.ProjectileAbilities.Normal
             hullCost, maxPayload, globalCooldown, ID)
         {
             Data = data;
+            DataName = data.DisplayName;
             LaunchRotation = launchRotation;
         }
 
