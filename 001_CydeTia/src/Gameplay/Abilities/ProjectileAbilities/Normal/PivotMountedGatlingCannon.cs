@@ -238,9 +238,8 @@ namespace CydeTia.Gameplay.Abilities.ProjectileAbilities.Normal
 		#region Create Remote Projectile
 		public override Projectile CreateRemoteProjectile()
 		{
-			// Uses Inertia alone as velocity, unlike the Activate paths which add the muzzle
-			// speed.
-			return new GattlingLaserBeam(OwnerUID, ref ActivationPosition, ref ActivationDirection, this, Inertia);
+			// Uses Inertia plus the muzzle speed as velocity, like the Activate paths.
+			return new GattlingLaserBeam(OwnerUID, ref ActivationPosition, ref ActivationDirection, this, Inertia + ActivationDirection * MaxSpeedOfProjectile);
 		}
 		#endregion
 
