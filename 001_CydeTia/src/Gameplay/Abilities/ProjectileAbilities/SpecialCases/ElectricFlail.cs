@@ -354,9 +354,9 @@ namespace CydeTia.Gameplay.Abilities.ProjectileAbilities.SpecialCases
                 ActivationDirection.X = normalizedVector.X * cosR - normalizedVector.Y * sinR;
                 ActivationDirection.Y = normalizedVector.X * sinR + normalizedVector.Y * cosR;
 
-                float attractiveness =   distance / sideDistance;
+                float attractiveness =   MathHelper.Clamp(distance / sideDistance, 0, 1);
                 // Smoothstep of distance over 750: 375 gives 0.5, 750 gives 1, so the weight 1
-                // minus this falls to 0 at range; beyond 750 it goes negative.
+                // minus this falls to 0 at range; beyond 750 it stays at 0.
                 attractiveness = (3 - 2 * attractiveness) * attractiveness * attractiveness;
 
                 // The clamp ramps the weight from 0 to 1 over the second after the last
