@@ -314,9 +314,9 @@ namespace CydeTia.Gameplay.Abilities.ProjectileAbilities.SpecialCases
                 ActivationDirection.Y = activeV.X * sin + activeV.Y * cos;
 
                 // Smoothstep on dist/750 gives the desire to fire. Distance 0 gives 1, 375 gives
-                // 0.5, and 750 gives 0. Beyond 750 the ratio goes past 1 and the score turns
-                // negative.
-                float ratio = dist / closest;
+                // 0.5, and 750 gives 0. Beyond 750 the ratio is held at 1 so the score stays
+                // 0.
+                float ratio = Math.Min(dist / closest, 1f);
                 ratio = ((3 - 2 * ratio) * ratio * ratio);
                 return 1 - ratio;
             }
