@@ -131,9 +131,14 @@ namespace CydeTia.Gameplay.Buffs.BaseTypes
             ButtonType button = (this.ButtonLogic == null ? this.Button : (ButtonType)ButtonLogic.Invoke(effected));
 
             // A null ability in the event tells listeners the button is empty before any restore.
-            ship.UnslotPrimaryAbility(button);
-            if (EventManager.OnAbilityBind != null)
-                EventManager.OnAbilityBind(null, button);
+            Ability currentAbility = ship.PrimaryAbilityNodes[(int)button].Ability;
+            ushort boundAbility = this.AbilityToBindLogic == null ? this.AbilityToBind : (ushort)AbilityToBindLogic.Invoke(effected);
+            if (this.PreviousAbility != ushort.MaxValue || (currentAbility != null && currentAbility.ID == boundAbility))
+            {
+                ship.UnslotPrimaryAbility(button);
+                if (EventManager.OnAbilityBind != null)
+                    EventManager.OnAbilityBind(null, button);
+            }
 
             if (this.PreviousAbility != ushort.MaxValue)
             {
