@@ -58,7 +58,7 @@ namespace CydeTia.Gameplay.Buffs
 
         private static void EndPreventEaseRotation(Entity e)
         {
-            e.SetStealthAmounts(1f);
+            e.RotationEaseEnabled--;
         }
 
         #endregion
