@@ -406,6 +406,7 @@ namespace CydeTia.Gameplay
                                 {
                                     p.OnHit(entity.UID);
                                     RemoveProjectile(owner.Faction.Type, p);
+                                    break;
                                 }
                             }
                         }
