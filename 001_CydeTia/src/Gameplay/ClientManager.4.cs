@@ -136,9 +136,12 @@ namespace CydeTia.Gameplay
                 // Check projectile collisions
                 for (int i = 0; i < ProjectileByPartition.FilteredResult.Count; ++i)
                 {
-                    // The projectile's owner must still be in EByID, or the lookup throws. The
-                    // circle test further down checks for this, but this loop does not.
-                    currProj = ProjectileByPartition.FilteredResult[i];  bool isEnemyTeam = enemyEntity.EntityIsEnemySmart(EByID[currProj.OwnerUID]);
+                    // The projectile's owner must still be in EByID, or the lookup throws.
+                    // Projectiles whose owner is gone are skipped, as in the circle test below.
+                    currProj = ProjectileByPartition.FilteredResult[i];
+                    if (!EByID.ContainsKey(currProj.OwnerUID))
+                        continue;
+                    bool isEnemyTeam = enemyEntity.EntityIsEnemySmart(EByID[currProj.OwnerUID]);
 
                     if (hitEnemyProjectile - hitFriendlyProjectile > 0)
                     {
@@ -274,6 +277,8 @@ namespace CydeTia.Gameplay
                 if (currProj.Mass == float.MaxValue && !canHitImmovable)
                     continue;
                 if (currProj.IsStealth && !canHitStealth)
+                    continue;
+                if (!EByID.ContainsKey(currProj.OwnerUID))
                     continue;
                 if (targetEnemy ^ shooter.EntityIsEnemySmart(EByID[currProj.OwnerUID]))
                     continue;
