@@ -378,6 +378,7 @@ namespace CydeTia.Gameplay
 
             for (int i = 0; i < fieldCount; ++i)
             {
+                target = null;
                 abilityID = reader.ReadUInt16();
                 ownerUID = reader.ReadUInt16();
                 alpha = reader.ReadAlpha8();
