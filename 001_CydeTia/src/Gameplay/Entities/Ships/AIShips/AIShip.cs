@@ -114,8 +114,11 @@ namespace CydeTia.Gameplay.Entities.Ships.AIShips
                 {
                     // Pushes the next prediction one interval into the future, so the newly
                     // acquired target is first tracked from its exact current position.
-                    TimeOfLastPrediction = ClientManager.TotalElapsedGameTimeSeconds + TargetPredictionInterval;
+                    TimeOfLastPrediction = ClientManager.TotalElapsedGameTimeSeconds;
                     SimulatedTargetPosition = ClientManager.EByID[value].Position2D;
+                    TargetPositionOnInterval = SimulatedTargetPosition;
+                    LastPredictedTargetPosition = SimulatedTargetPosition;
+                    PredictedTargetPosition = SimulatedTargetPosition;
                 }
 
                 _TargetUID = value;
