@@ -122,6 +122,14 @@ namespace CydeTia.Gameplay.Entities.Ships.AIShips.SuperEntities
             DeathTriggered = GetNumberLiveAttachedEntities() == 0;
         }
 
+        public override void Spawn(bool writePacket, bool spawnAtNearestSpawnPoint = true, bool doMedia = true)
+        {
+            // This flag hides the base one that AI_SuperEntity.Spawn clears, so a respawn clears
+            // it here too.
+            DeathTriggered = false;
+            base.Spawn(writePacket, spawnAtNearestSpawnPoint, doMedia);
+        }
+
         #endregion
 
         #region Utility

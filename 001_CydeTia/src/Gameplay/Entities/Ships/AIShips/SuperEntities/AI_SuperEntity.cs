@@ -264,7 +264,7 @@ namespace CydeTia.Gameplay.Entities.Ships.AIShips.SuperEntities
 
                 if (ObstacleCircle != null)
                 {
-                    ObstacleCircle.Radius = MathHelper.Lerp(0, 0, (float)Math.Pow((float)(Hull.EntityAttachNodes.Count - NumAttachedDead) /
+                    ObstacleCircle.Radius = MathHelper.Lerp(0, Hull.DefaultScale, (float)Math.Pow((float)(Hull.EntityAttachNodes.Count - NumAttachedDead) /
                         (float)Hull.EntityAttachNodes.Count, 2));
                 }
 
@@ -299,6 +299,16 @@ namespace CydeTia.Gameplay.Entities.Ships.AIShips.SuperEntities
         #region Spawn & Kill
         public override void Spawn(bool writePacket, bool spawnAtNearestSpawnPoint = true, bool doMedia = true)
         {
+            // The death animation locked movement and rotation; a respawn lifts those locks.
+            if (HasBegunDeathAnimation)
+            {
+                CanMove = 1;
+                CanRotate = 1;
+            }
+            HasBegunDeathAnimation = false;
+            DeathTriggered = false;
+            NumAttachedDead = 0;
+
             // Attach nodes are made live before the base spawn, so attached entities are live
             // while spawn logic runs.
             SetAttachNodesLiveValue(1);
