@@ -80,17 +80,17 @@ namespace CydeTia.Gameplay.Entities.Ships.AIShips.SuperEntities
                 switch(name.TrimTrailingNumerals())
                 {
                     case "wall":
-                        // The roll uses MissionManager.Rand, while Rand is only passed in to pick
-                        // the look, so which walls appear is not fixed by Seed.
-                        if (chance > MissionManager.Rand.NextDouble()) { Level.AttachWall(eAttach, SimulationState.Rotation, Rand, Wall); }
+                        // The roll uses Rand, which is also passed in to pick
+                        // the look, so which walls appear is fixed by Seed.
+                        if (chance > Rand.NextDouble()) { Level.AttachWall(eAttach, SimulationState.Rotation, Rand, Wall); }
                         break;
 
                     case "shin":
-                        if (chance > MissionManager.Rand.NextDouble()) { Level.AttachShingle(eAttach, SimulationState.Rotation, Rand, Shingle); }
+                        if (chance > Rand.NextDouble()) { Level.AttachShingle(eAttach, SimulationState.Rotation, Rand, Shingle); }
                         break;
 
                     case "mar":
-                        if (chance > MissionManager.Rand.NextDouble()) { Level.AttachMarquee(eAttach, SimulationState.Rotation, Rand, Marqee); }
+                        if (chance > Rand.NextDouble()) { Level.AttachMarquee(eAttach, SimulationState.Rotation, Rand, Marqee); }
                         break;
                 }
             }
