@@ -647,7 +647,7 @@ namespace CydeTia.Gameplay.Entities.Ships
         {
             // Auto targeting may replace only an empty target, an auto-picked one, or one the AI
             // ignores. A hand-picked valid target stays.
-            if (TargetUID == 0 || TargetWasAutoTargetted || ClientManager.EByID[TargetUID].IgnoredByAI)
+            if (TargetUID == 0 || TargetWasAutoTargetted || (ClientManager.EByID.Keys.Contains(TargetUID) && ClientManager.EByID[TargetUID].IgnoredByAI))
             {
                 AutoTargetLogic();
             }
