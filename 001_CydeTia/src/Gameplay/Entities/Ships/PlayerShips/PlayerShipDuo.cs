@@ -559,7 +559,7 @@ namespace CydeTia.Gameplay.Entities.Ships.PlayerShips
         {
             for (int i = 0; i < SecondaryAbilityNodes.Length; i++)
             {
-                if (SecondaryAbilityNodes[i].Ability != null)
+                if (SecondaryAbilityNodes[i] != null && SecondaryAbilityNodes[i].Ability != null)
                 {
                     if (SecondaryAbilityNodes[i].Ability.ID == ability.ID)
                     {
