@@ -165,10 +165,11 @@ namespace CydeTia.Gameplay.Entities.Ships
             if (!Data.CanRegenHull && GetNumberOfDebuffsByID(BuffManager.S_NoHullRegen.ID, 0) == 0)
                 BuffManager.S_NoHullRegen.Apply(UID, UID, float.MaxValue, 0f, 0f);
 
-            // Data buffs are applied without a count check, so unlike the ones above they can
-            // stack.
+            // Data buffs get the same count check, in the list they go to, so a respawn does not
+            // stack them either.
             for (int i = 0; i < Data.BuffIDs.Length; i++)
-                BuffManager.Buffs[Data.BuffIDs[i]].Apply(UID, UID, float.MaxValue, 0f, 0f);
+                if ((BuffManager.Buffs[Data.BuffIDs[i]].IsDebuff ? GetNumberOfDebuffsByID(BuffManager.Buffs[Data.BuffIDs[i]].ID, 0) : GetNumberOfBuffsByID(BuffManager.Buffs[Data.BuffIDs[i]].ID, 0)) == 0)
+                    BuffManager.Buffs[Data.BuffIDs[i]].Apply(UID, UID, float.MaxValue, 0f, 0f);
 
             if (doMedia)
             {
