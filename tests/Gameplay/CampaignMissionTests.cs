@@ -15,6 +15,7 @@ using CydeTia.Gameplay.Entities;
 using CydeTia.Gameplay.Entities.Ships;
 using CydeTia.Gameplay.Entities.Ships.AIShips.SuperEntities;
 using CydeTia.Gameplay.EventSystem;
+using CydeTia.Gameplay.Factions;
 using CydeTia.Gameplay.Input;
 using CydeTia.Gameplay.Managers;
 using CydeTia.Gameplay.Missions;
@@ -729,6 +730,26 @@ namespace CydeTia.Tests.Gameplay
             }
 
             Assert.True(ended);
+        }
+
+        /// <summary>
+        /// Donuts to Drones sets out its two trenches for CIR: the mission's events are cloned as
+        /// it loads, and its trench segments come as CIR.
+        /// </summary>
+        [Fact]
+        public void DonutsToDronesTrenchSegmentsAreCIR()
+        {
+            TrenchSegment[] segments = null;
+            try
+            {
+                Play(MissionManager.DonutsToDrones, () => (segments = ClientManager.EByID.Values.OfType<TrenchSegment>().ToArray()).Length > 0);
+            }
+            finally
+            {
+                Menus.QuitToTitle(game.Game);
+            }
+
+            Assert.All(segments, s => Assert.Equal(FactionType.CIR, s.Faction.Type));
         }
 
         /// <summary>

@@ -221,8 +221,8 @@ namespace CydeTia.Gameplay.EventSystem.Actions
         public override EventAction Clone()
         {
             LoadAssets = true;
-            // Faction is not passed, so a clone always uses the default Runners faction.
-            return new ACreateTrenchRun(Position, Direction, Length, Wedginess, ExplosionInterval, StaggerInterval);
+            // The faction given at construction is passed on to the clone.
+            return new ACreateTrenchRun(Position, Direction, Length, Wedginess, ExplosionInterval, StaggerInterval, Faction);
         }
 
         public override string ToString()
