@@ -45,6 +45,7 @@ namespace CydeTia.Gameplay.EventSystem.Actions
 
                 if (Targets.TargetUIDs.Count > 0)
                 {
+                    SuccessfulActivation = true;
                     CameraManager.CameraMoves.Add(new CameraMoveData(ClientManager.EByID[Targets.TargetUIDs[0]], HoldTime, DesiredArriveTime, DesiredDistace, ZoomTime, Name, IsAudioTarget));
                 }
                 else

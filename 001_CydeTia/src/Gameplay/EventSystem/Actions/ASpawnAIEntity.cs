@@ -225,6 +225,7 @@ namespace CydeTia.Gameplay.EventSystem.Actions
 
         public override void DoActionLocal()
         {
+            SuccessfulTeleport = true;
             Targets.GetTargets(!TeleportDead);
             if (Targets.TargetUIDs.Count > 0)
             {                
@@ -275,7 +276,7 @@ namespace CydeTia.Gameplay.EventSystem.Actions
 
         public void RemoteActivation()
         {
-            Targets.GetTargets(true);
+            Targets.GetTargets(!TeleportDead);
              if (Targets.TargetUIDs.Count > 0)
             {
                 //Telport all targets in a circle centered around TeleportLocation. Similar to ASpawnAIEntity.
@@ -366,8 +367,8 @@ namespace CydeTia.Gameplay.EventSystem.Actions
                         AudioManager.PlaySmartSound3D(SoundBank, CueName, entity, 1.0f);
                     else
                     {
-                        Position = (entity.DisplayState.Position + positionOffset);
-                        AudioManager.PlaySound3D(SoundBank, CueName, ref Position, 1.0f);
+                        Vector3 soundPosition = (entity.DisplayState.Position + positionOffset);
+                        AudioManager.PlaySound3D(SoundBank, CueName, ref soundPosition, 1.0f);
                     }
                 }
             }
