@@ -98,9 +98,10 @@ namespace CydeTia.Gameplay.EventSystem.Actions
         public ASpawnProceduralEntity(string name, ETargets spawnRelativeTo, Vector2 spawnLocation, FactionType entityFaction, bool spawnImmediate = true, byte numLives = 1, float priority = 2, float leadershipMultiplier = 1f, float piloting = .5f, float minHostility = .5f, float maxHostility = .5f, float hostilityPower = 1f, byte numEntities = 1, float spawnRadius = 0f, float spawnRotation = 0f, byte minRank = 1, byte maxRank = 5, Entity entityType = null, params Archetype[] archetypesToSpawn)
             : base(name, spawnRelativeTo, spawnLocation, null, entityFaction, spawnImmediate, numLives, priority, leadershipMultiplier, piloting, minHostility, maxHostility, hostilityPower, numEntities, spawnRadius, spawnRotation)
         {
-            // The archetype constructor leaves the sage, veteran and piloting bases and all deltas
+            // The archetype constructor leaves the sage and veteran bases and all deltas
             // at zero, so difficulty does not scale unless a clone supplies them.
             this.BaseNumEntities = numEntities;
+            this.BasePiloting = piloting;
             this.MinRank = minRank;
             this.MaxRank = maxRank;
             this.BaseMinRank = minRank;
@@ -124,6 +125,7 @@ namespace CydeTia.Gameplay.EventSystem.Actions
             : base(name, spawnRelativeTo, spawnLocation, null, entityFaction, spawnImmediate, numLives, priority, leadershipMultiplier, piloting, minHostility, maxHostility, hostilityPower, numEntities, spawnRadius, spawnRotation)
         {
             this.BaseNumEntities = numEntities;
+            this.BasePiloting = piloting;
             // Hull spawns leave the ranks at 0, which makes GetHull choose from this hull list.
             this.HullsToSpawn = new ushort[hullsToSpawn.Length];
             for (int i = 0; i < this.HullsToSpawn.Length; i++)
