@@ -312,11 +312,12 @@ namespace CydeTia.Gameplay.EventSystem
 
         public void WriteTargets(BinaryWriter writer)
         {
-            // The count is sent as a single byte and is followed by one ushort per UID.
-            // ReadTargets must read in the same order.
-            writer.Write((byte)TargetUIDs.Count);
+            // The count is sent as a single byte and is followed by one ushort per UID, so at
+            // most 255 UIDs are sent. ReadTargets must read in the same order.
+            int count = Math.Min(TargetUIDs.Count, byte.MaxValue);
+            writer.Write((byte)count);
 
-            for (int i = 0; i < this.TargetUIDs.Count; i++)
+            for (int i = 0; i < count; i++)
             { writer.Write(TargetUIDs[i]); }
         }
         public void ReadTargets()
