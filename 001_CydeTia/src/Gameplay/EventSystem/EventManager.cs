@@ -1350,6 +1350,7 @@ namespace CydeTia.Gameplay.EventSystem
         public static void ClearEvents(bool clearEntityRemove = true)
         {
             OnCameraArrive = null;
+            OnCameraFinish = null;
             OnDialogueFinish = null;
             OnDeath = null;
             OnSpawn = null;
