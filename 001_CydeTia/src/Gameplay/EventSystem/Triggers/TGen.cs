@@ -43,6 +43,7 @@ namespace CydeTia.Gameplay.EventSystem.Triggers {
         public override void Reset() {
             base.Reset();
             HasAttemptedToTrigger = false;
+            CurrentDuration = 0f;
         }
 
         public override EventTrigger Clone() {
