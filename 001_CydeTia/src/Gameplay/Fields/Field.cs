@@ -488,13 +488,14 @@ namespace CydeTia.Gameplay.Fields
                 return;
 
             Entity owner = ClientManager.EByID.ContainsKey(OwnerUID) ? ClientManager.EByID[OwnerUID] : null;
+            Vector2 realPosition = Circle.Position;
 
             //Enemy entity effects
             if (EnemyEntityEffects.Count > 0 && owner != null && owner.EntityIsEnemySmart(e))
             {
                 BoundingSphere eBS = new BoundingSphere(state.Position, e.BoundingSphere.Radius);
-                // Circle.Position is overwritten with the predicted position and is not restored
-                // here.
+                // Circle.Position is overwritten with the predicted position and is restored once
+                // the effects have run.
                 Circle.Position = PPosition;
                 Circle.MasterIntersect(ref eBS, IntersectsOnlyAtEdge, EdgeThickness);
 
@@ -515,6 +516,7 @@ namespace CydeTia.Gameplay.Fields
                         FriendlyEntityEffects[j].PredictionUpdate(e, ref state, ref Circle, timeSmooth);
                     }
             }
+            Circle.Position = realPosition;
 
             PPosition.X += PVelocity.X * timeSmooth;
             PPosition.Y += PVelocity.Y * timeSmooth;
@@ -534,6 +536,7 @@ namespace CydeTia.Gameplay.Fields
 
             bool ownerIsEnemy = owner.EntityIsEnemySmart(projectileOwner);
 
+            Vector2 realPosition = Circle.Position;
             Circle.Position = PPosition;
             // Unlike the live tick, every projectile effect runs each predicted step, regardless
             // of its TickInterval.
@@ -549,6 +552,7 @@ namespace CydeTia.Gameplay.Fields
                 {
                     FriendlyProjectileEffects[j].DoProjectileEffect(p, ref Circle, timeSmooth);
                 }
+            Circle.Position = realPosition;
 
             PPosition.X += PVelocity.X * timeSmooth;
             PPosition.Y += PVelocity.Y * timeSmooth;
