@@ -543,17 +543,17 @@ namespace CydeTia.Gameplay.Input
                 gamepad.Triggers.Right = GetKey(UI_MAP_ZOOM_IN).ToFloat();
                 gamepad.Triggers.Left = GetKey(UI_MAP_ZOOM_OUT).ToFloat();
                 //Add special scrolling logic for UI
-                if (gamepad.Buttons.Up.State == ButtonWrapperState.Released)
+                if (gamepad.Buttons.Up.State != ButtonWrapperState.Released)
                 {
-                    // This counts time while the button is Released and resets it otherwise, so it
-                    // measures time spent in the Released state.
+                    // This counts time while the button is not Released and resets it otherwise, so it
+                    // measures time spent held.
                     UpPressTime += ClientManager.GameTimeSeconds;
                 }
                 else
                 {
                     UpPressTime = 0;
                 }
-                if (gamepad.Buttons.Down.State == ButtonWrapperState.Released)
+                if (gamepad.Buttons.Down.State != ButtonWrapperState.Released)
                 {
                     DownPressTime += ClientManager.GameTimeSeconds;
                 }
@@ -780,9 +780,9 @@ namespace CydeTia.Gameplay.Input
                 }
                 
 
-                // Normalizing a zero offset gives NaN in XNA. Y is negated to match the stick's
-                // up-positive convention.
-                gamepad.ThumbSticks.Left = Vector2.Normalize(ClientManager.LocalShip.MouseAimOffset);
+                // Normalizing a zero offset gives NaN in XNA, so a zero offset leaves the stick
+                // centred. Y is negated to match the stick's up-positive convention.
+                gamepad.ThumbSticks.Left = ClientManager.LocalShip.MouseAimOffset == Vector2.Zero ? Vector2.Zero : Vector2.Normalize(ClientManager.LocalShip.MouseAimOffset);
                 gamepad.ThumbSticks.Left.Y *= -1;
 
             }
