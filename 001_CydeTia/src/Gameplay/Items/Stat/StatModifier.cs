@@ -256,7 +256,11 @@ namespace CydeTia.Gameplay.Items.Stat
             {SubStatType.AbsoluteRegen, "Delta"},
             {SubStatType.Max, "Capacity"},
             {SubStatType.OverMax, "Overcapacity"},
-            {SubStatType.Regen, "Regen"}
+            {SubStatType.Regen, "Regen"},
+            {SubStatType.Min, "Minimum"},
+            {SubStatType.MaxMultiplier, "Capacity Multiplier"},
+            {SubStatType.RegenMultiplier, "Regen Multiplier"},
+            {SubStatType.AbsoluteRegenMultiplier, "Delta Multiplier"}
         };
 
         public static Dictionary<SubStatType, string> SubStatTooltips = new Dictionary<SubStatType, string>()
@@ -264,7 +268,11 @@ namespace CydeTia.Gameplay.Items.Stat
             {SubStatType.AbsoluteRegen, "The rate of change of a stat."},
             {SubStatType.Max, "The normal limit of a stat."},
             {SubStatType.OverMax, "The amount a stat can go beyond its normal limit safely."},
-            {SubStatType.Regen, "Regeneration"}
+            {SubStatType.Regen, "Regeneration"},
+            {SubStatType.Min, "The lower limit of a stat."},
+            {SubStatType.MaxMultiplier, "Multiplies the normal limit of a stat."},
+            {SubStatType.RegenMultiplier, "Multiplies the regeneration of a stat."},
+            {SubStatType.AbsoluteRegenMultiplier, "Multiplies the rate of change of a stat."}
         };
 
         #endregion Public Fields
