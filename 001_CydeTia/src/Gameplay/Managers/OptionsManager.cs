@@ -1163,7 +1163,8 @@ namespace CydeTia.Gameplay.Managers
             // The value is stored without being checked against ValidStrings, then its change
             // delegate is called.
             Strings[cat][key] = value;
-            StringChanges[cat][key](value);
+            if (StringChanges[cat][key] != null)
+                StringChanges[cat][key](value);
             if (save) { Save(); }
         }
 
