@@ -167,8 +167,8 @@ namespace CydeTia.Gameplay.Managers
 
         public virtual int GetFileCount()
         {
-            // Counts the files in the parent of Path, not the files in Path itself.
-            return System.IO.Directory.GetParent(this.Path).GetFiles().Count();
+            // Counts the files directly in Path.
+            return System.IO.Directory.GetFiles(this.Path).Length;
         }
 
         public virtual string GetFullPath(string filename)
