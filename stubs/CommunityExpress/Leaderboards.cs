@@ -29,6 +29,8 @@ namespace CommunityExpressNS
 
         public event OnLeaderboardEntriesRetrievedHandler LeaderboardEntriesReceived { add { } remove { } }
 
+        public string LeaderboardName { get; }
+
         public void UploadLeaderboardScore(ELeaderboardUploadScoreMethod uploadMethod, int score)
         {
         }

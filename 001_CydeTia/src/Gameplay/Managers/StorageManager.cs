@@ -373,6 +373,8 @@ namespace CydeTia.Gameplay.Managers
          {
             if (result.Result == EResult.OK)
             {
+               publishComplete = true;
+               onFailure = null;
                if (onSuccess != null)
                {
                   onSuccess();
@@ -410,7 +412,7 @@ namespace CydeTia.Gameplay.Managers
          // straight through to a fresh upload.
          GetUserPublished(onData, () => { return true; }, null, false);
          // Sixty seconds later, if the publish result has not set publishComplete, the call counts
-         // as failed. The update path never sets publishComplete, so it also reaches this check.
+         // as failed. The update path also sets publishComplete when its update succeeds.
          ClientManager.DelayedFunctions.Add(new DFunction(60.0f, () =>
          {
             if (!publishComplete)
@@ -652,6 +654,10 @@ namespace CydeTia.Gameplay.Managers
          LeaderboardRetrievedHandler setHandler = null;
          setHandler = (sender, leaderboard) =>
          {
+            if (leaderboard.LeaderboardName != leaderBoard)
+            {
+               return;
+            }
             CommunityExpress.Instance.Leaderboards.LeaderboardReceived -= setHandler;
             // Clearing the field to null is what lets the next SetLeaderboardScore run directly
             // instead of queueing.
@@ -701,6 +707,10 @@ namespace CydeTia.Gameplay.Managers
             };
          getHandler = (sender, leaderboard) =>
          {
+            if (leaderboard.LeaderboardName != leaderBoard)
+            {
+               return;
+            }
             requestMethod(leaderboard);
             leaderboard.LeaderboardEntriesReceived += entryHandler;
             CommunityExpress.Instance.Leaderboards.LeaderboardReceived -= getHandler;
