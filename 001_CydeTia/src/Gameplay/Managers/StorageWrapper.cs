@@ -34,6 +34,10 @@ namespace CydeTia.Gameplay.Managers
                             Result = Device.BeginOpenContainer(Name, null, null);
                         }
                     }
+                    if (Device == null)
+                    {
+                        Result = StorageDevice.BeginShowSelector(null, null);
+                    }
                 }
             }
             else
