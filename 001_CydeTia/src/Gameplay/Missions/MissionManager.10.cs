@@ -175,7 +175,7 @@ namespace CydeTia.Gameplay.Missions
                 new Actions.ATask("Obtain ethereal spool."),
                 new Actions.AEvent(
                     new GEvent("obtain", 0, 1,
-                        new Triggers.TBCircle(NetMatchStartTime, ETargets.Crate, ETargets.Host, 1, true, true, false),
+                        new Triggers.TBCircle(300, ETargets.Crate, ETargets.Host, 1, true, true, false),
                         new Actions.ATGen(ETargets.Crate, e => { e.Kill(); })
                         )
                     )
