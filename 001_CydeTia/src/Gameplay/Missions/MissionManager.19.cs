@@ -104,7 +104,7 @@ namespace CydeTia.Gameplay.Missions
                         new AWObjectShape(WObjectShapeType.Grid, "tomb", null, position - (unitDir * DATA.Coffin.Scale), Vector2.UnitX, spaceX, spaceY, num, new WObjectShapeData(perp, DATA.Tomb)),
                         new ATGen(ETargets.Coffin, e => { e.LookDir(-unitDir); }),
                         new ATGen(ETargets.Tomb, e => { e.LookDir(unitDir); }),
-                        new ABuff(ETargets.Coffin, float.MaxValue, BUFF.G_Coffin) { Owner = ETargets.Tomb, Direction = new HalfVector2(Vector2.UnitX * (DATA.Coffin.Scale + DATA.Tomb.Scale + NetMatchStartTime)) }));
+                        new ABuff(ETargets.Coffin, float.MaxValue, BUFF.G_Coffin) { Owner = ETargets.Tomb, Direction = new HalfVector2(Vector2.UnitX * (DATA.Coffin.Scale + DATA.Tomb.Scale)) }));
         }
 
         private static GEvent EntityRemoveLogic(ETargets targets, Vector2 position, Vector2 direction, float length, float width = 125, byte numIntersections = 1, float triggerDelay = 1)
