@@ -15,6 +15,7 @@ using CydeTia.Gameplay.Entities;
 using CydeTia.Gameplay.Entities.Ships;
 using CydeTia.Gameplay.Entities.Ships.AIShips.SuperEntities;
 using CydeTia.Gameplay.EventSystem;
+using CydeTia.Gameplay.EventSystem.Actions.Bonuses;
 using CydeTia.Gameplay.Factions;
 using CydeTia.Gameplay.Input;
 using CydeTia.Gameplay.Managers;
@@ -730,6 +731,43 @@ namespace CydeTia.Tests.Gameplay
             }
 
             Assert.True(ended);
+        }
+
+        /// <summary>
+        /// Javagabone's Response: the host taken unspotted to Athena's Aegis HQ comes to the "end"
+        /// chat, and the mission ends with its random shop given (the mission has no "exit" event to
+        /// give it on). Stepped at the game's own 1/60 s, bounded by 60 s of game time.
+        /// </summary>
+        [Fact]
+        public void JavagabonesResponseEndsWithItsShopGiven()
+        {
+            bool ended = false;
+            bool shop = false;
+            try
+            {
+                Menus.AtGameRate(game.Game, () =>
+                {
+                    Play(MissionManager.JavagabonesResponse, () => ClientManager.LocalShip != null && ClientManager.LocalShip.Live == 1);
+                    PlayerShip ship = ClientManager.LocalShip;
+                    float end = ClientManager.TotalElapsedGameTimeSeconds + 60;
+                    Menus.RunUntilPastDialogues(game.Game, () =>
+                    {
+                        if (!Menus.IsActive<MissionEndScreen>())
+                        {
+                            ship.MoveAndOrient(new Vector2(16750, 2135), Vector2.UnitX);
+                        }
+                        return (ended = Menus.IsActive<MissionEndScreen>()) || ClientManager.TotalElapsedGameTimeSeconds > end;
+                    });
+                    shop = MissionManager.MissionBonuses.OfType<AShop>().Any(s => s.Completed > 0);
+                });
+            }
+            finally
+            {
+                Menus.QuitToTitle(game.Game);
+            }
+
+            Assert.True(ended);
+            Assert.True(shop);
         }
 
         /// <summary>

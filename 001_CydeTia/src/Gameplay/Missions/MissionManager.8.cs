@@ -610,7 +610,7 @@ namespace CydeTia.Gameplay.Missions
                     new ABonusPlex(ETargets.Host, "The Beeps, The Sweeps, and The Creeps", 500, "Reach Athena's Aegis without being detected.")));
                 #endregion
 
-                AddRandomShop(Events, ETargets.Players, new TEventF("exit"), shopEquipRule, shopHullRule);
+                AddRandomShop(Events, ETargets.Players, new TChatF("end"), shopEquipRule, shopHullRule);
             }
             #endregion
 
