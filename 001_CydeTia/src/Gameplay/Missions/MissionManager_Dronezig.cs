@@ -701,7 +701,7 @@ namespace CydeTia.Gameplay.Missions
                 Events.Add(new GEvent(null, 0, 1, new TEventA("clear", (ushort)uNode), 
                     new ABarrier(spawnBarrierTargets[spawnBarrierTargets.Length - uNode], 0f, null, null, null,
                             "circleFilled", BlendType.Additive, SBType.Ability, "shieldUp", ObstacleMaterialType.SmoothElastic),
-                    new ABound(Level.GetGridRect(Boundaries, (ushort)(columns - 2 - uNode), (ushort)(uNode + 2), 0, rows), 0.0f, 0.0f)));
+                    new ABound(Level.GetGridRect(Boundaries, (ushort)Math.Max(0, columns - 2 - uNode), (ushort)(uNode + 2), 0, rows), 0.0f, 0.0f)));
 
                 // Skipped on the last clear, where Length - n - 1 would be -1. Otherwise, reaching
                 // the next gate inward drops its barrier too.
