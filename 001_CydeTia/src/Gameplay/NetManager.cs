@@ -1063,6 +1063,7 @@ namespace CydeTia.Gameplay
                             KillMessageType messageType = (KillMessageType)Reader.ReadByte();
                             ushort killerUID = Reader.ReadUInt16();
                             ushort killSoundCue = Reader.ReadUInt16();
+                            ushort victimUID = messageType == KillMessageType.End ? Reader.ReadUInt16() : (ushort)0;
 
                             if (ClientManager.EByID.ContainsKey(killerUID))
                             {
@@ -1081,7 +1082,6 @@ namespace CydeTia.Gameplay
                                         }
                                     case KillMessageType.End:
                                         {
-                                            ushort victimUID = Reader.ReadUInt16();
                                             if (ClientManager.EByID.ContainsKey(victimUID))
                                                 EventManager.KillStreakEnded(killerUID, victimUID, killSoundCue);
                                             break;

@@ -752,7 +752,6 @@ namespace CydeTia.Gameplay.EventSystem
                     NetManager.Writer.Write((byte)2);
                     NetManager.Writer.Write(killStreak.UID);
                     NetManager.Writer.Write(KillStreaks[killStreak.UID]);
-                    NetManager.Writer.Write(ender.UID);
                     // Streak end packets add the ender UID after the count, so they are one field
                     // longer than the other two subtypes.
                     NetManager.Writer.Write(ender.UID);
