@@ -39,8 +39,8 @@ namespace CydeTia.Gameplay.Projectiles
         public void ReadHitPacket()
         {
             ushort uid = NetManager.Reader.ReadUInt16();
-            // A non-zero UID unknown to this client throws here instead of yielding null.
-            if (uid != 0)
+            // A non-zero UID unknown to this client yields null, the same as a miss.
+            if (uid != 0 && ClientManager.EByID.ContainsKey(uid))
                 Entity = ClientManager.EByID[uid];
             else
                 Entity = null;
