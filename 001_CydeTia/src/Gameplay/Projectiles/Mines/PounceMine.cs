@@ -192,6 +192,7 @@ namespace CydeTia.Gameplay.Projectiles.Mines
                                         // ReadUpdatePacket.
                                         WriteUpdatePacket();
                                         DoAttackMedia();
+                                        break;
                                     }
                                 }
                             }
