@@ -189,7 +189,7 @@ namespace CydeTia.Gameplay.Projectiles.Normal
             player.ActivationPosition = Position;
             player.ActivationDirection = -FaceDirection;
 
-            ClientManager.GetLaserCollisions(player, Length, BoundingSphere.Radius, 1, 1, 0, 0, 0, true);
+            ClientManager.GetLaserCollisions(player, Math.Min(Length, vel), BoundingSphere.Radius, 1, 1, 0, 0, 0, true);
 
             // Order matters: apply hits locally, send them, then clear, so the next tick begins
             // with empty hit lists.
