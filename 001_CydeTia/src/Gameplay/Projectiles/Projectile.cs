@@ -540,8 +540,9 @@ namespace CydeTia.Gameplay.Projectiles
                 // RelativeHitPositions stay the same length.
                 if (ClientManager.EByID.ContainsKey(pendingHit.HitUIDs[0]))
                 {
+                    Entity firstHitEntity = ClientManager.EByID[pendingHit.HitUIDs[0]];
                     HitData.HitEntityUIDs.Add(pendingHit.HitUIDs[0]);
-                    HitData.RelativeHitPositions.Add(pendingHit.RelativeHitPosition);
+                    HitData.RelativeHitPositions.Add(SynchDeathPosition ? new Vector2(Position.X - firstHitEntity.DisplayState.Position.X, Position.Y - firstHitEntity.DisplayState.Position.Z) : pendingHit.RelativeHitPosition);
                 }
 
                 for (int i = 1; i < pendingHit.HitUIDs.Length; i++)
@@ -880,7 +881,7 @@ namespace CydeTia.Gameplay.Projectiles
                     // resolved to the ability it modifies. Solving a t² + b t + c = 0, with c =
                     // -dist², gives the time for the projectile to reach where the target will be.
                     float a = ((ProjectileAbility) targetAbility).MaxSpeedSquaredOfProjectile - targetShip.VelocityMagnitudeSquared;
-                    float b = 2 * ((ProjectileAbility)targetAbility).MaxSpeedOfProjectile * dist * velocityMultiplierForTarget;
+                    float b = 2 * (float)Math.Sqrt(targetShip.VelocityMagnitudeSquared) * dist * velocityMultiplierForTarget;
                     float c = -(dist2);
 
                     float t;
