@@ -1135,7 +1135,7 @@ namespace CydeTia.Gameplay.Rostrum
 			float charge = Math.Abs(owner.Statistics.Charge.Max);
 
 			// A charge of 80 gives friction 1. A charge of 180 gives 1 - sqrt(.0125), about .888.
-			buff.Friction = MathHelper.Clamp(1 - (float)Math.Pow(((charge - ParticleCharge) / ParticleCharge) * .01f, .5f), .001f, 1);
+			buff.Friction = MathHelper.Clamp(1 - (float)Math.Pow(Math.Max(0, ((charge - ParticleCharge) / ParticleCharge) * .01f), .5f), .001f, 1);
 		}
 
 
