@@ -183,9 +183,9 @@ namespace CydeTia.Gameplay.WaypointSystem
 
             if (BaseCap != null)
             {
-                // Caps get the relative velocity; their own Velocity is copied from this rect, so
-                // they subtract the obstacle motion a second time.
-                float baseTime = BaseCap.GetTimeToCollision(position, velocity, radius, timeRemaining);
+                // Caps get the original velocity; their own Velocity is copied from this rect, so
+                // they subtract the obstacle motion themselves.
+                float baseTime = BaseCap.GetTimeToCollision(position, velocity + Velocity, radius, timeRemaining);
                 if (Math.Abs(baseTime) <= Math.Abs(time))
                 {
                     CollidedObstacle = BaseCap;
@@ -194,7 +194,7 @@ namespace CydeTia.Gameplay.WaypointSystem
             }
             if (EndCap != null)
             {
-                float endTime = EndCap.GetTimeToCollision(position, velocity, radius, timeRemaining);
+                float endTime = EndCap.GetTimeToCollision(position, velocity + Velocity, radius, timeRemaining);
                 if (Math.Abs(endTime) <= Math.Abs(time))
                 {
                     CollidedObstacle = EndCap;
@@ -214,7 +214,7 @@ namespace CydeTia.Gameplay.WaypointSystem
             // null.
             if (CollidedObstacle != this)
             {
-                return CollidedObstacle.ResolveCollision(position, velocity, mass, out collisionPoint, out impulse);
+                return CollidedObstacle.ResolveCollision(position, velocity + Velocity, mass, out collisionPoint, out impulse);
             }
 
             return MathUtil.ResolveBallRectCollision(position, velocity, Position, Direction, Width, Material.Elasticity, Material.Friction, out collisionPoint, out impulse);
