@@ -161,14 +161,14 @@ namespace CydeTia.Graphics.Cameras
 		#region IMoveable methods
 		public Vector3 GetVelocity()
 		{
-			// Derived on demand from the last position step, so it matches Velocity until the next
+			// Returns the velocity stored by the last EndUpdate, so it stays valid until the next
 			// EndUpdate.
-			return new Vector3(Position.X - LastPosition.X, Position.Y - LastPosition.Y, Position.Z - LastPosition.Z) * ClientManager.TimeSmoothReciprocal;
+			return Velocity;
 		}
 
 		public Vector2 GetVelocity2D()
 		{
-			return new Vector2(Position.X - LastPosition.X, Position.Z - LastPosition.Z) * ClientManager.TimeSmoothReciprocal;
+			return new Vector2(Velocity.X, Velocity.Z);
 		}
 
 		public void SetVelocity(Vector3 velocity)
