@@ -474,9 +474,9 @@ namespace CydeTia.Graphics
 
             BufferPosition = NumElements;
 
-            // Once wrapped, the next upload writes at the start of the buffer with no-overwrite,
-            // the same option every commit leaves in place.
-            _SetDataOptions = SetDataOptions.NoOverwrite;
+            // Once wrapped, the next upload writes at the start of the buffer with discard, so the
+            // GPU can keep reading the previous frame's data while the new data is written.
+            _SetDataOptions = SetDataOptions.Discard;
         }
 
         #region Drawing
