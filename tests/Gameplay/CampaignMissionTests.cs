@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Linq;
 
 using CydeTia.GameStateManagement;
@@ -609,7 +610,8 @@ namespace CydeTia.Tests.Gameplay
         /// every 3 s without end) nor fewer (none came back). A veteran whose stacked Frictive
         /// Shields leave a negative shield maximum reads over full HP (HPRatio 1.7) in the frames
         /// its shield is 0, so the top-up, which counts ships at or under full HP, sends one more
-        /// beside it; such ships are left out of the count.
+        /// beside it; a ship seen so is left out of the count (one that never read over full, as a
+        /// negative shield maximum alone does not make it, is counted).
         /// </summary>
         [Fact]
         public void CrumbsInTheVoidsWaveIsToppedUpToFour()
@@ -625,8 +627,13 @@ namespace CydeTia.Tests.Gameplay
                         ClientManager.EByID[uid].Kill();
                     }
                     float end = ClientManager.TotalElapsedGameTimeSeconds + 12;
-                    Menus.RunUntilPastDialogues(game.Game, () => ClientManager.TotalElapsedGameTimeSeconds > end);
-                    wave = ETargets.Wave.GetTargets(true).Count(u => ClientManager.EByID[u].Statistics.Shield.AbsoluteMax >= 0);
+                    HashSet<ushort> overFull = new HashSet<ushort>();
+                    Menus.RunUntilPastDialogues(game.Game, () =>
+                    {
+                        overFull.UnionWith(ETargets.Wave.GetTargets(true).Where(u => ClientManager.EByID[u].Statistics.Shield.AbsoluteMax < 0 && ClientManager.EByID[u].HPRatio > 1));
+                        return ClientManager.TotalElapsedGameTimeSeconds > end;
+                    });
+                    wave = ETargets.Wave.GetTargets(true).Count(u => !overFull.Contains(u));
                 });
             }
             finally
