@@ -418,27 +418,29 @@ namespace CydeTia.GUI.Controls
                     continue;
                     }
 
+                // Calculates the position and dimensions of the canvas border, drawing from the bottom to the top, counter-clockwise.
+                borderWidth = SliceBorderWidths[i];
+                holrWidth = SliceBorderWidths[i] * ClientManager.InverseAspectRatio;
+
+                // Clamps to not be thicker than half its content rect width.
+                if (rectangle.Size.X < 2.0f * holrWidth)
+                    holrWidth = 0.5f * rectangle.Size.X;
+
+                // Clamps to not be thicker than half its content rect height.
+                if (rectangle.Size.Y < 2.0f * borderWidth)
+                    borderWidth = 0.5f * rectangle.Size.Y;
+
+                // Calculates the position of the slice inside the canvas content area, inset by its border width,
+                // whether or not the border is drawn.
+                rectangle.Position.X += holrWidth;
+                rectangle.Position.Y -= borderWidth;
+                rectangle.Size.X -= 2.0f * holrWidth;
+                rectangle.Size.Y -= 2.0f * borderWidth;
+
+                Controls[i].UpdateDisplayRect(rectangle);
+
                 if (IsGraphic)
                     {
-                    // Calculates the position and dimensions of the canvas border, drawing from the bottom to the top, counter-clockwise.
-                    borderWidth = SliceBorderWidths[i];
-                    holrWidth = SliceBorderWidths[i] * ClientManager.InverseAspectRatio;
-
-                    // Clamps to not be thicker than half its content rect width.
-                    if (rectangle.Size.X < 2.0f * holrWidth)
-                        holrWidth = 0.5f * rectangle.Size.X;
-
-                    // Clamps to not be thicker than half its content rect height.
-                    if (rectangle.Size.Y < 2.0f * borderWidth)
-                        borderWidth = 0.5f * rectangle.Size.Y;
-
-                    // Calculates the position of the slice inside the canvas content area, inset by its border width.
-                    rectangle.Position.X += holrWidth;
-                    rectangle.Position.Y -= borderWidth;
-                    rectangle.Size.X -= 2.0f * holrWidth;
-                    rectangle.Size.Y -= 2.0f * borderWidth;
-
-                    Controls[i].UpdateDisplayRect(rectangle);
                     // The child may adjust its rectangle in UpdateDisplayRect, so the slice border
                     // is fitted to the rectangle the child actually kept.
                     rectangle = Controls[i].DisplayRectangle;
@@ -516,22 +518,6 @@ namespace CydeTia.GUI.Controls
                     }
                 else
                     {
-                    // No slice border is drawn, but the child is inset by its border width as in FitLastSlice.
-                    borderWidth = SliceBorderWidths[i];
-                    holrWidth = SliceBorderWidths[i] * ClientManager.InverseAspectRatio;
-
-                    if (rectangle.Size.X < 2.0f * holrWidth)
-                        holrWidth = 0.5f * rectangle.Size.X;
-
-                    if (rectangle.Size.Y < 2.0f * borderWidth)
-                        borderWidth = 0.5f * rectangle.Size.Y;
-
-                    rectangle.Position.X += holrWidth;
-                    rectangle.Position.Y -= borderWidth;
-                    rectangle.Size.X -= 2.0f * holrWidth;
-                    rectangle.Size.Y -= 2.0f * borderWidth;
-
-                    Controls[i].UpdateDisplayRect(rectangle);
                     controlsIndex += 8;
                     }
                 }

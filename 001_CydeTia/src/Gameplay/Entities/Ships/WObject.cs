@@ -7,6 +7,7 @@ using CydeTia.GameStateManagement;
 using CydeTia.GameStateManagement.Screens.UIScreens.HudScreens;
 using CydeTia.Gameplay.Abilities;
 using CydeTia.Gameplay.Buffs;
+using CydeTia.Gameplay.Buffs.BaseTypes;
 using CydeTia.Gameplay.EventSystem;
 using CydeTia.Gameplay.Factions;
 using CydeTia.Gameplay.Managers;
@@ -168,8 +169,11 @@ namespace CydeTia.Gameplay.Entities.Ships
             // Data buffs get the same count check, in the list they go to, so a respawn does not
             // stack them either.
             for (int i = 0; i < Data.BuffIDs.Length; i++)
-                if ((BuffManager.Buffs[Data.BuffIDs[i]].IsDebuff ? GetNumberOfDebuffsByID(BuffManager.Buffs[Data.BuffIDs[i]].ID, 0) : GetNumberOfBuffsByID(BuffManager.Buffs[Data.BuffIDs[i]].ID, 0)) == 0)
-                    BuffManager.Buffs[Data.BuffIDs[i]].Apply(UID, UID, float.MaxValue, 0f, 0f);
+            {
+                Buff buff = BuffManager.Buffs[Data.BuffIDs[i]];
+                if ((buff.IsDebuff ? GetNumberOfDebuffsByID(buff.ID, 0) : GetNumberOfBuffsByID(buff.ID, 0)) == 0)
+                    buff.Apply(UID, UID, float.MaxValue, 0f, 0f);
+            }
 
             if (doMedia)
             {
