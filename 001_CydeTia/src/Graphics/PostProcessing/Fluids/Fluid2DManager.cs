@@ -55,8 +55,8 @@ namespace CydeTia.Graphics.PostProcessing.Fluids
         }
 
         /// <summary>
-        /// Each call creates eight new render targets and never disposes the previous set, and the
-        /// returned texture is the live DyeField target, which the next call replaces.
+        /// Each call creates eight new render targets and disposes the previous set except DyeField,
+        /// and the returned texture is the live DyeField target, which the next call replaces.
         /// </summary>
         public static Texture2D GenerateGaseousPlanetTexture(
             string forceTechnique,
@@ -85,6 +85,14 @@ namespace CydeTia.Graphics.PostProcessing.Fluids
             // Random.Next excludes its upper bound, so the step count falls in numStepsMin to
             // numStepsMax-1, and equal bounds give exactly numStepsMin.
             int numSteps = SatelliteManager.Rand.Next(numStepsMin, numStepsMax);
+
+            DisposeTarget(VelocityField);
+            DisposeTarget(VelocityFieldPrevious);
+            DisposeTarget(PressureField);
+            DisposeTarget(DivergenceField);
+            DisposeTarget(DyeFieldPrevious);
+            DisposeTarget(DensityField);
+            DisposeTarget(DensityFieldPrevious);
 
             VelocityField = new RenderTarget2D(Device, xRes, yRes, false, SurfaceFormat.HalfVector2, DepthFormat.None);
             VelocityFieldPrevious = new RenderTarget2D(Device, xRes, yRes, false, SurfaceFormat.HalfVector2, DepthFormat.None);
@@ -292,6 +300,12 @@ namespace CydeTia.Graphics.PostProcessing.Fluids
             FluidEffect.Parameters["SecondaryMap"].SetValue((Texture)Fluid2DManager.VelocityField);
             FluidEffect.CurrentTechnique = FluidEffect.Techniques["GradientSubtract"];
             DrawQuad();
+        }
+
+        private static void DisposeTarget(RenderTarget2D target)
+        {
+            if (target != null)
+                target.Dispose();
         }
 
         private static void DrawQuad()
