@@ -791,7 +791,8 @@ namespace CydeTia.Graphics.PostProcessing
       {
         RenderNameCount[name]++;
       }
-      texture.SaveAsPng(new FileStream(Path.Combine(RenderDirectory, name + RenderNameCount[name] + ".png"), FileMode.Create), texture.Width, texture.Height);
+      using (FileStream fs = new FileStream(Path.Combine(RenderDirectory, name + RenderNameCount[name] + ".png"), FileMode.Create))
+        texture.SaveAsPng(fs, texture.Width, texture.Height);
     }
 
     /// <summary>
