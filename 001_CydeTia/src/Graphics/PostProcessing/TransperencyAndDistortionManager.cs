@@ -18,7 +18,7 @@ namespace CydeTia.Graphics.PostProcessing
 
     /// <summary>
     /// Singleton. AlphaModels and StealthEntities are refilled by callers every frame and emptied
-    /// here once drawn, while after-images persist across frames until their Draw returns 0.
+    /// here each frame, while after-images persist across frames until their Draw returns 0.
     /// </summary>
     public class TransperencyAndDistortionManager
     {
@@ -91,6 +91,7 @@ namespace CydeTia.Graphics.PostProcessing
                 // Stealth entities go last. Their draw also empties StealthEntities.
                 DrawStealthEntities();
             }
+            StealthEntities.Clear();
             // Set whether or not the distortion pass ran.
             PostProcessManager.MostCurrentSceneData = PostProcessManager.BackBufferTarget;
         }
