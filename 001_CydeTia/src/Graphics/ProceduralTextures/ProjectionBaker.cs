@@ -215,6 +215,11 @@ namespace CydeTia.Graphics.ProceduralTextures
             // texture.
             ClientManager.Device.SetRenderTarget(PostProcessManager.BackBufferTarget);
 
+            if (result != target1)
+                target1.Dispose();
+            if (result != target2)
+                target2.Dispose();
+
             return result;
         }
     }
