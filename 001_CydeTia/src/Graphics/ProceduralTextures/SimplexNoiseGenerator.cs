@@ -198,9 +198,9 @@ namespace CydeTia.Graphics.ProceduralTextures
                     ClientManager.Device.SetVertexBuffer(model.Meshes[i].MeshParts[j].VertexBuffer);
                     ClientManager.Device.Indices = model.Meshes[i].MeshParts[j].IndexBuffer;
 
-                    // The base vertex and minimum vertex index are 0. Each part's StartIndex and
+                    // The base vertex is the part's VertexOffset and the minimum vertex index is 0. Each part's StartIndex and
                     // PrimitiveCount select which indices of the shared index buffer are drawn.
-                    ClientManager.Device.DrawIndexedPrimitives(PrimitiveType.TriangleList, 0, 0,
+                    ClientManager.Device.DrawIndexedPrimitives(PrimitiveType.TriangleList, model.Meshes[i].MeshParts[j].VertexOffset, 0,
                         model.Meshes[i].MeshParts[j].NumVertices, model.Meshes[i].MeshParts[j].StartIndex,
                         model.Meshes[i].MeshParts[j].PrimitiveCount);
                 }
