@@ -93,8 +93,9 @@ namespace CydeTia.Graphics.ThreeDimensional.ConeSystem.Cones
         {
             Length = length;
             // Clamped just below a right angle so the cosine stays positive and the sine/cosine
-            // pair describes a forward-facing cone for the collision tests.
-            ConeAngle = Math.Min(coneAngle, MathHelper.PiOver2 - MathUtil.Epsilon);
+            // pair describes a forward-facing cone for the collision tests, except that a
+            // half-angle of exactly pi is kept as the all-around cone.
+            ConeAngle = coneAngle == MathHelper.Pi ? coneAngle : Math.Min(coneAngle, MathHelper.PiOver2 - MathUtil.Epsilon);
             SinConeAngle = (float)Math.Sin(ConeAngle);
             CosConeAngle = (float)Math.Cos(ConeAngle);
             EndConeAngle = endConeAngle;
@@ -150,7 +151,7 @@ namespace CydeTia.Graphics.ThreeDimensional.ConeSystem.Cones
             Ability = ability;
 
             Length = length;
-            ConeAngle = Math.Min(coneAngle, MathHelper.PiOver2 - MathUtil.Epsilon);
+            ConeAngle = coneAngle == MathHelper.Pi ? coneAngle : Math.Min(coneAngle, MathHelper.PiOver2 - MathUtil.Epsilon);
             SinConeAngle = (float)Math.Sin(ConeAngle);
             CosConeAngle = (float)Math.Cos(ConeAngle);
             EndConeAngle = endConeAngle;
