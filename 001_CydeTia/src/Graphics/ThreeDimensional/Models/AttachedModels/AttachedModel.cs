@@ -174,7 +174,7 @@ namespace CydeTia.Graphics.ThreeDimensional.Models.AttachedModels
 				{
 					ClientManager.Device.SetVertexBuffer(Model.Meshes[a].MeshParts[b].VertexBuffer);
 					ClientManager.Device.Indices = Model.Meshes[a].MeshParts[b].IndexBuffer;
-					ClientManager.Device.DrawIndexedPrimitives(PrimitiveType.TriangleList, 0, 0, Model.Meshes[a].MeshParts[b].NumVertices, Model.Meshes[a].MeshParts[b].StartIndex, Model.Meshes[a].MeshParts[b].PrimitiveCount);
+					ClientManager.Device.DrawIndexedPrimitives(PrimitiveType.TriangleList, Model.Meshes[a].MeshParts[b].VertexOffset, 0, Model.Meshes[a].MeshParts[b].NumVertices, Model.Meshes[a].MeshParts[b].StartIndex, Model.Meshes[a].MeshParts[b].PrimitiveCount);
 				}
 			}
 		}
@@ -200,7 +200,7 @@ namespace CydeTia.Graphics.ThreeDimensional.Models.AttachedModels
 				{
 					ClientManager.Device.SetVertexBuffer(Model.Meshes[a].MeshParts[b].VertexBuffer);
 					ClientManager.Device.Indices = Model.Meshes[a].MeshParts[b].IndexBuffer;
-					ClientManager.Device.DrawIndexedPrimitives(PrimitiveType.TriangleList, 0, 0, Model.Meshes[a].MeshParts[b].NumVertices, Model.Meshes[a].MeshParts[b].StartIndex, Model.Meshes[a].MeshParts[b].PrimitiveCount);
+					ClientManager.Device.DrawIndexedPrimitives(PrimitiveType.TriangleList, Model.Meshes[a].MeshParts[b].VertexOffset, 0, Model.Meshes[a].MeshParts[b].NumVertices, Model.Meshes[a].MeshParts[b].StartIndex, Model.Meshes[a].MeshParts[b].PrimitiveCount);
 				}
 			}
 		}
