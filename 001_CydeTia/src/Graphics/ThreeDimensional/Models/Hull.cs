@@ -602,7 +602,9 @@ namespace CydeTia.Graphics.ThreeDimensional.Models
         /// <returns></returns>
         public Hull Clone()
         {
-            return new Hull(Model, EmitterData, EquipNodes, SortedAttachNodeKeys, EntityAttachNodes, EngineParticleScaleMod, EngineParticleVelocityMod, AfterburnerParticleScaleMod, AfterburnerParticleVelocityMod, TurnParticleScaleMod, TurnParticleVelocityMod, MaxXRotation, RotationEaseStiffness, AngularVelocityRatioEaseSpeed, Mass, Maneuverability, Integrity, DefaultScale, Archetype, AttachedRotType, Name, Rank, Value, ID);
+            Hull clone = new Hull(Model, EmitterData, EquipNodes, SortedAttachNodeKeys, EntityAttachNodes, EngineParticleScaleMod, EngineParticleVelocityMod, AfterburnerParticleScaleMod, AfterburnerParticleVelocityMod, TurnParticleScaleMod, TurnParticleVelocityMod, MaxXRotation, RotationEaseStiffness, AngularVelocityRatioEaseSpeed, Mass, Maneuverability, Integrity, DefaultScale, Archetype, AttachedRotType, Name, Rank, Value, ID);
+            clone._LegacyName = _LegacyName;
+            return clone;
         }
 
         public float Scale
