@@ -418,14 +418,14 @@ namespace CydeTia.Graphics.ThreeDimensional.Models
             Base_TriHub.AttachedRotType = AttachedRotationType.Locked;
 
             // ContentManager.Load returns its cached object for an asset name it has already
-            // loaded. So this is the same Hull the large base uses, and the Name and Integrity
-            // written here replace the large base's "Repulsor" values if both bases are loaded.
+            // loaded. So this is the same Hull the large base uses, and the values written here
+            // match the large base's so that either load order leaves it the same.
             Base_LargeRepulsor = screen.Content.Load <Hull>("Models\\Hulls\\Bases\\largeBaseRepulsor");
             Base_LargeRepulsor.Model.SpecularColor = new Vector3(.15f, .1f, .075f);
             Base_LargeRepulsor.Model.SpecularPower = 12f;
             Base_LargeRepulsor.Archetype = Archetype.Turret;
             Base_LargeRepulsor.Rank = 5;
-            Base_LargeRepulsor.Name = "Large Base Repulsor";
+            Base_LargeRepulsor.Name = "Repulsor";
             Base_LargeRepulsor.Integrity = 500f;
             Base_LargeRepulsor.DefaultScale = 85f;
             Base_LargeRepulsor.Mass = 125f;
@@ -434,15 +434,15 @@ namespace CydeTia.Graphics.ThreeDimensional.Models
 
             Base_LargeRepulsor.AttachedRotType = AttachedRotationType.Locked;
 
-            // This is the same cached object as the large base's shield. Loading the tri base
-            // after the large base changes its Integrity from 750 to 500 and renames it.
+            // This is the same cached object as the large base's shield, so its values match
+            // those the large base sets.
             Base_LargeShield = screen.Content.Load <Hull>("Models\\Hulls\\Bases\\largeBaseShield");
             Base_LargeShield.Model.SpecularColor = new Vector3(.15f, .1f, .075f);
             Base_LargeShield.Model.SpecularPower = 12f;
             Base_LargeShield.Archetype = Archetype.Turret;
             Base_LargeShield.Rank = 5;
-            Base_LargeShield.Name = "Large Base Shield";
-            Base_LargeShield.Integrity = 500f;
+            Base_LargeShield.Name = "Shield Generator";
+            Base_LargeShield.Integrity = 750f;
             Base_LargeShield.DefaultScale = 52f;
             Base_LargeShield.Mass = 125f;
             Base_LargeShield.Maneuverability = 0.0125f;
