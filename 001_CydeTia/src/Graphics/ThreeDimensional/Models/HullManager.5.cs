@@ -230,9 +230,10 @@ namespace CydeTia.Graphics.ThreeDimensional.Models
         static public void LoadBigTop()
         {
             var screen = GameScreenManager.ActiveGameplayScreen;
-            // The guard keys on the colour texture. If it has been disposed, which happens when
-            // the content is unloaded, the whole Big Top gets reloaded.
-            if (BigTop_Color != null && !BigTop_Color.IsDisposed)
+            // The guard keys on the hull, which must still be in Hulls (a hull from an earlier
+            // session is not), and on the colour texture. If the texture has been disposed, which
+            // happens when the content is unloaded, the whole Big Top gets reloaded.
+            if (BigTop != null && Hulls.Contains(BigTop) && BigTop_Color != null && !BigTop_Color.IsDisposed)
                 return;
 
             BigTop_Color = screen.Content.Load<Texture2D>("Models\\Hulls\\BigTop\\color");
