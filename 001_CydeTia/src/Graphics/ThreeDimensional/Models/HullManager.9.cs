@@ -70,7 +70,7 @@ namespace CydeTia.Graphics.ThreeDimensional.Models
                     if (!HullTemplates.ContainsKey(currShip.Hull.ID))
                         HullTemplates.Add(currShip.Hull.ID, new Dictionary<string, HullTemplateData>());
                     if (!HullTemplates[currShip.Hull.ID].ContainsKey(DefaultHull))
-                        HullTemplates[currShip.Hull.ID].Add(DefaultHull, null);
+                        HullTemplates[currShip.Hull.ID].Add(DefaultHull, new HullTemplateData(DefaultHull, currShip));
                     // A ship that carries the prebuilt name stores the template the pilot kept
                     // from before the prebuilt, not the prebuilt's own setup. If no such template
                     // matches the hull, the entry written earlier is kept.
@@ -191,15 +191,15 @@ namespace CydeTia.Graphics.ThreeDimensional.Models
                 // new prebuilt version
                 if (reader.BaseStream.Position != reader.BaseStream.Length)
                 {
-                    // This loop indexes AuxBays with i directly, not with the clamped index used
-                    // above, so it relies on len being no larger than AuxBays.Length.
+                    // This loop uses the same clamped index as above, so extra entries land in
+                    // the last slot.
                     for (int i = 0; i < len; i++)
                     {
                         if (reader.ReadBoolean())
                         {
                             var hullName = reader.ReadString();
                             if (HullLegacyToID.ContainsKey(hullName) && Prebuilts.ContainsKey(HullLegacyToID[hullName]))
-                                AuxBays[i] = Prebuilts[HullLegacyToID[hullName]];
+                                AuxBays[Math.Min(i, AuxBays.Length - 1)] = Prebuilts[HullLegacyToID[hullName]];
                         }
                     }
                 }
