@@ -213,10 +213,10 @@ namespace CydeTia.Graphics.ThreeDimensional.Models.Primitives
 
                 u += du;
             }
-            // After the loop, u = Divisions * du. Stepping back once leaves (Divisions - 1) * du =
-            // uRepeat, so the seam pair ends exactly at uRepeat. For example, uRepeat = 3 and
-            // Divisions = 4 gives 3.
-            u -= du;
+            // The seam pair sits one du past the last pair, at Divisions * du, so the closing
+            // segment spans a full du like the others. For example, uRepeat = 3 and
+            // Divisions = 4 gives 4.
+            u = ring.Divisions * du;
 
 
             ring.VertexData[ring.VertexCount - 2] = ring.VertexData[0];
