@@ -317,7 +317,7 @@ namespace CydeTia.Graphics.ThreeDimensional.Models.Primitives
             float currentU = 1.0f - stepDelta * 0.5f;
             for (int j = 0; j < step; j++)
             {
-                theta = currentU * MathHelper.TwoPi;
+                theta = (1.0f - currentU) * MathHelper.TwoPi;
 
                 VertexPositionTBNTexture vert = new VertexPositionTBNTexture();
 
@@ -385,7 +385,7 @@ namespace CydeTia.Graphics.ThreeDimensional.Models.Primitives
             currentU = 1.0f - stepDelta * 0.5f;
             for (int j = 0; j < step; j++)
             {
-                theta = currentU * MathHelper.TwoPi;
+                theta = (1.0f - currentU) * MathHelper.TwoPi;
 
                 VertexPositionTBNTexture vert = new VertexPositionTBNTexture();
 
