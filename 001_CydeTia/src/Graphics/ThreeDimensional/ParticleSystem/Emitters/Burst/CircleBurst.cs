@@ -133,9 +133,9 @@ namespace CydeTia.Graphics.ThreeDimensional.ParticleSystem.Emitters.Burst {
                             amount += burstNumThicknessLerps - (amount % burstNumThicknessLerps);
 
                         int amountPerRadius = amount / Math.Max(1, burstNumThicknessLerps);
-                        // With a single ring this is 0, so j/0 gives NaN and the radius becomes
-                        // NaN.
-                        float numThicknessLerps1 = (float)(burstNumThicknessLerps - 1);
+                        // With a single ring this is held at 1, so that ring sits at the inner
+                        // radius.
+                        float numThicknessLerps1 = (float)Math.Max(1, burstNumThicknessLerps - 1);
 
                         for (int j = 0; j < burstNumThicknessLerps; j++) {
                             // Ring radii are spaced by (j/(n-1))^power, so a power above 1 packs
