@@ -93,12 +93,12 @@ namespace CydeTia.Graphics.ThreeDimensional.ParticleSystem.Emitters.Burst
                         //with an initial offset
                         float cosOffset;
                         float sinOffset;
-                        cosOffset = (float)Math.Cos(-range);
-                        sinOffset = (float)Math.Sin(-range);
+                        cosOffset = (float)Math.Cos(-range - lerpInterval);
+                        sinOffset = (float)Math.Sin(-range - lerpInterval);
                         baseVelDir.X = inertia.X * cosOffset - inertia.Z * sinOffset;
                         baseVelDir.Y = inertia.X * sinOffset + inertia.Z * cosOffset;
-                        // The first particle is rotated one step past -range, so each ring spans
-                        // from -range plus one step to range plus one step.
+                        // The base sits one step before -range, so each ring spans from -range
+                        // to range.
                         angle = lerpInterval;
                         cos = (float)Math.Cos(angle); //<- cos and sin on interval
                         sin = (float)Math.Sin(angle);
