@@ -76,7 +76,7 @@ namespace CydeTia.Graphics.ThreeDimensional.ParticleSystem.Emitters.Pump
 
         /// <summary>
         /// Velocity, rotation, lifetime, scale and colour multipliers start at neutral values.
-        /// ConePower and Radius are not set here and stay at 0.
+        /// Radius is not set here and stays at 0.
         /// </summary>
         public Emitter(
             float sizeMin,
@@ -110,6 +110,7 @@ namespace CydeTia.Graphics.ThreeDimensional.ParticleSystem.Emitters.Pump
         {
             Type = type;
             ConeAngle = coneAngle;
+            ConePower = conePower;
             OffsetLength = offsetLength;
 
             SizeMin = sizeMin;
