@@ -185,8 +185,10 @@ namespace CydeTia.Graphics.ThreeDimensional.Sprite3D
             InTransitionDuration = inTransitionDuration;
             OutTransition = outTransition;
             OutTransitionDuration = outTransitionDuration;
-            CurrentTransition.Scale.X = scaleX;
-            CurrentTransition.Scale.Y = scaleY;
+            LiveTransition.Scale.X = scaleX;
+            LiveTransition.Scale.Y = scaleY;
+            LiveTransition.Offset = offsetPosition;
+            LiveTransition.Alpha = 255;
             LiveTransition.AngularVelocity = angularVelocity;
             CellOffset = cellOffset;
         }
@@ -206,8 +208,10 @@ namespace CydeTia.Graphics.ThreeDimensional.Sprite3D
             InTransitionDuration = 0;
             OutTransition = TDManager.AlphaRotationZero;
             OutTransitionDuration = 0;
-            CurrentTransition.Scale.X = scaleX;
-            CurrentTransition.Scale.Y = scaleY;
+            LiveTransition.Scale.X = scaleX;
+            LiveTransition.Scale.Y = scaleY;
+            LiveTransition.Offset = offsetPosition;
+            LiveTransition.Alpha = 255;
             LiveTransition.AngularVelocity = angularVelocity;
             CellOffset = 0;
         }
