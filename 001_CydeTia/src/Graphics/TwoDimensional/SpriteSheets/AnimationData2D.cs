@@ -46,6 +46,8 @@ namespace CydeTia.Graphics.TwoDimensional.SpriteSheets
             Locations = new Vector2[] { location };
             Sizes = new Vector2[] { size };
             Size = size;
+            PixelRects = new Rectangle[] { pixelRect };
+            SubAnimations = new AnimationData2D[] { this };
             Count = 1;
             // Single-frame sub-animations use a large frame time, so the loop logic stays on frame
             // 0.
