@@ -268,7 +268,6 @@ namespace CydeTia.Networking.Helpers
                 ValidVoteTypes[i] = (VoteType)NetManager.Reader.ReadByte();
             }
             byte votesCount = NetManager.Reader.ReadByte();
-            byte votesCast = 0;
             for (int i = 0; i < votesCount; ++i)
             {
                 VoteType type = (VoteType)NetManager.Reader.ReadByte();
@@ -277,9 +276,12 @@ namespace CydeTia.Networking.Helpers
                 {
                     object data = Vote.ReadData(type);
                     byte totalVoteCount = NetManager.Reader.ReadByte();
-                    // The count read just before is not used; each option is re-cast once under a
-                    // made-up sequential id.
-                    CheckAndCastVote(type, data, votesCast++, true);
+                    // The tally is restored with the count read just before.
+                    if (!Votes.ContainsKey(type))
+                    {
+                        Votes.Add(type, new Dictionary<object, byte>());
+                    }
+                    Votes[type][data] = totalVoteCount;
                 }
             }
             byte peersTotal = NetManager.Reader.ReadByte();
@@ -290,7 +292,11 @@ namespace CydeTia.Networking.Helpers
                 object data = Vote.ReadData(type);
                 // Peer choices are rebuilt after the tallies, so RemoveVote can later take back a
                 // departing peer's vote.
-                PeerChoices.Add(id, new VoteData(type, data));
+                PeerChoices[id] = new VoteData(type, data);
+                if (!PeerVotes.ContainsKey(id))
+                {
+                    PeerVotes.Add(id, true);
+                }
             }
         }
     }
