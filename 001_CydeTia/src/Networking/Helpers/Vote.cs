@@ -69,7 +69,7 @@ namespace CydeTia.Networking.Helpers
 
         public byte TotalVotes { get { return (byte)this.PeerVotes.Keys.Count; } }
 
-        public virtual bool VoteShouldPass { get { return this.YesToNoRatio > .5f; } }
+        public virtual bool VoteShouldPass { get { return this.YesVotes > this.NoVotes; } }
 
         public byte VotesLeft { get { return (byte)(this.TotalPossibleVotes - this.TotalVotes); } }
 
