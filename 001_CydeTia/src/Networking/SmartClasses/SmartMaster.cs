@@ -120,10 +120,10 @@ namespace CydeTia.Networking.SmartClasses {
             int difficultyInIndex = OptionsManager.GetCurrentDifficultyIndex();
             error = AttemptJoinAtDifficultyIndex(client, data, difficultyInIndex);
 
-            // Post-increment then post-decrement: for current index d, jointIndex starts at d,
-            // jointDifficult at d + 1, and difficultyInIndex ends back at d.
-            int jointIndex = difficultyInIndex++,
-                jointDifficult = difficultyInIndex--;
+            // For current index d, jointIndex starts at d + 1, jointDifficult at d - 1, and
+            // difficultyInIndex stays at d.
+            int jointIndex = difficultyInIndex + 1,
+                jointDifficult = difficultyInIndex - 1;
             while (error != null) {
                 if (jointIndex < OptionsManager.DifficultySettings.Length) {
                     error = AttemptJoinAtDifficultyIndex(client, data, jointIndex);
