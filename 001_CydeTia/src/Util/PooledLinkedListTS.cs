@@ -135,11 +135,9 @@ namespace CydeTia.Util
             for (int a = pendingCount - 1; a >= 0; a--)
             {
                 // Should this item stay in the list
+                val = _PendingList[a].Value;
                 if (ValidityCheck != null)
                 {
-                    // val is only read when a validity check exists, so OnValid receives
-                    // default(T) when no check is set.
-                    val = _PendingList[a].Value;
                     valid = ValidityCheck(val);
                 }
 
@@ -170,12 +168,14 @@ namespace CydeTia.Util
                 Remove(node);
                 node = next;
             }
-            // Pending nodes go straight back to the queue without the locks and without the
-            // cleaner, unlike Repool.
-            for (int a = _PendingList.Count - 1; a >= 0; a--)
+            // Pending nodes go back through Repool while the pending list is locked.
+            lock (_PendingList)
             {
-                _Pool.Enqueue(_PendingList[a]);
-                _PendingList.RemoveAt(a);
+                for (int a = _PendingList.Count - 1; a >= 0; a--)
+                {
+                    Repool(_PendingList[a]);
+                    _PendingList.RemoveAt(a);
+                }
             }
         }
 
