@@ -275,12 +275,15 @@ namespace CydeTia.Util
 				}
 
 				// clear pending list
-				count = pendingList.Count;
-				for (int i = count - 1; i >= 0; i--)
+				lock(pendingList)
 				{
-					// Pending nodes skip Repool, so Cleaner does not run on them.
-					_Pool.Enqueue(pendingList[i]);
-					pendingList.RemoveAt(i);
+					count = pendingList.Count;
+					for (int i = count - 1; i >= 0; i--)
+					{
+						// Pending nodes skip Repool, so Cleaner does not run on them.
+						lock(_Pool) { _Pool.Enqueue(pendingList[i]); }
+						pendingList.RemoveAt(i);
+					}
 				}
 			}
 		}
