@@ -270,12 +270,19 @@ namespace CydeTia.Util
             }
 
             // Next clear the pending list.
-            for (int i = this._PendingActive.Count - 1; i >= 0; i--)
+            lock (this._PendingActive)
             {
-                // Pending items go straight back to the queue without the cleaner and without
-                // taking either lock.
-                this._Pool.Enqueue(this._PendingActive[i]);
-                this._PendingActive.RemoveAt(i);
+                for (int i = this._PendingActive.Count - 1; i >= 0; i--)
+                {
+                    // Pending items go straight back to the queue without the cleaner, under the
+                    // pending and pool locks.
+                    lock (this._Pool)
+                    {
+                        this._Pool.Enqueue(this._PendingActive[i]);
+                    }
+
+                    this._PendingActive.RemoveAt(i);
+                }
             }
         }
 
