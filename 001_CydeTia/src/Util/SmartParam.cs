@@ -163,8 +163,10 @@ namespace CydeTia.Util
                     lock (this)
                     {
                         SmartReset();
-                        // Keeps the previous frame's result for ValueChanged.
-                        _LastValue = _Value;
+                        // Keeps the previous frame's result for ValueChanged. Right after a reset
+                        // it stays float.MinValue, so the next ValueChanged reports a change.
+                        if (TimeOfLastValueCalculation != float.MinValue)
+                            _LastValue = _Value;
                         _Value = _Default;
 
                         lock (Deltas)
@@ -227,7 +229,7 @@ namespace CydeTia.Util
             {
                 // Reading Value here may trigger a recalculation, which updates _LastValue before
                 // the comparison is made.
-                return _LastValue != Value;
+                return Value != _LastValue;
             }
         }
 
