@@ -210,7 +210,8 @@ namespace CydeTia.Graphics.ThreeDimensional.ParticleSystem
 					lock (PendingEmitters)
 						for (int i = PendingEmitters.Count - 1; i >= 0; i--)
 						{
-							Emitters.Add(PendingEmitters[i]);
+							lock (Emitters)
+								Emitters.Add(PendingEmitters[i]);
 							PendingEmitters.RemoveAt(i);
 						}
 
