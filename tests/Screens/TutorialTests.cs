@@ -16,6 +16,7 @@ using CydeTia.Gameplay.EventSystem.Actions;
 using CydeTia.Gameplay.Input;
 using CydeTia.Gameplay.Items;
 using CydeTia.Gameplay.Missions;
+using CydeTia.Graphics.PostProcessing;
 using CydeTia.Graphics.ThreeDimensional.Models;
 
 using Microsoft.Xna.Framework;
@@ -109,6 +110,34 @@ namespace CydeTia.Tests.Screens
             Assert.True(brake);
             Assert.Equal(new ushort?[] { AbilityManager.L_Gemini.ID, AbilityManager.P_GeminiSeekers.ID, AbilityManager.D_DecoyProjector.ID, AbilityManager.A_DecoyFeint.ID }, bound);
             Assert.True(ambush > 0);
+        }
+
+        /// <summary>
+        /// A cloaked ship is drawn in the stealth (distortion) pass once a frame: while a hard hit's
+        /// blur holds the distortion pass off, the pod in stealth is not queued again each frame
+        /// (the list grew by the ship every frame, to be drawn that many times once the blur waned).
+        /// </summary>
+        [Fact]
+        public void ACloakedShipUnderAHardHitsBlurIsQueuedForTheStealthPassOnce()
+        {
+            Menus.AtGameRate(game.Game, () =>
+            {
+                Menus.Select(game.Game, "Help");
+                Menus.Select(game.Game, "Tutorial");
+                Menus.Select(game.Game, "Confirm");
+                Menus.RunUntilPastDialogues(game.Game, () => ClientManager.LocalShip != null && ClientManager.GameTimeMultiplier.Value == 1f && Menus.IsActive<GameplayScreen>());
+                ClientManager.LocalShip.EnterStealth();
+                PostProcessManager.PlayDamageDesaturate(1f, true);
+                int queued = 0;
+                for (int frame = 0; frame < 90; frame++)
+                {
+                    game.Game.RunOneFrame();
+                    queued = Math.Max(queued, TransperencyAndDistortionManager.Instance.StealthEntities.Count);
+                }
+                Menus.QuitToTitle(game.Game);
+
+                Assert.True(queued <= 1, "the cloaked pod was queued " + queued + " times");
+            });
         }
 
         /// <summary>
