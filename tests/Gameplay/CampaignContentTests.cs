@@ -48,6 +48,21 @@ namespace CydeTia.Tests.Gameplay
         }
 
         /// <summary>
+        /// Outpost Nine loads its large base and then two tri bases, which share the large base's
+        /// shield generator hull; the large base's shield generators keep their 750 integrity.
+        /// </summary>
+        [Fact]
+        public void OutpostNinesLargeBaseShieldGeneratorsKeepTheirIntegrity()
+        {
+            Play(MissionManager.OutpostNine, () => ClientManager.EByID.Values.OfType<AI_LargeBase>().Any(b => b.GetAttachedEntity("EShield") != null));
+            AI_LargeBase spire = ClientManager.EByID.Values.OfType<AI_LargeBase>().First();
+            float integrity = spire.GetAttachedEntity("EShield").GetHull().Integrity;
+            Menus.QuitToTitle(game.Game);
+
+            Assert.Equal(750f, integrity);
+        }
+
+        /// <summary>
         /// A Quick Break, a Rostrum mission: its grid sets the effect's arrays of
         /// RostrumManager.MaxGridAccelerations forces each frame.
         /// </summary>
