@@ -6,6 +6,7 @@ using CydeTia.GameStateManagement.Screens.UIScreens.HangerScreens;
 using CydeTia.GameStateManagement.Screens.UIScreens.HangerScreens.CustomizeScreens;
 using CydeTia.GameStateManagement.Screens.UIScreens.TitleScreens;
 using CydeTia.Graphics.ThreeDimensional.Models;
+using CydeTia.Graphics.ThreeDimensional.Models.Hulls;
 
 using Xunit;
 
@@ -44,6 +45,33 @@ namespace CydeTia.Tests.Screens
 
             Assert.True(File.Exists(hullData));
             Menus.BackTo<TitleMainScreen>(game.Game);
+        }
+
+        /// <summary>
+        /// HullData written with one aux bay more than the hangar has, that bay holding a prebuilt,
+        /// loads with the extra bay in the last slot, as the first bay loop does.
+        /// </summary>
+        [Fact]
+        public void HullDataWithAnExtraPrebuiltBayLoadsItIntoTheLastSlot()
+        {
+            string hullData = Path.Combine(game.SaveFolder, "RingRunner", "AllPlayers", HullManager.HullDataFileName);
+            HullManager.SaveUserHullTemplates();
+            byte[] saved = File.ReadAllBytes(hullData);
+            HullTemplateData[] bays = HullManager.AuxBays;
+            HullTemplateData kept = bays[bays.Length - 1];
+            HullTemplateData prebuilt = HullManager.Prebuilts.Values.First();
+            HullManager.AuxBays = new HullTemplateData[bays.Length + 1];
+            HullManager.AuxBays[bays.Length] = prebuilt;
+            HullManager.SaveUserHullTemplates();
+            HullManager.AuxBays = bays;
+
+            HullManager.LoadUserHullTemplates();
+            HullTemplateData loaded = HullManager.AuxBays[bays.Length - 1];
+            HullManager.AuxBays[bays.Length - 1] = kept;
+            File.WriteAllBytes(hullData, saved);
+            HullManager.LoadUserHullTemplates();
+
+            Assert.Same(prebuilt, loaded);
         }
     }
 }
