@@ -147,7 +147,8 @@ namespace CydeTia.Tests.Screens
         /// on the circle); each drone carries Swarmers for the tower, and the player can command
         /// them, as the follow and attack steps ask. Commanded to attack by the tower, they keep
         /// firing: between 40 and 80 s of game time after the command (when the energy they came
-        /// with is spent), at least a volley a drone every 10 s. The game steps at its own 1/60 s.
+        /// with is spent), or until the tower falls and the mission ends, at least a volley a drone
+        /// every 10 s. The game steps at its own 1/60 s.
         /// </summary>
         [Fact]
         public void TheStratasDronebeeDeploysFourArmedDronesThatThePlayerCommands()
@@ -199,18 +200,22 @@ namespace CydeTia.Tests.Screens
             AICommandScreen.FollowCommand(ClientManager.LocalShip.UID);
             ETargets.Tower.GetTargets();
             Entity tower = ClientManager.EByID[ETargets.Tower.TargetUIDs.Single()];
+            float flown = ClientManager.TotalElapsedGameTimeSeconds;
             Menus.RunUntilPastDialogues(game.Game, () =>
             {
+                // 300 units a second of game time, however many updates a frame held.
                 Entity ship = ClientManager.LocalShip;
                 Vector2 to = tower.Position2D - ship.Position2D;
-                ship.MoveAndOrient(ship.Position2D + (to.Length() > 1300 ? Vector2.Normalize(to) * 5 : Vector2.Zero), to);
+                float step = (ClientManager.TotalElapsedGameTimeSeconds - flown) * 300;
+                flown = ClientManager.TotalElapsedGameTimeSeconds;
+                ship.MoveAndOrient(ship.Position2D + (to.Length() > 1300 ? Vector2.Normalize(to) * step : Vector2.Zero), to);
                 return HudMainScreen.Instance.Objective.Text.Contains("issue an attack command");
             });
             AICommandScreen.AttackCommand(ClientManager.LocalShip.UID);
             float commanded = ClientManager.TotalElapsedGameTimeSeconds;
             float[] activations = drones.Select(d => d.Abilities[AbilityManager.P_Swarmers.ID].ActivationTime).ToArray();
             int volleys = 0;
-            for (int frame = 0; ClientManager.TotalElapsedGameTimeSeconds - commanded < 80; frame++)
+            for (int frame = 0; ClientManager.TotalElapsedGameTimeSeconds - commanded < 80 && tower.IsLive() == 1; frame++)
             {
                 Assert.True(frame < 80 * 60 * 2, "game time stood still");
                 Menus.RunUntilPastDialogues(game.Game, () => true);
@@ -222,13 +227,14 @@ namespace CydeTia.Tests.Screens
                     activations[i] = activation;
                 }
             }
+            float watched = Math.Max(0, ClientManager.TotalElapsedGameTimeSeconds - commanded - 40);
             Menus.QuitToTitle(game.Game);
 
             Assert.Equal(4, drones.Count);
             Assert.Equal(0f, payload);
             Assert.All(drones, d => Assert.True(d.Abilities.ContainsKey(AbilityManager.P_Swarmers.ID)));
             Assert.Subset(commandable.ToHashSet(), drones.ToHashSet());
-            Assert.True(volleys >= 16, "the drones fired " + volleys + " volleys in 40-80 s after the attack command");
+            Assert.True(volleys >= drones.Count * (int)(watched / 10), "the drones fired " + volleys + " volleys in 40-" + (40 + watched) + " s after the attack command");
         }
     }
 }
