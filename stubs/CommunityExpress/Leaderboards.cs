@@ -73,19 +73,16 @@ namespace CommunityExpressNS
         public int Score { get; }
     }
 
-    // Values as in the Steamworks API. The code names some members twice; each pair is one value.
+    // Values as in the Steamworks API.
     public enum ELeaderboardSortMethod
     {
         Ascending = 1,
-        AscendingOrder = Ascending,
         Descending = 2,
-        Desc = Descending,
     }
 
     public enum ELeaderboardDisplayType
     {
         Numeric = 1,
-        NUMBER = Numeric,
         TimeSeconds = 2,
     }
 

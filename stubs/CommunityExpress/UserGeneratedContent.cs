@@ -110,10 +110,8 @@ namespace CommunityExpressNS.UserGeneratedContent
         k_EWorkshopFileTypeCommunity = 0,
     }
 
-    // The code names Public twice; both are one value.
     public enum ERemoteStoragePublishedFileVisibility
     {
         Public = 0,
-        Public_ = Public,
     }
 }

@@ -67,7 +67,7 @@ namespace CydeTia.GameStateManagement
         {
             // NUMBER boards show scores with thousands separators, while any other display type
             // treats the score as a count of seconds.
-            var scoreToString = new ConvertDelegate<int, string>(s => data.Display == ELeaderboardDisplayType.NUMBER ? MathUtil.AddCommasToNumber(s) : MathUtil.ConvertSeconds(s));
+            var scoreToString = new ConvertDelegate<int, string>(s => data.Display == ELeaderboardDisplayType.Numeric ? MathUtil.AddCommasToNumber(s) : MathUtil.ConvertSeconds(s));
             var displayLogic = new InstanceMethod<List<LeaderboardEntry>>((List<LeaderboardEntry> l) =>
             {
                 // The entries arrive asynchronously, so if another popup has taken the top of the
@@ -112,7 +112,7 @@ namespace CydeTia.GameStateManagement
                 header.SetUIControls(
                     new UILabel("Rank", null),
                     new UILabel("Player", null),
-                    new UILabel(data.Display == ELeaderboardDisplayType.NUMBER ? "Score" : "Time", null));
+                    new UILabel(data.Display == ELeaderboardDisplayType.Numeric ? "Score" : "Time", null));
                 header.SetForegroundColor(UIManager.HightlightColor);
                 UIGrid mainGrid = new UIGrid(BlendType.Alpha, UIThemes.StandardThinBorder, null, grid);
                 mainGrid.SetUIControls(new UIShadowedLabel(BlendType.Alpha, UIThemes.DialogueLargeFont, title, false, null),

@@ -18,7 +18,7 @@ using CydeTia.Graphics.ThreeDimensional.Models.Hulls;
 using CydeTia.Util.DataStructures;
 using CydeTia.Gameplay.Items;
 using CydeTia.Util;
-using GWorkshopEnumerationType = CommunityExpressNS.UserGeneratedContent.EWorkshopEnumerationType; // name is too long to type out again
+using EWorkshopEnumerationType = CommunityExpressNS.UserGeneratedContent.EWorkshopEnumerationType;
 using UserGeneratedContent = CommunityExpressNS.UserGeneratedContent;
 
 namespace CydeTia.GameStateManagement {
@@ -46,7 +46,7 @@ namespace CydeTia.GameStateManagement {
             
             UIPopUpScreen pop = GameScreenManager.CreatePopUp(screen, contentGrid, .075f, true, creator, UIManager.SafeArea.ScaleFromCenter(0.975f,0.975f), "Search", "Close");
 
-            pop.Buttons["Search"].SetText("Search: " + StorageManager.WorkshopSearchStrings[(GWorkshopEnumerationType)OptionsManager.Numbers["System"]["Workshop Search"]]);
+            pop.Buttons["Search"].SetText("Search: " + StorageManager.WorkshopSearchStrings[(EWorkshopEnumerationType)OptionsManager.Numbers["System"]["Workshop Search"]]);
 
             HookTemplateSorting(filesList, headers[0], headers[1], headers[2], headers[3]);
 
@@ -83,7 +83,7 @@ namespace CydeTia.GameStateManagement {
                 // An empty list after filtering shows a message naming the hull and the current
                 // search type instead of a blank list.
                 if (controls.Count == 0) {
-                    GWorkshopEnumerationType searchChoice = (GWorkshopEnumerationType)OptionsManager.Numbers["System"]["Workshop Search"];
+                    EWorkshopEnumerationType searchChoice = (EWorkshopEnumerationType)OptionsManager.Numbers["System"]["Workshop Search"];
                     controls.Add(new UILabel("No templates found for [" + h.Name + "] with search type [" + StorageManager.WorkshopSearchStrings[searchChoice] + "]."));
                 }
                 filesList.SetControls(controls);
@@ -104,7 +104,7 @@ namespace CydeTia.GameStateManagement {
             // The search starts once the popup has finished its transition in; pop.IsActivePopUp
             // is handed to the search along with the callbacks.
             pop.OnTransitionInCompleteLogic = () => {
-                StorageManager.GetWorkshopFiles((GWorkshopEnumerationType)OptionsManager.Numbers["System"]["Workshop Search"], filesUpdated, pop.IsActivePopUp, onPartialData, h.Name);
+                StorageManager.GetWorkshopFiles((EWorkshopEnumerationType)OptionsManager.Numbers["System"]["Workshop Search"], filesUpdated, pop.IsActivePopUp, onPartialData, h.Name);
 
                 CommunityExpress.Instance.UserGeneratedContent.FileSubscribed += subscribe;
                 CommunityExpress.Instance.UserGeneratedContent.PublishedFileDownloaded += download;
@@ -118,7 +118,7 @@ namespace CydeTia.GameStateManagement {
             pop.Buttons["Search"].OnSelectLogic = () => {
                 UIGrid searchButtons = new UIGrid(BlendType.Alpha, UIThemes.StandardThinBorder, StorageManager.WorkshopSearchStrings.Count, 1, (UIGameScreen)null);
                 List<UIControl> searchControls = new List<UIControl>();
-                foreach (GWorkshopEnumerationType t in StorageManager.WorkshopSearchStrings.Keys) {
+                foreach (EWorkshopEnumerationType t in StorageManager.WorkshopSearchStrings.Keys) {
                     UILabel sLabel = new UILabel(StorageManager.WorkshopSearchStrings[t], pop);
                     sLabel.OnSelectLogic = () => {
                         // The chosen search type is stored as a float in the options and saved at

@@ -576,7 +576,7 @@ namespace CydeTia.Gameplay.Managers
 
         public static void UpdateAchievementLeaderboard()
         {
-            StorageManager.SetLeaderboardScore(AchievementLeaderboard, Pilot.GetNumberOfCompleteAchievements(), ELeaderboardSortMethod.Desc, ELeaderboardDisplayType.Numeric, ELeaderboardUploadScoreMethod.ForceUpdate, false);
+            StorageManager.SetLeaderboardScore(AchievementLeaderboard, Pilot.GetNumberOfCompleteAchievements(), ELeaderboardSortMethod.Descending, ELeaderboardDisplayType.Numeric, ELeaderboardUploadScoreMethod.ForceUpdate, false);
         }
 
         public static void UpdatePlexLeaderboard()
@@ -591,7 +591,7 @@ namespace CydeTia.Gameplay.Managers
             {
                 totalGathered = 0;
             }
-            StorageManager.SetLeaderboardScore(PlexLeaderboard, (int)totalGathered, ELeaderboardSortMethod.Desc, ELeaderboardDisplayType.Numeric, ELeaderboardUploadScoreMethod.ForceUpdate, false);
+            StorageManager.SetLeaderboardScore(PlexLeaderboard, (int)totalGathered, ELeaderboardSortMethod.Descending, ELeaderboardDisplayType.Numeric, ELeaderboardUploadScoreMethod.ForceUpdate, false);
         }
         #endregion
 

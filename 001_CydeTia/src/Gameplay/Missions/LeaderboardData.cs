@@ -13,7 +13,7 @@ namespace CydeTia.Gameplay.Missions
 
         public bool RequiresWin;
 
-        public LeaderboardData(ELeaderboardSortMethod sort = ELeaderboardSortMethod.AscendingOrder, ELeaderboardDisplayType display = ELeaderboardDisplayType.TimeSeconds,
+        public LeaderboardData(ELeaderboardSortMethod sort = ELeaderboardSortMethod.Ascending, ELeaderboardDisplayType display = ELeaderboardDisplayType.TimeSeconds,
             OutDelegate<int> scoreLogic = null, bool requiresWin = true, OutDelegate<int> publishScoreLogic = null)
         {
             Sort = sort;

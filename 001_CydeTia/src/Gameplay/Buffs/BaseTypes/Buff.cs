@@ -18,7 +18,6 @@ namespace CydeTia.Gameplay.Buffs.BaseTypes
     using Microsoft.Xna.Framework;
     using Microsoft.Xna.Framework.Graphics.PackedVector;
     using Util;
-    using Med = System.Math;
     using Util.DataStructures;
 
     using Enums;
@@ -93,7 +92,7 @@ namespace CydeTia.Gameplay.Buffs.BaseTypes
             if (sprite != null)
             {
                 // Caps the fade-out time so a buff sprite does not linger past the entity limit.
-                sprite.OutTransitionDuration = Med.Min(sprite.OutTransitionDuration, Entity.MaxBuffSpriteOutDuration);
+                sprite.OutTransitionDuration = Math.Min(sprite.OutTransitionDuration, Entity.MaxBuffSpriteOutDuration);
             }
 
             // Registers this instance as a template in BuffManager; runtime copies from the pool
@@ -260,7 +259,7 @@ namespace CydeTia.Gameplay.Buffs.BaseTypes
             OwnerUID = ownerUID;
             EffectedEntityUID = targetUID;
             // Clamped to Epsilon so LifeRatio never divides by zero.
-            Duration = Med.Max(duration, MathUtil.Epsilon);
+            Duration = Math.Max(duration, MathUtil.Epsilon);
             Direction.X = xDirection;
             Direction.Y = yDirection;
 
@@ -422,7 +421,7 @@ namespace CydeTia.Gameplay.Buffs.BaseTypes
         protected virtual void WriteDirection(BinaryWriter writer)
         {
             // Sent as an angle, with Y negated; only the direction survives, not the length.
-            NetManager.WriteAsHalfSingle((float)Med.Atan2(-Direction.Y, Direction.X), writer);
+            NetManager.WriteAsHalfSingle((float)Math.Atan2(-Direction.Y, Direction.X), writer);
         }
 
         /// <summary>
@@ -471,7 +470,7 @@ namespace CydeTia.Gameplay.Buffs.BaseTypes
         /// </summary>
         public float ClampedDurationLeft()
         {
-            return Med.Max(DurationLeft, MathUtil.Epsilon);
+            return Math.Max(DurationLeft, MathUtil.Epsilon);
         }
 
         /// <summary>

@@ -6,7 +6,7 @@ namespace CydeTia.Gameplay.Buffs.BaseTypes
     using Graphics.ThreeDimensional.ParticleSystem.Emitters.Pump;
     using Graphics.ThreeDimensional.Sprite3D;
     using Microsoft.Xna.Framework;
-    using Med = System.Math;
+    using System;
 
     using Enums;
 
@@ -43,7 +43,7 @@ namespace CydeTia.Gameplay.Buffs.BaseTypes
             Damage = damage;
             // The minimum is one 60 Hz frame, which stops zero or negative intervals from ticking
             // every frame.
-            TickInterval = Med.Max(tickInterval, 1f / 60f);
+            TickInterval = Math.Max(tickInterval, 1f / 60f);
             TickOnlyAtDeath = tickOnlyAtDeath;
             PlayHitAudio = playHitAudio;
             AbilityID = abilityID;

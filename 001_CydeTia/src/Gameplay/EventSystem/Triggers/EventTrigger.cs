@@ -2,7 +2,6 @@ using System;
 using System.IO;
 using CydeTia.GUI;
 using CydeTia.Util;
-using Med = System.Math;
 
 namespace CydeTia.Gameplay.EventSystem.Triggers
 {
@@ -104,7 +103,7 @@ namespace CydeTia.Gameplay.EventSystem.Triggers
             if (SmartTime != null)
             {
                 // Clamped to Epsilon so the reciprocal below stays finite.
-                Time = Med.Max(SmartTime.Invoke(), MathUtil.Epsilon);
+                Time = Math.Max(SmartTime.Invoke(), MathUtil.Epsilon);
                 TimeReciprocal = 1 / Time;
             }
             ElapsedTime = 0;

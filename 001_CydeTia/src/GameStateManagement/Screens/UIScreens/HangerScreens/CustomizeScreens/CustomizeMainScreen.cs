@@ -579,7 +579,7 @@ namespace CydeTia.GameStateManagement.Screens.UIScreens.HangerScreens.CustomizeS
                                         {
                                             // Confirm publish.
                                             var publishConfirm = GameScreenManager.CreatePopUp(this, null, 1f, false, presetNameGrid, presetNameGrid.DisplayRectangle.TopRight + borderOffset, new Vector2(0, templateButton.DisplayRectangle.Size.Y * 2f), presetNameGrid.DisplayRectangle.TopRight + borderOffset, new Vector2(presetNameGrid.DisplayRectangle.Size.X, templateButton.DisplayRectangle.Size.Y * 2f), "Publish", "Cancel");
-                                            publishConfirm.Buttons["Publish"].OnSelectLogic = PublishTemplate(publishConfirm.Buttons["Publish"], ERemoteStoragePublishedFileVisibility.Public_, template);
+                                            publishConfirm.Buttons["Publish"].OnSelectLogic = PublishTemplate(publishConfirm.Buttons["Publish"], ERemoteStoragePublishedFileVisibility.Public, template);
                                         };
                                         controlList.Add(presetNameGrid);
                                     }
