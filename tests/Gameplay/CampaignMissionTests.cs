@@ -338,8 +338,8 @@ namespace CydeTia.Tests.Gameplay
 
         /// <summary>
         /// The End of Running's Talons may carry Fracture Time: a Talon that fractures whenever it
-        /// can, as the AI does, cannot fracture again in the frame its rewind comes (its old 2 s
-        /// cooldown, shorter than the 5 s rewind, let it re-arm at each rewind), and dies under
+        /// can, as the AI does, cannot fracture again in the frame its rewind comes (its 10 s
+        /// cooldown outlasts the 5 s rewind), and dies under
         /// steady fire of a sixth of its hull and shield a second, whatever its mitigation, which
         /// one rewind outlasts. Stepped at the game's own 1/60 s, within 90 s of game time.
         /// </summary>

@@ -158,7 +158,7 @@ namespace CydeTia.Tests.Gameplay
             });
 
             // The puck or a neighbour's growth may nudge it a few units (4.1 seen in a full run,
-            // 0.04 alone); under the old Friction(0.5f) it slides 46.5.
+            // 0.04 alone).
             Assert.True(moved < 10, "the frozen particle moved " + moved + " in 2 s");
         }
 

@@ -26,7 +26,7 @@ namespace CydeTia.Tests.Gameplay
         /// <summary>
         /// A Shroud charge (the Rogue veterans' passive, which Deathmatch's AI pilots carry) siphons
         /// from hits dealt from behind an enemy: the dealer is healed, a hit to its face heals
-        /// nothing (the charge's siphon had no action, and the first hit threw).
+        /// nothing.
         /// </summary>
         [Fact]
         public void AShroudChargeHealsItsShipForAHitFromBehindAnEnemyOnly()

@@ -143,8 +143,7 @@ namespace CydeTia.Tests.Screens
         /// <summary>
         /// The Strata's arsenal training: under the step's ability check (no hostile abilities)
         /// the Dronebee bound to B deploys a drone on each activation, up to a fleet of four that
-        /// empties its payload, in the order that once locked the step (three drones left no room
-        /// on the circle); each drone carries Swarmers for the tower, and the player can command
+        /// empties its payload; each drone carries Swarmers for the tower, and the player can command
         /// them, as the follow and attack steps ask. Commanded to attack by the tower, they keep
         /// firing: between 40 and 80 s of game time after the command (when the energy they came
         /// with is spent), or until the tower falls and the mission ends, at least a volley a drone
@@ -164,7 +163,7 @@ namespace CydeTia.Tests.Screens
             Menus.RunUntil(game.Game, () => ClientManager.EByID.Values.OfType<Ship>().Any(s => s.Hull.ID == HullManager.A_Strata.ID));
             // The Ghost's training ends with the "strata" chat; the player then flies into the
             // Strata (moved there, it takes the Strata over); it turns 98 degrees for the second
-            // drone, then on in 2 degree steps while a drop is obstructed, the order that once locked.
+            // drone, then on in 2 degree steps while a drop is obstructed.
             List<string> chat = new List<string> { "strata" };
             ushort finished = 1;
             EventManager.OnDialogueFinish(chat, ref finished);

@@ -396,7 +396,7 @@ namespace CydeTia.GameStateManagement
             grid.SetUIControls(name, hull, kills, deaths, structures, objects, damage, healing);
             name.OnSelectLogic = new UIEvent(() =>
             {
-                // These re-sorts pass the pop-up as the owning screen, while the first build used
+                // These re-sorts pass the pop-up as the owning screen, while the list's first fill used
                 // the creating screen. After OverrideOwningScreenOfBody, rows belong to the pop-up
                 // either way.
                 RefreshPlayerStatList(pop, list, pop, players, new Comparison<Entity>((a, b) => { return a.Name.CompareTo(b.Name); }), gridDef);
