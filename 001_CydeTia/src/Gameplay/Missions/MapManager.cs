@@ -612,7 +612,7 @@ namespace CydeTia.Gameplay.Missions {
         /// A null predicate counts every fully complete story node.
         /// </summary>
         public static int GetNumStoryNodesCompleted(InstanceBool<MissionNode> valid = null) {
-            int num = 0;
+            int count = 0;
             MissionNode missionNode;
 
             foreach (string key in MissionNodes.Keys) {
@@ -621,43 +621,43 @@ namespace CydeTia.Gameplay.Missions {
                     missionNode.CompletionRatio() == 1) {
 
                     if (valid == null || valid(missionNode)) {
-                        num++;
+                        count++;
                     }
                 }
             }
-            return num;
+            return count;
         }
         /// <summary>
         /// valid is invoked without a null check, so callers must pass a predicate. A null
         /// predicate throws NullReferenceException.
         /// </summary>
         public static int GetTotalBonuses(InstanceBool<MissionNode> valid) {
-            int num = 0;
+            int total = 0;
             MissionNode missionNode;
 
             foreach (string key in MissionNodes.Keys) {
                 missionNode = MissionNodes[key];
                 if (valid(missionNode)) {
-                    num += missionNode.GetNumberOfBonuses();
+                    total += missionNode.GetNumberOfBonuses();
                 }
             }
-            return num;
+            return total;
         }
         /// <summary>
         /// This uses the same contract as GetTotalBonuses: a non-null predicate, with the sum taken
         /// over matching nodes only.
         /// </summary>
         public static int GetTotalBonusesCompleted(InstanceBool<MissionNode> valid) {
-            int num = 0;
+            int total = 0;
             MissionNode missionNode;
 
             foreach (string key in MissionNodes.Keys) {
                 missionNode = MissionNodes[key];
                 if (valid(missionNode)) {
-                    num += missionNode.GetNumberOfCompleteBonuses();
+                    total += missionNode.GetNumberOfCompleteBonuses();
                 }
             }
-            return num;
+            return total;
         }
         /// <summary>
         /// This returns at most one chat per call: the first key whose flag is still false and

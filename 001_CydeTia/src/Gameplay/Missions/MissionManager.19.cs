@@ -81,17 +81,17 @@ namespace CydeTia.Gameplay.Missions
         {
             Vector2 unitDir = direction;
 
-            // num times perp is roughly desiredAmount, split in the rectangle's aspect ratio. For
-            // example, 100 coffins in 400x100 gives num = sqrt(100*0.25) = 5 and perp =
+            // rows times perp is roughly desiredAmount, split in the rectangle's aspect ratio. For
+            // example, 100 coffins in 400x100 gives rows = sqrt(100*0.25) = 5 and perp =
             // sqrt(100*4) = 20. The byte cast truncates, so the real count can fall below
             // desiredAmount.
-            byte num = (byte)Math.Sqrt(desiredAmount * (boundaries.Size.Y / boundaries.Size.X));
+            byte rows = (byte)Math.Sqrt(desiredAmount * (boundaries.Size.Y / boundaries.Size.X));
             byte perp = (byte)Math.Sqrt(desiredAmount * (boundaries.Size.X / boundaries.Size.Y));
 
             float spaceX = boundaries.Size.X / perp;
             // perpMultiplier stretches the row spacing, and the start position below shifts by
             // half the height times (1 - perpMultiplier) to compensate.
-            float spaceY = (boundaries.Size.Y / num) * perpMultiplier;
+            float spaceY = (boundaries.Size.Y / rows) * perpMultiplier;
 
             Vector2 position = new Vector2(boundaries.Position.X + (boundaries.Size.X * 0.5f) + (spaceX * 0.5f), boundaries.Bottom + (boundaries.Size.Y * 0.5f) * (1 - perpMultiplier) + spaceY * 0.5f); //this places the coffins perpendicular to the entities
 
@@ -100,8 +100,8 @@ namespace CydeTia.Gameplay.Missions
             // The coffin buff takes the tomb as its owner.
             Events.Add(new GEvent(null, 0, 1,
                         trigger.Clone(),
-                        new AWObjectShape(WObjectShapeType.Grid, "coffin", null, position, Vector2.UnitX, spaceX, spaceY, num, new WObjectShapeData(perp, DATA.Coffin)),
-                        new AWObjectShape(WObjectShapeType.Grid, "tomb", null, position - (unitDir * DATA.Coffin.Scale), Vector2.UnitX, spaceX, spaceY, num, new WObjectShapeData(perp, DATA.Tomb)),
+                        new AWObjectShape(WObjectShapeType.Grid, "coffin", null, position, Vector2.UnitX, spaceX, spaceY, rows, new WObjectShapeData(perp, DATA.Coffin)),
+                        new AWObjectShape(WObjectShapeType.Grid, "tomb", null, position - (unitDir * DATA.Coffin.Scale), Vector2.UnitX, spaceX, spaceY, rows, new WObjectShapeData(perp, DATA.Tomb)),
                         new ATGen(ETargets.Coffin, e => { e.LookDir(-unitDir); }),
                         new ATGen(ETargets.Tomb, e => { e.LookDir(unitDir); }),
                         new ABuff(ETargets.Coffin, float.MaxValue, BUFF.G_Coffin) { Owner = ETargets.Tomb, Direction = new HalfVector2(Vector2.UnitX * (DATA.Coffin.Scale + DATA.Tomb.Scale)) }));

@@ -142,7 +142,7 @@ namespace CydeTia.Gameplay.Abilities.FieldAbilities
                 return false;
             }
 
-            int num = 0;
+            int alliedFieldCount = 0;
             for (LinkedListNode<Field> node = ClientManager.ActiveFields.First; node != null; node = node.Next)
             {
                 Field f = node.Value;
@@ -151,8 +151,8 @@ namespace CydeTia.Gameplay.Abilities.FieldAbilities
                 // longer in EByID are skipped.
                 if (f.AbilityID == ID && ClientManager.EByID.ContainsKey(f.OwnerUID) && !ClientManager.EByID[OwnerUID].EntityIsEnemySmart(ClientManager.EByID[f.OwnerUID]))
                 {
-                    num++;
-                    if (num >= MaxActivePerFaction)
+                    alliedFieldCount++;
+                    if (alliedFieldCount >= MaxActivePerFaction)
                     {
                         if (CanAddErrorMessage())
                             AddErrorMessage(GUI.ErrorMessage.AbilityCruiserStrike, () => f != null ? (f.Duration - f.DurationLeft) / f.Duration : 1);

@@ -188,9 +188,9 @@ namespace CydeTia.Gameplay.Abilities.WObjectAbilities
             ClientManager.GetEnemyCircleCollisions(this, ai.Position2D, 1000f, false, true);
             // Half a point per enemy within 1000 units, so the AI needs at least two nearby
             // enemies to reach priority 1.
-            float num = HitEnemyEntityUIDs.Count * 0.5f;
+            float priority = HitEnemyEntityUIDs.Count * 0.5f;
             HitEnemyEntityUIDs.Clear();
-            return num;
+            return priority;
         }
 
         public override Ability Clone()

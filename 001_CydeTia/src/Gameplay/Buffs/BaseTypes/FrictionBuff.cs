@@ -37,14 +37,14 @@ namespace CydeTia.Gameplay.Buffs.BaseTypes
 		{
 			Entity effectedEntity = ClientManager.EByID[EffectedEntityUID];
 			ref Vector3 velocity = ref effectedEntity.SimulationState.Velocity;
-			ref Vector3 velocity2 = ref effectedEntity.PreviousState.Velocity;
+			ref Vector3 previousVelocity = ref effectedEntity.PreviousState.Velocity;
 			// Heavier entities have a smaller mass reciprocal, which changes how strongly the
 			// friction factor acts on them; the result is scaled to the frame's time step.
-			float num = MathUtil.FrictionSubjectToTimeSmooth(MathUtil.FrictionBasedOnMass(Friction, effectedEntity.Statistics.Mass.MaxReciprocal), ClientManager.TimeSmoothMultiplier);
-			velocity.X *= num;
-			velocity.Z *= num;
-			velocity2.X *= num;
-			velocity2.Z *= num;
+			float friction = MathUtil.FrictionSubjectToTimeSmooth(MathUtil.FrictionBasedOnMass(Friction, effectedEntity.Statistics.Mass.MaxReciprocal), ClientManager.TimeSmoothMultiplier);
+			velocity.X *= friction;
+			velocity.Z *= friction;
+			previousVelocity.X *= friction;
+			previousVelocity.Z *= friction;
 		}
 
 		public override void BeginPrediction()
@@ -63,9 +63,9 @@ namespace CydeTia.Gameplay.Buffs.BaseTypes
 				return;
 			}
 			ref Vector3 velocity = ref state.Velocity;
-			float num = MathUtil.FrictionSubjectToTimeSmooth(MathUtil.FrictionBasedOnMass(Friction, entity.Statistics.Mass.MaxReciprocal), timeSmooth);
-			velocity.X *= num;
-			velocity.Z *= num;
+			float friction = MathUtil.FrictionSubjectToTimeSmooth(MathUtil.FrictionBasedOnMass(Friction, entity.Statistics.Mass.MaxReciprocal), timeSmooth);
+			velocity.X *= friction;
+			velocity.Z *= friction;
 			PDurationLeft -= timeSmooth;
 		}
 

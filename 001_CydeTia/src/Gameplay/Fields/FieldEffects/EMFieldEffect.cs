@@ -40,19 +40,19 @@ namespace CydeTia.Gameplay.Fields.FieldEffects
 			if (OwnerUID != 0)
 			{
 				Charge = ClientManager.EByID[OwnerUID].Statistics.Charge.Max;
-				float num = Math.Abs(Charge);
-				ChargeDistanceModifier = num * 0.25f;
-				EffectiveRadiusSquared = num * CutOffForceReciprocal;
+				float chargeMagnitude = Math.Abs(Charge);
+				ChargeDistanceModifier = chargeMagnitude * 0.25f;
+				EffectiveRadiusSquared = chargeMagnitude * CutOffForceReciprocal;
 			}
 			float distanceSquared = circle.DistanceSquared;
 			if (distanceSquared < EffectiveRadiusSquared)
 			{
 				// The charge product is negated so that like charges push along minus
 				// NormToCenter, away from the centre.
-				float num2 = (0f - Charge) * entity.Statistics.Charge.Max / (distanceSquared + ChargeDistanceModifier) * entity.Statistics.Mass.MaxReciprocal * ClientManager.TimeSmoothMultiplier;
+				float velocityChange = (0f - Charge) * entity.Statistics.Charge.Max / (distanceSquared + ChargeDistanceModifier) * entity.Statistics.Mass.MaxReciprocal * ClientManager.TimeSmoothMultiplier;
 				ref Vector3 velocity = ref entity.SimulationState.Velocity;
-				velocity.X += num2 * circle.NormToCenter.X;
-				velocity.Z += num2 * circle.NormToCenter.Y;
+				velocity.X += velocityChange * circle.NormToCenter.X;
+				velocity.Z += velocityChange * circle.NormToCenter.Y;
 			}
 		}
 

@@ -60,9 +60,9 @@ namespace CydeTia.Gameplay.Fields.FieldEffects
 			if (distanceSquared < EffectiveRadiusSquared)
 			{
 				ref Vector3 velocity = ref state.Velocity;
-				float num = Mass / (distanceSquared + MassDistanceModifier) * entity.Statistics.Mass.MaxReciprocal * timeSmooth;
-				velocity.X += num * circle.NormToCenter.X;
-				velocity.Z += num * circle.NormToCenter.Y;
+				float velocityChange = Mass / (distanceSquared + MassDistanceModifier) * entity.Statistics.Mass.MaxReciprocal * timeSmooth;
+				velocity.X += velocityChange * circle.NormToCenter.X;
+				velocity.Z += velocityChange * circle.NormToCenter.Y;
 			}
 		}
 
@@ -75,9 +75,9 @@ namespace CydeTia.Gameplay.Fields.FieldEffects
 				if (distanceSquared < EffectiveRadiusSquared)
 				{
 					ref Vector2 velocity = ref projectile.Velocity;
-					float num = Mass / (distanceSquared + MassDistanceModifier) / projectile.Mass * timeSmooth;
-					velocity.X += num * circle.NormToCenter.X;
-					velocity.Y += num * circle.NormToCenter.Y;
+					float velocityChange = Mass / (distanceSquared + MassDistanceModifier) / projectile.Mass * timeSmooth;
+					velocity.X += velocityChange * circle.NormToCenter.X;
+					velocity.Y += velocityChange * circle.NormToCenter.Y;
 					// The velocity changed outside normal movement, so the shot is marked to send
 					// an update to other players.
 					projectile.WritesPeriodicUpdatePacket = true;

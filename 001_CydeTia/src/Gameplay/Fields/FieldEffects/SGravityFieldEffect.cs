@@ -52,18 +52,18 @@ namespace CydeTia.Gameplay.Fields.FieldEffects
 			}
 			// The gap to the surface includes the entity's own radius, padded by RadiusMultiplier
 			// (10% by default).
-			float num = (TargetRadius + entity.BoundingSphere.Radius) * RadiusMultiplier;
-			float num2 = circle.Distance - num;
+			float surfaceRadius = (TargetRadius + entity.BoundingSphere.Radius) * RadiusMultiplier;
+			float gap = circle.Distance - surfaceRadius;
 			// The sign is taken before squaring, because squaring loses the sign; a negative gap,
 			// meaning the entity is inside the surface, reverses the force.
-			int num3 = Math.Sign(num2);
-			num2 = num2 * num2;
-			if (num2 < EffectiveRadiusSquared)
+			int gapSign = Math.Sign(gap);
+			float gapSquared = gap * gap;
+			if (gapSquared < EffectiveRadiusSquared)
 			{
-				float num4 = Mass / (num2 + MassDistanceModifier) * entity.Statistics.Mass.MaxReciprocal * timeSmooth * (float)num3;
+				float velocityChange = Mass / (gapSquared + MassDistanceModifier) * entity.Statistics.Mass.MaxReciprocal * timeSmooth * (float)gapSign;
 				ref Vector3 velocity = ref state.Velocity;
-				velocity.X += num4 * circle.NormToCenter.X;
-				velocity.Z += num4 * circle.NormToCenter.Y;
+				velocity.X += velocityChange * circle.NormToCenter.X;
+				velocity.Z += velocityChange * circle.NormToCenter.Y;
 			}
 		}
 	}

@@ -207,28 +207,28 @@ namespace CydeTia.Gameplay.Items.Equip
         /// </summary>
         public virtual bool ShouldAutoEquip(Ship ship)
         {
-            bool flag = true;
-            bool flag2 = true;
+            bool abilityAllows = true;
+            bool itemAllows = true;
             if (ShouldEquipDelegate != null)
             {
-                flag2 = ShouldEquipDelegate(this, ship);
+                itemAllows = ShouldEquipDelegate(this, ship);
             }
             if (Ability != null)
             {
                 if (Ability.ShouldEquipDelegate != null)
                 {
-                    flag = Ability.ShouldEquipDelegate(Ability, ship);
+                    abilityAllows = Ability.ShouldEquipDelegate(Ability, ship);
                 }
                 if (MissionManager.CurrentMission != null)
                 {
-                    flag &= MissionManager.CurrentMission.ValidAutoEquipCheck(this);
+                    abilityAllows &= MissionManager.CurrentMission.ValidAutoEquipCheck(this);
                 }
             }
-            if (!flag)
+            if (!abilityAllows)
             {
                 return false;
             }
-            return flag2;
+            return itemAllows;
         }
 
         public override string ToString()

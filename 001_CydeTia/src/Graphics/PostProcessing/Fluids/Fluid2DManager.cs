@@ -200,9 +200,9 @@ namespace CydeTia.Graphics.PostProcessing.Fluids
             FluidEffect.CurrentTechnique = FluidEffect.Techniques["Jacobi"];
             // An even iteration count (20) leaves the diffused velocity in VelocityField, which
             // the vorticity pass below reads; an odd count would leave it in the other target.
-            for (int num = 1; num <= Fluid2DManager.NumDiffusionIterations; num++)
+            for (int iteration = 1; iteration <= Fluid2DManager.NumDiffusionIterations; iteration++)
             {
-                if (num % 2 == 1)
+                if (iteration % 2 == 1)
                 {
                     Device.SetRenderTarget(Fluid2DManager.VelocityFieldPrevious);
                     FluidEffect.Parameters["PrimaryMap"].SetValue(Fluid2DManager.VelocityField);
@@ -265,9 +265,9 @@ namespace CydeTia.Graphics.PostProcessing.Fluids
             Device.Clear(Color.Black);
             // DivergenceField is borrowed as the ping-pong partner, and with 40 iterations, an
             // even number, the result ends up back in PressureField.
-            for (int num = 1; num <= Fluid2DManager.NumPressureIterations; num++)
+            for (int iteration = 1; iteration <= Fluid2DManager.NumPressureIterations; iteration++)
             {
-                if (num % 2 == 1)
+                if (iteration % 2 == 1)
                 {
                     Device.SetRenderTarget(Fluid2DManager.DivergenceField);
                     FluidEffect.Parameters["PrimaryMap"].SetValue((Texture)Fluid2DManager.PressureField);

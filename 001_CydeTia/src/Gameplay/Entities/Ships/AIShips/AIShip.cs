@@ -1094,7 +1094,7 @@ namespace CydeTia.Gameplay.Entities.Ships.AIShips
             ClientManager.GetEnemyProjectileCircleCollisions(ability, ClientManager.EByID[ability.OwnerUID].Position2D, checkRadius,
                                                                 (isProjectileKilling == false), (isProjectileMoving == false), (canHitStealth == true));//technically check circle needed is: (ability.Range + checkRadius), but range is usually way bigger than what is needed, botehring performance. could be adjusted to this value now though
 
-            float num = 0.0f;
+            float threat = 0.0f;
             Vector2 i_pToA = new Vector2();
             Vector2 i_pVel = new Vector2();
 
@@ -1132,7 +1132,7 @@ namespace CydeTia.Gameplay.Entities.Ships.AIShips
                     i_multiplier *= 0.2f;//note that ManueverResponse... will be 100% if target is not tracked. 20% is a low number but ai is still slightly aware of the projec.
                 }
 
-                num += ai.Piloting * i_multiplier * p.Damage * AlphaEaseStiffness;
+                threat += ai.Piloting * i_multiplier * p.Damage * AlphaEaseStiffness;
             }
 
             ability.ClearHitLists();
@@ -1141,15 +1141,15 @@ namespace CydeTia.Gameplay.Entities.Ships.AIShips
             {
                 // Stored avoidance damage also drives evasion. Example: 300 avoidance damage on a
                 // 1000 HP base gives 300 / 100 = 3, times the multiplier and piloting.
-                num = Math.Max(num, (ai.AvoidanceDamage / (ai.BaseMaxHP * AvoidanceDamageHpRatio)) * genericAvoidanceMultiplier * ai.Piloting);
+                threat = Math.Max(threat, (ai.AvoidanceDamage / (ai.BaseMaxHP * AvoidanceDamageHpRatio)) * genericAvoidanceMultiplier * ai.Piloting);
             }
 
             if (ability.IsMovementAbility == true)
             {
-                num *= ai.Evasiveness;
+                threat *= ai.Evasiveness;
             }
 
-            return num;
+            return threat;
         }
 
         /// <summary>
