@@ -49,7 +49,7 @@ namespace CydeTia.Gameplay.Fields.FieldEffects
 			{
 				// The charge product is negated so that like charges push along minus
 				// NormToCenter, away from the centre.
-				float velocityChange = (0f - Charge) * entity.Statistics.Charge.Max / (distanceSquared + ChargeDistanceModifier) * entity.Statistics.Mass.MaxReciprocal * ClientManager.TimeSmoothMultiplier;
+				float velocityChange = -Charge * entity.Statistics.Charge.Max / (distanceSquared + ChargeDistanceModifier) * entity.Statistics.Mass.MaxReciprocal * ClientManager.TimeSmoothMultiplier;
 				ref Vector3 velocity = ref entity.SimulationState.Velocity;
 				velocity.X += velocityChange * circle.NormToCenter.X;
 				velocity.Z += velocityChange * circle.NormToCenter.Y;

@@ -60,7 +60,7 @@ namespace CydeTia.Gameplay.Fields.FieldEffects
 			float gapSquared = gap * gap;
 			if (gapSquared < EffectiveRadiusSquared)
 			{
-				float velocityChange = Mass / (gapSquared + MassDistanceModifier) * entity.Statistics.Mass.MaxReciprocal * timeSmooth * (float)gapSign;
+				float velocityChange = Mass / (gapSquared + MassDistanceModifier) * entity.Statistics.Mass.MaxReciprocal * timeSmooth * gapSign;
 				ref Vector3 velocity = ref state.Velocity;
 				velocity.X += velocityChange * circle.NormToCenter.X;
 				velocity.Z += velocityChange * circle.NormToCenter.Y;

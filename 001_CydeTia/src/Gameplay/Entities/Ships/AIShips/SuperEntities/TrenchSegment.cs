@@ -87,10 +87,9 @@ namespace CydeTia.Gameplay.Entities.Ships.AIShips.SuperEntities
         
         public override void DeathAnimationUpdate(float elapsedDeathRatio)
         {
-            float num = 1f - elapsedDeathRatio;
             // Fades alpha with a 0.2 power, so the segment stays mostly visible until late in the
             // death animation: at ratio 0.5 the alpha is still about 0.87.
-            this.Hull.Model.Alpha = (float) Math.Pow((double) num, 0.2f);
+            this.Hull.Model.Alpha = (float) Math.Pow(1f - elapsedDeathRatio, 0.2f);
             base.DeathAnimationUpdate(elapsedDeathRatio);
         }
         
