@@ -221,7 +221,7 @@ namespace CydeTia.Gameplay.Missions
             {
                 new AGen(()=>CameraManager.ActiveCamera.MoveTo(ClientManager.LocalShip)),
                 new ATGen(ETargets.Host,e=>e.Spawn(true,false,false)),
-                new ASpawnProceduralEntity("racer",ETargets.Host,new Vector2(0,-250),EnemyFaction,true,1, 2f, 1f, 0.6f, 0.5f, 0.5f, 1f,4,125f,0.7853982f,3,3,
+                new ASpawnProceduralEntity("racer",ETargets.Host,new Vector2(0,-250),EnemyFaction,true,1, 2f, 1f, 0.6f, 0.5f, 0.5f, 1f,4,125f,MathHelper.PiOver4,3,3,
                             EntityManager.AI_Racer, archs),
                 new ASpawnProceduralEntity("racer",ETargets.Host,new Vector2(0,-500),EnemyFaction,true,1, 2f, 1f, 0.6f, 0.5f, 0.5f, 1f,2,125f * MathUtil.OneOverRootTwo,0f,3,3,
                             EntityManager.AI_Racer, archs),

@@ -157,10 +157,10 @@ namespace CydeTia.Gameplay.Abilities.FieldAbilities
                 200.0f * 0.001f, ref TDManager.ScaleAlphaRotationZero, 200.0f * 0.001f,
                 Duration, Width * GlobalCooldownMedium, Width, 0.0f, 0.0f, 0.0f, 0.0f, 0.0f, EndNode, 0);
 
-            // 0.016666668 is 1/60, so a Speed measured per second becomes a distance per 60 Hz
+            // OneOver60 is 1/60, so a Speed measured per second becomes a distance per 60 Hz
             // frame for the node.
             IANode node = ClientManager.AddIANode(ActivationPosition +
-                ActivationDirection * Width, ActivationDirection * Speed * 0.016666668f,
+                ActivationDirection * Width, ActivationDirection * Speed * MathUtil.OneOver60,
                 Vector2.Zero, 1.0f, Duration);
 
             Emitter = VStreamBatch.AddEmitter(Duration, 1.0f, "sineDouble", BlendType.Distortion,

@@ -85,7 +85,7 @@ namespace CydeTia.Gameplay.Abilities.GeminiConsumeAbilities
 
                 AudioManager.PlaySoundOnRay(SBType.Shot, "fractionalShot", owner.Position2D, e.Position2D);
 
-                ClientManager.AddAnimatedSprite("crossHair", 0, BlendType.Additive, lineColor, 255, ref TDManager.AlphaRotationZero, 0.2f, ref TDManager.ScaleAlphaRotationZero, 1f, 0f, BeaconTargets[victim], BeaconTargets[victim], 0f, 0f, 0f, 0.7853982f, 0.1f, e);
+                ClientManager.AddAnimatedSprite("crossHair", 0, BlendType.Additive, lineColor, 255, ref TDManager.AlphaRotationZero, 0.2f, ref TDManager.ScaleAlphaRotationZero, 1f, 0f, BeaconTargets[victim], BeaconTargets[victim], 0f, 0f, 0f, MathHelper.PiOver4, 0.1f, e);
                 ClientManager.AddAnimatedSprite("crossHair", 0, BlendType.Additive, lineColor, 255, ref TDManager.AlphaRotationZero, 0.2f, ref TDManager.ScaleAlphaRotationZero, 1f, 0f, BeaconTargets[victim] * 0.5f, BeaconTargets[victim] * 0.5f, 0f, 0f, 1f, 0f, 0.2f, e);
                 ClientManager.AddAnimatedSprite("crossHair", 0, BlendType.Additive, lineColor, 255, ref TDManager.AlphaRotationZero, 0.2f, ref TDManager.ScaleAlphaRotationZero, 1f, 0f, BeaconTargets[victim] * 0.5f, BeaconTargets[victim] * 0.5f, 0f, 0f, -1f, 0f, 0.2f, e);
 

@@ -45,7 +45,7 @@ namespace CydeTia.Gameplay.Abilities.PassiveAbilities
             Entity e = ClientManager.EByID[entityUID];
 
             ClientManager.EByID[OwnerUID].AttachGeminiBeaconTo(entityUID);
-            ClientManager.AddAnimatedSprite("whirl", AnimationType.Loop, BlendType.Additive, DrawUtil.TargetReticleGreen, 100, ref TDManager.AlphaRotationZero, 0, ref TDManager.ScaleAlphaRotationZero, 1.5f, 0.033333335f, MathUtil.SqrtTwo, MathUtil.SqrtTwo, 0, 0, 0, 0, 0.16666f, e);
+            ClientManager.AddAnimatedSprite("whirl", AnimationType.Loop, BlendType.Additive, DrawUtil.TargetReticleGreen, 100, ref TDManager.AlphaRotationZero, 0, ref TDManager.ScaleAlphaRotationZero, 1.5f, MathUtil.OneOver30, MathUtil.SqrtTwo, MathUtil.SqrtTwo, 0, 0, 0, 0, 0.16666f, e);
         }
 
         public void OnDealDirectDamage(Ability ability, float damage, ushort dealerUID, ushort recieverUID, Vector2 hitDirection)

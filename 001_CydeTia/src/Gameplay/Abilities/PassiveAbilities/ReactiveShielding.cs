@@ -2,6 +2,7 @@ using System;
 using Microsoft.Xna.Framework;
 using CydeTia.Gameplay.Buffs;
 using CydeTia.Gameplay.EventSystem;
+using CydeTia.Util;
 
 namespace CydeTia.Gameplay.Abilities.PassiveAbilities
 {
@@ -36,7 +37,7 @@ namespace CydeTia.Gameplay.Abilities.PassiveAbilities
             // For example, 100 damage gives 7 seconds of shielding. Results at or below about 1/30
             // s are skipped.
             float duration = damage * .01f * DurationPer100Damage;
-            if (duration <= 0.033333335f)
+            if (duration <= MathUtil.OneOver30)
                 return;
 
             BuffManager.DSP_Light_MediumSpread_WithFade.Apply(OwnerUID, OwnerUID, duration, hitDirection.X, hitDirection.Y);

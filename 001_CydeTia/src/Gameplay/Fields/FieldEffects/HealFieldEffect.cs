@@ -21,7 +21,7 @@ namespace CydeTia.Gameplay.Fields.FieldEffects
 			AbilityID = abilityID;
 			HealOwner = healOwner;
 			// Keeps ticks no shorter than one 60 Hz frame.
-			TickInterval = Math.Max(TickInterval, 0.016666668f);
+			TickInterval = Math.Max(TickInterval, MathUtil.OneOver60);
 		}
 
 		public override void DoEntityEffect(Entity entity, ref Circle circle)

@@ -109,7 +109,7 @@ namespace CydeTia.Gameplay.Abilities.ProjectileAbilities.Mines
 			this.NumBeams = numBeams;
 			// Clamped to at least one 60 Hz frame (about 0.0167 s), so a zero or negative interval
 			// cannot make a tick fire on every update without the accumulator draining.
-			this.TickInterval = Math.Max(tickInterval, 0.016666668f);
+			this.TickInterval = Math.Max(tickInterval, MathUtil.OneOver60);
 
 			this.Mass = mass;
 			this.Friction = friction;

@@ -22,8 +22,8 @@ namespace CydeTia.Gameplay.Abilities.ProjectileAbilities.Normal
         /// group.
         /// </summary>
         public static float OuterCircleFrequency = 2.0943952f;
-        public static float OuterPetalFrequency = 0.5235988f;
-        public static float InnerPetalFrequency = 1.0471976f;
+        public static float OuterPetalFrequency = MathUtil.PiOver6;
+        public static float InnerPetalFrequency = MathUtil.PiOver3;
         public const float Lifetime = 6;
 
         /// <summary>

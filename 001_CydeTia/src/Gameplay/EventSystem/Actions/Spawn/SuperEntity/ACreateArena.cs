@@ -109,7 +109,7 @@ namespace CydeTia.Gameplay.EventSystem.Actions.Spawn.SuperEntity
                 EntityManager.LevelPiece.Hull = HullManager.ArenaBooth;
                 LevelPiece boothLP = EntityManager.GetLocalEntityByID(EntityManager.LevelPiece.ID) as LevelPiece;
                 // The booth is rotated by pi, which turns it half a turn.
-                boothLP.SimulationState.Rotation = 3.1415927f;
+                boothLP.SimulationState.Rotation = MathHelper.Pi;
                 DoCommonAttachLogic(boothLP, 0f, 0f, "booth");
             }
 
