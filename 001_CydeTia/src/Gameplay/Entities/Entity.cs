@@ -250,7 +250,7 @@ namespace CydeTia.Gameplay.Entities
 
         protected const float StealthAdjustDamageRatio = -1 / 300f;
 
-        private static InstanceBool<Ability> aoa;
+        private static InstanceBool<Ability> _abilityFilter;
         #endregion
 
         #region Ovrridables

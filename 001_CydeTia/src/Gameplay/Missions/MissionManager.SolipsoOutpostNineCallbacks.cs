@@ -213,12 +213,12 @@ namespace CydeTia.Gameplay.Missions
         #endregion
         #region SLG
 
-        private static void _eSLI(Entity e)
+        private static void Stygil_LargeExplosionFlash(Entity e)
         {
             PostProcessManager.PlayLargeExplosionFlash(e, 1f, true, true);
         }
 
-        private static void _eSLII()
+        private static void Stygil_Start()
         {
             CameraManager.ActiveCamera.MoveTo(ClientManager.LocalShip);
             SatelliteManager.MultiplyEntityLighting(1f / 8f);
@@ -244,7 +244,7 @@ namespace CydeTia.Gameplay.Missions
         /// <summary>
         /// Slows game time for the mission fade-in. A delta of -0.5 on the multiplier takes time to
         /// about half speed, and the spline ramps back over MissionFadeInTime. This has the same
-        /// parameters as _eDI.
+        /// parameters as SuddenTug_SlowTime.
         /// </summary>
         private static void DeathAnimation()
         {
@@ -253,7 +253,7 @@ namespace CydeTia.Gameplay.Missions
             MissionManager.MissionFadeInTime, 1f, null, null, true));
         }
 
-        private static void _eSVIII()
+        private static void Stygil_FocusLocalShip()
         {
             CameraManager.ActiveCamera.MoveTo(ClientManager.LocalShip);
         }
@@ -288,7 +288,7 @@ namespace CydeTia.Gameplay.Missions
             new PD_Spline(1f, 0.125f, 0f, 4.5f, 20f, null, null, true));
         }
 
-        private static bool _vSVIIIII(Equipment e)
+        private static bool Stygil_IsRank2NonRedirectingEquipment(Equipment e)
         {
             // Equipment qualifies only if it passes the Rank2E check and has no ability that
             // redirects damage. Equipment with no ability passes the second test.
@@ -359,7 +359,7 @@ namespace CydeTia.Gameplay.Missions
 
         #region Solipso
 
-        private static void _eDI()
+        private static void SuddenTug_SlowTime()
         {
             ClientManager.GameTimeMultiplier.AddDelta(
             new PD_Spline(0f, -0.5f, 0.1f,
@@ -433,33 +433,33 @@ namespace CydeTia.Gameplay.Missions
 
         #region Valkaros
 
-        private static void _eVIIIIIII()
+        private static void Valkaros_Start()
         {
             CameraManager.ActiveCamera.MoveTo(ClientManager.LocalShip);
             SatelliteManager.MultiplyEntityLighting(1f / 4f);
         }
 
-        private static void _eVIIIIIIII()
+        private static void Valkaros_LoadAsteroids()
         {
             HullManager.LoadAndInitAsteroidPieces(true, false, false, false, false, false);
         }
 
-        private static void _eVIIIIIIIII(Entity e)
+        private static void Valkaros_NameNavy(Entity e)
         {
             e.Name = "CIR Navy";
         }
 
-        private static void _eVIIIIIIIIII(Entity e)
+        private static void Valkaros_SetVelocity(Entity e)
         {
             e.SetVelocity(new Vector3(5, 0, 0));
         }
 
-        private static void _eVIIIIIIIIIII(Entity e)
+        private static void Valkaros_ClearDebuffs(Entity e)
         {
             e.RemoveAllDebuffs();
         }
 
-        private static float _vVIIIIIIIIIII(Entity e)
+        private static float Valkaros_KillAndStructureCount(Entity e)
         {
             // Objective counter: kills and destroyed structures both count toward the total.
             return e.KillCount + e.StructuresDestroyed;
@@ -469,13 +469,13 @@ namespace CydeTia.Gameplay.Missions
 
         #region Bekkah
 
-        private static void _eBkI()
+        private static void Bekkah_Start()
         {
             CameraManager.ActiveCamera.MoveTo(ClientManager.LocalShip);
             SatelliteManager.MultiplyEntityLighting(0.1f);
         }
 
-        private static void _eBkII(Entity e)
+        private static void Bekkah_NameAmbusher(Entity e)
         {
             e.Name = "CIR Ambusher";
             e.SetRank(3);
@@ -485,12 +485,12 @@ namespace CydeTia.Gameplay.Missions
 
         #region VAL Abilities
 
-        private static bool _vVI(Abilities.Ability a)
+        private static bool Val_AllAbilities(Ability a)
         {
             return true;
         }
 
-        private static bool _vVII(Abilities.Ability a)
+        private static bool Val_AllAbilities2(Ability a)
         {
             return true;
         }
@@ -501,23 +501,23 @@ namespace CydeTia.Gameplay.Missions
 
         #region DEALS ARE DEALS
 
-        private static bool _vChoice()
+        private static bool DealIsADeal_SparedPawPaw()
         {
             // True when the recorded DealIsADeal choice matches the "PawPaw" and "Spare" values.
             return Pilot.CheckChoice(DealIsADeal, "PawPaw", "Spare");
         }
 
-        private static void _eChKingSlagga(Entity e)
+        private static void DealIsADeal_NameKingSlagga(Entity e)
         {
             e.Name = "King Slagga";
         }
 
-        private static void _eChSlaggaGuards(Entity e)
+        private static void DealIsADeal_NameRoyalGuard(Entity e)
         {
             e.Name = "Royal Guard";
         }
 
-        private static float _vChSlagga(Entity e)
+        private static float DealIsADeal_KillAndStructureCount(Entity e)
         {
             return e.KillCount + e.StructuresDestroyed;
         }
@@ -528,73 +528,73 @@ namespace CydeTia.Gameplay.Missions
 
         #region So
 
-        private static void _eSII()
+        private static void So_Start()
         {
             CameraManager.ActiveCamera.MoveTo(ClientManager.LocalShip);
             SatelliteManager.MultiplyEntityLighting(0.075f);
         }
 
-        private static void _eSIII()
+        private static void So_LoadAsteroids()
         {
             HullManager.LoadAndInitAsteroidPieces(true, false, false, false, false, false);
         }
 
-        private static void _eSIV(Entity e)
+        private static void So_SetupValarian(Entity e)
         {
             e.Name = "Valarian";
             e.FullRecover(false);
         }
 
-        private static void _eSV(Entity e)
+        private static void So_ClearDebuffs(Entity e)
         {
             e.RemoveAllDebuffs();
         }
 
-        private static void _eSVI(Entity e)
+        private static void So_MakeTargetable(Entity e)
         {
             // Strips invulnerability and target jamming so the ship can be targeted and damaged.
             e.RemoveBuffsByID(BuffManager.E_Invulnerability.ID, 99999, 0);
             e.RemoveBuffsByID(BuffManager.State_TargetJamming.ID, 99999, 0);
         }
 
-        private static void _eSVII(Entity e)
+        private static void So_RemoveCinLockAndFullStop(Entity e)
         {
             // These two states are removed as debuffs, via RemoveDebuffsByID, not as buffs.
             e.RemoveDebuffsByID(BuffManager.State_CinLock.ID, 99999, 0);
             e.RemoveDebuffsByID(BuffManager.F_FullStop.ID, 99999, 0);
         }
 
-        private static void _eSVIII(Entity e)
+        private static void So_PuppetAndRecover(Entity e)
         {
             // Here the return value of DoValkarosPuppet is ignored, so no screen effect plays,
-            // unlike in _eDVIII. FullRecover follows the puppet application.
+            // unlike in TetherStrikeHost. FullRecover follows the puppet application.
             BuffManager.DoValkarosPuppet(e, new Vector2(-1e8f, 0f));
             e.FullRecover(false);
         }
-        private static void _eSIX()
+        private static void So_FocusLocalShip()
         {
             CameraManager.ActiveCamera.MoveTo(ClientManager.LocalShip);
         }
-        private static void _eSIS()
+        private static void So_LoadTrailersAndTrash()
         {
             HullManager.LoadAndInitTrailers();
             HullManager.LoadAndInitTrashPieces();
         }
-        private static void _eSII8(Entity e)
+        private static void So_NameNavy(Entity e)
         {
             e.Name = "CIR Navy";
         }
-        private static void _eSII9()
+        private static void So_DimLighting()
         {
             SatelliteManager.MultiplyEntityLighting(0.075f);
         }
-        private static void _eSII7(Entity e)
+        private static void So_SetupPuppetValarian(Entity e)
         {
             BuffManager.DoValkarosPuppet(e, new Vector2(-1e8f, 0f));
             e.Name = "Valarian";
             e.FullRecover(false);
         }
-        private static float _vSII7(Entity e)
+        private static float So_KillAndStructureCount(Entity e)
         {
             return e.KillCount + e.StructuresDestroyed;
         }
@@ -603,7 +603,7 @@ namespace CydeTia.Gameplay.Missions
 
         #region Junk
 
-        private static void _eJI()
+        private static void Junk_Start()
         {
             CameraManager.ActiveCamera.MoveTo(ClientManager.LocalShip);
 
@@ -614,19 +614,19 @@ namespace CydeTia.Gameplay.Missions
             new Color(SatelliteManager.ActiveStar.EntityLightColor));
         }
 
-        private static void _eJII(Entity e)
+        private static void Junk_DarkenHullGlow(Entity e)
         {
             // Replaces the emissive maps with a 1x1 black texture, which makes the hull's glow
             // dark.
             e.GetHull().Model.SetAllEmissiveMaps(TextureManager.Black1x1);
         }
 
-        private static void _eJIII(Entity e)
+        private static void Junk_DarkenHullGlow2(Entity e)
         {
             e.GetHull().Model.SetAllEmissiveMaps(TextureManager.Black1x1);
         }
 
-        private static void _eJIV()
+        private static void Junk_DarkenAttachedModelGlow()
         {
             // Only models attached to EntityAttachNodes are affected. Zeroing their EmissiveTint
             // darkens their glow, matching the hull darkening above.
@@ -645,12 +645,12 @@ namespace CydeTia.Gameplay.Missions
 
         #region Talon
 
-        private static void _eTV(Entity e)
+        private static void Talon_NameSnareTrap(Entity e)
         {
             e.Name = "Snare Trap";
         }
 
-        private static bool _vTVI(Abilities.Ability a)
+        private static bool Talon_IsNonPassiveAbility(Ability a)
         {
             // Passive abilities are excluded from this filter.
             return !a.IsPassiveAbility;
@@ -660,18 +660,18 @@ namespace CydeTia.Gameplay.Missions
 
         #region Olympus
 
-        private static void _eOI(Entity e)
+        private static void Olympus_SpawnExtinguisher(Entity e)
         {
             e.Name = "Extinguisher";
             e.Spawn(true, false, false);
         }
 
-        private static void _eOII(Entity e)
+        private static void Olympus_FullRecover(Entity e)
         {
             e.FullRecover(false);
         }
 
-        private static void _eOIII(Entity e)
+        private static void Olympus_KillEntity(Entity e)
         {
             e.Kill(false);
         }
@@ -682,21 +682,21 @@ namespace CydeTia.Gameplay.Missions
 
         #region Winter Fortifications
 
-        private static void _eLBI()
+        private static void WinterFortifications_Start()
         {
             CameraManager.ActiveCamera.MoveTo(ClientManager.LocalShip);
-            // The camera scroll is set before lighting. _eSII4 uses the same sequence with wider
+            // The camera scroll is set before lighting. HarborFortifications_Start uses the same sequence with wider
             // values of 1 and 0.4.
             ClientManager.Scroll_SetCamera(0.75f, 0.333f);
             SatelliteManager.MultiplyEntityLighting(0.075f);
         }
 
-        private static void _eLBII()
+        private static void WinterFortifications_LoadAsteroids()
         {
             HullManager.LoadAndInitAsteroidPieces(true, false, false, false, false, false);
         }
 
-        private static bool _vLBVII(Equipment e)
+        private static bool WinterFortifications_IsRank3NonStealthEquipment(Equipment e)
         {
             // Equipment qualifies only if it passes the Rank3E check and has no stealth ability.
             // Equipment with no ability passes the second test.
@@ -707,38 +707,38 @@ namespace CydeTia.Gameplay.Missions
 
         #region Harbor Fortifications
 
-        private static void _eSII0(Entity e)
+        private static void HarborFortifications_NameMercenary(Entity e)
         {
             e.Name = "CIR Mercenary";
             e.LookAt(ETargets.Host);
             e.SetRank(1);
         }
 
-        private static void _eSII1(Entity e)
+        private static void HarborFortifications_NameNavy(Entity e)
         {
             e.Name = "CIR Navy";
             e.LookAt(ETargets.Host);
             e.SetRank(1);
         }
 
-        private static void _eSII2(Entity e)
+        private static void HarborFortifications_ResetRank(Entity e)
         {
             e.SetRank(0);
         }
 
-        private static bool _vSII2(Entity e)
+        private static bool HarborFortifications_IsLeftBehind(Entity e)
         {
             // True once the local ship is more than 2500 units ahead of e along X. LocalShip is
             // dereferenced without a check.
             return ClientManager.LocalShip.Position2D.X - e.Position2D.X > 2500f;
         }
 
-        private static void _eSII3(Entity e)
+        private static void HarborFortifications_RemoveEntity(Entity e)
         {
             e.PrepareEntityForRemoval(true, false, null);
         }
 
-        private static void _eSII4()
+        private static void HarborFortifications_Start()
         {
             CameraManager.ActiveCamera.MoveTo(ClientManager.LocalShip);
             ClientManager.Scroll_SetCamera(1f, 0.4f);
@@ -747,14 +747,14 @@ namespace CydeTia.Gameplay.Missions
 
         #endregion
 
-        private static void _eSVIII_2(Entity e)
+        private static void LastBastion_AddSageCircle(Entity e)
         {
             // A yellow additive "sageCircle" sprite attached to e, with a float.MaxValue lifetime.
             // It stays until it is removed elsewhere or e goes away.
             ClientManager.AddAnimatedSprite("sageCircle", AnimationType.Loop, BlendType.Additive, Color.Yellow, 255, ref TDManager.AlphaRotationZero, 0.2f, ref TDManager.AlphaRotationZero, 0.2f, float.MaxValue, 1f, 1f, 0f, 0f, 0f, 0f, 0f, e, 0);
         }
 
-        private static void _eSVIII_3(Entity e)
+        private static void LastBastion_JoinCir(Entity e)
         {
             // The faction is switched before piloting is set to 0.5.
             e.Faction = FactionManager.CIR;
