@@ -34,7 +34,7 @@ namespace CydeTia.Gameplay.Missions {
 		/// Launches the entity along negative X at 125 units per second (50 * 2.5). Only X is set,
 		/// so Y and Z velocity become zero.
 		/// </summary>
-		private static void eau(CydeTia.Gameplay.Entities.Entity e) {
+		private static void LaunchAlongNegativeX(Entity e) {
 			e.SetVelocity(new Vector3(-50 * 2.5f, 0, 0));
 		}
 
@@ -46,7 +46,7 @@ namespace CydeTia.Gameplay.Missions {
 		/// The faction is set before the obstacle is registered, so the entity is already on the
 		/// CIR side when the obstacle starts acting.
 		/// </summary>
-		private static void eaw(CydeTia.Gameplay.Entities.Entity e) {
+		private static void MakeCirSpikeFlail(Entity e) {
 			e.Faction = FactionManager.CIR;
 
 			// The obstacle takes the entity's bounding radius and its maximum mass, not its
@@ -57,15 +57,15 @@ namespace CydeTia.Gameplay.Missions {
 			}, true, Obstacle.ObstructAll);
 		}
 
-		private static void eax(CydeTia.Gameplay.Entities.Entity e) {
+		private static void NameThugemonThug(Entity e) {
 			e.Name = ("Thugemon Thug");
 		}
 
-		private static void eay(CydeTia.Gameplay.Entities.Entity e) {
+		private static void NameRydlio(Entity e) {
 			e.Name = ("Rydlio");
 		}
 
-		private static void eaz(CydeTia.Gameplay.Entities.Entity e) {
+		private static void RemoveEntityWithoutMedia(Entity e) {
 			e.PrepareEntityForRemoval(true, false, null);
 		}
 
@@ -77,16 +77,16 @@ namespace CydeTia.Gameplay.Missions {
 			e.RemoveAllDebuffs();
 		}
 
-		private static void ebc(CydeTia.Gameplay.Entities.Entity e) {
+		private static void ClearDebuffsThenBuffs(Entity e) {
 			e.RemoveAllDebuffs();
 			e.RemoveAllBuffs();
 		}
 
-		private static void ebd(CydeTia.Gameplay.Entities.Entity e) {
+		private static void FullRecoverKeepingCooldowns(Entity e) {
 			e.FullRecover(false);
 		}
 
-		private static void ebe(CydeTia.Gameplay.Entities.Entity e) {
+		private static void DrainShieldAndDisableTimeLoop(Entity e) {
 			e.Statistics.Shield.Current = 0.0f;
 			// A cooldown of 100000000 keeps this passive from coming back for the rest of any
 			// normal mission. Shield is set to zero in the same step, so the entity starts with no
@@ -94,11 +94,11 @@ namespace CydeTia.Gameplay.Missions {
 			e.Abilities[AbilityManager.Passive_CriticalTimeLoop.ID].Cooldown = 100000000;
 		}
 
-		private static void ebf() {
+		private static void DenselyDroneyFocusLocalShip() {
 			CameraManager.ActiveCamera.MoveTo((CydeTia.Gameplay.Entities.Entity)ClientManager.LocalShip);
 		}
 
-		private static void ebg() {
+		private static void DenselyDroneyLoadFactoryPieces() {
 			HullManager.LoadAndInitTrailers();
 			HullManager.LoadFactoryPieces();
 		}
@@ -108,16 +108,16 @@ namespace CydeTia.Gameplay.Missions {
 		/// scale 1.0. The matching loader, which loads trailers and factory pieces, has to run
 		/// before this so that HullManager.FactorySingles is filled.
 		/// </summary>
-		private static void ebh(CydeTia.Gameplay.EventSystem.Actions.ASpawnSuperEntity a, Dictionary<string, object> p) {
+		private static void DenselyDroneyAttachFactory(ASpawnSuperEntity a, Dictionary<string, object> p) {
 			Level.TrailerAttachLogic(a, p);
 			Level.GenericAttach(a, HullManager.FactorySingles, "factory", 1.0f);
 		}
 
-		private static void ebi(CydeTia.Gameplay.Entities.Entity e) {
+		private static void DenselyDroneyNameDronezigMkI(Entity e) {
 			e.Name = ("Dronezig MK I");
 		}
 
-		private static void ebj(CydeTia.Gameplay.Entities.Entity e) {
+		private static void DenselyDroneySetupScanner(Entity e) {
 			e.RandomRotate();
 
 			e.ForceAbilityActivation(AbilityManager.S_MN_ScannerBuoyCone.ID, 1.0f, 0.0f, false);
@@ -126,12 +126,12 @@ namespace CydeTia.Gameplay.Missions {
 
 		}
 
-		private static void ebk() {
+		private static void DenselyDroneyShowMap() {
 			GameScreenManager.ActiveGameplayScreen.MapScreen.MoveScreenToTop();
 		}
 
 
-		private static void ebl() {
+		private static void DenselyDroneyHideMap() {
 			GameScreenManager.ActiveGameplayScreen.MapScreen.MoveScreenToBottom();
 		}
 
@@ -139,7 +139,7 @@ namespace CydeTia.Gameplay.Missions {
 		/// Returns true about one call in ten. NextDouble is in [0, 1), so values from 0 up to just
 		/// under 0.1 pass.
 		/// </summary>
-		private static bool ebm() {
+		private static bool IsOneInTenRoll() {
 			return ClientManager.Rand.NextDouble() < .1f;
 		}
 
@@ -148,13 +148,13 @@ namespace CydeTia.Gameplay.Missions {
 		/// factor is applied to the current lighting rather than to a base value, running this
 		/// twice gives 0.01.
 		/// </summary>
-		private static void ebn() {
+		private static void AssaultAndBatteriesFocusLocalShipDimmed() {
 			CameraManager.ActiveCamera.MoveTo((CydeTia.Gameplay.Entities.Entity)ClientManager.LocalShip);
 
 			SatelliteManager.MultiplyEntityLighting(.1f);
 		}
 
-		private static void ebo() {
+		private static void AssaultAndBatteriesLoadFactoryPieces() {
 			HullManager.LoadAndInitTrailers();
 			HullManager.LoadFactoryPieces();
 		}
@@ -163,43 +163,43 @@ namespace CydeTia.Gameplay.Missions {
 		/// This is the same attach order as the earlier factory handler: trailers first, then
 		/// factory singles at scale 1.0.
 		/// </summary>
-		private static void ebp(CydeTia.Gameplay.EventSystem.Actions.ASpawnSuperEntity a, Dictionary<string, object> p) {
+		private static void AssaultAndBatteriesAttachFactory(ASpawnSuperEntity a, Dictionary<string, object> p) {
 			Level.TrailerAttachLogic(a, p);
 			Level.GenericAttach(a, HullManager.FactorySingles, "factory", 1.0f);
 		}
 
-		private static void ebq(CydeTia.Gameplay.Entities.Entity e) {
+		private static void AssaultAndBatteriesNamePitaMember(Entity e) {
 			e.Name = ("P.I.T.A Member");
 		}
 
-		private static void ebr(CydeTia.Gameplay.Entities.Entity e) {
+		private static void PreparePitaPete(Entity e) {
 			e.Name = ("P.I.T.A Pete");
 			e.FullRecover(false);
 
 		}
 
-		private static void ebs(CydeTia.Gameplay.Entities.Entity e) {
+		private static void ProtestorLookAtCirTriBase(Entity e) {
 			e.LookAt(ETargets.CIRTriBase);
 		}
 
-		private static void ebt(CydeTia.Gameplay.Entities.Entity e) {
+		private static void PitaPeteLookAtCirTriBase(Entity e) {
 			e.LookAt(ETargets.CIRTriBase);
 		}
 
-		private static void ebu(CydeTia.Gameplay.Entities.Entity e) {
+		private static void NamePitaProtestor(Entity e) {
 			e.Name = ("P.I.T.A Protestor");
 
 		}
 
-		private static void ebv(CydeTia.Gameplay.Entities.Entity e) {
+		private static void AssaultAndBatteriesFullRecover(Entity e) {
 			e.FullRecover(false);
 		}
 
-		private static void ebw(CydeTia.Gameplay.Entities.Entity e) {
+		private static void AssaultAndBatteriesSetFactionRunners(Entity e) {
 			e.Faction = FactionManager.Runners;
 		}
 
-		private static void ebx(CydeTia.Gameplay.Entities.Entity e) {
+		private static void AssaultAndBatteriesNameDronezigMkIII(Entity e) {
 			e.Name = ("Dronezig MK III");
 		}
 
@@ -207,11 +207,11 @@ namespace CydeTia.Gameplay.Missions {
 		/// The check is for Live equal to exactly 1. Any other value of Live, including values
 		/// above 1, counts as not live here.
 		/// </summary>
-		private static bool eby(Entity e) {
+		private static bool AssaultAndBatteriesIsAlive(Entity e) {
 			return e.Live == 1;
 		}
 
-		private static void ebz() {
+		private static void BlackBoxAffairFocusLocalShipDimmed() {
 			CameraManager.ActiveCamera.MoveTo((CydeTia.Gameplay.Entities.Entity)ClientManager.LocalShip);
 			SatelliteManager.MultiplyEntityLighting(.2f);
 		}
@@ -220,29 +220,29 @@ namespace CydeTia.Gameplay.Missions {
 		/// Looks up the factory piece stored under "dvorakMain" in the spawn parameters. The key
 		/// must match the one used when the piece was attached.
 		/// </summary>
-		private static AIShip eca(Dictionary<string, object> p) {
+		private static AIShip GetDvorakMainPiece(Dictionary<string, object> p) {
 
 			return Level.GetFactoryPiece(p, "dvorakMain");
 
 		}
 
-		private static void ecb(CydeTia.Gameplay.Entities.Entity e) {
+		private static void BlackBoxAffairNameDronezigMkI(Entity e) {
 			e.Name = "Dronezig MK I";
 		}
 
-		private static void ecc(CydeTia.Gameplay.Entities.Entity e) {
+		private static void NameDronezigMkII(Entity e) {
 			e.Name = "Dronezig MK II";
 		}
 
-		private static void ecd(CydeTia.Gameplay.Entities.Entity e) {
+		private static void BlackBoxAffairNameDronezigMkIII(Entity e) {
 			e.Name = "Dronezig MK III";
 		}
 
-		private static void ece(CydeTia.Gameplay.Entities.Entity e) {
+		private static void NameDronezigMkIV(Entity e) {
 			e.Name = "Dronezig MK IV";
 		}
 
-		private static void ecf(CydeTia.Gameplay.Entities.Entity e) {
+		private static void NameDronezigMkV(Entity e) {
 			e.Name = "Dronezig MK V";
 		}
 
@@ -250,33 +250,33 @@ namespace CydeTia.Gameplay.Missions {
 		/// This is the only recovery in this file called with true; every other FullRecover call
 		/// here passes false.
 		/// </summary>
-		private static void ecg(CydeTia.Gameplay.Entities.Entity e) {
+		private static void FullRecoverAndResetCooldowns(Entity e) {
 			e.FullRecover(true);
 		}
 
-		private static void ech(CydeTia.Gameplay.Entities.Entity e) {
+		private static void NameDronezigRepairBot(Entity e) {
 			e.Name = "Dronezig Repair-bot";
 
 		}
 
-		private static void eci(CydeTia.Gameplay.Entities.Entity e) {
+		private static void NameDronezigSwarmBot(Entity e) {
 			e.Name = "Dronezig Swarm-bot";
 		}
 
-		private static void ecj() {
+		private static void DefenseOfSeniorsFocusLocalShipDimmed() {
 			CameraManager.ActiveCamera.MoveTo((CydeTia.Gameplay.Entities.Entity)ClientManager.LocalShip);
 			SatelliteManager.MultiplyEntityLighting(.25f);
 		}
 
-		private static void eck() {
+		private static void DefenseOfSeniorsShowMap() {
 			GameScreenManager.ActiveGameplayScreen.MapScreen.MoveScreenToTop();
 		}
 
-		private static void ecl() {
+		private static void DefenseOfSeniorsHideMap() {
 			GameScreenManager.ActiveGameplayScreen.MapScreen.MoveScreenToBottom();
 		}
 
-		private static void ecm(CydeTia.Gameplay.Entities.Entity e) {
+		private static void NameWardenWilma(Entity e) {
 			e.Name = ("Warden Wilma");
 			e.LookDir(-Vector2.UnitX);
 		}
@@ -285,29 +285,29 @@ namespace CydeTia.Gameplay.Missions {
 		/// Rejects every ability passed in. It is a predicate shape for an ability check, and the
 		/// rejection does not depend on the argument.
 		/// </summary>
-		private static bool ecn(Ability a) {
+		private static bool WhenLapsCanKillDisallowAbilities(Ability a) {
 			return false;
 		}
 
-		private static void eco() {
+		private static void WhenLapsCanKillFocusLocalShipDimmed() {
 			CameraManager.ActiveCamera.MoveTo((CydeTia.Gameplay.Entities.Entity)ClientManager.LocalShip);
 			SatelliteManager.MultiplyEntityLighting(.5f);
 		}
 
-		private static void ecp() {
+		private static void WhenLapsCanKillFocusLocalShip() {
 			CameraManager.ActiveCamera.MoveTo((CydeTia.Gameplay.Entities.Entity)ClientManager.LocalShip);
 		}
 
-		private static void ecq(CydeTia.Gameplay.Entities.Entity e) {
+		private static void WhenLapsCanKillSpawnEntity(Entity e) {
 			e.Spawn(true, false, false);
 		}
 
-		private static void ecr(CydeTia.Gameplay.Entities.Entity e) {
+		private static void LookDownAndFullRecover(Entity e) {
 			e.LookDir(-Vector2.UnitY);
 			e.FullRecover(false);
 		}
 
-		private static void ecs(CydeTia.Gameplay.Entities.Entity e) {
+		private static void WhenLapsCanKillClearRacerDebuffs(Entity e) {
 			e.RemoveAllDebuffs();
 			// The count 99999 is meant to remove every stack of the buff. Debuffs are cleared
 			// first; only target jamming and anchor mass are taken off the buff side, so other
@@ -316,7 +316,7 @@ namespace CydeTia.Gameplay.Missions {
 			e.RemoveBuffsByID(BuffManager.S_AnchorMass.ID, 99999, 0);
 		}
 
-		private static void ect() {
+		private static void WhenLapsCanKillEnableAllAbilities() {
 
 			// Every ability is allowed again. This undoes any earlier mission restriction, such as
 			// the heat seeker only check further down.
@@ -330,15 +330,15 @@ namespace CydeTia.Gameplay.Missions {
 		/// same length in the 700-unit version below gives 5.0. The cast to float happens before
 		/// the division, so the fraction is kept.
 		/// </summary>
-		private static float ecu() {
+		private static float GetTrackTimeAt500() {
 			return (float)ACreateRaceTrack.TrackLength / 500f;
 		}
 
-		private static float ecv() {
+		private static float GetTrackTimeAt700() {
 			return (float)ACreateRaceTrack.TrackLength / 700f;
 		}
 
-		private static void ecw() {
+		private static void FocusLocalShipCloseUp() {
 			CameraManager.ActiveCamera.MoveTo((CydeTia.Gameplay.Entities.Entity)ClientManager.LocalShip);
 
 			// The distance is set after MoveTo, so the 100 is the value in place once this
@@ -347,49 +347,49 @@ namespace CydeTia.Gameplay.Missions {
 			SatelliteManager.MultiplyEntityLighting(.25f);
 		}
 
-		private static void ecx() {
+		private static void FadeToBlackNoHold() {
 			// Fades to black with 0.75 as the first argument and 0 as the second. The meaning of
 			// the two booleans is not visible here.
 			PostProcessManager.FadeToBlack(.75f, 0, false, true);
 		}
 
-		private static void ecy(CydeTia.Gameplay.Entities.Entity e) {
+		private static void UnderTheBigTopRemoveEntity(Entity e) {
 			e.PrepareEntityForRemoval(true, false, null);
 		}
 
-		private static void ecz(CydeTia.Gameplay.Entities.Entity e) {
+		private static void UnderTheBigTopSpawnEntity(Entity e) {
 			e.Spawn(true, false, false);
 
 		}
 
-		private static void eda(CydeTia.Gameplay.Entities.Entity e) {
+		private static void UnderTheBigTopFullRecover(Entity e) {
 			e.FullRecover(false);
 		}
 
-		private static void edb(CydeTia.Gameplay.Entities.Entity e) {
+		private static void NamePlasmaThrower(Entity e) {
 			e.Name = ("Plasma Thrower");
 
 		}
 
-		private static void edc(CydeTia.Gameplay.Entities.Entity e) {
+		private static void NameTrapeseTwin(Entity e) {
 			e.Name = ("Trapese Twin");
 		}
 
-		private static void edd(CydeTia.Gameplay.Entities.Entity e) {
+		private static void NameTurretTamer(Entity e) {
 			e.Name = ("Turret Tamer");
 
 		}
 
-		private static void ede(CydeTia.Gameplay.Entities.Entity e) {
+		private static void NameClown(Entity e) {
 			e.Name = ("Clown");
 		}
 
-		private static void edf(CydeTia.Gameplay.Entities.Entity e) {
+		private static void NameBeardedLady(Entity e) {
 			e.Name = ("Bearded Lady");
 
 		}
 
-		private static void edg(CydeTia.Gameplay.Entities.Entity e) {
+		private static void LookLeftAndFullRecover(Entity e) {
 			e.LookDir(-Vector2.UnitX);
 			e.FullRecover(false);
 		}
@@ -397,96 +397,96 @@ namespace CydeTia.Gameplay.Missions {
 		/// <summary>
 		/// Entity states are stopped last, after the heal and the turn to face +X.
 		/// </summary>
-		private static void edh(CydeTia.Gameplay.Entities.Entity e) {
+		private static void RecoverFaceRightAndStopStates(Entity e) {
 			e.FullRecover(false);
 			e.LookDir(Vector2.UnitX);
 			e.StopAllEntityStates();
 		}
 
-		private static void edi() {
+		private static void ThrilledToDeathFocusLocalShipDimmed() {
 			CameraManager.ActiveCamera.MoveTo((CydeTia.Gameplay.Entities.Entity)ClientManager.LocalShip);
 			SatelliteManager.MultiplyEntityLighting(.30f);
 		}
 
-		private static void edj(CydeTia.Gameplay.Entities.Entity e) {
+		private static void NameRetiree(Entity e) {
 			e.Name = ("Retiree");
 		}
 
-		private static void edk(CydeTia.Gameplay.Entities.Entity e) {
+		private static void NameRetiredRunner(Entity e) {
 			e.Name = ("Retired Runner");
 		}
 
 		/// <summary>
 		/// Auto-equip is limited by the Rank2E check for the rest of the current mission.
 		/// </summary>
-		private static void edl() {
+		private static void LimitAutoEquipToRank2() {
 			CurrentMission.ValidAutoEquipCheck = Rank2E;
 		}
 
-		private static void edm(CydeTia.Gameplay.Entities.Entity e) {
+		private static void NameRetiredGladiator(Entity e) {
 			e.Name = "Retired Gladiator";
 		}
 
-		private static void edn(CydeTia.Gameplay.Entities.Entity e) {
+		private static void NameRetiredBountyHunter(Entity e) {
 			e.Name = "Retired Bounty Hunter";
 		}
 
-		private static void edo(CydeTia.Gameplay.Entities.Entity e) {
+		private static void NameRetiredProspector(Entity e) {
 			e.Name = "Retired Prospector";
 		}
 
-		private static void edq() {
+		private static void TrackingTheDeadFocusLocalShipDimmed() {
 			CameraManager.ActiveCamera.MoveTo((CydeTia.Gameplay.Entities.Entity)ClientManager.LocalShip);
 
 			SatelliteManager.MultiplyEntityLighting(.1f);
 		}
 
-		private static void edr() {
+		private static void TrackingTheDeadLoadAsteroidPieces() {
 			// Of the six flags, only the first is true. The variant further down sets only the
 			// second flag instead.
 			HullManager.LoadAndInitAsteroidPieces(true, false, false, false, false, false);
 		}
 
-		private static void eds(CydeTia.Gameplay.Entities.Entity e) {
+		private static void TrackingTheDeadLookLeft(Entity e) {
 			e.LookDir(-Vector2.UnitX);
 		}
 
-		private static void edt(CydeTia.Gameplay.Entities.Entity e) {
+		private static void NameGhoul(Entity e) {
 			e.Name = "Ghoul";
 		}
 
-		private static void edu(CydeTia.Gameplay.Entities.Entity e) {
+		private static void PrepareProspector(Entity e) {
 			e.Name = "Prospector";
 			e.FullRecover(false);
 		}
 
-		private static void edv(CydeTia.Gameplay.Entities.Entity e) {
+		private static void TrackingTheDeadRemoveCinLock(Entity e) {
 			e.RemoveDebuffsByID(BuffManager.State_CinLock.ID, 99999, 0);
 		}
 
-		private static void edw(CydeTia.Gameplay.Entities.Entity e) {
+		private static void TrackingTheDeadRemoveDisarm(Entity e) {
 			e.RemoveDebuffsByID(BuffManager.State_Disarm.ID, 99999, 0);
 		}
 
-		private static void edx(CydeTia.Gameplay.Entities.Entity e) {
+		private static void TrackingTheDeadRemoveInvulnerability(Entity e) {
 			e.RemoveBuffsByID(BuffManager.E_Invulnerability.ID, 99999, 0);
 		}
 
-		private static void edy(CydeTia.Gameplay.Entities.Entity e) {
+		private static void NameReinforcementGhoul(Entity e) {
 			e.Name = "Ghoul";
 		}
 
-		private static void edz(CydeTia.Gameplay.Entities.Entity e) {
+		private static void ClearDebuffsAndInvulnerability(Entity e) {
 			e.RemoveAllDebuffs();
 			e.RemoveBuffsByID(BuffManager.E_Invulnerability.ID, 99999, 0);
 		}
 
-		private static void eea() {
+		private static void AndZombiesFocusLocalShipDimmed() {
 			CameraManager.ActiveCamera.MoveTo((CydeTia.Gameplay.Entities.Entity)ClientManager.LocalShip);
 			SatelliteManager.MultiplyEntityLighting(.125f);
 		}
 
-		private static void eeb() {
+		private static void AndZombiesLoadAsteroidPieces() {
 			HullManager.LoadAndInitAsteroidPieces(true, false, false, false, false, false);
 		}
 
@@ -494,76 +494,76 @@ namespace CydeTia.Gameplay.Missions {
 		/// The entity faces -X and drifts that way at 5 units per second, the same direction as its
 		/// facing.
 		/// </summary>
-		private static void eec(CydeTia.Gameplay.Entities.Entity e) {
+		private static void PrepareUnidentifiedShip(Entity e) {
 			e.Name = "Unidentified Ship";
 			e.LookDir(-Vector2.UnitX);
 			e.SetVelocity(new Vector3(-5, 0, 0));
 		}
 
-		private static void eed(CydeTia.Gameplay.Entities.Entity e) {
+		private static void AndZombiesClearDebuffs(Entity e) {
 			e.RemoveAllDebuffs();
 		}
 
-		private static void eee(CydeTia.Gameplay.Entities.Entity e) {
+		private static void AndZombiesNameZombie(Entity e) {
 			e.Name = "Zombie";
 		}
 
-		private static void eef(CydeTia.Gameplay.Entities.Entity e) {
+		private static void AndZombiesNameQuadZombie(Entity e) {
 			e.Name = "Zombie";
 
 		}
 
-		private static void eeg(CydeTia.Gameplay.Entities.Entity e) {
+		private static void AndZombiesNameGrabber(Entity e) {
 			e.Name = "Grabber";
 		}
 
-		private static void eeh(CydeTia.Gameplay.Entities.Entity e) {
+		private static void AndZombiesNameShielder(Entity e) {
 			e.Name = "Shielder";
 		}
 
-		private static void eei() {
+		private static void TheCaretakerFocusLocalShipDimmed() {
 			CameraManager.ActiveCamera.MoveTo((CydeTia.Gameplay.Entities.Entity)ClientManager.LocalShip);
 			SatelliteManager.MultiplyEntityLighting(.2f);
 		}
 
-		private static void eej() {
+		private static void LoadAsteroidPiecesAndCoffins() {
 			HullManager.LoadAndInitAsteroidPieces(true, false, false, false, false, false);
 			// Coffins load after the asteroid pieces, so coffin spawns later in the mission can
 			// find their hull data.
 			HullManager.LoadCoffins();
 		}
 
-		private static void eek(CydeTia.Gameplay.Entities.Entity e) {
+		private static void TheCaretakerSpawnEntity(Entity e) {
 			e.Spawn(true, false, false);
 		}
 
-		private static void eel(CydeTia.Gameplay.Entities.Entity e) {
+		private static void PrepareTheCaretaker(Entity e) {
 			e.Name = ("The Caretaker");
 			e.LookDir(-Vector2.UnitX);
 			e.FullRecover(false);
 		}
 
-		private static void eem(CydeTia.Gameplay.Entities.Entity e) {
+		private static void TheCaretakerRemoveEntity(Entity e) {
 			e.PrepareEntityForRemoval(true, false, null);
 		}
 
-		private static void een(CydeTia.Gameplay.Entities.Entity e) {
+		private static void TheCaretakerClearDebuffs(Entity e) {
 			e.RemoveAllDebuffs();
 		}
 
-		private static void eeo(CydeTia.Gameplay.Entities.Entity e) {
+		private static void TheCaretakerNameZombie(Entity e) {
 			e.Name = "Zombie";
 		}
 
-		private static void eep(CydeTia.Gameplay.Entities.Entity e) {
+		private static void TheCaretakerNameGrabber(Entity e) {
 			e.Name = ("Grabber");
 		}
 
-		private static void eeq(CydeTia.Gameplay.Entities.Entity e) {
+		private static void TheCaretakerNameShielder(Entity e) {
 			e.Name = ("Shielder");
 		}
 
-		private static void eer(CydeTia.Gameplay.Entities.Entity e) {
+		private static void TheCaretakerKillEntity(Entity e) {
 			e.Kill(false);
 		}
 
@@ -571,11 +571,11 @@ namespace CydeTia.Gameplay.Missions {
 		/// The key name is read at call time, so the hint shows the player's current binding for
 		/// "Ability Slot - A". It must match the input map name used by InputManager.
 		/// </summary>
-		private static string ees() {
+		private static string DisabledWarheadsHint() {
 			return "Relax, the warheads have been disabled. Use [" + InputManager.GetMap("Ability Slot - A") + "] to fire them.";
 		}
 
-		private static void eet() {
+		private static void AllowOnlyHeatSeeker() {
 
 
 
@@ -587,17 +587,17 @@ namespace CydeTia.Gameplay.Missions {
 			};
 		}
 
-		private static string eeu() {
+		private static string HeatSeekerCoffinHint() {
 			// This uses the same "Ability Slot - A" lookup as the warhead hint, so both hints
 			// follow the same binding.
 			return "Use heat seeking rockets to find coffin with a sage in it. (Bound to [" + InputManager.GetMap("Ability Slot - A") + "])";
 		}
 
-		private static void eev(CydeTia.Gameplay.Entities.Entity e) {
+		private static void TheCaretakerClearHostDebuffs(Entity e) {
 			e.RemoveAllDebuffs();
 		}
 
-		private static void eew(CydeTia.Gameplay.Entities.Entity e) {
+		private static void RemoveMinHeat(Entity e) {
 			e.RemoveBuffsByID(BuffManager.S_MINHEAT.ID, 99999, 0);
 
 		}
@@ -608,16 +608,16 @@ namespace CydeTia.Gameplay.Missions {
 		/// assignment fails. The zero damage makes the projectiles harmless, as the "warheads have
 		/// been disabled" hint says.
 		/// </summary>
-		private static void eex(CydeTia.Gameplay.Entities.Entity e) {
+		private static void ZeroHeatSeekerDamage(Entity e) {
 			(e.Abilities[AbilityManager.P_HeatSeeker.ID] as FireHeatSeeker).ProjectileDamage = 0.0f;
 		}
 
-		private static void eez() {
+		private static void FocusLocalShipLighting035() {
 			CameraManager.ActiveCamera.MoveTo((CydeTia.Gameplay.Entities.Entity)ClientManager.LocalShip);
 			SatelliteManager.MultiplyEntityLighting(.35f);
 		}
 
-		private static void efa() {
+		private static void LoadUninhabitedAsteroidPieces() {
 			HullManager.LoadAndInitAsteroidPieces(true, false, false, false, false, false);
 		}
 
@@ -636,7 +636,7 @@ namespace CydeTia.Gameplay.Missions {
 			return (float)e.KillCount;
 		}
 
-		private static void efe() {
+		private static void FocusLocalShipLighting0225() {
 			CameraManager.ActiveCamera.MoveTo((CydeTia.Gameplay.Entities.Entity)ClientManager.LocalShip);
 			SatelliteManager.MultiplyEntityLighting(.225f);
 		}
@@ -645,7 +645,7 @@ namespace CydeTia.Gameplay.Missions {
 		/// Only the second flag is set, with the local variable naming that position. The first
 		/// flag stays false, unlike the other asteroid loads in this file.
 		/// </summary>
-		private static void eff() {
+		private static void LoadSparseAsteroidPieces() {
 			bool setDefault = true;
 
 			HullManager.LoadAndInitAsteroidPieces(false, setDefault, false, false, false, false);
@@ -680,12 +680,12 @@ namespace CydeTia.Gameplay.Missions {
 			e.Faction = FactionManager.Runners;
 		}
 
-		private static void efn(CydeTia.Gameplay.Entities.Entity e) {
+		private static void SetHalfPiloting(Entity e) {
 			// Sets piloting to 0.5.
 			e.SetPiloting(.5f);
 		}
 
-		private static void efo() {
+		private static void RemoveFollowPath() {
 			// Removes the path named "follow". The name must match the one used when the path was
 			// added.
 			ClientManager.RemovePath("follow");
@@ -695,13 +695,13 @@ namespace CydeTia.Gameplay.Missions {
 			e.Name = ("Nyrceff");
 		}
 
-		private static void efq(CydeTia.Gameplay.Entities.Entity e) {
+		private static void NameCirNavyWithDynamicHostility(Entity e) {
 			// Turns on dynamic hostility for the renamed entity.
 			e.Name = ("CIR Navy");
 			e.DynamicHostility = true;
 		}
 
-		private static void efr() {
+		private static void FocusLocalShipLighting0333() {
 			CameraManager.ActiveCamera.MoveTo((CydeTia.Gameplay.Entities.Entity)ClientManager.LocalShip);
 			SatelliteManager.MultiplyEntityLighting(.333f);
 		}
