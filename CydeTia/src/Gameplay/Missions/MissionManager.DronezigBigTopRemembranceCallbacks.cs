@@ -38,7 +38,7 @@ namespace CydeTia.Gameplay.Missions {
 			e.SetVelocity(new Vector3(-50 * 2.5f, 0, 0));
 		}
 
-		private static void eav() {
+		private static void MoveCameraToLocalShip4() {
 			CameraManager.ActiveCamera.MoveTo((CydeTia.Gameplay.Entities.Entity)ClientManager.LocalShip);
 		}
 
@@ -69,11 +69,11 @@ namespace CydeTia.Gameplay.Missions {
 			e.PrepareEntityForRemoval(true, false, null);
 		}
 
-		private static void eba() {
+		private static void ClearCameraMoves7() {
 			CameraManager.CameraMoves.Clear();
 		}
 
-		private static void ebb(CydeTia.Gameplay.Entities.Entity e) {
+		private static void ClearDebuffs9(Entity e) {
 			e.RemoveAllDebuffs();
 		}
 
@@ -621,18 +621,18 @@ namespace CydeTia.Gameplay.Missions {
 			HullManager.LoadAndInitAsteroidPieces(true, false, false, false, false, false);
 		}
 
-		private static void efb(CydeTia.Gameplay.Entities.Entity e) {
+		private static void FullRecoverKeepingCooldowns2(Entity e) {
 			e.FullRecover(false);
 		}
 
-		private static void efc(CydeTia.Gameplay.Entities.Entity e) {
+		private static void NameFeralMohmil2(Entity e) {
 			e.Name = "Feral Mohmil";
 		}
 
 		/// <summary>
 		/// Gives the kill count as a float, for use wherever a numeric value is read.
 		/// </summary>
-		private static float efd(CydeTia.Gameplay.Entities.Entity e) {
+		private static float GetKillCount2(Entity e) {
 			return (float)e.KillCount;
 		}
 
@@ -651,32 +651,32 @@ namespace CydeTia.Gameplay.Missions {
 			HullManager.LoadAndInitAsteroidPieces(false, setDefault, false, false, false, false);
 		}
 
-		private static void efg(CydeTia.Gameplay.Entities.Entity e) {
+		private static void LookLeft5(Entity e) {
 			e.LookDir(-Vector2.UnitX);
 		}
 
-		private static void efh(CydeTia.Gameplay.Entities.Entity e) {
+		private static void NameNyrceffWithoutTurning(Entity e) {
 			e.Name = "Nyrceff";
 		}
 
-		private static void efi(CydeTia.Gameplay.Entities.Entity e) {
+		private static void ClearDebuffs10(Entity e) {
 			e.RemoveAllDebuffs();
 		}
 
-		private static void efj(CydeTia.Gameplay.Entities.Entity e) {
+		private static void FullRecoverKeepingCooldowns3(Entity e) {
 			e.FullRecover(false);
 		}
 
-		private static bool efk(Entity e) {
+		private static bool IsAlive5(Entity e) {
 			return e.Live == 1;
 		}
 
-		private static void efl(CydeTia.Gameplay.Entities.Entity e) {
+		private static void NameFeralMohmil3(Entity e) {
 			e.Name = ("Feral Mohmil");
 
 		}
 
-		private static void efm(CydeTia.Gameplay.Entities.Entity e) {
+		private static void SetFactionRunners2(Entity e) {
 			e.Faction = FactionManager.Runners;
 		}
 
@@ -691,7 +691,7 @@ namespace CydeTia.Gameplay.Missions {
 			ClientManager.RemovePath("follow");
 		}
 
-		private static void efp(CydeTia.Gameplay.Entities.Entity e) {
+		private static void NameNyrceffWithoutTurning2(Entity e) {
 			e.Name = ("Nyrceff");
 		}
 
@@ -706,7 +706,7 @@ namespace CydeTia.Gameplay.Missions {
 			SatelliteManager.MultiplyEntityLighting(.333f);
 		}
 
-		private static void efs() {
+		private static void LoadUninhabitedAsteroidPieces2() {
 			HullManager.LoadAndInitAsteroidPieces(true, false, false, false, false, false);
 		}
 	}
