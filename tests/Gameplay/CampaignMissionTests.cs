@@ -701,9 +701,11 @@ namespace CydeTia.Tests.Gameplay
 
         /// <summary>
         /// The Caretaker, its plot bought: the heat seeker that the mission binds to A, fired from
-        /// 300 units off the sage's coffin (ETargets.InvCoffin, one of the graveyards' "coffin"
+        /// 150 units west of the sage's coffin (ETargets.InvCoffin, one of the graveyards' "coffin"
         /// spawn) as holding the button does, knocks on it, and the mission ends within 20 s of game
         /// time, at the game's own 1/60 s. The ship is set down at the graveyard's arrive point.
+        /// At 150 units the ship stands clear of every tomb stone: 300 units west of the middle
+        /// graveyard's east coffins put it on the outer graveyards' stones.
         /// </summary>
         [Fact]
         public void TheCaretakersHeatSeekersKnockOnTheSagesCoffin()
@@ -725,7 +727,7 @@ namespace CydeTia.Tests.Gameplay
                     {
                         if (ETargets.InvCoffin.GetTargets().Count > 0 && !Menus.IsActive<MissionEndScreen>())
                         {
-                            ship.MoveAndOrient(ClientManager.EByID[ETargets.InvCoffin.TargetUIDs[0]].Position2D - Vector2.UnitX * 300f, Vector2.UnitX);
+                            ship.MoveAndOrient(ClientManager.EByID[ETargets.InvCoffin.TargetUIDs[0]].Position2D - Vector2.UnitX * 150f, Vector2.UnitX);
                             a.TryActivate();
                         }
                         return (ended = Menus.IsActive<MissionEndScreen>()) || ClientManager.TotalElapsedGameTimeSeconds > end;
