@@ -123,7 +123,9 @@ namespace CydeTia.GUI.Controls
             }
             text = text.Substring(firstNonReturnCharIndex);
 
-            char[] chars = text.ToCharArray();
+            // Characters the font has no glyph for (tabs, newlines, accented letters) are dropped,
+            // as RemoveInvalidGlyphs does for the callers that show outside text.
+            char[] chars = text.RemoveInvalidGlyphs().ToCharArray();
             _WordWidths.Clear();
             _WordLetterCounts.Clear();
             _UIRects.Clear();
@@ -137,7 +139,6 @@ namespace CydeTia.GUI.Controls
 
             for (int charSearchIndex = 0; charSearchIndex < chars.Length; charSearchIndex++)
             {
-                // Characters below 32 give a negative index and fail on the font lookups below.
                 charIndex = chars[charSearchIndex] - 32;// - 32 maps the space character to font index 0.
 
                 switch (charIndex)
@@ -553,8 +554,8 @@ namespace CydeTia.GUI.Controls
                     this.YOffsetVel -= Math.Sign(InputManager.UIController.ThumbSticks.Right.Y) * InputManager.UIController.ThumbSticks.Right.Y * InputManager.UIController.ThumbSticks.Right.Y * this.LineHeight * 0.0444f * ClientManager.TS;
                 }
 
-                //Touch style down/drag scroll.
-                if (!this.DragScrolling && InputManager.UIController.Buttons.A.State == ButtonWrapperState.Pressed)
+                //Down/drag scroll on the scroll bar.
+                if (!this.DragScrolling && InputManager.UIController.Buttons.A.State == ButtonWrapperState.Pressed && this.ScrollBarRect.Intersects(UIManager.Cursor.Position))
                 {
                     this.DragScrolling = true;
                 }
