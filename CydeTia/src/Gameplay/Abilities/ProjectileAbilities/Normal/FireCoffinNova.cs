@@ -98,10 +98,10 @@ namespace CydeTia.Gameplay.Abilities.ProjectileAbilities.Normal
 
             if (owner.IsLocal == (byte)1)
             {
-                // The direction is turned before the packet is written, so the packet carries the
-                // next direction with this coffin's position.
-                ActivationDirection = MathUtil.RotateVector2(ActivationDirection, Cos, Sin);
+                // The packet carries this coffin's direction; the direction is then turned for the
+                // next coffin.
                 WriteUpdatePacket();
+                ActivationDirection = MathUtil.RotateVector2(ActivationDirection, Cos, Sin);
             }
 
             AudioManager.PlaySound3D(SBType.Ability, "fireFast", ref ActivationPosition);
