@@ -142,8 +142,8 @@ namespace CydeTia.Gameplay.Abilities.ProjectileAbilities.Normal
 
         /// <summary>
         /// Runs on the owner's side when the rocket dies. Position, time and seed must all be set
-        /// before WriteUpdatePacket, because that packet carries them so remote clients can rebuild
-        /// an identical burst.
+        /// before DoDeathBurst writes the update packet once it has found the target, because that
+        /// packet carries them so remote clients can rebuild an identical burst.
         /// </summary>
         public void ProjectileDeath(Projectile bomb)
         {
@@ -153,8 +153,6 @@ namespace CydeTia.Gameplay.Abilities.ProjectileAbilities.Normal
             // The seed drives every cluster angle, charge and payload. Next(255) yields values
             // from 0 to 254.
             Seed = (byte)ClientManager.Rand.Next(255);
-
-            WriteUpdatePacket();
 
             DoDeathBurst(0);
         }
@@ -218,6 +216,9 @@ namespace CydeTia.Gameplay.Abilities.ProjectileAbilities.Normal
                 }
 
                 HitEnemyEntityUIDs.Clear();
+
+                // Sent before the clusters move ActivationPosition and take their IDs.
+                WriteUpdatePacket();
             }
 
             // ActivationPosition is overwritten for each cluster in the loop, so the burst centre
