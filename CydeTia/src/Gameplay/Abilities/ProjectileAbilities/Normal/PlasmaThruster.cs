@@ -77,6 +77,7 @@ namespace CydeTia.Gameplay.Abilities.ProjectileAbilities.Normal
         public override void Activate()
         {
             CommonActivate(0f);
+            base.Activate();
         }
 
         public override void ActivateRemote(float latency)
