@@ -257,40 +257,39 @@ namespace CydeTia.Graphics.PostProcessing.Fluids
             DrawQuad();
 
             //Step 3: Compute Pressure Field
-            FluidEffect.Parameters["ReciprocalResolution"].SetValue(ReciprocalResolution);
-            FluidEffect.Parameters["Alpha"].SetValue(AlphaPressure);
-            FluidEffect.Parameters["ReciprocalBeta"].SetValue(new Vector2(0.25f, 0.25f));
-            FluidEffect.CurrentTechnique = FluidEffect.Techniques["Jacobi"];
-            Device.SetRenderTarget(PressureField);
-            Device.Clear(Color.Black);
-            // DivergenceField is borrowed as the ping-pong partner, and with 40 iterations, an
-            // even number, the result ends up back in PressureField.
-            for (int iteration = 1; iteration <= Fluid2DManager.NumPressureIterations; iteration++)
-            {
-                if (iteration % 2 == 1)
-                {
-                    Device.SetRenderTarget(Fluid2DManager.DivergenceField);
-                    FluidEffect.Parameters["PrimaryMap"].SetValue((Texture)Fluid2DManager.PressureField);
-                    FluidEffect.Parameters["SecondaryMap"].SetValue((Texture)Fluid2DManager.PressureField);
-                }
-                else
-                {
-                    Device.SetRenderTarget(Fluid2DManager.PressureField);
-
-                    FluidEffect.Parameters["PrimaryMap"].SetValue((Texture)Fluid2DManager.DivergenceField);
-                    FluidEffect.Parameters["SecondaryMap"].SetValue((Texture)Fluid2DManager.DivergenceField);
-                }
-                DrawQuad();
-            }
-            // The divergence is computed after the pressure iterations have already reused its
-            // target, so the solve reads stale data from the earlier scratch use rather than this
-            // step's divergence.
+            // The divergence of this step's velocity is the right-hand side of the solve.
             Device.SetRenderTarget(Fluid2DManager.DivergenceField);
             FluidEffect.Parameters["ReciprocalResolution"].SetValue(Fluid2DManager.ReciprocalResolution);
             FluidEffect.Parameters["HalfResolution"].SetValue(Fluid2DManager.HalfResolution);
             FluidEffect.Parameters["PrimaryMap"].SetValue((Texture)Fluid2DManager.VelocityField);
             FluidEffect.CurrentTechnique = FluidEffect.Techniques["Divergence"];
             DrawQuad();
+            FluidEffect.Parameters["ReciprocalResolution"].SetValue(ReciprocalResolution);
+            FluidEffect.Parameters["Alpha"].SetValue(AlphaPressure);
+            FluidEffect.Parameters["ReciprocalBeta"].SetValue(new Vector2(0.25f, 0.25f));
+            FluidEffect.CurrentTechnique = FluidEffect.Techniques["Jacobi"];
+            Device.SetRenderTarget(PressureField);
+            Device.Clear(Color.Black);
+            // DensityField, free until the next step's advection, is borrowed as the ping-pong
+            // partner, and with 40 iterations, an even number, the result ends up back in
+            // PressureField.
+            for (int iteration = 1; iteration <= Fluid2DManager.NumPressureIterations; iteration++)
+            {
+                if (iteration % 2 == 1)
+                {
+                    Device.SetRenderTarget(Fluid2DManager.DensityField);
+                    FluidEffect.Parameters["PrimaryMap"].SetValue((Texture)Fluid2DManager.PressureField);
+                    FluidEffect.Parameters["SecondaryMap"].SetValue((Texture)Fluid2DManager.DivergenceField);
+                }
+                else
+                {
+                    Device.SetRenderTarget(Fluid2DManager.PressureField);
+
+                    FluidEffect.Parameters["PrimaryMap"].SetValue((Texture)Fluid2DManager.DensityField);
+                    FluidEffect.Parameters["SecondaryMap"].SetValue((Texture)Fluid2DManager.DivergenceField);
+                }
+                DrawQuad();
+            }
 
             //Step 4: Gradient Subtract
             Device.SetRenderTarget(Fluid2DManager.VelocityFieldPrevious);
