@@ -182,10 +182,8 @@ namespace CydeTia.Graphics.ThreeDimensional.ParticleSystem.Emitters.Pump
 
         #region Util. Function(s)
         /// <summary>
-        /// The emitter's data is copied into the target's Data object, but the target's Data
-        /// reference is then replaced with this instance's Data. Both emitters end up sharing one
-        /// TempEmitterData, so MultiplyEmissionTimes on either affects both. The copy's countdown
-        /// restarts at the full Duration.
+        /// The emitter's data is copied into the target's own Data object, so MultiplyEmissionTimes
+        /// on either leaves the other alone. The copy's countdown restarts at the full Duration.
         /// </summary>
         public void CopyTo(TempEmitter tempEmitter)
         {
@@ -193,7 +191,6 @@ namespace CydeTia.Graphics.ThreeDimensional.ParticleSystem.Emitters.Pump
             Data.CopyTo(tempEmitter.Data);
             tempEmitter.Duration = Duration;
             tempEmitter.DurationLeft = Duration;
-            tempEmitter.Data = Data;
         }
         /// <summary>
         /// Scales both the start and end emission intervals. A multiplier above 1 spaces emissions
