@@ -5,6 +5,7 @@ using CydeTia.GameStateManagement;
 using CydeTia.GameStateManagement.Enums;
 using CydeTia.GameStateManagement.Screens.UIScreens.TitleScreens;
 using CydeTia.Gameplay.Managers;
+using CydeTia.GUI.Controls;
 
 using Xunit;
 
@@ -27,6 +28,24 @@ namespace CydeTia.Tests.Gameplay
                 StorageManager.InvalidNewProfile(new SaveProfile("", false)));
             Assert.Equal("Failed to create profile [Two Words] please make sure profile name is alphanumeric and at least 1 character long.",
                 StorageManager.InvalidNewProfile(new SaveProfile("Two Words", false)));
+        }
+
+        /// <summary>
+        /// The keyboard pop-up lets through letters the font has no glyph for, such as 'ő': the
+        /// refusal of "Zoő Ames" (it has a space) still shows its pop-up, the name in its scroll
+        /// text without that letter.
+        /// </summary>
+        [Fact]
+        public void ANameWithALetterTheFontLacksIsRefusedInItsPopUp()
+        {
+            TitleMainScreen title = GameScreenManager.Screens.OfType<TitleMainScreen>().Single();
+
+            StorageManager.CreateProfile(title, title.MainControl, "Zoő Ames");
+            game.Game.RunOneFrame();
+
+            Assert.IsType<UIScrollText>(GameScreenManager.ActivePopUp.Body);
+            Assert.False(Directory.Exists(Path.Combine(game.SaveFolder, "Zoő Ames")));
+            Menus.ToTitle(game.Game);
         }
 
         /// <summary>
